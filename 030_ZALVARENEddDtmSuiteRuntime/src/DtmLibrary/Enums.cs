@@ -1,0 +1,8 @@
+namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
+{
+	///<summary>
+	///Delegate for ask some BOOLEAN Parameter
+	///</summary>
+    public delegate bool BoolFunction(DtmMethodArgument arg);
+
+}

@@ -1,0 +1,742 @@
+namespace ZALVAREN.EddDtmSuite.Runtime
+{
+    using System;
+    using System.Collections;
+    using System.Windows.Forms;
+    using System.Xml;
+    using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
+    using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
+
+    internal class HwExchangeP2P3Converter
+    {
+        private static Hashtable htP2ToP3;
+        private static Hashtable htP3TransferValue;
+        private static Hashtable htP2TransferValue;
+
+        private BusTypes busType;
+        private string lastError = "";
+
+        public HwExchangeP2P3Converter(BusTypes busType)
+        {
+            this.busType = busType;
+        }
+
+        /// <summary>
+        /// Fills every Parameter in docP3 from devP2, either by direct copy or by recalculation. It
+        /// returns the accumulated error text, which is empty if nothing was reported.
+        /// Recalculations can append tags to the actions list.
+        /// </summary>
+        public string ConvertParameters(XmlDocument docP3, FdtXmlElement devP2, ArrayList actions)
+        {
+            FdtXmlElement element3;
+            // Defaults 0x2d and 0x20 are used as the device and temperature unit codes when the
+            // old set does not hold E118.I(2;0;0) or E118.I(4;0;0).
+            int num = 0x2d;
+            FdtXmlElement element = FindP2Parameter(devP2, "E118.I(2;0;0)");
+            if (element != null)
+            {
+                num = DtmMethodsBase.IntParse(element.GetAttribute("value"));
+            }
+            int num2 = 0x20;
+            FdtXmlElement element2 = FindP2Parameter(devP2, "E118.I(4;0;0)");
+            if (element2 != null)
+            {
+                num2 = DtmMethodsBase.IntParse(element2.GetAttribute("value"));
+            }
+            foreach (XmlElement element4 in docP3.SelectNodes("ServiceDTM3/Devices/Device/Parameter"))
+            {
+                string p2Id = this.findP2Id(element4);
+                if (p2Id == "")
+                {
+                    this.specialConversionPuls(element4, devP2, num, num2, actions);
+                }
+                else
+                {
+                    element3 = FindP2Parameter(devP2, p2Id);
+                    // A direct copy takes the old value text unchanged. When the old parameter is
+                    // missing, the target keeps its value and its hidden state.
+                    if (element3 != null)
+                    {
+                        element4.SetAttribute("value", element3.GetAttribute("value"));
+                        element4.SetAttribute("hidden", "0");
+                    }
+                }
+            }
+            return this.lastError;
+        }
+        /// <summary>
+        /// True when actualCorrection equals any listed value after both are rounded to two
+        /// decimals. An empty array always gives false.
+        /// </summary>
+        private bool findCorrectionFactor(double actualCorrection, double[] correctionValues)
+        {
+            for (int i = 0; i < correctionValues.Length; i++)
+            {
+                if (Math.Round(actualCorrection, 2) == Math.Round(correctionValues[i], 2))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Maps a target parameter, keyed as "index,subIndex", to the old id key that it is copied
+        /// from directly. An empty result means the parameter has no direct counterpart and
+        /// ConvertParameters falls back to specialConversionPuls. The table is static and built
+        /// lazily without locking, so it is shared by all instances.
+        /// </summary>
+        private string findP2Id(XmlElement xeParP3)
+        {
+            if (htP2ToP3 == null)
+            {
+                htP2ToP3 = new Hashtable(0x26, 0.5f);
+                htP2ToP3.Add("2,1", 0);
+                htP2ToP3.Add("238,1", 1);
+                htP2ToP3.Add("250,2", 2);
+                htP2ToP3.Add("248,4", 3);
+                htP2ToP3.Add("250,3", 4);
+                htP2ToP3.Add("128,3", 5);
+                htP2ToP3.Add("128,4", 6);
+                htP2ToP3.Add("128,5", 7);
+                htP2ToP3.Add("222,3", 8);
+                htP2ToP3.Add("222,4", 9);
+                htP2ToP3.Add("222,1", 10);
+                htP2ToP3.Add("222,2", 11);
+                htP2ToP3.Add("312,1", 12);
+                htP2ToP3.Add("319,1", 13);
+                htP2ToP3.Add("60006,1", 14);
+                htP2ToP3.Add("16418,0", 15);
+                htP2ToP3.Add("32780,4", 16);
+                htP2ToP3.Add("32780,2", 17);
+                htP2ToP3.Add("32780,1", 0x12);
+            }
+            string str = "";
+            string key = xeParP3.GetAttribute("index") + "," + xeParP3.GetAttribute("subIndex");
+            object id = htP2ToP3[key];
+            if (id == null)
+            {
+                return str;
+            }
+            switch (((int)id))
+            {
+                case 0:
+                    str = "E9.I()";
+                    break;
+
+                case 1:
+                    str = "E13.I(1;57;0;0)";
+                    break;
+
+                case 2:
+                    str = "E29.I(4)";
+                    break;
+
+                case 3:
+                    str = "E41.I(0;0)";
+                    break;
+
+                case 4:
+                    str = "E29.I(8)";
+                    break;
+
+                case 5:
+                    str = "E1.I(1;2;57;1)";
+                    break;
+
+                case 6:
+                    str = "E1.I(1;3;57;1)";
+                    break;
+
+                case 7:
+                    str = "E12.I(0;57;1;2)";
+                    break;
+
+                case 8:
+                    str = "E118.I(0;18;3)";
+                    break;
+
+                case 9:
+                    str = "E117.I(0;18;3)";
+                    break;
+
+                case 10:
+                    str = "E26.I(0;250;18;3)";
+                    break;
+
+                case 11:
+                    str = "E26.I(1;250;18;3)";
+                    break;
+
+                case 12:
+                    str = "E34.I(0)";
+                    break;
+
+                case 13:
+                    str = "E33.I(0;0;0)";
+                    break;
+
+                case 14:
+                    str = "E44.I(1;1)";
+                    break;
+
+                case 15:
+                    str = "E44.I(2;0)";
+                    break;
+
+                // Same source key as case 9, so two target parameters receive the same old value.
+                case 0x10:
+                    str = "E117.I(0;18;3)";
+                    break;
+
+                case 0x11:
+                    str = "E111.I(9;1;0)";
+                    break;
+
+                case 0x12:
+                    str = "E111.I(9;1;1)";
+                    break;
+            }
+            return str;
+        }
+
+        public static FdtXmlElement FindP2Parameter(FdtXmlElement devP2, string p2Id)
+        {
+            foreach (FdtXmlElement element in devP2.SelectElements("x:Parameter"))
+            {
+                string attribute = element.GetAttribute("id");
+                // IndexOf must be greater than zero, so an id that starts with p2Id at position 0
+                // is not a match; the key has to sit inside the stored id after some prefix. The
+                // first parameter whose id contains the key wins, so a key that is a substring of
+                // another id can pick the wrong entry.
+                if (attribute.IndexOf(p2Id) > 0)
+                {
+                    return element;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Computes a value that cannot be copied one-to-one. It returns true and unhides the
+        /// parameter only when a value was produced. Keys not found in htP2TransferValue map to -1
+        /// and change nothing.
+        /// </summary>
+        private bool specialConversionPuls(XmlElement xeParP3, FdtXmlElement devP2, int deviceUnitP2, int temperatureUnitP2, ArrayList actions)
+        {
+            if (htP3TransferValue == null)
+            {
+                htP3TransferValue = new Hashtable(20, 0.5f);
+                htP3TransferValue.Add("0", 0);
+                htP3TransferValue.Add("1", 1);
+                htP3TransferValue.Add("2", 2);
+                htP3TransferValue.Add("3", 3);
+                htP3TransferValue.Add("4", 4);
+                htP3TransferValue.Add("5", 5);
+                // The lookup table reorders keys: "6" and "7" map to 8 and 9, which are swapped on
+                // output, while "8" and "9" pass through unchanged as 6 and 7.
+                htP3TransferValue.Add("8", 6);
+                htP3TransferValue.Add("9", 7);
+                htP3TransferValue.Add("6", 8);
+                htP3TransferValue.Add("7", 9);
+            }
+            if (htP2TransferValue == null)
+            {
+                htP2TransferValue = new Hashtable(30, 0.5f);
+                htP2TransferValue.Add("248,2", 0);
+                htP2TransferValue.Add("248,5", 1);
+                htP2TransferValue.Add("128,1", 2);
+                htP2TransferValue.Add("128,2", 3);
+                htP2TransferValue.Add("250,5", 4);
+                htP2TransferValue.Add("250,4", 5);
+                htP2TransferValue.Add("183,2", 6);
+                htP2TransferValue.Add("156,1", 7);
+                htP2TransferValue.Add("247,1", 8);
+                htP2TransferValue.Add("247,2", 9);
+                htP2TransferValue.Add("242,3", 10);
+                htP2TransferValue.Add("242,1", 11);
+                htP2TransferValue.Add("242,2", 12);
+                htP2TransferValue.Add("11,1", 13);
+                htP2TransferValue.Add("32780,3", 14);
+            }
+            string str = null;
+            FdtXmlElement element = null;
+            double num = 0.0;
+            // Fixed factor used for every length conversion here. A value in the second unit
+            // family is divided by it to reach the first, and multiplied back when the old device
+            // unit code is 0x2c; for example 10 divided by 3.2808399 gives about 3.048.
+            double num4 = 3.2808399;
+            string key = xeParP3.GetAttribute("index") + "," + xeParP3.GetAttribute("subIndex");
+            object transferId = htP2TransferValue[key];
+            switch ((transferId == null) ? -1 : ((int)transferId))
+            {
+                case 0:
+                    element = FindP2Parameter(devP2, "E29.I(0)");
+                    if (element != null)
+                    {
+                        int num5 = DtmMethodsBase.IntParse(element.GetAttribute("value"));
+                        // Only HART, PB and FF produce a value. For None, str remains null, so the
+                        // parameter is not written and no error is logged.
+                        if (this.busType == BusTypes.HART)
+                        {
+                            switch (num5)
+                            {
+                                case 0x3d:
+                                    str = "25308";
+                                    break;
+
+                                case 0x3e:
+                                    str = "25307";
+                                    break;
+
+                                case 0x3f:
+                                    str = "25306";
+                                    break;
+
+                                case 0x41:
+                                    str = "25305";
+                                    break;
+
+                                case 0x42:
+                                    str = "25304";
+                                    break;
+
+                                case 0x43:
+                                    str = "25303";
+                                    break;
+
+                                case 0x44:
+                                    str = "25302";
+                                    break;
+                            }
+                        }
+                        if ((this.busType == BusTypes.PB) || (this.busType == BusTypes.FF))
+                        {
+                            switch (num5)
+                            {
+                                case 0x3d:
+                                    str = "3068";
+                                    break;
+
+                                case 0x3e:
+                                    str = "3069";
+                                    break;
+
+                                case 0x3f:
+                                    str = "3070";
+                                    break;
+
+                                case 0x41:
+                                    str = "3071";
+                                    break;
+
+                                case 0x42:
+                                    str = "3072";
+                                    break;
+
+                                case 0x43:
+                                    str = "3073";
+                                    break;
+
+                                case 0x44:
+                                    str = "3074";
+                                    break;
+                            }
+                        }
+                    }
+                    else
+                    {
+                        this.lastError = this.lastError + "-> E29.I(0) nicht gefunden";
+                    }
+                    break;
+
+                case 1:
+                    element = FindP2Parameter(devP2, "E29.I(0)");
+                    if (element != null)
+                    {
+                        int num6 = DtmMethodsBase.IntParse(element.GetAttribute("value"));
+                        // The result is the old code plus a base offset that depends on the bus,
+                        // for example 0x2b5c (11100) + 0x3d (61) = 11161 for HART. Any bus value
+                        // not listed keeps the raw code.
+                        switch (this.busType)
+                        {
+                            case BusTypes.None:
+                                num6 = 0x2774 + num6;
+                                break;
+
+                            case BusTypes.HART:
+                                num6 = 0x2b5c + num6;
+                                break;
+
+                            case BusTypes.PB:
+                                num6 = 0x2f44 + num6;
+                                break;
+
+                            case BusTypes.FF:
+                                num6 = 0x3714 + num6;
+                                break;
+                        }
+                        str = num6.ToString();
+                    }
+                    else
+                    {
+                        this.lastError = this.lastError + "-> E29.I(0) nicht gefunden";
+                    }
+                    break;
+
+                case 2:
+                    element = FindP2Parameter(devP2, "E1.I(1;0;45;1)");
+                    if (element != null)
+                    {
+                        num = DtmMethodsBase.DoubleParse(element.GetAttribute("value"));
+                    }
+                    else
+                    {
+                        element = FindP2Parameter(devP2, "E1.I(1;0;44;1)");
+                        if (element != null)
+                        {
+                            num = DtmMethodsBase.DoubleParse(element.GetAttribute("value")) / num4;
+                        }
+                    }
+                    // Applied only when one of the two lookups succeeded. If the source was in the
+                    // second family it was divided by 3.2808399 and is multiplied by it again for
+                    // unit 0x2c.
+                    if (element != null)
+                    {
+                        if (deviceUnitP2 == 0x2c)
+                        {
+                            num *= num4;
+                        }
+                        // Formatted with the current culture, so the decimal separator follows the
+                        // thread settings.
+                        str = num.ToString();
+                    }
+                    break;
+
+                case 3:
+                    element = FindP2Parameter(devP2, "E1.I(1;1;45;1)");
+                    if (element != null)
+                    {
+                        num = DtmMethodsBase.DoubleParse(element.GetAttribute("value"));
+                    }
+                    else
+                    {
+                        element = FindP2Parameter(devP2, "E1.I(1;1;44;1)");
+                        if (element != null)
+                        {
+                            num = DtmMethodsBase.DoubleParse(element.GetAttribute("value")) / num4;
+                        }
+                    }
+                    if (element != null)
+                    {
+                        if (deviceUnitP2 == 0x2c)
+                        {
+                            num *= num4;
+                        }
+                        str = num.ToString();
+                    }
+                    break;
+
+                case 4:
+                    element = FindP2Parameter(devP2, "E17.I(0;1;45;1;2)");
+                    if (element != null)
+                    {
+                        num = DtmMethodsBase.DoubleParse(element.GetAttribute("value"));
+                    }
+                    else
+                    {
+                        element = FindP2Parameter(devP2, "E17.I(0;1;44;1;2)");
+                        if (element != null)
+                        {
+                            num = DtmMethodsBase.DoubleParse(element.GetAttribute("value")) / num4;
+                        }
+                    }
+                    if (element != null)
+                    {
+                        if (deviceUnitP2 == 0x2c)
+                        {
+                            num *= num4;
+                        }
+                        str = num.ToString();
+                    }
+                    break;
+
+                case 5:
+                    element = FindP2Parameter(devP2, "E30.I(0;45)");
+                    if (element != null)
+                    {
+                        num = DtmMethodsBase.DoubleParse(element.GetAttribute("value"));
+                    }
+                    else
+                    {
+                        element = FindP2Parameter(devP2, "E30.I(0;44)");
+                        if (element != null)
+                        {
+                            num = DtmMethodsBase.DoubleParse(element.GetAttribute("value")) / num4;
+                        }
+                    }
+                    if (element != null)
+                    {
+                        if (deviceUnitP2 == 0x2c)
+                        {
+                            num *= num4;
+                        }
+                        str = num.ToString();
+                    }
+                    break;
+
+                case 6:
+                    {
+                        FdtXmlElement xmlElement = FindP2Parameter(devP2, "E25.I(18;3)");
+                        if (xmlElement != null)
+                        {
+                            string attribute = xmlElement.GetAttribute("value");
+                            // Values not found in the table, including anything other than "0" to
+                            // "9", leave str null.
+                            object valueId = (attribute == null) ? null : htP3TransferValue[attribute];
+                            switch ((valueId == null) ? -1 : ((int)valueId))
+                            {
+                                case 0:
+                                case 1:
+                                case 2:
+                                case 3:
+                                case 4:
+                                case 5:
+                                case 6:
+                                case 7:
+                                    str = xmlElement.GetAttribute("value");
+                                    break;
+
+                                case 8:
+                                    str = "7";
+                                    break;
+
+                                case 9:
+                                    str = "6";
+                                    break;
+                            }
+                        }
+                        break;
+                    }
+                case 7:
+                    {
+                        FdtXmlElement element3 = FindP2Parameter(devP2, "E12.I(1;45;1;1)");
+                        if (element3 != null)
+                        {
+                            num = DtmMethodsBase.DoubleParse(element3.GetAttribute("value"));
+                        }
+                        else
+                        {
+                            element3 = FindP2Parameter(devP2, "E12.I(1;44;1;1)");
+                            if (element3 != null)
+                            {
+                                num = DtmMethodsBase.DoubleParse(element3.GetAttribute("value")) / num4;
+                            }
+                        }
+                        // The offset correction depends on the E29.I(0) code: codes 0x3d to 0x3f
+                        // subtract 0.167, 0x41 and 0x42 subtract 0.236, 0x43 and 0x44 subtract
+                        // 0.032, and any other code leaves the value unchanged. The correction is
+                        // applied before any unit scaling. For example, a read value of 1.0 with
+                        // code 0x41 and unit 0x2c gives (1.0 - 0.236) * 3.2808399, about 2.507.
+                        element = FindP2Parameter(devP2, "E29.I(0)");
+                        if (element != null)
+                        {
+                            int num7 = DtmMethodsBase.IntParse(element.GetAttribute("value"));
+                            switch (num7)
+                            {
+                                case 0x3d:
+                                case 0x3e:
+                                case 0x3f:
+                                    num += -0.167;
+                                    break;
+
+                                case 0x41:
+                                case 0x42:
+                                    num += -0.236;
+                                    break;
+
+                                case 0x43:
+                                case 0x44:
+                                    num += -0.032;
+                                    break;
+                            }
+                        }
+                        // The result is written only when an E12 value was found. If only E29.I(0)
+                        // exists, the computed value is discarded and no "-Offset" action is
+                        // recorded.
+                        if (element3 != null)
+                        {
+                            if (deviceUnitP2 == 0x2c)
+                            {
+                                num *= num4;
+                            }
+                            str = num.ToString();
+                            // Tells the caller that an offset value was transferred with a
+                            // correction applied.
+                            actions.Add("-Offset");
+                        }
+                        break;
+                    }
+                case 8:
+                    // HART takes the unit code unchanged. PB and FF translate the HART code
+                    // through the PB table. For None, no value is written.
+                    if (this.busType == BusTypes.HART)
+                    {
+                        str = deviceUnitP2.ToString();
+                    }
+                    if ((this.busType == BusTypes.PB) || (this.busType == BusTypes.FF))
+                    {
+                        str = UnitList.GetUnitCodeFromHart(deviceUnitP2, "PB").ToString();
+                    }
+                    break;
+
+                case 9:
+                    if (this.busType == BusTypes.HART)
+                    {
+                        str = temperatureUnitP2.ToString();
+                    }
+                    if ((this.busType == BusTypes.PB) || (this.busType == BusTypes.FF))
+                    {
+                        str = UnitList.GetUnitCodeFromHart(temperatureUnitP2, "PB").ToString();
+                    }
+                    break;
+
+                case 10:
+                    {
+                        FdtXmlElement element4 = FindP2Parameter(devP2, "E13.I(1;57;0;0)");
+                        if (element4 != null)
+                        {
+                            bool flag = false;
+                            double d = 0.0;
+                            double actualCorrection = DtmMethodsBase.DoubleParse(element4.GetAttribute("value"));
+                            // All four checks run in sequence with no early exit, so if a value
+                            // matched more than one list, the last match would decide d. Each
+                            // comparison rounds both sides to two decimals, so -17.795 and -17.8
+                            // both count as matches.
+                            if (this.findCorrectionFactor(actualCorrection, new double[] { -15.35, -17.79, -17.8 }))
+                            {
+                                d = 0.049;
+                                flag = true;
+                            }
+                            if (this.findCorrectionFactor(actualCorrection, new double[] { -17.37 }))
+                            {
+                                d = 0.0544;
+                                flag = true;
+                            }
+                            if (this.findCorrectionFactor(actualCorrection, new double[] { -7.04 }))
+                            {
+                                d = 0.0183;
+                                flag = true;
+                            }
+                            if (this.findCorrectionFactor(actualCorrection, new double[] { -7.13 }))
+                            {
+                                d = 0.0181;
+                                flag = true;
+                            }
+                            // When nothing matches, str stays null and the target parameter is
+                            // left untouched and hidden; no error is recorded.
+                            if (flag)
+                            {
+                                if (deviceUnitP2 == 0x2c)
+                                {
+                                    d *= num4;
+                                }
+                                str = d.ToString();
+                            }
+                        }
+                        break;
+                    }
+                case 11:
+                    {
+                        FdtXmlElement element6 = FindP2Parameter(devP2, "E126.I(0)");
+                        if (element6 != null)
+                        {
+                            int num8 = DtmMethodsBase.IntParse(element6.GetAttribute("value"));
+                            // Inverts 0 and 1. Any other value leaves the parameter unset.
+                            if (num8 == 0)
+                            {
+                                str = "1";
+                            }
+                            if (num8 == 1)
+                            {
+                                str = "0";
+                            }
+                        }
+                        break;
+                    }
+                case 12:
+                    {
+                        FdtXmlElement xmlE126_2 = FindP2Parameter(devP2, "E126.I(6)");
+                        if (xmlE126_2 != null)
+                        {
+                            // Old codes 0 and 1 both map to 0, and 4 and 5 both map to 3. Unlisted
+                            // codes write nothing.
+                            switch (xmlE126_2.GetAttribute("value"))
+                            {
+                                case "0":
+                                case "1":
+                                    str = "0";
+                                    break;
+
+                                case "2":
+                                    str = "5";
+                                    break;
+
+                                case "3":
+                                    str = "6";
+                                    break;
+
+                                case "4":
+                                case "5":
+                                    str = "3";
+                                    break;
+                            }
+                        }
+                        break;
+                    }
+                // Both lookups run in order, so when E6.I(1) exists its value overwrites the one
+                // from E6.I(0); E6.I(0) is used only when E6.I(1) is absent.
+                case 13:
+                    {
+                        FdtXmlElement elekl = FindP2Parameter(devP2, "E6.I(0)");
+                        if (elekl != null)
+                        {
+                            str = elekl.GetAttribute("value");
+                        }
+                        elekl = FindP2Parameter(devP2, "E6.I(1)");
+                        if (elekl != null)
+                        {
+                            str = elekl.GetAttribute("value");
+                        }
+                        break;
+                    }
+                case 14:
+                    {
+                        FdtXmlElement element8 = FindP2Parameter(devP2, "E110.I(1;1;0)");
+                        if (element8 != null)
+                        {
+                            int i = DtmMethodsBase.IntParse(element8.GetAttribute("value"));
+                            // Always translated with the PB table, whatever the bus type.
+                            str = UnitList.GetUnitCodeFromHart(i, "PB").ToString();
+                        }
+                        break;
+                    }
+            }
+            if (str != null)
+            {
+                xeParP3.SetAttribute("value", str);
+                xeParP3.SetAttribute("hidden", "0");
+                return true;
+            }
+            return false;
+        }
+
+        public enum BusTypes
+        {
+            None,
+            HART,
+            PB,
+            FF
+        }
+    }
+}

@@ -1,0 +1,76 @@
+using System.Drawing;
+
+namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
+{
+	using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
+
+	/// <summary>
+	/// Generate location correction picture
+	/// </summary>
+	public class PictureGeneratorOffsetBar80 : PictureGenerator
+	{
+		protected string pictureType;
+
+		public PictureGeneratorOffsetBar80()
+		{
+		}
+
+		/// <summary>
+		/// Get the picture to use 
+		/// </summary>
+		/// <param name="selectedItem">the selected item</param>
+		/// <returns>the selected picture</returns>
+		protected override Bitmap getPicture(string selectedItem)
+		{
+			// Offset picture for pressure devices; it loads the file directly without composing or
+			// labels.
+			string tmpPicName;
+			DtmMethodArgument dtmMethodArg = new DtmMethodArgument(instData, context, dictionary);
+			P3BarFunctions p3BarFunctions = new P3BarFunctions();
+
+			bool isElDif = p3BarFunctions.IsElDif(dtmMethodArg);
+			bool isDif = p3BarFunctions.IsDif(dtmMethodArg);
+						
+			tmpPicName = "PgBr_Lagekorrektur_5xxxx.png";
+
+			if (instData != null)
+			{
+				if (isDif)
+				{				
+				// Application values not listed keep the 5xxxx position correction picture.
+				switch (instData.GetVariable("ApplicationConfigPressure_ActiveApplication").ValueInt)
+				{
+				case (int)PACKConstants.PACK_Application.PA_LIQUID:
+				case (int)PACKConstants.PACK_Application.PA_OIL:
+				case (int)PACKConstants.PACK_Application.PA_PERSONAL_PROTECT:
+					tmpPicName = "PgBr_Offset_8xxxx.png";
+					break;
+					case (int)PACKConstants.PACK_Application.PA_VOLUME_FLOW:
+					case (int)PACKConstants.PACK_Application.PA_QOS:
+					tmpPicName = "PgBr_Offset_8xxxx_Flow.png";
+					break;
+				}
+				}
+				else
+				{
+					tmpPicName = "PgBr_Lagekorrektur_5xxxx.png";
+				}
+
+
+			}
+			// The picture is returned as loaded, so its size is the file's own, not the standard
+			// size.
+			pictureFilename = tmpPicName;
+			Bitmap picHPA = LoadPictureFile(this.pictPath, "pages\\" + tmpPicName);
+			return picHPA;
+		}
+
+		public override bool IsLanguageDependant
+		{
+			get
+			{
+				return (picInfoFound == 2);
+			}
+		}
+	}
+}
