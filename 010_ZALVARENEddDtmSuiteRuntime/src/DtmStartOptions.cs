@@ -370,7 +370,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			// Path to the service records
 			serviceRecordPath = ini.GetIniValue("StartOptions", "ServiceRecordPath");
 			if(serviceRecordPath == "")
-				serviceRecordPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), vendorKey + "-Service\\");
+				serviceRecordPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), vendorKey + "-Service") + Path.DirectorySeparatorChar;
 			if(!Directory.Exists(serviceRecordPath))
 			{
 				try 
