@@ -1,6 +1,4 @@
-using ZALVAREN.Comtest.Transactions;
-
-using ZALVAREN.Comtest.VVOExchange;
+using static ZALVAREN.Comtest.Transactions;
 
 namespace ZALVAREN.Comtest
 {

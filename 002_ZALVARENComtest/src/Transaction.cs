@@ -248,6 +248,7 @@ namespace ZALVAREN.Comtest
                                                         return;
                                                 }
                                                 var enm = new TransactionContentEnum();
+                                                enm.IsBitEnum = ChildNode.Name == "ElementBitEnum";
                                                 enm.DataType = StringToTypeEnum(xml.GetAttribute("DataType"));
                                                 enm.ParameterName = ChildNode.Attributes.GetNamedItem("Name").Value;
                                                 int i = 0;

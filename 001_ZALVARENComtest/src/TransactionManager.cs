@@ -1,0 +1,9 @@
+namespace ZALVAREN.Comtest
+{
+	/// <summary>
+	/// Plans and processes the transactions the communication classes (CommBase) send to VVO3.
+	/// </summary>
+	internal class TransactionManager
+	{
+	}
+}
