@@ -4,8 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 
-using DevicesJaldeto;
-using UserContolsJaldeto;
 
 
 namespace DnControlJaldetoDpHr

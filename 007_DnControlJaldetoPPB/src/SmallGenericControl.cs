@@ -1,4 +1,3 @@
-using FDT;
 
 namespace DnControlJaldetoPPB
 {

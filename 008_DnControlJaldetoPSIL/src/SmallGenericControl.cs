@@ -1,5 +1,5 @@
 using System.Runtime.InteropServices;
-using Jigfdt.fdt100;
+using Jigfdt.Fdt100;
 using System.Windows.Forms;
 using System.Drawing;
 

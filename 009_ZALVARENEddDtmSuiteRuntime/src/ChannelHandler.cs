@@ -69,7 +69,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
         /// </summary>
         /// <param name="channels">Collection der anzulegenden Kanäle.</param>
         /// <param name="boCallback">liefert Deviceapi.</param>
-        public abstract void CreateFdtChannels(FdtDataTypes.ChannelCollection channels, VVO.EddDtmSuite.Runtime.IDtmBo boCallback);
+        public abstract void CreateFdtChannels(ChannelCollection channels, VVO.EddDtmSuite.Runtime.IDtmBo boCallback);
 
         /// <summary>
         /// Konstructor.
@@ -169,7 +169,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
         /// Zurücksetzten und freigabe der bisher hergestellten Kommunikationsverbindungen.
         /// </summary>
         /// <param name="channels"></param>
-        public virtual void ReleaseChannels(FdtDataTypes.ChannelCollection channels) {
+        public virtual void ReleaseChannels(ChannelCollection channels) {
         }
 
         /// <summary>

@@ -5,7 +5,7 @@ using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
-using Fdt100;
+using Jigfdt.Fdt100;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {

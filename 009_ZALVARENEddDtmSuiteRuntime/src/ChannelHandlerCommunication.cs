@@ -5,7 +5,7 @@ using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using Fdt100;
+using Jigfdt.Fdt100;
 using VvoCommWrapper;
 
 namespace ZALVAREN.EddDtmSuite.Runtime

@@ -14,7 +14,7 @@ using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.Decompression;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.CommFunctionLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {

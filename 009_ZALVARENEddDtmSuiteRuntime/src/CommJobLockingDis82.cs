@@ -109,11 +109,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // added and the packet is sent empty.
                         switch (context.OnlineInfo.LockState)
                         {
-                            case DtmContext.DeviceLockStates.unlocked:
+                            case DtmContext.DeviceLockStates.Unlocked:
                                 comm.AddParameter(1, 138, true, IndexBytes("0,3"));
                                 comm.SetData(1, pin);
                                 break;
-                            case DtmContext.DeviceLockStates.locked:
+                            case DtmContext.DeviceLockStates.Locked:
                                 comm.AddParameter(1, 138, true, IndexBytes("0,1"));
                                 comm.SetData(1, pin);
                                 break;
@@ -134,7 +134,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 devData.GetVariable("Pin").ValueInt = pin;
                                 state = States.initAction;
                             }
-                            else if (context.OnlineInfo.LockState == DtmContext.DeviceLockStates.unlocked)
+                            else if (context.OnlineInfo.LockState == DtmContext.DeviceLockStates.Unlocked)
                             {
                                 // For an unlocked device a rejected PIN is not a comm error:
                                 // commStatus is reset so the result reports success with
@@ -179,12 +179,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 // a locked one.
                                 switch (context.OnlineInfo.LockState)
                                 {
-                                    case DtmContext.DeviceLockStates.unlocked:
+                                    case DtmContext.DeviceLockStates.Unlocked:
                                         if (comm.GetDataInt(1) == 0)
                                         {
                                             // silState is the state after the action, the opposite
                                             // of the state before it.
-                                            silState = DtmContext.DeviceLockStates.locked;
+                                            silState = DtmContext.DeviceLockStates.Locked;
                                             actionSuccessful = true;
                                             state = States.doneOK;
                                         }
@@ -195,10 +195,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         }
                                         break;
 
-                                    case DtmContext.DeviceLockStates.locked:
+                                    case DtmContext.DeviceLockStates.Locked:
                                         if (comm.GetDataInt(1) == 1) //LockUnlock Cmd Mask Index
                                         {
-                                            silState = DtmContext.DeviceLockStates.unlocked;
+                                            silState = DtmContext.DeviceLockStates.Unlocked;
                                             actionSuccessful = true;
                                             state = States.doneOK;
                                         }

@@ -128,11 +128,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						case DtmContext.DeviceLockStates.Locked:
 							progressData.AddStep((int)States.waitLockUnlock, 50, dictionary.Text("editor_sId_585"));
 							break;
-						case DtmContext.DeviceLockStates.Verification:
+						case DtmContext.DeviceLockStates.UnderVerification:
 							progressData.AddStep((int)States.waitLockUnlock, 5, dictionary.Text("editor_sId_585"));
 							progressData.AddStep((int)States.checkAction, 40, dictionary.Text("editor_sId_586"));
 							break;
-						case DtmContext.DeviceLockStates.LockedSIL:
+						case DtmContext.DeviceLockStates.SILLocked:
 							if (action == Actions.ExitVerifyMode)
 								progressData.AddStep((int)States.waitingVerifyFail, 40, dictionary.Text("editor_sId_588"));
 							else
@@ -144,7 +144,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// unlock PIN is written.
 					if (action == Actions.ExitVerifyMode)
 						state = States.verifyFail;
-					else if (context.OnlineInfo.LockState == DtmContext.DeviceLockStates.Verification && context.OnlineInfo.SilDevice == 1)
+					else if (context.OnlineInfo.LockState == DtmContext.DeviceLockStates.UnderVerification && context.OnlineInfo.SilDevice == 1)
 						state = States.setSimulation;
 					else
 						state = States.checkPin;
@@ -181,10 +181,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							comm.AddParameter(1, 4308, true, IndexBytes("2"));
 							comm.SetData(1, pin); break;
 						case DtmContext.DeviceLockStates.Locked:
-						case DtmContext.DeviceLockStates.Verification:
+						case DtmContext.DeviceLockStates.UnderVerification:
 							comm.AddParameter(1, 4308, true, IndexBytes("0"));
 							comm.SetData(1, pin); break;
-						case DtmContext.DeviceLockStates.LockedSIL:
+						case DtmContext.DeviceLockStates.SILLocked:
 							comm.AddParameter(1, 4308, true, IndexBytes("1"));
 							comm.SetData(1, "1"); break;
 					}	
@@ -236,11 +236,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									case DtmContext.DeviceLockStates.Unlocked: 
 									case DtmContext.DeviceLockStates.InOperation_SILmode: 
 									case DtmContext.DeviceLockStates.Locked: 
-									case DtmContext.DeviceLockStates.Verification: 
+									case DtmContext.DeviceLockStates.UnderVerification: 
 										actionSuccessful = true;
 										state = States.reloadState;
 										break;
-									case DtmContext.DeviceLockStates.LockedSIL: 
+									case DtmContext.DeviceLockStates.SILLocked: 
 										actionSuccessful = true;
 										state = States.loadStringConstant;
 										break;
@@ -408,7 +408,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// The XML is built only when the device ends in LockedSIL. Its
 							// document is local and is not stored in any field, so GetSpecificData
 							// does not receive it.
-							if (silState == DtmContext.DeviceLockStates.LockedSIL)
+							if (silState == DtmContext.DeviceLockStates.SILLocked)
 							{
 								XmlDocument xmlDoc = new XmlDocument();
 								xmlDoc.LoadXml(@"<Verification/>");

@@ -1,5 +1,5 @@
 using System.Collections;
-using Jigfdt.fdt100;
+using Jigfdt.Fdt100;
 using System.Xml;
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;

@@ -54,7 +54,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       {
         case States.notStarted:
           // When offline nothing is sent and the job ends as a success.
-          if (context.ConnectionState == DtmContext.ConnectionStates.online)
+          if (context.ConnectionState == DtmContext.ConnectionStates.Online)
           {
             Success = true;
             progressData.StartPerc = 0;

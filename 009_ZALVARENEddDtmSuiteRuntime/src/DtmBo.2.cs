@@ -682,7 +682,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     key = objItem.ChannelId;
                     System.Diagnostics.Debug.Write("DtmBo ->IDtmChannel.GetChannels id=" + key.ToString());
                     if (objItem is FdtCommunicationChannel)
-                        dict.Add((Fdt100.IFdtChannel)((objItem as FdtCommunicationChannel).channel), ref key);
+                        dict.Add((Jigfdt.Fdt100.IFdtChannel)((objItem as FdtCommunicationChannel).channel), ref key);
                 }
                 // and at the end we add all the other ones which could be the same programm id but can be distingfished by channel id
                 foreach (FdtChannel objItem in channels)
@@ -692,7 +692,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // Communication channels were already added above. Adding them again would
                     // duplicate their keys.
                     if (!(objItem is FdtCommunicationChannel)) //avoid duplicated items in dictionary
-                        dict.Add((Fdt100.IFdtChannel)objItem.vbChannel, ref key);
+                        dict.Add((Jigfdt.Fdt100.IFdtChannel)objItem.vbChannel, ref key);
                 }
             }
             catch (Exception ex)

@@ -101,7 +101,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case "SetServiceRecord": // parm encoded with SimpleBool.Encode ("True" or "")
                     // Any value other than "True" counts as inactive, so the empty encoding of
                     // false also lands there.
-                    context.ServiceRecordState = (messageData == "True") ? DtmContext.ServiceRecordStates.Active : DtmContext.ServiceRecordStates.Inactive;
+                    context.ServiceRecordState = (messageData == "True") ? DtmContext.ServiceRecordStates.RecordActive : DtmContext.ServiceRecordStates.NoRecord;
                     sendContextChanged();
                     break;
                 case "SetServiceRecordFile":

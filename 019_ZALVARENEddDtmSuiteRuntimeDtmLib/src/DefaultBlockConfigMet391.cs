@@ -3,7 +3,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 using ZALVAREN;
 using ZALVAREN.BasicFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.Context;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.BasicFunctions;

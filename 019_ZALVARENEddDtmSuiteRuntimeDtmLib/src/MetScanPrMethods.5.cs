@@ -624,7 +624,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public virtual bool HartRetryCountVisible(DtmMethodArgument arg)
         {
             // The HART retry count is shown only to the service user.
-            if(arg.Context.DtmUser == DtmContext.DtmUsers.Service)
+            if(arg.Context.DtmUser == DtmContext.DtmUsers.ServiceAndEngineeringTools)
                 return true;
             else
                 return false;

@@ -657,7 +657,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 // Shown only to the manufacturer user role, on newer versions, with the PPP_VVO
                 // protocol selected.
-                if (arg.Context.DtmUser == DtmContext.DtmUsers.Manufacturer)
+                if (arg.Context.DtmUser == DtmContext.DtmUsers.ServiceAndEngineeringTools)
                 {
                     if (arg.Variables.GetVariable("Rs232ProtocollSel").ValueInt == (int)CommProtocols.PPP_VVO)
                     {

@@ -169,7 +169,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             miiblock.Items.Add(new MvItemInfo("ResetUserMinMaxValuePhysical", "", arg.Dictionary.Text("tomas_sId_120417_083742"), MvItemInfo.ContolTypeSelection.button));
             // Service min and max values are only added for the service user, under their own
             // label. Ordinary users only see the user min and max values with the reset button.
-            if (arg.Context.DtmUser == DtmContext.DtmUsers.DtmService)
+            if (arg.Context.DtmUser == DtmContext.DtmUsers.DtmLoginService)
             {
                 miiblock.Items.Add(new MvItemInfo("Label", arg.Dictionary.Text("tomas_sId_120417_083503"), MvItemInfo.ContolTypeSelection.label));
                 miiblock.Items.Add(new MvItemInfo("ServiceMinMaxValuePhysical_MinValue", arg));
@@ -191,7 +191,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 miiblock.Items.Add(new MvItemInfo("UserMinMaxSensorStaticPressureValue_MaxValue", arg));
                 if (hartvis) miiblock.Items.Add(new MvItemInfo("UserMinMaxSensorStaticPressureValue_MaxValueTime", arg));
                 miiblock.Items.Add(new MvItemInfo("ResetUserMinMaxStaticPressure", "", arg.Dictionary.Text("tomas_sId_120417_083742"), MvItemInfo.ContolTypeSelection.button));
-                if (arg.Context.DtmUser == DtmContext.DtmUsers.DtmService)
+                if (arg.Context.DtmUser == DtmContext.DtmUsers.DtmLoginService)
                 {
                     miiblock.Items.Add(new MvItemInfo("Label", arg.Dictionary.Text("tomas_sId_120417_083503"), MvItemInfo.ContolTypeSelection.label));
                     miiblock.Items.Add(new MvItemInfo("ServiceMinMaxSensorStaticPressureValue_MinValue", arg));
@@ -209,7 +209,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             miiblock.Items.Add(new MvItemInfo("UserMinMaxElectronicTemperature_MaxValue", arg));
             if (hartvis) miiblock.Items.Add(new MvItemInfo("UserMinMaxElectronicTemperature_MaxValueTime", arg));
             miiblock.Items.Add(new MvItemInfo("ResetUserMinMaxElectronicTemperature", "",arg.Dictionary.Text("tomas_sId_120417_083742"), MvItemInfo.ContolTypeSelection.button));
-            if (arg.Context.DtmUser == DtmContext.DtmUsers.DtmService)
+            if (arg.Context.DtmUser == DtmContext.DtmUsers.DtmLoginService)
             {
                 miiblock.Items.Add(new MvItemInfo("Label", arg.Dictionary.Text("tomas_sId_120417_083503"), MvItemInfo.ContolTypeSelection.label));
                 miiblock.Items.Add(new MvItemInfo("ServiceMinMaxElectronicTemperature_MinValue", arg));
@@ -226,7 +226,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             miiblock.Items.Add(new MvItemInfo("UserMinMaxSensorTemperatureValue_MaxValue", arg));
             if (hartvis) miiblock.Items.Add(new MvItemInfo("UserMinMaxSensorTemperatureValue_MaxValueTime", arg));
             miiblock.Items.Add(new MvItemInfo("ResetUserMinMaxSensorTemperature", "", arg.Dictionary.Text("tomas_sId_120417_083742"), MvItemInfo.ContolTypeSelection.button));
-            if (arg.Context.DtmUser == DtmContext.DtmUsers.DtmService)
+            if (arg.Context.DtmUser == DtmContext.DtmUsers.DtmLoginService)
             {
                 miiblock.Items.Add(new MvItemInfo("Label", arg.Dictionary.Text("tomas_sId_120417_083503"), MvItemInfo.ContolTypeSelection.label));
                 miiblock.Items.Add(new MvItemInfo("ServiceMinMaxSensorTemperatureValue_MinValue", arg));

@@ -1633,7 +1633,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				list.Items.Add(new SelctionListItem(1000 + 2, arg.Dictionary.Text("ann_sId_239")));//Anwendereinstellung
 				// The service reset is offered only to service users and only at runtime. Its id,
 				// 5010, falls in the warm start band of ResetInformationXml.
-				if (arg.Context.DtmUser == DtmContext.DtmUsers.Service) list.Items.Add(new SelctionListItem(5010,
+				if (arg.Context.DtmUser == DtmContext.DtmUsers.ServiceAndEngineeringTools) list.Items.Add(new SelctionListItem(5010,
 					arg.Dictionary.Text("ben_sId_131001_090346")));//Servicereset 
 			}
 			return list;         
@@ -3161,7 +3161,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 			// Service users see the device-side min/max values below the user ones in each peak
 			// value block.
-			if (arg.Context.DtmUser == DtmContext.DtmUsers.Service)
+			if (arg.Context.DtmUser == DtmContext.DtmUsers.ServiceAndEngineeringTools)
 			{			
 				mviMeasGroup.Items.Add(new MvItemInfo("Label", 
 					arg.Dictionary.Text("ben_sId_120417_083503"), 
@@ -3194,7 +3194,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				arg.Dictionary.Text("ben_sId_120417_083742"), 
 				MvItemInfo.ContolTypeSelection.button));//Zurücksetzen
 
-			if (arg.Context.DtmUser == DtmContext.DtmUsers.Service)
+			if (arg.Context.DtmUser == DtmContext.DtmUsers.ServiceAndEngineeringTools)
 			{
 				mviMeasGroup.Items.Add(new MvItemInfo("Label", arg.Dictionary.Text("ben_sId_120417_083503"), 
 					MvItemInfo.ContolTypeSelection.label));//Servicewerte
@@ -3227,7 +3227,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				arg.Dictionary.Text("ben_sId_120417_083742"), 
 				MvItemInfo.ContolTypeSelection.button));//Zurücksetzen
 
-			if (arg.Context.DtmUser == DtmContext.DtmUsers.Service)
+			if (arg.Context.DtmUser == DtmContext.DtmUsers.ServiceAndEngineeringTools)
 			{
 				mviMeasGroup.Items.Add(new MvItemInfo("Label", 
 					arg.Dictionary.Text("ben_sId_120417_083503"), 

@@ -585,7 +585,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		[UsedVariables("")]
 		public override bool HartRetryCountVisible(DtmMethodArgument arg)
 		{
-			if (arg.Context.DtmUser == DtmContext.DtmUsers.User_EXPERT)
+			if (arg.Context.DtmUser == DtmContext.DtmUsers.ServiceAndEngineeringTools)
 				return true;
 			else
 				return false;

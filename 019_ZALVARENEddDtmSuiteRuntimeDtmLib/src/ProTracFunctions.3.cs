@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 using System.Collections.Generic;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.UserDialog;
 using ZALVAREN.EddDtmSuite.Runtime.DtmHost.DD;
@@ -174,7 +174,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // The HART message is shown only over a HART connection, while communication is
             // possible, and at the service user level.
             if ((IsConnectedViaHart(arg)) && (arg.Context.CommunicationPossible)
-                && arg.Context.CheckUserLevel(DtmContext.DtmContext.DtmUsers.Zalvaren_Service.ToString()))
+                && arg.Context.CheckUserLevel(DtmContext.DtmUsers.ServiceAndEngineeringTools.ToString()))
                 ret = true;
             return ret;
         }
@@ -356,7 +356,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [DtmFunction("Konfigurationsseite existiert für ProTrac nicht")]
         [UsedVariables("")]
         [UsedFunctions("")]
-        public override bool ConfigPageVisible(DtmContext.DtmContext context)
+        public override bool ConfigPageVisible(DtmContext context)
         {
             return false;
         }

@@ -1,9 +1,6 @@
 using System;
 using System.Collections;
 
-using DEVDESLib;
-using TEMPLIBLib;
-using DEVICEDESCRIPTIONLib;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {

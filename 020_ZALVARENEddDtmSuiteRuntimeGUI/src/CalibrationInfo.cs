@@ -99,9 +99,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 			// 
 			// sgNoteMode
 			// 
-			this.sgNoteMode.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.Information;
+			this.sgNoteMode.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.Note;
 			this.sgNoteMode.HelpLink = null;
-			this.sgNoteMode.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.None;
+			this.sgNoteMode.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
 			this.sgNoteMode.Label = null;
 			this.sgNoteMode.Location = new System.Drawing.Point(0, 96);
 			this.sgNoteMode.Name = "sgNoteMode";
@@ -117,7 +117,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 			this.sgListMode.CurrentValueId = -1;
 			this.sgListMode.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
 			this.sgListMode.HelpLink = null;
-			this.sgListMode.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Small;
+			this.sgListMode.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
 			this.sgListMode.Label = "L";
 			this.sgListMode.Location = new System.Drawing.Point(0, 56);
 			this.sgListMode.Name = "sgListMode";
@@ -132,7 +132,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 			// sgLabelMode
 			// 
 			this.sgLabelMode.HelpLink = null;
-			this.sgLabelMode.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.None;
+			this.sgLabelMode.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
 			this.sgLabelMode.Label = null;
 			this.sgLabelMode.Location = new System.Drawing.Point(8, 16);
 			this.sgLabelMode.Name = "sgLabelMode";

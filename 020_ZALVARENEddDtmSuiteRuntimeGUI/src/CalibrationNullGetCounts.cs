@@ -98,9 +98,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 			// sgNote1
 			// 
 			this.sgNote1.Anchor = (System.Windows.Forms.AnchorStyles.Right | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Top;
-			this.sgNote1.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.Information;
+			this.sgNote1.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.Note;
 			this.sgNote1.HelpLink = null;
-			this.sgNote1.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.None;
+			this.sgNote1.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
 			this.sgNote1.Label = null;
 			this.sgNote1.Location = new System.Drawing.Point(0, 16);
 			this.sgNote1.Name = "sgNote1";
@@ -115,10 +115,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 			this.sgTextBoxTime.CurrentUnit = "s";
 			this.sgTextBoxTime.CurrentValue = null;
 			this.sgTextBoxTime.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Large;
-			this.sgTextBoxTime.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Uinteger;
+			this.sgTextBoxTime.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Integer;
 			this.sgTextBoxTime.FormatInfo = 0;
 			this.sgTextBoxTime.HelpLink = null;
-			this.sgTextBoxTime.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Small;
+			this.sgTextBoxTime.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
 			this.sgTextBoxTime.Label = "Dauer der Messung";
 			this.sgTextBoxTime.Location = new System.Drawing.Point(0, 96);
 			this.sgTextBoxTime.Name = "sgTextBoxTime";

@@ -70,9 +70,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
             if (Math.Round(startLevel, 2) <= 0.01)
             {
                 startLevel = 0;
-                // This is integer division, 100/31 = 3, so the last point reaches 93% height
-                // instead of 100%.
-                span = 100 / (linPercent.Length - 1);
+                // Points 0..31 cover 0..100 in 31 steps.
+                span = 100.0 / (linPercent.Length - 1);
                 start = 0;
             }
             else

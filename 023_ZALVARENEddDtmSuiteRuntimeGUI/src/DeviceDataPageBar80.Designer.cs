@@ -96,19 +96,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // 
             this.sgTextBoxDevName.CurrentUnit = "";
             this.sgTextBoxDevName.CurrentValue = null;
-            this.sgTextBoxDevName.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Middle_200;
-            this.sgTextBoxDevName.Format = ZALVAREN.EddDtmSuite.sgControls.Format.INFO;
+            this.sgTextBoxDevName.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
+            this.sgTextBoxDevName.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
             this.sgTextBoxDevName.FormatInfo = 0;
             this.sgTextBoxDevName.HelpLink = null;
-            this.sgTextBoxDevName.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent_8;
+            this.sgTextBoxDevName.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
             this.sgTextBoxDevName.Label = "Gerätename";
             this.sgTextBoxDevName.Location = new System.Drawing.Point(8, 104);
-            this.sgTextBoxDevName.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoValue;
+            this.sgTextBoxDevName.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgTextBoxDevName.MeasValueStatusSymbolInfo = "";
             this.sgTextBoxDevName.Name = "sgTextBoxDevName";
             this.sgTextBoxDevName.Readonly = true;
             this.sgTextBoxDevName.Size = new System.Drawing.Size(640, 24);
-            this.sgTextBoxDevName.State = ZALVAREN.EddDtmSuite.sgControls.State.Unchanged;
+            this.sgTextBoxDevName.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgTextBoxDevName.TabIndex = 0;
             this.sgTextBoxDevName.ToolTip = null;
             this.sgTextBoxDevName.ToolTipStatus = null;
@@ -118,19 +118,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // 
             this.sgTextBoxSnr.CurrentUnit = "";
             this.sgTextBoxSnr.CurrentValue = null;
-            this.sgTextBoxSnr.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Middle_200;
-            this.sgTextBoxSnr.Format = ZALVAREN.EddDtmSuite.sgControls.Format.INFO;
+            this.sgTextBoxSnr.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
+            this.sgTextBoxSnr.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
             this.sgTextBoxSnr.FormatInfo = 0;
             this.sgTextBoxSnr.HelpLink = null;
-            this.sgTextBoxSnr.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent_8;
+            this.sgTextBoxSnr.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
             this.sgTextBoxSnr.Label = "Seriennummer";
             this.sgTextBoxSnr.Location = new System.Drawing.Point(8, 136);
-            this.sgTextBoxSnr.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoValue;
+            this.sgTextBoxSnr.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgTextBoxSnr.MeasValueStatusSymbolInfo = "";
             this.sgTextBoxSnr.Name = "sgTextBoxSnr";
             this.sgTextBoxSnr.Readonly = true;
             this.sgTextBoxSnr.Size = new System.Drawing.Size(640, 24);
-            this.sgTextBoxSnr.State = ZALVAREN.EddDtmSuite.sgControls.State.Unchanged;
+            this.sgTextBoxSnr.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgTextBoxSnr.TabIndex = 1;
             this.sgTextBoxSnr.ToolTip = null;
             this.sgTextBoxSnr.ToolTipStatus = null;
@@ -140,19 +140,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // 
             this.sgTextBoxTAG.CurrentUnit = "";
             this.sgTextBoxTAG.CurrentValue = null;
-            this.sgTextBoxTAG.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Middle_200;
-            this.sgTextBoxTAG.Format = ZALVAREN.EddDtmSuite.sgControls.Format.INFO;
+            this.sgTextBoxTAG.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
+            this.sgTextBoxTAG.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
             this.sgTextBoxTAG.FormatInfo = 0;
             this.sgTextBoxTAG.HelpLink = null;
-            this.sgTextBoxTAG.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent_8;
+            this.sgTextBoxTAG.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
             this.sgTextBoxTAG.Label = "Messstellenname";
             this.sgTextBoxTAG.Location = new System.Drawing.Point(8, 168);
-            this.sgTextBoxTAG.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoValue;
+            this.sgTextBoxTAG.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgTextBoxTAG.MeasValueStatusSymbolInfo = "";
             this.sgTextBoxTAG.Name = "sgTextBoxTAG";
             this.sgTextBoxTAG.Readonly = false;
             this.sgTextBoxTAG.Size = new System.Drawing.Size(640, 24);
-            this.sgTextBoxTAG.State = ZALVAREN.EddDtmSuite.sgControls.State.Unchanged;
+            this.sgTextBoxTAG.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgTextBoxTAG.TabIndex = 2;
             this.sgTextBoxTAG.ToolTip = null;
             this.sgTextBoxTAG.ToolTipStatus = null;
@@ -163,14 +163,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // 
             this.sgLabelHeader.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.sgLabelHeader.HelpLink = null;
-            this.sgLabelHeader.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent_0;
+            this.sgLabelHeader.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
             this.sgLabelHeader.Label = "Gerätekonfiguration";
             this.sgLabelHeader.Location = new System.Drawing.Point(8, 56);
-            this.sgLabelHeader.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoValue;
+            this.sgLabelHeader.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgLabelHeader.MeasValueStatusSymbolInfo = "";
             this.sgLabelHeader.Name = "sgLabelHeader";
             this.sgLabelHeader.Size = new System.Drawing.Size(640, 24);
-            this.sgLabelHeader.State = ZALVAREN.EddDtmSuite.sgControls.State.Unchanged;
+            this.sgLabelHeader.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgLabelHeader.TabIndex = 26;
             this.sgLabelHeader.ToolTip = null;
             this.sgLabelHeader.ToolTipStatus = null;
@@ -182,16 +182,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // 
             // sgNoteNameInfo
             // 
-            this.sgNoteNameInfo.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.text;
+            this.sgNoteNameInfo.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.None;
             this.sgNoteNameInfo.HelpLink = null;
-            this.sgNoteNameInfo.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent_16;
+            this.sgNoteNameInfo.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
             this.sgNoteNameInfo.Label = "Maximal 19 Zeichen. Es können Klein-, Großbuchstaben ...";
             this.sgNoteNameInfo.Location = new System.Drawing.Point(8, 200);
-            this.sgNoteNameInfo.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoValue;
+            this.sgNoteNameInfo.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgNoteNameInfo.MeasValueStatusSymbolInfo = "";
             this.sgNoteNameInfo.Name = "sgNoteNameInfo";
             this.sgNoteNameInfo.Size = new System.Drawing.Size(640, 48);
-            this.sgNoteNameInfo.State = ZALVAREN.EddDtmSuite.sgControls.State.Unchanged;
+            this.sgNoteNameInfo.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgNoteNameInfo.TabIndex = 36;
             this.sgNoteNameInfo.ToolTip = null;
             this.sgNoteNameInfo.ToolTipStatus = null;
@@ -199,14 +199,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // sgLabelSlaveActivation
             // 
             this.sgLabelSlaveActivation.HelpLink = null;
-            this.sgLabelSlaveActivation.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent_16;
+            this.sgLabelSlaveActivation.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
             this.sgLabelSlaveActivation.Label = "Elektronischer Differenzdruck";
             this.sgLabelSlaveActivation.Location = new System.Drawing.Point(8, 264);
-            this.sgLabelSlaveActivation.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoValue;
+            this.sgLabelSlaveActivation.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgLabelSlaveActivation.MeasValueStatusSymbolInfo = "";
             this.sgLabelSlaveActivation.Name = "sgLabelSlaveActivation";
             this.sgLabelSlaveActivation.Size = new System.Drawing.Size(296, 24);
-            this.sgLabelSlaveActivation.State = ZALVAREN.EddDtmSuite.sgControls.State.Unchanged;
+            this.sgLabelSlaveActivation.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgLabelSlaveActivation.TabIndex = 37;
             this.sgLabelSlaveActivation.ToolTip = null;
             this.sgLabelSlaveActivation.ToolTipStatus = null;
@@ -225,19 +225,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // 
             this.sgAddressConfig.CurrentUnit = "";
             this.sgAddressConfig.CurrentValue = null;
-            this.sgAddressConfig.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Long_400;
-            this.sgAddressConfig.Format = ZALVAREN.EddDtmSuite.sgControls.Format.DECIMAL;
+            this.sgAddressConfig.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Large;
+            this.sgAddressConfig.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Float;
             this.sgAddressConfig.FormatInfo = 0;
             this.sgAddressConfig.HelpLink = null;
-            this.sgAddressConfig.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent_8;
+            this.sgAddressConfig.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
             this.sgAddressConfig.Label = "Adresseinstellung";
             this.sgAddressConfig.Location = new System.Drawing.Point(8, 344);
-            this.sgAddressConfig.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoValue;
+            this.sgAddressConfig.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgAddressConfig.MeasValueStatusSymbolInfo = "";
             this.sgAddressConfig.Name = "sgAddressConfig";
             this.sgAddressConfig.Readonly = false;
             this.sgAddressConfig.Size = new System.Drawing.Size(640, 24);
-            this.sgAddressConfig.State = ZALVAREN.EddDtmSuite.sgControls.State.Unchanged;
+            this.sgAddressConfig.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgAddressConfig.TabIndex = 41;
             this.sgAddressConfig.ToolTip = null;
             this.sgAddressConfig.ToolTipStatus = null;
@@ -247,19 +247,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // 
             this.sgTextBoxDevAddress.CurrentUnit = "";
             this.sgTextBoxDevAddress.CurrentValue = null;
-            this.sgTextBoxDevAddress.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Middle_200;
-            this.sgTextBoxDevAddress.Format = ZALVAREN.EddDtmSuite.sgControls.Format.INFO;
+            this.sgTextBoxDevAddress.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
+            this.sgTextBoxDevAddress.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
             this.sgTextBoxDevAddress.FormatInfo = 0;
             this.sgTextBoxDevAddress.HelpLink = null;
-            this.sgTextBoxDevAddress.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent_8;
+            this.sgTextBoxDevAddress.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
             this.sgTextBoxDevAddress.Label = "Geräteadresse";
             this.sgTextBoxDevAddress.Location = new System.Drawing.Point(8, 312);
-            this.sgTextBoxDevAddress.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoValue;
+            this.sgTextBoxDevAddress.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgTextBoxDevAddress.MeasValueStatusSymbolInfo = "";
             this.sgTextBoxDevAddress.Name = "sgTextBoxDevAddress";
             this.sgTextBoxDevAddress.Readonly = false;
             this.sgTextBoxDevAddress.Size = new System.Drawing.Size(640, 24);
-            this.sgTextBoxDevAddress.State = ZALVAREN.EddDtmSuite.sgControls.State.Unchanged;
+            this.sgTextBoxDevAddress.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgTextBoxDevAddress.TabIndex = 40;
             this.sgTextBoxDevAddress.ToolTip = null;
             this.sgTextBoxDevAddress.ToolTipStatus = null;

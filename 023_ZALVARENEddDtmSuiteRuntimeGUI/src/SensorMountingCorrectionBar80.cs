@@ -9,7 +9,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Utilities;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.sgControls;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.BasicClasses;
 
@@ -131,14 +131,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // 
             this.sgLabelHeader.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.sgLabelHeader.HelpLink = null;
-            this.sgLabelHeader.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Ind0;
+            this.sgLabelHeader.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
             this.sgLabelHeader.Label = "Lagekorrektur";
             this.sgLabelHeader.Location = new System.Drawing.Point(8, 56);
-            this.sgLabelHeader.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+            this.sgLabelHeader.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgLabelHeader.MeasValueStatusSymbolInfo = "";
             this.sgLabelHeader.Name = "sgLabelHeader";
             this.sgLabelHeader.Size = new System.Drawing.Size(640, 24);
-            this.sgLabelHeader.State = ZALVAREN.EddDtmSuite.sgControls.State.Disabled;
+            this.sgLabelHeader.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgLabelHeader.TabIndex = 26;
             this.sgLabelHeader.ToolTip = null;
             this.sgLabelHeader.ToolTipStatus = null;
@@ -150,16 +150,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // 
             // sgNote1
             // 
-            this.sgNote1.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.no_error;
+            this.sgNote1.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.None;
             this.sgNote1.HelpLink = null;
-            this.sgNote1.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Ind2;
+            this.sgNote1.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
             this.sgNote1.Label = "Falls eine Lagekorrektur gewünscht wird, ...";
             this.sgNote1.Location = new System.Drawing.Point(8, 96);
-            this.sgNote1.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+            this.sgNote1.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgNote1.MeasValueStatusSymbolInfo = "";
             this.sgNote1.Name = "sgNote1";
             this.sgNote1.Size = new System.Drawing.Size(512, 48);
-            this.sgNote1.State = ZALVAREN.EddDtmSuite.sgControls.State.Disabled;
+            this.sgNote1.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgNote1.TabIndex = 27;
             this.sgNote1.ToolTip = null;
             this.sgNote1.ToolTipStatus = null;
@@ -168,19 +168,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // 
             this.sgTextBoxOffset.CurrentUnit = "m";
             this.sgTextBoxOffset.CurrentValue = "";
-            this.sgTextBoxOffset.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.No_Unit;
-            this.sgTextBoxOffset.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Numeric;
+            this.sgTextBoxOffset.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Large;
+            this.sgTextBoxOffset.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Integer;
             this.sgTextBoxOffset.FormatInfo = 0;
             this.sgTextBoxOffset.HelpLink = null;
-            this.sgTextBoxOffset.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Ind2;
+            this.sgTextBoxOffset.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
             this.sgTextBoxOffset.Label = "Offset";
             this.sgTextBoxOffset.Location = new System.Drawing.Point(8, 248);
-            this.sgTextBoxOffset.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+            this.sgTextBoxOffset.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgTextBoxOffset.MeasValueStatusSymbolInfo = "";
             this.sgTextBoxOffset.Name = "sgTextBoxOffset";
             this.sgTextBoxOffset.Readonly = false;
             this.sgTextBoxOffset.Size = new System.Drawing.Size(512, 24);
-            this.sgTextBoxOffset.State = ZALVAREN.EddDtmSuite.sgControls.State.Disabled;
+            this.sgTextBoxOffset.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgTextBoxOffset.TabIndex = 41;
             this.sgTextBoxOffset.ToolTip = null;
             this.sgTextBoxOffset.ToolTipStatus = null;
@@ -189,16 +189,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // 
             // sgNote2
             // 
-            this.sgNote2.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.no_error;
+            this.sgNote2.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.None;
             this.sgNote2.HelpLink = null;
-            this.sgNote2.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Ind2;
+            this.sgNote2.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
             this.sgNote2.Label = "Falls eine Lagekorrektur gewünscht wird, ...";
             this.sgNote2.Location = new System.Drawing.Point(8, 312);
-            this.sgNote2.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+            this.sgNote2.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgNote2.MeasValueStatusSymbolInfo = "";
             this.sgNote2.Name = "sgNote2";
             this.sgNote2.Size = new System.Drawing.Size(512, 48);
-            this.sgNote2.State = ZALVAREN.EddDtmSuite.sgControls.State.Disabled;
+            this.sgNote2.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgNote2.TabIndex = 42;
             this.sgNote2.ToolTip = null;
             this.sgNote2.ToolTipStatus = null;
@@ -227,19 +227,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // 
             this.sgTextBoxPhysicalValue.CurrentUnit = "";
             this.sgTextBoxPhysicalValue.CurrentValue = "";
-            this.sgTextBoxPhysicalValue.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.No_Unit;
-            this.sgTextBoxPhysicalValue.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Numeric;
+            this.sgTextBoxPhysicalValue.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Large;
+            this.sgTextBoxPhysicalValue.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Integer;
             this.sgTextBoxPhysicalValue.FormatInfo = 0;
             this.sgTextBoxPhysicalValue.HelpLink = null;
-            this.sgTextBoxPhysicalValue.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Ind2;
+            this.sgTextBoxPhysicalValue.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
             this.sgTextBoxPhysicalValue.Label = "Aktueller Messwert";
             this.sgTextBoxPhysicalValue.Location = new System.Drawing.Point(8, 184);
-            this.sgTextBoxPhysicalValue.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+            this.sgTextBoxPhysicalValue.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgTextBoxPhysicalValue.MeasValueStatusSymbolInfo = "";
             this.sgTextBoxPhysicalValue.Name = "sgTextBoxPhysicalValue";
             this.sgTextBoxPhysicalValue.Readonly = false;
             this.sgTextBoxPhysicalValue.Size = new System.Drawing.Size(512, 24);
-            this.sgTextBoxPhysicalValue.State = ZALVAREN.EddDtmSuite.sgControls.State.Disabled;
+            this.sgTextBoxPhysicalValue.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgTextBoxPhysicalValue.TabIndex = 46;
             this.sgTextBoxPhysicalValue.ToolTip = null;
             this.sgTextBoxPhysicalValue.ToolTipStatus = null;
@@ -253,19 +253,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // 
             this.sgTextBoxStaticPressureValue.CurrentUnit = "";
             this.sgTextBoxStaticPressureValue.CurrentValue = "";
-            this.sgTextBoxStaticPressureValue.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.No_Unit;
-            this.sgTextBoxStaticPressureValue.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Numeric;
+            this.sgTextBoxStaticPressureValue.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Large;
+            this.sgTextBoxStaticPressureValue.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Integer;
             this.sgTextBoxStaticPressureValue.FormatInfo = 0;
             this.sgTextBoxStaticPressureValue.HelpLink = null;
-            this.sgTextBoxStaticPressureValue.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Ind2;
+            this.sgTextBoxStaticPressureValue.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
             this.sgTextBoxStaticPressureValue.Label = "Aktueller statischer Druck";
             this.sgTextBoxStaticPressureValue.Location = new System.Drawing.Point(8, 152);
-            this.sgTextBoxStaticPressureValue.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+            this.sgTextBoxStaticPressureValue.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgTextBoxStaticPressureValue.MeasValueStatusSymbolInfo = "";
             this.sgTextBoxStaticPressureValue.Name = "sgTextBoxStaticPressureValue";
             this.sgTextBoxStaticPressureValue.Readonly = false;
             this.sgTextBoxStaticPressureValue.Size = new System.Drawing.Size(512, 24);
-            this.sgTextBoxStaticPressureValue.State = ZALVAREN.EddDtmSuite.sgControls.State.Disabled;
+            this.sgTextBoxStaticPressureValue.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgTextBoxStaticPressureValue.TabIndex = 47;
             this.sgTextBoxStaticPressureValue.ToolTip = null;
             this.sgTextBoxStaticPressureValue.ToolTipStatus = null;
@@ -275,19 +275,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // 
             this.sgTextBoxOffsetStaticPressure.CurrentUnit = "m";
             this.sgTextBoxOffsetStaticPressure.CurrentValue = "";
-            this.sgTextBoxOffsetStaticPressure.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.No_Unit;
-            this.sgTextBoxOffsetStaticPressure.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Numeric;
+            this.sgTextBoxOffsetStaticPressure.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Large;
+            this.sgTextBoxOffsetStaticPressure.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Integer;
             this.sgTextBoxOffsetStaticPressure.FormatInfo = 0;
             this.sgTextBoxOffsetStaticPressure.HelpLink = null;
-            this.sgTextBoxOffsetStaticPressure.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Ind2;
+            this.sgTextBoxOffsetStaticPressure.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
             this.sgTextBoxOffsetStaticPressure.Label = "Offset Statischer Druck";
             this.sgTextBoxOffsetStaticPressure.Location = new System.Drawing.Point(8, 216);
-            this.sgTextBoxOffsetStaticPressure.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+            this.sgTextBoxOffsetStaticPressure.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgTextBoxOffsetStaticPressure.MeasValueStatusSymbolInfo = "";
             this.sgTextBoxOffsetStaticPressure.Name = "sgTextBoxOffsetStaticPressure";
             this.sgTextBoxOffsetStaticPressure.Readonly = false;
             this.sgTextBoxOffsetStaticPressure.Size = new System.Drawing.Size(512, 24);
-            this.sgTextBoxOffsetStaticPressure.State = ZALVAREN.EddDtmSuite.sgControls.State.Disabled;
+            this.sgTextBoxOffsetStaticPressure.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgTextBoxOffsetStaticPressure.TabIndex = 48;
             this.sgTextBoxOffsetStaticPressure.ToolTip = null;
             this.sgTextBoxOffsetStaticPressure.ToolTipStatus = null;
@@ -298,19 +298,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // 
             this.sgTextBoxInterfaceOffset.CurrentUnit = "bar";
             this.sgTextBoxInterfaceOffset.CurrentValue = "";
-            this.sgTextBoxInterfaceOffset.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.No_Unit;
-            this.sgTextBoxInterfaceOffset.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Numeric;
+            this.sgTextBoxInterfaceOffset.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Large;
+            this.sgTextBoxInterfaceOffset.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Integer;
             this.sgTextBoxInterfaceOffset.FormatInfo = 0;
             this.sgTextBoxInterfaceOffset.HelpLink = null;
-            this.sgTextBoxInterfaceOffset.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Ind2;
+            this.sgTextBoxInterfaceOffset.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
             this.sgTextBoxInterfaceOffset.Label = "Offset";
             this.sgTextBoxInterfaceOffset.Location = new System.Drawing.Point(8, 280);
-            this.sgTextBoxInterfaceOffset.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+            this.sgTextBoxInterfaceOffset.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgTextBoxInterfaceOffset.MeasValueStatusSymbolInfo = "";
             this.sgTextBoxInterfaceOffset.Name = "sgTextBoxInterfaceOffset";
             this.sgTextBoxInterfaceOffset.Readonly = false;
             this.sgTextBoxInterfaceOffset.Size = new System.Drawing.Size(512, 24);
-            this.sgTextBoxInterfaceOffset.State = ZALVAREN.EddDtmSuite.sgControls.State.Disabled;
+            this.sgTextBoxInterfaceOffset.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgTextBoxInterfaceOffset.TabIndex = 49;
             this.sgTextBoxInterfaceOffset.ToolTip = null;
             this.sgTextBoxInterfaceOffset.ToolTipStatus = null;

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Diagnostics;
 
 using ZALVAREN.EddDtmSuite.Runtime;
-using TrendDevice;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {

@@ -1,7 +1,6 @@
 namespace ZALVAREN.EddDtmSuite.Runtime
 {
     using System;
-    using ZALVAREN.EddDtmSuite.Runtime.Util;
 
     /// <summary>
     /// File header data: Date defaults to the creation time as an OLE Automation date.

@@ -638,7 +638,48 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             Color.Black
         };
 
-        public abstract void AddData(DateTime dtX, double[] daY, int iStatus);
+        /// <summary>
+        /// Adds one point whose values all carry the same status, e.g. Status.PAUSE for a gap.
+        /// </summary>
+        public virtual void AddData(DateTime dtX, double[] daY, int iStatus)
+        {
+            int[] iaStatus = new int[daY.Length];
+            for (int i = 0; i < iaStatus.Length; i++)
+                iaStatus[i] = iStatus;
+            addPoint(dtX, daY, iaStatus, "", "", "");
+        }
+
+        /// <summary>
+        /// Adds one point with a status per value; the device, NAMUR and detailed status are empty.
+        /// </summary>
+        public virtual void AddData(DateTime dtX, double[] daY, int[] iaStatus)
+        {
+            addPoint(dtX, daY, iaStatus, "", "", "");
+        }
+
+        public virtual void AddData(DateTime dtX, double[] daY, int[] iaStatus, string sDeviceStatus, string sNamurStatus)
+        {
+            addPoint(dtX, daY, iaStatus, sDeviceStatus, sNamurStatus, "");
+        }
+
+        public virtual void AddData(DateTime dtX, double[] daY, int[] iaStatus, string sDeviceStatus, string sNamurStatus, string sDetailedStatus)
+        {
+            addPoint(dtX, daY, iaStatus, sDeviceStatus, sNamurStatus, sDetailedStatus);
+        }
+
+        /// <summary>
+        /// Appends to all per-point lists at once, so they stay the same length. Not virtual, so
+        /// one overload never runs another's override.
+        /// </summary>
+        private void addPoint(DateTime dtX, double[] daY, int[] iaStatus, string sDeviceStatus, string sNamurStatus, string sDetailedStatus)
+        {
+            AddXVal(dtX);
+            AddYVal(daY);
+            AddStatus(iaStatus);
+            AddDeviceStatus(sDeviceStatus);
+            AddNamurStatus(sNamurStatus);
+            AddDetailedStatus(sDetailedStatus);
+        }
 
         public TrendData()
         {

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime.CommFunctionLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime;
@@ -145,14 +145,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			//
 			this.sgTextBoxDevName.CurrentUnit = "";
 			this.sgTextBoxDevName.CurrentValue = null;
-			this.sgTextBoxDevName.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Middle;
-			this.sgTextBoxDevName.Format = ZALVAREN.EddDtmSuite.sgControls.Format.STRING;
+			this.sgTextBoxDevName.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
+			this.sgTextBoxDevName.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
 			this.sgTextBoxDevName.FormatInfo = 0;
 			this.sgTextBoxDevName.HelpLink = null;
-			this.sgTextBoxDevName.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Simple;
+			this.sgTextBoxDevName.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
 			this.sgTextBoxDevName.Label = "Gerätename";
 			this.sgTextBoxDevName.Location = new System.Drawing.Point(8, 104);
-			this.sgTextBoxDevName.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoStatus;
+			this.sgTextBoxDevName.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgTextBoxDevName.MeasValueStatusSymbolInfo = "";
 			this.sgTextBoxDevName.Name = "sgTextBoxDevName";
 			this.sgTextBoxDevName.Readonly = true;
@@ -167,14 +167,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			//
 			this.sgTextBoxSnr.CurrentUnit = "";
 			this.sgTextBoxSnr.CurrentValue = null;
-			this.sgTextBoxSnr.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Middle;
-			this.sgTextBoxSnr.Format = ZALVAREN.EddDtmSuite.sgControls.Format.STRING;
+			this.sgTextBoxSnr.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
+			this.sgTextBoxSnr.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
 			this.sgTextBoxSnr.FormatInfo = 0;
 			this.sgTextBoxSnr.HelpLink = null;
-			this.sgTextBoxSnr.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Simple;
+			this.sgTextBoxSnr.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
 			this.sgTextBoxSnr.Label = "Seriennummer";
 			this.sgTextBoxSnr.Location = new System.Drawing.Point(8, 136);
-			this.sgTextBoxSnr.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoStatus;
+			this.sgTextBoxSnr.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgTextBoxSnr.MeasValueStatusSymbolInfo = "";
 			this.sgTextBoxSnr.Name = "sgTextBoxSnr";
 			this.sgTextBoxSnr.Readonly = true;
@@ -189,14 +189,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			//
 			this.sgTextBoxTAG.CurrentUnit = "";
 			this.sgTextBoxTAG.CurrentValue = null;
-			this.sgTextBoxTAG.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Middle;
-			this.sgTextBoxTAG.Format = ZALVAREN.EddDtmSuite.sgControls.Format.STRING;
+			this.sgTextBoxTAG.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
+			this.sgTextBoxTAG.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
 			this.sgTextBoxTAG.FormatInfo = 0;
 			this.sgTextBoxTAG.HelpLink = null;
-			this.sgTextBoxTAG.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Simple;
+			this.sgTextBoxTAG.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
 			this.sgTextBoxTAG.Label = "Messstellenname";
 			this.sgTextBoxTAG.Location = new System.Drawing.Point(8, 168);
-			this.sgTextBoxTAG.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoStatus;
+			this.sgTextBoxTAG.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgTextBoxTAG.MeasValueStatusSymbolInfo = "";
 			this.sgTextBoxTAG.Name = "sgTextBoxTAG";
 			this.sgTextBoxTAG.Readonly = false;
@@ -212,12 +212,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			//
 			this.sgDropdownListSL.CurrentValue = null;
 			this.sgDropdownListSL.CurrentValueId = -1;
-			this.sgDropdownListSL.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Middle;
+			this.sgDropdownListSL.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
 			this.sgDropdownListSL.HelpLink = null;
-			this.sgDropdownListSL.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Double;
+			this.sgDropdownListSL.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
 			this.sgDropdownListSL.Label = "Sondenlänge geändert?";
 			this.sgDropdownListSL.Location = new System.Drawing.Point(8, 288);
-			this.sgDropdownListSL.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoStatus;
+			this.sgDropdownListSL.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgDropdownListSL.MeasValueStatusSymbolInfo = "";
 			this.sgDropdownListSL.Name = "sgDropdownListSL";
 			this.sgDropdownListSL.Size = new System.Drawing.Size(640, 24);
@@ -232,14 +232,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			//
 			this.sgTextBoxNewSL.CurrentUnit = "";
 			this.sgTextBoxNewSL.CurrentValue = null;
-			this.sgTextBoxNewSL.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Middle;
-			this.sgTextBoxNewSL.Format = ZALVAREN.EddDtmSuite.sgControls.Format.STRING;
+			this.sgTextBoxNewSL.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
+			this.sgTextBoxNewSL.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
 			this.sgTextBoxNewSL.FormatInfo = 0;
 			this.sgTextBoxNewSL.HelpLink = null;
-			this.sgTextBoxNewSL.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Double;
+			this.sgTextBoxNewSL.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
 			this.sgTextBoxNewSL.Label = "Sensorlänge ab Dichtfläche";
 			this.sgTextBoxNewSL.Location = new System.Drawing.Point(8, 320);
-			this.sgTextBoxNewSL.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoStatus;
+			this.sgTextBoxNewSL.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgTextBoxNewSL.MeasValueStatusSymbolInfo = "";
 			this.sgTextBoxNewSL.Name = "sgTextBoxNewSL";
 			this.sgTextBoxNewSL.Readonly = false;
@@ -255,10 +255,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			//
 			this.sgLabelSLen.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
 			this.sgLabelSLen.HelpLink = null;
-			this.sgLabelSLen.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Simple;
+			this.sgLabelSLen.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
 			this.sgLabelSLen.Label = "Sondenlänge";
 			this.sgLabelSLen.Location = new System.Drawing.Point(8, 256);
-			this.sgLabelSLen.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoStatus;
+			this.sgLabelSLen.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgLabelSLen.MeasValueStatusSymbolInfo = "";
 			this.sgLabelSLen.Name = "sgLabelSLen";
 			this.sgLabelSLen.Size = new System.Drawing.Size(640, 24);
@@ -271,10 +271,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			//
 			this.sgLabelHeader.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
 			this.sgLabelHeader.HelpLink = null;
-			this.sgLabelHeader.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.No;
+			this.sgLabelHeader.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
 			this.sgLabelHeader.Label = "Gerätekonfiguration";
 			this.sgLabelHeader.Location = new System.Drawing.Point(8, 56);
-			this.sgLabelHeader.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoStatus;
+			this.sgLabelHeader.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgLabelHeader.MeasValueStatusSymbolInfo = "";
 			this.sgLabelHeader.Name = "sgLabelHeader";
 			this.sgLabelHeader.Size = new System.Drawing.Size(640, 24);
@@ -302,10 +302,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			//
 			this.sgLabelAuto.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
 			this.sgLabelAuto.HelpLink = null;
-			this.sgLabelAuto.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Double;
+			this.sgLabelAuto.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
 			this.sgLabelAuto.Label = "Sondenlänge automatisch bestimmen";
 			this.sgLabelAuto.Location = new System.Drawing.Point(8, 352);
-			this.sgLabelAuto.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoStatus;
+			this.sgLabelAuto.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgLabelAuto.MeasValueStatusSymbolInfo = "";
 			this.sgLabelAuto.Name = "sgLabelAuto";
 			this.sgLabelAuto.Size = new System.Drawing.Size(640, 24);
@@ -327,12 +327,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			//
 			// sgNoteNameInfo
 			//
-			this.sgNoteNameInfo.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.NORMAL;
+			this.sgNoteNameInfo.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.None;
 			this.sgNoteNameInfo.HelpLink = null;
-			this.sgNoteNameInfo.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Double;
+			this.sgNoteNameInfo.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
 			this.sgNoteNameInfo.Label = "Maximal 19 Zeichen. Es können Klein-, Großbuchstaben ...";
 			this.sgNoteNameInfo.Location = new System.Drawing.Point(8, 200);
-			this.sgNoteNameInfo.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoStatus;
+			this.sgNoteNameInfo.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgNoteNameInfo.MeasValueStatusSymbolInfo = "";
 			this.sgNoteNameInfo.Name = "sgNoteNameInfo";
 			this.sgNoteNameInfo.Size = new System.Drawing.Size(640, 48);
@@ -343,12 +343,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			//
 			// sgNoteButton
 			//
-			this.sgNoteButton.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.NORMAL;
+			this.sgNoteButton.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.None;
 			this.sgNoteButton.HelpLink = null;
-			this.sgNoteButton.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Double;
+			this.sgNoteButton.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
 			this.sgNoteButton.Label = "Eine automatische Sondenlängenbestimmung ist nur möglich,";
 			this.sgNoteButton.Location = new System.Drawing.Point(48, 384);
-			this.sgNoteButton.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoStatus;
+			this.sgNoteButton.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgNoteButton.MeasValueStatusSymbolInfo = "";
 			this.sgNoteButton.Name = "sgNoteButton";
 			this.sgNoteButton.Size = new System.Drawing.Size(600, 40);
@@ -361,14 +361,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			//
 			this.sgTextBoxDevAddress.CurrentUnit = "";
 			this.sgTextBoxDevAddress.CurrentValue = null;
-			this.sgTextBoxDevAddress.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Middle;
-			this.sgTextBoxDevAddress.Format = ZALVAREN.EddDtmSuite.sgControls.Format.STRING;
+			this.sgTextBoxDevAddress.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
+			this.sgTextBoxDevAddress.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
 			this.sgTextBoxDevAddress.FormatInfo = 0;
 			this.sgTextBoxDevAddress.HelpLink = null;
-			this.sgTextBoxDevAddress.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Simple;
+			this.sgTextBoxDevAddress.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
 			this.sgTextBoxDevAddress.Label = "Geräteadresse";
 			this.sgTextBoxDevAddress.Location = new System.Drawing.Point(8, 472);
-			this.sgTextBoxDevAddress.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoStatus;
+			this.sgTextBoxDevAddress.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgTextBoxDevAddress.MeasValueStatusSymbolInfo = "";
 			this.sgTextBoxDevAddress.Name = "sgTextBoxDevAddress";
 			this.sgTextBoxDevAddress.Readonly = false;
@@ -385,13 +385,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			this.sgAddressConfig.CurrentUnit = "";
 			this.sgAddressConfig.CurrentValue = null;
 			this.sgAddressConfig.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Large;
-			this.sgAddressConfig.Format = ZALVAREN.EddDtmSuite.sgControls.Format.ENUM;
+			this.sgAddressConfig.Format = ZALVAREN.EddDtmSuite.sgControls.Format.None;
 			this.sgAddressConfig.FormatInfo = 0;
 			this.sgAddressConfig.HelpLink = null;
-			this.sgAddressConfig.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Simple;
+			this.sgAddressConfig.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
 			this.sgAddressConfig.Label = "Adresseinstellung";
 			this.sgAddressConfig.Location = new System.Drawing.Point(8, 504);
-			this.sgAddressConfig.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoStatus;
+			this.sgAddressConfig.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgAddressConfig.MeasValueStatusSymbolInfo = "";
 			this.sgAddressConfig.Name = "sgAddressConfig";
 			this.sgAddressConfig.Readonly = false;

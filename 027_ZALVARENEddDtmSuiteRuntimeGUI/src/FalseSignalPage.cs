@@ -119,14 +119,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// 
 			this.sgLabelInfo1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
 			this.sgLabelInfo1.HelpLink = null;
-			this.sgLabelInfo1.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent_0;
+			this.sgLabelInfo1.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
 			this.sgLabelInfo1.Label = "Anpassung an die Messumgebung, Störsignalausblendung durchführen";
 			this.sgLabelInfo1.Location = new System.Drawing.Point(8, 120);
-			this.sgLabelInfo1.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+			this.sgLabelInfo1.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgLabelInfo1.MeasValueStatusSymbolInfo = "";
 			this.sgLabelInfo1.Name = "sgLabelInfo1";
 			this.sgLabelInfo1.Size = new System.Drawing.Size(744, 24);
-			this.sgLabelInfo1.State = ZALVAREN.EddDtmSuite.sgControls.State.Off;
+			this.sgLabelInfo1.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
 			this.sgLabelInfo1.TabIndex = 13;
 			this.sgLabelInfo1.ToolTip = null;
 			this.sgLabelInfo1.ToolTipStatus = null;
@@ -135,14 +135,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// 
 			this.sgLabelHeader.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
 			this.sgLabelHeader.HelpLink = null;
-			this.sgLabelHeader.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent_0;
+			this.sgLabelHeader.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
 			this.sgLabelHeader.Label = "Sensoroptimierung";
 			this.sgLabelHeader.Location = new System.Drawing.Point(8, 48);
-			this.sgLabelHeader.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+			this.sgLabelHeader.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgLabelHeader.MeasValueStatusSymbolInfo = "";
 			this.sgLabelHeader.Name = "sgLabelHeader";
 			this.sgLabelHeader.Size = new System.Drawing.Size(744, 24);
-			this.sgLabelHeader.State = ZALVAREN.EddDtmSuite.sgControls.State.Off;
+			this.sgLabelHeader.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
 			this.sgLabelHeader.TabIndex = 41;
 			this.sgLabelHeader.ToolTip = null;
 			this.sgLabelHeader.ToolTipStatus = null;
@@ -161,14 +161,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// 
 			this.sgNoteInfo.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.None;
 			this.sgNoteInfo.HelpLink = null;
-			this.sgNoteInfo.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent_2;
+			this.sgNoteInfo.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
 			this.sgNoteInfo.Label = "Das Anlegen einer Störsignalausblendung bedeutet...";
 			this.sgNoteInfo.Location = new System.Drawing.Point(8, 152);
-			this.sgNoteInfo.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+			this.sgNoteInfo.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgNoteInfo.MeasValueStatusSymbolInfo = "";
 			this.sgNoteInfo.Name = "sgNoteInfo";
 			this.sgNoteInfo.Size = new System.Drawing.Size(744, 64);
-			this.sgNoteInfo.State = ZALVAREN.EddDtmSuite.sgControls.State.Off;
+			this.sgNoteInfo.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
 			this.sgNoteInfo.TabIndex = 55;
 			this.sgNoteInfo.ToolTip = null;
 			this.sgNoteInfo.ToolTipStatus = null;
@@ -177,17 +177,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// 
 			this.sgDropdownListCovered.CurrentValue = null;
 			this.sgDropdownListCovered.CurrentValueId = -1;
-			this.sgDropdownListCovered.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Full;
+			this.sgDropdownListCovered.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Large;
 			this.sgDropdownListCovered.HelpLink = null;
-			this.sgDropdownListCovered.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent_2;
+			this.sgDropdownListCovered.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
 			this.sgDropdownListCovered.Label = "Sonde in Flüssigkeit eingetaucht (bedeckt)?";
 			this.sgDropdownListCovered.Location = new System.Drawing.Point(8, 224);
-			this.sgDropdownListCovered.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+			this.sgDropdownListCovered.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgDropdownListCovered.MeasValueStatusSymbolInfo = "";
 			this.sgDropdownListCovered.Name = "sgDropdownListCovered";
 			this.sgDropdownListCovered.Size = new System.Drawing.Size(744, 24);
 			this.sgDropdownListCovered.Sorted = false;
-			this.sgDropdownListCovered.State = ZALVAREN.EddDtmSuite.sgControls.State.Off;
+			this.sgDropdownListCovered.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
 			this.sgDropdownListCovered.TabIndex = 56;
 			this.sgDropdownListCovered.ToolTip = null;
 			this.sgDropdownListCovered.ToolTipStatus = null;
@@ -197,19 +197,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// 
 			this.sgTextBoxDistSensor.CurrentUnit = "";
 			this.sgTextBoxDistSensor.CurrentValue = null;
-			this.sgTextBoxDistSensor.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Full;
-			this.sgTextBoxDistSensor.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Text;
+			this.sgTextBoxDistSensor.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Large;
+			this.sgTextBoxDistSensor.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
 			this.sgTextBoxDistSensor.FormatInfo = ((System.Byte)(0));
 			this.sgTextBoxDistSensor.HelpLink = null;
-			this.sgTextBoxDistSensor.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent_2;
+			this.sgTextBoxDistSensor.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
 			this.sgTextBoxDistSensor.Label = "Gemessene Distanz zum Füllgut";
 			this.sgTextBoxDistSensor.Location = new System.Drawing.Point(8, 256);
-			this.sgTextBoxDistSensor.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+			this.sgTextBoxDistSensor.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgTextBoxDistSensor.MeasValueStatusSymbolInfo = "";
 			this.sgTextBoxDistSensor.Name = "sgTextBoxDistSensor";
 			this.sgTextBoxDistSensor.Readonly = false;
 			this.sgTextBoxDistSensor.Size = new System.Drawing.Size(744, 24);
-			this.sgTextBoxDistSensor.State = ZALVAREN.EddDtmSuite.sgControls.State.Off;
+			this.sgTextBoxDistSensor.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
 			this.sgTextBoxDistSensor.TabIndex = 57;
 			this.sgTextBoxDistSensor.ToolTip = null;
 			this.sgTextBoxDistSensor.ToolTipStatus = null;
@@ -220,17 +220,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// 
 			this.sgDropdownListDecision.CurrentValue = null;
 			this.sgDropdownListDecision.CurrentValueId = -1;
-			this.sgDropdownListDecision.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Full;
+			this.sgDropdownListDecision.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Large;
 			this.sgDropdownListDecision.HelpLink = null;
-			this.sgDropdownListDecision.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent_2;
+			this.sgDropdownListDecision.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
 			this.sgDropdownListDecision.Label = "Angezeigte Distanz korrekt?";
 			this.sgDropdownListDecision.Location = new System.Drawing.Point(8, 288);
-			this.sgDropdownListDecision.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+			this.sgDropdownListDecision.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgDropdownListDecision.MeasValueStatusSymbolInfo = "";
 			this.sgDropdownListDecision.Name = "sgDropdownListDecision";
 			this.sgDropdownListDecision.Size = new System.Drawing.Size(744, 24);
 			this.sgDropdownListDecision.Sorted = false;
-			this.sgDropdownListDecision.State = ZALVAREN.EddDtmSuite.sgControls.State.Off;
+			this.sgDropdownListDecision.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
 			this.sgDropdownListDecision.TabIndex = 58;
 			this.sgDropdownListDecision.ToolTip = null;
 			this.sgDropdownListDecision.ToolTipStatus = null;
@@ -240,19 +240,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// 
 			this.sgTextBoxNewDistance.CurrentUnit = "";
 			this.sgTextBoxNewDistance.CurrentValue = null;
-			this.sgTextBoxNewDistance.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Full;
-			this.sgTextBoxNewDistance.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Text;
+			this.sgTextBoxNewDistance.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Large;
+			this.sgTextBoxNewDistance.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
 			this.sgTextBoxNewDistance.FormatInfo = ((System.Byte)(0));
 			this.sgTextBoxNewDistance.HelpLink = null;
-			this.sgTextBoxNewDistance.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent_2;
+			this.sgTextBoxNewDistance.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
 			this.sgTextBoxNewDistance.Label = "Gelotete Distanz zum Füllgut ab Dichtfläche";
 			this.sgTextBoxNewDistance.Location = new System.Drawing.Point(8, 320);
-			this.sgTextBoxNewDistance.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+			this.sgTextBoxNewDistance.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgTextBoxNewDistance.MeasValueStatusSymbolInfo = "";
 			this.sgTextBoxNewDistance.Name = "sgTextBoxNewDistance";
 			this.sgTextBoxNewDistance.Readonly = false;
 			this.sgTextBoxNewDistance.Size = new System.Drawing.Size(744, 24);
-			this.sgTextBoxNewDistance.State = ZALVAREN.EddDtmSuite.sgControls.State.Off;
+			this.sgTextBoxNewDistance.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
 			this.sgTextBoxNewDistance.TabIndex = 59;
 			this.sgTextBoxNewDistance.ToolTip = null;
 			this.sgTextBoxNewDistance.ToolTipStatus = null;
@@ -262,14 +262,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// sgLabelButtonInfo
 			// 
 			this.sgLabelButtonInfo.HelpLink = null;
-			this.sgLabelButtonInfo.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent_2;
+			this.sgLabelButtonInfo.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
 			this.sgLabelButtonInfo.Label = "Störsignalausblendung";
 			this.sgLabelButtonInfo.Location = new System.Drawing.Point(8, 368);
-			this.sgLabelButtonInfo.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+			this.sgLabelButtonInfo.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgLabelButtonInfo.MeasValueStatusSymbolInfo = "";
 			this.sgLabelButtonInfo.Name = "sgLabelButtonInfo";
 			this.sgLabelButtonInfo.Size = new System.Drawing.Size(744, 24);
-			this.sgLabelButtonInfo.State = ZALVAREN.EddDtmSuite.sgControls.State.Off;
+			this.sgLabelButtonInfo.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
 			this.sgLabelButtonInfo.TabIndex = 60;
 			this.sgLabelButtonInfo.ToolTip = null;
 			this.sgLabelButtonInfo.ToolTipStatus = null;
@@ -278,19 +278,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// 
 			this.sgTextBoxAktuell.CurrentUnit = "";
 			this.sgTextBoxAktuell.CurrentValue = null;
-			this.sgTextBoxAktuell.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Full;
-			this.sgTextBoxAktuell.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Percent;
+			this.sgTextBoxAktuell.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Large;
+			this.sgTextBoxAktuell.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Float;
 			this.sgTextBoxAktuell.FormatInfo = ((System.Byte)(0));
 			this.sgTextBoxAktuell.HelpLink = null;
-			this.sgTextBoxAktuell.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent_2;
+			this.sgTextBoxAktuell.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
 			this.sgTextBoxAktuell.Label = "Störsignalausblendung aktuell wirksam bis:";
 			this.sgTextBoxAktuell.Location = new System.Drawing.Point(8, 88);
-			this.sgTextBoxAktuell.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+			this.sgTextBoxAktuell.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgTextBoxAktuell.MeasValueStatusSymbolInfo = "";
 			this.sgTextBoxAktuell.Name = "sgTextBoxAktuell";
 			this.sgTextBoxAktuell.Readonly = true;
 			this.sgTextBoxAktuell.Size = new System.Drawing.Size(744, 24);
-			this.sgTextBoxAktuell.State = ZALVAREN.EddDtmSuite.sgControls.State.Off;
+			this.sgTextBoxAktuell.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
 			this.sgTextBoxAktuell.TabIndex = 62;
 			this.sgTextBoxAktuell.ToolTip = null;
 			this.sgTextBoxAktuell.ToolTipStatus = null;

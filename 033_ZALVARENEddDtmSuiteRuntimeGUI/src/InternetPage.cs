@@ -76,8 +76,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // 
             this.sgSnr.CurrentUnit = "";
             this.sgSnr.CurrentValue = null;
-            this.sgSnr.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Medium;
-            this.sgSnr.Format = ZALVAREN.EddDtmSuite.sgControls.Format.VariableString;
+            this.sgSnr.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
+            this.sgSnr.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
             this.sgSnr.FormatInfo = 0;
             this.sgSnr.HelpLink = null;
             this.sgSnr.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;

@@ -112,17 +112,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// 
 			this.sgSnr.CurrentUnit = "";
 			this.sgSnr.CurrentValue = null;
-			this.sgSnr.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Standard;
-			this.sgSnr.Format = ZALVAREN.EddDtmSuite.sgControls.Format.numeric;
+			this.sgSnr.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
+			this.sgSnr.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Integer;
 			this.sgSnr.FormatInfo = 0;
 			this.sgSnr.HelpLink = null;
-			this.sgSnr.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Level1;
+			this.sgSnr.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
 			this.sgSnr.Label = "Seriennummer";
 			this.sgSnr.Location = new System.Drawing.Point(8, 120);
 			this.sgSnr.Name = "sgSnr";
 			this.sgSnr.Readonly = false;
 			this.sgSnr.Size = new System.Drawing.Size(552, 24);
-			this.sgSnr.State = ZALVAREN.EddDtmSuite.sgControls.State.NotSet;
+			this.sgSnr.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
 			this.sgSnr.TabIndex = 0;
 			this.sgSnr.ToolTip = null;
 			this.sgSnr.ToolTipStatus = null;
@@ -132,14 +132,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// 
 			this.sgType.CurrentValue = null;
 			this.sgType.CurrentValueId = -1;
-			this.sgType.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Standard;
+			this.sgType.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
 			this.sgType.HelpLink = null;
-			this.sgType.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Level1;
+			this.sgType.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
 			this.sgType.Label = "Gerätetyp";
 			this.sgType.Location = new System.Drawing.Point(8, 88);
 			this.sgType.Name = "sgType";
 			this.sgType.Size = new System.Drawing.Size(552, 24);
-			this.sgType.State = ZALVAREN.EddDtmSuite.sgControls.State.NotSet;
+			this.sgType.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
 			this.sgType.TabIndex = 1;
 			this.sgType.ToolTip = null;
 			this.sgType.ToolTipStatus = null;
@@ -149,17 +149,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// 
 			this.sgName.CurrentUnit = "";
 			this.sgName.CurrentValue = null;
-			this.sgName.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Standard;
-			this.sgName.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Alphanumeric;
+			this.sgName.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
+			this.sgName.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
 			this.sgName.FormatInfo = 21;
 			this.sgName.HelpLink = null;
-			this.sgName.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Level1;
+			this.sgName.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
 			this.sgName.Label = "Name";
 			this.sgName.Location = new System.Drawing.Point(8, 152);
 			this.sgName.Name = "sgName";
 			this.sgName.Readonly = false;
 			this.sgName.Size = new System.Drawing.Size(552, 24);
-			this.sgName.State = ZALVAREN.EddDtmSuite.sgControls.State.NotSet;
+			this.sgName.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
 			this.sgName.TabIndex = 2;
 			this.sgName.ToolTip = null;
 			this.sgName.ToolTipStatus = null;
@@ -835,7 +835,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 string val = sgName.CurrentValue.Trim();
                 xe.SetAttribute("value", val);
-                sgName.State = State.Changed;
+                sgName.State = State.ValidModified;
                 rowData.Changed = true;
 
                 rowData.XeNew.SetAttribute("state", "2");
@@ -852,7 +852,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 // The serial number is stored as its parsed integer text.
                 int val = DtmMethodsBase.IntParse(sgSnr.CurrentValue);
                 xe.SetAttribute("value", val.ToString());
-                sgSnr.State = State.Changed;
+                sgSnr.State = State.ValidModified;
                 rowData.Changed = true;
 
                 rowData.XeNew.SetAttribute("state", "2");
@@ -868,7 +868,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 int val = sgType.CurrentValueId;
                 xe.SetAttribute("value", val.ToString());
-                sgType.State = State.Changed;
+                sgType.State = State.ValidModified;
                 rowData.Changed = true;
 
                 rowData.XeNew.SetAttribute("state", "2");

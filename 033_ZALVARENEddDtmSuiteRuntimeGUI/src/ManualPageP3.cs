@@ -102,11 +102,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// 
 			this.sgSnr.CurrentUnit = "";
 			this.sgSnr.CurrentValue = null;
-			this.sgSnr.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Medium;
+			this.sgSnr.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
 			this.sgSnr.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Integer;
 			this.sgSnr.FormatInfo = 0;
 			this.sgSnr.HelpLink = null;
-			this.sgSnr.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Small;
+			this.sgSnr.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
 			this.sgSnr.Label = "Seriennummer";
 			this.sgSnr.Location = new System.Drawing.Point(0, 128);
 			this.sgSnr.Name = "sgSnr";
@@ -123,9 +123,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// 
 			this.sgType.CurrentValue = null;
 			this.sgType.CurrentValueId = -1;
-			this.sgType.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Medium;
+			this.sgType.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
 			this.sgType.HelpLink = null;
-			this.sgType.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Small;
+			this.sgType.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
 			this.sgType.Label = "Gerätetyp";
 			this.sgType.Location = new System.Drawing.Point(0, 96);
 			this.sgType.Name = "sgType";
@@ -141,11 +141,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// 
 			this.sgName.CurrentUnit = "";
 			this.sgName.CurrentValue = null;
-			this.sgName.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Medium;
-			this.sgName.Format = ZALVAREN.EddDtmSuite.sgControls.Format.AsciiLimited;
+			this.sgName.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
+			this.sgName.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
 			this.sgName.FormatInfo = 21;
 			this.sgName.HelpLink = null;
-			this.sgName.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Small;
+			this.sgName.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
 			this.sgName.Label = "Name";
 			this.sgName.Location = new System.Drawing.Point(0, 160);
 			this.sgName.Name = "sgName";
@@ -726,7 +726,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			{
 				string val = sgName.CurrentValue.Trim();
 				parnew.SetAttribute("value", val);
-				sgName.State = ZALVAREN.EddDtmSuite.sgControls.State.Modified;
+				sgName.State = ZALVAREN.EddDtmSuite.sgControls.State.ValidModified;
 				ri.Changed = true;
 				ri.XeNew.SetAttribute("state", "2");
 				ri.XeNew.SetAttribute("source", "user");
@@ -744,7 +744,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				// from what was typed.
 				int val = DtmMethodsBase.IntParse(sgSnr.CurrentValue);
 				parnew.SetAttribute("value", val.ToString());
-				sgSnr.State = ZALVAREN.EddDtmSuite.sgControls.State.Modified;
+				sgSnr.State = ZALVAREN.EddDtmSuite.sgControls.State.ValidModified;
 				ri.Changed = true;
 				ri.XeNew.SetAttribute("state", "2");
 				ri.XeNew.SetAttribute("source", "user");
@@ -760,7 +760,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			{
 				int val = sgType.CurrentValueId;
 				parnew.SetAttribute("value", val.ToString());
-				sgType.State = ZALVAREN.EddDtmSuite.sgControls.State.Modified;
+				sgType.State = ZALVAREN.EddDtmSuite.sgControls.State.ValidModified;
 				ri.Changed = true;
 				ri.XeNew.SetAttribute("state", "2");
 				ri.XeNew.SetAttribute("source", "user");

@@ -143,12 +143,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// 
 			this.sgNote.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.None;
 			this.sgNote.HelpLink = null;
-			this.sgNote.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.None;
+			this.sgNote.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
 			this.sgNote.Label = "Note";
 			this.sgNote.Location = new System.Drawing.Point(16, 176);
 			this.sgNote.Name = "sgNote";
 			this.sgNote.Size = new System.Drawing.Size(536, 128);
-			this.sgNote.State = ZALVAREN.EddDtmSuite.sgControls.State.Default;
+			this.sgNote.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
 			this.sgNote.TabIndex = 7;
 			this.sgNote.ToolTip = null;
 			this.sgNote.ToolTipStatus = null;

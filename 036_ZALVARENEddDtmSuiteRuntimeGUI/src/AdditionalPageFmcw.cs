@@ -124,10 +124,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             //
             this.sgLabelHeader.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.World, ((System.Byte)(0)));
             this.sgLabelHeader.HelpLink = null;
-            this.sgLabelHeader.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.NONE;
+            this.sgLabelHeader.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
             this.sgLabelHeader.Label = "Zusätzliche Einstellungen";
             this.sgLabelHeader.Location = new System.Drawing.Point(8, 48);
-            this.sgLabelHeader.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.Normal;
+            this.sgLabelHeader.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgLabelHeader.MeasValueStatusSymbolInfo = "";
             this.sgLabelHeader.Name = "sgLabelHeader";
             this.sgLabelHeader.Size = new System.Drawing.Size(688, 24);
@@ -139,12 +139,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // sgButtonPin
             //
             this.sgButtonPin.ButtonText = "Jetzt sperren";
-            this.sgButtonPin.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Big;
+            this.sgButtonPin.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Large;
             this.sgButtonPin.HelpLink = null;
-            this.sgButtonPin.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.ONE;
+            this.sgButtonPin.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
             this.sgButtonPin.Label = "Bedienung nach der Eingabe mit PIN sperren?";
             this.sgButtonPin.Location = new System.Drawing.Point(264, 304);
-            this.sgButtonPin.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.Normal;
+            this.sgButtonPin.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgButtonPin.MeasValueStatusSymbolInfo = "";
             this.sgButtonPin.Name = "sgButtonPin";
             this.sgButtonPin.Size = new System.Drawing.Size(544, 24);
@@ -157,12 +157,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // sgButtonParam
             //
             this.sgButtonParam.ButtonText = "Jetzt durchführen";
-            this.sgButtonParam.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Big;
+            this.sgButtonParam.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Large;
             this.sgButtonParam.HelpLink = null;
-            this.sgButtonParam.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.ONE;
+            this.sgButtonParam.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
             this.sgButtonParam.Label = "Sicherung der Geräteparametrierung erstellen?";
             this.sgButtonParam.Location = new System.Drawing.Point(264, 80);
-            this.sgButtonParam.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.Normal;
+            this.sgButtonParam.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgButtonParam.MeasValueStatusSymbolInfo = "";
             this.sgButtonParam.Name = "sgButtonParam";
             this.sgButtonParam.Size = new System.Drawing.Size(544, 24);
@@ -175,12 +175,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // sgButtonDoku
             //
             this.sgButtonDoku.ButtonText = "Jetzt durchführen";
-            this.sgButtonDoku.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Big;
+            this.sgButtonDoku.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Large;
             this.sgButtonDoku.HelpLink = null;
-            this.sgButtonDoku.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.ONE;
+            this.sgButtonDoku.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
             this.sgButtonDoku.Label = "";
             this.sgButtonDoku.Location = new System.Drawing.Point(264, 192);
-            this.sgButtonDoku.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.Normal;
+            this.sgButtonDoku.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgButtonDoku.MeasValueStatusSymbolInfo = "";
             this.sgButtonDoku.Name = "sgButtonDoku";
             this.sgButtonDoku.Size = new System.Drawing.Size(544, 24);
@@ -192,12 +192,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             //
             // sgNotePin
             //
-            this.sgNotePin.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.Ok;
+            this.sgNotePin.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.None;
             this.sgNotePin.HelpLink = null;
-            this.sgNotePin.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.TWO;
+            this.sgNotePin.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
             this.sgNotePin.Label = "Text noch zu definieren";
             this.sgNotePin.Location = new System.Drawing.Point(8, 344);
-            this.sgNotePin.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.Normal;
+            this.sgNotePin.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgNotePin.MeasValueStatusSymbolInfo = "";
             this.sgNotePin.Name = "sgNotePin";
             this.sgNotePin.Size = new System.Drawing.Size(784, 64);
@@ -208,12 +208,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             //
             // sgNoteParam
             //
-            this.sgNoteParam.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.Ok;
+            this.sgNoteParam.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.None;
             this.sgNoteParam.HelpLink = null;
-            this.sgNoteParam.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.TWO;
+            this.sgNoteParam.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
             this.sgNoteParam.Label = "Text noch zu definieren";
             this.sgNoteParam.Location = new System.Drawing.Point(8, 120);
-            this.sgNoteParam.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.Normal;
+            this.sgNoteParam.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgNoteParam.MeasValueStatusSymbolInfo = "";
             this.sgNoteParam.Name = "sgNoteParam";
             this.sgNoteParam.Size = new System.Drawing.Size(784, 64);
@@ -224,12 +224,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             //
             // sgNoteDoku
             //
-            this.sgNoteDoku.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.Ok;
+            this.sgNoteDoku.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.None;
             this.sgNoteDoku.HelpLink = null;
-            this.sgNoteDoku.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.TWO;
+            this.sgNoteDoku.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
             this.sgNoteDoku.Label = "Text noch zu definieren";
             this.sgNoteDoku.Location = new System.Drawing.Point(8, 232);
-            this.sgNoteDoku.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.Normal;
+            this.sgNoteDoku.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgNoteDoku.MeasValueStatusSymbolInfo = "";
             this.sgNoteDoku.Name = "sgNoteDoku";
             this.sgNoteDoku.Size = new System.Drawing.Size(784, 64);
@@ -246,10 +246,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             //
             this.sgLabelPin.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.World, ((System.Byte)(0)));
             this.sgLabelPin.HelpLink = null;
-            this.sgLabelPin.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.ONE;
+            this.sgLabelPin.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
             this.sgLabelPin.Label = "Bedienung nach der Eingabe mit PIN sperren";
             this.sgLabelPin.Location = new System.Drawing.Point(16, 304);
-            this.sgLabelPin.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.Normal;
+            this.sgLabelPin.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgLabelPin.MeasValueStatusSymbolInfo = "";
             this.sgLabelPin.Name = "sgLabelPin";
             this.sgLabelPin.Size = new System.Drawing.Size(512, 24);
@@ -262,10 +262,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             //
             this.sgLabelParam.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.World, ((System.Byte)(0)));
             this.sgLabelParam.HelpLink = null;
-            this.sgLabelParam.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.ONE;
+            this.sgLabelParam.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
             this.sgLabelParam.Label = "Sicherung der Geräteparametrierung erstellen?";
             this.sgLabelParam.Location = new System.Drawing.Point(16, 80);
-            this.sgLabelParam.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.Normal;
+            this.sgLabelParam.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgLabelParam.MeasValueStatusSymbolInfo = "";
             this.sgLabelParam.Name = "sgLabelParam";
             this.sgLabelParam.Size = new System.Drawing.Size(512, 24);
@@ -278,10 +278,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             //
             this.sgLabelDoku.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.World, ((System.Byte)(0)));
             this.sgLabelDoku.HelpLink = null;
-            this.sgLabelDoku.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.ONE;
+            this.sgLabelDoku.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
             this.sgLabelDoku.Label = "Gerätedokumentation erstellen?";
             this.sgLabelDoku.Location = new System.Drawing.Point(16, 192);
-            this.sgLabelDoku.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.Normal;
+            this.sgLabelDoku.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgLabelDoku.MeasValueStatusSymbolInfo = "";
             this.sgLabelDoku.Name = "sgLabelDoku";
             this.sgLabelDoku.Size = new System.Drawing.Size(512, 24);

@@ -151,9 +151,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			this.sgDropdownListPbAddr.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
 			this.sgDropdownListPbAddr.CurrentValue = null;
 			this.sgDropdownListPbAddr.CurrentValueId = -1;
-			this.sgDropdownListPbAddr.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.VariableSmall;
+			this.sgDropdownListPbAddr.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Small;
 			this.sgDropdownListPbAddr.HelpLink = null;
-			this.sgDropdownListPbAddr.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.VariableIndent;
+			this.sgDropdownListPbAddr.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
 			this.sgDropdownListPbAddr.Label = "Geräteadresse";
 			this.sgDropdownListPbAddr.Location = new System.Drawing.Point(8, 24);
 			this.sgDropdownListPbAddr.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
@@ -172,11 +172,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			this.sgAddressPbConfig.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
 			this.sgAddressPbConfig.CurrentUnit = "";
 			this.sgAddressPbConfig.CurrentValue = null;
-			this.sgAddressPbConfig.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.VariableLarge;
-			this.sgAddressPbConfig.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Switchable;
+			this.sgAddressPbConfig.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Large;
+			this.sgAddressPbConfig.Format = ZALVAREN.EddDtmSuite.sgControls.Format.None;
 			this.sgAddressPbConfig.FormatInfo = 0;
 			this.sgAddressPbConfig.HelpLink = null;
-			this.sgAddressPbConfig.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.VariableIndent;
+			this.sgAddressPbConfig.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
 			this.sgAddressPbConfig.Label = "Adresseinstellung";
 			this.sgAddressPbConfig.Location = new System.Drawing.Point(8, 64);
 			this.sgAddressPbConfig.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
@@ -292,9 +292,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			this.sgDropdownListLevelmasterAddr.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
 			this.sgDropdownListLevelmasterAddr.CurrentValue = null;
 			this.sgDropdownListLevelmasterAddr.CurrentValueId = -1;
-			this.sgDropdownListLevelmasterAddr.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.VariableSmall;
+			this.sgDropdownListLevelmasterAddr.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Small;
 			this.sgDropdownListLevelmasterAddr.HelpLink = null;
-			this.sgDropdownListLevelmasterAddr.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.VariableIndent;
+			this.sgDropdownListLevelmasterAddr.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
 			this.sgDropdownListLevelmasterAddr.Label = "Levelmaster Adresse";
 			this.sgDropdownListLevelmasterAddr.Location = new System.Drawing.Point(8, 64);
 			this.sgDropdownListLevelmasterAddr.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
@@ -313,9 +313,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			this.sgDropdownListModbusAddr.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
 			this.sgDropdownListModbusAddr.CurrentValue = null;
 			this.sgDropdownListModbusAddr.CurrentValueId = -1;
-			this.sgDropdownListModbusAddr.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.VariableSmall;
+			this.sgDropdownListModbusAddr.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Small;
 			this.sgDropdownListModbusAddr.HelpLink = null;
-			this.sgDropdownListModbusAddr.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.VariableIndent;
+			this.sgDropdownListModbusAddr.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
 			this.sgDropdownListModbusAddr.Label = "Modbus Adresse";
 			this.sgDropdownListModbusAddr.Location = new System.Drawing.Point(8, 24);
 			this.sgDropdownListModbusAddr.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
@@ -623,7 +623,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				break;
 			case "MODBUS_SL":
 				{
-					if(sgDropdownListModbusAddr.State == State.Incorrect || sgDropdownListLevelmasterAddr.State == State.Incorrect)
+					if(sgDropdownListModbusAddr.State == State.InvalidModified || sgDropdownListLevelmasterAddr.State == State.InvalidModified)
 					{
 						arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("22"));	// Ungültige Werteeingabe
 						retVal = false;
@@ -632,7 +632,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				break;
 			case "PB_DPV1":
 				{
-					if(sgDropdownListPbAddr.State == State.Incorrect)
+					if(sgDropdownListPbAddr.State == State.InvalidModified)
 					{
 						arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("22"));	// Ungültige Werteeingabe
 						retVal = false;
@@ -904,7 +904,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 			if (!checkRange("PB_DPV1", ref error))
 			{
-				this.sgDropdownListPbAddr.State = State.Incorrect;
+				this.sgDropdownListPbAddr.State = State.InvalidModified;
 				this.sgDropdownListPbAddr.ToolTipStatus = error;
 			}
 			else
@@ -920,7 +920,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 			if (!checkRange("MODBUS_SL", ref error))
 			{
-				this.sgDropdownListModbusAddr.State = State.Incorrect; 
+				this.sgDropdownListModbusAddr.State = State.InvalidModified; 
 				this.sgDropdownListModbusAddr.ToolTipStatus = error;
 			}
 			else
@@ -936,7 +936,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 			if (!checkRange("MODBUS_LEVELMASTER", ref error))
 			{
-				this.sgDropdownListLevelmasterAddr.State = State.Incorrect; 
+				this.sgDropdownListLevelmasterAddr.State = State.InvalidModified; 
 				this.sgDropdownListLevelmasterAddr.ToolTipStatus = error;
 			}
 			else

@@ -93,7 +93,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             this.sgCurrent.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
             this.sgCurrent.FormatInfo = 0;
             this.sgCurrent.HelpLink = null;
-            this.sgCurrent.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Small;
+            this.sgCurrent.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
             this.sgCurrent.Label = null;
             this.sgCurrent.Location = new System.Drawing.Point(8, 32);
             this.sgCurrent.Name = "sgCurrent";

@@ -174,15 +174,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // 
             this.sgDifference.CurrentUnit = "";
             this.sgDifference.CurrentValue = null;
-            this.sgDifference.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.L;
+            this.sgDifference.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Large;
             this.sgDifference.Enabled = false;
             this.sgDifference.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Float;
             this.sgDifference.FormatInfo = 0;
             this.sgDifference.HelpLink = null;
-            this.sgDifference.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent0;
+            this.sgDifference.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
             this.sgDifference.Label = "";
             this.sgDifference.Location = new System.Drawing.Point(90, 0);
-            this.sgDifference.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+            this.sgDifference.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgDifference.MeasValueStatusSymbolInfo = "";
             this.sgDifference.Name = "sgDifference";
             this.sgDifference.Readonly = false;
@@ -197,13 +197,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // 
             this.sgRaster.CurrentValue = null;
             this.sgRaster.CurrentValueId = -1;
-            this.sgRaster.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.M;
+            this.sgRaster.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
             this.sgRaster.Enabled = false;
             this.sgRaster.HelpLink = null;
-            this.sgRaster.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent0;
+            this.sgRaster.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
             this.sgRaster.Label = "";
             this.sgRaster.Location = new System.Drawing.Point(168, 12);
-            this.sgRaster.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+            this.sgRaster.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgRaster.MeasValueStatusSymbolInfo = "";
             this.sgRaster.Name = "sgRaster";
             this.sgRaster.Size = new System.Drawing.Size(276, 24);
@@ -217,12 +217,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // 
             this.sgTrigger.CurrentValue = null;
             this.sgTrigger.CurrentValueId = -1;
-            this.sgTrigger.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.XL;
+            this.sgTrigger.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Large;
             this.sgTrigger.HelpLink = null;
-            this.sgTrigger.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent0;
+            this.sgTrigger.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
             this.sgTrigger.Label = "";
             this.sgTrigger.Location = new System.Drawing.Point(72, 42);
-            this.sgTrigger.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+            this.sgTrigger.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgTrigger.MeasValueStatusSymbolInfo = "";
             this.sgTrigger.Name = "sgTrigger";
             this.sgTrigger.Size = new System.Drawing.Size(468, 24);

@@ -67,19 +67,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
           // 
           this.sgTextBox1.CurrentUnit = "";
           this.sgTextBox1.CurrentValue  = null;
-          this.sgTextBox1.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Double;
-          this.sgTextBox1.Format  = ZALVAREN.EddDtmSuite.sgControls.Format.FormatAccordingFormatInfo;
+          this.sgTextBox1.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Large;
+          this.sgTextBox1.Format  = ZALVAREN.EddDtmSuite.sgControls.Format.Float;
           this.sgTextBox1.FormatInfo = 0;
           this.sgTextBox1.HelpLink = null;
-          this.sgTextBox1.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Level1;
+          this.sgTextBox1.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
           this.sgTextBox1.Label  = null;
           this.sgTextBox1.Location = new System.Drawing.Point(32, 24) ;
-          this.sgTextBox1.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+          this.sgTextBox1.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
           this.sgTextBox1.MeasValueStatusSymbolInfo = "";
           this.sgTextBox1.Name = "sgTextBox1" ;
           this.sgTextBox1.Readonly = false;
           this.sgTextBox1.Size = new System.Drawing.Size(504, 24);
-          this.sgTextBox1.State = ZALVAREN.EddDtmSuite.sgControls.State.None;
+          this.sgTextBox1.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
           this.sgTextBox1.TabIndex = 2;
           this.sgTextBox1.ToolTip = null;
           this.sgTextBox1.ToolTipStatus = null;

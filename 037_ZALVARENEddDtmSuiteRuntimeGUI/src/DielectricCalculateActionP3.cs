@@ -76,19 +76,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
          // 
          this.sgTextBoxDistSensor.CurrentUnit = "";
          this.sgTextBoxDistSensor.CurrentValue  = null;
-         this.sgTextBoxDistSensor.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.FullSize;
-         this.sgTextBoxDistSensor.Format  = ZALVAREN.EddDtmSuite.sgControls.Format.EngineeringFormatFormatInfoNrDigits;
+         this.sgTextBoxDistSensor.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Large;
+         this.sgTextBoxDistSensor.Format  = ZALVAREN.EddDtmSuite.sgControls.Format.Exp;
          this.sgTextBoxDistSensor.FormatInfo = 3;
          this.sgTextBoxDistSensor.HelpLink = null;
-         this.sgTextBoxDistSensor.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Level1;
+         this.sgTextBoxDistSensor.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
          this.sgTextBoxDistSensor.Label  = "Distanz zur Trennschicht";
          this.sgTextBoxDistSensor.Location = new System.Drawing.Point(8, 24) ;
-         this.sgTextBoxDistSensor.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+         this.sgTextBoxDistSensor.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
          this.sgTextBoxDistSensor.MeasValueStatusSymbolInfo = "";
          this.sgTextBoxDistSensor.Name = "sgTextBoxDistSensor" ;
          this.sgTextBoxDistSensor.Readonly = false;
          this.sgTextBoxDistSensor.Size = new System.Drawing.Size(576, 24);
-         this.sgTextBoxDistSensor.State = ZALVAREN.EddDtmSuite.sgControls.State.None;
+         this.sgTextBoxDistSensor.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
          this.sgTextBoxDistSensor.TabIndex = 2;
          this.sgTextBoxDistSensor.ToolTip = null;
          this.sgTextBoxDistSensor.ToolTipStatus = null;

@@ -100,15 +100,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             this.sgTextBoxErValue.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Float;
             this.sgTextBoxErValue.FormatInfo = 1;
             this.sgTextBoxErValue.HelpLink = null;
-            this.sgTextBoxErValue.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Single;
+            this.sgTextBoxErValue.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
             this.sgTextBoxErValue.Label = "Distanz zur Trennschicht";
             this.sgTextBoxErValue.Location = new System.Drawing.Point(8, 48);
-            this.sgTextBoxErValue.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+            this.sgTextBoxErValue.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgTextBoxErValue.MeasValueStatusSymbolInfo = "";
             this.sgTextBoxErValue.Name = "sgTextBoxErValue";
             this.sgTextBoxErValue.Readonly = false;
             this.sgTextBoxErValue.Size = new System.Drawing.Size(576, 24);
-            this.sgTextBoxErValue.State = ZALVAREN.EddDtmSuite.sgControls.State.Unknown;
+            this.sgTextBoxErValue.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgTextBoxErValue.TabIndex = 2;
             this.sgTextBoxErValue.ToolTip = null;
             this.sgTextBoxErValue.ToolTipStatus = null;
@@ -128,14 +128,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // sgLabelEr
             // 
             this.sgLabelEr.HelpLink = null;
-            this.sgLabelEr.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Single;
+            this.sgLabelEr.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
             this.sgLabelEr.Label = null;
             this.sgLabelEr.Location = new System.Drawing.Point(8, 16);
-            this.sgLabelEr.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+            this.sgLabelEr.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgLabelEr.MeasValueStatusSymbolInfo = "";
             this.sgLabelEr.Name = "sgLabelEr";
             this.sgLabelEr.Size = new System.Drawing.Size(576, 24);
-            this.sgLabelEr.State = ZALVAREN.EddDtmSuite.sgControls.State.Unknown;
+            this.sgLabelEr.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgLabelEr.TabIndex = 3;
             this.sgLabelEr.ToolTip = null;
             this.sgLabelEr.ToolTipStatus = null;
@@ -144,14 +144,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // 
             this.sgNote1.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.Note;
             this.sgNote1.HelpLink = null;
-            this.sgNote1.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Double;
+            this.sgNote1.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
             this.sgNote1.Label = null;
             this.sgNote1.Location = new System.Drawing.Point(8, 96);
-            this.sgNote1.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+            this.sgNote1.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgNote1.MeasValueStatusSymbolInfo = "";
             this.sgNote1.Name = "sgNote1";
             this.sgNote1.Size = new System.Drawing.Size(576, 40);
-            this.sgNote1.State = ZALVAREN.EddDtmSuite.sgControls.State.Unknown;
+            this.sgNote1.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgNote1.TabIndex = 4;
             this.sgNote1.ToolTip = null;
             this.sgNote1.ToolTipStatus = null;

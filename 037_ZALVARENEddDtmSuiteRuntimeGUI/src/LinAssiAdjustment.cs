@@ -126,13 +126,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			this.sgTextBoxDistanzA.CurrentUnit = "";
 			this.sgTextBoxDistanzA.CurrentValue = null;
 			this.sgTextBoxDistanzA.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Small;
-			this.sgTextBoxDistanzA.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Text;
+			this.sgTextBoxDistanzA.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
 			this.sgTextBoxDistanzA.FormatInfo = ((byte)(0));
 			this.sgTextBoxDistanzA.HelpLink = null;
-			this.sgTextBoxDistanzA.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Level1;
+			this.sgTextBoxDistanzA.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
 			this.sgTextBoxDistanzA.Label = null;
 			this.sgTextBoxDistanzA.Location = new System.Drawing.Point(16, 104);
-			this.sgTextBoxDistanzA.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NONE;
+			this.sgTextBoxDistanzA.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgTextBoxDistanzA.MeasValueStatusSymbolInfo = "";
 			this.sgTextBoxDistanzA.Name = "sgTextBoxDistanzA";
 			this.sgTextBoxDistanzA.Readonly = false;
@@ -149,13 +149,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			this.sgTextBoxDistanzB.CurrentUnit = "";
 			this.sgTextBoxDistanzB.CurrentValue = null;
 			this.sgTextBoxDistanzB.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Small;
-			this.sgTextBoxDistanzB.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Text;
+			this.sgTextBoxDistanzB.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
 			this.sgTextBoxDistanzB.FormatInfo = ((byte)(0));
 			this.sgTextBoxDistanzB.HelpLink = null;
-			this.sgTextBoxDistanzB.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Level1;
+			this.sgTextBoxDistanzB.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
 			this.sgTextBoxDistanzB.Label = null;
 			this.sgTextBoxDistanzB.Location = new System.Drawing.Point(16, 136);
-			this.sgTextBoxDistanzB.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NONE;
+			this.sgTextBoxDistanzB.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgTextBoxDistanzB.MeasValueStatusSymbolInfo = "";
 			this.sgTextBoxDistanzB.Name = "sgTextBoxDistanzB";
 			this.sgTextBoxDistanzB.Readonly = false;
@@ -170,10 +170,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// sgLabelDistanzA
 			// 
 			this.sgLabelDistanzA.HelpLink = null;
-			this.sgLabelDistanzA.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Level0;
+			this.sgLabelDistanzA.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
 			this.sgLabelDistanzA.Label = "(entspricht 100%)";
 			this.sgLabelDistanzA.Location = new System.Drawing.Point(360, 104);
-			this.sgLabelDistanzA.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NONE;
+			this.sgLabelDistanzA.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgLabelDistanzA.MeasValueStatusSymbolInfo = "";
 			this.sgLabelDistanzA.Name = "sgLabelDistanzA";
 			this.sgLabelDistanzA.Size = new System.Drawing.Size(176, 24);
@@ -185,10 +185,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// sgLabelDistanzB
 			// 
 			this.sgLabelDistanzB.HelpLink = null;
-			this.sgLabelDistanzB.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Level0;
+			this.sgLabelDistanzB.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
 			this.sgLabelDistanzB.Label = "(entspricht 0%)";
 			this.sgLabelDistanzB.Location = new System.Drawing.Point(360, 136);
-			this.sgLabelDistanzB.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NONE;
+			this.sgLabelDistanzB.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgLabelDistanzB.MeasValueStatusSymbolInfo = "";
 			this.sgLabelDistanzB.Name = "sgLabelDistanzB";
 			this.sgLabelDistanzB.Size = new System.Drawing.Size(176, 24);
@@ -199,12 +199,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// 
 			// sgNotePercent
 			// 
-			this.sgNotePercent.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.NONE;
+			this.sgNotePercent.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.None;
 			this.sgNotePercent.HelpLink = null;
-			this.sgNotePercent.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Level0;
+			this.sgNotePercent.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
 			this.sgNotePercent.Label = null;
 			this.sgNotePercent.Location = new System.Drawing.Point(16, 176);
-			this.sgNotePercent.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NONE;
+			this.sgNotePercent.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgNotePercent.MeasValueStatusSymbolInfo = "";
 			this.sgNotePercent.Name = "sgNotePercent";
 			this.sgNotePercent.Size = new System.Drawing.Size(672, 40);

@@ -134,19 +134,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// 
 			this.sgTextBoxDistanzA.CurrentUnit = "";
 			this.sgTextBoxDistanzA.CurrentValue = null;
-			this.sgTextBoxDistanzA.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Default;
-			this.sgTextBoxDistanzA.Format = ZALVAREN.EddDtmSuite.sgControls.Format.OnlyFloat;
+			this.sgTextBoxDistanzA.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
+			this.sgTextBoxDistanzA.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Float;
 			this.sgTextBoxDistanzA.FormatInfo = 3;
 			this.sgTextBoxDistanzA.HelpLink = null;
-			this.sgTextBoxDistanzA.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Small;
+			this.sgTextBoxDistanzA.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
 			this.sgTextBoxDistanzA.Label = null;
 			this.sgTextBoxDistanzA.Location = new System.Drawing.Point(16, 104);
-			this.sgTextBoxDistanzA.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+			this.sgTextBoxDistanzA.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgTextBoxDistanzA.MeasValueStatusSymbolInfo = "";
 			this.sgTextBoxDistanzA.Name = "sgTextBoxDistanzA";
 			this.sgTextBoxDistanzA.Readonly = false;
 			this.sgTextBoxDistanzA.Size = new System.Drawing.Size(408, 24);
-			this.sgTextBoxDistanzA.State = ZALVAREN.EddDtmSuite.sgControls.State.Enabled;
+			this.sgTextBoxDistanzA.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
 			this.sgTextBoxDistanzA.TabIndex = 1;
 			this.sgTextBoxDistanzA.ToolTip = null;
 			this.sgTextBoxDistanzA.ToolTipStatus = null;
@@ -157,19 +157,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// 
 			this.sgTextBoxDistanzB.CurrentUnit = "";
 			this.sgTextBoxDistanzB.CurrentValue = null;
-			this.sgTextBoxDistanzB.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Default;
-			this.sgTextBoxDistanzB.Format = ZALVAREN.EddDtmSuite.sgControls.Format.OnlyFloat;
+			this.sgTextBoxDistanzB.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
+			this.sgTextBoxDistanzB.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Float;
 			this.sgTextBoxDistanzB.FormatInfo = 3;
 			this.sgTextBoxDistanzB.HelpLink = null;
-			this.sgTextBoxDistanzB.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Small;
+			this.sgTextBoxDistanzB.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
 			this.sgTextBoxDistanzB.Label = null;
 			this.sgTextBoxDistanzB.Location = new System.Drawing.Point(16, 136);
-			this.sgTextBoxDistanzB.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+			this.sgTextBoxDistanzB.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgTextBoxDistanzB.MeasValueStatusSymbolInfo = "";
 			this.sgTextBoxDistanzB.Name = "sgTextBoxDistanzB";
 			this.sgTextBoxDistanzB.Readonly = false;
 			this.sgTextBoxDistanzB.Size = new System.Drawing.Size(408, 24);
-			this.sgTextBoxDistanzB.State = ZALVAREN.EddDtmSuite.sgControls.State.Enabled;
+			this.sgTextBoxDistanzB.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
 			this.sgTextBoxDistanzB.TabIndex = 2;
 			this.sgTextBoxDistanzB.ToolTip = null;
 			this.sgTextBoxDistanzB.ToolTipStatus = null;
@@ -179,14 +179,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// sgLabelDistanzA
 			// 
 			this.sgLabelDistanzA.HelpLink = null;
-			this.sgLabelDistanzA.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.None;
+			this.sgLabelDistanzA.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
 			this.sgLabelDistanzA.Label = "(entspricht 100%)";
 			this.sgLabelDistanzA.Location = new System.Drawing.Point(432, 104);
-			this.sgLabelDistanzA.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+			this.sgLabelDistanzA.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgLabelDistanzA.MeasValueStatusSymbolInfo = "";
 			this.sgLabelDistanzA.Name = "sgLabelDistanzA";
 			this.sgLabelDistanzA.Size = new System.Drawing.Size(176, 24);
-			this.sgLabelDistanzA.State = ZALVAREN.EddDtmSuite.sgControls.State.Enabled;
+			this.sgLabelDistanzA.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
 			this.sgLabelDistanzA.TabIndex = 3;
 			this.sgLabelDistanzA.ToolTip = null;
 			this.sgLabelDistanzA.ToolTipStatus = null;
@@ -194,14 +194,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// sgLabelDistanzB
 			// 
 			this.sgLabelDistanzB.HelpLink = null;
-			this.sgLabelDistanzB.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.None;
+			this.sgLabelDistanzB.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
 			this.sgLabelDistanzB.Label = "(entspricht 0%)";
 			this.sgLabelDistanzB.Location = new System.Drawing.Point(432, 136);
-			this.sgLabelDistanzB.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+			this.sgLabelDistanzB.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgLabelDistanzB.MeasValueStatusSymbolInfo = "";
 			this.sgLabelDistanzB.Name = "sgLabelDistanzB";
 			this.sgLabelDistanzB.Size = new System.Drawing.Size(176, 24);
-			this.sgLabelDistanzB.State = ZALVAREN.EddDtmSuite.sgControls.State.Enabled;
+			this.sgLabelDistanzB.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
 			this.sgLabelDistanzB.TabIndex = 4;
 			this.sgLabelDistanzB.ToolTip = null;
 			this.sgLabelDistanzB.ToolTipStatus = null;
@@ -210,14 +210,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// 
 			this.sgNotePercent.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.None;
 			this.sgNotePercent.HelpLink = null;
-			this.sgNotePercent.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.None;
+			this.sgNotePercent.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
 			this.sgNotePercent.Label = null;
 			this.sgNotePercent.Location = new System.Drawing.Point(16, 176);
-			this.sgNotePercent.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+			this.sgNotePercent.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgNotePercent.MeasValueStatusSymbolInfo = "";
 			this.sgNotePercent.Name = "sgNotePercent";
 			this.sgNotePercent.Size = new System.Drawing.Size(672, 40);
-			this.sgNotePercent.State = ZALVAREN.EddDtmSuite.sgControls.State.Enabled;
+			this.sgNotePercent.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
 			this.sgNotePercent.TabIndex = 10;
 			this.sgNotePercent.ToolTip = null;
 			this.sgNotePercent.ToolTipStatus = null;

@@ -127,15 +127,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
           this.sgTextBoxDistanzB.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Float;
           this.sgTextBoxDistanzB.FormatInfo = 0;
           this.sgTextBoxDistanzB.HelpLink = null;
-          this.sgTextBoxDistanzB.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.LightText;
+          this.sgTextBoxDistanzB.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
           this.sgTextBoxDistanzB.Label = "Leerdistanz";
           this.sgTextBoxDistanzB.Location = new System.Drawing.Point(16, 104);
-          this.sgTextBoxDistanzB.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.False;
+          this.sgTextBoxDistanzB.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
           this.sgTextBoxDistanzB.MeasValueStatusSymbolInfo = "";
           this.sgTextBoxDistanzB.Name = "sgTextBoxDistanzB";
           this.sgTextBoxDistanzB.Readonly = false;
           this.sgTextBoxDistanzB.Size = new System.Drawing.Size(600, 24);
-          this.sgTextBoxDistanzB.State = ZALVAREN.EddDtmSuite.sgControls.State.Data;
+          this.sgTextBoxDistanzB.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
           this.sgTextBoxDistanzB.TabIndex = 2;
           this.sgTextBoxDistanzB.ToolTip = null;
           this.sgTextBoxDistanzB.ToolTipStatus = null;
@@ -145,14 +145,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
           // sgLabelDistanzB
           // 
           this.sgLabelDistanzB.HelpLink = null;
-          this.sgLabelDistanzB.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indentless;
+          this.sgLabelDistanzB.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
           this.sgLabelDistanzB.Label = "(entspricht 0%)";
           this.sgLabelDistanzB.Location = new System.Drawing.Point(624, 104);
-          this.sgLabelDistanzB.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.False;
+          this.sgLabelDistanzB.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
           this.sgLabelDistanzB.MeasValueStatusSymbolInfo = "";
           this.sgLabelDistanzB.Name = "sgLabelDistanzB";
           this.sgLabelDistanzB.Size = new System.Drawing.Size(136, 24);
-          this.sgLabelDistanzB.State = ZALVAREN.EddDtmSuite.sgControls.State.Data;
+          this.sgLabelDistanzB.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
           this.sgLabelDistanzB.TabIndex = 4;
           this.sgLabelDistanzB.ToolTip = null;
           this.sgLabelDistanzB.ToolTipStatus = null;
@@ -165,15 +165,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
           this.sgTextActualDist.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Float;
           this.sgTextActualDist.FormatInfo = 0;
           this.sgTextActualDist.HelpLink = null;
-          this.sgTextActualDist.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.LightText;
+          this.sgTextActualDist.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
           this.sgTextActualDist.Label = "Aktuell gemessener Distanzwert";
           this.sgTextActualDist.Location = new System.Drawing.Point(16, 136);
-          this.sgTextActualDist.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.False;
+          this.sgTextActualDist.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
           this.sgTextActualDist.MeasValueStatusSymbolInfo = "";
           this.sgTextActualDist.Name = "sgTextActualDist";
           this.sgTextActualDist.Readonly = true;
           this.sgTextActualDist.Size = new System.Drawing.Size(600, 24);
-          this.sgTextActualDist.State = ZALVAREN.EddDtmSuite.sgControls.State.Data;
+          this.sgTextActualDist.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
           this.sgTextActualDist.TabIndex = 11;
           this.sgTextActualDist.ToolTip = null;
           this.sgTextActualDist.ToolTipStatus = null;

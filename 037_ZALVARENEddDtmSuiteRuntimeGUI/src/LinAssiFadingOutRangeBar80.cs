@@ -113,13 +113,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
       this.sgTextBoxDistanzA.CurrentValue = null;
       this.sgTextBoxDistanzA.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Small;
-      this.sgTextBoxDistanzA.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Percent;
+      this.sgTextBoxDistanzA.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Float;
       this.sgTextBoxDistanzA.FormatInfo = 0;
       this.sgTextBoxDistanzA.HelpLink = null;
-      this.sgTextBoxDistanzA.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Small;
+      this.sgTextBoxDistanzA.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
       this.sgTextBoxDistanzA.Label = "Ausblendbereich H1";
       this.sgTextBoxDistanzA.Location = new System.Drawing.Point(16, 104);
-      this.sgTextBoxDistanzA.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+      this.sgTextBoxDistanzA.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
       this.sgTextBoxDistanzA.MeasValueStatusSymbolInfo = "";
       this.sgTextBoxDistanzA.Name = "sgTextBoxDistanzA";
       this.sgTextBoxDistanzA.Readonly = false;
@@ -137,13 +137,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
       this.sgTextBoxDistanzB.CurrentValue = null;
       this.sgTextBoxDistanzB.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Small;
-      this.sgTextBoxDistanzB.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Percent;
+      this.sgTextBoxDistanzB.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Float;
       this.sgTextBoxDistanzB.FormatInfo = 0;
       this.sgTextBoxDistanzB.HelpLink = null;
-      this.sgTextBoxDistanzB.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Small;
+      this.sgTextBoxDistanzB.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
       this.sgTextBoxDistanzB.Label = "Ausblendbereich H2";
       this.sgTextBoxDistanzB.Location = new System.Drawing.Point(16, 136);
-      this.sgTextBoxDistanzB.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+      this.sgTextBoxDistanzB.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
       this.sgTextBoxDistanzB.MeasValueStatusSymbolInfo = "";
       this.sgTextBoxDistanzB.Name = "sgTextBoxDistanzB";
       this.sgTextBoxDistanzB.Readonly = false;

@@ -103,10 +103,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // 
             this.sgNotePicArea.ErrorTypes = default(ZALVAREN.EddDtmSuite.sgControls.ErrorType);
             this.sgNotePicArea.HelpLink = null;
-            this.sgNotePicArea.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent1;
+            this.sgNotePicArea.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
             this.sgNotePicArea.Label = "Derzeit ist unter...";
             this.sgNotePicArea.Location = new System.Drawing.Point(8, 80);
-            this.sgNotePicArea.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+            this.sgNotePicArea.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgNotePicArea.MeasValueStatusSymbolInfo = "";
             this.sgNotePicArea.Name = "sgNotePicArea";
             this.sgNotePicArea.Size = new System.Drawing.Size(624, 80);
@@ -121,10 +121,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             this.sgDropdownListPhysicalUnit.CurrentValueId = -1;
             this.sgDropdownListPhysicalUnit.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Small;
             this.sgDropdownListPhysicalUnit.HelpLink = null;
-            this.sgDropdownListPhysicalUnit.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent1;
+            this.sgDropdownListPhysicalUnit.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
             this.sgDropdownListPhysicalUnit.Label = "Abgleicheinheit des Gerätes...";
             this.sgDropdownListPhysicalUnit.Location = new System.Drawing.Point(8, 32);
-            this.sgDropdownListPhysicalUnit.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+            this.sgDropdownListPhysicalUnit.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgDropdownListPhysicalUnit.MeasValueStatusSymbolInfo = "";
             this.sgDropdownListPhysicalUnit.Name = "sgDropdownListPhysicalUnit";
             this.sgDropdownListPhysicalUnit.Size = new System.Drawing.Size(624, 24);
@@ -141,10 +141,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             this.sgDropdownListDensityUnit.CurrentValueId = -1;
             this.sgDropdownListDensityUnit.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Small;
             this.sgDropdownListDensityUnit.HelpLink = null;
-            this.sgDropdownListDensityUnit.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent1;
+            this.sgDropdownListDensityUnit.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
             this.sgDropdownListDensityUnit.Label = "Dichteeinheit...";
             this.sgDropdownListDensityUnit.Location = new System.Drawing.Point(8, 64);
-            this.sgDropdownListDensityUnit.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+            this.sgDropdownListDensityUnit.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgDropdownListDensityUnit.MeasValueStatusSymbolInfo = "";
             this.sgDropdownListDensityUnit.Name = "sgDropdownListDensityUnit";
             this.sgDropdownListDensityUnit.Size = new System.Drawing.Size(624, 24);
@@ -160,13 +160,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             this.sgTextBoxDensityMedium.CurrentUnit = "";
             this.sgTextBoxDensityMedium.CurrentValue = null;
             this.sgTextBoxDensityMedium.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Small;
-            this.sgTextBoxDensityMedium.Format = ZALVAREN.EddDtmSuite.sgControls.Format._float;
+            this.sgTextBoxDensityMedium.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Float;
             this.sgTextBoxDensityMedium.FormatInfo = 0;
             this.sgTextBoxDensityMedium.HelpLink = "ch03s11.html";
-            this.sgTextBoxDensityMedium.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent1;
+            this.sgTextBoxDensityMedium.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
             this.sgTextBoxDensityMedium.Label = "Dichte Medium...";
             this.sgTextBoxDensityMedium.Location = new System.Drawing.Point(8, 96);
-            this.sgTextBoxDensityMedium.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+            this.sgTextBoxDensityMedium.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgTextBoxDensityMedium.MeasValueStatusSymbolInfo = "";
             this.sgTextBoxDensityMedium.Name = "sgTextBoxDensityMedium";
             this.sgTextBoxDensityMedium.Readonly = false;

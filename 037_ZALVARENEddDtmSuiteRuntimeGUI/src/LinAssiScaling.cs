@@ -223,12 +223,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             //
             this.sgScalingUnit.CurrentValue = null;
             this.sgScalingUnit.CurrentValueId = -1;
-            this.sgScalingUnit.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Middle;
+            this.sgScalingUnit.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
             this.sgScalingUnit.HelpLink = null;
-            this.sgScalingUnit.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Middle;
+            this.sgScalingUnit.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
             this.sgScalingUnit.Label = "Skalierungseinheit";
             this.sgScalingUnit.Location = new System.Drawing.Point(16, 80);
-            this.sgScalingUnit.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+            this.sgScalingUnit.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgScalingUnit.MeasValueStatusSymbolInfo = "";
             this.sgScalingUnit.Name = "sgScalingUnit";
             this.sgScalingUnit.Size = new System.Drawing.Size(600, 24);
@@ -243,12 +243,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             //
             this.sgScalingFormat.CurrentValue = null;
             this.sgScalingFormat.CurrentValueId = -1;
-            this.sgScalingFormat.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Middle;
+            this.sgScalingFormat.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
             this.sgScalingFormat.HelpLink = null;
-            this.sgScalingFormat.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Middle;
+            this.sgScalingFormat.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
             this.sgScalingFormat.Label = "Skalierungsformat";
             this.sgScalingFormat.Location = new System.Drawing.Point(16, 112);
-            this.sgScalingFormat.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+            this.sgScalingFormat.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgScalingFormat.MeasValueStatusSymbolInfo = "";
             this.sgScalingFormat.Name = "sgScalingFormat";
             this.sgScalingFormat.Size = new System.Drawing.Size(600, 24);
@@ -263,14 +263,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             //
             this.sgTextBoxScaleMax.CurrentUnit = "";
             this.sgTextBoxScaleMax.CurrentValue = null;
-            this.sgTextBoxScaleMax.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Middle;
+            this.sgTextBoxScaleMax.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
             this.sgTextBoxScaleMax.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Float;
             this.sgTextBoxScaleMax.FormatInfo = 0;
             this.sgTextBoxScaleMax.HelpLink = null;
-            this.sgTextBoxScaleMax.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Middle;
+            this.sgTextBoxScaleMax.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
             this.sgTextBoxScaleMax.Label = "100 % entspricht";
             this.sgTextBoxScaleMax.Location = new System.Drawing.Point(16, 144);
-            this.sgTextBoxScaleMax.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+            this.sgTextBoxScaleMax.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgTextBoxScaleMax.MeasValueStatusSymbolInfo = "";
             this.sgTextBoxScaleMax.Name = "sgTextBoxScaleMax";
             this.sgTextBoxScaleMax.Readonly = false;
@@ -286,14 +286,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             //
             this.sgTextBoxScaleMin.CurrentUnit = "";
             this.sgTextBoxScaleMin.CurrentValue = null;
-            this.sgTextBoxScaleMin.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Middle;
+            this.sgTextBoxScaleMin.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
             this.sgTextBoxScaleMin.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Float;
             this.sgTextBoxScaleMin.FormatInfo = 0;
             this.sgTextBoxScaleMin.HelpLink = null;
-            this.sgTextBoxScaleMin.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Middle;
+            this.sgTextBoxScaleMin.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
             this.sgTextBoxScaleMin.Label = "0 % entspricht";
             this.sgTextBoxScaleMin.Location = new System.Drawing.Point(16, 176);
-            this.sgTextBoxScaleMin.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+            this.sgTextBoxScaleMin.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgTextBoxScaleMin.MeasValueStatusSymbolInfo = "";
             this.sgTextBoxScaleMin.Name = "sgTextBoxScaleMin";
             this.sgTextBoxScaleMin.Readonly = false;
@@ -309,10 +309,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             //
             this.sgNoteInfo.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.None;
             this.sgNoteInfo.HelpLink = null;
-            this.sgNoteInfo.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left_other;
+            this.sgNoteInfo.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
             this.sgNoteInfo.Label = "Die gewählte Skalierungseinheit...";
             this.sgNoteInfo.Location = new System.Drawing.Point(16, 216);
-            this.sgNoteInfo.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+            this.sgNoteInfo.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgNoteInfo.MeasValueStatusSymbolInfo = "";
             this.sgNoteInfo.Name = "sgNoteInfo";
             this.sgNoteInfo.Size = new System.Drawing.Size(640, 56);

@@ -124,19 +124,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// 
 			this.sgTextBoxHeight.CurrentUnit = "";
 			this.sgTextBoxHeight.CurrentValue = null;
-			this.sgTextBoxHeight.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Full;
-			this.sgTextBoxHeight.Format = ZALVAREN.EddDtmSuite.sgControls.Format.ElevenDigitsNumeric;
+			this.sgTextBoxHeight.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Large;
+			this.sgTextBoxHeight.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Integer;
 			this.sgTextBoxHeight.FormatInfo = 0;
 			this.sgTextBoxHeight.HelpLink = null;
-			this.sgTextBoxHeight.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Children;
+			this.sgTextBoxHeight.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
 			this.sgTextBoxHeight.Label = "Stutzenhöhe";
 			this.sgTextBoxHeight.Location = new System.Drawing.Point(16, 104);
-			this.sgTextBoxHeight.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+			this.sgTextBoxHeight.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgTextBoxHeight.MeasValueStatusSymbolInfo = "";
 			this.sgTextBoxHeight.Name = "sgTextBoxHeight";
 			this.sgTextBoxHeight.Readonly = false;
 			this.sgTextBoxHeight.Size = new System.Drawing.Size(600, 24);
-			this.sgTextBoxHeight.State = ZALVAREN.EddDtmSuite.sgControls.State.Standard;
+			this.sgTextBoxHeight.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
 			this.sgTextBoxHeight.TabIndex = 2;
 			this.sgTextBoxHeight.ToolTip = null;
 			this.sgTextBoxHeight.ToolTipStatus = null;
@@ -147,14 +147,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// 
 			this.sgNote1.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.None;
 			this.sgNote1.HelpLink = null;
-			this.sgNote1.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Children;
+			this.sgNote1.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
 			this.sgNote1.Label = "..........";
 			this.sgNote1.Location = new System.Drawing.Point(16, 40);
-			this.sgNote1.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+			this.sgNote1.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgNote1.MeasValueStatusSymbolInfo = "";
 			this.sgNote1.Name = "sgNote1";
 			this.sgNote1.Size = new System.Drawing.Size(688, 56);
-			this.sgNote1.State = ZALVAREN.EddDtmSuite.sgControls.State.Standard;
+			this.sgNote1.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
 			this.sgNote1.TabIndex = 3;
 			this.sgNote1.ToolTip = null;
 			this.sgNote1.ToolTipStatus = null;

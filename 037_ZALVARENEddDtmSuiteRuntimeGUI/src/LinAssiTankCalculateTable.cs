@@ -112,17 +112,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// 
 			this.sgScalingUnit.CurrentValue = null;
 			this.sgScalingUnit.CurrentValueId = -1;
-			this.sgScalingUnit.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Medium;
+			this.sgScalingUnit.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
 			this.sgScalingUnit.HelpLink = null;
-			this.sgScalingUnit.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.None;
+			this.sgScalingUnit.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
 			this.sgScalingUnit.Label = "Skalierungseinheit";
 			this.sgScalingUnit.Location = new System.Drawing.Point(16, 24);
-			this.sgScalingUnit.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+			this.sgScalingUnit.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgScalingUnit.MeasValueStatusSymbolInfo = "";
 			this.sgScalingUnit.Name = "sgScalingUnit";
 			this.sgScalingUnit.Size = new System.Drawing.Size(312, 24);
 			this.sgScalingUnit.Sorted = false;
-			this.sgScalingUnit.State = ZALVAREN.EddDtmSuite.sgControls.State.None;
+			this.sgScalingUnit.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
 			this.sgScalingUnit.TabIndex = 12;
 			this.sgScalingUnit.ToolTip = null;
 			this.sgScalingUnit.ToolTipStatus = null;
@@ -132,17 +132,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// 
 			this.sgScalingfmt.CurrentValue = null;
 			this.sgScalingfmt.CurrentValueId = -1;
-			this.sgScalingfmt.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Medium;
+			this.sgScalingfmt.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
 			this.sgScalingfmt.HelpLink = null;
-			this.sgScalingfmt.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.None;
+			this.sgScalingfmt.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
 			this.sgScalingfmt.Label = "Skalierungsformat";
 			this.sgScalingfmt.Location = new System.Drawing.Point(16, 56);
-			this.sgScalingfmt.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+			this.sgScalingfmt.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgScalingfmt.MeasValueStatusSymbolInfo = "";
 			this.sgScalingfmt.Name = "sgScalingfmt";
 			this.sgScalingfmt.Size = new System.Drawing.Size(312, 24);
 			this.sgScalingfmt.Sorted = false;
-			this.sgScalingfmt.State = ZALVAREN.EddDtmSuite.sgControls.State.None;
+			this.sgScalingfmt.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
 			this.sgScalingfmt.TabIndex = 13;
 			this.sgScalingfmt.ToolTip = null;
 			this.sgScalingfmt.ToolTipStatus = null;

@@ -112,12 +112,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// 
 			this.sgScalingUnit.CurrentValue = null;
 			this.sgScalingUnit.CurrentValueId = -1;
-			this.sgScalingUnit.EditSize = sgControls.EditSize.Medium;
+			this.sgScalingUnit.EditSize = sgControls.EditSize.Normal;
 			this.sgScalingUnit.HelpLink = null;
-			this.sgScalingUnit.Indent = sgControls.Indent.None;
+			this.sgScalingUnit.Indent = sgControls.Indent.Left;
 			this.sgScalingUnit.Label = "Skalierungseinheit";
 			this.sgScalingUnit.Location = new System.Drawing.Point(16, 24);
-			this.sgScalingUnit.MeasValueStatus = sgControls.MeasValueStatusSymbol.None;
+			this.sgScalingUnit.MeasValueStatus = sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgScalingUnit.MeasValueStatusSymbolInfo = "";
 			this.sgScalingUnit.Name = "sgScalingUnit";
 			this.sgScalingUnit.Size = new System.Drawing.Size(312, 24);
@@ -132,12 +132,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// 
 			this.sgScalingfmt.CurrentValue = null;
 			this.sgScalingfmt.CurrentValueId = -1;
-			this.sgScalingfmt.EditSize = sgControls.EditSize.Medium;
+			this.sgScalingfmt.EditSize = sgControls.EditSize.Normal;
 			this.sgScalingfmt.HelpLink = null;
-			this.sgScalingfmt.Indent = sgControls.Indent.None;
+			this.sgScalingfmt.Indent = sgControls.Indent.Left;
 			this.sgScalingfmt.Label = "Skalierungsformat";
 			this.sgScalingfmt.Location = new System.Drawing.Point(16, 56);
-			this.sgScalingfmt.MeasValueStatus = sgControls.MeasValueStatusSymbol.None;
+			this.sgScalingfmt.MeasValueStatus = sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgScalingfmt.MeasValueStatusSymbolInfo = "";
 			this.sgScalingfmt.Name = "sgScalingfmt";
 			this.sgScalingfmt.Size = new System.Drawing.Size(312, 24);

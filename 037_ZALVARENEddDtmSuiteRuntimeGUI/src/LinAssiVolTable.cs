@@ -294,10 +294,10 @@ public class LinAssiVolTable : AssistentPageBase
 		// sgLabelhdr
 		// 
 		this.sgLabelhdr.HelpLink = null;
-		this.sgLabelhdr.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Without;
+		this.sgLabelhdr.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
 		this.sgLabelhdr.Label = "Durchführung des Ausliterns:";
 		this.sgLabelhdr.Location = new System.Drawing.Point(8, 16);
-		this.sgLabelhdr.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+		this.sgLabelhdr.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 		this.sgLabelhdr.MeasValueStatusSymbolInfo = "";
 		this.sgLabelhdr.Name = "sgLabelhdr";
 		this.sgLabelhdr.Size = new System.Drawing.Size(680, 24);
@@ -309,10 +309,10 @@ public class LinAssiVolTable : AssistentPageBase
 		// sgLabelNo1
 		// 
 		this.sgLabelNo1.HelpLink = null;
-		this.sgLabelNo1.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Without;
+		this.sgLabelNo1.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
 		this.sgLabelNo1.Label = "1. Behälter komplett entleeren";
 		this.sgLabelNo1.Location = new System.Drawing.Point(8, 40);
-		this.sgLabelNo1.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+		this.sgLabelNo1.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 		this.sgLabelNo1.MeasValueStatusSymbolInfo = "";
 		this.sgLabelNo1.Name = "sgLabelNo1";
 		this.sgLabelNo1.Size = new System.Drawing.Size(680, 24);
@@ -342,14 +342,14 @@ public class LinAssiVolTable : AssistentPageBase
 		// 
 		this.sgTextActualHeight.CurrentUnit = "";
 		this.sgTextActualHeight.CurrentValue = null;
-		this.sgTextActualHeight.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Length;
-		this.sgTextActualHeight.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Freely;
+		this.sgTextActualHeight.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
+		this.sgTextActualHeight.Format = ZALVAREN.EddDtmSuite.sgControls.Format.None;
 		this.sgTextActualHeight.FormatInfo = 0;
 		this.sgTextActualHeight.HelpLink = null;
-		this.sgTextActualHeight.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Without;
+		this.sgTextActualHeight.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
 		this.sgTextActualHeight.Label = "messwert";
 		this.sgTextActualHeight.Location = new System.Drawing.Point(24, 184);
-		this.sgTextActualHeight.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+		this.sgTextActualHeight.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 		this.sgTextActualHeight.MeasValueStatusSymbolInfo = "";
 		this.sgTextActualHeight.Name = "sgTextActualHeight";
 		this.sgTextActualHeight.Readonly = true;
@@ -364,14 +364,14 @@ public class LinAssiVolTable : AssistentPageBase
 		// 
 		this.sgTextBoxNewVolume.CurrentUnit = "";
 		this.sgTextBoxNewVolume.CurrentValue = null;
-		this.sgTextBoxNewVolume.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Length;
-		this.sgTextBoxNewVolume.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Time2;
+		this.sgTextBoxNewVolume.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
+		this.sgTextBoxNewVolume.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Float;
 		this.sgTextBoxNewVolume.FormatInfo = 0;
 		this.sgTextBoxNewVolume.HelpLink = null;
-		this.sgTextBoxNewVolume.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Without;
+		this.sgTextBoxNewVolume.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
 		this.sgTextBoxNewVolume.Label = "Volumen";
 		this.sgTextBoxNewVolume.Location = new System.Drawing.Point(24, 216);
-		this.sgTextBoxNewVolume.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+		this.sgTextBoxNewVolume.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 		this.sgTextBoxNewVolume.MeasValueStatusSymbolInfo = "";
 		this.sgTextBoxNewVolume.Name = "sgTextBoxNewVolume";
 		this.sgTextBoxNewVolume.Readonly = false;
@@ -395,14 +395,14 @@ public class LinAssiVolTable : AssistentPageBase
 		// 
 		this.sgTextBoxManualHeight.CurrentUnit = "";
 		this.sgTextBoxManualHeight.CurrentValue = null;
-		this.sgTextBoxManualHeight.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Length;
-		this.sgTextBoxManualHeight.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Time2;
+		this.sgTextBoxManualHeight.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
+		this.sgTextBoxManualHeight.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Float;
 		this.sgTextBoxManualHeight.FormatInfo = 0;
 		this.sgTextBoxManualHeight.HelpLink = null;
-		this.sgTextBoxManualHeight.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Without;
+		this.sgTextBoxManualHeight.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
 		this.sgTextBoxManualHeight.Label = "manuell";
 		this.sgTextBoxManualHeight.Location = new System.Drawing.Point(24, 184);
-		this.sgTextBoxManualHeight.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+		this.sgTextBoxManualHeight.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 		this.sgTextBoxManualHeight.MeasValueStatusSymbolInfo = "";
 		this.sgTextBoxManualHeight.Name = "sgTextBoxManualHeight";
 		this.sgTextBoxManualHeight.Readonly = false;

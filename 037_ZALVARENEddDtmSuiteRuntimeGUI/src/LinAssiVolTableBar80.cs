@@ -277,10 +277,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// sgLabelhdr
 			// 
 			this.sgLabelhdr.HelpLink = null;
-			this.sgLabelhdr.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.None;
+			this.sgLabelhdr.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
 			this.sgLabelhdr.Label = "Durchführung des Ausliterns:";
 			this.sgLabelhdr.Location = new System.Drawing.Point(8, 16);
-			this.sgLabelhdr.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+			this.sgLabelhdr.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgLabelhdr.MeasValueStatusSymbolInfo = "";
 			this.sgLabelhdr.Name = "sgLabelhdr";
 			this.sgLabelhdr.Size = new System.Drawing.Size(680, 24);
@@ -292,10 +292,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// sgLabelNo1
 			// 
 			this.sgLabelNo1.HelpLink = null;
-			this.sgLabelNo1.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.None;
+			this.sgLabelNo1.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
 			this.sgLabelNo1.Label = "1. Behälter komplett entleeren";
 			this.sgLabelNo1.Location = new System.Drawing.Point(8, 40);
-			this.sgLabelNo1.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+			this.sgLabelNo1.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgLabelNo1.MeasValueStatusSymbolInfo = "";
 			this.sgLabelNo1.Name = "sgLabelNo1";
 			this.sgLabelNo1.Size = new System.Drawing.Size(680, 24);
@@ -325,13 +325,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			this.sgTextActualHeight.CurrentUnit = "";
 			this.sgTextActualHeight.CurrentValue = null;
 			this.sgTextActualHeight.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Large;
-			this.sgTextActualHeight.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Text;
+			this.sgTextActualHeight.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
 			this.sgTextActualHeight.FormatInfo = 0;
 			this.sgTextActualHeight.HelpLink = null;
-			this.sgTextActualHeight.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.None;
+			this.sgTextActualHeight.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
 			this.sgTextActualHeight.Label = "messwert";
 			this.sgTextActualHeight.Location = new System.Drawing.Point(24, 184);
-			this.sgTextActualHeight.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+			this.sgTextActualHeight.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgTextActualHeight.MeasValueStatusSymbolInfo = "";
 			this.sgTextActualHeight.Name = "sgTextActualHeight";
 			this.sgTextActualHeight.Readonly = true;
@@ -350,10 +350,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			this.sgTextBoxNewVolume.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Float;
 			this.sgTextBoxNewVolume.FormatInfo = 0;
 			this.sgTextBoxNewVolume.HelpLink = null;
-			this.sgTextBoxNewVolume.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.None;
+			this.sgTextBoxNewVolume.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
 			this.sgTextBoxNewVolume.Label = "Volumen";
 			this.sgTextBoxNewVolume.Location = new System.Drawing.Point(24, 216);
-			this.sgTextBoxNewVolume.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+			this.sgTextBoxNewVolume.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgTextBoxNewVolume.MeasValueStatusSymbolInfo = "";
 			this.sgTextBoxNewVolume.Name = "sgTextBoxNewVolume";
 			this.sgTextBoxNewVolume.Readonly = false;
@@ -381,10 +381,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			this.sgTextBoxManualHeight.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Float;
 			this.sgTextBoxManualHeight.FormatInfo = 0;
 			this.sgTextBoxManualHeight.HelpLink = null;
-			this.sgTextBoxManualHeight.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.None;
+			this.sgTextBoxManualHeight.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
 			this.sgTextBoxManualHeight.Label = "manuell";
 			this.sgTextBoxManualHeight.Location = new System.Drawing.Point(24, 184);
-			this.sgTextBoxManualHeight.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+			this.sgTextBoxManualHeight.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
 			this.sgTextBoxManualHeight.MeasValueStatusSymbolInfo = "";
 			this.sgTextBoxManualHeight.Name = "sgTextBoxManualHeight";
 			this.sgTextBoxManualHeight.Readonly = false;

@@ -147,10 +147,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // 
             this.sgLabelHeader.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular,System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
             this.sgLabelHeader.HelpLink = null;
-            this.sgLabelHeader.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent0;
+            this.sgLabelHeader.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
             this.sgLabelHeader.Label = "Auswahl der Linearisierungsart";
             this.sgLabelHeader.Location = new System.Drawing.Point(8, 16);
-            this.sgLabelHeader.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+            this.sgLabelHeader.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgLabelHeader.MeasValueStatusSymbolInfo = "";
             this.sgLabelHeader.Name = "sgLabelHeader";
             this.sgLabelHeader.Size = new System.Drawing.Size(568, 24);

@@ -89,11 +89,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // 
             this.sgTextBoxDist.CurrentUnit = "";
             this.sgTextBoxDist.CurrentValue = null;
-            this.sgTextBoxDist.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Medium;
+            this.sgTextBoxDist.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
             this.sgTextBoxDist.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
             this.sgTextBoxDist.FormatInfo = 0;
             this.sgTextBoxDist.HelpLink = null;
-            this.sgTextBoxDist.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.None;
+            this.sgTextBoxDist.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
             this.sgTextBoxDist.Label = "Distanz";
             this.sgTextBoxDist.Location = new System.Drawing.Point(24, 16);
             this.sgTextBoxDist.Name = "sgTextBoxDist";
@@ -117,11 +117,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // 
             this.sgTextActualDist.CurrentUnit = "";
             this.sgTextActualDist.CurrentValue = null;
-            this.sgTextActualDist.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Medium;
+            this.sgTextActualDist.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
             this.sgTextActualDist.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
             this.sgTextActualDist.FormatInfo = 0;
             this.sgTextActualDist.HelpLink = null;
-            this.sgTextActualDist.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.None;
+            this.sgTextActualDist.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
             this.sgTextActualDist.Label = "Distanz";
             this.sgTextActualDist.Location = new System.Drawing.Point(24, 56);
             this.sgTextActualDist.Name = "sgTextActualDist";

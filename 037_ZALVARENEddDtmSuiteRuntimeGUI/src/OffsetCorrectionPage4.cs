@@ -99,11 +99,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // 
             this.sgTextBoxDist.CurrentUnit = "";
             this.sgTextBoxDist.CurrentValue = null;
-            this.sgTextBoxDist.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Medium;
+            this.sgTextBoxDist.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
             this.sgTextBoxDist.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
             this.sgTextBoxDist.FormatInfo = 0;
             this.sgTextBoxDist.HelpLink = null;
-            this.sgTextBoxDist.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.None;
+            this.sgTextBoxDist.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
             this.sgTextBoxDist.Label = "Aktuelle Distanz";
             this.sgTextBoxDist.Location = new System.Drawing.Point(32, 24);
             this.sgTextBoxDist.Name = "sgTextBoxDist";
@@ -120,7 +120,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             this.sgLabel1.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
             this.sgLabel1.HelpLink = null;
-            this.sgLabel1.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.None;
+            this.sgLabel1.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
             this.sgLabel1.Label = "Bei einem korrektem Messwert klicken Sie auf \"Weiter\".";
             this.sgLabel1.Location = new System.Drawing.Point(32, 56);
             this.sgLabel1.Name = "sgLabel1";
@@ -135,7 +135,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             this.sgLabel2.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
             this.sgLabel2.HelpLink = null;
-            this.sgLabel2.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.None;
+            this.sgLabel2.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
             this.sgLabel2.Label = "Klicken Sie auf \"Zurück\" um die Offsetkorrektur erneut durchzuführen.";
             this.sgLabel2.Location = new System.Drawing.Point(32, 80);
             this.sgLabel2.Name = "sgLabel2";

@@ -108,12 +108,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // 
             this.sgLabelInfo.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.None;
             this.sgLabelInfo.HelpLink = null;
-            this.sgLabelInfo.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.None;
+            this.sgLabelInfo.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
             this.sgLabelInfo.Label = "Label";
             this.sgLabelInfo.Location = new System.Drawing.Point(56, 192);
             this.sgLabelInfo.Name = "sgLabelInfo";
             this.sgLabelInfo.Size = new System.Drawing.Size(468, 64);
-            this.sgLabelInfo.State = ZALVAREN.EddDtmSuite.sgControls.State.None;
+            this.sgLabelInfo.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgLabelInfo.TabIndex = 17;
             this.sgLabelInfo.ToolTip = null;
             this.sgLabelInfo.ToolTipStatus = null;

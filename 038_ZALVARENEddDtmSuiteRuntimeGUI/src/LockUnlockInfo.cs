@@ -109,14 +109,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             this.sgLabelFailure.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.Warning;
             this.sgLabelFailure.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.sgLabelFailure.HelpLink = null;
-            this.sgLabelFailure.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.None;
+            this.sgLabelFailure.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
             this.sgLabelFailure.Label = "Failure";
             this.sgLabelFailure.Location = new System.Drawing.Point(64, 16);
-            this.sgLabelFailure.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+            this.sgLabelFailure.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgLabelFailure.MeasValueStatusSymbolInfo = "";
             this.sgLabelFailure.Name = "sgLabelFailure";
             this.sgLabelFailure.Size = new System.Drawing.Size(512, 88);
-            this.sgLabelFailure.State = ZALVAREN.EddDtmSuite.sgControls.State.None;
+            this.sgLabelFailure.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgLabelFailure.TabIndex = 14;
             this.sgLabelFailure.ToolTip = null;
             this.sgLabelFailure.ToolTipStatus = null;

@@ -28,15 +28,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             downloadRequest = DownloadRequestMode.firstPage;
 			switch (assiData.Context.OnlineInfo.LockState)
 			{
-				case DtmContext.DeviceLockStates.unlocked :
+				case DtmContext.DeviceLockStates.Unlocked :
 					action = SilFunctions.Actions.maskShow;
 				break;
 
-				case DtmContext.DeviceLockStates.locked :
+				case DtmContext.DeviceLockStates.Locked :
 					action = SilFunctions.Actions.onlyCheck;
 				break;
 
-				case DtmContext.DeviceLockStates.silLocked :
+				case DtmContext.DeviceLockStates.SILLocked :
 					action = SilFunctions.Actions.unlock;
 				break;
 
@@ -81,8 +81,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					
 					switch (arg.Context.OnlineInfo.LockState) 
 					{
-						case DtmContext.DeviceLockStates.locked :
-						case DtmContext.DeviceLockStates.unlocked :
+						case DtmContext.DeviceLockStates.Locked :
+						case DtmContext.DeviceLockStates.Unlocked :
 							// For plain locked or unlocked devices the PIN page is the only step.
 							step.LastStep = true;
 						break;
@@ -101,7 +101,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				case Parameter.Steps.General.stepPin :
 					switch (arg.Context.OnlineInfo.LockState)
 					{
-						case DtmContext.DeviceLockStates.unlocked :
+						case DtmContext.DeviceLockStates.Unlocked :
 						case DtmContext.DeviceLockStates.silUnlocked :
 							step = new AssiStep(Parameter.Steps.General.stepUnlockInfo,CurrentStep.No + 1);
 							step.LastStep = true;

@@ -96,17 +96,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // 
             this.sgPin.CurrentUnit = "";
             this.sgPin.CurrentValue = "0000";
-            this.sgPin.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Medium;
-            this.sgPin.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Numeric;
+            this.sgPin.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
+            this.sgPin.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Integer;
             this.sgPin.FormatInfo = 4;
             this.sgPin.HelpLink = null;
-            this.sgPin.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Small;
+            this.sgPin.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
             this.sgPin.Label = "PIN";
             this.sgPin.Location = new System.Drawing.Point(0, 40);
             this.sgPin.Name = "sgPin";
             this.sgPin.Readonly = false;
             this.sgPin.Size = new System.Drawing.Size(592, 24);
-            this.sgPin.State = ZALVAREN.EddDtmSuite.sgControls.State.Default;
+            this.sgPin.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgPin.TabIndex = 0;
             this.sgPin.ToolTip = null;
             this.sgPin.ToolTipStatus = null;
@@ -125,12 +125,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // sgLabelPin
             // 
             this.sgLabelPin.HelpLink = null;
-            this.sgLabelPin.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Small;
+            this.sgLabelPin.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
             this.sgLabelPin.Label = null;
             this.sgLabelPin.Location = new System.Drawing.Point(0, 8);
             this.sgLabelPin.Name = "sgLabelPin";
             this.sgLabelPin.Size = new System.Drawing.Size(592, 24);
-            this.sgLabelPin.State = ZALVAREN.EddDtmSuite.sgControls.State.Default;
+            this.sgLabelPin.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgLabelPin.TabIndex = 3;
             this.sgLabelPin.ToolTip = null;
             this.sgLabelPin.ToolTipStatus = null;
@@ -139,12 +139,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // 
             this.sgNote1.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.None;
             this.sgNote1.HelpLink = null;
-            this.sgNote1.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.None;
+            this.sgNote1.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
             this.sgNote1.Label = null;
             this.sgNote1.Location = new System.Drawing.Point(0, 80);
             this.sgNote1.Name = "sgNote1";
             this.sgNote1.Size = new System.Drawing.Size(592, 56);
-            this.sgNote1.State = ZALVAREN.EddDtmSuite.sgControls.State.Default;
+            this.sgNote1.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgNote1.TabIndex = 4;
             this.sgNote1.ToolTip = null;
             this.sgNote1.ToolTipStatus = null;
@@ -153,12 +153,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // 
             this.sgNote2.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.None;
             this.sgNote2.HelpLink = null;
-            this.sgNote2.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.None;
+            this.sgNote2.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
             this.sgNote2.Label = null;
             this.sgNote2.Location = new System.Drawing.Point(0, 144);
             this.sgNote2.Name = "sgNote2";
             this.sgNote2.Size = new System.Drawing.Size(592, 40);
-            this.sgNote2.State = ZALVAREN.EddDtmSuite.sgControls.State.Default;
+            this.sgNote2.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgNote2.TabIndex = 5;
             this.sgNote2.ToolTip = null;
             this.sgNote2.ToolTipStatus = null;
@@ -342,7 +342,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// page is validated.
 			if (!sgPin.ValidateInputFormat())
 			{
-				sgPin.State = sgControls.State.Erroneous;
+				sgPin.State = sgControls.State.InvalidModified;
 				sgPin.ToolTipStatus = arg.Dictionary.Text("jdoe_sId_29");
 			}
 			else

@@ -187,13 +187,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             this.sgTextBoxSnr.CurrentUnit = "";
             this.sgTextBoxSnr.CurrentValue = null;
             this.sgTextBoxSnr.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
-            this.sgTextBoxSnr.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Normal;
+            this.sgTextBoxSnr.Format = ZALVAREN.EddDtmSuite.sgControls.Format.None;
             this.sgTextBoxSnr.FormatInfo = 0;
             this.sgTextBoxSnr.HelpLink = null;
-            this.sgTextBoxSnr.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent2;
+            this.sgTextBoxSnr.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
             this.sgTextBoxSnr.Label = "Seriennummer des Gerätes";
             this.sgTextBoxSnr.Location = new System.Drawing.Point(6, 222);
-            this.sgTextBoxSnr.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.Normal;
+            this.sgTextBoxSnr.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgTextBoxSnr.MeasValueStatusSymbolInfo = "";
             this.sgTextBoxSnr.Name = "sgTextBoxSnr";
             this.sgTextBoxSnr.Readonly = true;
@@ -210,13 +210,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             this.sgTextBoxParSilCounts.CurrentUnit = "";
             this.sgTextBoxParSilCounts.CurrentValue = null;
             this.sgTextBoxParSilCounts.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
-            this.sgTextBoxParSilCounts.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Normal;
+            this.sgTextBoxParSilCounts.Format = ZALVAREN.EddDtmSuite.sgControls.Format.None;
             this.sgTextBoxParSilCounts.FormatInfo = 0;
             this.sgTextBoxParSilCounts.HelpLink = null;
-            this.sgTextBoxParSilCounts.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent2;
+            this.sgTextBoxParSilCounts.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
             this.sgTextBoxParSilCounts.Label = "Anzahl der geänderten sicherheitsrelevanten Parameter";
             this.sgTextBoxParSilCounts.Location = new System.Drawing.Point(6, 162);
-            this.sgTextBoxParSilCounts.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.Normal;
+            this.sgTextBoxParSilCounts.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgTextBoxParSilCounts.MeasValueStatusSymbolInfo = "";
             this.sgTextBoxParSilCounts.Name = "sgTextBoxParSilCounts";
             this.sgTextBoxParSilCounts.Readonly = true;
@@ -241,12 +241,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // sgNote1
             // 
             this.sgNote1.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
-            this.sgNote1.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.Information;
+            this.sgNote1.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.Note;
             this.sgNote1.HelpLink = null;
-            this.sgNote1.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.NoIndent;
+            this.sgNote1.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
             this.sgNote1.Label = "Text";
             this.sgNote1.Location = new System.Drawing.Point(6, 126);
-            this.sgNote1.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.Normal;
+            this.sgNote1.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgNote1.MeasValueStatusSymbolInfo = "";
             this.sgNote1.Name = "sgNote1";
             this.sgNote1.Size = new System.Drawing.Size(780, 24);
@@ -258,10 +258,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // sgLabelSilTable
             // 
             this.sgLabelSilTable.HelpLink = null;
-            this.sgLabelSilTable.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.NoIndent;
+            this.sgLabelSilTable.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
             this.sgLabelSilTable.Label = "label";
             this.sgLabelSilTable.Location = new System.Drawing.Point(54, 6);
-            this.sgLabelSilTable.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.Normal;
+            this.sgLabelSilTable.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgLabelSilTable.MeasValueStatusSymbolInfo = "";
             this.sgLabelSilTable.Name = "sgLabelSilTable";
             this.sgLabelSilTable.Size = new System.Drawing.Size(354, 24);
@@ -313,10 +313,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // sgLabelNoneSilTable
             // 
             this.sgLabelNoneSilTable.HelpLink = null;
-            this.sgLabelNoneSilTable.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.NoIndent;
+            this.sgLabelNoneSilTable.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
             this.sgLabelNoneSilTable.Label = "label";
             this.sgLabelNoneSilTable.Location = new System.Drawing.Point(432, 6);
-            this.sgLabelNoneSilTable.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.Normal;
+            this.sgLabelNoneSilTable.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgLabelNoneSilTable.MeasValueStatusSymbolInfo = "";
             this.sgLabelNoneSilTable.Name = "sgLabelNoneSilTable";
             this.sgLabelNoneSilTable.Size = new System.Drawing.Size(384, 24);
@@ -331,13 +331,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             this.sgTextBoxParCounts.CurrentUnit = "";
             this.sgTextBoxParCounts.CurrentValue = null;
             this.sgTextBoxParCounts.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
-            this.sgTextBoxParCounts.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Normal;
+            this.sgTextBoxParCounts.Format = ZALVAREN.EddDtmSuite.sgControls.Format.None;
             this.sgTextBoxParCounts.FormatInfo = 0;
             this.sgTextBoxParCounts.HelpLink = null;
-            this.sgTextBoxParCounts.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent2;
+            this.sgTextBoxParCounts.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Right;
             this.sgTextBoxParCounts.Label = "Anzahl der geänderten sicherheitsrelevanten Parameter";
             this.sgTextBoxParCounts.Location = new System.Drawing.Point(6, 192);
-            this.sgTextBoxParCounts.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.Normal;
+            this.sgTextBoxParCounts.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgTextBoxParCounts.MeasValueStatusSymbolInfo = "";
             this.sgTextBoxParCounts.Name = "sgTextBoxParCounts";
             this.sgTextBoxParCounts.Readonly = true;

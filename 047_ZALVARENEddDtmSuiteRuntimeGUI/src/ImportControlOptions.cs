@@ -11,7 +11,7 @@ using ZALVAREN.EddDtmSuite.Resources;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmControl;
 using ZALVAREN.EddDtmSuite.Runtime.DTM5;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.SecurityManager;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
@@ -541,7 +541,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				bAdvParSpecial										= true;
 				// A customer user is offered the special parameter set only when the imported data
 				// carries a lock or service flag. Any other user always gets it.
-				if(arg.Context.DtmUser == DtmContext.DtmUsers.Customer)
+				if(arg.Context.DtmUser == DtmContext.DtmUsers.Normal)
 					bAdvParSpecial									= bIsLocked;
 				else
 					bAdvParSpecial									= true;

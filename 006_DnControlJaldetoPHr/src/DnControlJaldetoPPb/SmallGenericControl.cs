@@ -2,7 +2,6 @@ using System.Drawing;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using Profibus.NetwBrowser;
 
 namespace DnControlJaldetoPPb
 {

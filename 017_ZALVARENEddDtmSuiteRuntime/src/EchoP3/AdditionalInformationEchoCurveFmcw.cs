@@ -53,7 +53,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
             idx += 4;
             this.VesselHeight = DtmLibrary.ByteArray.BytesToFloatVVO3(data, idx);
             idx += 4;
-            this.LevelEchoId = (ushort)DtmLibrary.ByteArray.BytesToLongVVO3(data, idx, 2);
+            this.LevelEchoId = (ushort)DtmLibrary.ByteArray.BytesToLongVVO3(data, idx, 2, false);
             idx += 2;
             this.LevelEchoStatus = (int)data[idx];
             idx += 1;

@@ -68,9 +68,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
             idx += 4;
             YOffset = DtmLibrary.ByteArray.BytesToFloatVVO3(data, idx);
             idx += 4;
-            CompressedBytesCount = (ushort)DtmLibrary.ByteArray.BytesToLongVVO3(data, idx, 2);
+            CompressedBytesCount = (ushort)DtmLibrary.ByteArray.BytesToLongVVO3(data, idx, 2, false);
             idx += 2;
-            UncompressedBytesCount = (ushort)DtmLibrary.ByteArray.BytesToLongVVO3(data, idx, 2);
+            UncompressedBytesCount = (ushort)DtmLibrary.ByteArray.BytesToLongVVO3(data, idx, 2, false);
             idx += 2;
             ReferenceEchoPosition = DtmLibrary.ByteArray.BytesToFloatVVO3(data, idx);
             idx += 4;
@@ -78,7 +78,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
             // older blocks set the counter to 0.
             if (this.Version >= 2)
             {
-                this.ChangeCounter = (ushort)DtmLibrary.ByteArray.BytesToLongVVO3(data, idx, 2);
+                this.ChangeCounter = (ushort)DtmLibrary.ByteArray.BytesToLongVVO3(data, idx, 2, false);
                 idx += 2;
                 this.ReferenzechoPositionMax = DtmLibrary.ByteArray.BytesToFloatVVO3(data, idx);
                 idx += 4;

@@ -33,7 +33,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
             Version = data[idx++];
             // The count is read without a length check; an empty response throws here rather than
             // returning false.
-            this.EchoCount = (ushort)DtmLibrary.ByteArray.BytesToLongVVO3(data, idx, 2);
+            this.EchoCount = (ushort)DtmLibrary.ByteArray.BytesToLongVVO3(data, idx, 2, false);
             idx += 2;
             this.Items = new Echo[EchoCount];
             for (int i = 0; i < Items.Length; i++)            
@@ -98,7 +98,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
                 if (idx + 22 >= data.Length)
                     return false;
                 
-                this.Id = (ushort)DtmLibrary.ByteArray.BytesToLongVVO3(data, idx, 2);
+                this.Id = (ushort)DtmLibrary.ByteArray.BytesToLongVVO3(data, idx, 2, false);
                 idx += 2;
                 this.Distance = DtmLibrary.ByteArray.BytesToFloatVVO3(data, idx);
                 idx += 4;

@@ -55,7 +55,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
             // As in the curve block, the compressed data starts HeaderLength bytes after the
             // version byte.
             int nextAfter = idx + HeaderLength-1;
-            this.ChangeCounter = (ushort) DtmLibrary.ByteArray.BytesToLongVVO3(data, idx, 2);
+            this.ChangeCounter = (ushort) DtmLibrary.ByteArray.BytesToLongVVO3(data, idx, 2, false);
             idx += 2;
             this.OverfillLimit = DtmLibrary.ByteArray.BytesToFloatVVO3(data, idx);
             idx += 4;
@@ -67,13 +67,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
             idx += 4;
             YScale = DtmLibrary.ByteArray.BytesToFloatVVO3(data, idx);
             idx += 4;
-            this.LastActualizedPoint = (ushort) DtmLibrary.ByteArray.BytesToLongVVO3(data, idx, 2);
+            this.LastActualizedPoint = (ushort) DtmLibrary.ByteArray.BytesToLongVVO3(data, idx, 2, false);
             idx += 2;
             // The compressed length comes before the buffer length here, the order used in the
             // field table.
-            CompressedBytesCount = (ushort)DtmLibrary.ByteArray.BytesToLongVVO3(data, idx, 2);
+            CompressedBytesCount = (ushort)DtmLibrary.ByteArray.BytesToLongVVO3(data, idx, 2, false);
             idx += 2;
-            UncompressedBytesCount = (ushort)DtmLibrary.ByteArray.BytesToLongVVO3(data, idx, 2);
+            UncompressedBytesCount = (ushort)DtmLibrary.ByteArray.BytesToLongVVO3(data, idx, 2, false);
             idx += 2;
             
             CompressedBytes = new byte[CompressedBytesCount];

@@ -11,7 +11,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.List
 	/// </summary>
 	public class DiagListItemSensorStatus : ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.List.ExListItemBase
 	{
-		private ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.List.TruncLabel labelName;
+		private ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.TruncLabel labelName;
 		private System.Windows.Forms.PictureBox statusIcon;
 		private System.Windows.Forms.Label labelError;
 		private System.Windows.Forms.Label labelMessage;
@@ -40,7 +40,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.List
 		{
 			this.components = new System.ComponentModel.Container();
 			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(DiagListItemSensorStatus));
-			this.labelName = new ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.List.TruncLabel();
+			this.labelName = new ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.TruncLabel();
 			this.statusIcon = new System.Windows.Forms.PictureBox();
 			this.labelError = new System.Windows.Forms.Label();
 			this.labelMessage = new System.Windows.Forms.Label();

@@ -12,7 +12,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page
 		private int labelWidth = 200;
 		private int labelHeight = 16;
 		private int contentWidth = 80;
-		private ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page.SimpleTable simpleTable1;
+		private ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.SimpleTable simpleTable1;
 		private System.ComponentModel.IContainer components = null;
 
 		public DiagPageTable()
@@ -35,7 +35,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page
 		#region Vom Komponenten-Designer generierter Code
 		private void InitializeComponent()
 		{
-			this.simpleTable1 = new ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page.SimpleTable();
+			this.simpleTable1 = new ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.SimpleTable();
 			this.SuspendLayout();
 			// 
 			// simpleTable1

@@ -62,8 +62,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page
 				tbDummy.Label = "Test";
 				tbDummy.CurrentValue = "---";
 				tbDummy.BackColor = System.Drawing.Color.FromArgb(230,230,230);
-				tbDummy.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.None;
-				tbDummy.EditSize = EditSize.Left;
+				tbDummy.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
+				tbDummy.EditSize = EditSize.Small;
 				tbDummy.RecalcLayout();
 				rows[i] = tbDummy;
 

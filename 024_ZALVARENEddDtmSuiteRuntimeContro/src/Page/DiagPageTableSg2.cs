@@ -89,7 +89,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page
 				switch(info.ControlType)
 				{
 					case MvItemInfo.ContolTypeSelection.Label:
-						sgTextBox label=new sgTextBox(ZALVAREN.EddDtmSuite.sgControls.Format.Text, 1000);
+						sgTextBox label=new sgTextBox(ZALVAREN.EddDtmSuite.sgControls.Format.String, 1000);
 						label.Format=ZALVAREN.EddDtmSuite.sgControls.Format.None;
 						label.CurrentValue="---";
 						label.EditSize=ZALVAREN.EddDtmSuite.sgControls.EditSize.Large;
@@ -120,7 +120,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page
 				control.Anchor=AnchorStyles.Left | AnchorStyles.Top | AnchorStyles.Right;
 				control.Label=info.Label;
 				control.BackColor=Color.FromArgb(230, 230, 230);
-				control.Indent=Indent.Level0;
+				control.Indent=Indent.Left;
 				control.RecalcLayout();
 				rows[i]=control;
 				top+=control.Height+3;

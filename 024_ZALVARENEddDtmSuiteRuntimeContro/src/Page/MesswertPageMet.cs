@@ -108,7 +108,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page
             this.sgTextE4.Format = ZALVAREN.EddDtmSuite.sgControls.Format.None;
             this.sgTextE4.FormatInfo = 0;
             this.sgTextE4.HelpLink = null;
-            this.sgTextE4.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Level0;
+            this.sgTextE4.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
             this.sgTextE4.Label = "Eingang 4";
             this.sgTextE4.Location = new System.Drawing.Point(6, 120);
             this.sgTextE4.Name = "sgTextE4";
@@ -131,7 +131,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page
             this.sgTextE5.Format = ZALVAREN.EddDtmSuite.sgControls.Format.None;
             this.sgTextE5.FormatInfo = 0;
             this.sgTextE5.HelpLink = null;
-            this.sgTextE5.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Level0;
+            this.sgTextE5.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
             this.sgTextE5.Label = "Eingang 5";
             this.sgTextE5.Location = new System.Drawing.Point(6, 150);
             this.sgTextE5.Name = "sgTextE5";
@@ -154,7 +154,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page
             this.sgTextE6.Format = ZALVAREN.EddDtmSuite.sgControls.Format.None;
             this.sgTextE6.FormatInfo = 0;
             this.sgTextE6.HelpLink = null;
-            this.sgTextE6.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Level0;
+            this.sgTextE6.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
             this.sgTextE6.Label = "Eingang 6";
             this.sgTextE6.Location = new System.Drawing.Point(6, 180);
             this.sgTextE6.Name = "sgTextE6";

@@ -66,10 +66,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page
 			// next row.
 			for (int i = 0; i<rows.Length; i++)
 			{
-				sgTextBox txtBx = new sgTextBox(Format.UNIT, 1000);
+				sgTextBox txtBx = new sgTextBox(Format.None, 1000);
 				this.Controls.Add(txtBx);
 
-				txtBx.Format = Format.NUMBERORSCIENTIFIC;
+				txtBx.Format = Format.Exp;
 				txtBx.Left = l;
 				txtBx.Top = t;
 				// Row width leaves a 4 pixel margin on each side plus 20 pixels on the right; with
@@ -83,9 +83,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page
 				txtBx.Label = "Test";
 				txtBx.CurrentValue = "---";
 				txtBx.BackColor = Color.FromArgb(230, 230, 230);
-				txtBx.Indent = Indent.LEFT0_5;
-				txtBx.EditSize = EditSize.SHORT;
-				txtBx.MeasValueStatus = MeasValueStatusSymbol.STATSYMNONE;
+				txtBx.Indent = Indent.Left;
+				txtBx.EditSize = EditSize.Small;
+				txtBx.MeasValueStatus = MeasValueStatusSymbol.NoSymbol;
 				// RecalcLayout comes after all layout-relevant properties are set so Height is
 				// final before it is used to place the next row.
 				txtBx.RecalcLayout();
@@ -115,7 +115,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page
 				rows[row].CurrentValue = data;
 				// Setting a value without a status clears any status icon and hover text left from
 				// an earlier call.
-				rows[row].MeasValueStatus = MeasValueStatusSymbol.STATSYMNONE;
+				rows[row].MeasValueStatus = MeasValueStatusSymbol.NoSymbol;
 				rows[row].MeasValueStatusSymbolInfo = "";
 			}
 		}
@@ -130,7 +130,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page
 			{
 				rows[row].Label = label;
 				rows[row].CurrentValue = data;
-				rows[row].MeasValueStatus = MeasValueStatusSymbol.STATSYMNONE;
+				rows[row].MeasValueStatus = MeasValueStatusSymbol.NoSymbol;
 				rows[row].MeasValueStatusSymbolInfo = "";
 			}
 		}

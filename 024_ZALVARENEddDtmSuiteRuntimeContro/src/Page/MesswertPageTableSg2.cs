@@ -107,13 +107,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page
 				switch (mii.ControlType)
 				{
 					case MvItemInfo.ContolTypeSelection.TEXTBOX:
-						sgTextBox txtBx = new sgTextBox(Format.UNIT, 1000);
+						sgTextBox txtBx = new sgTextBox(Format.None, 1000);
 
-						txtBx.Format = Format.NUMBERORSCIENTIFIC;
+						txtBx.Format = Format.Exp;
 
 						txtBx.Label = "Test";
 						txtBx.CurrentValue = "---";
-						txtBx.EditSize = EditSize.SHORT;
+						txtBx.EditSize = EditSize.Small;
 
 						txtBx.Readonly = true;
 
@@ -124,7 +124,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page
 						newControl = btn;
 
 						btn.ButtonText = mii.ValueText;
-						btn.EditSize = EditSize.NORMAL;
+						btn.EditSize = EditSize.Normal;
 						// The button raises OnAction through rowBt_Click, which uses the control
 						// Name set below as the action id.
 						btn.Click += 
@@ -152,8 +152,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page
 				newControl.Anchor = AnchorStyles.Left | AnchorStyles.Top | AnchorStyles.Right;
 				newControl.BackColor = Color.FromArgb(230, 230, 230);
 				
-				newControl.Indent = Indent.LEFT0_5;
-				newControl.MeasValueStatus = MeasValueStatusSymbol.STATSYMNONE;
+				newControl.Indent = Indent.Left;
+				newControl.MeasValueStatus = MeasValueStatusSymbol.NoSymbol;
 				newControl.RecalcLayout();
 
 				rows[i] = newControl;
@@ -177,7 +177,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page
 		{
 			if (row >= 0 && row < rows.Length)
 			{
-				rows[row].MeasValueStatus = MeasValueStatusSymbol.STATSYMNONE;
+				rows[row].MeasValueStatus = MeasValueStatusSymbol.NoSymbol;
 				rows[row].MeasValueStatusSymbolInfo = "";
 
 				// Value and unit exist only on text box rows; for buttons and labels only label
@@ -196,7 +196,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page
 			if (row >= 0 && row < rows.Length)
 			{
 				rows[row].Label = label;
-				rows[row].MeasValueStatus = MeasValueStatusSymbol.STATSYMNONE;
+				rows[row].MeasValueStatus = MeasValueStatusSymbol.NoSymbol;
 				rows[row].MeasValueStatusSymbolInfo = "";
 
 				if (rows[row] is sgTextBox)

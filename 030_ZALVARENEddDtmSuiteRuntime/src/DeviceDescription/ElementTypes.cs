@@ -151,7 +151,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 		/// <returns>
 		/// Value of the property
 		/// </returns>
-        public object GetPropertyValue(string name, ZALVAREN.EddDtmSuite.Runtime.DtmContext.DtmContext context, ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables deviceData, ZALVAREN.EddDtmSuite.Runtime.Text.TextProvider dictionary, string blockType, int blockNo, object defaultReturn)
+        public object GetPropertyValue(string name, ZALVAREN.EddDtmSuite.Runtime.DtmContext context, ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables deviceData, ZALVAREN.EddDtmSuite.Runtime.Text.TextProvider dictionary, string blockType, int blockNo, object defaultReturn)
 		{
 			ElementProperty prop = this.PropertyList.GetItemByName(name);
 			if(prop == null) return defaultReturn;
@@ -331,7 +331,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 		/// <returns>
 		/// Value of the property
 		/// </returns>
-        public object GetPropertyValue(string name, ZALVAREN.EddDtmSuite.Runtime.DtmContext.DtmContext context, ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables deviceData, ZALVAREN.EddDtmSuite.Runtime.Text.TextProvider dictionary, string blockType, int blockNo, object defaultReturn)
+        public object GetPropertyValue(string name, ZALVAREN.EddDtmSuite.Runtime.DtmContext context, ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables deviceData, ZALVAREN.EddDtmSuite.Runtime.Text.TextProvider dictionary, string blockType, int blockNo, object defaultReturn)
 		{
 			ElementProperty prop = this.PropertyList.GetItemByName(name);
 			if(prop == null) return defaultReturn;

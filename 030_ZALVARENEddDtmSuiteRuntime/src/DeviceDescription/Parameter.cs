@@ -17,7 +17,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 		private string name = "";
 		private string description = "";
 		private bool valid = false;
-		private ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataTypes dtmDataType = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataTypes.ASCII;
+		private ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataTypes dtmDataType = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataTypes.Ascii;
 		/// <summary>
 		/// "*" means no lower limit; any other value must parse as an integer, or CheckVersion
 		/// throws.
@@ -222,7 +222,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 			{
 				switch (dtmDataType)
 				{
-					case ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataTypes.Integer:
+					case ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataTypes.Int:
 						returnVVODataType = VvoTransaction.VVODataTypes.LONG;
 						break;
 					case ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataTypes.Real:

@@ -364,7 +364,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 			}
 			// A DtmUser other than User overrides the FDT role text, so this check has to run
 			// after the switch.
-			if (context.DtmUser != DtmContext.DtmUsers.User)
+			if (context.DtmUser != DtmContext.DtmUsers.Normal)
 				text = dictionary.Text("editor_sId_10");
 
 			SetPanelInfo((int)PanelIndex.User, text, String.Empty, null);

@@ -102,19 +102,19 @@ namespace GuiBase
             // 
             this.sgPin.CurrentUnit = "";
             this.sgPin.CurrentValue = "0000";
-            this.sgPin.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Short;
-            this.sgPin.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Numeric;
+            this.sgPin.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Small;
+            this.sgPin.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Integer;
             this.sgPin.FormatInfo = 4;
             this.sgPin.HelpLink = null;
-            this.sgPin.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indented;
+            this.sgPin.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
             this.sgPin.Label = "Aktuelle PIN";
             this.sgPin.Location = new System.Drawing.Point(32, 128);
-            this.sgPin.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.None;
+            this.sgPin.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgPin.MeasValueStatusSymbolInfo = "";
             this.sgPin.Name = "sgPin";
             this.sgPin.Readonly = false;
             this.sgPin.Size = new System.Drawing.Size(240, 24);
-            this.sgPin.State = ZALVAREN.EddDtmSuite.sgControls.State.None;
+            this.sgPin.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgPin.TabIndex = 0;
             this.sgPin.ToolTip = null;
             this.sgPin.ToolTipStatus = null;
@@ -231,7 +231,7 @@ namespace GuiBase
             // Leading zeros count, so "0042" is valid.
             if (sgPin.CurrentValue.Length != 4)
             {
-                sgPin.State = State.IllegalValue;
+                sgPin.State = State.InvalidModified;
                 btOk.Enabled = false;
                 return;
             }
@@ -242,7 +242,7 @@ namespace GuiBase
             }
             catch
             {
-                sgPin.State = State.IllegalValue;
+                sgPin.State = State.InvalidModified;
                 btOk.Enabled = false;
                 return;
             }
@@ -250,7 +250,7 @@ namespace GuiBase
             // them.
             if (pin < 0 || pin > 9999)
             {
-                sgPin.State = State.IllegalValue;
+                sgPin.State = State.InvalidModified;
                 btOk.Enabled = false;
                 return;
             }

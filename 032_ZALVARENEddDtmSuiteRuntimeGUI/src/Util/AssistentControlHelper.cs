@@ -301,7 +301,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 // Format errors take precedence over the variable's range status.
                 if (editField.ValidateInputFormat() == false)
                 {
-                    editField.State = State.IllegalValue;
+                    editField.State = State.InvalidModified;
                     sgTextBox edfTmp = editField as sgTextBox;
 
                     editField.ToolTipStatus = dictionary.Text("dev2_sId_29");
@@ -314,7 +314,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 else if (devData.GetVariable(parameter, blockType.ToString(), blockNo).Status == InstanceVariables.InstanceDataStatusTypes.InvalidValue)
                 {
                     // InvalidValue from the variable shows the permitted range as the tooltip.
-                    editField.State = State.IllegalValue;
+                    editField.State = State.InvalidModified;
 
                     range = new RangeChecker(context, dictionary, devData, paramList);
 

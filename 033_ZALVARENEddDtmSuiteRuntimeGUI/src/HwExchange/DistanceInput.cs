@@ -27,7 +27,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.HwExchange
             Distance = 0d;
             sgTextBox1.Label = label;
             sgTextBox1.CurrentUnit = unit;
-            sgTextBox1.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Numeric;
+            sgTextBox1.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Integer;
             sgTextBox1.FormatInfo = 3;
             Text = hdr;
         }
@@ -55,17 +55,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.HwExchange
 			this.sgTextBox1.Anchor = (System.Windows.Forms.AnchorStyles)(System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right);
 			this.sgTextBox1.CurrentUnit = "";
 			this.sgTextBox1.CurrentValue = null;
-			this.sgTextBox1.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.PercentOfContainer;
-			this.sgTextBox1.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Text;
+			this.sgTextBox1.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Large;
+			this.sgTextBox1.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
 			this.sgTextBox1.FormatInfo = 0;
 			this.sgTextBox1.HelpLink = null;
-			this.sgTextBox1.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Label50Edit50;
+			this.sgTextBox1.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
 			this.sgTextBox1.Label = null;
 			this.sgTextBox1.Location = new System.Drawing.Point(0, 16);
 			this.sgTextBox1.Name = "sgTextBox1";
 			this.sgTextBox1.Readonly = false;
 			this.sgTextBox1.Size = new System.Drawing.Size(434, 24);
-			this.sgTextBox1.State = ZALVAREN.EddDtmSuite.sgControls.State.OK;
+			this.sgTextBox1.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
 			this.sgTextBox1.TabIndex = 0;
 			this.sgTextBox1.ToolTip = null;
 			this.sgTextBox1.ToolTipStatus = null;
@@ -100,9 +100,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.HwExchange
             // Zero or below only marks the field as ERROR. Distance keeps the parsed value either
             // way.
             if (Distance <= 0)
-                sgTextBox1.State = ZALVAREN.EddDtmSuite.sgControls.State.ERROR;
+                sgTextBox1.State = ZALVAREN.EddDtmSuite.sgControls.State.InvalidModified;
             else
-                sgTextBox1.State = ZALVAREN.EddDtmSuite.sgControls.State.OK;
+                sgTextBox1.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
         }
 
 		private void button1_Click(object sender, System.EventArgs e)

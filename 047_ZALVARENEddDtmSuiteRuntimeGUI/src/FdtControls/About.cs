@@ -136,8 +136,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             | System.Windows.Forms.AnchorStyles.Right));
             this.sgCollection.CurrentUnit = "";
             this.sgCollection.CurrentValue = null;
-            this.sgCollection.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Narrow;
-            this.sgCollection.Format = ZALVAREN.EddDtmSuite.sgControls.Format.string_;
+            this.sgCollection.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Small;
+            this.sgCollection.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
             this.sgCollection.FormatInfo = 0;
             this.sgCollection.HelpLink = null;
             this.sgCollection.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
@@ -146,7 +146,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             this.sgCollection.Name = "sgCollection";
             this.sgCollection.Readonly = false;
             this.sgCollection.Size = new System.Drawing.Size(464, 24);
-            this.sgCollection.State = ZALVAREN.EddDtmSuite.sgControls.State.Default;
+            this.sgCollection.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgCollection.TabIndex = 5;
             this.sgCollection.ToolTip = null;
             this.sgCollection.ToolTipStatus = null;
@@ -157,8 +157,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             | System.Windows.Forms.AnchorStyles.Right));
             this.sgVersion.CurrentUnit = "";
             this.sgVersion.CurrentValue = null;
-            this.sgVersion.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Narrow;
-            this.sgVersion.Format = ZALVAREN.EddDtmSuite.sgControls.Format.string_;
+            this.sgVersion.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Small;
+            this.sgVersion.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
             this.sgVersion.FormatInfo = 0;
             this.sgVersion.HelpLink = null;
             this.sgVersion.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
@@ -167,7 +167,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             this.sgVersion.Name = "sgVersion";
             this.sgVersion.Readonly = false;
             this.sgVersion.Size = new System.Drawing.Size(464, 24);
-            this.sgVersion.State = ZALVAREN.EddDtmSuite.sgControls.State.Default;
+            this.sgVersion.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgVersion.TabIndex = 6;
             this.sgVersion.ToolTip = null;
             this.sgVersion.ToolTipStatus = null;
@@ -178,8 +178,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             | System.Windows.Forms.AnchorStyles.Right));
             this.sgCopyright.CurrentUnit = "";
             this.sgCopyright.CurrentValue = "© 2008-2009 Example Instruments KG";
-            this.sgCopyright.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Narrow;
-            this.sgCopyright.Format = ZALVAREN.EddDtmSuite.sgControls.Format.string_;
+            this.sgCopyright.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Small;
+            this.sgCopyright.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
             this.sgCopyright.FormatInfo = 0;
             this.sgCopyright.HelpLink = null;
             this.sgCopyright.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
@@ -188,7 +188,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             this.sgCopyright.Name = "sgCopyright";
             this.sgCopyright.Readonly = false;
             this.sgCopyright.Size = new System.Drawing.Size(464, 24);
-            this.sgCopyright.State = ZALVAREN.EddDtmSuite.sgControls.State.Default;
+            this.sgCopyright.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgCopyright.TabIndex = 7;
             this.sgCopyright.ToolTip = null;
             this.sgCopyright.ToolTipStatus = null;
@@ -199,8 +199,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             | System.Windows.Forms.AnchorStyles.Right));
             this.sgFdt.CurrentUnit = "";
             this.sgFdt.CurrentValue = null;
-            this.sgFdt.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Narrow;
-            this.sgFdt.Format = ZALVAREN.EddDtmSuite.sgControls.Format.string_;
+            this.sgFdt.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Small;
+            this.sgFdt.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
             this.sgFdt.FormatInfo = 0;
             this.sgFdt.HelpLink = null;
             this.sgFdt.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
@@ -209,7 +209,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             this.sgFdt.Name = "sgFdt";
             this.sgFdt.Readonly = false;
             this.sgFdt.Size = new System.Drawing.Size(464, 24);
-            this.sgFdt.State = ZALVAREN.EddDtmSuite.sgControls.State.Default;
+            this.sgFdt.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgFdt.TabIndex = 8;
             this.sgFdt.ToolTip = null;
             this.sgFdt.ToolTipStatus = null;
@@ -220,8 +220,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             | System.Windows.Forms.AnchorStyles.Right));
             this.sgDate.CurrentUnit = "";
             this.sgDate.CurrentValue = null;
-            this.sgDate.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Narrow;
-            this.sgDate.Format = ZALVAREN.EddDtmSuite.sgControls.Format.string_;
+            this.sgDate.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Small;
+            this.sgDate.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
             this.sgDate.FormatInfo = 0;
             this.sgDate.HelpLink = null;
             this.sgDate.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
@@ -230,7 +230,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             this.sgDate.Name = "sgDate";
             this.sgDate.Readonly = false;
             this.sgDate.Size = new System.Drawing.Size(464, 24);
-            this.sgDate.State = ZALVAREN.EddDtmSuite.sgControls.State.Default;
+            this.sgDate.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgDate.TabIndex = 9;
             this.sgDate.ToolTip = null;
             this.sgDate.ToolTipStatus = null;
@@ -270,8 +270,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             | System.Windows.Forms.AnchorStyles.Right));
             this.sgLicence.CurrentUnit = "";
             this.sgLicence.CurrentValue = null;
-            this.sgLicence.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Narrow;
-            this.sgLicence.Format = ZALVAREN.EddDtmSuite.sgControls.Format.string_;
+            this.sgLicence.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Small;
+            this.sgLicence.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
             this.sgLicence.FormatInfo = 0;
             this.sgLicence.HelpLink = null;
             this.sgLicence.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
@@ -280,7 +280,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             this.sgLicence.Name = "sgLicence";
             this.sgLicence.Readonly = false;
             this.sgLicence.Size = new System.Drawing.Size(464, 24);
-            this.sgLicence.State = ZALVAREN.EddDtmSuite.sgControls.State.Default;
+            this.sgLicence.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgLicence.TabIndex = 13;
             this.sgLicence.ToolTip = null;
             this.sgLicence.ToolTipStatus = null;
@@ -344,19 +344,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
         this.sgFdt.Label = this.dictionary.Text("devA_sId_62");
         this.sgCopyright.Label = this.dictionary.Text("devA_sId_63");
 
-				this.sgCollection.Format = Format.string_;
+				this.sgCollection.Format = Format.String;
 				this.sgCollection.Readonly = true;
 
-				this.sgVersion.Format = Format.string_;
+				this.sgVersion.Format = Format.String;
 				this.sgVersion.Readonly = true;
 
-				this.sgDate.Format = Format.string_;
+				this.sgDate.Format = Format.String;
 				this.sgDate.Readonly = true;
 
-				this.sgFdt.Format = Format.string_;
+				this.sgFdt.Format = Format.String;
 				this.sgFdt.Readonly = true;
 
-        this.sgCopyright.Format = Format.string_;
+        this.sgCopyright.Format = Format.String;
         this.sgCopyright.Readonly = true;
 
 				if (this.context.DtmVendor.ShortName == "ZALVAREN")
@@ -389,7 +389,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
         this.lblCertificationLink.Text = "";
                 
 				this.sgLicence.Label = this.dictionary.Text("devB_sId_328");
-        this.sgLicence.Format = Format.string_;
+        this.sgLicence.Format = Format.String;
         // The first stored licence for this vendor is prefilled. The button still starts disabled.
         this.sgLicence.CurrentValue = ZALVAREN.EddDtmSuite.Runtime.Licence.ReadFirstLicence(this.context.DtmVendor.ShortName);
 

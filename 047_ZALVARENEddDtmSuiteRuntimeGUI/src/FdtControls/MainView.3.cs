@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.Resources;
 using System.Windows.Forms; 
 using System.Drawing;
-using Jigfdt.fdt100;
+using Jigfdt.Fdt100;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Modbus;

@@ -8,7 +8,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 using ZALVAREN.EddDtmSuite.Runtime.CommFunctionLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Functions;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
@@ -154,7 +154,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             }
 
             // Load-all needs a DTM admin, possible communication and the Frame application.
-            if (context.DtmUser >= DtmContext.DtmUsers.Admin &&
+            if (context.DtmUser >= DtmContext.DtmUsers.ServiceAndEngineeringTools &&
                 context.CommunicationPossible && fdtAppId == (int)FdtAppId.Frame)
             {
                 menuItemLoadAll.Visible = true;

@@ -13,7 +13,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.Variables.ParameterPages;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Pages;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All;
@@ -556,7 +556,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                                     context.SpecificFunctionContext.FdtExclamationBox(dictionary.Text("devA_sId_2"));
                                                     prepareReadyToClose();
                                                 }
-                                            else if (context.ServiceRecordState == ServiceRecordStates.Recording)
+                                            else if (context.ServiceRecordState == ServiceRecordStates.RecordActive)
                                             {
                                                 // StopServiceRecord runs before the state check. For
                                                 // P3 devices, and for ProTrac devices with a
@@ -590,7 +590,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                         // only once the release upload job has finished.
                                         if (asyncResult.JobType == CommJob.JobTypes.UploadAllP3.ToString() ||
                                             asyncResult.JobType == CommJob.JobTypes.UploadAll.ToString())
-                                            if (context.ServiceRecordState == ServiceRecordStates.Recording)
+                                            if (context.ServiceRecordState == ServiceRecordStates.RecordActive)
                                             {
                                                 StopServiceRecord();
                                                 bool ParameterUpload = false;

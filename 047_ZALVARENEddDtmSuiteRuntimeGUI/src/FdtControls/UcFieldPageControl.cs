@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 using ZALVAREN.EddDtmSuite.Runtime.CommFunctionLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDefinition;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.Echo.FileHandling;
 using ZALVAREN.EddDtmSuite.Runtime.EnvironmentSpecificFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.UiFunctions;

@@ -129,12 +129,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 			// 
 			sgSavePw.CurrentValue = true;
 			this.sgSavePw.HelpLink = null;
-			this.sgSavePw.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent1;
+			this.sgSavePw.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
 			sgSavePw.Label = "Save passwords on PC";
 			this.sgSavePw.Location = new System.Drawing.Point(0, 136);
 			this.sgSavePw.Name = "sgSavePw";
 			this.sgSavePw.Size = new System.Drawing.Size(480, 24);
-			this.sgSavePw.State = ZALVAREN.EddDtmSuite.sgControls.State.OK;
+			this.sgSavePw.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
 			this.sgSavePw.TabIndex = 2;
 			this.sgSavePw.ToolTip = null;
 			this.sgSavePw.ToolTipStatus = null;
@@ -143,17 +143,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 			// 
 			sgPwVv.CurrentUnit = "";
 			sgPwVv.CurrentValue = null;
-			sgPwVv.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.MEDIUM;
-			sgPwVv.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Alpha;
+			sgPwVv.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
+			sgPwVv.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
 			sgPwVv.FormatInfo = 0;
 			this.sgPwVv.HelpLink = null;
-			this.sgPwVv.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent1;
+			this.sgPwVv.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
 			sgPwVv.Label = "VV Password";
 			this.sgPwVv.Location = new System.Drawing.Point(0, 88);
 			this.sgPwVv.Name = "sgPwVv";
 			sgPwVv.Readonly = false;
 			this.sgPwVv.Size = new System.Drawing.Size(480, 24);
-			this.sgPwVv.State = ZALVAREN.EddDtmSuite.sgControls.State.OK;
+			this.sgPwVv.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
 			this.sgPwVv.TabIndex = 1;
 			this.sgPwVv.ToolTip = null;
 			this.sgPwVv.ToolTipStatus = null;
@@ -164,17 +164,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 			// 
 			sgPwDtm.CurrentUnit = "";
 			sgPwDtm.CurrentValue = null;
-			sgPwDtm.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.MEDIUM;
-			sgPwDtm.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Alpha;
+			sgPwDtm.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
+			sgPwDtm.Format = ZALVAREN.EddDtmSuite.sgControls.Format.String;
 			sgPwDtm.FormatInfo = 0;
 			this.sgPwDtm.HelpLink = null;
-			this.sgPwDtm.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Indent1;
+			this.sgPwDtm.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
 			sgPwDtm.Label = "DTM-Password";
 			this.sgPwDtm.Location = new System.Drawing.Point(0, 56);
 			this.sgPwDtm.Name = "sgPwDtm";
 			sgPwDtm.Readonly = false;
 			this.sgPwDtm.Size = new System.Drawing.Size(480, 24);
-			this.sgPwDtm.State = ZALVAREN.EddDtmSuite.sgControls.State.OK;
+			this.sgPwDtm.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
 			this.sgPwDtm.TabIndex = 0;
 			this.sgPwDtm.ToolTip = null;
 			this.sgPwDtm.ToolTipStatus = null;
@@ -360,8 +360,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 							this.sgPwDtm.CurrentValue = "";
 							this.sgPwVv.CurrentValue = "";
 						}
-						this.sgPwDtm.State = ZALVAREN.EddDtmSuite.sgControls.State.OK;	// reset everything
-						this.sgPwVv.State = ZALVAREN.EddDtmSuite.sgControls.State.OK;
+						this.sgPwDtm.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;	// reset everything
+						this.sgPwVv.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
 						this.state = VvoPassword.States.ready;
 						this.hideCommunication();
 						// Closing after OK waits until this download result arrives, so the dialog
@@ -411,17 +411,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 				string s = this.sgPwDtm.CurrentValue;
 				s = s.Trim();
 				if (s.Length < 6)
-					this.sgPwDtm.State = ZALVAREN.EddDtmSuite.sgControls.State.Invalid;
+					this.sgPwDtm.State = ZALVAREN.EddDtmSuite.sgControls.State.InvalidModified;
 				else
-					this.sgPwDtm.State = ZALVAREN.EddDtmSuite.sgControls.State.Valid;
+					this.sgPwDtm.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
 				if (this.showVV)
 				{
 					s = this.sgPwVv.CurrentValue;
 					s = s.Trim();
 					if (s.Length < 6)
-						this.sgPwVv.State = ZALVAREN.EddDtmSuite.sgControls.State.Invalid;
+						this.sgPwVv.State = ZALVAREN.EddDtmSuite.sgControls.State.InvalidModified;
 					else
-						this.sgPwVv.State = ZALVAREN.EddDtmSuite.sgControls.State.Valid;
+						this.sgPwVv.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
 				}
 			}
 		}
@@ -429,14 +429,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 		private void SaveChangedPw()
 		{
 			this.checkValues();
-			if (this.sgPwDtm.State == ZALVAREN.EddDtmSuite.sgControls.State.Invalid)
+			if (this.sgPwDtm.State == ZALVAREN.EddDtmSuite.sgControls.State.InvalidModified)
 			{
 				this.context.SpecificFunctionContext.FdtExclamationBox(this.dictionary.Text("editor_sId_29") + " " + this.dictionary.Text("30127"));
 				return;
 			}
 			if (this.showVV)
 			{
-				if (this.sgPwVv.State == ZALVAREN.EddDtmSuite.sgControls.State.Invalid)
+				if (this.sgPwVv.State == ZALVAREN.EddDtmSuite.sgControls.State.InvalidModified)
 				{
 					this.context.SpecificFunctionContext.FdtExclamationBox(this.dictionary.Text("editor_sId_29") + " " + this.dictionary.Text("30127"));
 					return;

@@ -97,9 +97,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
             // 
             this.sgEventList.CurrentValue = null;
             this.sgEventList.CurrentValueId = -1;
-            this.sgEventList.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Half;
+            this.sgEventList.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Small;
             this.sgEventList.HelpLink = null;
-            this.sgEventList.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Off;
+            this.sgEventList.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
             this.sgEventList.Label = null;
             this.sgEventList.Location = new System.Drawing.Point(24, 48);
             this.sgEventList.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;

@@ -10,7 +10,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DtmCommFunctionLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions.DeviceFunctionHandling;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;

@@ -143,17 +143,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
             // 
             this.sgEventList.CurrentValue = null;
             this.sgEventList.CurrentValueId = -1;
-            this.sgEventList.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.normal;
+            this.sgEventList.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
             this.sgEventList.HelpLink = null;
-            this.sgEventList.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.none;
+            this.sgEventList.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
             this.sgEventList.Label = null;
             this.sgEventList.Location = new System.Drawing.Point(24, 48);
-            this.sgEventList.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.none;
+            this.sgEventList.MeasValueStatus = ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol;
             this.sgEventList.MeasValueStatusSymbolInfo = "";
             this.sgEventList.Name = "sgEventList";
             this.sgEventList.Size = new System.Drawing.Size(348, 24);
             this.sgEventList.Sorted = false;
-            this.sgEventList.State = ZALVAREN.EddDtmSuite.sgControls.State.normal;
+            this.sgEventList.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgEventList.TabIndex = 7;
             this.sgEventList.ToolTip = null;
             this.sgEventList.ToolTipStatus = null;

@@ -222,14 +222,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
             // 
             // sgNote1
             // 
-            this.sgNote1.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.Hidden;
+            this.sgNote1.ErrorTypes = ZALVAREN.EddDtmSuite.sgControls.ErrorType.None;
             this.sgNote1.HelpLink = null;
-            this.sgNote1.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.NoIndent;
+            this.sgNote1.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
             this.sgNote1.Label = "label";
             this.sgNote1.Location = new System.Drawing.Point(24, 198);
             this.sgNote1.Name = "sgNote1";
             this.sgNote1.Size = new System.Drawing.Size(438, 36);
-            this.sgNote1.State = ZALVAREN.EddDtmSuite.sgControls.State.Idle;
+            this.sgNote1.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgNote1.TabIndex = 11;
             this.sgNote1.ToolTip = null;
             this.sgNote1.ToolTipStatus = null;

@@ -871,7 +871,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
 					{
 						if (!this.editFields[i].ValidateInputFormat())
 						{
-							this.editFields[i].State = sgControls.State.editRange;
+							this.editFields[i].State = sgControls.State.InvalidModified;
                             sgControls.sgTextBox tb = this.editFields[i] as sgControls.sgTextBox;
                             this.editFields[i].ToolTipStatus = dictionary.Text ("devA_sId_29");
                             if (tb != null)
@@ -882,18 +882,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
 						}
 						else if (devData.GetVariable (edf.ID, BlockType.ToString(), blockNo).Status == InstanceVariables.InstanceDataStatusTypes.InvalidValue)
 						{
-							this.editFields[i].State = sgControls.State.editRange;
+							this.editFields[i].State = sgControls.State.InvalidModified;
                             RangeChecker rc = new RangeChecker(context, dictionary, devData, paramList);
                             this.editFields[i].ToolTipStatus = rc.GetRangeValueText (param, blockNo);
                         }
 						else if (assistantMode)
 						{
-							this.editFields[i].State = sgControls.State.normal;
+							this.editFields[i].State = sgControls.State.Normal;
 							this.editFields[i].ToolTipStatus = "";
 						}
 						else
 						{
-							this.editFields[i].State = sgControls.State.editNeeded;
+							this.editFields[i].State = sgControls.State.ValidModified;
 							this.editFields[i].ToolTipStatus = dictionary.Text ("devA_sId_30");
 						}
 					}
@@ -909,10 +909,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                             if (attribute != null && (int)attribute.GetValue (context, devData, dictionary, validVar.BlockType, validVar.BlockNo, paramList) == 1)
 								no_status = true;
 
-							this.editFields[i].State = no_status ? sgControls.State.normal : sgControls.State.nonSynchronized;
+							this.editFields[i].State = no_status ? sgControls.State.Normal : sgControls.State.Insecure;
 						}
 						else
-							this.editFields[i].State = sgControls.State.normal;
+							this.editFields[i].State = sgControls.State.Normal;
 
 						this.editFields[i].ToolTipStatus = "";
 					}
@@ -957,7 +957,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 string sValueText = "---";
                 string sUnitText = "";
                 string sLabelText = "";
-                sgControls.State state = sgControls.State.normal;
+                sgControls.State state = sgControls.State.Normal;
                 bool bStateCheckNeededesired = false;
 
                 if (!context.SynchronizedModeActive)
@@ -996,14 +996,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                         else
                         {
                             if (bStateCheckNeededesired)
-                                state = sgControls.State.nonSynchronized;
+                                state = sgControls.State.Insecure;
                        }
                     }
                 }
                 else
                 {
                    if (bStateCheckNeededesired)
-                        state = sgControls.State.nonSynchronized;
+                        state = sgControls.State.Insecure;
 
                     // Without dynInfo the label comes from DynValLabel for the current device
                     // unit, so the field stays visible before the first reading arrives.
@@ -1115,7 +1115,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
 					continue;
 
 				// Apply fails while any field is in the range-error state.
-				resValue &= (this.editFields[i].State != sgControls.State.editRange);
+				resValue &= (this.editFields[i].State != sgControls.State.InvalidModified);
 			}
 			return resValue;
 		}

@@ -771,7 +771,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
         }
         // The focus area is switched on only for these two user types, and only when all curves
         // are loaded at start.
-        if ((context.DtmUser == DtmContext.DtmUsers.OMNIDTMSERVICE) || (context.DtmUser == DtmContext.DtmUsers.DIAMONDSERVICE))
+        if ((context.DtmUser == DtmContext.DtmUsers.ServiceAndEngineeringTools) || (context.DtmUser == DtmContext.DtmUsers.DtmLoginService))
         {
           bFocusAreaActive = true;
           miFocusArea.Checked = true;

@@ -321,7 +321,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 					if (es != null && v != null) v(false);
 
 					//Testmode
-					if ((this.context.DtmUser == DtmContext.DtmUsers.Producer) || (this.context.DtmUser == DtmContext.DtmUsers.Tester)
+					if ((this.context.DtmUser == DtmContext.DtmUsers.ServiceAndEngineeringTools) || (this.context.DtmUser == DtmContext.DtmUsers.DtmLoginService)
 						|| (this.eCurveViewMode == CurveViewEvents.CurveViewMode.MultiViewer))
 					{
 						this.miRawCurveAct.Visible = true;

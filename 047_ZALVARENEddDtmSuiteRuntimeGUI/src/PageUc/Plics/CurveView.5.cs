@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ePhoenix_UserControl;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
@@ -386,8 +386,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         // The interference suppression end is drawn only for these two users or a
                         // FlexP3 sensor, and only when its pixel lies strictly inside the panel.
                         if (es != null)
-                            if (context.DtmUser == DtmContext.DtmUsers.PLICS_LK ||
-                                context.DtmUser == DtmContext.DtmUsers.PLICS_SIL ||
+                            if (context.DtmUser == DtmContext.DtmUsers.ServiceAndEngineeringTools ||
+                                context.DtmUser == DtmContext.DtmUsers.DtmLoginService ||
                                 ecv.SensorInfo.IsFlexP3())
                             {
                                 int iXRange = 0;
@@ -424,8 +424,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
                         // The vessel or probe line is drawn only for these two users.
                         if (es != null)
-                            if (context.DtmUser == DtmContext.DtmUsers.PLICS_LK ||
-                                context.DtmUser == DtmContext.DtmUsers.PLICS_SIL)
+                            if (context.DtmUser == DtmContext.DtmUsers.ServiceAndEngineeringTools ||
+                                context.DtmUser == DtmContext.DtmUsers.DtmLoginService)
                             {
                                 int iXV = 0;
                                 if (fVessel > 0)

@@ -56,7 +56,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 			// For service users the stored focus area bit counts only when the settings were saved
 			// in service mode, otherwise the focus area is forced on; for other users it counts
 			// only for settings saved outside service mode, otherwise it is forced off.
-			if (context.DtmUser == DtmContext.DtmUsers.Service1 || context.DtmUser == DtmContext.DtmUsers.Service2) {
+			if (context.DtmUser == DtmContext.DtmUsers.ServiceAndEngineeringTools || context.DtmUser == DtmContext.DtmUsers.DtmLoginService) {
 				if (vs.ServiceMode) {
 					bFocusAreaActive = (iC & 0x00080000) != 0;
 					miFocusArea.Checked = bFocusAreaActive;
@@ -208,7 +208,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
 			// Records whether a service user saved the settings; RestoreSettings uses this to
 			// decide whether the focus area bit applies.
-			if (context.DtmUser == DtmContext.DtmUsers.Service1 || context.DtmUser == DtmContext.DtmUsers.Service2) {
+			if (context.DtmUser == DtmContext.DtmUsers.ServiceAndEngineeringTools || context.DtmUser == DtmContext.DtmUsers.DtmLoginService) {
 				vs.ServiceMode = true;
 			} else {
 				vs.ServiceMode = false;

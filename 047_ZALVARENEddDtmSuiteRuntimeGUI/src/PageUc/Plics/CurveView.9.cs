@@ -463,7 +463,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
 
 
-                    if (context.DtmUser == DtmContext.DtmUsers.FieldService || context.DtmUser == DtmContext.DtmUsers.Production || ecv.SensorInfo.IsFlexP3())
+                    if (context.DtmUser == DtmContext.DtmUsers.ServiceAndEngineeringTools || context.DtmUser == DtmContext.DtmUsers.DtmLoginService || ecv.SensorInfo.IsFlexP3())
                     {
                         int iTankSepNull = 0;
                         if (f_tanksepmindist > 0)
@@ -501,7 +501,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         }
                     }
 
-                    if (context.DtmUser == DtmContext.DtmUsers.FieldService || context.DtmUser == DtmContext.DtmUsers.Production)
+                    if (context.DtmUser == DtmContext.DtmUsers.ServiceAndEngineeringTools || context.DtmUser == DtmContext.DtmUsers.DtmLoginService)
                     {
                         int m_detektion = 0;
                         

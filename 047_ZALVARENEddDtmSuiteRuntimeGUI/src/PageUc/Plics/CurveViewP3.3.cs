@@ -203,7 +203,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 					// Rohwertkurve ggf. ausblenden gemäß FW-Änderungsantrag:  Rohwertkurve und Nutzechohistorie
 					// bei Puls/FMCW für Endanwender und Instandhalter nicht anzeigen lassen
 
-					if (context.DtmUser  == DtmContext.DtmUsers. Expert ||  context.DtmUser == DtmContext.DtmUsers.Renvibex  || eCurveViewMode == CurveViewEvents.CurveViewMode.MultiViewer)
+					if (context.DtmUser  == DtmContext.DtmUsers.ServiceAndEngineeringTools ||  context.DtmUser == DtmContext.DtmUsers.DtmLoginService  || eCurveViewMode == CurveViewEvents.CurveViewMode.MultiViewer)
 					{
 					}
 					else

@@ -395,7 +395,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                             iJPos = panelBitmap.ClientSize.Height - 1;
                             sF.Alignment = StringAlignment.Far;
                         }
-                        if (context.DtmUser == DtmContext.DtmUsers.NORMAL_USER || context.DtmUser == DtmContext.DtmUsers.POWER_USER || ecv.SensorInfo.IsFlexP3())
+                        if (context.DtmUser == DtmContext.DtmUsers.ServiceAndEngineeringTools || context.DtmUser == DtmContext.DtmUsers.DtmLoginService || ecv.SensorInfo.IsFlexP3())
                         {
                             iJR = 0;
                             if (fEndeWirksam > 0)
@@ -423,7 +423,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         }
 
                         //bei P3 wir die maximale Höhe um Vesselheight verschoben.
-                        if (context.DtmUser == DtmContext.DtmUsers.NORMAL_USER || context.DtmUser == DtmContext.DtmUsers.POWER_USER || ecv.SensorInfo.IsFlexP3())
+                        if (context.DtmUser == DtmContext.DtmUsers.ServiceAndEngineeringTools || context.DtmUser == DtmContext.DtmUsers.DtmLoginService || ecv.SensorInfo.IsFlexP3())
                         {
                             iJR = 0;
                             if (fMinimumHeight > 0)

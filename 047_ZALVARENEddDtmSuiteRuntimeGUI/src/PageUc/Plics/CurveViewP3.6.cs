@@ -646,8 +646,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
 			/// FA wird nur dem User Service zugestanden 
 			///															bzw. muß im Stand.-User zugestanden werden.
-			if (this.context.DtmUser == DtmContext.DtmUsers.Service 
-				|| this.context.DtmUser == DtmContext.DtmUsers.Repairman)
+			if (this.context.DtmUser == DtmContext.DtmUsers.ServiceAndEngineeringTools 
+				|| this.context.DtmUser == DtmContext.DtmUsers.DtmLoginService)
 			{
 				if (vs.ServiceMode == true)
 					this.bFocusAreaActive		= ((iSelCurves & 0x00080000) != 0);
@@ -831,8 +831,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 			vs.Note = this.note;
 
 			vs.ServiceMode	= 
-				(this.context.DtmUser == DtmContext.DtmUsers.Service 
-				|| this.context.DtmUser == DtmContext.DtmUsers.Repairman);
+				(this.context.DtmUser == DtmContext.DtmUsers.ServiceAndEngineeringTools 
+				|| this.context.DtmUser == DtmContext.DtmUsers.DtmLoginService);
 
 			// While the display was opened with false-signal suppression, the forced radio button
 			// is not saved; the last real choice is carried over from the stored settings.

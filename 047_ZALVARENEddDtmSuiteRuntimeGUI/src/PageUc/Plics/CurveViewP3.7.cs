@@ -595,7 +595,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                 bDetectionCurveVoltPosActive = helper.bDetectionCurveVoltPosVisible;
                 bDetectionCurveVoltPosActive = helper.bDetectionCurveVoltNegVisible;
                 // The focus area is turned on only for the Device and Maintenance users.
-                if (context.DtmUser == DtmContext.DtmUsers.Device || context.DtmUser == DtmContext.DtmUsers.Maintenance)
+                if (context.DtmUser == DtmContext.DtmUsers.ServiceAndEngineeringTools || context.DtmUser == DtmContext.DtmUsers.DtmLoginService)
                     bFocusAreaActive = true;
             }
 

@@ -390,7 +390,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 							// no status symbol and no status text.
 							if (valueStr == "")
 								pageTab.SetValue(row, ((MvItemInfoList)mwInfo.Items[row]).Label, dynElem1.GetAttribute("valueStrFm"),  
-									dynElem1.GetAttribute("unitStr"),ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.Clear, "");
+									dynElem1.GetAttribute("unitStr"),ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol, "");
 
 							else
 							{
@@ -406,7 +406,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
 								if (valueStatus == "")
 									pageTab.SetValue(row, ((MvItemInfoList)mwInfo.Items[row]).Label, dynElem1.GetAttribute("valueStrFm"),  
-										dynElem1.GetAttribute("unitStr"),ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.Clear, "");
+										dynElem1.GetAttribute("unitStr"),ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol, "");
 								else
 								{
 									int status = DtmMethodsBase.IntParse(valueStatus);
@@ -417,7 +417,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 											dynElem1.GetAttribute("valueStrFm"), dynElem1.GetAttribute("unitStr"),ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.Warning, dtmMethods.GetMvalStatusText(funcArg, valueStatus));
 									else
 										pageTab.SetValue(row, ((MvItemInfoList)mwInfo.Items[row]).Label,  
-											dynElem1.GetAttribute("valueStrFm"), dynElem1.GetAttribute("unitStr"),ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.Clear, dtmMethods.GetMvalStatusText(funcArg, valueStatus));
+											dynElem1.GetAttribute("valueStrFm"), dynElem1.GetAttribute("unitStr"),ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol, dtmMethods.GetMvalStatusText(funcArg, valueStatus));
 								}
 							}
 						}

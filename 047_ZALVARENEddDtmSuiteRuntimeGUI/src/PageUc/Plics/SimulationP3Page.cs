@@ -93,16 +93,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             this.sgSimuInput1.CurrentUnit = "";
             this.sgSimuInput1.CurrentValue = null;
             this.sgSimuInput1.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
-            this.sgSimuInput1.Format = ZALVAREN.EddDtmSuite.sgControls.Format.Normal;
+            this.sgSimuInput1.Format = ZALVAREN.EddDtmSuite.sgControls.Format.None;
             this.sgSimuInput1.FormatInfo = 0;
             this.sgSimuInput1.HelpLink = null;
-            this.sgSimuInput1.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Sub;
+            this.sgSimuInput1.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
             this.sgSimuInput1.Label = "Simulationswert";
             this.sgSimuInput1.Location = new System.Drawing.Point(0, 96);
             this.sgSimuInput1.Name = "sgSimuInput1";
             this.sgSimuInput1.Readonly = false;
             this.sgSimuInput1.Size = new System.Drawing.Size(526, 24);
-            this.sgSimuInput1.State = ZALVAREN.EddDtmSuite.sgControls.State.Ok;
+            this.sgSimuInput1.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgSimuInput1.TabIndex = 10;
             this.sgSimuInput1.ToolTip = null;
             this.sgSimuInput1.ToolTipStatus = null;
@@ -112,12 +112,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             // 
             this.sgCmdActivate.ButtonText = "aktivieren";
             this.sgCmdActivate.HelpLink = null;
-            this.sgCmdActivate.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Not;
+            this.sgCmdActivate.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
             this.sgCmdActivate.Label = null;
             this.sgCmdActivate.Location = new System.Drawing.Point(0, 56);
             this.sgCmdActivate.Name = "sgCmdActivate";
             this.sgCmdActivate.Size = new System.Drawing.Size(528, 24);
-            this.sgCmdActivate.State = ZALVAREN.EddDtmSuite.sgControls.State.Ok;
+            this.sgCmdActivate.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgCmdActivate.TabIndex = 9;
             this.sgCmdActivate.ToolTip = null;
             this.sgCmdActivate.ToolTipStatus = null;
@@ -129,12 +129,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             this.sgMsgSimuList.CurrentValueId = -1;
             this.sgMsgSimuList.EditSize = ZALVAREN.EddDtmSuite.sgControls.EditSize.Normal;
             this.sgMsgSimuList.HelpLink = null;
-            this.sgMsgSimuList.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Sub;
+            this.sgMsgSimuList.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Normal;
             this.sgMsgSimuList.Label = "Messgröße";
             this.sgMsgSimuList.Location = new System.Drawing.Point(0, 16);
             this.sgMsgSimuList.Name = "sgMsgSimuList";
             this.sgMsgSimuList.Size = new System.Drawing.Size(528, 24);
-            this.sgMsgSimuList.State = ZALVAREN.EddDtmSuite.sgControls.State.Ok;
+            this.sgMsgSimuList.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgMsgSimuList.TabIndex = 8;
             this.sgMsgSimuList.ToolTip = null;
             this.sgMsgSimuList.ToolTipStatus = null;
@@ -144,12 +144,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             // 
             this.sgCmdChange.ButtonText = "ändern";
             this.sgCmdChange.HelpLink = null;
-            this.sgCmdChange.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Not;
+            this.sgCmdChange.Indent = ZALVAREN.EddDtmSuite.sgControls.Indent.Left;
             this.sgCmdChange.Label = null;
             this.sgCmdChange.Location = new System.Drawing.Point(0, 136);
             this.sgCmdChange.Name = "sgCmdChange";
             this.sgCmdChange.Size = new System.Drawing.Size(528, 24);
-            this.sgCmdChange.State = ZALVAREN.EddDtmSuite.sgControls.State.Ok;
+            this.sgCmdChange.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
             this.sgCmdChange.TabIndex = 11;
             this.sgCmdChange.Tag = "ändern";
             this.sgCmdChange.ToolTip = null;
@@ -357,7 +357,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     sgCmdChange.Enabled = false;
                     // The error mark is cleared because the input is disabled and its range error
                     // no longer applies.
-                    sgSimuInput1.State = ZALVAREN.EddDtmSuite.sgControls.State.Ok;
+                    sgSimuInput1.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
                     sgSimuInput1.ToolTipStatus = "";
                 }
 
@@ -451,12 +451,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             string errorMessage = "";
             if (!this.checkRange(ref errorMessage))
             {
-                sgSimuInput1.State = ZALVAREN.EddDtmSuite.sgControls.State.Error;
+                sgSimuInput1.State = ZALVAREN.EddDtmSuite.sgControls.State.InvalidModified;
                 sgSimuInput1.ToolTipStatus = errorMessage;
             }
             else
             {
-                sgSimuInput1.State = ZALVAREN.EddDtmSuite.sgControls.State.Ok;
+                sgSimuInput1.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
                 sgSimuInput1.ToolTipStatus = "";
             }
 

@@ -350,7 +350,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 			bool bShowOverfillIfEAT = true;
 			if(context != null)
 			{
-				bShowOverfillIfEAT = (context.DtmUser == DtmContext.DtmUsers.Service_Daniel_6291) || (context.DtmUser == DtmContext.DtmUsers.Kundendienst_AllCom_6291feldkoffer);
+				bShowOverfillIfEAT = (context.DtmUser == DtmContext.DtmUsers.ServiceAndEngineeringTools) || (context.DtmUser == DtmContext.DtmUsers.DtmLoginService);
 			}
 			
             switch (this.eMode)

@@ -150,7 +150,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					}
 
 					//line break if connection gets lost
-					if (context.ConnectionState == DtmContext.ConnectionStates.Offline)
+					if (context.ConnectionState == DtmContext.ConnectionStates.DTMOffline)
 					{
 						TrendData data;
 						GetTrendCurve(out data);
