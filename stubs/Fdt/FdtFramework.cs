@@ -1,0 +1,83 @@
+// Stand-in for the vendor's FDT framework assembly that the frame setup installs: GenericControl (base of
+// the COM-visible GUI shells), FdtChannel (a process channel handed to the frame as IFdtChannel, whose
+// parameter calls are raised as events) and ChannelCollection.
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Jigfdt.Fdt100;
+
+/// <summary>Base user control of the COM-visible DTM GUI shells.</summary>
+public class GenericControl : UserControl
+{
+}
+
+/// <summary>A DTM channel; the frame talks to it through <see cref="vbChannel"/>.</summary>
+public class FdtChannel
+{
+	public delegate void GetChannelParametersEventsDelegate(FdtChannel sender, string protocolId, ref string xmlDocument);
+	public delegate void SetChannelParametersEventsDelegate(FdtChannel sender, string protocolId, string xmlDocument, ref bool success);
+
+	public event GetChannelParametersEventsDelegate OnGetChannelParameters;
+	public event SetChannelParametersEventsDelegate OnSetChannelParameters;
+
+	private readonly string systemTag;
+	private readonly object boCallback;
+	private ChannelObject channelObject;
+
+	/// <param name="channelId">channel reference, the channel's id in the topology</param>
+	/// <param name="systemTag">system tag of the DTM owning the channel</param>
+	/// <param name="channelIndex">index of the channel within the DTM</param>
+	/// <param name="boCallback">business object of the owning DTM</param>
+	public FdtChannel(string channelId, string systemTag, int channelIndex, object boCallback)
+	{
+		ChannelId = channelId;
+		ChannelIndex = channelIndex;
+		this.systemTag = systemTag;
+		this.boCallback = boCallback;
+		channelObject = new ChannelObject(this);
+	}
+
+	public string ChannelId { get; }
+
+	public int ChannelIndex { get; }
+
+	/// <summary>The IFdtChannel object given to the frame; null after Release.</summary>
+	public object vbChannel { get { return channelObject; } }
+
+	/// <summary>Detaches the channel object from this channel.</summary>
+	public void Release()
+	{
+		if (channelObject != null) channelObject.Owner = null;
+		channelObject = null;
+	}
+
+	private class ChannelObject : IFdtChannel
+	{
+		public FdtChannel Owner;
+
+		public ChannelObject(FdtChannel owner) { Owner = owner; }
+
+		public string GetChannelParameters(string parameterPath, string protocolId)
+		{
+			string xml = "";
+			if (Owner != null && Owner.OnGetChannelParameters != null) Owner.OnGetChannelParameters(Owner, protocolId, ref xml);
+			return xml;
+		}
+
+		public bool SetChannelParameters(string parameterPath, string protocolId, string xmlDocument)
+		{
+			bool success = false;
+			if (Owner != null && Owner.OnSetChannelParameters != null) Owner.OnSetChannelParameters(Owner, protocolId, xmlDocument, ref success);
+			return success;
+		}
+	}
+}
+
+/// <summary>The channels of a DTM.</summary>
+public class ChannelCollection : List<FdtChannel>
+{
+	/// <summary>The channel with the given id, or null.</summary>
+	public FdtChannel GetItemByName(string channelId)
+	{
+		return Find(c => c.ChannelId == channelId);
+	}
+}
