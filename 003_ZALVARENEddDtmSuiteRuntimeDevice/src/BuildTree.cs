@@ -409,7 +409,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 							if (docException == DocumentationException.NoDefaultData)
 							{
 								InstanceVariable variable = devData.GetVariable(pageElement.ID);
-								if (variable!=null && variable.Status == InstanceVariables.InstanceDataStatusTypes.notYetReceived)
+								if (variable!=null && variable.Status == InstanceVariables.InstanceDataStatusTypes.defaultData)
 									varValue = "---";
 							}
 							string strName = pageElement.ID;
@@ -420,7 +420,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 							bool synchrronized = true;
 							// var is known to be non-null in this branch, so the later null check
 							// is always true.
-							synchrronized = (var.Status == InstanceVariables.InstanceDataStatusTypes.Valid);
+							synchrronized = (var.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded);
 							bool visible = VariablesAccess.IsVisible(pageElement.ID, BlockNo);
 							visible &= (bool)resolveFunction(pageElement.PropertyList.GetItemByName("Visible"), BlockNo, devData, true as object);
 							if (var != null)
@@ -465,7 +465,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 										if (devclass.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Tank_Vibrac ||
 											devclass.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Tank_Radar ||
 											devclass.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Tank_Guidedradar)
-											synchrronized = (var.Status == InstanceVariables.InstanceDataStatusTypes.notYetReceived);
+											synchrronized = (var.Status == InstanceVariables.InstanceDataStatusTypes.defaultData);
 										break;
 									case "PinEnabled":
 										if (VariablesAccess.GetIntValue("PinEnabled", BlockNo) == 0)

@@ -965,8 +965,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     InstanceVariable iv = VariablesAccess.GetInstanceVariable("ApprovalWhg", -1);
                     // Synchronized here means the status is equal to the device or set by hand,
                     // unlike IsSyncronized used elsewhere.
-                    er.Synchronized = (iv.Status == InstanceVariables.InstanceDataStatusTypes.Equal_to_device ||
-                                       iv.Status == InstanceVariables.InstanceDataStatusTypes.ManuallySet);
+                    er.Synchronized = (iv.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded ||
+                                       iv.Status == InstanceVariables.InstanceDataStatusTypes.validModified);
                     nav.DeviceData.Add(er);
                 }
                 if (MethodBas.CheckSil(args) && VariablesAccess.GetValue("ApprovalSil") != "")
@@ -981,8 +981,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                                VariablesAccess.GetName("ApprovalSil"),
                                                VariablesAccess.GetValue("ApprovalSil"));
                         InstanceVariable iv = VariablesAccess.GetInstanceVariable("ApprovalSil", -1);
-                        er.Synchronized = (iv.Status == InstanceVariables.InstanceDataStatusTypes.Equal_to_device ||
-                                           iv.Status == InstanceVariables.InstanceDataStatusTypes.ManuallySet);
+                        er.Synchronized = (iv.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded ||
+                                           iv.Status == InstanceVariables.InstanceDataStatusTypes.validModified);
                         nav.DeviceData.Add(er);
                     }
                 }
@@ -3604,8 +3604,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                        VariablesAccess.GetName("ApprovalWhg"),
                                        VariablesAccess.GetValue("ApprovalWhg"));
                 InstanceVariable iv = VariablesAccess.GetInstanceVariable("ApprovalWhg", -1);
-                er.Synchronized = (iv.Status == InstanceVariables.InstanceDataStatusTypes.Equal_to_device ||
-                                   iv.Status == InstanceVariables.InstanceDataStatusTypes.ManuallySet);
+                er.Synchronized = (iv.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded ||
+                                   iv.Status == InstanceVariables.InstanceDataStatusTypes.validModified);
                 npDefSt.Items.Add(er);
             }
             #endregion WHG
@@ -3617,8 +3617,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                        VariablesAccess.GetName("ApprovalSil"),
                                        VariablesAccess.GetValue("ApprovalSil"));
                 InstanceVariable iv = VariablesAccess.GetInstanceVariable("ApprovalSil", -1);
-                er.Synchronized = (iv.Status == InstanceVariables.InstanceDataStatusTypes.Equal_to_device ||
-                                   iv.Status == InstanceVariables.InstanceDataStatusTypes.ManuallySet);
+                er.Synchronized = (iv.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded ||
+                                   iv.Status == InstanceVariables.InstanceDataStatusTypes.validModified);
                 npDefSt.Items.Add(er);
             }
             #endregion SIL

@@ -285,7 +285,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
           // A value whose variable status is Invalid is printed as "---", with the unit still
           // appended, for example "--- m". Any other status prints the read value.
           unitStatus = arg.Variables.GetVariable("UserMinMaxLevelDistance_MinValue").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxLevelDistance_MinValue", namestr, valueStr + " " + unitStr, parent);
 
@@ -296,21 +296,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
           valueStr = new DateTime(1970, 1, 1).AddSeconds(VariablesAccess.GetIntValue("UserMinMaxLevelDistance_MinValueTime")).ToString("G");
           namestr = VariablesAccess.GetName("UserMinMaxLevelDistance_MinValueTime");
           unitStatus = arg.Variables.GetVariable("UserMinMaxLevelDistance_MinValueTime").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxLevelDistance_MinValueTime", namestr, valueStr, parent);
 
           valueStr = VariablesAccess.GetValue("UserMinMaxLevelDistance_MaxValue");
           namestr = VariablesAccess.GetName("UserMinMaxLevelDistance_MaxValue");
           unitStatus = arg.Variables.GetVariable("UserMinMaxLevelDistance_MaxValue").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxLevelDistance_MaxValue", namestr, valueStr + " " + unitStr, parent);
 
           valueStr = new DateTime(1970, 1, 1).AddSeconds(VariablesAccess.GetIntValue("UserMinMaxLevelDistance_MaxValueTime")).ToString("G");
           namestr = VariablesAccess.GetName("UserMinMaxLevelDistance_MaxValueTime");
           unitStatus = arg.Variables.GetVariable("UserMinMaxLevelDistance_MaxValueTime").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxLevelDistance_MaxValueTime", namestr, valueStr, parent);
 
@@ -330,26 +330,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             valueStr = VariablesAccess.GetValue("UserMinMaxInterfaceDistance_MinValue");
             namestr = VariablesAccess.GetName("UserMinMaxInterfaceDistance_MinValue");
             unitStatus = arg.Variables.GetVariable("UserMinMaxInterfaceDistance_MinValue").Status;
-            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
               valueStr = "---";
             AddParameter("UserMinMaxInterfaceDistance_MinValue", namestr, valueStr + " " + unitStr, parent);
             valueStr = new DateTime(1970, 1, 1).AddSeconds(VariablesAccess.GetIntValue("UserMinMaxInterfaceDistance_MinValueTime")).ToString("G");
             namestr = VariablesAccess.GetName("UserMinMaxInterfaceDistance_MinValueTime");
             unitStatus = arg.Variables.GetVariable("UserMinMaxInterfaceDistance_MinValueTime").Status;
-            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
               valueStr = "---";
             AddParameter("UserMinMaxInterfaceDistance_MinValueTime", namestr, valueStr, parent);
 
             valueStr = VariablesAccess.GetValue("UserMinMaxInterfaceDistance_MaxValue");
             namestr = VariablesAccess.GetName("UserMinMaxInterfaceDistance_MaxValue");
             unitStatus = arg.Variables.GetVariable("UserMinMaxInterfaceDistance_MaxValue").Status;
-            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
               valueStr = "---";
             AddParameter("UserMinMaxInterfaceDistance_MaxValue", namestr, valueStr + " " + unitStr, parent);
             valueStr = new DateTime(1970, 1, 1).AddSeconds(VariablesAccess.GetIntValue("UserMinMaxInterfaceDistance_MaxValueTime")).ToString("G");
             namestr = VariablesAccess.GetName("UserMinMaxInterfaceDistance_MaxValueTime");
             unitStatus = arg.Variables.GetVariable("UserMinMaxInterfaceDistance_MaxValueTime").Status;
-            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
               valueStr = "---";
             AddParameter("UserMinMaxInterfaceDistance_MaxValueTime", namestr, valueStr, parent);
 
@@ -367,26 +367,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
           valueStr = VariablesAccess.GetValue("UserMinMaxLevelReliability_MinValue");
           namestr = VariablesAccess.GetName("UserMinMaxLevelReliability_MinValue");
           unitStatus = arg.Variables.GetVariable("UserMinMaxLevelReliability_MinValue").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxLevelReliability_MinValue", namestr, valueStr + " " + unitStr, parent);
           valueStr = new DateTime(1970, 1, 1).AddSeconds(VariablesAccess.GetIntValue("UserMinMaxLevelReliability_MinValueTime")).ToString("G");
           namestr = VariablesAccess.GetName("UserMinMaxLevelReliability_MinValueTime");
           unitStatus = arg.Variables.GetVariable("UserMinMaxLevelReliability_MinValueTime").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxLevelReliability_MinValueTime", namestr, valueStr, parent);
 
           valueStr = VariablesAccess.GetValue("UserMinMaxLevelReliability_MaxValue");
           namestr = VariablesAccess.GetName("UserMinMaxLevelReliability_MaxValue");
           unitStatus = arg.Variables.GetVariable("UserMinMaxLevelReliability_MaxValue").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxLevelReliability_MaxValue", namestr, valueStr + " " + unitStr, parent);
           valueStr = new DateTime(1970, 1, 1).AddSeconds(VariablesAccess.GetIntValue("UserMinMaxLevelReliability_MaxValueTime")).ToString("G");
           namestr = VariablesAccess.GetName("UserMinMaxLevelReliability_MaxValueTime");
           unitStatus = arg.Variables.GetVariable("UserMinMaxLevelReliability_MaxValueTime").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxLevelReliability_MaxValueTime", namestr, valueStr, parent);
 
@@ -405,26 +405,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             valueStr = VariablesAccess.GetValue("UserMinMaxInterfaceReliability_MinValue");
             namestr = VariablesAccess.GetName("UserMinMaxInterfaceReliability_MinValue");
             unitStatus = arg.Variables.GetVariable("UserMinMaxInterfaceReliability_MinValue").Status;
-            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
               valueStr = "---";
             AddParameter("UserMinMaxInterfaceReliability_MinValue", namestr, valueStr + " " + unitStr, parent);
             valueStr = new DateTime(1970, 1, 1).AddSeconds(VariablesAccess.GetIntValue("UserMinMaxInterfaceReliability_MinValueTime")).ToString("G");
             namestr = VariablesAccess.GetName("UserMinMaxInterfaceReliability_MinValueTime");
             unitStatus = arg.Variables.GetVariable("UserMinMaxInterfaceReliability_MinValueTime").Status;
-            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
               valueStr = "---";
             AddParameter("UserMinMaxInterfaceReliability_MinValueTime", namestr, valueStr, parent);
 
             valueStr = VariablesAccess.GetValue("UserMinMaxInterfaceReliability_MaxValue");
             namestr = VariablesAccess.GetName("UserMinMaxInterfaceReliability_MaxValue");
             unitStatus = arg.Variables.GetVariable("UserMinMaxInterfaceReliability_MaxValue").Status;
-            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
               valueStr = "---";
             AddParameter("UserMinMaxInterfaceReliability_MaxValue", namestr, valueStr + " " + unitStr, parent);
             valueStr = new DateTime(1970, 1, 1).AddSeconds(VariablesAccess.GetIntValue("UserMinMaxInterfaceReliability_MaxValueTime")).ToString("G");
             namestr = VariablesAccess.GetName("UserMinMaxInterfaceReliability_MaxValueTime");
             unitStatus = arg.Variables.GetVariable("UserMinMaxInterfaceReliability_MaxValueTime").Status;
-            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
               valueStr = "---";
             AddParameter("UserMinMaxInterfaceReliability_MaxValueTime", namestr, valueStr, parent);
 
@@ -443,26 +443,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
           valueStr = VariablesAccess.GetValue("UserMinMaxElectronicTemperature_MinValue");
           namestr = VariablesAccess.GetName("UserMinMaxElectronicTemperature_MinValue");
           unitStatus = arg.Variables.GetVariable("UserMinMaxElectronicTemperature_MinValue").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxElectronicTemperature_MinValue", namestr, valueStr + " " + unitStr, parent);
           valueStr = new DateTime(1970, 1, 1).AddSeconds(VariablesAccess.GetIntValue("UserMinMaxElectronicTemperature_MinValueTime")).ToString("G");
           namestr = VariablesAccess.GetName("UserMinMaxElectronicTemperature_MinValueTime");
           unitStatus = arg.Variables.GetVariable("UserMinMaxElectronicTemperature_MinValueTime").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxElectronicTemperature_MinValueTime", namestr, valueStr, parent);
 
           valueStr = VariablesAccess.GetValue("UserMinMaxElectronicTemperature_MaxValue");
           namestr = VariablesAccess.GetName("UserMinMaxElectronicTemperature_MaxValue");
           unitStatus = arg.Variables.GetVariable("UserMinMaxElectronicTemperature_MaxValue").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxElectronicTemperature_MaxValue", namestr, valueStr + " " + unitStr, parent);
           valueStr = new DateTime(1970, 1, 1).AddSeconds(VariablesAccess.GetIntValue("UserMinMaxElectronicTemperature_MaxValueTime")).ToString("G");
           namestr = VariablesAccess.GetName("UserMinMaxElectronicTemperature_MaxValueTime");
           unitStatus = arg.Variables.GetVariable("UserMinMaxElectronicTemperature_MaxValueTime").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxElectronicTemperature_MaxValueTime", namestr, valueStr, parent);
 
@@ -483,26 +483,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             valueStr = VariablesAccess.GetValue("UserMinMaxDielectricity_MinValue");
             namestr = VariablesAccess.GetName("UserMinMaxDielectricity_MinValue");
             unitStatus = arg.Variables.GetVariable("UserMinMaxDielectricity_MinValue").Status;
-            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
               valueStr = "---";
             AddParameter("UserMinMaxDielectricity_MinValue", namestr, valueStr + " " + unitStr, parent);
             valueStr = new DateTime(1970, 1, 1).AddSeconds(VariablesAccess.GetIntValue("UserMinMaxDielectricity_MinValueTime")).ToString("G");
             namestr = VariablesAccess.GetName("UserMinMaxDielectricity_MinValueTime");
             unitStatus = arg.Variables.GetVariable("UserMinMaxDielectricity_MinValueTime").Status;
-            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
               valueStr = "---";
             AddParameter("UserMinMaxDielectricity_MinValueTime", namestr, valueStr, parent);
 
             valueStr = VariablesAccess.GetValue("UserMinMaxDielectricity_MaxValue");
             namestr = VariablesAccess.GetName("UserMinMaxDielectricity_MaxValue");
             unitStatus = arg.Variables.GetVariable("UserMinMaxDielectricity_MaxValue").Status;
-            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
               valueStr = "---";
             AddParameter("UserMinMaxDielectricity_MaxValue", namestr, valueStr + " " + unitStr, parent);
             valueStr = new DateTime(1970, 1, 1).AddSeconds(VariablesAccess.GetIntValue("UserMinMaxDielectricity_MaxValueTime")).ToString("G");
             namestr = VariablesAccess.GetName("UserMinMaxDielectricity_MaxValueTime");
             unitStatus = arg.Variables.GetVariable("UserMinMaxDielectricity_MaxValueTime").Status;
-            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
               valueStr = "---";
             AddParameter("UserMinMaxDielectricity_MaxValueTime", namestr, valueStr, parent);
             parentElement.AddElement(parent);
@@ -520,7 +520,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
           valueStr = VariablesAccess.GetValue("Peak_MinPhysicalValue");
           namestr = VariablesAccess.GetName("Peak_MinPhysicalValue");
           unitStatus = arg.Variables.GetVariable("Peak_MinPhysicalValue").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           // The documentation key is "PeakMeasValMin" although the value comes from
           // Peak_MinPhysicalValue. Consumers of the output see the P2 key here.
@@ -530,14 +530,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
           valueStr = new DateTime(1970, 1, 1).AddSeconds(VariablesAccess.GetIntValue("Peak_TimeMinPhysicalValue_s")).ToString("G");
           namestr = VariablesAccess.GetName("Peak_TimeMinPhysicalValue_s");
           unitStatus = arg.Variables.GetVariable("Peak_TimeMinPhysicalValue_s").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("Peak_TimeMinPhysicalValue_s", namestr, valueStr, parent);
 
           valueStr = VariablesAccess.GetValue("Peak_MaxPhysicalValue");
           namestr = VariablesAccess.GetName("Peak_MaxPhysicalValue");
           unitStatus = arg.Variables.GetVariable("Peak_MaxPhysicalValue").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           // The documentation key is "PeakMeasValMax", matching the P2 key, while the value comes
           // from Peak_MaxPhysicalValue.
@@ -545,7 +545,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
           valueStr = new DateTime(1970, 1, 1).AddSeconds(VariablesAccess.GetIntValue("Peak_TimeMaxPhysicalValue_s")).ToString("G");
           namestr = VariablesAccess.GetName("Peak_TimeMaxPhysicalValue_s");
           unitStatus = arg.Variables.GetVariable("Peak_TimeMaxPhysicalValue_s").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("Peak_TimeMaxPhysicalValue_s", namestr, valueStr, parent);
           parentElement.AddElement(parent);
@@ -564,26 +564,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             valueStr = VariablesAccess.GetValue("Peak_MinElectronicTemperature");
             namestr = VariablesAccess.GetName("Peak_MinElectronicTemperature");
             unitStatus = arg.Variables.GetVariable("Peak_MinElectronicTemperature").Status;
-            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
               valueStr = "---";
             AddParameter("Peak_MinElectronicTemperature", namestr, valueStr + " " + unitStr, parent);
             valueStr = new DateTime(1970, 1, 1).AddSeconds(VariablesAccess.GetIntValue("Peak_TimeMinElectronicTemperature")).ToString("G");
             namestr = VariablesAccess.GetName("Peak_TimeMinElectronicTemperature");
             unitStatus = arg.Variables.GetVariable("Peak_TimeMinElectronicTemperature").Status;
-            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
               valueStr = "---";
             AddParameter("Peak_TimeMinElectronicTemperature", namestr, valueStr, parent);
 
             valueStr = VariablesAccess.GetValue("Peak_MaxElectronicTemperature");
             namestr = VariablesAccess.GetName("Peak_MaxElectronicTemperature");
             unitStatus = arg.Variables.GetVariable("Peak_MaxElectronicTemperature").Status;
-            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
               valueStr = "---";
             AddParameter("Peak_MaxElectronicTemperature", namestr, valueStr + " " + unitStr, parent);
             valueStr = new DateTime(1970, 1, 1).AddSeconds(VariablesAccess.GetIntValue("Peak_TimeMaxElectronicTemperature")).ToString("G");
             namestr = VariablesAccess.GetName("Peak_TimeMaxElectronicTemperature");
             unitStatus = arg.Variables.GetVariable("Peak_TimeMaxElectronicTemperature").Status;
-            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
               valueStr = "---";
             AddParameter("Peak_TimeMaxElectronicTemperature", namestr, valueStr, parent);
 
@@ -607,7 +607,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
           valueStr = VariablesAccess.GetValue("UserMinMaxValuePhysical_MinValue");
           namestr = VariablesAccess.GetName("UserMinMaxValuePhysical_MinValue");
           unitStatus = arg.Variables.GetVariable("UserMinMaxValuePhysical_MinValue").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           // The physical peaks use the device unit, because unitStr is reassigned only later for
           // the temperature pages.
@@ -615,20 +615,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
           valueStr = new DateTime(1970, 1, 1).AddSeconds(VariablesAccess.GetIntValue("UserMinMaxValuePhysical_MinValueTime")).ToString("G");
           namestr = VariablesAccess.GetName("UserMinMaxValuePhysical_MinValueTime");
           unitStatus = arg.Variables.GetVariable("UserMinMaxValuePhysical_MinValueTime").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxValuePhysical_MinValueTime", dictionary.Text(pFunctions.SetMinMaxMinTimeLabelId(arg)), valueStr, parent);
 
           valueStr = VariablesAccess.GetValue("UserMinMaxValuePhysical_MaxValue");
           namestr = VariablesAccess.GetName("UserMinMaxValuePhysical_MaxValue");
           unitStatus = arg.Variables.GetVariable("UserMinMaxValuePhysical_MaxValue").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxValuePhysical_MaxValue", dictionary.Text(pFunctions.SetMinMaxMaxPhysLabelId(arg)), valueStr + " " + unitStr, parent);
           valueStr = new DateTime(1970, 1, 1).AddSeconds(VariablesAccess.GetIntValue("UserMinMaxValuePhysical_MaxValueTime")).ToString("G");
           namestr = VariablesAccess.GetName("UserMinMaxValuePhysical_MaxValueTime"); ;
           unitStatus = arg.Variables.GetVariable("UserMinMaxValuePhysical_MaxValueTime").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxValuePhysical_MaxValueTime", dictionary.Text(pFunctions.SetMinMaxMaxTimeLabelId(arg)), valueStr, parent);
 
@@ -645,26 +645,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             valueStr = VariablesAccess.GetValue("UserMinMaxSensorStaticPressureValue_MinValue");
             namestr = VariablesAccess.GetName("UserMinMaxSensorStaticPressureValue_MinValue");
             unitStatus = arg.Variables.GetVariable("UserMinMaxSensorStaticPressureValue_MinValue").Status;
-            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
               valueStr = "---";
             AddParameter("UserMinMaxSensorStaticPressureValue_MinValue", namestr, valueStr + " " + unitStr, parent);
             valueStr = new DateTime(1970, 1, 1).AddSeconds(VariablesAccess.GetIntValue("UserMinMaxSensorStaticPressureValue_MinValueTime")).ToString("G");
             namestr = VariablesAccess.GetName("UserMinMaxSensorStaticPressureValue_MinValueTime"); ;
             unitStatus = arg.Variables.GetVariable("UserMinMaxSensorStaticPressureValue_MinValueTime").Status;
-            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
               valueStr = "---";
             AddParameter("UserMinMaxSensorStaticPressureValue_MinValueTime", namestr, valueStr, parent);
 
             valueStr = VariablesAccess.GetValue("UserMinMaxSensorStaticPressureValue_MaxValue");
             namestr = VariablesAccess.GetName("UserMinMaxSensorStaticPressureValue_MaxValue");
             unitStatus = arg.Variables.GetVariable("UserMinMaxSensorStaticPressureValue_MaxValue").Status;
-            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
               valueStr = "---";
             AddParameter("UserMinMaxSensorStaticPressureValue_MaxValue", namestr, valueStr + " " + unitStr, parent);
             valueStr = new DateTime(1970, 1, 1).AddSeconds(VariablesAccess.GetIntValue("UserMinMaxSensorStaticPressureValue_MaxValueTime")).ToString("G");
             namestr = VariablesAccess.GetName("UserMinMaxSensorStaticPressureValue_MaxValueTime"); ;
             unitStatus = arg.Variables.GetVariable("UserMinMaxSensorStaticPressureValue_MaxValueTime").Status;
-            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+            if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
               valueStr = "---";
             AddParameter("UserMinMaxSensorStaticPressureValue_MaxValueTime", namestr, valueStr, parent);
             parentElement.AddElement(parent);
@@ -680,26 +680,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
           valueStr = VariablesAccess.GetValue("UserMinMaxElectronicTemperature_MinValue");
           namestr = VariablesAccess.GetName("UserMinMaxElectronicTemperature_MinValue");
           unitStatus = arg.Variables.GetVariable("UserMinMaxElectronicTemperature_MinValue").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxElectronicTemperature_MinValue", namestr, valueStr + " " + unitStr, parent);
           valueStr = new DateTime(1970, 1, 1).AddSeconds(VariablesAccess.GetIntValue("UserMinMaxElectronicTemperature_MinValueTime")).ToString("G");
           namestr = VariablesAccess.GetName("UserMinMaxElectronicTemperature_MinValueTime");
           unitStatus = arg.Variables.GetVariable("UserMinMaxElectronicTemperature_MinValueTime").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxElectronicTemperature_MinValueTime", namestr, valueStr, parent);
 
           valueStr = VariablesAccess.GetValue("UserMinMaxElectronicTemperature_MaxValue");
           namestr = VariablesAccess.GetName("UserMinMaxElectronicTemperature_MaxValue");
           unitStatus = arg.Variables.GetVariable("UserMinMaxElectronicTemperature_MaxValue").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxElectronicTemperature_MaxValue", namestr, valueStr + " " + unitStr, parent);
           valueStr = new DateTime(1970, 1, 1).AddSeconds(VariablesAccess.GetIntValue("UserMinMaxElectronicTemperature_MaxValueTime")).ToString("G");
           namestr = VariablesAccess.GetName("UserMinMaxElectronicTemperature_MaxValueTime");
           unitStatus = arg.Variables.GetVariable("UserMinMaxElectronicTemperature_MaxValueTime").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxElectronicTemperature_MaxValueTime", namestr, valueStr, parent);
 
@@ -715,26 +715,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
           valueStr = VariablesAccess.GetValue("UserMinMaxSensorTemperatureValue_MinValue");
           namestr = VariablesAccess.GetName("UserMinMaxSensorTemperatureValue_MinValue");
           unitStatus = arg.Variables.GetVariable("UserMinMaxSensorTemperatureValue_MinValue").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxSensorTemperatureValue_MinValue", namestr, valueStr + " " + unitStr, parent);
           valueStr = new DateTime(1970, 1, 1).AddSeconds(VariablesAccess.GetIntValue("UserMinMaxSensorTemperatureValue_MinValueTime")).ToString("G");
           namestr = VariablesAccess.GetName("UserMinMaxSensorTemperatureValue_MinValueTime");
           unitStatus = arg.Variables.GetVariable("UserMinMaxSensorTemperatureValue_MinValueTime").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxSensorTemperatureValue_MinValueTime", namestr, valueStr, parent);
 
           valueStr = VariablesAccess.GetValue("UserMinMaxSensorTemperatureValue_MaxValue");
           namestr = VariablesAccess.GetName("UserMinMaxSensorTemperatureValue_MaxValue");
           unitStatus = arg.Variables.GetVariable("UserMinMaxSensorTemperatureValue_MaxValue").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxSensorTemperatureValue_MaxValue", namestr, valueStr + " " + unitStr, parent);
           valueStr = new DateTime(1970, 1, 1).AddSeconds(VariablesAccess.GetIntValue("UserMinMaxSensorTemperatureValue_MaxValueTime")).ToString("G");
           namestr = VariablesAccess.GetName("UserMinMaxSensorTemperatureValue_MaxValueTime");
           unitStatus = arg.Variables.GetVariable("UserMinMaxSensorTemperatureValue_MaxValueTime").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxSensorTemperatureValue_MaxValueTime", namestr, valueStr, parent);
 
@@ -752,26 +752,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
           valueStr = VariablesAccess.GetValue("UserMinMaxLevelDistance_MinValue");
           namestr = VariablesAccess.GetName("UserMinMaxLevelDistance_MinValue");
           unitStatus = arg.Variables.GetVariable("UserMinMaxLevelDistance_MinValue").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxLevelDistance_MinValue", namestr, valueStr + " " + unitStr, parent);
           valueStr = new DateTime(1970, 1, 1).AddSeconds(VariablesAccess.GetIntValue("UserMinMaxLevelDistance_MinValueTime")).ToString("G");
           namestr = VariablesAccess.GetName("UserMinMaxLevelDistance_MinValueTime");
           unitStatus = arg.Variables.GetVariable("UserMinMaxLevelDistance_MinValueTime").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxLevelDistance_MinValueTime", namestr, valueStr, parent);
 
           valueStr = VariablesAccess.GetValue("UserMinMaxLevelDistance_MaxValue");
           namestr = VariablesAccess.GetName("UserMinMaxLevelDistance_MaxValue");
           unitStatus = arg.Variables.GetVariable("UserMinMaxLevelDistance_MaxValue").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxLevelDistance_MaxValue", namestr, valueStr + " " + unitStr, parent);
           valueStr = new DateTime(1970, 1, 1).AddSeconds(VariablesAccess.GetIntValue("UserMinMaxLevelDistance_MaxValueTime")).ToString("G");
           namestr = VariablesAccess.GetName("UserMinMaxLevelDistance_MaxValueTime");
           unitStatus = arg.Variables.GetVariable("UserMinMaxLevelDistance_MaxValueTime").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxLevelDistance_MaxValueTime", namestr, valueStr, parent);
           parentElement.AddElement(parent);
@@ -788,26 +788,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
           valueStr = VariablesAccess.GetValue("UserMinMaxLevelReliability_MinValue");
           namestr = VariablesAccess.GetName("UserMinMaxLevelReliability_MinValue");
           unitStatus = arg.Variables.GetVariable("UserMinMaxLevelReliability_MinValue").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxLevelReliability_MinValue", namestr, valueStr + " " + unitStr, parent);
           valueStr = new DateTime(1970, 1, 1).AddSeconds(VariablesAccess.GetIntValue("UserMinMaxLevelReliability_MinValueTime")).ToString("G");
           namestr = VariablesAccess.GetName("UserMinMaxLevelReliability_MinValueTime");
           unitStatus = arg.Variables.GetVariable("UserMinMaxLevelReliability_MinValueTime").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxLevelReliability_MinValueTime", namestr, valueStr, parent);
 
           valueStr = VariablesAccess.GetValue("UserMinMaxLevelReliability_MaxValue");
           namestr = VariablesAccess.GetName("UserMinMaxLevelReliability_MaxValue");
           unitStatus = arg.Variables.GetVariable("UserMinMaxLevelReliability_MaxValue").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxLevelReliability_MaxValue", namestr, valueStr + " " + unitStr, parent);
           valueStr = new DateTime(1970, 1, 1).AddSeconds(VariablesAccess.GetIntValue("UserMinMaxLevelReliability_MaxValueTime")).ToString("G");
           namestr = VariablesAccess.GetName("UserMinMaxLevelReliability_MaxValueTime");
           unitStatus = arg.Variables.GetVariable("UserMinMaxLevelReliability_MaxValueTime").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxLevelReliability_MaxValueTime", namestr, valueStr, parent);
 
@@ -824,26 +824,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
           valueStr = VariablesAccess.GetValue("UserMinMaxElectronicTemperature_MinValue");
           namestr = VariablesAccess.GetName("UserMinMaxElectronicTemperature_MinValue");
           unitStatus = arg.Variables.GetVariable("UserMinMaxElectronicTemperature_MinValue").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxElectronicTemperature_MinValue", namestr, valueStr + " " + unitStr, parent);
           valueStr = new DateTime(1970, 1, 1).AddSeconds(VariablesAccess.GetIntValue("UserMinMaxElectronicTemperature_MinValueTime")).ToString("G");
           namestr = VariablesAccess.GetName("UserMinMaxElectronicTemperature_MinValueTime");
           unitStatus = arg.Variables.GetVariable("UserMinMaxElectronicTemperature_MinValueTime").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxElectronicTemperature_MinValueTime", namestr, valueStr, parent);
 
           valueStr = VariablesAccess.GetValue("UserMinMaxElectronicTemperature_MaxValue");
           namestr = VariablesAccess.GetName("UserMinMaxElectronicTemperature_MaxValue");
           unitStatus = arg.Variables.GetVariable("UserMinMaxElectronicTemperature_MaxValue").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxElectronicTemperature_MaxValue", namestr, valueStr + " " + unitStr, parent);
           valueStr = new DateTime(1970, 1, 1).AddSeconds(VariablesAccess.GetIntValue("UserMinMaxElectronicTemperature_MaxValueTime")).ToString("G");
           namestr = VariablesAccess.GetName("UserMinMaxElectronicTemperature_MaxValueTime");
           unitStatus = arg.Variables.GetVariable("UserMinMaxElectronicTemperature_MaxValueTime").Status;
-          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.Invalid)
+          if (unitStatus == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             valueStr = "---";
           AddParameter("UserMinMaxElectronicTemperature_MaxValueTime", namestr, valueStr, parent);
 

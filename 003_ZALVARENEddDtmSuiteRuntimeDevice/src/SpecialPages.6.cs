@@ -689,7 +689,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 if (parDocBhavior == BuildTree.DocumentationException.NoDefaultData)
                 {
                     InstanceVariable data = devData.GetVariable(id);
-                    if ((data != null) && (data.Status == InstanceVariables.InstanceDataStatusTypes.DefaultData))
+                    if ((data != null) && (data.Status == InstanceVariables.InstanceDataStatusTypes.defaultData))
                         sValue = "---";
                 }
 

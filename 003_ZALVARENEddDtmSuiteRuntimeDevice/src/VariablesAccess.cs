@@ -186,7 +186,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
         public static bool IsSyncronized (string id, int BlockNo)
         {
             InstanceVariable var=GetInstanceVariable (id, BlockNo);
-            if (var!=null && var.Status==InstanceVariables.InstanceDataStatusTypes.OK)
+            if (var!=null && var.Status==InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 return true;
             else
                 return false;

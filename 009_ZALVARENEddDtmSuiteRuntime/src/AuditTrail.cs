@@ -2,13 +2,10 @@ using System;
 using System.Xml.XPath;
 using System.Diagnostics;
 using Jigfdt.Fdt100;
-using ZALVAREN.DocumentationSrv;
-using ZALVAREN.EddDtmSuite.DocumentationProvider;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.ExpressionLanguage;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 namespace ZALVAREN.EddDtmSuite.Runtime

@@ -1,18 +1,12 @@
 using System;
 using System.IO;
 
-using FDT.FDT100;
-using Jigfdt.Xml;
-using ZALVAREN.EddDtmGui.Runtime.DataObjects;
 
-using ZALVAREN.EddDtmSuite.Runtime.ApplicationInterface;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions.Description;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.GuiBase;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {

@@ -5,13 +5,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
-using ZALVAREN.EddDtmSuite.Runtime.BusinessObjects;
-using ZALVAREN.EddDtmSuite.Runtime.GenericInterfaceObjects.Memory;
 using ZALVAREN.EddDtmSuite.Runtime.GenericInterfaceObjects.Table;
-using ZALVAREN.EddDtmSuite.Runtime.Protocols;
-using ZALVAREN.EddDtmSuite.Runtime.DataTransfer;
-using ZALVAREN.EddDtmSuite.Runtime.DataTransfer.Messages;
-using ZALVAREN.EddDtmSuite.Runtime.NetProcessChannel;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 namespace ZALVAREN.EddDtmSuite.Runtime {
@@ -145,7 +139,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                 // leaves the status untouched and variableChanged false.
                 if ( xmlChannel.GetAttribute("fdt:tag") != tag.ValueStr) {
                     tag.ValueStr = xmlChannel.GetAttribute("fdt:tag");
-                    tag.Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                    tag.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                     variableChanged = true;
                 }
  
@@ -154,7 +148,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                 tag = ((deviceData.GetVariable("ProtectedByChannelAssignement") as InstanceVariableArray).Variables[channelIndex]);
                 if ( xmlChannel.GetAttribute("protectedByChannelAssignment") != tag.ValueStr) {
                     tag.ValueStr = xmlChannel.GetAttribute("protectedByChannelAssignment");
-                    tag.Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                    tag.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                     variableChanged = true;
                 }
 

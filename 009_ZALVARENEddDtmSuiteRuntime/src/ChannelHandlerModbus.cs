@@ -7,8 +7,6 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 using VVO.EddDtmSuite.Runtime;
 
-using ZALVAREN.EddDtmSuite.Runtime.Module;
-using ZALVAREN.EddDtmSuite.Runtime.LanguageResources;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;

@@ -2,18 +2,13 @@ using System;
 
 using VVO.EddDtmSuite.Runtime;
 
-using ZALVAREN.EddDtmSuite.Runtime.Filesystem;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.LanguageResources;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 
-using ZALVAREN.EddDtmSuite.Runtime.StructureReference;
-using ZALVAREN.EddDtmSuite.Runtime.ResultHelper;
-using ZALVAREN.EddDtmSuite.Runtime.Module;
 
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Parameters;

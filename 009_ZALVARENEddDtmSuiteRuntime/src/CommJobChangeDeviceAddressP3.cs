@@ -597,7 +597,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             InstanceVariable vv = devData.GetVariable("PA_PB_DeviceAddress_Data");
 
             if (vv != null) {
-                if (devData.GetVariable("PA_PB_DeviceAddress_Data").Status == InstanceVariables.InstanceDataStatusTypes.Changed)
+                if (devData.GetVariable("PA_PB_DeviceAddress_Data").Status == InstanceVariables.InstanceDataStatusTypes.validModified)
                     bRes = true;
             }
 

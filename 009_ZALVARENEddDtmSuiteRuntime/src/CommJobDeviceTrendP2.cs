@@ -453,7 +453,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (iv != null)
                         {
                             iv.ValueStr = xAttrib.Value;
-                            iv.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                            iv.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                         }
                     }
                     variablesChanged = true;
@@ -526,7 +526,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (iv != null)
                     {
                         iv.ValueStr = comm.GetDataString(1);
-                        iv.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                        iv.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     }
                     return true;
                 }

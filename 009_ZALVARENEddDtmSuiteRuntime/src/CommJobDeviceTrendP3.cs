@@ -416,7 +416,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						if( var != null)
 						{
 							var.ValueStr = a.Value;
-							var.Status = InstanceVariables.InstanceDataStatusTypes.Upload;
+							var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 						}
 					}
 					// Tells the host that the device variables were changed by this job.

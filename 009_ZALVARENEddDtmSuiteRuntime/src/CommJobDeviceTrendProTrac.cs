@@ -358,7 +358,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						if( var != null)
 						{
 							var.ValueStr = attr.Value;
-							var.Status = InstanceVariables.InstanceDataStatusTypes.valid;
+							var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 						}
 					}
 

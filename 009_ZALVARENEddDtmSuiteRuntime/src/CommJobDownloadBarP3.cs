@@ -365,7 +365,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     InstanceVariable iv = devData.GetVariable(actItem.ParameterContentInfo[j].ParameterName);
 
                     if (iv != null)
-                      iv.Status = InstanceVariables.InstanceDataStatusTypes.defect;
+                      iv.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                   }
                 }
 
@@ -514,7 +514,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (cc.PredictionForDownloadApplicable)
             {
               devData.GetVariable(cc.Name).ValueLong = cc.ExpectedAfterDownload;
-              devData.GetVariable(cc.Name).Status = InstanceVariables.InstanceDataStatusTypes.objectInstantiated;
+              devData.GetVariable(cc.Name).Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             }
           }
 

@@ -189,10 +189,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // The display selection is sent again when any of the four selections changed
                     // or when the device counter differs from the stored one.
                     int changeCounterDisValSel = changeCounters.IndexOf(new ChangeCounter("ChangeCounterAb"));
-                    if (devData.GetVariable(@"DisplayedValue1Sel").Status == InstanceVariables.InstanceDataStatusTypes.Changed ||
-                        devData.GetVariable(@"DisplayedValue2Sel").Status == InstanceVariables.InstanceDataStatusTypes.Changed ||
-                        devData.GetVariable(@"DisplayedValue3Sel").Status == InstanceVariables.InstanceDataStatusTypes.Changed ||
-                        devData.GetVariable(@"DisplayedValue4Sel").Status == InstanceVariables.InstanceDataStatusTypes.Changed ||
+                    if (devData.GetVariable(@"DisplayedValue1Sel").Status == InstanceVariables.InstanceDataStatusTypes.validModified ||
+                        devData.GetVariable(@"DisplayedValue2Sel").Status == InstanceVariables.InstanceDataStatusTypes.validModified ||
+                        devData.GetVariable(@"DisplayedValue3Sel").Status == InstanceVariables.InstanceDataStatusTypes.validModified ||
+                        devData.GetVariable(@"DisplayedValue4Sel").Status == InstanceVariables.InstanceDataStatusTypes.validModified ||
                         !((ChangeCounter)changeCounters[changeCounterDisValSel]).IsEqual())
                     {
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.COMM_SET_MULTI_LAW_PARA);
@@ -280,7 +280,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // As with the display selection, the master mode is written when it was
                     // changed locally or when the device counter differs.
                     int changeCounterSbIndex = changeCounters.IndexOf(new ChangeCounter("ChangeCounterSb"));
-                    if (devData.GetVariable(@"HartMasterModeSel").Status == InstanceVariables.InstanceDataStatusTypes.Changed ||
+                    if (devData.GetVariable(@"HartMasterModeSel").Status == InstanceVariables.InstanceDataStatusTypes.validModified ||
                         !((ChangeCounter)changeCounters[changeCounterSbIndex]).IsEqual())
                     {
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.COMM_GET_MULTI_LAW_PARA);

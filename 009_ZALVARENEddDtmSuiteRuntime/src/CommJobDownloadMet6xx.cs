@@ -756,7 +756,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
 
                 case CommJobDownloadMet6xx.States.initPin:
-                    if (devData.GetVariable("Pin").Status != InstanceVariables.InstanceDataStatusTypes.unchanged)
+                    if (devData.GetVariable("Pin").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     {
                         // The PIN is added to the packet created in initFile3, at index 1 with
                         // transaction 138.
@@ -935,8 +935,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     if (methodUD.IsPradRT(methodUDArgument))
                     {
-                        if (methodUDArgument.Variables.GetVariable("RadioChannel").Status == InstanceVariables.InstanceDataStatusTypes.modified
-                            || methodUDArgument.Variables.GetVariable("RadioPin").Status == InstanceVariables.InstanceDataStatusTypes.modified)
+                        if (methodUDArgument.Variables.GetVariable("RadioChannel").Status == InstanceVariables.InstanceDataStatusTypes.validModified
+                            || methodUDArgument.Variables.GetVariable("RadioPin").Status == InstanceVariables.InstanceDataStatusTypes.validModified)
                         {
                             comm = commServer.NewCommPacket(NetCommWrapper.Command.command74);
                             // Radio channel or radio PIN changes are followed by one extra write
@@ -1138,7 +1138,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                                         // A local edit always marks the parameter as changed,
                                         // unless one of the exclusions below applies.
-                                        if (iVar.Modified == 1 || iVar.Status == InstanceVariables.InstanceDataStatusTypes.modified)
+                                        if (iVar.Modified == 1 || iVar.Status == InstanceVariables.InstanceDataStatusTypes.validModified)
                                             variableChanged = true;
 
                                         ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.ElementPropertyConst ppConst = (ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.ElementPropertyConst)p.PropertyList.GetItemByName("DownloadException");

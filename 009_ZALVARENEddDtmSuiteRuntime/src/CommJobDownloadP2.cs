@@ -564,7 +564,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{
 							// In this case: check if FalseSignalSuppression values are available
 							if(devData.Variables["FalseSignalSuppression"].Status == 
-								InstanceVariables.InstanceDataStatusTypes.notAvailable)
+								InstanceVariables.InstanceDataStatusTypes.defaultData)
 							{
 								state = States.waitFalseSignalSuppression;
 								changedParameterList.Add("FalseSignalSuppression");
@@ -603,7 +603,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				{
 					// In this case: check if false Signal download is required
 					if(devData.Variables["FalseSignal"].Status == 
-						InstanceVariables.InstanceDataStatusTypes.notAvailable)
+						InstanceVariables.InstanceDataStatusTypes.defaultData)
 					{
 						state = States.falseSignal;
 					}
@@ -620,7 +620,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				{
 					// In this case: check if false Signal download is required
 					if(devData.Variables["FalseSignal"].Status == 
-						InstanceVariables.InstanceDataStatusTypes.notAvailable)
+						InstanceVariables.InstanceDataStatusTypes.defaultData)
 					{
 						progress=progressData.GetProgressInfo(15, 0.5, jobType);
 
@@ -967,7 +967,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 						// When parameter has changed or is new
 						if ((nview.Modified == 1)
-							|| (nview.Status == InstanceVariables.InstanceDataStatusTypes.notAvailable))
+							|| (nview.Status == InstanceVariables.InstanceDataStatusTypes.defaultData))
 						{
 							changed = true;
 						}

@@ -337,7 +337,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         {
                                             InstanceVariable var = devData.GetVariable(item.ParameterContentInfo[j].ParameterName);
                                             if (var != null)
-                                                var.Status = InstanceVariables.InstanceDataStatusTypes.statusLocInsWritten;
+                                                var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                         }
                                     }
                                 }
@@ -382,7 +382,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             state = States.falseEchoBlob;
                         }
                         // check, wether or not the False Echo suppression must be handled
-                        else if (devData.Variables["FalseSignal"].Status == InstanceVariables.InstanceDataStatusTypes.statusLocChanged)
+                        else if (devData.Variables["FalseSignal"].Status == InstanceVariables.InstanceDataStatusTypes.validModified)
                         {
                             requestfSCurve = new RequestEchoCurvesP3();
                             requestfSCurve.FalseEchosDownload = true;
@@ -566,7 +566,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             if (counter.PredictionForDownloadApplicable)
                             {
                                 devData.GetVariable(counter.Name).ValueLong = counter.ExpectedAfterDownload;
-                                devData.GetVariable(counter.Name).Status = InstanceVariables.InstanceDataStatusTypes.statusLocChanged;
+                                devData.GetVariable(counter.Name).Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                             }
                         }
                         DtmMethodsBase methods = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
@@ -726,7 +726,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // Modified == 1 or a statusLocChanged state forces the download. The rules
                         // that follow can still veto it, so their order matters: every later check
                         // only ever sets download to false.
-                        if (devItem.Modified == 1 || devItem.Status == InstanceVariables.InstanceDataStatusTypes.statusLocChanged)
+                        if (devItem.Modified == 1 || devItem.Status == InstanceVariables.InstanceDataStatusTypes.validModified)
                             download = true;
 
 
@@ -746,13 +746,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // A value still in statusLocIns (not changed since insertion) is written
                         // only for parameter class "K". For every other class it is skipped.
                         if ((string)par.GetPropertyValue("ParameterClass", "") != "K")
-                            if (devItem.Status == InstanceVariables.InstanceDataStatusTypes.statusLocIns)
+                            if (devItem.Status == InstanceVariables.InstanceDataStatusTypes.defaultData)
                                 download = false;
 
                         if ((bool)par.GetPropertyValue("NoDownloadOfDefaultData", false))
                         {
                             Debug.WriteLine("NoDownloadOfDefaultData=TRUE " + devItem.Status.ToString());
-                            if (devItem.Status == InstanceVariables.InstanceDataStatusTypes.statusLocIns)
+                            if (devItem.Status == InstanceVariables.InstanceDataStatusTypes.defaultData)
                                 download = false;
                         }
 

@@ -456,7 +456,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// The PIN is written only when the instance set it; the result of that write
 					// is not checked, so a PIN failure does not stop the job.
 					case States.changePin:
-						if (devData.GetVariable("Pin").Status == InstanceVariables.InstanceDataStatusTypes.setInstance) {
+						if (devData.GetVariable("Pin").Status == InstanceVariables.InstanceDataStatusTypes.validModified) {
 							pin = new SpecialCommFunctionPinProTrac(commServer, context, SpecialCommFunctions.CommFunctionOperations.Download, devData, parList, transactionsList);
 							state = States.waitingChangePin;
 						}
@@ -650,7 +650,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							}
 						}
 	
-						if ((item.Modified == 1)||(item.Status == InstanceVariables.InstanceDataStatusTypes.setInstance)) { 
+						if ((item.Modified == 1)||(item.Status == InstanceVariables.InstanceDataStatusTypes.validModified)) { 
 							transmissionRequired = true;
 						}
 

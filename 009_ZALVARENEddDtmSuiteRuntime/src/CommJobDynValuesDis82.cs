@@ -379,7 +379,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (devVar != null)
                         {
                             devVar.ValueStr = valueString;
-                            devVar.Status = InstanceVariables.InstanceDataStatusTypes.complete;
+                            devVar.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                         }
                         
                         // Status values written to the XML are the named constant minus one: valid
@@ -398,7 +398,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // missing, so later functions working on devData do not use a stale
                             // value.
                             devVar.ValueStr = "0";
-                            devVar.Status = InstanceVariables.InstanceDataStatusTypes.missing;
+                            devVar.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                         }
 
                         variable.SetAttribute("status", (5-1).ToString()); // kMinStatus_Invalid = 5;
@@ -407,7 +407,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 else
                 {
                     if (devVar != null)
-                        devVar.Status = InstanceVariables.InstanceDataStatusTypes.missing;
+                        devVar.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                     variable.SetAttribute("status", (2-1).ToString());  // kMinStatus_NotImplemented = 2;
                 }
             }

@@ -303,7 +303,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         double val = comm.GetDataFloat(idx);
                         el.SetAttribute("valueStr", val.ToString());
-                        el.SetAttribute("status", InstanceVariables.InstanceDataStatusTypes.valid.ToString());
+                        el.SetAttribute("status", InstanceVariables.InstanceDataStatusTypes.allDataLoaded.ToString());
                         switch (el.Name)
                         {
                             case "MW_schalt":

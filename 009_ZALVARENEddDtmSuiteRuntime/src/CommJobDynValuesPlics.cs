@@ -324,10 +324,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 // A HartDeviceState variable is added on each successful command
                                 // 0. GetVariable then returns the variable whose value and status
                                 // are set.
-                                dynVars.Variables.Add(new InstanceVariable("HartDeviceState", InstanceVariables.InstanceDataTypes.dtNumeric));
+                                dynVars.Variables.Add(new InstanceVariable("HartDeviceState", InstanceVariables.InstanceDataTypes.Int));
                                 dynVarElement = dynVars.GetVariable("HartDeviceState");
                                 dynVarElement.ValueStr = commHart.GetDeviceStatus().ToString();
-                                dynVarElement.Status = InstanceVariables.InstanceDataStatusTypes.iStatusGood;
+                                dynVarElement.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 state = States.done;
                             }
                             else

@@ -343,10 +343,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             this.commStatus = this.commHart.GetCommStatus();
                             if ((this.commStatus == GuiBase.csrIDONE) || (this.commStatus == GuiBase.csrIPART))
                             {
-                                this.dynVars.Variables.Add(new InstanceVariable("HartDeviceState", InstanceVariables.InstanceDataTypes.idtText));
+                                this.dynVars.Variables.Add(new InstanceVariable("HartDeviceState", InstanceVariables.InstanceDataTypes.Ascii));
                                 InstanceVariable v = this.dynVars.GetVariable("HartDeviceState");
                                 v.ValueStr = this.commHart.GetDeviceStatus().ToString();
-                                v.Status = InstanceVariables.InstanceDataStatusTypes.idsRead;
+                                v.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 this.state = States.done;
                             }
                             else

@@ -565,7 +565,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						tmpStr += "#";
 						tmpStr += "#";
 						devData.Variables["ComparisonEchoCurve"].ValueStr = tmpStr;
-						devData.Variables["ComparisonEchoCurve"].Status = InstanceVariables.InstanceDataStatusTypes.Good;
+						devData.Variables["ComparisonEchoCurve"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 					}
 					if (devData.Variables["ComparisonEchoData"] != null)
 					{
@@ -577,22 +577,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						tmpStr += "#";
 						tmpStr += "#";
 						devData.Variables["ComparisonEchoData"].ValueStr = tmpStr;
-						devData.Variables["ComparisonEchoData"].Status = InstanceVariables.InstanceDataStatusTypes.Good;
+						devData.Variables["ComparisonEchoData"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 					}
 					if (devData.Variables["ComparisonEchoCurveAddData"] != null)
 					{
 						if (es[curveCnt].Items[(int)EchoShot.EchoShotItems.AddCurveData] != null)
 						{
 							devData.Variables["ComparisonEchoCurveAddData"].ValueStr = es[curveCnt].Items[(int)EchoShot.EchoShotItems.AddCurveData].SerializedData;
-							devData.Variables["ComparisonEchoCurveAddData"].Status = InstanceVariables.InstanceDataStatusTypes.Good;
+							devData.Variables["ComparisonEchoCurveAddData"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 						}
 					}
 					// Both time variables receive the raw seconds so that UploadRequired can
 					// compare them with the device's change counter.
 					devData.GetVariable(_echoStorageComparisonCurveTime).ValueStr = this.currentComparisonCurveDate.ToString();
-					devData.GetVariable(_echoStorageComparisonCurveTime).Status = InstanceVariables.InstanceDataStatusTypes.Good;
+					devData.GetVariable(_echoStorageComparisonCurveTime).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 					devData.GetVariable("ComparisonEchoCurve_Time").ValueStr = this.currentComparisonCurveDate.ToString();
-					devData.GetVariable("ComparisonEchoCurve_Time").Status = InstanceVariables.InstanceDataStatusTypes.Good;
+					devData.GetVariable("ComparisonEchoCurve_Time").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 				}
 			}
 			// Any comparison result other than exactly one curve is replaced by an empty
@@ -753,7 +753,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						tmpStr += "#";
 						tmpStr += "#";
 						devData.Variables["ComparisonEchoCurve"].ValueStr = tmpStr;
-						devData.Variables["ComparisonEchoCurve"].Status = InstanceVariables.InstanceDataStatusTypes.Good;
+						devData.Variables["ComparisonEchoCurve"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 					}
 					if (devData.Variables["ComparisonEchoData"] != null)
 					{
@@ -764,20 +764,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						tmpStr += "#";
 						tmpStr += "#";
 						devData.Variables["ComparisonEchoData"].ValueStr = tmpStr;
-						devData.Variables["ComparisonEchoData"].Status = InstanceVariables.InstanceDataStatusTypes.Good;
+						devData.Variables["ComparisonEchoData"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 					}
 					if (devData.Variables["ComparisonEchoCurveAddData"] != null)
 					{
 						if (es[curveCnt].Items[(int)EchoShot.EchoShotItems.AddCurveDataFlex] != null)
 						{
 							devData.Variables["ComparisonEchoCurveAddData"].ValueStr = es[curveCnt].Items[(int)EchoShot.EchoShotItems.AddCurveDataFlex].SerializedData;
-							devData.Variables["ComparisonEchoCurveAddData"].Status = InstanceVariables.InstanceDataStatusTypes.Good;
+							devData.Variables["ComparisonEchoCurveAddData"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 						}
 					}
 					devData.GetVariable(_echoStorageComparisonCurveTime).ValueStr = this.currentComparisonCurveDate.ToString();
-					devData.GetVariable(_echoStorageComparisonCurveTime).Status = InstanceVariables.InstanceDataStatusTypes.Good;
+					devData.GetVariable(_echoStorageComparisonCurveTime).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 					devData.GetVariable("ComparisonEchoCurve_Time").ValueStr = this.currentComparisonCurveDate.ToString();
-					devData.GetVariable("ComparisonEchoCurve_Time").Status = InstanceVariables.InstanceDataStatusTypes.Good;
+					devData.GetVariable("ComparisonEchoCurve_Time").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 				}
 			}
 			// Same rule as for pulse: a comparison result with a count other than 1 is cleared.
@@ -909,7 +909,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						tmpStr += "#";
 						tmpStr += "#";
 						devData.Variables["ComparisonEchoCurve"].ValueStr = tmpStr;
-						devData.Variables["ComparisonEchoCurve"].Status = InstanceVariables.InstanceDataStatusTypes.Good;
+						devData.Variables["ComparisonEchoCurve"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 					}
 					if (devData.Variables["ComparisonEchoData"] != null)
 					{
@@ -920,20 +920,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						tmpStr += "#";
 						tmpStr += "#";
 						devData.Variables["ComparisonEchoData"].ValueStr = tmpStr;
-						devData.Variables["ComparisonEchoData"].Status = InstanceVariables.InstanceDataStatusTypes.Good;
+						devData.Variables["ComparisonEchoData"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 					}
 					if (devData.Variables["ComparisonEchoCurveAddData"] != null)
 					{
 						if (es[curveCnt].Items[(int)EchoShot.EchoShotItems.AddCurveData] != null)
 						{
 							devData.Variables["ComparisonEchoCurveAddData"].ValueStr = es[curveCnt].Items[(int)EchoShot.EchoShotItems.AddCurveData].SerializedData;
-							devData.Variables["ComparisonEchoCurveAddData"].Status = InstanceVariables.InstanceDataStatusTypes.Good;
+							devData.Variables["ComparisonEchoCurveAddData"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 						}
 					}
 					devData.GetVariable(_echoStorageComparisonCurveTime).ValueStr = this.currentComparisonCurveDate.ToString();
-					devData.GetVariable(_echoStorageComparisonCurveTime).Status = InstanceVariables.InstanceDataStatusTypes.Good;
+					devData.GetVariable(_echoStorageComparisonCurveTime).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 					devData.GetVariable("ComparisonEchoCurve_Time").ValueStr = this.currentComparisonCurveDate.ToString();
-					devData.GetVariable("ComparisonEchoCurve_Time").Status = InstanceVariables.InstanceDataStatusTypes.Good;
+					devData.GetVariable("ComparisonEchoCurve_Time").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 				}
 			}
 			// Same rule as for pulse: a comparison result with a count other than 1 is cleared.
@@ -949,15 +949,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		private void SetEmptyCurve()
 		{
 			devData.GetVariable("ComparisonEchoCurve").ValueStr = "";
-			devData.GetVariable("ComparisonEchoCurve").Status = InstanceVariables.InstanceDataStatusTypes.Good;
+			devData.GetVariable("ComparisonEchoCurve").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 			devData.GetVariable("ComparisonEchoData").ValueStr = "";
-			devData.GetVariable("ComparisonEchoData").Status = InstanceVariables.InstanceDataStatusTypes.Good;
+			devData.GetVariable("ComparisonEchoData").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 			devData.GetVariable("ComparisonEchoCurveAddData").ValueStr = "";
-			devData.GetVariable("ComparisonEchoCurveAddData").Status = InstanceVariables.InstanceDataStatusTypes.Good;
+			devData.GetVariable("ComparisonEchoCurveAddData").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 			devData.GetVariable(_echoStorageComparisonCurveTime).ValueStr = "0";
-			devData.GetVariable(_echoStorageComparisonCurveTime).Status = InstanceVariables.InstanceDataStatusTypes.Good;
+			devData.GetVariable(_echoStorageComparisonCurveTime).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 			devData.GetVariable("ComparisonEchoCurve_Time").ValueLong = 0;
-			devData.GetVariable("ComparisonEchoCurve_Time").Status = InstanceVariables.InstanceDataStatusTypes.Good;
+			devData.GetVariable("ComparisonEchoCurve_Time").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 		}
 		/// <summary>
 		/// Starts storing on the device. The selection byte is 1 for stored curves and 0 for the

@@ -281,7 +281,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                    // After a download the local curve is taken as matching the
                                    // device. Clearing Modified stops DownloadRequired from
                                    // reporting it again.
-                                   devData.GetVariable("FalseEchoCurveBlob").Status = InstanceVariables.InstanceDataStatusTypes.Values_read;
+                                   devData.GetVariable("FalseEchoCurveBlob").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                    devData.GetVariable("FalseEchoCurveBlob").Modified = 0;
                                    state = States.waitFalseSignalState;   
                                 }
@@ -334,11 +334,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             bool retVal = false;
             ChangeCounter changeCounterDevice = changeCounters.GetItem("ChangeCounterFalseSignalAdministrator");
             // A counter mismatch only counts once the curve has been read at least once.
-            if (changeCounterDevice != null && devData.GetVariable("FalseEchoCurveBlob").Status != InstanceVariables.InstanceDataStatusTypes.NotRead)
+            if (changeCounterDevice != null && devData.GetVariable("FalseEchoCurveBlob").Status != InstanceVariables.InstanceDataStatusTypes.defaultData)
                 retVal = (changeCounterDevice.IsEqual() == false);
             // A curve that is locally written or modified always needs a download, whatever the
             // counters say.
-            if (devData.GetVariable("FalseEchoCurveBlob").Status == InstanceVariables.InstanceDataStatusTypes.Values_written ||
+            if (devData.GetVariable("FalseEchoCurveBlob").Status == InstanceVariables.InstanceDataStatusTypes.validModified ||
                  devData.GetVariable("FalseEchoCurveBlob").Modified == 1)
                 retVal = true;
             return retVal;
@@ -365,7 +365,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             
             devData.GetVariable("FalseEchoCurveBlob").ValueStr = actCurveBlob;
-            devData.GetVariable("FalseEchoCurveBlob").Status = InstanceVariables.InstanceDataStatusTypes.Values_read;
+            devData.GetVariable("FalseEchoCurveBlob").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             devData.GetVariable("FalseEchoCurveBlob").Modified = 0;
             return true;
         }
@@ -460,7 +460,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // After the device reports an error, the local curve no longer matches
                             // the device, and the NotRead status keeps it out of the download
                             // comparison.
-                            devData.GetVariable("FalseEchoCurveBlob").Status = InstanceVariables.InstanceDataStatusTypes.NotRead;
+                            devData.GetVariable("FalseEchoCurveBlob").Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                             return false;
                     }
                     loop = true;
@@ -782,9 +782,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     comm.GetDataStructG3(1, ref dataStructElem);
 
                     devData.GetVariable("ChangeCounterFalseSignalAdministrator").ValueStr = dataStructElem[0].GetDataUInt16.ToString();
-                    devData.GetVariable("ChangeCounterFalseSignalAdministrator").Status = InstanceVariables.InstanceDataStatusTypes.Values_read;
+                    devData.GetVariable("ChangeCounterFalseSignalAdministrator").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     devData.GetVariable("FalseEchoBlob_ChangeCounter").ValueStr = dataStructElem[0].GetDataUInt16.ToString();
-                    devData.GetVariable("FalseEchoBlob_ChangeCounter").Status = InstanceVariables.InstanceDataStatusTypes.Values_read;
+                    devData.GetVariable("FalseEchoBlob_ChangeCounter").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 }
                 // ignore error
                 return true;

@@ -244,7 +244,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				      // Marking the variable as considered records the XML as the stored
 				      // documentation value.
 				      devData.GetVariable("SafeParameterization").ValueStr = temp.InnerXml;
-				      devData.GetVariable("SafeParameterization").Status = InstanceVariables.InstanceDataStatusTypes.considered;
+				      devData.GetVariable("SafeParameterization").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 				      state = States.doneOk;
 						}
 						else

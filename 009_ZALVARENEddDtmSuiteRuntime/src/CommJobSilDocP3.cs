@@ -448,7 +448,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // The whole record is stored as one XML string in the device variable
                             // and returned to the caller by GetSpecificData.
                             devData.GetVariable("SafeParameterization").ValueStr = dom.InnerXml;
-                            devData.GetVariable("SafeParameterization").Status =  InstanceVariables.InstanceDataStatusTypes.NotValid;
+                            devData.GetVariable("SafeParameterization").Status =  InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                         state = States.doneOK;
                         }
                         break;

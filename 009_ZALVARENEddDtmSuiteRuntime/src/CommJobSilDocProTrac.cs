@@ -514,7 +514,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// The finished document is stored as the variable's value and marked
 							// imported. GetSpecificData returns this stored text.
 							devData.GetVariable("SafeParameterization").ValueStr = dom.InnerXml;
-							devData.GetVariable("SafeParameterization").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.imported;
+							devData.GetVariable("SafeParameterization").Status = Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
 							state = States.doneOk;
 						}

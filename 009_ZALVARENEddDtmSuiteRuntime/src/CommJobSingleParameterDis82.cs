@@ -99,17 +99,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								devData.GetVariable("HartTvState").ValueInt = comm.GetDataInt(3);
 								devData.GetVariable("HartQvState").ValueInt = comm.GetDataInt(4);
 
-								devData.GetVariable("HartPvState").Status = comm.GetParameterStatus(1) == 0 ? InstanceVariables.InstanceDataStatusTypes.VariableOk : InstanceVariables.InstanceDataStatusTypes.ReadError;
-								devData.GetVariable("HartSvState").Status = comm.GetParameterStatus(2) == 0 ? InstanceVariables.InstanceDataStatusTypes.VariableOk : InstanceVariables.InstanceDataStatusTypes.ReadError;
-								devData.GetVariable("HartTvState").Status = comm.GetParameterStatus(3) == 0 ? InstanceVariables.InstanceDataStatusTypes.VariableOk : InstanceVariables.InstanceDataStatusTypes.ReadError;
-								devData.GetVariable("HartQvState").Status = comm.GetParameterStatus(4) == 0 ? InstanceVariables.InstanceDataStatusTypes.VariableOk : InstanceVariables.InstanceDataStatusTypes.ReadError;
+								devData.GetVariable("HartPvState").Status = comm.GetParameterStatus(1) == 0 ? InstanceVariables.InstanceDataStatusTypes.allDataLoaded : InstanceVariables.InstanceDataStatusTypes.invalidModified;
+								devData.GetVariable("HartSvState").Status = comm.GetParameterStatus(2) == 0 ? InstanceVariables.InstanceDataStatusTypes.allDataLoaded : InstanceVariables.InstanceDataStatusTypes.invalidModified;
+								devData.GetVariable("HartTvState").Status = comm.GetParameterStatus(3) == 0 ? InstanceVariables.InstanceDataStatusTypes.allDataLoaded : InstanceVariables.InstanceDataStatusTypes.invalidModified;
+								devData.GetVariable("HartQvState").Status = comm.GetParameterStatus(4) == 0 ? InstanceVariables.InstanceDataStatusTypes.allDataLoaded : InstanceVariables.InstanceDataStatusTypes.invalidModified;
 							}
 							else
 							{
-								devData.GetVariable("HartPvState").Status = InstanceVariables.InstanceDataStatusTypes.ReadError;
-								devData.GetVariable("HartSvState").Status = InstanceVariables.InstanceDataStatusTypes.ReadError;
-								devData.GetVariable("HartTvState").Status = InstanceVariables.InstanceDataStatusTypes.ReadError;
-								devData.GetVariable("HartQvState").Status = InstanceVariables.InstanceDataStatusTypes.ReadError;
+								devData.GetVariable("HartPvState").Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
+								devData.GetVariable("HartSvState").Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
+								devData.GetVariable("HartTvState").Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
+								devData.GetVariable("HartQvState").Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
 							}
 
 							// All display value selects
@@ -120,10 +120,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							devData.GetVariable("DisplayedValue4Sel").ValueInt = comm.GetDataInt(10);
 
 							// All display value status's
-							devData.GetVariable("DisplayedValue1Sel").Status = comm.GetParameterStatus(7) == 0 ? InstanceVariables.InstanceDataStatusTypes.VariableOk : InstanceVariables.InstanceDataStatusTypes.ReadError;
-							devData.GetVariable("DisplayedValue2Sel").Status = comm.GetParameterStatus(8) == 0 ? InstanceVariables.InstanceDataStatusTypes.VariableOk : InstanceVariables.InstanceDataStatusTypes.ReadError;
-							devData.GetVariable("DisplayedValue3Sel").Status = comm.GetParameterStatus(9) == 0 ? InstanceVariables.InstanceDataStatusTypes.VariableOk : InstanceVariables.InstanceDataStatusTypes.ReadError;
-							devData.GetVariable("DisplayedValue4Sel").Status = comm.GetParameterStatus(10) == 0 ? InstanceVariables.InstanceDataStatusTypes.VariableOk : InstanceVariables.InstanceDataStatusTypes.ReadError;
+							devData.GetVariable("DisplayedValue1Sel").Status = comm.GetParameterStatus(7) == 0 ? InstanceVariables.InstanceDataStatusTypes.allDataLoaded : InstanceVariables.InstanceDataStatusTypes.invalidModified;
+							devData.GetVariable("DisplayedValue2Sel").Status = comm.GetParameterStatus(8) == 0 ? InstanceVariables.InstanceDataStatusTypes.allDataLoaded : InstanceVariables.InstanceDataStatusTypes.invalidModified;
+							devData.GetVariable("DisplayedValue3Sel").Status = comm.GetParameterStatus(9) == 0 ? InstanceVariables.InstanceDataStatusTypes.allDataLoaded : InstanceVariables.InstanceDataStatusTypes.invalidModified;
+							devData.GetVariable("DisplayedValue4Sel").Status = comm.GetParameterStatus(10) == 0 ? InstanceVariables.InstanceDataStatusTypes.allDataLoaded : InstanceVariables.InstanceDataStatusTypes.invalidModified;
 
 							DisFunctions f = new DisFunctions();
 							DtmMethodArgument args = new DtmMethodArgument(devData, context, dictionary);

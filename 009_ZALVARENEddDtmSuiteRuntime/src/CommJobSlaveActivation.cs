@@ -280,7 +280,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             bool requireActivation = false;
             InstanceVariable activation = devData.GetVariable("SensorSystemConfig_IsSlaveActive");
             // A missing variable counts as not requiring activation.
-            if (activation != null && activation.Status == InstanceVariables.InstanceDataStatusTypes.OnDevice)
+            if (activation != null && activation.Status == InstanceVariables.InstanceDataStatusTypes.validModified)
                 requireActivation = true;
             return requireActivation;
         }

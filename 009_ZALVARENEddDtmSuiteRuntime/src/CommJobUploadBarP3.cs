@@ -124,12 +124,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // variable was read from the device; a stale unit would leave referenced values in the
             // wrong unit.
             if (change.IsEqual() == true &&
-               ((Variables.InstanceVariable)this.devData.GetVariable("DeviceUnits_PhysicalValueUnit")).Status == InstanceVariables.InstanceDataStatusTypes.ValueFromDevice &&
-               ((Variables.InstanceVariable)this.devData.GetVariable("DeviceUnits_FlowUnit")).Status == InstanceVariables.InstanceDataStatusTypes.ValueFromDevice &&
-               ((Variables.InstanceVariable)this.devData.GetVariable("DeviceUnits_DensityUnit")).Status == InstanceVariables.InstanceDataStatusTypes.ValueFromDevice &&
-               ((Variables.InstanceVariable)this.devData.GetVariable("ConfigTotalizer1_Unit")).Status == InstanceVariables.InstanceDataStatusTypes.ValueFromDevice &&
-               ((Variables.InstanceVariable)this.devData.GetVariable("ConfigTotalizer2_Unit")).Status == InstanceVariables.InstanceDataStatusTypes.ValueFromDevice &&
-               ((Variables.InstanceVariable)this.devData.GetVariable("DeviceUnits_TemperatureUnit")).Status == InstanceVariables.InstanceDataStatusTypes.ValueFromDevice)
+               ((Variables.InstanceVariable)this.devData.GetVariable("DeviceUnits_PhysicalValueUnit")).Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded &&
+               ((Variables.InstanceVariable)this.devData.GetVariable("DeviceUnits_FlowUnit")).Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded &&
+               ((Variables.InstanceVariable)this.devData.GetVariable("DeviceUnits_DensityUnit")).Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded &&
+               ((Variables.InstanceVariable)this.devData.GetVariable("ConfigTotalizer1_Unit")).Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded &&
+               ((Variables.InstanceVariable)this.devData.GetVariable("ConfigTotalizer2_Unit")).Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded &&
+               ((Variables.InstanceVariable)this.devData.GetVariable("DeviceUnits_TemperatureUnit")).Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
             {
                state = States.standardParameter;
             }
@@ -307,7 +307,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                DtmLibrary.ChangeCounter counter = (DtmLibrary.ChangeCounter)this.changeCounters[i];
                this.devData.GetVariable(counter.Name).ValueLong = counter.CounterDevice;
-               this.devData.GetVariable(counter.Name).Status = InstanceVariables.InstanceDataStatusTypes.ValueFromDevice;
+               this.devData.GetVariable(counter.Name).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
 
             // Clears the modified flags, so values just read do not show up as user changes that
@@ -377,26 +377,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       internal static void CopyDataFromIdentInfo(Variables.InstanceVariables variables, DtmContext context)
       {
          variables.GetVariable("FirmwareVersion").ValueStr = context.OnlineInfo.FirmwareVersion.ToString();
-         variables.GetVariable("FirmwareVersion").Status = InstanceVariables.InstanceDataStatusTypes.ValueFromDevice;
+         variables.GetVariable("FirmwareVersion").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
          // Only the status is set here; the value of "SubDeviceType" is left as it is.
-         variables.GetVariable("SubDeviceType").Status = InstanceVariables.InstanceDataStatusTypes.ValueFromDevice;
+         variables.GetVariable("SubDeviceType").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
          if (variables.GetVariable("ApprovalSil") != null)
          {
             variables.GetVariable("ApprovalSil").ValueInt = context.OnlineInfo.SilDevice;
-            variables.GetVariable("ApprovalSil").Status = InstanceVariables.InstanceDataStatusTypes.ValueFromDevice;
+            variables.GetVariable("ApprovalSil").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
          }
          if (variables.GetVariable("ApprovalWhg") != null)
          {
             variables.GetVariable("ApprovalWhg").ValueInt = context.OnlineInfo.WhgDevice;
-            variables.GetVariable("ApprovalWhg").Status = InstanceVariables.InstanceDataStatusTypes.ValueFromDevice;
+            variables.GetVariable("ApprovalWhg").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
          }
 
          variables.GetVariable("DeviceName").ValueStr = context.OnlineInfo.DeviceName;
-         variables.GetVariable("DeviceName").Status = InstanceVariables.InstanceDataStatusTypes.ValueFromDevice;
+         variables.GetVariable("DeviceName").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
          variables.GetVariable("Serialnumber").ValueStr = context.OnlineInfo.SerialNumber;
-         variables.GetVariable("Serialnumber").Status = InstanceVariables.InstanceDataStatusTypes.ValueFromDevice;
+         variables.GetVariable("Serialnumber").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
          // Each pair of alternative names ("DeviceType"/"DeviceTypeId",
          // "FieldbusType"/"BusTypeId", "SensorType"/"MeasurementPrinciple",
@@ -405,54 +405,54 @@ namespace ZALVAREN.EddDtmSuite.Runtime
          if (variables.GetVariable("DeviceType") != null)
          {
             variables.GetVariable("DeviceType").ValueStr = context.OnlineInfo.FieldbusDeviceId;
-            variables.GetVariable("DeviceType").Status = InstanceVariables.InstanceDataStatusTypes.ValueFromDevice;
+            variables.GetVariable("DeviceType").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
          }
          if (variables.GetVariable("DeviceTypeId") != null)
          {
             variables.GetVariable("DeviceTypeId").ValueStr = context.OnlineInfo.FieldbusDeviceId;
-            variables.GetVariable("DeviceTypeId").Status = InstanceVariables.InstanceDataStatusTypes.ValueFromDevice;
+            variables.GetVariable("DeviceTypeId").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
          }
 
          variables.GetVariable("ManufacturerId").ValueStr = context.OnlineInfo.FieldbusMfrId;
-         variables.GetVariable("ManufacturerId").Status = InstanceVariables.InstanceDataStatusTypes.ValueFromDevice;
+         variables.GetVariable("ManufacturerId").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
          if (variables.GetVariable("FieldbusType") != null)
          {
             variables.GetVariable("FieldbusType").ValueInt = context.OnlineInfo.P3BusTypeId;
-            variables.GetVariable("FieldbusType").Status = InstanceVariables.InstanceDataStatusTypes.ValueFromDevice;
+            variables.GetVariable("FieldbusType").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
          }
          if (variables.GetVariable("BusTypeId") != null)
          {
             variables.GetVariable("BusTypeId").ValueInt = context.OnlineInfo.P3BusTypeId;
-            variables.GetVariable("BusTypeId").Status = InstanceVariables.InstanceDataStatusTypes.ValueFromDevice;
+            variables.GetVariable("BusTypeId").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
          }
 
          if (variables.GetVariable("SensorType") != null)
          {
             variables.GetVariable("SensorType").ValueInt = context.OnlineInfo.P3MeasurementPrinciple;
-            variables.GetVariable("SensorType").Status = InstanceVariables.InstanceDataStatusTypes.ValueFromDevice;
+            variables.GetVariable("SensorType").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
          }
          if (variables.GetVariable("MeasurementPrinciple") != null)
          {
             variables.GetVariable("MeasurementPrinciple").ValueInt = context.OnlineInfo.P3MeasurementPrinciple;
-            variables.GetVariable("MeasurementPrinciple").Status = InstanceVariables.InstanceDataStatusTypes.ValueFromDevice;
+            variables.GetVariable("MeasurementPrinciple").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
          }
 
          variables.GetVariable("DTM_ID").ValueStr = context.OnlineInfo.SubDeviceType;
-         variables.GetVariable("DTM_ID").Status = InstanceVariables.InstanceDataStatusTypes.ValueFromDevice;
+         variables.GetVariable("DTM_ID").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
          if (variables.GetVariable("DeviceRevision") != null)
          {
             variables.GetVariable("DeviceRevision").ValueInt = context.OnlineInfo.P3DeviceRev;
-            variables.GetVariable("DeviceRevision").Status = InstanceVariables.InstanceDataStatusTypes.ValueFromDevice;
+            variables.GetVariable("DeviceRevision").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
          }
          if (variables.GetVariable("DeviceRev") != null)
          {
             variables.GetVariable("DeviceRev").ValueInt = context.OnlineInfo.P3DeviceRev;
-            variables.GetVariable("DeviceRev").Status = InstanceVariables.InstanceDataStatusTypes.ValueFromDevice;
+            variables.GetVariable("DeviceRev").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
          }
          // Stored as 1 for spare electronics and 0 otherwise.
          variables.GetVariable("IsSpareElectronics").ValueInt = context.OnlineInfo.IsSpareElectronics ? 1 : 0;
-         variables.GetVariable("IsSpareElectronics").Status = InstanceVariables.InstanceDataStatusTypes.ValueFromDevice;
+         variables.GetVariable("IsSpareElectronics").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
       }
       #endregion
    }

@@ -126,12 +126,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // The forced re-read applies only when at least one of these six unit
                     // variables is not yet supported. If all six are already supported, the change
                     // counters stay as loaded and only changed groups are fetched.
-                    if (devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.supported
-                        && devData.GetVariable("DeviceUnits_FlowUnit").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.supported
-                        && devData.GetVariable("DeviceUnits_DensityUnit").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.supported
-                        && devData.GetVariable("ConfigTotalizer1_Unit").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.supported
-                        && devData.GetVariable("ConfigTotalizer2_Unit").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.supported
-                        && devData.GetVariable("DeviceUnits_TemperatureUnit").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.supported
+                    if (devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded
+                        && devData.GetVariable("DeviceUnits_FlowUnit").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded
+                        && devData.GetVariable("DeviceUnits_DensityUnit").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded
+                        && devData.GetVariable("ConfigTotalizer1_Unit").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded
+                        && devData.GetVariable("ConfigTotalizer2_Unit").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded
+                        && devData.GetVariable("DeviceUnits_TemperatureUnit").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded
                         )
                         state = States.standardParameter;
                     else
@@ -264,7 +264,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         ChangeCounter change = (ChangeCounter)changeCounters[i];
                         devData.GetVariable(change.Name).ValueLong = change.CounterDevice;
-                        devData.GetVariable(change.Name).Status = InstanceVariables.InstanceDataStatusTypes.supported;
+                        devData.GetVariable(change.Name).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     }
                     // Clear the modified flags last, so the values just read from the device are
                     // not treated as pending user edits.

@@ -160,8 +160,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // unit variables already hold valid values; any other case reads the units
                     // from the device.
                     if ( changeCounter.IsEqual() && // nothing to do && PV and TU exists
-                           devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status == InstanceVariables.InstanceDataStatusTypes.valid &&
-                           devData.GetVariable("DeviceUnits_TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.valid)
+                           devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded &&
+                           devData.GetVariable("DeviceUnits_TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     {
                         state = States.standardParameter;
                     }
@@ -328,7 +328,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if ( devData.GetVariable( "FalseSignal" ) != null )
                     {
                         loadFalseSignalP3 = new CommJobEchoP3(FSRequest, commServer, devData, context, parList, transactionsList, dictionary);
-                        if ( loadFalseSignalP3.UploadRequired(changeCounters) || devData.GetVariable( "FalseSignal" ).Status == InstanceVariables.InstanceDataStatusTypes.invalid )
+                        if ( loadFalseSignalP3.UploadRequired(changeCounters) || devData.GetVariable( "FalseSignal" ).Status == InstanceVariables.InstanceDataStatusTypes.invalidModified )
                             state = States.waitingFalseSignal;
                         else
                             state = States.falseSignalCurveBlob;
@@ -439,7 +439,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         ChangeCounter currrentCC = (ChangeCounter)changeCounters[i];
                         devData.GetVariable(currrentCC.Name).ValueLong = currrentCC.CounterDevice;
-                        devData.GetVariable(currrentCC.Name).Status = InstanceVariables.InstanceDataStatusTypes.valid;
+                        devData.GetVariable(currrentCC.Name).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     }
                     // Clearing the modified flags shows the dataset now matches the device.
                     devData.ResetModified();
@@ -538,13 +538,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 uploadRequired = true;
                             }
                         }
-                        else if ( variable.Status != InstanceVariables.InstanceDataStatusTypes.valid )
+                        else if ( variable.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded )
                         {
                             varStr = "Upload required for parameter " + parameter.Name + " -->CC==null";
                             uploadRequired = true;
                         }
 
-                        if ( variable.Status != InstanceVariables.InstanceDataStatusTypes.valid )
+                        if ( variable.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded )
                         {
                             varStr = varStr + "Upload required for parameter " + parameter.Name + " -->state";
                             uploadRequired = true;
@@ -609,7 +609,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     ChangeCounter currrentCC = (ChangeCounter)changeCounters[i];
                     // A mismatch is reported only when the variable is also invalid, because data
                     // read by earlier jobs can differ from the counters on purpose.
-                    if (currrentCC.CounterInstance != currrentCC.CounterDevice && devData.GetVariable(currrentCC.Name).Status == InstanceVariables.InstanceDataStatusTypes.invalid)
+                    if (currrentCC.CounterInstance != currrentCC.CounterDevice && devData.GetVariable(currrentCC.Name).Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
                     {
                         outMsg += "\n CC: " + currrentCC.Name + " expected: " + currrentCC.CounterInstance.ToString() +
                                                           " actual: " + currrentCC.CounterDevice.ToString();
@@ -624,52 +624,52 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         internal static void CopyDataFromIdentInfo(InstanceVariables variables, DtmContext context)
         {
             variables.GetVariable("FirmwareVersion").ValueStr = context.OnlineInfo.FirmwareVersion.ToString();
-            variables.GetVariable("FirmwareVersion").Status = InstanceVariables.InstanceDataStatusTypes.valid;
+            variables.GetVariable("FirmwareVersion").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             
             // SubDeviceType is only marked valid here; its value is not set.
-            variables.GetVariable("SubDeviceType").Status = InstanceVariables.InstanceDataStatusTypes.valid;
+            variables.GetVariable("SubDeviceType").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
            
             // The approval variables are optional in the dataset; every other variable here must
             // exist, or the call fails with a null reference.
             if ( variables.GetVariable("ApprovalSil") != null )
             {
                 variables.GetVariable("ApprovalSil").ValueInt = context.OnlineInfo.SilDevice;
-                variables.GetVariable("ApprovalSil").Status = InstanceVariables.InstanceDataStatusTypes.valid;
+                variables.GetVariable("ApprovalSil").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
             
             if ( variables.GetVariable("ApprovalWhg") != null )
             {
                 variables.GetVariable("ApprovalWhg").ValueInt = context.OnlineInfo.WhgDevice;
-                variables.GetVariable("ApprovalWhg").Status = InstanceVariables.InstanceDataStatusTypes.valid;
+                variables.GetVariable("ApprovalWhg").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
 
             variables.GetVariable("DeviceName").ValueStr = context.OnlineInfo.DeviceName;
-            variables.GetVariable("DeviceName").Status = InstanceVariables.InstanceDataStatusTypes.valid;
+            variables.GetVariable("DeviceName").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             
             variables.GetVariable("Serialnumber").ValueStr = context.OnlineInfo.SerialNumber;
-            variables.GetVariable("Serialnumber").Status = InstanceVariables.InstanceDataStatusTypes.valid;
+            variables.GetVariable("Serialnumber").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
             variables.GetVariable("DeviceTypeId").ValueStr = context.OnlineInfo.FieldbusDeviceId;
-            variables.GetVariable("DeviceTypeId").Status = InstanceVariables.InstanceDataStatusTypes.valid;
+            variables.GetVariable("DeviceTypeId").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             
             variables.GetVariable("ManufacturerID").ValueStr = context.OnlineInfo.FieldbusMfrId;
-            variables.GetVariable("ManufacturerID").Status = InstanceVariables.InstanceDataStatusTypes.valid;
+            variables.GetVariable("ManufacturerID").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             
             variables.GetVariable("BusTypeId").ValueInt = context.OnlineInfo.P3BusTypeId;
-            variables.GetVariable("BusTypeId").Status = InstanceVariables.InstanceDataStatusTypes.valid;
+            variables.GetVariable("BusTypeId").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             
             variables.GetVariable("MeasurementPrinciple").ValueInt = context.OnlineInfo.P3MeasurementPrinciple;
-            variables.GetVariable("MeasurementPrinciple").Status = InstanceVariables.InstanceDataStatusTypes.valid;
+            variables.GetVariable("MeasurementPrinciple").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             
             variables.GetVariable("DTM_ID").ValueStr = context.OnlineInfo.SubDeviceType;
-            variables.GetVariable("DTM_ID").Status = InstanceVariables.InstanceDataStatusTypes.valid;
+            variables.GetVariable("DTM_ID").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             
             variables.GetVariable("DeviceRev").ValueInt = context.OnlineInfo.P3DeviceRev;
-            variables.GetVariable("DeviceRev").Status = InstanceVariables.InstanceDataStatusTypes.valid;
+            variables.GetVariable("DeviceRev").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
             // The flag is stored as 1 or 0 in an integer variable.
             variables.GetVariable( "DeviceIdentification2_IsSpareElectronics" ).ValueInt = context.OnlineInfo.IsSpareElectronics ? 1 : 0;
-            variables.GetVariable( "DeviceIdentification2_IsSpareElectronics" ).Status = InstanceVariables.InstanceDataStatusTypes.valid;
+            variables.GetVariable( "DeviceIdentification2_IsSpareElectronics" ).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         }
     }
 }

@@ -133,7 +133,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.referencedParameters:
                         // The units are read only when the physical unit is not already finished.
                         // Otherwise the unit comparison is skipped.
-                        if (devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status != InstanceVariables.InstanceDataStatusTypes.finished) {
+                        if (devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded) {
                             comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_DATA_G3);
                             comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.SupplementaryUnits, context.DeviceTypeId));
                             state = States.waitingReferencedParameters;
@@ -287,7 +287,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // A failed verify forces a reload even when the change counters match,
                             // but only if the page asks for FalseSignal.
                             if (loadFalseSignalP3.UploadRequired(changeCounters) ||
-                                devData.GetVariable("FalseSignal").Status == InstanceVariables.InstanceDataStatusTypes.failedVerify) {
+                                devData.GetVariable("FalseSignal").Status == InstanceVariables.InstanceDataStatusTypes.invalidModified) {
                                 if (pageParameterList.Contains("FalseSignal"))
                                     state = States.waitingFalseSignal;
                                 else
@@ -366,7 +366,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // The comparison curve is reloaded when the counters have changed or
                             // its cached value is not finished, and only if the page lists it.
                             if (loadEchoCurveStorage.UploadRequired(changeCounters) ||
-                                devData.GetVariable("ComparisonEchoCurve").Status != InstanceVariables.InstanceDataStatusTypes.finished) {
+                                devData.GetVariable("ComparisonEchoCurve").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded) {
                                 if (pageParameterList.Contains("ComparisonEchoCurve"))
                                     state = States.waitComparisonCurve;
                                 else
@@ -407,7 +407,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         for (int i = 0; i < changeCounters.Count; i++) {
                             ChangeCounter cc = changeCounters[i] as ChangeCounter;
                             devData.GetVariable(cc.Name).ValueLong = cc.CounterDevice;
-                            devData.GetVariable(cc.Name).Status = InstanceVariables.InstanceDataStatusTypes.finished;
+                            devData.GetVariable(cc.Name).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                         }
 
                         // Modification flags are cleared because the values just loaded count as
@@ -489,7 +489,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             upload = true;
 
                         // A value that is not finished is read whatever its counter says.
-                        if (iVar.Status != InstanceVariables.InstanceDataStatusTypes.finished)
+                        if (iVar.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                             upload = true;
 
                         // A parameter not supported by the device firmware is never read, even if
@@ -542,12 +542,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public static void SetStateForUnknownParameter(InstanceVariables devData, Parameters parList, ChangeCounterArrayList changeCounters) {
             foreach (InstanceVariable iVar in devData.Variables) {
                 Parameter par = parList.Items.GetItemByName(iVar.ID);
-                if (par != null && iVar.Status == InstanceVariables.InstanceDataStatusTypes.finished) {
+                if (par != null && iVar.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) {
                     string chgrp = (string)par.GetPropertyValue("ChangeCounterGroup", "");
                     if (chgrp != "") {
                         int index = changeCounters.IndexOf(new ChangeCounter(chgrp));
                         if (index >= 0 && !((ChangeCounter)changeCounters[index]).IsEqual())
-                            iVar.Status = InstanceVariables.InstanceDataStatusTypes.unloaded;
+                            iVar.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                     }
                 }
             }

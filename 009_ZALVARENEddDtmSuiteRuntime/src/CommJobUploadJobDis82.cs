@@ -110,8 +110,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						ZalvarenSubDeviceId subDevId = new ZalvarenSubDeviceId(context.DeviceTypeId);
 
 						devData.GetVariable("FirmwareVersion").ValueStr = context.OnlineInfo.FirmwareVersion.ToString();
-						devData.GetVariable("FirmwareVersion").Status = InstanceVariables.InstanceDataStatusTypes.uptodate;
-						devData.GetVariable("SubDeviceType").Status = InstanceVariables.InstanceDataStatusTypes.uptodate;
+						devData.GetVariable("FirmwareVersion").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+						devData.GetVariable("SubDeviceType").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 						serialNumberOld = devData.GetVariable("Serialnumber").ValueStr;
 						changeCounterLoader = new SpecialCommFunctionChangeCounterMet( commServer, context, SpecialCommFunctions.CommFunctionOperations.read, devData, parList, transactionsList );
 						state = States.waitingBaseData;
@@ -231,7 +231,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						dis.PostReadCheckSerialNumber( serialNumberOld, arg );
 						
 						devData.GetVariable("FirmwareVersionAscii").ValueStr = dis.GetFirmwareVersionAscii( arg );
-						devData.GetVariable("FirmwareVersionAscii").Status = InstanceVariables.InstanceDataStatusTypes.uptodate;
+						devData.GetVariable("FirmwareVersionAscii").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 						 
 						// The device counter values are stored only after every read has
 						// succeeded, so a failed upload does not mark groups as current.
@@ -242,7 +242,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							if (v != null)
 							{
 								v.ValueLong = cnt.CounterDevice;
-								v.Status = InstanceVariables.InstanceDataStatusTypes.uptodate;
+								v.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 							}
 						}
 						
@@ -406,7 +406,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						}
 						
 						// Auch aktualisieren, wenn die Variable nur teilweise vorhanden ist
-						if (iVar.Status != InstanceVariables.InstanceDataStatusTypes.uptodate)
+						if (iVar.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
 							doUpload = true;
 						
 						if (doUpload == true)

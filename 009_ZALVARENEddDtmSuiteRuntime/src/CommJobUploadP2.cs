@@ -145,10 +145,10 @@ public class CommJobUploadP2 : CommJob
 				// The connected instrument's firmware is written first, so that conditions
 				// evaluated during the upload see the real device and not stored data.
 				devData.GetVariable( "FirmwareVersion" ).ValueStr = context.OnlineInfo.FirmwareVersion.ToString(); // required, so that conditions are correct
-                devData.GetVariable("FirmwareVersion").Status = InstanceVariables.InstanceDataStatusTypes.OK;
+                devData.GetVariable("FirmwareVersion").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 				devData.GetVariable( "FirmwareVersionBoot" ).ValueStr = context.OnlineInfo.FirmwareVersionBoot.ToString();
-				devData.GetVariable( "FirmwareVersionBoot" ).Status = InstanceVariables.InstanceDataStatusTypes.OK;
-                devData.GetVariable("SubDeviceType").Status = InstanceVariables.InstanceDataStatusTypes.OK;
+				devData.GetVariable( "FirmwareVersionBoot" ).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                devData.GetVariable("SubDeviceType").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 				changeCounterLoader = SpecialCommFunctionChangeCounter.NewCounterLoader( commServer, context, SpecialCommFunctions.CommFunctionOperations.Download, devData, parList, transactionsList );
 				// The serial number is kept before any parameter is read, so doneOK can compare it
 				// with the value the instrument reports.
@@ -525,7 +525,7 @@ public class CommJobUploadP2 : CommJob
 					LoadFalseSignalP2 = new CommJobEchoP2( RequestForfS, commServer, devData, context, parList, transactionsList, dictionary );
 
 					//Load fS-Curve is required if ChangeCounter for fS has changed!
-					if( LoadFalseSignalP2.UploadRequired( changeCounters ) || ( devData.GetVariable( "FalseSignal" ).Status == InstanceVariables.InstanceDataStatusTypes.Error ) )
+					if( LoadFalseSignalP2.UploadRequired( changeCounters ) || ( devData.GetVariable( "FalseSignal" ).Status == InstanceVariables.InstanceDataStatusTypes.invalidModified ) )
 					{
 						state = States.waitingFalseSignal;
 					}
@@ -747,7 +747,7 @@ public class CommJobUploadP2 : CommJob
 				{
 					ChangeCounter item2 = (ChangeCounter) changeCounters[ i ];
 					devData.GetVariable( item2.Name ).ValueLong = item2.CounterDevice;
-					devData.GetVariable( item2.Name ).Status = InstanceVariables.InstanceDataStatusTypes.OK;
+					devData.GetVariable( item2.Name ).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 				}
 
 
@@ -926,7 +926,7 @@ public class CommJobUploadP2 : CommJob
 
 
 					// variable status
-					if( v.Status != InstanceVariables.InstanceDataStatusTypes.OK )
+					if( v.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded )
 					{
 						include = true;
 					}
@@ -1110,7 +1110,7 @@ public class CommJobUploadP2 : CommJob
 							InstanceVariable var = devData.GetVariable( varNames[ j ] );
 							if( var != null )
 							{
-								var.Status = InstanceVariables.InstanceDataStatusTypes.Modified;
+								var.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 							}
 						}
 					}

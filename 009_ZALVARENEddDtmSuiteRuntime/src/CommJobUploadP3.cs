@@ -169,8 +169,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // The unit read is skipped only when the customer-parameter counter matches and both
             // unit variables already hold a valid read; otherwise the units are fetched first so
             // later values are read against the current units.
-            if (cc.IsEqual() && devData.GetVariable("DeviceUnit").Status == InstanceVariables.InstanceDataStatusTypes.readOk &&
-              devData.GetVariable("TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.readOk)
+            if (cc.IsEqual() && devData.GetVariable("DeviceUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded &&
+              devData.GetVariable("TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
             {
               state = States.standardParameter;
             }
@@ -348,7 +348,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
               // The false-signal curve is read when its change counter differs or when the
               // variable is still marked for upload; a device without a FalseSignal variable skips
               // this.
-              if (loadFalseSignalP3.UploadRequired(changeCounters) || devData.GetVariable("FalseSignal").Status == InstanceVariables.InstanceDataStatusTypes.upload)
+              if (loadFalseSignalP3.UploadRequired(changeCounters) || devData.GetVariable("FalseSignal").Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
                 this.state = CommJobUploadP3.States.waitingFalseSignal;
               else this.state = CommJobUploadP3.States.falseSignalCurveBlob;
             }
@@ -465,7 +465,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
               ChangeCounter cc = changeCounters[i] as ChangeCounter;
               devData.GetVariable(cc.Name).ValueLong = cc.CounterDevice;
-              devData.GetVariable(cc.Name).Status = InstanceVariables.InstanceDataStatusTypes.readOk;
+              devData.GetVariable(cc.Name).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
             // Freshly read values count as unmodified, so they are not seen as pending user
             // changes.
@@ -552,14 +552,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             else
             {
-              if (var.Status != InstanceVariables.InstanceDataStatusTypes.readOk)
+              if (var.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
               {
                 debugstring = "Upload required for parameter " + parItem.Name + " -->CC==null";
                 doUpload = true;
               }
             }
             // compare variable state
-            if (var.Status != InstanceVariables.InstanceDataStatusTypes.readOk)
+            if (var.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
             {
               debugstring += "Upload required for parameter " + parItem.Name + " -->state";
               doUpload = true;
@@ -603,7 +603,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         for (int i = 0; i < changeCounters.Count; i++)
         {
           ChangeCounter cc = changeCounters[i] as ChangeCounter;
-          if (cc.CounterInstance != cc.CounterDevice && devData.GetVariable(cc.Name).Status == InstanceVariables.InstanceDataStatusTypes.upload)
+          if (cc.CounterInstance != cc.CounterDevice && devData.GetVariable(cc.Name).Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
           {
             debugstring += "\n CC: " + cc.Name + " expected: " + cc.CounterInstance + " actual: " + cc.CounterDevice;
             changeCounterOK = false;
@@ -622,48 +622,48 @@ namespace ZALVAREN.EddDtmSuite.Runtime
     {
 
       variables.GetVariable("FirmwareVersion").ValueStr = context.OnlineInfo.FirmwareVersion.ToString();
-      variables.GetVariable("FirmwareVersion").Status = InstanceVariables.InstanceDataStatusTypes.readOk;
-      variables.GetVariable("SubDeviceType").Status = InstanceVariables.InstanceDataStatusTypes.readOk;
+      variables.GetVariable("FirmwareVersion").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+      variables.GetVariable("SubDeviceType").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
       if (variables.GetVariable("ApprovalSil") != null)
       {
         variables.GetVariable("ApprovalSil").ValueInt = context.OnlineInfo.SilDevice;
-        variables.GetVariable("ApprovalSil").Status = InstanceVariables.InstanceDataStatusTypes.readOk;
+        variables.GetVariable("ApprovalSil").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
       }
       if (variables.GetVariable("ApprovalWhg") != null)
       {
         variables.GetVariable("ApprovalWhg").ValueInt = context.OnlineInfo.WhgDevice;
-        variables.GetVariable("ApprovalWhg").Status = InstanceVariables.InstanceDataStatusTypes.readOk;
+        variables.GetVariable("ApprovalWhg").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
       }
 
       variables.GetVariable("DeviceName").ValueStr = context.OnlineInfo.DeviceName;
-      variables.GetVariable("DeviceName").Status = InstanceVariables.InstanceDataStatusTypes.readOk;
+      variables.GetVariable("DeviceName").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
       variables.GetVariable("Serialnumber").ValueStr = context.OnlineInfo.SerialNumber;
-      variables.GetVariable("Serialnumber").Status = InstanceVariables.InstanceDataStatusTypes.readOk;
+      variables.GetVariable("Serialnumber").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
       variables.GetVariable("DeviceTypeId").ValueStr = context.OnlineInfo.FieldbusDeviceId;
-      variables.GetVariable("DeviceTypeId").Status = InstanceVariables.InstanceDataStatusTypes.readOk;
+      variables.GetVariable("DeviceTypeId").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
       variables.GetVariable("ManufacturerId").ValueStr = context.OnlineInfo.FieldbusMfrId;
-      variables.GetVariable("ManufacturerId").Status = InstanceVariables.InstanceDataStatusTypes.readOk;
+      variables.GetVariable("ManufacturerId").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
       if (variables.GetVariable("BusTypeId") != null)
       {
         variables.GetVariable("BusTypeId").ValueInt = context.OnlineInfo.P3BusTypeId;
-        variables.GetVariable("BusTypeId").Status = InstanceVariables.InstanceDataStatusTypes.readOk;
+        variables.GetVariable("BusTypeId").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
       }
       if (variables.GetVariable("FieldbusType") != null)
       {
         // FieldbusType gets the same bus type id as BusTypeId, for device descriptions that use
         // either name.
         variables.GetVariable("FieldbusType").ValueInt = context.OnlineInfo.P3BusTypeId;
-        variables.GetVariable("FieldbusType").Status = InstanceVariables.InstanceDataStatusTypes.readOk;
+        variables.GetVariable("FieldbusType").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
       }
 
       if (variables.GetVariable("MeasurementPrinciple") != null)
       {
         variables.GetVariable("MeasurementPrinciple").ValueInt = context.OnlineInfo.P3MeasurementPrinciple;
-        variables.GetVariable("MeasurementPrinciple").Status = InstanceVariables.InstanceDataStatusTypes.readOk;
+        variables.GetVariable("MeasurementPrinciple").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
       }
 
       // Dtm_Old
@@ -671,26 +671,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       {
         // DeviceType takes the measurement principle value, matching MeasurementPrinciple.
         variables.GetVariable("DeviceType").ValueInt = context.OnlineInfo.P3MeasurementPrinciple;
-        variables.GetVariable("DeviceType").Status = InstanceVariables.InstanceDataStatusTypes.readOk;
+        variables.GetVariable("DeviceType").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
       }
 
       variables.GetVariable("DTM_ID").ValueStr = context.OnlineInfo.SubDeviceType;
-      variables.GetVariable("DTM_ID").Status = InstanceVariables.InstanceDataStatusTypes.readOk;
+      variables.GetVariable("DTM_ID").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
       if (variables.GetVariable("DeviceRev") != null)
       {
         variables.GetVariable("DeviceRev").ValueInt = context.OnlineInfo.P3DeviceRev;
-        variables.GetVariable("DeviceRev").Status = InstanceVariables.InstanceDataStatusTypes.readOk;
+        variables.GetVariable("DeviceRev").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
       }
 
       if (variables.GetVariable("DeviceRevision") != null)
       {
         variables.GetVariable("DeviceRevision").ValueInt = context.OnlineInfo.P3DeviceRev;
-        variables.GetVariable("DeviceRevision").Status = InstanceVariables.InstanceDataStatusTypes.readOk;
+        variables.GetVariable("DeviceRevision").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
       }
 
       // A bool is stored as 1 for true and 0 for false.
       variables.GetVariable("IsSpareElectronics").ValueInt = context.OnlineInfo.IsSpareElectronics == true ? 1 : 0;
-      variables.GetVariable("IsSpareElectronics").Status = InstanceVariables.InstanceDataStatusTypes.readOk;
+      variables.GetVariable("IsSpareElectronics").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
     }
 
 

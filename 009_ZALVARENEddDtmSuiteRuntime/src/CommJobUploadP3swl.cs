@@ -171,7 +171,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // The unit check costs one extra request, so it runs only while DeviceUnit
                         // is fully known locally. Otherwise DeviceUnit is read anyway and there is
                         // nothing to compare against.
-                        if (devData.GetVariable("DeviceUnit").Status != InstanceVariables.InstanceDataStatusTypes.AllVariable)
+                        if (devData.GetVariable("DeviceUnit").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                         {
                             comm = commServer.NewCommPacket(NetCommWrapper.Command.PD2_RD_G3);
                             comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.DeviceConfig, this.context.DeviceTypeId));
@@ -328,7 +328,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             loadFalseSignalP3 = new CommJobEchoP3(fjr, commServer, devData, context, parList, transactionsList, dictionary);
                             // The false signal is also read when its status is AllUpload, even if
                             // the counters match. In either case it must be on this page.
-                            if (loadFalseSignalP3.UploadRequired(changeCounters) || devData.GetVariable("FalseSignal").Status == InstanceVariables.InstanceDataStatusTypes.AllUpload)
+                            if (loadFalseSignalP3.UploadRequired(changeCounters) || devData.GetVariable("FalseSignal").Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
                             {
                                 if (pageParameterList.Contains("FalseSignal"))
                                 {
@@ -403,7 +403,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             loadEchoCurveStorage = new CommJobEchoCurveStorage(jr, commServer, devData, parList, transactionsList, context, dictionary);
                             // The comparison curve is read if its counter changed or its data is
                             // not fully known, but only when it is on this page.
-                            if (loadEchoCurveStorage.UploadRequired(changeCounters) || devData.GetVariable("ComparisonEchoCurve").Status != InstanceVariables.InstanceDataStatusTypes.AllVariable)
+                            if (loadEchoCurveStorage.UploadRequired(changeCounters) || devData.GetVariable("ComparisonEchoCurve").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                                 if (pageParameterList.Contains("ComparisonEchoCurve"))
                                 {
                                     state = States.waitComparisonCurve;
@@ -449,7 +449,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             ChangeCounter changeCounter = (ChangeCounter)changeCounters[i];
                             devData.GetVariable(changeCounter.Name).ValueLong = changeCounter.CounterDevice;
-                            devData.GetVariable(changeCounter.Name).Status = InstanceVariables.InstanceDataStatusTypes.AllVariable;
+                            devData.GetVariable(changeCounter.Name).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                         }
 
                         // Clears the modified flags so that values just read from the device are
@@ -543,7 +543,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 upload = true;
                             // Anything not fully held in the instance data is read, whatever its
                             // change counter says.
-                            if (var.Status != InstanceVariables.InstanceDataStatusTypes.AllVariable)
+                            if (var.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                                 upload = true;
                             // Firmware version gating overrides both rules above: a parameter not
                             // valid for the connected firmware is never read.
@@ -602,14 +602,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 Parameter par = parList.Items.GetItemByName(var.ID);
                 if (par != null)
                 {
-                    if (var.Status == InstanceVariables.InstanceDataStatusTypes.AllVariable)
+                    if (var.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     {
                         string cc = (string)par.GetPropertyValue("ChangeCounterGroup", "");
                         if (cc != "")
                         {
                             int chIndex = changeCounters.IndexOf(new ChangeCounter(cc));
                             if (chIndex >= 0 && !(changeCounters[chIndex] as ChangeCounter).IsEqual())
-                                var.Status = InstanceVariables.InstanceDataStatusTypes.NoUpload;
+                                var.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                         }
                     }
                 }

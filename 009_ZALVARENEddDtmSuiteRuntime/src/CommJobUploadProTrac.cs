@@ -146,10 +146,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// font: indicate actual HCV
 					ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodsBase.PrepareForChangedSerialnumber(this.devData, this.context.OnlineInfo.SerialNumber, this.context);
 					this.devData.GetVariable("FirmwareVersion").ValueStr = this.context.OnlineInfo.FirmwareVersion.ToString();
-					this.devData.GetVariable("FirmwareVersion").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.statusUnchanged;
+					this.devData.GetVariable("FirmwareVersion").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 					this.devData.GetVariable("FirmwareVersionBoot").ValueStr = this.context.OnlineInfo.FirmwareVersionBoot.ToString();
-					this.devData.GetVariable("FirmwareVersionBoot").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.statusUnchanged;
-					this.devData.GetVariable("SubDeviceType").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.statusUnchanged;
+					this.devData.GetVariable("FirmwareVersionBoot").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+					this.devData.GetVariable("SubDeviceType").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 					// Captured before any value is read back, so that doneOK can compare it with
 					// the serial number now in the device.
 					serialNumberOld = this.devData.GetVariable("Serialnumber").ValueStr;
@@ -529,22 +529,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					{
 						DtmLibrary.ChangeCounter currentChgCounter = (DtmLibrary.ChangeCounter)changeCounters[i];
 						this.devData.GetVariable(currentChgCounter.Name).ValueLong = currentChgCounter.CounterDevice;
-						this.devData.GetVariable(currentChgCounter.Name).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.statusUnchanged;
+						this.devData.GetVariable(currentChgCounter.Name).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 					}
 
 					// Allways upload
-					this.devData.GetVariable("FalseSignalFunctionSel").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.statusUnchanged;
-					this.devData.GetVariable("InpMoist").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.statusUnchanged;
+					this.devData.GetVariable("FalseSignalFunctionSel").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+					this.devData.GetVariable("InpMoist").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
 					// Default value from ProTrac NTx000: (Gerätebeschreibung - ProTrac NTx000)
 					if (this.devData.GetVariable("XRaySlaveOutput").ValueInt == 255)
 					{
 						this.devData.GetVariable("XRaySlaveOutput").ValueInt = 0;
-						this.devData.GetVariable("XRaySlaveOutput").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.statusChanged;
+						this.devData.GetVariable("XRaySlaveOutput").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
 					}
 
 					// Default value from ProTrac NTx000: (Gerätebeschreibung - ProTrac NTx000)
-					this.devData.GetVariable("StandardizationValue").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.statusUnchanged;
+					this.devData.GetVariable("StandardizationValue").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
 					// Success is set again because every error path goes through doneError and
 					// sets it false.
@@ -651,7 +651,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							bUpload = true;
 						// Any status other than unchanged forces a read, whatever the counter
 						// says.
-						if (currentInstanceVariable.Status != ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.statusUnchanged)
+						if (currentInstanceVariable.Status != ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
 							bUpload = true;
 						// The firmware check overrides both rules above. Parameters the device
 						// firmware does not support are never read.
@@ -782,7 +782,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							{
 								ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariable currentInstVar = this.devData.GetVariable(depPars[j]);
 								if (currentInstVar != null)
-									currentInstVar.Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.statusDirty;
+									currentInstVar.Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
 							}
 						}
 				}

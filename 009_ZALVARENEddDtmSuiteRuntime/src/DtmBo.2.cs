@@ -538,7 +538,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             // Download needs the Dtm lock. Upload, Compare and GetDeviceStatus use the Dma lock
             // instead.
-            if (!fdtLock.GetLock(FdtLock.LockSrc.Dtm))
+            if (!fdtLock.GetLock(FdtLock.LockSrc.lockedByDownload))
             {
                 context.OnError(dictionary.Text("104"));    // access is incomplete, download impossible
                 return false;
@@ -596,7 +596,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 return false;
             }
 
-            if (!fdtLock.GetLock(FdtLock.LockSrc.Dma))
+            if (!fdtLock.GetLock(FdtLock.LockSrc.lockedByUpload))
             {
                 context.OnError(dictionary.Text("104"));    // access is incomplete
                 return false;
@@ -738,7 +738,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             string XmlString = "<FDT xmlns=\"x-schema:DTMOnlineCompareSchema.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\">\n";
 
             if (!FdtMethodCallCheck.CheckFdtState(56, context.DtmState)) return "";
-            if (!fdtLock.GetLock(FdtLock.LockSrc.Dma)) return "";
+            if (!fdtLock.GetLock(FdtLock.LockSrc.lockedByUpload)) return "";
 
             System.Diagnostics.Debug.WriteLine("Start Compare");
             // The flag is set before the job starts, so a CompareEnd that arrives early is not
@@ -830,7 +830,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 return "";
             }
 
-            if (!fdtLock.GetLock(FdtLock.LockSrc.Dma))
+            if (!fdtLock.GetLock(FdtLock.LockSrc.lockedByUpload))
             {
                 System.Diagnostics.Debug.WriteLine("GetDeviceData: Communication is locked");
                 return "";

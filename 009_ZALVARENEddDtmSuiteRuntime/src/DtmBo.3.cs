@@ -12,13 +12,7 @@ using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Communication;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.SpecificImplementation;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceGui;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceMeasValues;
-using ZALVAREN.EddDtmSuite.Runtime.CommFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceApplication;
 using System.IO;
 using System.Reflection;
 

@@ -3,10 +3,6 @@ using System.Diagnostics;
 using System.Threading;
 using Jigfdt.Fdt100;
 using Jigfdt.COMInterop;
-using FDT100.VVO.Interface;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.ParameterHandling;
-using ZALVAREN.EddDtmSuite.RuntimeHandling;
-using ZALVAREN.EddDtmSuite.Runtime.Interfaces;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.VariablesAccess;
@@ -14,8 +10,6 @@ using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.VariablesAccess;
-using ZALVAREN.EddDtmSuite.Jaldeto.Wrapper;
-using ZALVAREN.Interop.VVOInterfaceLib;
 using VVO.EddDtmSuite.Runtime;
 
 namespace ZALVAREN.EddDtmSuite.Runtime

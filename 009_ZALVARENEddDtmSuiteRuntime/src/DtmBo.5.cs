@@ -4,15 +4,11 @@ using System.Text;
 using System.Collections.Generic;
 using Jigfdt.COMInterop;
 using Jigfdt.Fdt100;
-using ZALVAREN.EddDtmSuite.Runtime.BleCommunication;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using vvoCompression;
-using Zalvaren.Packager;
-using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.LingoUiInterface;
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime

@@ -11,11 +11,6 @@ using System.Diagnostics;
 using Jigfdt.Fdt100;
 
 using FDTFUNCTIONSLib;
-using VVO.TextStorage;
-using GuiBaseLib;
-using CommWrapper_2;
-using Jigfdt.DocumentationServices;
-using Jigfdt.DTMAPPLICATIONLib;
 
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
@@ -147,7 +142,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // the queue, so a transfer in progress is not disturbed.
                         if (configuredDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FLOW
                             && context.OnlineInfo.Plattform != context.Plattform
-                            && devData.GetVariable("DeviceName").Status != InstanceVariables.InstanceDataStatusTypes.Changed_IO_ActionPending)
+                            && devData.GetVariable("DeviceName").Status != InstanceVariables.InstanceDataStatusTypes.validModified)
                         {
                             bool transferPending = false;
                             // This scans the whole queue, including the job being handled now. The
@@ -247,7 +242,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         // The compare ran under the upload lock bit, so that bit is cleared here.
                         // On abort it stays set, as it does in the upload and download cases.
-                        this.fdtLock.LockedBy &= ~(int)FdtInterface.FdtTypes.LockExec.UploadDevice;
+                        this.fdtLock.LockedBy &= ~(int)FdtLock.LockSrc.lockedByUpload;
                     }
                     // This runs even after an abort, so the host always gets its CompareEnd for
                     // this invoke id.
@@ -344,7 +339,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // EventHistory variable, so the last read replaces the earlier one.
                             // The pending status marks it for the next device write.
                             this.devData.GetVariable("EventHistory").ValueStr = (string)commServiceResult.SpecificData;
-                            this.devData.GetVariable("EventHistory").Status = InstanceVariables.InstanceDataStatusTypes.Changed_IO_ActionPending;
+                            this.devData.GetVariable("EventHistory").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                             this.devData.Persistent = 0;
                         }
                     }
@@ -365,7 +360,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             CommServiceResult commServiceResult = new CommServiceResult();
                             commJob.GetSpecificData(ref commServiceResult);
                             this.devData.GetVariable("EventHistory").ValueStr = (string)commServiceResult.SpecificData;
-                            this.devData.GetVariable("EventHistory").Status = InstanceVariables.InstanceDataStatusTypes.Changed_IO_ActionPending;
+                            this.devData.GetVariable("EventHistory").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                             this.devData.Persistent = 0;
                         }
                     }
@@ -441,7 +436,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         // The upload lock bit is cleared on success and on failure alike, but not
                         // on abort.
-                        this.fdtLock.LockedBy &= ~(int)FdtInterface.FdtTypes.LockExec.UploadDevice;
+                        this.fdtLock.LockedBy &= ~(int)FdtLock.LockSrc.lockedByUpload;
                     }
                     break;
 
@@ -507,7 +502,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
 
                         // A download clears its own lock bit, DownloadDevice, not the upload bit.
-                        this.fdtLock.LockedBy &= ~(int)FdtInterface.FdtTypes.LockExec.DownloadDevice;
+                        this.fdtLock.LockedBy &= ~(int)FdtLock.LockSrc.lockedByDownload;
                     }
                     break;
 
@@ -976,11 +971,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // offset. Worked example: "1.5;0.2" sets 1.5 and 0.2.
                             string[] resultsParam = results.Split(';');
                             this.devData.GetVariable("OffsetCustomer_Value").ValueStr = resultsParam[0];
-                            this.devData.GetVariable("OffsetCustomer_Value").Status = InstanceVariables.InstanceDataStatusTypes.Changed_IO_ActionPending;
+                            this.devData.GetVariable("OffsetCustomer_Value").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                             if (resultsParam.Length > 1)
                             {
                                 this.devData.GetVariable("OffsetStaticPressure_Value").ValueStr = resultsParam[1];
-                                this.devData.GetVariable("OffsetStaticPressure_Value").Status = InstanceVariables.InstanceDataStatusTypes.Changed_IO_ActionPending;
+                                this.devData.GetVariable("OffsetStaticPressure_Value").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                             }
                         }
                     }

@@ -3,22 +3,16 @@ using System.Diagnostics;
 using System.Timers;
 using System.Windows.Forms;
 using Jigfdt.Fdt100;
-using JaldetoSpecifics;
-using ZALVAREN.CommFunctionLibrary;
-using ZALVAREN.CommFunctionLibrary.CommWrapper;
-using ZALVAREN.EddDtmSuite.Runtime.Common;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Jobs;
 
 using UCOMIPersistPropertyBag = Jigfdt.COMInterop.UCOMIPersistPropertyBag;
 using UCOMIPersistStreamInit = Jigfdt.COMInterop.UCOMIPersistStreamInit;
 using UCOMIPersist = Jigfdt.COMInterop.UCOMIPersist;
-using ZALVAREN.CommFunctionLibrary.FdtCommWrapper;
 using System.Runtime.CompilerServices;
 
 namespace ZALVAREN.EddDtmSuite.Runtime

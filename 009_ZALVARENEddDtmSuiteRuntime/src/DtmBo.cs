@@ -322,10 +322,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (instvar.ID.StartsWith("ChangeCounter"))
                         {
                             instvar.ValueInt = -1;
-                            instvar.Status = InstanceVariables.InstanceDataStatusTypes.idLocked;
+                            instvar.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                         }
                     devData.ModifiedInDevice = InstanceVariables.DataStatus.Modified;
-                    devData.DataSetState = InstanceVariables.DataState.Online;
+                    devData.DataSetState = (int)InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 }
                 // onlineData begins as a copy of the device data.
                 onlineData.Merge(devData);

@@ -15,8 +15,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
     public class DtmContext
     {
         /// <summary>
-        /// Lock state of the connected device. The first five values are the device's own
-        /// "State" byte of the SIL structure (P2/P3), which is cast to this enum.
+        /// Lock state of the connected device. The device's "State" byte of the SIL structure
+        /// (P2/P3) is cast to this enum; its first five values follow the order the lock
+        /// assistant lists them in.
         /// </summary>
         public enum DeviceLockStates
         {

@@ -7,7 +7,6 @@ using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using System.Diagnostics;
-using ZALVAREN.EddDtmSuite.Runtime.Common;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {
@@ -333,7 +332,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			if (tagOld != tagNew)
 			{
 				deviceData.GetVariable("DeviceTag").ValueStr = tagNew;
-                deviceData.GetVariable("DeviceTag").Status = InstanceVariables.InstanceDataStatusTypes.isModified;
+                deviceData.GetVariable("DeviceTag").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 				return true;
 			}
 			else
@@ -361,7 +360,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				if (var != null)
 				{
 					item.Value = var.ValueStr;
-                    if(var.Status == InstanceVariables.InstanceDataStatusTypes.invalidated)
+                    if(var.Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
                         item.InvalidValue = true;
 				}
 				else

@@ -93,10 +93,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // Welche Art von DtmDatentyp?
                         switch (param.DtmDataType)
                             {
-                            case InstanceVariables.InstanceDataTypes.tUint8:
+                            case InstanceVariables.InstanceDataTypes.Int:
                                 varType = "int";
                                 break;
-                            case InstanceVariables.InstanceDataTypes.dose:
+                            case InstanceVariables.InstanceDataTypes.Real:
                                 varType = "float";
                                 break;
                             }

@@ -128,7 +128,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                             // GetItemByName is used without a null check, so an IP octet parameter
                             // must exist in paramList.
-                            if (par.DtmDataType == InstanceVariables.InstanceDataTypes.IP)
+                            if (par.DtmDataType == InstanceVariables.InstanceDataTypes.IpAddress)
                                 methods.ChangeVariable(iv.ID, blockType, blockNo, ipOctet.IpAddressString, argument, paramList);
                             else
                                 methods.ChangeVariable(iv.ID, blockType, blockNo, ipOctet.StringValue, argument, paramList);
@@ -141,10 +141,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             valueStr = iv.ValueStr;
                         }
 
-                        iv.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                        iv.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     }
                     else
-                        iv.Status = InstanceVariables.InstanceDataStatusTypes.Invalid;
+                        iv.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                     // The raw status is stored in both the valid and invalid case.
                     iv.ParameterStatus = status;
                 }
@@ -161,12 +161,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         int status = comm.GetParameterStatus(commIndex);
                         if (status == 0)
                         {
-                            iv.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                            iv.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             methods.ChangeVariable(iv.ID, blockType, blockNo, comm.GetStructDataString(commIndex, ii), argument, paramList);
                             valueStr = iv.ValueStr;
                         }
                         else
-                            iv.Status = InstanceVariables.InstanceDataStatusTypes.Invalid;
+                            iv.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                         iv.ParameterStatus = status;
                     }
                 }
@@ -194,12 +194,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                     if (status == 0)
                     {
-                        iv.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                        iv.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                         methods.ChangeVariable(iv.ID, blockType, blockNo, el.Data.ToString(), argument, paramList);
                         valueStr = iv.ValueStr;
                     }
                     else
-                        iv.Status = InstanceVariables.InstanceDataStatusTypes.Invalid;
+                        iv.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                     iv.ParameterStatus = status;
                 }
             }
@@ -219,7 +219,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (ta.Content[0].DataType == VvoTransaction.VVODataTypes.IpOctet)
                     {
                         Parameter par = paramList.Items.GetItemByName(ta.Content[0].ParameterName);
-                        if (par.DtmDataType == InstanceVariables.InstanceDataTypes.IP)
+                        if (par.DtmDataType == InstanceVariables.InstanceDataTypes.IpAddress)
                         {
                             comm.SetDataArray(commIndex, ByteArray.HexToBytes(ByteArray.IpStringToHex(iv.ValueStr)));
                             valueStr = iv.ValueStr;

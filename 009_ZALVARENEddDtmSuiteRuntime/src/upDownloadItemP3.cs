@@ -266,14 +266,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             valueStr = vse.Data.ToString();
                         // The status is set to Upload before ChangeVariable, so the change handler
                         // sees the value as coming from the device.
-                        v.Status = InstanceVariables.InstanceDataStatusTypes.Upload;
+                        v.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                         methodLib.ChangeVariable(v.ID, "", 0, valueStr, ma, paramList);
                         // The value is read back after ChangeVariable, so valueStr holds the
                         // stored form and not the raw device text.
                         valueStr = v.ValueStr;
                     }
                     else
-                        v.Status = InstanceVariables.InstanceDataStatusTypes.InstanceOK;
+                        v.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                     v.ParameterStatus = status;
                 }
             }
@@ -340,7 +340,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 if (par != null && iv != null)
                 {
                     // Variables already marked Upload are not fetched again.
-                    if (iv.Status != InstanceVariables.InstanceDataStatusTypes.Upload)
+                    if (iv.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                         upload = true;
                     // The version check overrides the status check: parameters not defined for the
                     // device firmware are never uploaded.

@@ -124,7 +124,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       lockedByNone     = 0,
       lockedByUpload   = 0x0001,
       lockedByDownload = 0x0002,
-      lockedByGUI      = 0x0004,
+      ApplicationInterface = 0x0004,
+      Fdt              = 0x0008,
     };
 
 

@@ -51,7 +51,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 		/// <summary>
 		/// Builds the outline of one end cap, centred on x = 0, with its joint edge at y = 0 and
 		/// the cap growing toward +y. The scaled height goes out through h, which stays unchanged
-		/// for Press and for unlisted types. Those types return an empty path.
+		/// for flat and for unlisted types. Those types return an empty path.
 		/// </summary>
 		private GraphicsPath getCap(TankEnd cap, ref int h)
 		{
@@ -63,10 +63,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 			Matrix t;
 			switch(cap.Bodentyp)
 			{
-				case TankEnd.CapType.Parabola:
-				case TankEnd.CapType.Elliptic:
-				case TankEnd.CapType.Parabola2000:
-				case TankEnd.CapType.Segment:
+				case TankEnd.CapType.kloepper:
+				case TankEnd.CapType.korbbogen:
+				case TankEnd.CapType.DIN6608:
+				case TankEnd.CapType.dish:
 					// Sizes are scaled and then truncated to whole pixels, for example 1000 * 0.15
 					// = 150.
 					d = (int)((cap as TankEndRounded).InnerDia*scale);
@@ -74,9 +74,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 					if((h>0)&&(d>1))
 						gp.AddArc(-d/2, -h, d, 2*h, 0, 180);
 					break;
-				case TankEnd.CapType.Press:
+				case TankEnd.CapType.flat:
 					break;
-				case TankEnd.CapType.Cone:
+				case TankEnd.CapType.conical:
 					int d1, d2; d1 = (int)((cap as TankEndCone).InnerDia*scale);
 					d2 = (int)((cap as TankEndCone).EndDia*scale);
 					h = (int)((cap as TankEndCone).Height*scale);
@@ -86,7 +86,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 									   new Point(-d2/2,h)};
 					gp.AddPolygon(p);
 					break;
-				case TankEnd.CapType.Spheric:
+				case TankEnd.CapType.spherical:
 					d = (int)((cap as TankEndSpheric).InnerDia*scale);
 					h = (int)((cap as TankEndSpheric).Height*scale);
 					y = (int)((cap as TankEndSpheric).R*scale);
@@ -100,7 +100,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 					t.Translate(0,(float)(h-y));
 					gp.Transform(t);
 					break;
-				case TankEnd.CapType.Slope:
+				case TankEnd.CapType.slope:
 					d = (int)((cap as TankEndSlope).InnerDia*scale);
 					h = (int)((cap as TankEndSlope).Height*scale);
 					// A right triangle that slopes down toward the +x side only.

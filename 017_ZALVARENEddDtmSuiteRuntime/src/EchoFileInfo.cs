@@ -103,7 +103,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             rohwerte,
             echokurve,
             stoerecho,
-            logechokurve
+            logechokurve,
+            detFalseSignal
         }
         public EchoKurveData()
         {

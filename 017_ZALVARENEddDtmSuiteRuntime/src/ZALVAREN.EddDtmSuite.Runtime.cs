@@ -459,6 +459,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
             /// Differenz-Baseline
             /// </summary>
             differenceBaseline = 22,
+            
+            /// <summary>
+            /// False signal detection curve
+            /// </summary>
+            detFalseSignal = 23,
+            
+            /// <summary>
+            /// Echo compensation curve
+            /// </summary>
+            echokompensation = 24,
+            
+            /// <summary>
+            /// Confirmed false signal detection curve
+            /// </summary>
+            detFalseSignalConfirmation = 25,
+            
+            /// <summary>
+            /// Detection threshold of a Flex device
+            /// </summary>
+            threshold = 26,
         }
     }
     

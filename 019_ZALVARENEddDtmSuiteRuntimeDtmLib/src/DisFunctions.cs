@@ -640,7 +640,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         InstanceVariable stateVar = arg.Variables.GetVariable(varName);
         // Only states read validly from the device take part; stale or unread HART states never
         // change the result.
-        if (stateVar.Status == InstanceVariables.InstanceDataStatusTypes.ValidRead)
+        if (stateVar.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
         {
           // Keeps the smallest non-zero state among the loop status and the four HART states. A
           // zero running state is replaced by whatever valid state comes next, so 0 means no state
@@ -1287,7 +1287,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       hardwareVersion += "." + arg.Variables.GetVariable("HardwareVersion2").ValueStr;
       hardwareVersion += "." + arg.Variables.GetVariable("HardwareVersion3").ValueStr;
       arg.Variables.GetVariable("HardwareVersionAscii").ValueStr = hardwareVersion;
-      arg.Variables.GetVariable("HardwareVersionAscii").Status = InstanceVariables.InstanceDataStatusTypes.ValidRead;
+      arg.Variables.GetVariable("HardwareVersionAscii").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
     }
 
     [UsedFunctions()]
@@ -1315,7 +1315,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
       // The selection is set to ValidRead by hand, because it comes from the raw value instead of
       // being read itself.
-      arg.Variables.GetVariable("HartMasterModeSel").Status = InstanceVariables.InstanceDataStatusTypes.ValidRead;
+      arg.Variables.GetVariable("HartMasterModeSel").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
     }
 
     /// <summary>
@@ -1439,7 +1439,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       // for display without affecting compatibility.
       if (importSubDeviceType.DeviceTypeNo != currentSubDeviceType.DeviceTypeNo)
       {
-        compMessage.Compatibility = ImportCheckItem.CompatibilityState.error;
+        compMessage.Compatibility = ImportCheckItem.CompatibilityState.NotCompatible;
         bSubDevCompatible = false;
       }
       compMessages.Add(compMessage);
@@ -1453,7 +1453,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       compMessage.IsRelevant = true;
       if (compMessage.CurrentValue != compMessage.ImportValue)
       {
-        compMessage.Compatibility = ImportCheckItem.CompatibilityState.error;
+        compMessage.Compatibility = ImportCheckItem.CompatibilityState.NotCompatible;
         bSubDevCompatible = false;
       }
       compMessages.Add(compMessage);
@@ -1467,11 +1467,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       // A firmware difference only warns, and only when the current firmware was actually read
       // from the device; it never blocks the import.
       if (compMessage.CurrentValue != compMessage.ImportValue
-        && arg.Variables.GetVariable("FirmwareVersion").Status == InstanceVariables.InstanceDataStatusTypes.ValidRead)
+        && arg.Variables.GetVariable("FirmwareVersion").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
       {
         compMessage.Message = arg.Dictionary.Text("dev3_sId_22");
         compMessage.MessageType = 1;
-        compMessage.Compatibility = ImportCheckItem.CompatibilityState.warning;
+        compMessage.Compatibility = ImportCheckItem.CompatibilityState.Warning;
       }
       compMessages.Add(compMessage);
 
@@ -1522,7 +1522,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         }
 
         // Variables marked ValidUpload in the import set are never imported.
-        if (variable.Status == InstanceVariables.InstanceDataStatusTypes.ValidUpload)
+        if (variable.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
         {
           // Upload compatible Variables can't be imported
           continue; // continue foreach

@@ -291,7 +291,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // false so the caller sees that the block was not compliant.
             BlockBuilder bb = new BlockBuilder(arg.Variables, arg.ParameterList);
             //nicht rückgängig zu machen
-            bb.CreateBlock(abNo, new BlockDefAbStromStd(sourceFb.ToString()), InstanceVariables.InstanceDataStatusTypes.DD_DATA);
+            bb.CreateBlock(abNo, new BlockDefAbStromStd(sourceFb.ToString()), InstanceVariables.InstanceDataStatusTypes.defaultData);
           }
           break;
         case 8:
@@ -301,7 +301,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
           {
             BlockBuilder bb = new BlockBuilder(arg.Variables, arg.ParameterList);
             //nicht rückgängig zu machen
-            bb.CreateBlock(abNo, new BlockDefAbStandardRelais(sourceFb.ToString()), InstanceVariables.InstanceDataStatusTypes.DD_DATA);
+            bb.CreateBlock(abNo, new BlockDefAbStandardRelais(sourceFb.ToString()), InstanceVariables.InstanceDataStatusTypes.defaultData);
           }
           break;
         default:
@@ -603,12 +603,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       arg.ValueToCheck = VarSkalie.ValueStr;
       if (FbScalingMaxValidation(arg))
       {
-        if (VarSkalie.Status == InstanceVariables.InstanceDataStatusTypes.OUT_OF_RANGE)
-          VarSkalie.Status = InstanceVariables.InstanceDataStatusTypes.DD_DATA;
+        if (VarSkalie.Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
+          VarSkalie.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
       }
       else
       {
-        VarSkalie.Status = InstanceVariables.InstanceDataStatusTypes.OUT_OF_RANGE;
+        VarSkalie.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
         VarSkalie.Modified = 1;
       }
 
@@ -617,12 +617,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       // The minimum is checked with the same validation as the maximum.
       if (FbScalingMaxValidation(arg))
       {
-        if (VarSkalie.Status == InstanceVariables.InstanceDataStatusTypes.OUT_OF_RANGE)
-          VarSkalie.Status = InstanceVariables.InstanceDataStatusTypes.DD_DATA;
+        if (VarSkalie.Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
+          VarSkalie.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
       }
       else
       {
-        VarSkalie.Status = InstanceVariables.InstanceDataStatusTypes.OUT_OF_RANGE;
+        VarSkalie.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
         VarSkalie.Modified = 1;
       }
 

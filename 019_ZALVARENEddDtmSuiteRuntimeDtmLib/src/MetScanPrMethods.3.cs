@@ -30,7 +30,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 if ((arg.Variables.GetVariable("EbSensorSerialnumber", NamedVariableType.EB, arg.BlockNo).ValueInt == 0)
                     ||
                     (arg.Variables.GetVariable("EbSensorSerialnumber", NamedVariableType.EB, arg.BlockNo).Status ==
-                     InstanceVariables.InstanceDataStatusTypes.IdstImplausible))
+                     InstanceVariables.InstanceDataStatusTypes.invalidModified))
                 {
                     
                 }
@@ -71,7 +71,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 arg.Variables.GetVariable("EbSensorTag", NamedVariableType.EB, arg.BlockNo).ValueStr = u;
                 // Only the tag gets the online-changed status; type and serial text keep whatever
                 // status they had.
-                arg.Variables.GetVariable("EbSensorTag", NamedVariableType.EB, arg.BlockNo).Status = InstanceVariables.InstanceDataStatusTypes.IdstOnlineChanged;
+                arg.Variables.GetVariable("EbSensorTag", NamedVariableType.EB, arg.BlockNo).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
         }
 
@@ -271,7 +271,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                 InstanceVariable var = arg.Variables.GetVariable("FbScalingUnitGroupSel", NamedVariableType.FB, fbNumber);
                 var.ValueInt = unitGroup;
-                var.Status = InstanceVariables.InstanceDataStatusTypes.IdstOnlineChanged;
+                var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 // Modified is reset after the status is set, so this derived value is not written
                 // to the file, as the existing note says.
                 var.Modified = 0; // hack, damit dieser Wert nicht ins File geschrieben wird
@@ -391,15 +391,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 calculateByOnline = false;
             else
             {
-                if (typVar.Status != InstanceVariables.InstanceDataStatusTypes.IdstOnlineChanged)
+                if (typVar.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     calculateByOnline = false;
-                if (unitVar.Status != InstanceVariables.InstanceDataStatusTypes.IdstOnlineChanged)
+                if (unitVar.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     calculateByOnline = false;
-                if (sensorVar.Status != InstanceVariables.InstanceDataStatusTypes.IdstOnlineChanged)
+                if (sensorVar.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     calculateByOnline = false;
-                if (physMinVar.Status != InstanceVariables.InstanceDataStatusTypes.IdstOnlineChanged)
+                if (physMinVar.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     calculateByOnline = false;
-                if (physMaxVar.Status != InstanceVariables.InstanceDataStatusTypes.IdstOnlineChanged)
+                if (physMaxVar.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     calculateByOnline = false;
             }
 
@@ -534,13 +534,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 calculateByOnline = false;
             else
             {
-                if (typVar.Status != InstanceVariables.InstanceDataStatusTypes.IdstOnlineChanged)
+                if (typVar.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     calculateByOnline = false;
-                if (unitVar.Status != InstanceVariables.InstanceDataStatusTypes.IdstOnlineChanged)
+                if (unitVar.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     calculateByOnline = false;
-                if (sensorVar.Status != InstanceVariables.InstanceDataStatusTypes.IdstOnlineChanged)
+                if (sensorVar.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     calculateByOnline = false;
-                if (physMaxVar.Status != InstanceVariables.InstanceDataStatusTypes.IdstOnlineChanged)
+                if (physMaxVar.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     calculateByOnline = false;
             }
 
@@ -947,7 +947,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 case OUTTYPE_PulseCurrent: //momentaner Messwert oder skaliert
                 case OUTTYPE_PulseRelay://momentaner Messwert oder skaliert
-                    if (arg.Variables.GetVariable("AbProbeTime", NamedVariableType.AB, arg.BlockNo).Status != InstanceVariables.InstanceDataStatusTypes.IdstDefault)
+                    if (arg.Variables.GetVariable("AbProbeTime", NamedVariableType.AB, arg.BlockNo).Status != InstanceVariables.InstanceDataStatusTypes.defaultData)
                         if (arg.Variables.GetVariable("AbProbeTime", NamedVariableType.AB, arg.BlockNo).ValueDbl == 0)
                             arg.Variables.GetVariable("AbProbeTimeEnabled", NamedVariableType.AB, arg.BlockNo).ValueInt = 0;
                         else

@@ -29,7 +29,7 @@ public partial class MetScanPrMethods : DtmMethodsBase
                   case 12: // Current Pulse
                   case 13: // Current Tendence
                        BlockBuilder dtmBlockBuilderAb = new BlockBuilder(arg.Variables, arg.ParameterList);
-                       dtmBlockBuilderAb.CreateBlock(arg.BlockNo, new BlockDefAbStromPulse(fb),InstanceVariables.InstanceDataStatusTypes.DeviceTable);
+                       dtmBlockBuilderAb.CreateBlock(arg.BlockNo, new BlockDefAbStromPulse(fb),InstanceVariables.InstanceDataStatusTypes.defaultData);
                        // The mode is written again after the rebuild, so the new block carries the
                        // selection that triggered it.
                        arg.Variables.GetVariable( "AbCurrentModeSel", "AB", arg.BlockNo).ValueInt = newAbMode;
@@ -59,7 +59,7 @@ public partial class MetScanPrMethods : DtmMethodsBase
                   case 35:
                   case 36:
                        BlockBuilder dtmBlockBuilderStd = new BlockBuilder(arg.Variables, arg.ParameterList);
-                       dtmBlockBuilderStd.CreateBlock(arg.BlockNo, new BlockDefAbStromStd(fb), InstanceVariables.InstanceDataStatusTypes.DeviceTable);
+                       dtmBlockBuilderStd.CreateBlock(arg.BlockNo, new BlockDefAbStromStd(fb), InstanceVariables.InstanceDataStatusTypes.defaultData);
                        arg.Variables.GetVariable( "AbCurrentModeSel", "AB", arg.BlockNo).ValueInt = newAbMode;
                     break;
                 }
@@ -190,7 +190,7 @@ public partial class MetScanPrMethods : DtmMethodsBase
                // Mode 0 always rebuilds the block as a failure-signal output. RelaisModePostRead
                // feeds this mode for fail blocks by forcing the local selection to "0".
                BlockBuilder dtmBlockBuilderAb = new BlockBuilder(arg.Variables, arg.ParameterList);
-               dtmBlockBuilderAb.CreateBlock(arg.BlockNo, new BlockDefFailureSignalAB(),InstanceVariables.InstanceDataStatusTypes.DeviceTable);
+               dtmBlockBuilderAb.CreateBlock(arg.BlockNo, new BlockDefFailureSignalAB(),InstanceVariables.InstanceDataStatusTypes.defaultData);
                 break;
             case 12: // Relais Pulse
             case 13: // Relais Tendence
@@ -199,7 +199,7 @@ public partial class MetScanPrMethods : DtmMethodsBase
                 if (abType != 8) // relaisPulse-AB
                 {
                    dtmBlockBuilderAb = new BlockBuilder(arg.Variables, arg.ParameterList);
-                   dtmBlockBuilderAb.CreateBlock(arg.BlockNo, new BlockDefAbRelaisPulse(fb), InstanceVariables.InstanceDataStatusTypes.DeviceTable);
+                   dtmBlockBuilderAb.CreateBlock(arg.BlockNo, new BlockDefAbRelaisPulse(fb), InstanceVariables.InstanceDataStatusTypes.defaultData);
                 }
 
                 // The mode is written after CreateBlock, so the selection is set on the block as
@@ -222,7 +222,7 @@ public partial class MetScanPrMethods : DtmMethodsBase
                 if (abType != 13) // relaisZeitpunkt-AB
                    {
                        dtmBlockBuilderAb = new BlockBuilder(arg.Variables, arg.ParameterList);
-                       dtmBlockBuilderAb.CreateBlock(arg.BlockNo, new BlockDefAbRelaisTendence(fb), InstanceVariables.InstanceDataStatusTypes.DeviceTable);
+                       dtmBlockBuilderAb.CreateBlock(arg.BlockNo, new BlockDefAbRelaisTendence(fb), InstanceVariables.InstanceDataStatusTypes.defaultData);
                    }
 
                 arg.Variables.GetVariable(  "AbRelaisModeSel", "AB", arg.BlockNo).ValueInt = newAbMode;
@@ -234,7 +234,7 @@ public partial class MetScanPrMethods : DtmMethodsBase
                 if (abType != 1) // relaisStandard- oder pumpenrelaisAB
                 {
                    dtmBlockBuilderAb = new BlockBuilder(arg.Variables, arg.ParameterList);
-                   dtmBlockBuilderAb.CreateBlock(arg.BlockNo, new BlockDefAbStandardRelais(fb), InstanceVariables.InstanceDataStatusTypes.DeviceTable);
+                   dtmBlockBuilderAb.CreateBlock(arg.BlockNo, new BlockDefAbStandardRelais(fb), InstanceVariables.InstanceDataStatusTypes.defaultData);
 
                 }
                 switch (newAbMode) {
@@ -248,7 +248,7 @@ public partial class MetScanPrMethods : DtmMethodsBase
                         if (this.PumpMonitoringAllowed(arg) && arg.Variables.GetVariable("AbPumpMonitoringActive", "AB", arg.BlockNo) == null) // matMag matProso
                         {
                            BlockBuilder dtmBlockBuilderPump = new BlockBuilder(arg.Variables, arg.ParameterList);
-                           dtmBlockBuilderPump.CreateBlock(arg.BlockNo, new BlockDefAbPumpStRelaisMoni(fb, newAbMode), InstanceVariables.InstanceDataStatusTypes.DeviceTable);
+                           dtmBlockBuilderPump.CreateBlock(arg.BlockNo, new BlockDefAbPumpStRelaisMoni(fb, newAbMode), InstanceVariables.InstanceDataStatusTypes.defaultData);
                            // The monitoring input is tied to the block number. Example: block 8
                            // gets input 11. PostEditPumpMonitoring applies the same rule.
                            arg.Variables.GetVariable("AbPumpMonitoringInput", "AB", arg.BlockNo).ValueInt = arg.BlockNo + 3;
@@ -261,7 +261,7 @@ public partial class MetScanPrMethods : DtmMethodsBase
                             if (arg.Variables.GetVariable("AbRelaisGroup", "AB", arg.BlockNo) == null)
                             {
                                 BlockBuilder dtmBlockBuilderPump = new BlockBuilder(arg.Variables, arg.ParameterList);
-                                dtmBlockBuilderPump.CreateBlock(arg.BlockNo, new BlockDefAbPumpStRelais(fb, newAbMode), InstanceVariables.InstanceDataStatusTypes.DeviceTable);
+                                dtmBlockBuilderPump.CreateBlock(arg.BlockNo, new BlockDefAbPumpStRelais(fb, newAbMode), InstanceVariables.InstanceDataStatusTypes.defaultData);
                             }
 						}
                         // Pump relays always have their false-signal function reset to 0.
@@ -291,7 +291,7 @@ public partial class MetScanPrMethods : DtmMethodsBase
                         if (arg.Variables.GetVariable("AbPumpMonitoringActive", "AB", arg.BlockNo) != null) // AbuPmpMonitoringAB
                         {
                             BlockBuilder dtmBlockBuilderMon = new BlockBuilder(arg.Variables, arg.ParameterList);
-                            dtmBlockBuilderMon.CreateBlock(arg.BlockNo, new BlockDefAbStandardRelais(fb), InstanceVariables.InstanceDataStatusTypes.DeviceTable);
+                            dtmBlockBuilderMon.CreateBlock(arg.BlockNo, new BlockDefAbStandardRelais(fb), InstanceVariables.InstanceDataStatusTypes.defaultData);
                         }
                     break;
                 }

@@ -4,7 +4,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-	public class MetScanPrMethods : DtmMethodsBase 
+	public partial class MetScanPrMethods : DtmMethodsBase 
 	{
         [DtmFunction()]
         [UsedVariables()]
@@ -43,9 +43,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 // the range check covers each value on its own.
                                 dmArg.ValueToCheck = lower.ValueStr;
                                 if(abThresholdValidation(dmArg,upper) )
-                                     lower.Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                                     lower.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                                 else
-                                    lower.Status = InstanceVariables.InstanceDataStatusTypes.Error;
+                                    lower.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
 
                                 dmArg = new DtmMethodArgument(arg.Variables, 
                                     arg.Context,
@@ -53,9 +53,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                     int.Parse(b.BlockNo));
                                 dmArg.ValueToCheck = upper.ValueStr;
                                 if(abThresholdValidation(dmArg,lower) )
-                                    upper.Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                                    upper.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                                 else
-                                    upper.Status = InstanceVariables.InstanceDataStatusTypes.Error;
+                                    upper.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                             }
                         }
                     }
@@ -126,7 +126,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedVariables()]
         public void PostEditThreshold(DtmMethodArgument arg, InstanceVariable var )
         {
-            if (var.Status == InstanceVariables.InstanceDataStatusTypes.Error)
+            if (var.Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             {
                 arg.ValueToCheck = var.ValueStr;
                 if ( abThresholdValidation(arg,var) )
@@ -681,7 +681,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         if (var.ID == "TrendActive" && var.ValueInt == 1)
                             var.ValueInt = 0;
                         var.Modified = 0;
-                        var.Status = InstanceVariables.InstanceDataStatusTypes.Virtual;
+                        var.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                     }
                 }
             }				

@@ -71,7 +71,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			// for information and never fail the check.
 			if( vsd1.DeviceTypeNo != vsd2.DeviceTypeNo )
 			{
-				item.Compatibility = ImportCheckItem.CompatibilityState.error;
+				item.Compatibility = ImportCheckItem.CompatibilityState.NotCompatible;
 				bSuccess = false;
 			}
 			list.Add( item );
@@ -87,11 +87,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			// The firmware row only becomes a warning when the current device's firmware variable
 			// is disabled, because ImportData skips disabled variables. Otherwise a differing
 			// version is shown without any state.
-			if( item.CurrentValue != item.ImportValue && arg.Variables.GetVariable("FirmwareVersion").Status == EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.disabled )
+			if( item.CurrentValue != item.ImportValue && arg.Variables.GetVariable("FirmwareVersion").Status == EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.defaultData )
 			{
 				item.Message = arg.Dictionary.Text("author1_sId_22" /* Wert ist nur als Information zu verstehen und wird nicht importiert! */);
 				item.MessageType = 1;
-				item.Compatibility = ImportCheckItem.CompatibilityState.warning;
+				item.Compatibility = ImportCheckItem.CompatibilityState.Warning;
 			}
 
 			list.Add( item );
@@ -124,7 +124,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					// listed row still gets the error state.
 					if( arg.Variables.GetVariable("CommunicationHardwareSel").ValueInt != importData.GetVariable("CommunicationHardwareSel").ValueInt )
 					{
-						item.Compatibility = ImportCheckItem.CompatibilityState.error;
+						item.Compatibility = ImportCheckItem.CompatibilityState.NotCompatible;
 						bSuccess = false;
 					}
 				}
@@ -132,7 +132,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				{
 					// In this branch no communication row was created, so the error state goes on
 					// the previous item, which is the firmware row.
-					item.Compatibility = ImportCheckItem.CompatibilityState.error;
+					item.Compatibility = ImportCheckItem.CompatibilityState.NotCompatible;
 					bSuccess = false;
 				}
 				
@@ -147,7 +147,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				item.IsRelevant = true;
 				if( item.CurrentValue != item.ImportValue )
 				{
-					item.Compatibility = ImportCheckItem.CompatibilityState.error;
+					item.Compatibility = ImportCheckItem.CompatibilityState.NotCompatible;
 					bSuccess = false;
 				}
 				list.Add( item );
@@ -163,7 +163,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				// direction is allowed.
 				if( isCommunicationHart_Import && !isCommunicationHart_Current )
 				{
-					item.Compatibility = ImportCheckItem.CompatibilityState.error;
+					item.Compatibility = ImportCheckItem.CompatibilityState.NotCompatible;
 					bSuccess = false;
 				}
 				list.Add( item );
@@ -277,7 +277,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				if( variable == null )
 					continue;
 	
-				if( importVariable.Status == InstanceVariables.InstanceDataStatusTypes.disabled )
+				if( importVariable.Status == InstanceVariables.InstanceDataStatusTypes.defaultData )
 					continue;
 	
 				if( !options.ImportTag && importVariable.ID == "DeviceTag" )
@@ -336,7 +336,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					// Looking it up before CreateBlock would find the old or a missing block.
 					arg.Variables.MergeParameters( importblock.Variables, arg.Variables.Groups[grp].Blocks.GetItemByName( nr.ToString() ).Variables, true, true, false );
 					
-					arg.Variables.Groups[grp].Blocks.GetItemByName( nr.ToString() ).SetStatus( InstanceVariables.InstanceDataStatusTypes.changed, true );
+					arg.Variables.Groups[grp].Blocks.GetItemByName( nr.ToString() ).SetStatus( InstanceVariables.InstanceDataStatusTypes.validModified, true );
 				}
 			}
 
@@ -362,7 +362,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                     arg.Variables.MergeParameters( importblock.Variables, arg.Variables.Groups[grp].Blocks.GetItemByName( nr.ToString() ).Variables, true, true, false );
 
-					arg.Variables.Groups[grp].Blocks.GetItemByName( nr.ToString() ).SetStatus( InstanceVariables.InstanceDataStatusTypes.changed, true );
+					arg.Variables.Groups[grp].Blocks.GetItemByName( nr.ToString() ).SetStatus( InstanceVariables.InstanceDataStatusTypes.validModified, true );
 
 					// MeasProp-Änderung des Parameters FbTag
 					arg.Variables.GetVariable("FbTag", grp, nr ).ValueStr = fbTag;
@@ -400,7 +400,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					bb.CreateBlock( nr, GetNewAbBlock( type, source, 0, arg.Context ) );
 
 					arg.Variables.MergeParameters( importblock.Variables, arg.Variables.Groups[grp].Blocks.GetItemByName( nr.ToString() ).Variables, true, true, false );
-					arg.Variables.Groups[grp].Blocks.GetItemByName( nr.ToString() ).SetStatus( InstanceVariables.InstanceDataStatusTypes.changed, true );
+					arg.Variables.Groups[grp].Blocks.GetItemByName( nr.ToString() ).SetStatus( InstanceVariables.InstanceDataStatusTypes.validModified, true );
 				}
 			}
 
@@ -415,7 +415,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					bb.CreateBlock( nr, new BlockDefPB("0") );
 
 					arg.Variables.MergeParameters( importblock.Variables, arg.Variables.Groups[grp].Blocks.GetItemByName( nr.ToString() ).Variables, true, true, false );
-					arg.Variables.Groups[grp].Blocks.GetItemByName( nr.ToString() ).SetStatus( InstanceVariables.InstanceDataStatusTypes.changed, true );
+					arg.Variables.Groups[grp].Blocks.GetItemByName( nr.ToString() ).SetStatus( InstanceVariables.InstanceDataStatusTypes.validModified, true );
 				}
 			}
 
@@ -434,7 +434,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					bb.CreateBlock( nr, GetNewMbBlock( type, mode ) );
 						
 					arg.Variables.MergeParameters( importblock.Variables, arg.Variables.Groups[grp].Blocks.GetItemByName( nr.ToString() ).Variables, true, true, false );
-					arg.Variables.Groups[grp].Blocks.GetItemByName( nr.ToString() ).SetStatus( InstanceVariables.InstanceDataStatusTypes.changed, true );
+					arg.Variables.Groups[grp].Blocks.GetItemByName( nr.ToString() ).SetStatus( InstanceVariables.InstanceDataStatusTypes.validModified, true );
 				}
 			}
 
@@ -455,7 +455,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 						bb.CreateBlock( nr, GetNewCbBlock( source ) );
 
 						arg.Variables.MergeParameters( importblock.Variables, arg.Variables.Groups[grp].Blocks.GetItemByName( nr.ToString() ).Variables, true, true, false );
-						arg.Variables.Groups[grp].Blocks.GetItemByName( nr.ToString() ).SetStatus( InstanceVariables.InstanceDataStatusTypes.changed, true );
+						arg.Variables.Groups[grp].Blocks.GetItemByName( nr.ToString() ).SetStatus( InstanceVariables.InstanceDataStatusTypes.validModified, true );
 					}
 				}
 			}
@@ -473,7 +473,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 						bb.CreateBlock( nr, new BlockDefTB("0") );
 
 						arg.Variables.MergeParameters( importblock.Variables, arg.Variables.Groups[grp].Blocks.GetItemByName( nr.ToString() ).Variables, true, true, false );
-						arg.Variables.Groups[grp].Blocks.GetItemByName( nr.ToString() ).SetStatus( InstanceVariables.InstanceDataStatusTypes.changed, true );
+						arg.Variables.Groups[grp].Blocks.GetItemByName( nr.ToString() ).SetStatus( InstanceVariables.InstanceDataStatusTypes.validModified, true );
 					}
 				}
 			}
@@ -486,7 +486,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				if( importblock != null )
 				{
 					arg.Variables.MergeParameters( importblock.Variables, arg.Variables.Groups[grp].Blocks.GetItemByName( nr.ToString() ).Variables, true, true, false );
-					arg.Variables.Groups[grp].Blocks.GetItemByName( nr.ToString() ).SetStatus( InstanceVariables.InstanceDataStatusTypes.changed, true );
+					arg.Variables.Groups[grp].Blocks.GetItemByName( nr.ToString() ).SetStatus( InstanceVariables.InstanceDataStatusTypes.validModified, true );
 				}
 			}
 

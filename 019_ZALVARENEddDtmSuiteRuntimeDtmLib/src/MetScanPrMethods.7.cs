@@ -7,7 +7,7 @@ using BlockDefFB;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-	public class MetScanPrMethods : DtmMethodsBase
+	public partial class MetScanPrMethods : DtmMethodsBase
 	{
 		[DtmFunction("SMS Provider")]
 		[UsedVariables("SmsModem,SmsProviderSel")]

@@ -707,13 +707,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             if (validationOk)
             {
-                arg.Variables.GetVariable("PppRetry").Status = InstanceVariables.InstanceDataStatusTypes.Checked;
+                arg.Variables.GetVariable("PppRetry").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             }
             else
             {
                 // On failure the variable is flagged invalid and the allowed range, e.g. "0...1",
                 // is passed back through OutParameter for the message.
-                arg.Variables.GetVariable("PppRetry").Status = InstanceVariables.InstanceDataStatusTypes.invalid;
+                arg.Variables.GetVariable("PppRetry").Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
 
                 arg.OutParameter = arg.Dictionary.Text(
                     "userC_sId_31",
@@ -758,11 +758,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             if (validationOk)
             {
-                arg.Variables.GetVariable("PppIdleTimeIn").Status = InstanceVariables.InstanceDataStatusTypes.Checked;
+                arg.Variables.GetVariable("PppIdleTimeIn").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             }
             else
             {
-                arg.Variables.GetVariable("PppIdleTimeIn").Status = InstanceVariables.InstanceDataStatusTypes.invalid;
+                arg.Variables.GetVariable("PppIdleTimeIn").Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
 
                 arg.OutParameter = arg.Dictionary.Text(
                     "userC_sId_31",
@@ -807,11 +807,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             if (validationOk)
             {
-                arg.Variables.GetVariable("PppIdleTimeOut").Status = InstanceVariables.InstanceDataStatusTypes.Checked;
+                arg.Variables.GetVariable("PppIdleTimeOut").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
             }
             else
             {
-                arg.Variables.GetVariable("PppIdleTimeOut").Status = InstanceVariables.InstanceDataStatusTypes.invalid;
+                arg.Variables.GetVariable("PppIdleTimeOut").Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
 
                 arg.OutParameter = arg.Dictionary.Text(
                     "userC_sId_31",

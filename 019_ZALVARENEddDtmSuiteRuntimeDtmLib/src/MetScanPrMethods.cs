@@ -9,7 +9,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// by the device type id. Ids that no switch lists fall through to the neutral result of each
     /// method, such as false, 0 or no change.
     /// </summary>
-    public class MetScanPrMethods : DtmMethodsBase
+    public partial class MetScanPrMethods : DtmMethodsBase
     {
         /// <summary>
         /// 4096 is 0x1000, so this mask selects bit 12 of a parameter word.

@@ -250,7 +250,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // was not read online.
             if (vFirmwareVersion != null)
             {
-                if (vFirmwareVersion.Status == InstanceVariables.InstanceDataStatusTypes.Online)
+                if (vFirmwareVersion.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 {
                     // The value is parsed with the flags false and true, unlike the
                     // single-argument parse used in CheckImportData. So the same raw value may be
@@ -400,7 +400,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // as the type numbers are equal.
             if (importSubType.DeviceTypeNo != currSubType.DeviceTypeNo)
             {
-                item.Compatibility = ImportCheckItem.CompatibilityState.error;
+                item.Compatibility = ImportCheckItem.CompatibilityState.NotCompatible;
                 success = false;
             }
             items.Add(item);
@@ -416,11 +416,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // offline version that differs does not warn. The current value is formatted through
             // DeviceVersionInfo before the compare, so it is compared with the string returned by
             // getImportValue.
-            if ((item.CurrentValue != item.ImportValue) && (arg.Variables.GetVariable("FirmwareVersion").Status == InstanceVariables.InstanceDataStatusTypes.Online))
+            if ((item.CurrentValue != item.ImportValue) && (arg.Variables.GetVariable("FirmwareVersion").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
             {
                 item.Message = arg.Dictionary.Text("dev3_sId_22"); /*Die Firmware-Version weicht ab. Es können funktionale Unterschiede zum geladenen Parameter-Dokument bestehen. */
                 item.MessageType = 1;
-                item.Compatibility = ImportCheckItem.CompatibilityState.warning;
+                item.Compatibility = ImportCheckItem.CompatibilityState.Warning;
             }
             items.Add(item);
 
@@ -446,7 +446,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // shows the error, because the same object is changed.
                     if (arg.Variables.GetVariable("CommunicationHardwareSel").ValueInt != importData.GetVariable("CommunicationHardwareSel").ValueInt)
                     {
-                        item.Compatibility = ImportCheckItem.CompatibilityState.error;
+                        item.Compatibility = ImportCheckItem.CompatibilityState.NotCompatible;
                         success = false;
                     }
                 }
@@ -455,7 +455,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // A Met6xx file cannot be loaded into a device of another measuring type. This
                     // marks the item set just before, the firmware item, as the error, because no
                     // new item is created on this path.
-                    item.Compatibility = ImportCheckItem.CompatibilityState.error;
+                    item.Compatibility = ImportCheckItem.CompatibilityState.NotCompatible;
                     success = false;
                 }
             }
@@ -473,7 +473,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // import.
                 if ((item.CurrentValue != item.ImportValue))
                 {
-                    item.Compatibility = ImportCheckItem.CompatibilityState.error;
+                    item.Compatibility = ImportCheckItem.CompatibilityState.NotCompatible;
                     success = false;
                 }
                 items.Add(item);
@@ -491,7 +491,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // loaded into a HART device is allowed.
                 if (bIsHartIn && !bIsHartCurrent) // wenn Import Hart ist und Current Communication ist nicht Hart, dann kann nicht importiert werden //
                 {
-                    item.Compatibility = ImportCheckItem.CompatibilityState.error;
+                    item.Compatibility = ImportCheckItem.CompatibilityState.NotCompatible;
                     success = false;
                 }
                 items.Add(item);
@@ -537,7 +537,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 {
                     continue;
                 }
-                if (variable.Status == InstanceVariables.InstanceDataStatusTypes.Undefined)
+                if (variable.Status == InstanceVariables.InstanceDataStatusTypes.defaultData)
                 {
                     continue;
                 }

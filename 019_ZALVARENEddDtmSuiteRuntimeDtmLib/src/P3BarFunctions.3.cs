@@ -575,7 +575,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // device.
             InstanceVariable iv = arg.Variables.GetVariable("UnitGroup_ScalingUnitGroup");
             iv.ValueInt = iGroup;
-            iv.Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.LocalOnly;
+            iv.Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             iv.Modified = 0;
             return true;
         }

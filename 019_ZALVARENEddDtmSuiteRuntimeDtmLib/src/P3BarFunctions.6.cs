@@ -10,7 +10,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     
-    public class P3BarFunctions : P3Functions
+    public partial class P3BarFunctions : P3Functions
     {
         /// <summary>
         /// Skalierungswerte des Simulation-Block für FF-Ausgangswerte ermitteln
@@ -294,7 +294,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
             // The status is set in both branches, so the target is always marked as a new value,
             // even when it falls back to 0.
-            arg.Variables.GetVariable("CalibrationDate").Status = InstanceVariables.InstanceDataStatusTypes.NewValueOperation;
+            arg.Variables.GetVariable("CalibrationDate").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         }
 
         /// <summary>
@@ -345,7 +345,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 arg.Variables.GetVariable("LastModificationDate").ValueDbl = 0; // 0 => 30.12.1899
             }
            // Marked as new value on both the valid and the fallback path.
-           arg.Variables.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.NewValueOperation;
+           arg.Variables.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         }
 
         /// <summary>
@@ -359,9 +359,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // Setting the counters to -1 and Uninitialized makes them differ from the device
             // counters, so all customer and lab parameters are read again.
             arg.Variables.GetVariable("ChangeCounterCustomerParameter").ValueInt = -1;
-            arg.Variables.GetVariable("ChangeCounterCustomerParameter").Status = InstanceVariables.InstanceDataStatusTypes.Uninitialized;
+            arg.Variables.GetVariable("ChangeCounterCustomerParameter").Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
             arg.Variables.GetVariable("ChangeCounterLabParameter").ValueInt = -1;
-            arg.Variables.GetVariable("ChangeCounterLabParameter").Status = InstanceVariables.InstanceDataStatusTypes.Uninitialized;
+            arg.Variables.GetVariable("ChangeCounterLabParameter").Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
         }
 
         /// <summary>
@@ -374,8 +374,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             // Marking the adjustment values as Uninitialized forces them to be read from the
             // device again after the density was written.
-            arg.Variables.GetVariable("AdjustmentData_MaxPhysicalValue").Status = InstanceVariables.InstanceDataStatusTypes.Uninitialized;
-            arg.Variables.GetVariable("AdjustmentData_MinPhysicalValue").Status = InstanceVariables.InstanceDataStatusTypes.Uninitialized;
+            arg.Variables.GetVariable("AdjustmentData_MaxPhysicalValue").Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
+            arg.Variables.GetVariable("AdjustmentData_MinPhysicalValue").Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
         }
 
 
@@ -407,7 +407,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
              double SpanValueNewWithoutCorrection = SpanPhysicalValue.ValueDbl + ZeroPhysicalValueNew - ZeroPhysicalValueOld;
              // The span is written back as text, and ToString uses the current culture, so the
              // decimal separator follows the running system.
-             DtmMethodsBase.ChangeVariable("AdjustmentDataZeroSpan_SpanPhysicalValue", SpanValueNewWithoutCorrection.ToString(), arg, arg.ParameterList);
+             ChangeVariable("AdjustmentDataZeroSpan_SpanPhysicalValue", SpanValueNewWithoutCorrection.ToString(), arg, arg.ParameterList);
         }
 
         /// <summary>
@@ -471,7 +471,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (messageData != "")
             {
                 arg.Variables.GetVariable("SensorSystemConfig_IsSlaveActive").ValueStr = messageData;
-                arg.Variables.GetVariable("SensorSystemConfig_IsSlaveActive").Status = InstanceVariables.InstanceDataStatusTypes.NewValueOperation;
+                arg.Variables.GetVariable("SensorSystemConfig_IsSlaveActive").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 bRes = true;
             }
             return bRes;
@@ -493,13 +493,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // offset after a semicolon, for example "0.5;1.2". Further fields are ignored.
                 string[] data = messageData.Split(';');
                 arg.Variables.GetVariable("OffsetCustomer_Value").ValueStr = data[0];
-                arg.Variables.GetVariable("OffsetCustomer_Value").Status = InstanceVariables.InstanceDataStatusTypes.NewValueOperation;
+                arg.Variables.GetVariable("OffsetCustomer_Value").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 // The static pressure offset is written only when a second field is present, so a
                 // message without a semicolon leaves it unchanged.
                 if (data.Length > 1)
                 {
                     arg.Variables.GetVariable("OffsetStaticPressure_Value").ValueStr = data[1];
-                    arg.Variables.GetVariable("OffsetStaticPressure_Value").Status = InstanceVariables.InstanceDataStatusTypes.NewValueOperation;
+                    arg.Variables.GetVariable("OffsetStaticPressure_Value").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 }            
                 bRes = true;
             }
@@ -546,11 +546,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 {
                     // Offline the value is changed directly in the parameter set, and the
                     // dependent post-edit handlers are then called by hand.
-                    DtmMethodsBase.ChangeVariable("SensorSystemConfig_IsSlaveActive", "1", arg, arg.ParameterList);
+                    ChangeVariable("SensorSystemConfig_IsSlaveActive", "1", arg, arg.ParameterList);
                 }
                 else
                 {
-                    DtmMethodsBase.ChangeVariable("SensorSystemConfig_IsSlaveActive", "0", arg, arg.ParameterList);
+                    ChangeVariable("SensorSystemConfig_IsSlaveActive", "0", arg, arg.ParameterList);
                 }
                 // The slave must be set before these handlers run, since they work on the new
                 // state.

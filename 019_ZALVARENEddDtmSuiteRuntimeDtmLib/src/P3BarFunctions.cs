@@ -6,7 +6,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 	/// DDExportableFieldbusType pb are marked for Profibus. The UsedFunctions attribute names the
 	/// functions each method calls, so keep it in step when a call is added or removed.
 	/// </summary>
-	public class P3BarFunctions : P3Functions
+	public partial class P3BarFunctions : P3Functions
 	{
 		public P3BarFunctions()
 		{

@@ -1785,10 +1785,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             check.ImportValue = getImportValue("Serialnumber", importData, arg);
             // The serial number matters only when restoring a backup, where a backup from another
             // device is refused. Plain imports show it for information only.
-            if (mode == DtmMethodsBase.ImportMode.restoreBackup && check.CurrentValue != check.ImportValue)
+            if (mode == DtmMethodsBase.ImportMode.Restore && check.CurrentValue != check.ImportValue)
             {
                 check.IsRelevant = true;
-                check.Compatibility = DtmMethodsBase.ImportCheckItem.CompatibilityState.error;
+                check.Compatibility = DtmMethodsBase.ImportCheckItem.CompatibilityState.NotCompatible;
                 relevantItemsAreCompatible = false;
             }
             checklist.Add(check);
@@ -1817,13 +1817,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (tempImportOneId.DeviceTypeNo.Substring(tempImportOneId.DeviceTypeNo.Length - 2, 2) !=
                     tempDeviceOneId.DeviceTypeNo.Substring(tempDeviceOneId.DeviceTypeNo.Length - 2, 2))
             {
-                check.Compatibility = DtmMethodsBase.ImportCheckItem.CompatibilityState.error;
+                check.Compatibility = DtmMethodsBase.ImportCheckItem.CompatibilityState.NotCompatible;
                 relevantItemsAreCompatible = false;
             }
 
             if (tempImportOneId.MeasType != tempDeviceOneId.MeasType)
             {
-                check.Compatibility = DtmMethodsBase.ImportCheckItem.CompatibilityState.error;
+                check.Compatibility = DtmMethodsBase.ImportCheckItem.CompatibilityState.NotCompatible;
                 relevantItemsAreCompatible = false;
             }
             checklist.Add(check);
@@ -1839,18 +1839,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // only in that character stay compatible.
             if (tempImportOneId.FamilyName.Substring(0, tempImportOneId.FamilyName.Length - 1) != tempDeviceOneId.FamilyName.Substring(0, tempDeviceOneId.FamilyName.Length - 1))
             {
-                check.Compatibility = DtmMethodsBase.ImportCheckItem.CompatibilityState.error;
+                check.Compatibility = DtmMethodsBase.ImportCheckItem.CompatibilityState.NotCompatible;
                 relevantItemsAreCompatible = false;
             }
             else if (check.CurrentValue != check.ImportValue &&
-                arg.Variables.GetVariable("FirmwareVersion").Status == InstanceVariables.InstanceDataStatusTypes.ChangedOnline)
+                arg.Variables.GetVariable("FirmwareVersion").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
             {
                 check.Message = arg.Dictionary.Text("carl_sId_22");
                 // A platform change adds a second line to the warning.
                 if (tempImportOneId.Plattform != tempDeviceOneId.Plattform) check.Message +=
                         "\r\n" + arg.Dictionary.Text("ben_sId_111215_144434");
                 check.MessageType = 1;
-                check.Compatibility = DtmMethodsBase.ImportCheckItem.CompatibilityState.warning;
+                check.Compatibility = DtmMethodsBase.ImportCheckItem.CompatibilityState.Warning;
             }
             checklist.Add(check);
             #endregion
@@ -1862,7 +1862,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             check.IsRelevant = true;
             if (tempImportOneId.BusTypeName != tempDeviceOneId.BusTypeName)
             {
-                check.Compatibility = DtmMethodsBase.ImportCheckItem.CompatibilityState.error;
+                check.Compatibility = DtmMethodsBase.ImportCheckItem.CompatibilityState.NotCompatible;
                 relevantItemsAreCompatible = false;
             }
             checklist.Add(check);
@@ -1877,7 +1877,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // a bus type change does.
             if (check.CurrentValue != check.ImportValue)
             {
-                check.Compatibility = DtmMethodsBase.ImportCheckItem.CompatibilityState.error;
+                check.Compatibility = DtmMethodsBase.ImportCheckItem.CompatibilityState.NotCompatible;
                 relevantItemsAreCompatible = false;
             }
             checklist.Add(check); 
@@ -1926,7 +1926,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // Variables are skipped when unknown locally, failed on the source side, not
                     // chosen for import, or not supported by the current firmware version.
                     if (variableLocal == null) continue;
-                    if (variable.Status == InstanceVariables.InstanceDataStatusTypes.ErrorOnChanging) continue;
+                    if (variable.Status == InstanceVariables.InstanceDataStatusTypes.invalidModified) continue;
                     if (!options.ImportVariables.Contains(variable.ID)) continue;
                     if (!par.CheckVersion(firmwareVersion)) continue;   // must exist in target
                     // A tube diameter of 0 in the import file is ignored, so the local value
@@ -1935,7 +1935,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                     // Class "L" parameters that were read online from the source device are not
                     // copied.
-                    if ((string)par.GetPropertyValue("ParameterClass", "") == "L" && variable.Status == InstanceVariables.InstanceDataStatusTypes.ReadOnline) continue;
+                    if ((string)par.GetPropertyValue("ParameterClass", "") == "L" && variable.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) continue;
                     if (variable.ID == "FalseEchoCurveBlob" && IsSIL(arg)) continue; // ignore
 
                     if (variable.ID == "PA_PB_DeviceAddress_Data")
@@ -1948,7 +1948,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     }
 
                     // sonderbehandlung der bide-werte
-                    if (tempImportOneId.Plattform != tempDeviceOneId.Plattform && variable.Status == InstanceVariables.InstanceDataStatusTypes.ReadOnline)
+                    if (tempImportOneId.Plattform != tempDeviceOneId.Plattform && variable.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                         variableLocal.ValueStr = variable.ValueStr;
                     else
                     {
@@ -1958,7 +1958,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 							// The false signal curve is flagged as read online with its modified
 							// mark cleared, so it is not downloaded as an ordinary offline change.
 							variableLocal.ResetModified();
-							variableLocal.Status = InstanceVariables.InstanceDataStatusTypes.ChangedOnline;
+							variableLocal.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 						}
 						else if (variable.ID == "HartAddress") AddressImportCorrections(arg.Variables, arg);
 						else variableLocal.SetOfflineChanged();
@@ -2008,9 +2008,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			bool enable = false;
 			// The action needs an online connection, and none of its three inputs may be in error.
 			if (IsOnline(arg)
-				&& arg.Variables.GetVariable("FalseSignalManualAction_Distance").Status != InstanceVariables.InstanceDataStatusTypes.ErrorOnChanging
-				&& arg.Variables.GetVariable("FalseSignalManualEntriesAction_Beginning").Status != InstanceVariables.InstanceDataStatusTypes.ErrorOnChanging
-				&& arg.Variables.GetVariable("FalseSignalManualEntriesAction_Ending").Status != InstanceVariables.InstanceDataStatusTypes.ErrorOnChanging
+				&& arg.Variables.GetVariable("FalseSignalManualAction_Distance").Status != InstanceVariables.InstanceDataStatusTypes.invalidModified
+				&& arg.Variables.GetVariable("FalseSignalManualEntriesAction_Beginning").Status != InstanceVariables.InstanceDataStatusTypes.invalidModified
+				&& arg.Variables.GetVariable("FalseSignalManualEntriesAction_Ending").Status != InstanceVariables.InstanceDataStatusTypes.invalidModified
 				) enable = true;
 
 			return enable;
@@ -2629,7 +2629,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             variable.ValueInt = messgroesse;
             // The variable is marked as read online with its modified flag cleared, so this
             // derived group is never downloaded.
-            variable.Status = InstanceVariables.InstanceDataStatusTypes.ChangedOnline;
+            variable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             variable.Modified = 0;
             return true;
         }
@@ -2669,7 +2669,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			// The action selection is preset to 1 and marked as read online, so opening the page
 			// does not count as a change.
 			arg.Variables.GetVariable("FalseSignalFunctionSel").ValueInt = 1; // Ausblenden
-			arg.Variables.GetVariable("FalseSignalFunctionSel").Status = InstanceVariables.InstanceDataStatusTypes.ChangedOnline;
+			arg.Variables.GetVariable("FalseSignalFunctionSel").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 		}
 
 		#region WHG-Methoden
@@ -2741,11 +2741,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			// one is flagged as an error, which also disables dependent actions such as
 			// FalseSignalActionEnabled.
 			if (correct) arg.Variables.GetVariable("LinarizationCurve_VesselHeight").Status 
-					= InstanceVariables.InstanceDataStatusTypes.ChangedOffline;
+					= InstanceVariables.InstanceDataStatusTypes.validModified;
 				else
 				{
 					arg.Variables.GetVariable("LinarizationCurve_VesselHeight").Status 
-						= InstanceVariables.InstanceDataStatusTypes.ErrorOnChanging;
+						= InstanceVariables.InstanceDataStatusTypes.invalidModified;
 					// The message shows the range with at most three decimals, for example
 					// "0...98.425".
 					arg.OutParameter = arg.Dictionary.Text("ann_sId_31",string.Format("{0:0.###}",hParameterMin)+"..."
@@ -2782,11 +2782,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			catch { correct = false; }
 			if (correct) if (hValue < hParameterMin || hValue > hParameterMax) correct = false;
 			if (correct) arg.Variables.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").Status 
-					= InstanceVariables.InstanceDataStatusTypes.ChangedOffline;
+					= InstanceVariables.InstanceDataStatusTypes.validModified;
 				else
 				{
 					arg.Variables.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").Status 
-						= InstanceVariables.InstanceDataStatusTypes.ErrorOnChanging;
+						= InstanceVariables.InstanceDataStatusTypes.invalidModified;
 					arg.OutParameter = arg.Dictionary.Text("ann_sId_31",string.Format("{0:0.###}",hParameterMin)+"..."
 						+string.Format("{0:0.###}",hParameterMax));
 				}     
@@ -3501,7 +3501,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 arg.Variables.GetVariable("CalibrationDate").ValueDbl = 0;
             }
-            arg.Variables.GetVariable("CalibrationDate").Status = InstanceVariables.InstanceDataStatusTypes.ChangedOnline;
+            arg.Variables.GetVariable("CalibrationDate").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         }
 
         [DtmFunction("Prüft ob Bedingung für Download erfüllt ist: SIL DTM == SIL Device"), UsedFunctions("CheckSilVersion"), UsedVariables("ApprovalSil")]

@@ -7,7 +7,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
     using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
-    public class P3PulsFlexFunctions : P3Functions
+    public partial class P3PulsFlexFunctions : P3Functions
     {
         [DtmFunction("")]
         [UsedVariables("")]
@@ -710,7 +710,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			}
 			if (isDouble == true)
 			{
-				arg.Variables.GetVariable(varName_AdjustMaxPhysical).Status = InstanceVariables.InstanceDataStatusTypes.Ok;
+				arg.Variables.GetVariable(varName_AdjustMaxPhysical).Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 
 				return true;
 			}
@@ -718,7 +718,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			{
 				// Failed input marks the maximum variable as ValueError and reports the allowed
 				// range in the device unit.
-				arg.Variables.GetVariable(varName_AdjustMaxPhysical).Status = InstanceVariables.InstanceDataStatusTypes.ValueError;
+				arg.Variables.GetVariable(varName_AdjustMaxPhysical).Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
 
 				ZalvarenSubDeviceId dt = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
 				ZalvarenSubDeviceId.MeasuringTypes measType = dt.MeasType;
@@ -844,7 +844,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			}
 			if (isDouble == true)
 			{
-				arg.Variables.GetVariable(varName_AdjustMinPhysical).Status = InstanceVariables.InstanceDataStatusTypes.Ok;
+				arg.Variables.GetVariable(varName_AdjustMinPhysical).Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 
 				return true;
 			}
@@ -852,7 +852,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			{
 				// Failed input marks the minimum variable as ValueError and reports its allowed
 				// range in the device unit.
-				arg.Variables.GetVariable(varName_AdjustMinPhysical).Status = InstanceVariables.InstanceDataStatusTypes.ValueError;
+				arg.Variables.GetVariable(varName_AdjustMinPhysical).Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
 
 				ZalvarenSubDeviceId dt = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
 				ZalvarenSubDeviceId.MeasuringTypes measType = dt.MeasType;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -99,14 +99,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             else if (result)
             {
                 // Current marks the entered value as accepted for this variable.
-                arg.Variables.GetVariable(varName_AdjustMinPercent).Status = InstanceDataStatusTypes.Current;
+                arg.Variables.GetVariable(varName_AdjustMinPercent).Status = InstanceDataStatusTypes.validModified;
                 return true;
             }
             else
             {
                 // Ignore marks the rejected value so it is not taken over. The reported range
                 // follows.
-                arg.Variables.GetVariable(varName_AdjustMinPercent).Status = InstanceDataStatusTypes.Ignore;
+                arg.Variables.GetVariable(varName_AdjustMinPercent).Status = InstanceDataStatusTypes.invalidModified;
                 Parameter pAdjMinPercent = arg.ParameterList.Items.GetItemByName(varName_AdjustMinPercent);
                 // If the device description gives no range, the reported limits fall back to -10
                 // and 110. They are formatted with up to three decimals, so 110.0 shows as "110".
@@ -195,14 +195,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
             else if (result)
             {
-                arg.Variables.GetVariable(varName_AdjustMaxPercent).Status = InstanceDataStatusTypes.Current;
+                arg.Variables.GetVariable(varName_AdjustMaxPercent).Status = InstanceDataStatusTypes.validModified;
                 return true;
             }
             else
             {
                 // The status becomes Ignore for both a parse failure and a range failure. The
                 // fallback range is -10..110, as in the min check.
-                arg.Variables.GetVariable(varName_AdjustMaxPercent).Status = InstanceDataStatusTypes.Ignore;
+                arg.Variables.GetVariable(varName_AdjustMaxPercent).Status = InstanceDataStatusTypes.invalidModified;
                 Parameter pAdjMaxPercent = arg.ParameterList.Items.GetItemByName(varName_AdjustMaxPercent);
                 double rangeMin = DtmMethodsBase.DoubleParse(pAdjMaxPercent.GetPropertyValue("RangeMin", arg.Context, arg.Variables, arg.Dictionary, "", 0, "-10.0"));
                 double rangeMax = DtmMethodsBase.DoubleParse(pAdjMaxPercent.GetPropertyValue("RangeMax", arg.Context, arg.Variables, arg.Dictionary, "", 0, "110.0"));
@@ -255,10 +255,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 
             if (result)
-                arg.Variables.GetVariable("PipeDiameter").Status = InstanceDataStatusTypes.Current;
+                arg.Variables.GetVariable("PipeDiameter").Status = InstanceDataStatusTypes.validModified;
             else
             {
-                arg.Variables.GetVariable("PipeDiameter").Status = InstanceDataStatusTypes.Ignore;
+                arg.Variables.GetVariable("PipeDiameter").Status = InstanceDataStatusTypes.invalidModified;
                 // The reported range is in the user's unit, the same one the bounds were compared
                 // in.
                 arg.OutParameter = arg.Dictionary.Text("stefan_sId_31", String.Format("{0:0.###}", lenMin) + "..." + String.Format("{0:0.###}", lenMax));
@@ -307,11 +307,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 
             if (result)
-                arg.Variables.GetVariable("ProbeFlex_Length").Status = InstanceDataStatusTypes.Current;
+                arg.Variables.GetVariable("ProbeFlex_Length").Status = InstanceDataStatusTypes.validModified;
             else
             {
                 // On failure, the status is Ignore and the converted range is shown.
-                arg.Variables.GetVariable("ProbeFlex_Length").Status = InstanceDataStatusTypes.Ignore;
+                arg.Variables.GetVariable("ProbeFlex_Length").Status = InstanceDataStatusTypes.invalidModified;
                 arg.OutParameter = arg.Dictionary.Text("stefan_sId_31", String.Format("{0:0.###}", lenMin) + "..." + String.Format("{0:0.###}", lenMax));
             }
             return result;
@@ -357,10 +357,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 
             if (result)
-                arg.Variables.GetVariable("LinarizationCurve_VesselHeight").Status = InstanceDataStatusTypes.Current;
+                arg.Variables.GetVariable("LinarizationCurve_VesselHeight").Status = InstanceDataStatusTypes.validModified;
             else
             {
-                arg.Variables.GetVariable("LinarizationCurve_VesselHeight").Status = InstanceDataStatusTypes.Ignore;
+                arg.Variables.GetVariable("LinarizationCurve_VesselHeight").Status = InstanceDataStatusTypes.invalidModified;
                 arg.OutParameter = arg.Dictionary.Text("stefan_sId_31", String.Format("{0:0.###}", lenMin) + "..." + String.Format("{0:0.###}", lenMax));
             }
             return result;
@@ -406,10 +406,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 
             if (result)
-                arg.Variables.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").Status = InstanceDataStatusTypes.Current;
+                arg.Variables.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").Status = InstanceDataStatusTypes.validModified;
             else
             {
-                arg.Variables.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").Status = InstanceDataStatusTypes.Ignore;
+                arg.Variables.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").Status = InstanceDataStatusTypes.invalidModified;
                 arg.OutParameter = arg.Dictionary.Text("stefan_sId_31", String.Format("{0:0.###}", lenMin) + "..." + String.Format("{0:0.###}", lenMax));
             }
             return result;
@@ -460,10 +460,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 
             if (result)
-                arg.Variables.GetVariable(varname_distance).Status = InstanceDataStatusTypes.Current;
+                arg.Variables.GetVariable(varname_distance).Status = InstanceDataStatusTypes.validModified;
             else
             {
-                arg.Variables.GetVariable(varname_distance).Status = InstanceDataStatusTypes.Ignore;
+                arg.Variables.GetVariable(varname_distance).Status = InstanceDataStatusTypes.invalidModified;
                 arg.OutParameter = arg.Dictionary.Text("stefan_sId_31", String.Format("{0:0.###}", lenMin) + "..." + String.Format("{0:0.###}", lenMax));
             }
             return result;
@@ -551,10 +551,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 
             if (result)
-                arg.Variables.GetVariable(paramName).Status = InstanceDataStatusTypes.Current;
+                arg.Variables.GetVariable(paramName).Status = InstanceDataStatusTypes.validModified;
             else
             {
-                arg.Variables.GetVariable(paramName).Status = InstanceDataStatusTypes.Ignore;
+                arg.Variables.GetVariable(paramName).Status = InstanceDataStatusTypes.invalidModified;
                 // The reported range is in the selected temperature unit.
                 arg.OutParameter = arg.Dictionary.Text("stefan_sId_31", String.Format("{0:0.###}", tempMin) + "..." + String.Format("{0:0.###}", tempMax));
             }

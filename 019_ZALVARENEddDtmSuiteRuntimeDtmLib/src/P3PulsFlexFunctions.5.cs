@@ -607,8 +607,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (arg.GenerateMaxEnumList)
                 sl = sl.FilterVisibleItems(arg.GenerateMaxEnumList);
             else
-                if (arg.Variables.GetVariable("DeviceName").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Read
-                 && arg.Variables.GetVariable("Serialnumber").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Read)
+                if (arg.Variables.GetVariable("DeviceName").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded
+                 && arg.Variables.GetVariable("Serialnumber").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     sl = sl.FilterVisibleItems(arg.GenerateMaxEnumList);
                 else
                     sl = sl.FilterVisibleItems(true);

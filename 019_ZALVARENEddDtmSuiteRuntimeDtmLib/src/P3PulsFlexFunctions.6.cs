@@ -311,8 +311,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 							// A source value rejected by the old device is still taken over, but
 							// is marked as automatically adopted so it is not carried over as
 							// rejected.
-							if (ivim.Status == InstanceVariables.InstanceDataStatusTypes.Rejected )
-								ivmy.Status = InstanceVariables.InstanceDataStatusTypes.AutomaticallyAdopted;
+							if (ivim.Status == InstanceVariables.InstanceDataStatusTypes.invalidModified )
+								ivmy.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 						}
 					}
 				}
@@ -666,7 +666,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					else
 					{
 						ivaNew.Variables[j].ValueStr = "";
-						ivaNew.Variables[j].Status = InstanceVariables.InstanceDataStatusTypes.Rejected;
+						ivaNew.Variables[j].Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
 					}
 				}
 			}

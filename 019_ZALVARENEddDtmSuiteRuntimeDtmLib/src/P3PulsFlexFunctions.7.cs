@@ -3,7 +3,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 	/// <summary> 
 	/// Verknüpft die Device Functions mit den Worksheetfunktionen 
 	/// </summary> 
-	public class P3PulsFlexFunctions : P3Functions
+	public partial class P3PulsFlexFunctions : P3Functions
 	{
 		#region Eigene Funktionen
 

@@ -9,7 +9,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 //started  P3PulsFlexFunctions *******************************************
 
 
-    public class P3PulsFlexFunctions : P3Functions
+    public partial class P3PulsFlexFunctions : P3Functions
     {
 
         //	************************************************************

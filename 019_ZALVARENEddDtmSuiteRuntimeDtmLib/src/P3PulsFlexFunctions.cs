@@ -13,7 +13,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /*----------------PulsFlex-Funktionen--------------------*/
     /*----------------------------------------------------------------*/
     /*******************************************************************/
-    public class P3PulsFlexFunctions : P3Functions
+    public partial class P3PulsFlexFunctions : P3Functions
     {
 
         #region MeasValueList

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-    public class PlicsMethods : DtmMethodsBase
+    public partial class PlicsMethods : DtmMethodsBase
     {
         /// <summary>
         /// Grenzwertüberprüfung für Max.- Abgleich
@@ -90,10 +90,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // StatusOk. Every return false above it leaves the variable status untouched.
             if (foundErrors)   // everything is ok so far
             {
-                arg.Variables.GetVariable("AdjustMaxPhysical").Status = Variables.InstanceVariables.InstanceDataStatusTypes.StatusOk;
+                arg.Variables.GetVariable("AdjustMaxPhysical").Status = Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
                 return true;
             }
-            arg.Variables.GetVariable("AdjustMaxPhysical").Status = Variables.InstanceVariables.InstanceDataStatusTypes.StatusError;
+            arg.Variables.GetVariable("AdjustMaxPhysical").Status = Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
             // The range shown in the error text depends on the measuring type of the context's
             // DeviceTypeId. The approval check above uses SubDeviceType instead, so the two can
             // differ.
@@ -217,10 +217,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // leave the previous status in place.
             if (foundErrors)   // everything is ok so far
             {
-                arg.Variables.GetVariable("AdjustMinPhysical").Status = Variables.InstanceVariables.InstanceDataStatusTypes.StatusOk;
+                arg.Variables.GetVariable("AdjustMinPhysical").Status = Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
                 return true;
             }
-            arg.Variables.GetVariable("AdjustMinPhysical").Status = Variables.InstanceVariables.InstanceDataStatusTypes.StatusError;
+            arg.Variables.GetVariable("AdjustMinPhysical").Status = Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
             // The shown range comes from the context device type, converted the same way as in
             // ValidationCheckAdjustMaxRange.
             ZalvarenSubDeviceId subDevId = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
@@ -310,10 +310,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
             if (foundErrors)   // everything is ok so far
             {
-                arg.Variables.GetVariable("AdjustMinPercent").Status = Variables.InstanceVariables.InstanceDataStatusTypes.StatusOk;
+                arg.Variables.GetVariable("AdjustMinPercent").Status = Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
                 return true;
             }
-            arg.Variables.GetVariable("AdjustMinPercent").Status = Variables.InstanceVariables.InstanceDataStatusTypes.StatusError;
+            arg.Variables.GetVariable("AdjustMinPercent").Status = Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
 
             // The percent range shown on failure is fixed at -10...110 and is not read from the
             // device. It is only the text shown and does not decide what passes. CheckRanges
@@ -372,10 +372,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
             if (foundErrors)   // everything is ok so far
             {
-                arg.Variables.GetVariable("AdjustMaxPercent").Status = Variables.InstanceVariables.InstanceDataStatusTypes.StatusOk;
+                arg.Variables.GetVariable("AdjustMaxPercent").Status = Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
                 return true;
             }
-            arg.Variables.GetVariable("AdjustMaxPercent").Status = Variables.InstanceVariables.InstanceDataStatusTypes.StatusError;
+            arg.Variables.GetVariable("AdjustMaxPercent").Status = Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
 
             // Same fixed -10...110 text as the min percent check.
             double minLimit = -10;
@@ -427,10 +427,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
             if (foundErrors)   // everything is ok so far
             {
-                arg.Variables.GetVariable("AdjustZeroPhysical").Status = Variables.InstanceVariables.InstanceDataStatusTypes.StatusOk;
+                arg.Variables.GetVariable("AdjustZeroPhysical").Status = Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
                 return true;
             }
-            arg.Variables.GetVariable("AdjustZeroPhysical").Status = Variables.InstanceVariables.InstanceDataStatusTypes.StatusError;
+            arg.Variables.GetVariable("AdjustZeroPhysical").Status = Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
             // The failure range is always converted with the density factor, whatever the
             // measuring type. This matches the pressure branch of the min/max checks.
             double density = arg.Variables.GetVariable("Density").ValueDbl;
@@ -488,10 +488,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             if (foundErrors)   // everything is ok so far
             {
-                arg.Variables.GetVariable("AdjustSpanPhysical").Status = Variables.InstanceVariables.InstanceDataStatusTypes.StatusOk;
+                arg.Variables.GetVariable("AdjustSpanPhysical").Status = Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
                 return true;
             }
-            arg.Variables.GetVariable("AdjustSpanPhysical").Status = Variables.InstanceVariables.InstanceDataStatusTypes.StatusError;
+            arg.Variables.GetVariable("AdjustSpanPhysical").Status = Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
             // The failure range is converted the same way as in ValidationCheckAdjustZero, using
             // the span limits.
             double density = arg.Variables.GetVariable("Density").ValueDbl;

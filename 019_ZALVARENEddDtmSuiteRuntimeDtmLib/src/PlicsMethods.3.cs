@@ -227,23 +227,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 							{
 								case 47:
 									arg.Variables.GetVariable("DeviceUnit").ValueInt = 44;
-									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.Online;
+									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 									break;
 								case 3:
 									arg.Variables.GetVariable("DeviceUnit").ValueInt = 6;
-									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.Online;
+									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 									break;
 								case 10:
 									arg.Variables.GetVariable("DeviceUnit").ValueInt = 7;
-									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.Online;
+									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 									break;
 								case 9:
 									arg.Variables.GetVariable("DeviceUnit").ValueInt = 8;
-									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.Online;
+									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 									break;
 								default:
 									arg.Variables.GetVariable("DeviceUnit").ValueInt = arg.Variables.GetVariable("PaSecondaryValue1Unit").ValueInt;
-									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.Online;	//ohne setfetch nicht auf gerät schreiben
+									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;	//ohne setfetch nicht auf gerät schreiben
 									break;
 							}
 							break;
@@ -252,23 +252,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 							{
 								case 47:
 									arg.Variables.GetVariable("DeviceUnit").ValueInt = 44;
-									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.Online;
+									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 									break;
 								case 3:
 									arg.Variables.GetVariable("DeviceUnit").ValueInt = 6;
-									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.Online;
+									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 									break;
 								case 10:
 									arg.Variables.GetVariable("DeviceUnit").ValueInt = 7;
-									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.Online;
+									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 									break;
 								case 9:
 									arg.Variables.GetVariable("DeviceUnit").ValueInt = 8;
-									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.Online;
+									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 									break;
 								default:
 									arg.Variables.GetVariable("DeviceUnit").ValueInt = arg.Variables.GetVariable("FfSecondaryValue1Unit").ValueInt;
-									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.Online;	//ohne setfetch nicht auf gerät schreiben
+									arg.Variables.GetVariable("DeviceUnit").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;	//ohne setfetch nicht auf gerät schreiben
 									break;
 							}
 							break;
@@ -283,14 +283,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 						InstanceVariable x ;
 						x = arg.Variables.GetVariable("ApplUnitSel");
 						x.ValueInt = 4;
-						x.Status = InstanceVariables.InstanceDataStatusTypes.Online;
+						x.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 					}
 					else
 					{
 						InstanceVariable x ;
 						x = arg.Variables.GetVariable("ApplUnitSel");
 						x.ValueInt = 0;
-						x.Status = InstanceVariables.InstanceDataStatusTypes.Online;
+						x.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 					}
 				}
 					break;
@@ -303,14 +303,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 						InstanceVariable x ;
 						x = arg.Variables.GetVariable("ApplUnitSel");
 						x.ValueInt = 4;
-						x.Status = InstanceVariables.InstanceDataStatusTypes.Online;
+						x.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 					}
 					else
 					{
 						InstanceVariable x ;
 						x = arg.Variables.GetVariable("ApplUnitSel");
 						x.ValueInt = 0;
-						x.Status = InstanceVariables.InstanceDataStatusTypes.Online;
+						x.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 					}
 				}
 					break;
@@ -599,7 +599,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			arg.Variables.GetVariable("OffsetDeviceVal").ValueDbl =
 				arg.Variables.GetVariable("Offset").ValueDbl;
 			
-			arg.Variables.GetVariable("OffsetDeviceVal").Status = InstanceVariables.InstanceDataStatusTypes.Online;
+			arg.Variables.GetVariable("OffsetDeviceVal").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 			return true;
 		}
 

@@ -8,7 +8,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Extensions;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.CommonLibrary.Extensions;
 using ZALVAREN.EddDtmSuite.Environment;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 using System.Xml.XPath;
 using ZALVAREN.EddDtmSuite.Environment.Functions;
 
@@ -18,7 +18,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// Device functions for level and pressure sensors: trend threshold conversion between device
     /// and display units, decimals, reset texts, dynamic values and fieldbus status texts.
     /// </summary>
-    public class PlicsMethods : DtmMethodsBase
+    public partial class PlicsMethods : DtmMethodsBase
     {
         public enum CalSensorTypes
         {
@@ -217,7 +217,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             vTrendShowVal.ValueStr = vTrendShowVal.ValueDbl.ToString("0." + new string('0', iDigits));
             // Both variables are marked Valid together, because the show value and the device
             // value now agree.
-            vTrendVal.Status = vTrendShowVal.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+            vTrendVal.Status = vTrendShowVal.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
         }
 
         [DtmFunction("")]
@@ -419,17 +419,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // Each variable is checked for null first, because not every device provides all trend
             // parameters.
             if (devData.GetVariable("TrendTriggerDifferenceShow") != null &&
-                devData.GetVariable("TrendTriggerDifferenceShow").Status == InstanceVariables.InstanceDataStatusTypes.Invalid)
+                devData.GetVariable("TrendTriggerDifferenceShow").Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             {
                 PostReadTrendTriggerDifference(arg);
             }
             if (devData.GetVariable("TrendStartConditionThresholdShow") != null &&
-                devData.GetVariable("TrendStartConditionThresholdShow").Status == InstanceVariables.InstanceDataStatusTypes.Invalid)
+                devData.GetVariable("TrendStartConditionThresholdShow").Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             {
                 PostReadTrendStartConditionThreshold(arg);
             }
             if (devData.GetVariable("TrendStopConditionThresholdShow") != null &&
-                devData.GetVariable("TrendStopConditionThresholdShow").Status == InstanceVariables.InstanceDataStatusTypes.Invalid)
+                devData.GetVariable("TrendStopConditionThresholdShow").Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             {
                 PostReadTrendStopConditionThreshold(arg);
             }
@@ -459,10 +459,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         switch (xeDynamicValue.GetAttribute("status"))
                         {
                             case "3":
-                                var.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                                var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 break;
                             default:
-                                var.Status = InstanceVariables.InstanceDataStatusTypes.Invalid;
+                                var.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                                 break;
                         }
 

@@ -10,7 +10,7 @@ using ZALVAREN.EddDtmSuite.Runtime.TextStorage;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-  public class PlicsMethods : DtmMethodsBase
+  public partial class PlicsMethods : DtmMethodsBase
   {
 
     public PlicsMethods()
@@ -90,7 +90,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     arg.Variables.GetVariable("LinearisationType").ValueInt = 128;
                     // These are marked DataOffline rather than SetOfflineChanged, unlike the
                     // default branch. The table variables below are marked the same way.
-                    arg.Variables.GetVariable("LinearisationType").Status = InstanceVariables.InstanceDataStatusTypes.DataOffline;
+                    arg.Variables.GetVariable("LinearisationType").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                     InstanceVariableArray varLinTabX = (InstanceVariableArray)arg.Variables.GetVariable("LinTabX");
                     InstanceVariableArray varLinTabY = (InstanceVariableArray)arg.Variables.GetVariable("LinTabY");
                     // The reference points are integers scaled by 100, so each one is divided by
@@ -112,8 +112,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             varLinTabY.Variables[n].ValueDbl = 0;
                         }
                     }
-                    ((InstanceVariable)varLinTabX).Status = InstanceVariables.InstanceDataStatusTypes.DataOffline;
-                    ((InstanceVariable)varLinTabY).Status = InstanceVariables.InstanceDataStatusTypes.DataOffline;
+                    ((InstanceVariable)varLinTabX).Status = InstanceVariables.InstanceDataStatusTypes.validModified;
+                    ((InstanceVariable)varLinTabY).Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                     break;
                 default:
                     // Both branches do the same thing: the selector is copied unchanged into
@@ -152,7 +152,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (arg.Variables.GetVariable("LinearisationType").ValueInt != 128)
             {
                 arg.Variables.GetVariable("LinearisationTypeSel").ValueInt = arg.Variables.GetVariable("LinearisationType").ValueInt;
-                arg.Variables.GetVariable("LinearisationTypeSel").Status = InstanceVariables.InstanceDataStatusTypes.DataReadOffline;
+                arg.Variables.GetVariable("LinearisationTypeSel").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 // Modified is cleared so that a value just taken from the device is not shown as a
                 // user edit.
                 arg.Variables.GetVariable("LinearisationTypeSel").Modified = 0;
@@ -160,7 +160,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             else
             {
                 arg.Variables.GetVariable("LinearisationTypeSel").ValueInt = 128;
-                arg.Variables.GetVariable("LinearisationTypeSel").Status = InstanceVariables.InstanceDataStatusTypes.DataReadOffline;
+                arg.Variables.GetVariable("LinearisationTypeSel").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 // The selector values 5 to 8 are tried in turn. The first reference table whose
                 // points all match the device table wins, so the loop order decides the result
                 // when two tables share the same leading points.
@@ -206,7 +206,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (IsActLinTableThis)
                     {
                         arg.Variables.GetVariable("LinearisationTypeSel").ValueInt = n;
-                        arg.Variables.GetVariable("LinearisationTypeSel").Status = InstanceVariables.InstanceDataStatusTypes.DataReadOffline;
+                        arg.Variables.GetVariable("LinearisationTypeSel").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                         arg.Variables.GetVariable("LinearisationTypeSel").Modified = 0;
                         break;
                     }

@@ -791,9 +791,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // EbValueSel 5..8 gives (4..7)/4+1 = 2, using integer division. The value 1 maps
                 // to input 1 and 12 maps to input 3.
                 arg.Variables.GetVariable("T6xInputNo").ValueInt = ((selEbVal - 1) / 4)+1;
-                arg.Variables.GetVariable("T6xInputNo").Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                arg.Variables.GetVariable("T6xInputNo").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 arg.Variables.GetVariable("T6xAddress").ValueInt = arg.Variables.GetVariable("EbSensorAddress", "EB", 1).ValueInt;
-                arg.Variables.GetVariable("T6xAddress").Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                arg.Variables.GetVariable("T6xAddress").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
         }
         [DtmFunctionAttribute("")]

@@ -460,7 +460,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             // The status is set on every call, even when the APN ends up empty, so the value is
             // always marked as written by the DTM after an upload.
-            arg.Variables.GetVariable("PppModemApn").Status = InstanceVariables.InstanceDataStatusTypes.ChangedByDtm;
+            arg.Variables.GetVariable("PppModemApn").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
         }
 
         /// <summary>

@@ -279,7 +279,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             bool bRetVal = true;
             // The parameter stays visible only while both count-rate limits still have the
             // notChanged status. As soon as either one is edited, it is hidden.
-            if (arg.Variables.GetVariable("PointLevelCountRateMax").Status != ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.notChanged || arg.Variables.GetVariable("PointLevelCountRateMin").Status != ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.notChanged)
+            if (arg.Variables.GetVariable("PointLevelCountRateMax").Status != ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded || arg.Variables.GetVariable("PointLevelCountRateMin").Status != ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 bRetVal = false;
             return bRetVal;
         }

@@ -120,20 +120,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       // unchanged.
       if (isValid)
       {
-        arg.Variables.GetVariable(physpara + "AdjustOutMax").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.CheckedPass;
+        arg.Variables.GetVariable(physpara + "AdjustOutMax").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
         // When the partner min value was rejected earlier, accepting this max clears that state:
         // the min is set to the value read at the start and marked as passed, because the pair is
         // now consistent.
-        if (arg.Variables.GetVariable(physpara + "AdjustOutMin").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.CheckedInvalid)
+        if (arg.Variables.GetVariable(physpara + "AdjustOutMin").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified)
         {
           arg.Variables.GetVariable(physpara + "AdjustOutMin").ValueDbl = minimum;
-          arg.Variables.GetVariable(physpara + "AdjustOutMin").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.CheckedPass;
+          arg.Variables.GetVariable(physpara + "AdjustOutMin").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
         }
         return true;
       }
       else
       {
-        arg.Variables.GetVariable(physpara + "AdjustOutMax").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.CheckedInvalid;
+        arg.Variables.GetVariable(physpara + "AdjustOutMax").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
         return false;
       }
 
@@ -206,20 +206,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       }
       if (isValid)
       {
-        arg.Variables.GetVariable(physpara + "AdjustOutMin").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.CheckedPass;
+        arg.Variables.GetVariable(physpara + "AdjustOutMin").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
         // Accepting this min also revalidates a max that was marked invalid before, writing back
         // the value read at the start of the method.
-        if (arg.Variables.GetVariable(physpara + "AdjustOutMax").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.CheckedInvalid)
+        if (arg.Variables.GetVariable(physpara + "AdjustOutMax").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified)
         {
           arg.Variables.GetVariable(physpara + "AdjustOutMax").ValueDbl = maximum;
-          arg.Variables.GetVariable(physpara + "AdjustOutMax").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.CheckedPass;
+          arg.Variables.GetVariable(physpara + "AdjustOutMax").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
 
         }
         return true;
       }
       else
       {
-        arg.Variables.GetVariable(physpara + "AdjustOutMin").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.CheckedInvalid;
+        arg.Variables.GetVariable(physpara + "AdjustOutMin").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.invalidModified;
         return false;
       }
 
@@ -416,7 +416,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     public void SetPaFb1Tag(ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodArgument arg)
     {
       arg.Variables.GetVariable("PaFb1TagDescriptor").ValueStr = arg.Variables.GetVariable("PaFb1Tag0").ValueStr + arg.Variables.GetVariable("PaFb1Tag1").ValueStr;
-      arg.Variables.GetVariable("PaFb1TagDescriptor").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ValueFromDevice;
+      arg.Variables.GetVariable("PaFb1TagDescriptor").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
     }
 
     /// <summary>
@@ -429,7 +429,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     public void SetPaFb2Tag(ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodArgument arg)
     {
       arg.Variables.GetVariable("PaFb2TagDescriptor").ValueStr = arg.Variables.GetVariable("PaFb2Tag0").ValueStr + arg.Variables.GetVariable("PaFb2Tag1").ValueStr;
-      arg.Variables.GetVariable("PaFb2TagDescriptor").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ValueFromDevice;
+      arg.Variables.GetVariable("PaFb2TagDescriptor").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
     }
     
     /// <summary>
@@ -442,7 +442,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     public void SetPaFb3Tag(ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodArgument arg)
     {
       arg.Variables.GetVariable("PaFb3TagDescriptor").ValueStr = arg.Variables.GetVariable("PaFb3Tag0").ValueStr + arg.Variables.GetVariable("PaFb3Tag1").ValueStr;
-      arg.Variables.GetVariable("PaFb3TagDescriptor").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ValueFromDevice;
+      arg.Variables.GetVariable("PaFb3TagDescriptor").Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
     }
 
 

@@ -486,7 +486,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			// "---".
 			if(instAscVar != null)
 			{
-                if (instAscVar.Status == InstanceVariables.InstanceDataStatusTypes.Online)
+                if (instAscVar.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 {
                     firmwareVersionAscii =  instAscVar.ValueStr;
                 }
@@ -1014,8 +1014,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				}
 				// Both arrays are marked OfflineChanged so the recomputed speeds and flows count
 				// as edits.
-				instVarFlow.Status  = InstanceVariables.InstanceDataStatusTypes.OfflineChanged;
-				instVarSpeed.Status = InstanceVariables.InstanceDataStatusTypes.OfflineChanged;
+				instVarFlow.Status  = InstanceVariables.InstanceDataStatusTypes.validModified;
+				instVarSpeed.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 			}
             // Always returns true, whether or not anything was recalculated.
             return (true);
@@ -1103,10 +1103,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 // Status "3" marks the value as an offline change; any other
                                 // status, including a missing one, sets Online.
                                 case "3":
-                                    instanceVariable.Status = InstanceVariables.InstanceDataStatusTypes.OfflineChanged;
+                                    instanceVariable.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                                     break;
                                 default:
-                                    instanceVariable.Status = InstanceVariables.InstanceDataStatusTypes.Online;
+                                    instanceVariable.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                     break;
                             }
                         }

@@ -1,7 +1,7 @@
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
 	using System.Xml;
-	using ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox;
+	using static ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox;
 
 	public class SilFunctions
 	{

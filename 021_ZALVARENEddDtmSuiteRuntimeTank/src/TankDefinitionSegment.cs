@@ -227,11 +227,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 
 		public enum Properties : int 
 		{ 
-			h, 
-			xT, 
-			yT, 
-			xB, 
-			yB 
+			Height, 
+			TopWidth, 
+			TopDepth, 
+			BottomWidth, 
+			BottomDepth 
 		}; 
 
 		public abstract				void GetTopDimensions (ref double x, ref double y);
@@ -345,19 +345,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 			// ignored but still return true.
 			switch( p )
 			{
-				case TankSegment.Properties.h:
+				case TankSegment.Properties.Height:
 					Height = val;
 					break;
-				case TankSegment.Properties.xB:
+				case TankSegment.Properties.BottomWidth:
 					xWidth = val;
 					break;
-				case TankSegment.Properties.yB:
+				case TankSegment.Properties.BottomDepth:
 					yWidth = val;
 					break;
-				case TankSegment.Properties.xT:
+				case TankSegment.Properties.TopWidth:
 					xWidth = val;
 					break;
-				case TankSegment.Properties.yT:
+				case TankSegment.Properties.TopDepth:
 					yWidth = val;
 					break;
 			}

@@ -536,12 +536,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         // the first. Marking them Unsynchronized lets the later download pick them
                         // up.
                         arg.Variables.GetVariable("OffsetCustomer_Value").ValueStr = subStrs[0];
-                        arg.Variables.GetVariable("OffsetCustomer_Value").Status = InstanceVariables.InstanceDataStatusTypes.Unsynchronized;
+                        arg.Variables.GetVariable("OffsetCustomer_Value").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 
                         if (subStrs.Length > 1)
                         {
                             arg.Variables.GetVariable("OffsetStaticPressure_Value").ValueStr = subStrs[1];
-                            arg.Variables.GetVariable("OffsetStaticPressure_Value").Status = InstanceVariables.InstanceDataStatusTypes.Unsynchronized;
+                            arg.Variables.GetVariable("OffsetStaticPressure_Value").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                         }
 
                         // Without this flag StartAsynchronousAction skips the download, and the

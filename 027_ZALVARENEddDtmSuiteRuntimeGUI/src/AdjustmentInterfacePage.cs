@@ -362,7 +362,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         public override bool ValidatePage()
         {
             base.navigator.BlockStepForward = false;
-            if (((base.arg.Variables.GetVariable("Level_AdjustmentData_MaxPercentValue").Status != InstanceVariables.InstanceDataStatusTypes.Valid) || (base.arg.Variables.GetVariable("Level_AdjustmentData_MinPercentValue").Status != InstanceVariables.InstanceDataStatusTypes.Valid)) || ((base.arg.Variables.GetVariable("Level_AdjustmentData_MaxPhysicalValue").Status != InstanceVariables.InstanceDataStatusTypes.Valid) || (base.arg.Variables.GetVariable("Level_AdjustmentData_MinPhysicalValue").Status != InstanceVariables.InstanceDataStatusTypes.Valid)))
+            if (((base.arg.Variables.GetVariable("Level_AdjustmentData_MaxPercentValue").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded) || (base.arg.Variables.GetVariable("Level_AdjustmentData_MinPercentValue").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)) || ((base.arg.Variables.GetVariable("Level_AdjustmentData_MaxPhysicalValue").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded) || (base.arg.Variables.GetVariable("Level_AdjustmentData_MinPhysicalValue").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)))
             {
                 // The copied values and CommonAdjustment are only marked as changed offline here.
                 // They reach the device with a later download, not from this method.

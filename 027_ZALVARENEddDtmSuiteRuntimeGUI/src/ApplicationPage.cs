@@ -487,9 +487,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
           // If any of the three selections is not AsRead, the application was edited since the
           // last read. The channel assignment and both 0..100 scales are then rebuilt from scratch
           // for the current application.
-          if (arg.Variables.GetVariable("ApplicationTypeLiquids").Status != InstanceVariables.InstanceDataStatusTypes.AsRead ||
-              arg.Variables.GetVariable("ApplicationTypeSolids").Status != InstanceVariables.InstanceDataStatusTypes.AsRead ||
-              arg.Variables.GetVariable("MediumType").Status != InstanceVariables.InstanceDataStatusTypes.AsRead)
+          if (arg.Variables.GetVariable("ApplicationTypeLiquids").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded ||
+              arg.Variables.GetVariable("ApplicationTypeSolids").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded ||
+              arg.Variables.GetVariable("MediumType").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
           {
             if (func.IsInterfaceApp(arg))
             {
@@ -501,17 +501,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
               arg.Variables.GetVariable("PA_FB1_Channel_Data").ValueInt = 264;
               arg.Variables.GetVariable("PA_FB2_Channel_Data").ValueInt = 314;
             }
-            arg.Variables.GetVariable("PA_FB1_Channel_Data").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
-            arg.Variables.GetVariable("PA_FB2_Channel_Data").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+            arg.Variables.GetVariable("PA_FB1_Channel_Data").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
+            arg.Variables.GetVariable("PA_FB2_Channel_Data").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 
             arg.Variables.GetVariable("PA_FB1_PVscale_HiScale").ValueInt = 100;
             arg.Variables.GetVariable("PA_FB1_PVscale_LoScale").ValueInt = 0;
             arg.Variables.GetVariable("PA_FB2_PVscale_HiScale").ValueInt = 100;
             arg.Variables.GetVariable("PA_FB2_PVscale_LoScale").ValueInt = 0;
-            arg.Variables.GetVariable("PA_FB1_PVscale_HiScale").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
-            arg.Variables.GetVariable("PA_FB1_PVscale_LoScale").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
-            arg.Variables.GetVariable("PA_FB2_PVscale_HiScale").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
-            arg.Variables.GetVariable("PA_FB2_PVscale_LoScale").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+            arg.Variables.GetVariable("PA_FB1_PVscale_HiScale").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
+            arg.Variables.GetVariable("PA_FB1_PVscale_LoScale").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
+            arg.Variables.GetVariable("PA_FB2_PVscale_HiScale").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
+            arg.Variables.GetVariable("PA_FB2_PVscale_LoScale").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 
             downloadRequired = true;
           }
@@ -525,19 +525,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
               if ((arg.Variables.GetVariable("PA_FB1_Channel_Data").ValueInt >= 500) && (arg.Variables.GetVariable("PA_FB1_Channel_Data").ValueInt <= 574))
               {
                 arg.Variables.GetVariable("PA_FB1_Channel_Data").ValueInt = 264;
-                arg.Variables.GetVariable("PA_FB1_Channel_Data").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                arg.Variables.GetVariable("PA_FB1_Channel_Data").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                 downloadRequired = true;
               }
               if ((arg.Variables.GetVariable("PA_FB2_Channel_Data").ValueInt >= 500) && (arg.Variables.GetVariable("PA_FB2_Channel_Data").ValueInt <= 574))
               {
                 arg.Variables.GetVariable("PA_FB2_Channel_Data").ValueInt = 314;
-                arg.Variables.GetVariable("PA_FB2_Channel_Data").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                arg.Variables.GetVariable("PA_FB2_Channel_Data").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                 downloadRequired = true;
               }
               if ((arg.Variables.GetVariable("PA_FB3_Channel_Data").ValueInt >= 500) && (arg.Variables.GetVariable("PA_FB3_Channel_Data").ValueInt <= 574))
               {
                 arg.Variables.GetVariable("PA_FB3_Channel_Data").ValueInt = 272;
-                arg.Variables.GetVariable("PA_FB3_Channel_Data").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                arg.Variables.GetVariable("PA_FB3_Channel_Data").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                 downloadRequired = true;
               }
 
@@ -549,19 +549,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
               if (arg.Variables.GetVariable("PA_FB1_Channel_Data").ValueInt == 312)
               {
                 arg.Variables.GetVariable("PA_FB1_Channel_Data").ValueInt = 520;
-                arg.Variables.GetVariable("PA_FB1_Channel_Data").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                arg.Variables.GetVariable("PA_FB1_Channel_Data").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                 downloadRequired = true;
               }
               if (arg.Variables.GetVariable("PA_FB2_Channel_Data").ValueInt == 312)
               {
                 arg.Variables.GetVariable("PA_FB2_Channel_Data").ValueInt = 264;
-                arg.Variables.GetVariable("PA_FB2_Channel_Data").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                arg.Variables.GetVariable("PA_FB2_Channel_Data").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                 downloadRequired = true;
               }
               if (arg.Variables.GetVariable("PA_FB3_Channel_Data").ValueInt == 312)
               {
                 arg.Variables.GetVariable("PA_FB3_Channel_Data").ValueInt = 272;
-                arg.Variables.GetVariable("PA_FB3_Channel_Data").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                arg.Variables.GetVariable("PA_FB3_Channel_Data").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                 downloadRequired = true;
               }
             }
@@ -573,26 +573,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         default:
           // Same rule as the PA branch, expressed through the PV/SV device variable codes and the
           // analog channel ranges.
-          if (arg.Variables.GetVariable("ApplicationTypeLiquids").Status != InstanceVariables.InstanceDataStatusTypes.AsRead ||
-              arg.Variables.GetVariable("ApplicationTypeSolids").Status != InstanceVariables.InstanceDataStatusTypes.AsRead ||
-              arg.Variables.GetVariable("MediumType").Status != InstanceVariables.InstanceDataStatusTypes.AsRead)
+          if (arg.Variables.GetVariable("ApplicationTypeLiquids").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded ||
+              arg.Variables.GetVariable("ApplicationTypeSolids").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded ||
+              arg.Variables.GetVariable("MediumType").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
           {
             if (func.IsInterfaceApp(arg))
             {
               arg.Variables.GetVariable("DeviceVariableCodeForPV").ValueInt = 8;
-              arg.Variables.GetVariable("DeviceVariableCodeForPV").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+              arg.Variables.GetVariable("DeviceVariableCodeForPV").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
               arg.Variables.GetVariable("DeviceVariableCodeForSV").ValueInt = 2;
-              arg.Variables.GetVariable("DeviceVariableCodeForSV").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+              arg.Variables.GetVariable("DeviceVariableCodeForSV").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
               arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MinRange").ValueInt = 0;
-              arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MinRange").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+              arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MinRange").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
               arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MaxRange").ValueInt = 100;
-              arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MaxRange").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+              arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MaxRange").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
               if (func.CurrentOutput2Visible(arg))
               {
                 arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MinRange").ValueInt = 0;
-                arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MinRange").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MinRange").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                 arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MaxRange").ValueInt = 100;
-                arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MaxRange").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MaxRange").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
               }
 
               downloadRequired = true;
@@ -600,22 +600,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             else
             {
               arg.Variables.GetVariable("DeviceVariableCodeForPV").ValueInt = 2;
-              arg.Variables.GetVariable("DeviceVariableCodeForPV").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+              arg.Variables.GetVariable("DeviceVariableCodeForPV").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
               arg.Variables.GetVariable("DeviceVariableCodeForSV").ValueInt = 0;
-              arg.Variables.GetVariable("DeviceVariableCodeForSV").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+              arg.Variables.GetVariable("DeviceVariableCodeForSV").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
               arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MinRange").ValueInt = 0;
-              arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MinRange").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+              arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MinRange").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
               arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MaxRange").ValueInt = 100;
-              arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MaxRange").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+              arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MaxRange").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
               // Without an interface application, the range of channel 2 follows the level
               // adjustment. For example, physical values 0.5 and 4.5 become a channel 2 range of
               // 0.5..4.5. The interface branch above uses a fixed 0..100 instead.
               if (func.CurrentOutput2Visible(arg))
               {
                 arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MinRange").ValueDbl = arg.Variables.GetVariable("Level_AdjustmentData_MinPhysicalValue").ValueDbl;
-                arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MinRange").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MinRange").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                 arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MaxRange").ValueDbl = arg.Variables.GetVariable("Level_AdjustmentData_MaxPhysicalValue").ValueDbl;
-                arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MaxRange").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MaxRange").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
               }
               downloadRequired = true;
             }
@@ -636,11 +636,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 case 11:
                 case 12:
                   arg.Variables.GetVariable("DeviceVariableCodeForPV").ValueInt = 2;
-                  arg.Variables.GetVariable("DeviceVariableCodeForPV").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                  arg.Variables.GetVariable("DeviceVariableCodeForPV").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                   arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MinRange").ValueInt = 0;
-                  arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MinRange").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                  arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MinRange").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                   arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MaxRange").ValueInt = 100;
-                  arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MaxRange").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                  arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MaxRange").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                   downloadRequired = true;
                   break;
               }
@@ -658,11 +658,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                   case 11:
                   case 12:
                     arg.Variables.GetVariable("DeviceVariableCodeForSV").ValueInt = 0;
-                    arg.Variables.GetVariable("DeviceVariableCodeForSV").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                    arg.Variables.GetVariable("DeviceVariableCodeForSV").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                     arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MinRange").ValueDbl = arg.Variables.GetVariable("Level_AdjustmentData_MinPhysicalValue").ValueDbl;
-                    arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MinRange").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                    arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MinRange").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                     arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MaxRange").ValueDbl = arg.Variables.GetVariable("Level_AdjustmentData_MaxPhysicalValue").ValueDbl;
-                    arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MaxRange").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                    arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MaxRange").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                     downloadRequired = true;
                     break;
                 }
@@ -675,21 +675,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
               if (arg.Variables.GetVariable("DeviceVariableCodeForPV").ValueInt == 13)
               {
                 arg.Variables.GetVariable("DeviceVariableCodeForPV").ValueInt = 8;
-                arg.Variables.GetVariable("DeviceVariableCodeForPV").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                arg.Variables.GetVariable("DeviceVariableCodeForPV").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                 arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MinRange").ValueInt = 0;
-                arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MinRange").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MinRange").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                 arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MaxRange").ValueInt = 100;
-                arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MaxRange").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                arg.Variables.GetVariable("AnalogChannel1_AdjustmentConfig_MaxRange").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                 downloadRequired = true;
               }
               else if (func.CurrentOutput2Visible(arg) && arg.Variables.GetVariable("DeviceVariableCodeForSV").ValueInt == 13)
               {
                 arg.Variables.GetVariable("DeviceVariableCodeForSV").ValueInt = 2;
-                arg.Variables.GetVariable("DeviceVariableCodeForSV").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                arg.Variables.GetVariable("DeviceVariableCodeForSV").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                 arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MinRange").ValueDbl = arg.Variables.GetVariable("Level_AdjustmentData_MinPhysicalValue").ValueDbl;
-                arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MinRange").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MinRange").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                 arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MaxRange").ValueDbl = arg.Variables.GetVariable("Level_AdjustmentData_MaxPhysicalValue").ValueDbl;
-                arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MaxRange").Status = InstanceVariables.InstanceDataStatusTypes.Changed;
+                arg.Variables.GetVariable("AnalogChannel2_AdjustmentConfig_MaxRange").Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                 downloadRequired = true;
               }
             }

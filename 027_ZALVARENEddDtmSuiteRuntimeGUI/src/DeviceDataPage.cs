@@ -578,7 +578,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 						// downloadRequired makes StartAsynchronousAction send it on leaving the
 						// page.
 						arg.Variables.GetVariable("ProbeFlex_Length").ValueStr = (string)result.SpecificData;
-						arg.Variables.GetVariable("ProbeFlex_Length").Status = Variables.InstanceVariables.InstanceDataStatusTypes.InstanceStatusWrite;
+						arg.Variables.GetVariable("ProbeFlex_Length").Status = Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
 						downloadRequired = true;
 						sgTextBoxNewSL.UpdateValue();
 						updateControls();
@@ -678,7 +678,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				// The variable goes back to the last known device value, and its status is
 				// cleared, so that value is not marked for writing.
 				arg.Variables.GetVariable("ProbeFlex_Length").ValueDbl = probeLength;
-				arg.Variables.GetVariable("ProbeFlex_Length").Status = Variables.InstanceVariables.InstanceDataStatusTypes.InstanceStatusNone;
+				arg.Variables.GetVariable("ProbeFlex_Length").Status = Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
 				sgTextBoxNewSL.UpdateValue();
 				this.sgTextBoxNewSL.Visible = false;
 				this.sgLabelAuto.Visible = false;

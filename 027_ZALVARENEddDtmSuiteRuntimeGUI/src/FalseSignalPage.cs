@@ -528,7 +528,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             }
 
             // sgTextBoxAktuell updaten
-            if ((this.arg.Variables.GetVariable("ProfileStatus_Mode").ValueInt != 0) && (this.arg.Variables.GetVariable("ProfileStatus_Length").Status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.Read))
+            if ((this.arg.Variables.GetVariable("ProfileStatus_Mode").ValueInt != 0) && (this.arg.Variables.GetVariable("ProfileStatus_Length").Status == Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
             {
                 string digTotal = DocumentationUtil.FormattedVariableValue(this.arg.Variables.GetVariable("ProfileStatus_Length"),
                     this.arg.Context,

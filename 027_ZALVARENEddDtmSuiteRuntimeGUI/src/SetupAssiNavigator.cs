@@ -11,7 +11,7 @@ using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.Documentation.HtmlHelper;
 using ZALVAREN.EddDtmSuite.Runtime.Device.Dtm;
 using ZALVAREN.EddDtmSuite.Runtime.IO.DtmFiles.XmlDtmSerialization.Deserialization;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 using ZALVAREN.EddDtmSuite.Runtime.Variables.Serialization.Interface;
 using ZALVAREN.EddDtmSuite.Runtime.Device.Parameter.Attributes;
 
@@ -66,8 +66,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
       // The backup is taken only when both the device name and the serial number have been written
       // to the device. Otherwise DevDataBackup stays empty.
-      if (deviceDtmMethodArgument.Variables.GetVariable("DeviceName").Status == InstanceDataStatusTypes.valueWrittenToDevice
-        && deviceDtmMethodArgument.Variables.GetVariable("Serialnumber").Status == InstanceDataStatusTypes.valueWrittenToDevice)
+      if (deviceDtmMethodArgument.Variables.GetVariable("DeviceName").Status == InstanceDataStatusTypes.allDataLoaded
+        && deviceDtmMethodArgument.Variables.GetVariable("Serialnumber").Status == InstanceDataStatusTypes.allDataLoaded)
         this.DevDataBackup = deviceDtmMethodArgument.Variables.Serialize();
 
       P3PulsFlexFunctions p3 = new P3PulsFlexFunctions();

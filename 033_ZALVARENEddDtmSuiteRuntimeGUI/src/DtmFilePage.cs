@@ -413,7 +413,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Flow)
             {
                 InstanceVariable var = importData.GetVariable("CalSensorTypeSel");
-                if (var != null && var.Status == InstanceVariables.InstanceDataStatusTypes.Valid)
+                if (var != null && var.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     importOptions.ImportProbeType = true; 
             }
 

@@ -7,7 +7,7 @@ using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
@@ -124,7 +124,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             this.downloadRequest = DownloadRequestMode.none;
             // The backup is only taken when both DeviceName and Serialnumber are valid. Otherwise
             // DevDataBackup stays "".
-            if (Arg.Variables.GetVariable("DeviceName").Status == InstanceDataStatusTypes.valid && Arg.Variables.GetVariable("Serialnumber").Status == InstanceDataStatusTypes.valid)
+            if (Arg.Variables.GetVariable("DeviceName").Status == InstanceDataStatusTypes.allDataLoaded && Arg.Variables.GetVariable("Serialnumber").Status == InstanceDataStatusTypes.allDataLoaded)
                 this.DevDataBackup = Arg.Variables.Serialize();
         }
 		/// <summary>

@@ -278,7 +278,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 						if(var.ID.StartsWith("ChangeCounter"))
 						{
 							var.ValueInt=-1;
-							var.Status=InstanceVariables.InstanceDataStatusTypes.ReadPending;
+							var.Status=InstanceVariables.InstanceDataStatusTypes.defaultData;
 						}
 					}
 				}

@@ -572,7 +572,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
           // The variable named by the P3 functions is set to "0" and marked as a working value
           // before the Upload request. This means the upload that follows runs with that value.
           arg.Variables.GetVariable(xmlvar).ValueStr = "0";
-          arg.Variables.GetVariable(xmlvar).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.workingValue;
+          arg.Variables.GetVariable(xmlvar).Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
           // Only LoadComparisonCurve is requested here. The callback's
           // P3StostLoadComparisonCurveBlob branch then builds the PDF at exportDocumentPath, so
@@ -661,7 +661,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (addData)
             {
               this.arg.Variables.Variables["EchoCurve"].ValueStr = curveStr;
-              this.arg.Variables.Variables["EchoCurve"].Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.workingValue;
+              this.arg.Variables.Variables["EchoCurve"].Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
           }
 
@@ -685,7 +685,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
               dataStr += "#";
               
               this.arg.Variables.Variables["EchoData"].ValueStr = dataStr;
-              this.arg.Variables.Variables["EchoData"].Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.workingValue;
+              this.arg.Variables.Variables["EchoData"].Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
 
             if(this.arg.Variables.Variables["EchoCurveAddData"] != null)
@@ -698,7 +698,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                   string dataStr = aid.Serialize();
                   
                   this.arg.Variables.Variables["EchoCurveAddData"].ValueStr = dataStr;
-                  this.arg.Variables.Variables["EchoCurveAddData"].Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.workingValue;
+                  this.arg.Variables.Variables["EchoCurveAddData"].Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 }
               }
               else
@@ -709,7 +709,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                   string dataStr = aid.Serialize();
                   
                   this.arg.Variables.Variables["EchoCurveAddData"].ValueStr = dataStr;
-                  this.arg.Variables.Variables["EchoCurveAddData"].Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.workingValue;
+                  this.arg.Variables.Variables["EchoCurveAddData"].Status = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 }
               }
             }

@@ -99,7 +99,7 @@ public class SetupAssiNavigatorFmcw : AssiNavigator
 
       // The backup is only serialized when both device name and serial number read with status OK;
       // otherwise DevDataBackup stays empty.
-      if( (dma.Variables.GetVariable( "DeviceName" ).Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.OK) && (dma.Variables.GetVariable( "Serialnumber" ).Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.OK) )
+      if( (dma.Variables.GetVariable( "DeviceName" ).Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded) && (dma.Variables.GetVariable( "Serialnumber" ).Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded) )
         DevDataBackup = dma.Variables.Serialize();
 
       P3PulsFlexFunctions flex = new P3PulsFlexFunctions();

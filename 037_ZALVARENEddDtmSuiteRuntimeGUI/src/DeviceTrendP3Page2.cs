@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 using ZALVAREN.EddDtmSuite.sgControls;
 
 
@@ -514,9 +514,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     }
 
                     // Evt. geänderte Werte der Variablen als 'nicht modifiziert' kennzeichnen
-                    arg.Variables.GetVariable(_startTriggerValue).Status = InstanceDataStatusTypes.Normal;
+                    arg.Variables.GetVariable(_startTriggerValue).Status = InstanceDataStatusTypes.allDataLoaded;
                     arg.Variables.GetVariable(_startTriggerValue).Modified = 0;
-                    arg.Variables.GetVariable(_stopTriggerValue).Status = InstanceDataStatusTypes.Normal;
+                    arg.Variables.GetVariable(_stopTriggerValue).Status = InstanceDataStatusTypes.allDataLoaded;
                     arg.Variables.GetVariable(_stopTriggerValue).Modified = 0;
                 }
 
@@ -584,9 +584,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 }
 
                 // Evt. geänderte Werte der Variablen als 'nicht modifiziert' kennzeichnen
-                arg.Variables.GetVariable(_startTriggerValue).Status = InstanceDataStatusTypes.Normal;
+                arg.Variables.GetVariable(_startTriggerValue).Status = InstanceDataStatusTypes.allDataLoaded;
                 arg.Variables.GetVariable(_startTriggerValue).Modified = 0;
-                arg.Variables.GetVariable(_stopTriggerValue).Status = InstanceDataStatusTypes.Normal;
+                arg.Variables.GetVariable(_stopTriggerValue).Status = InstanceDataStatusTypes.allDataLoaded;
                 arg.Variables.GetVariable(_stopTriggerValue).Modified = 0;
 
                 // Same message rules as echo mode, minus the event case.

@@ -189,7 +189,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				// converted like a user edit; its result is the page result.
 				result = B.ChangeVariable("TrendTriggerDifferenceShow", this.textDifference.Text, newArg, this.arg.ParameterList);			
 				// Marks the value as accepted so it is not left flagged as modified by this page.
-				this.arg.Variables.GetVariable("TrendTriggerDifferenceShow").Status = InstanceVariables.InstanceDataStatusTypes.dmDataOk;
+				this.arg.Variables.GetVariable("TrendTriggerDifferenceShow").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 				this.arg.Variables.GetVariable("TrendTriggerDifferenceShow").Modified = 0;
 				modeSel = 1;
 			}

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.Proxy;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
@@ -247,9 +247,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			}
 			// Both threshold variables are marked valid and unmodified after the edits, even for a
 			// condition that is switched off and so was not written above.
-			arg.Variables.GetVariable("TrendStartConditionThresholdShow").Status = InstanceDataStatusTypes.STATUS_EA_AND_VALID;
+			arg.Variables.GetVariable("TrendStartConditionThresholdShow").Status = InstanceDataStatusTypes.allDataLoaded;
 			arg.Variables.GetVariable("TrendStartConditionThresholdShow").Modified = 0;
-			arg.Variables.GetVariable("TrendStopConditionThresholdShow").Status = InstanceDataStatusTypes.STATUS_EA_AND_VALID;
+			arg.Variables.GetVariable("TrendStopConditionThresholdShow").Status = InstanceDataStatusTypes.allDataLoaded;
 			arg.Variables.GetVariable("TrendStopConditionThresholdShow").Modified = 0;
 			return true;
 		}

@@ -494,7 +494,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 								// The device's modification date is copied into
 								// LastModificationDate and marked Ok.
 								arg.Variables.GetVariable("LastModificationDate").ValueStr = xmlDoc.DocumentElement.GetAttribute("modificationDate");
-								arg.Variables.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.Ok;
+								arg.Variables.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 								// Persistent is reset to 0 after the date is taken over from the
 								// device.
 								arg.Variables.Persistent = 0;
@@ -519,7 +519,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 							if (xmlDoc.DocumentElement.GetAttribute("modificationDate") != null)
 							{
 								arg.Variables.GetVariable("LastModificationDate").ValueStr = xmlDoc.DocumentElement.GetAttribute("modificationDate");
-								arg.Variables.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.Ok;
+								arg.Variables.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 								arg.Variables.Persistent = 0;
 							}
 						}

@@ -489,9 +489,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			}
 			// Both threshold values are marked current and unmodified every time, including any
 			// trigger that was skipped above.
-			arg.Variables.GetVariable(_startTriggerValue).Status = InstanceVariables.InstanceDataStatusTypes.Now;
+			arg.Variables.GetVariable(_startTriggerValue).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 			arg.Variables.GetVariable(_startTriggerValue).Modified = 0;
-			arg.Variables.GetVariable(_stopTriggerValue).Status = InstanceVariables.InstanceDataStatusTypes.Now;
+			arg.Variables.GetVariable(_stopTriggerValue).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 			arg.Variables.GetVariable(_stopTriggerValue).Modified = 0;
 			// Reached only when neither raster nor difference recording is selected. One of two
 			// messages is shown, depending on whether the trigger box is checked.

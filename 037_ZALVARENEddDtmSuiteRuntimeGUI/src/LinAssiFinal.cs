@@ -194,7 +194,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				else
 					var.ValueDbl = 100; 
 
-				var.Status = InstanceVariables.InstanceDataStatusTypes.OfflineChanged;
+				var.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 				
 				// The Y table follows the same rule as the X table above, so both tables stay the
 				// same length and aligned by index.
@@ -204,12 +204,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				else
 					var.ValueDbl = 100; 
 
-				var.Status = InstanceVariables.InstanceDataStatusTypes.OfflineChanged;
+				var.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 			}
 			// Both arrays are marked as changed as well as their items, so the tables are written
 			// back as a whole.
-			linTabX.Status = InstanceVariables.InstanceDataStatusTypes.OfflineChanged;
-			linTabY.Status = InstanceVariables.InstanceDataStatusTypes.OfflineChanged;
+			linTabX.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
+			linTabY.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 			
 			// The mode is stored in the string value of the X table. Mode 0 stores the serialized
 			// vessel shape. Modes 1 to 3 store only a marker element. For any other mode the

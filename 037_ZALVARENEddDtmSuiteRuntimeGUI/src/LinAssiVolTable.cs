@@ -540,14 +540,14 @@ public class LinAssiVolTable : AssistentPageBase
 				iVarNew.ValueDbl = i == 0 ? 0.0d : ltm.PercentTable.Pts[i].X;
 			else
 				iVarNew.ValueDbl = 100.0d;
-			iVarNew.Status = InstanceVariables.InstanceDataStatusTypes.Simulation;
+			iVarNew.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 
 			iVarNew = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, i));
 			if (i < ltm.PercentTable.Pts.Count - 1)
                 iVarNew.ValueDbl = i == 0 ? 0.0d : ltm.PercentTable.Pts[i].Y;
 			else
 				iVarNew.ValueDbl = 100.0d;
-			iVarNew.Status = InstanceVariables.InstanceDataStatusTypes.Simulation;
+			iVarNew.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 		}
 
 		instVar.Variables.Add(tableX.Clone());

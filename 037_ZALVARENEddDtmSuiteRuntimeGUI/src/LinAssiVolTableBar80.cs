@@ -801,24 +801,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				if (i < (ltm.PercentTable.Pts.Count - 1))
 				{
 					iv1.ValueDbl = i == 0 ? 0 : ltm.PercentTable.Pts[i].X;
-					iv1.Status = InstanceVariables.InstanceDataStatusTypes.Manually;
+					iv1.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 				}
 				else
 				{
 					iv1.ValueDbl = 100;
-					iv1.Status = InstanceVariables.InstanceDataStatusTypes.Manually;
+					iv1.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 				}
 
 				iv1 = y.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(y.ID, i));
 				if (i < (ltm.PercentTable.Pts.Count - 1))
 				{
 					iv1.ValueDbl = i == 0 ? 0 : ltm.PercentTable.Pts[i].Y;
-					iv1.Status = InstanceVariables.InstanceDataStatusTypes.Manually;
+					iv1.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 				}
 				else
 				{
 					iv1.ValueDbl = 100;
-					iv1.Status = InstanceVariables.InstanceDataStatusTypes.Manually;
+					iv1.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
 				}
 			}
 

@@ -188,7 +188,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 {
                     try
                     {
-                        if(devArgs.Variables.GetVariable("AdjDensityAbsCoeff").Status!=InstanceVariables.InstanceDataStatusTypes.Initial)
+                        if(devArgs.Variables.GetVariable("AdjDensityAbsCoeff").Status!=InstanceVariables.InstanceDataStatusTypes.defaultData)
                             ProTracLintabGraph.SetAbsorbtionCoeff(devArgs.Variables.GetVariable("AdjDensityAbsCoeff").ValueDbl);
                         else if (devArgs.Variables.GetVariable("SourceTypeSel").ValueInt==2) 
                             ProTracLintabGraph.SetAbsorbtionCoeff(devArgs.Variables.GetVariable("AbsorptionCoeffizientCO60").ValueDbl);

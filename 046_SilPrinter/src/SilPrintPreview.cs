@@ -78,7 +78,7 @@ namespace SilPrinter
 							Trace.WriteLine("SilPrintPreview Exception: " + ex.Message);
 						}
 					}
-					dictionary = new TextProvider(path+@"\language");
+					dictionary = new TextProvider(Path.Combine(path, "language"));
 					dictionary.ChangeLanguage(language);
 
                     sPicturePath = Path.Combine(path, "Bitmaps");
@@ -355,6 +355,8 @@ namespace SilPrinter
 			this.Text = "SIL Printer";
 			this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
 			this.Activated += new System.EventHandler(this.SilPrintPreview_Activated);
+			// Without a window manager (Xvfb) Mono raises no Activated; Shown starts the same one-shot timer.
+			this.Shown += new System.EventHandler(this.SilPrintPreview_Activated);
 			this.Closing += new System.ComponentModel.CancelEventHandler(this.SilPrintPreview_Closing);
 			((System.ComponentModel.ISupportInitialize)(this.c1PrintPreviewControl1.PreviewPane)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this.c1PrintPreviewControl1)).EndInit();
@@ -659,7 +661,7 @@ namespace SilPrinter
 			RenderImage bildKMLabel = new RenderImage();
 			// Both images are read from the Bitmaps folder under the install path. Each is 10 mm
 			// high with its aspect ratio kept, the label on the left and the logo on the right.
-			bildKMLabel.Image = System.Drawing.Image.FromFile(Path.Combine(sPicturePath, @"Misc\SilLabel.png"));
+			bildKMLabel.Image = System.Drawing.Image.FromFile(Path.Combine(sPicturePath, "Misc", "SilLabel.png"));
 			bildKMLabel.Height = new Unit(10, UnitTypeEnum.Mm);
 			bildKMLabel.Style.ImageAlign.KeepAspectRatio = true;
 			bildKMLabel.Style.ImageAlign.StretchHorz = false;

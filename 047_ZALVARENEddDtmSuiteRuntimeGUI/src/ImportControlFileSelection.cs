@@ -658,7 +658,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				if (subId.MeasType == Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.DensityBeta)
 				{
 					InstanceVariable tmpVar = instVariables.GetVariable("CalSensorTypeSel");
-					if (tmpVar != null && tmpVar.Status == InstanceVariables.InstanceDataStatusTypes.Read)
+					if (tmpVar != null && tmpVar.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
 						(navigator as ImportAssiNavigator).ImportOptions.ImportProbeType = true;
 				}				
 			}

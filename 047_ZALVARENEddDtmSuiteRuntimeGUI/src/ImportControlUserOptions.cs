@@ -250,7 +250,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 else
                 {
                     ActualValue = DocumentationUtil.FormattedVariableValue(v, arg.Context, arg.Variables, para, arg.Dictionary, 0, "");
-                    IsValidModified = v.Status == InstanceVariables.InstanceDataStatusTypes.ModifiedValid;
+                    IsValidModified = v.Status == InstanceVariables.InstanceDataStatusTypes.validModified;
                 }
 
                 unit = DtmMethodsBase.UnitString((int)para.GetPropertyValue("UnitCode", arg.Context, arg.Variables, arg.Dictionary, "", 0, -1), arg.Context.TypeData.UnitTableSelection, arg.Context.DeviceTypeId);
@@ -272,7 +272,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     // device value is missing but the stored value exists, Available is set back
                     // to true.
                     Available = true;
-                    IsValidModified = v.Status == InstanceVariables.InstanceDataStatusTypes.ModifiedValid;
+                    IsValidModified = v.Status == InstanceVariables.InstanceDataStatusTypes.validModified;
                 }
 
                 unit = DtmMethodsBase.UnitString((int)para.GetPropertyValue("UnitCode", arg.Context, importData, arg.Dictionary, "", 0, -1), arg.Context.TypeData.UnitTableSelection, arg.Context.DeviceTypeId);
@@ -454,7 +454,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         if (item.ImportOption == DeviceDescription.Parameter.ImportableStates.NotImportable)
                             continue;
                         ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariable v = (navigator as ImportAssiNavigator).ImportData.GetVariable(item.Name);
-                        if ((v != null) && (v.Status == InstanceVariables.InstanceDataStatusTypes.ModifiedValid))
+                        if ((v != null) && (v.Status == InstanceVariables.InstanceDataStatusTypes.validModified))
                             selectedVariables.Add(item.Name);
                     }
                     if (selectedVariables.Count == 0)

@@ -19,7 +19,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
         DtmContext context;
         Parameters parameterList;
         ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables devData;
-        Text.TextProvider dictionary;
+        Runtime.Text.TextProvider dictionary;
         /// <summary>
         /// Untranslated template as loaded from disk; updateList always starts from this so labels
         /// and enumerator lists are never substituted twice.
@@ -49,7 +49,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
         /// <param name="parameterList">List for all available parameters of actual device. </param>
         /// <param name="devData">Value from configuration dialog para.</param>
         /// <param name="dictionary">Text stream reader of actual device</param>
-        public FdtSingleDeviceParameter(string fileRef, DtmContext context, Parameters parameterList, ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables devData, Text.TextProvider dictionary)
+        public FdtSingleDeviceParameter(string fileRef, DtmContext context, Parameters parameterList, ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables devData, Runtime.Text.TextProvider dictionary)
         {
             this.context = context;
             this.parameterList = parameterList;
@@ -107,7 +107,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
             contentChanged = updateList();
         }
 
-        public void ChangeLanguage(Text.TextProvider dictionary)
+        public void ChangeLanguage(Runtime.Text.TextProvider dictionary)
         {
             this.dictionary = dictionary;
             updateList();

@@ -93,9 +93,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             devData.GetVariable(func.GetParNameAddElectronicsSerialNo()).ValueLong = (long)dataDef[0].GetDataUInt32;
                             devData.GetVariable(func.GetParNameAddElectronicsVariant()).ValueInt = (int)dataDef[1].GetDataUInt16;
                             devData.GetVariable(func.GetParNameAddElectronicsVariantIndex()).ValueInt = (int)dataDef[2].GetDataUInt16;
-                            devData.GetVariable(func.GetParNameAddElectronicsSerialNo()).Status = InstanceVariables.InstanceDataStatusTypes.UpToDate;
-                            devData.GetVariable(func.GetParNameAddElectronicsVariant()).Status = InstanceVariables.InstanceDataStatusTypes.UpToDate;
-                            devData.GetVariable(func.GetParNameAddElectronicsVariantIndex()).Status = InstanceVariables.InstanceDataStatusTypes.UpToDate;
+                            devData.GetVariable(func.GetParNameAddElectronicsSerialNo()).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            devData.GetVariable(func.GetParNameAddElectronicsVariant()).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            devData.GetVariable(func.GetParNameAddElectronicsVariantIndex()).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                             
                             dataDef = new VvoStructElement[] { new VvoStructElement("sy", "UBYTE"),                            
@@ -107,7 +107,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             // read but not shown.
                             DeviceVersionInfo hwVersion = new DeviceVersionInfo(dataDef[0].GetDataByte, dataDef[1].GetDataByte, dataDef[2].GetDataByte, dataDef[3].GetDataByte);
                             devData.GetVariable("AddElectronicsHardwareVersion").ValueStr = hwVersion.ToString();
-                            devData.GetVariable("AddElectronicsHardwareVersion").Status = InstanceVariables.InstanceDataStatusTypes.UpToDate;
+                            devData.GetVariable("AddElectronicsHardwareVersion").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             
                             dataDef = new VvoStructElement[] { new VvoStructElement("sy", "UBYTE"),                            
                                                                new VvoStructElement("fun", "UBYTE"),
@@ -119,7 +119,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             // the same string.
                             DeviceVersionInfo swVersion = new DeviceVersionInfo(dataDef[0].GetDataByte, dataDef[1].GetDataByte, dataDef[2].GetDataByte, dataDef[3].GetDataByte);
                             devData.GetVariable("AddElectronicsSoftwareVersion").ValueStr = swVersion.ToString();
-                            devData.GetVariable("AddElectronicsSoftwareVersion").Status = InstanceVariables.InstanceDataStatusTypes.UpToDate;
+                            devData.GetVariable("AddElectronicsSoftwareVersion").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
 
                             

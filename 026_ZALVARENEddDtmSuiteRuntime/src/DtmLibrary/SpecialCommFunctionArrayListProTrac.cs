@@ -220,7 +220,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                     case "InpAutostandardizeAddr":
                                         devData.GetVariable(listParName, "", 0, i).ValueInt = comm.GetDataInt(i);
                                         devData.GetVariable("InpAutostandardizeVal", "", 0, i).ValueDbl = comm.GetDataFloat(offsetVal + i);
-                                        devData.GetVariable("InpAutostandardizeVal", "", 0, i).Status = InstanceVariables.InstanceDataStatusTypes.UpToDate;
+                                        devData.GetVariable("InpAutostandardizeVal", "", 0, i).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                         break;
 
                                     case "InpSummationAddr":
@@ -233,11 +233,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                         break;
                                 }
 
-                                devData.GetVariable(listParName, "", 0, i).Status = InstanceVariables.InstanceDataStatusTypes.UpToDate;
+                                devData.GetVariable(listParName, "", 0, i).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 devData.GetVariable(listParName, "", 0, i).Modified = 0;
                             }
 
-                            devData.GetVariable(listParName).Status = InstanceVariables.InstanceDataStatusTypes.UpToDate;
+                            devData.GetVariable(listParName).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             devData.GetVariable(listParName).Modified = 0;
                             state = States.done;
                             success = true;
@@ -280,11 +280,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 for (int i = 0; i < inpCount; i++)
                 {
-                    if (devData.GetVariable(listParName).Status != InstanceVariables.InstanceDataStatusTypes.UpToDate)
+                    if (devData.GetVariable(listParName).Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                         downloadRequired = true;
                     if (listParName == "InpAutostandardizeAddr")
                     {
-                        if (devData.GetVariable("InpAutostandardizeVal","",0,i).Status != InstanceVariables.InstanceDataStatusTypes.UpToDate)
+                        if (devData.GetVariable("InpAutostandardizeVal","",0,i).Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                             downloadRequired = true;
 
                     }

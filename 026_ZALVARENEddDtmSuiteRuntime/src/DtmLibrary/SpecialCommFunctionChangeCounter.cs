@@ -203,7 +203,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // The value is written to the devData field, while the status is set on the
                 // devdata argument; the two can be different objects.
                 devData.GetVariable(ccList[i]).ValueLong = chgcntr.CounterDevice;
-                devdata.GetVariable(ccList[i]).Status = InstanceVariables.InstanceDataStatusTypes.UpToDate;
+                devdata.GetVariable(ccList[i]).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
 
         }

@@ -87,18 +87,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 devdata.GetVariable(parName6).ValueInt = this.modificationDate.Second;
                 // LastModificationDate is stored as an OLE Automation date, in days as a double.
                 devdata.GetVariable("LastModificationDate").ValueDbl = this.modificationDate.ToOADate();
-                devdata.GetVariable(parName1).Status = InstanceVariables.InstanceDataStatusTypes.ok;
-                devdata.GetVariable(parName2).Status = InstanceVariables.InstanceDataStatusTypes.ok;
-                devdata.GetVariable(parName3).Status = InstanceVariables.InstanceDataStatusTypes.ok;
-                devdata.GetVariable(parName4).Status = InstanceVariables.InstanceDataStatusTypes.ok;
-                devdata.GetVariable(parName5).Status = InstanceVariables.InstanceDataStatusTypes.ok;
-                devdata.GetVariable(parName6).Status = InstanceVariables.InstanceDataStatusTypes.ok;
-                devdata.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.ok;
+                devdata.GetVariable(parName1).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                devdata.GetVariable(parName2).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                devdata.GetVariable(parName3).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                devdata.GetVariable(parName4).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                devdata.GetVariable(parName5).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                devdata.GetVariable(parName6).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                devdata.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
             else
             {
                 devdata.GetVariable("LastModificationDate").ValueDbl = 0.0;
-                devdata.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.notKnown;
+                devdata.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
             }
         }
 
@@ -117,7 +117,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // The value is written to this.devData, but the status is set on the devdata
                 // argument. Both must be the same object for value and status to match.
                 this.devData.GetVariable(item).ValueLong = (long)changeCounter.CounterDevice;
-                devdata.GetVariable(item).Status = InstanceVariables.InstanceDataStatusTypes.ok;
+                devdata.GetVariable(item).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
         }
     }

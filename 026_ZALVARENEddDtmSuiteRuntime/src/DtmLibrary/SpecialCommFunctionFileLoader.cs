@@ -130,7 +130,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                         // not as an error.
                                         case 0x84:
                                             devData.GetVariable(fp.name).ValueStr = "";
-                                            devData.GetVariable(fp.name).Status = InstanceVariables.InstanceDataStatusTypes.ok;
+                                            devData.GetVariable(fp.name).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                             continue;
                                         case 0x00: //first segment was okay
                                             string s = "";
@@ -147,13 +147,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                                     s = s + ByteArray.ByteArrayToAscii(this.comm.GetDataArray(i + this.paramArray.Count));
                                             }
                                             devData.GetVariable(fp.name).ValueStr = s.Trim();
-                                            devData.GetVariable(fp.name).Status = InstanceVariables.InstanceDataStatusTypes.ok;
+                                            devData.GetVariable(fp.name).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                             devData.GetVariable(fp.name).ParameterStatus = 0;
                                             continue;
                                         default:
                                             this.devData.GetVariable(fp.name).ParameterStatus = this.comm.GetParameterStatus(i);
                                             this.devData.GetVariable(fp.name).ValueStr = "";
-                                            this.devData.GetVariable(fp.name).Status = InstanceVariables.InstanceDataStatusTypes.notKnown;
+                                            this.devData.GetVariable(fp.name).Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                                             continue;
                                     }
                                 }
@@ -270,7 +270,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     fp.name = param.Name;
                     fp.nr = (int)param.GetPropertyValue("FileIndex", 0);
                     this.paramArray.Add(fp);
-                    if (this.devData.GetVariable(param.Name).Status != InstanceVariables.InstanceDataStatusTypes.ok)
+                    if (this.devData.GetVariable(param.Name).Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                         paramChanged = true;
                 }
             }

@@ -168,14 +168,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 // download step.
                                 devData.GetVariable(parAdrName, "", 0, i).ValueInt = comm.GetDataInt(i);
                                 devData.GetVariable(parAdrName, "", 0, i).Status = 
-                                    InstanceVariables.InstanceDataStatusTypes.valid;
+                                    InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                                 if (applicationType == ProTracFunctions.Applications.AutoStandardize_Mode_1)
                                 {
                                     devData.GetVariable("InpAutostandardizeVal", "", 0, i).ValueInt =
                                         comm.GetDataInt(offsetVal + i);
                                     devData.GetVariable("InpAutostandardizeVal", "", 0, i).
-                                        Status = InstanceVariables.InstanceDataStatusTypes.valid;
+                                        Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 }
                             }
                             state = States.done;
@@ -215,11 +215,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 for (int i = 0; i < inpCount; i++)
                 {
                     if (devData.GetVariable(parAdrName, "", 0, i).Status !=
-                        InstanceVariables.InstanceDataStatusTypes.valid)
+                        InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                         uploadReq = true;
                     if ((applicationType == ProTracFunctions.Applications.AutoStandardize_Mode_1) &&
                         (devData.GetVariable("InpAutostandardizeVal", "", 0, i).Status !=
-                        InstanceVariables.InstanceDataStatusTypes.valid))
+                        InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
                         uploadReq = true;
                 }
             }

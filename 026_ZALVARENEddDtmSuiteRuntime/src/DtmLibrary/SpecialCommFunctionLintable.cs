@@ -92,11 +92,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         InstanceVariable x = tableX.Variables.GetItemByID(DtmMethodsBase.
                             GetLinTableItemName(tableX.ID, i));
                         x.ValueStr = endValue.ToString();
-                        x.Status = InstanceVariables.InstanceDataStatusTypes.invalid;
+                        x.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                         InstanceVariable y = tableY.Variables.GetItemByID(DtmMethodsBase.
                             GetLinTableItemName(tableY.ID, i));
                         y.ValueStr = endValue.ToString();
-                        y.Status = InstanceVariables.InstanceDataStatusTypes.invalid;
+                        y.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                     }
 
                     comm = commServer.NewCommPacket(NetCommWrapper.Command.read);
@@ -124,26 +124,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             InstanceVariable x = tableX.Variables.GetItemByID(DtmMethodsBase.
                                 GetLinTableItemName(tableX.ID, 0));
                             x.ValueStr = comm.GetDataString(0);
-                            x.Status = InstanceVariables.InstanceDataStatusTypes.valid;
+                            x.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             InstanceVariable y = tableY.Variables.GetItemByID(DtmMethodsBase.
                                 GetLinTableItemName(tableY.ID, 0));
                             y.ValueStr = comm.GetDataString(1);
-                            y.Status = InstanceVariables.InstanceDataStatusTypes.valid;
+                            y.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             x = tableX.Variables.GetItemByID(DtmMethodsBase.
                                 GetLinTableItemName(tableX.ID, 1));
                             x.ValueStr = comm.GetDataString(2);
-                            x.Status = InstanceVariables.InstanceDataStatusTypes.valid;
+                            x.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             y = tableY.Variables.GetItemByID(DtmMethodsBase.
                                 GetLinTableItemName(tableY.ID, 1));
                             y.ValueStr = comm.GetDataString(3);
-                            y.Status = InstanceVariables.InstanceDataStatusTypes.valid;
+                            y.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             // The comparison uses the parsed X of row 1 against endValue. When
                             // they are equal, the table is also treated as complete.
                             if (DtmMethodsBase.DoubleParse(tableX.Variables.GetItemByID(DtmMethodsBase.
                                 GetLinTableItemName(tableX.ID, 1)).ValueStr) >= endValue)
                             {
-                                tableX.Status = InstanceVariables.InstanceDataStatusTypes.valid;
-                                tableY.Status = InstanceVariables.InstanceDataStatusTypes.valid;
+                                tableX.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                                tableY.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 state = States.done;
                                 success = true;
                                 commFunctionState = CommJob.JobStates.done;
@@ -180,7 +180,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 InstanceVariable x = tableX.Variables.GetItemByID(DtmMethodsBase.
                                     GetLinTableItemName(tableX.ID, i));
                                 x.ValueStr = comm.GetDataString(i);
-                                x.Status = InstanceVariables.InstanceDataStatusTypes.valid;
+                                x.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             }
                             state = States.uploadStep3;
                         }
@@ -211,11 +211,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 InstanceVariable y = tableY.Variables.GetItemByID(DtmMethodsBase.
                                     GetLinTableItemName(tableY.ID, i));
                                 y.ValueStr = comm.GetDataString(i);
-                                y.Status = InstanceVariables.InstanceDataStatusTypes.valid;
+                                y.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             }
                             // Both arrays are marked valid only after both columns have been read.
-                            tableX.Status = InstanceVariables.InstanceDataStatusTypes.valid;
-                            tableY.Status = InstanceVariables.InstanceDataStatusTypes.valid;
+                            tableX.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            tableY.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             state = States.done;
                             success = true;
                             commFunctionState = CommJob.JobStates.done;
@@ -265,16 +265,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             {
                                 InstanceVariable x = tableX.Variables.GetItemByID(DtmMethodsBase.
                                     GetLinTableItemName(tableX.ID, i));
-                                x.Status = InstanceVariables.InstanceDataStatusTypes.valid;
+                                x.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             }
                             for (int i = 0; i < tableLength; i++)
                             {
                                 InstanceVariable y = tableY.Variables.GetItemByID(DtmMethodsBase.
                                     GetLinTableItemName(tableY.ID, i));
-                                y.Status = InstanceVariables.InstanceDataStatusTypes.valid;
+                                y.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             }
-                            tableX.Status = InstanceVariables.InstanceDataStatusTypes.valid;
-                            tableY.Status = InstanceVariables.InstanceDataStatusTypes.valid;
+                            tableX.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            tableY.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             state = States.done;
                             success = true;
                             commFunctionState = CommJob.JobStates.done;
@@ -332,9 +332,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             int idx = changeCounters.IndexOf(new ChangeCounter(ccName));
             if ((idx >= 0) && (!(changeCounters[idx] as ChangeCounter).IsEqual()))
                 uploadReq = true;
-            if (tableX.Status != InstanceVariables.InstanceDataStatusTypes.valid)
+            if (tableX.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 uploadReq = true;
-            if (tableY.Status != InstanceVariables.InstanceDataStatusTypes.valid)
+            if (tableY.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 uploadReq = true;
 
             return uploadReq;
@@ -351,9 +351,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             int idx = changeCounters.IndexOf(new ChangeCounter(ccName));
             if ((idx >= 0) && (!(changeCounters[idx] as ChangeCounter).IsEqual()))
                 uploadReq = true;
-            if (tableX.Status != InstanceVariables.InstanceDataStatusTypes.valid)
+            if (tableX.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 uploadReq = true;
-            if (tableY.Status != InstanceVariables.InstanceDataStatusTypes.valid)
+            if (tableY.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 uploadReq = true;
 
             return uploadReq;

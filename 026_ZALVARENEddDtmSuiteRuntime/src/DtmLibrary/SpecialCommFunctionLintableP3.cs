@@ -2,7 +2,7 @@ using System.Collections;
 
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 using System;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
@@ -187,11 +187,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 						// status, so any point the device does not deliver reads as the table end.
 						InstanceVariable tmpVar = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, i));
 						tmpVar.ValueStr = endValue.ToString();
-						tmpVar.Status = InstanceDataStatusTypes.Default;
+						tmpVar.Status = InstanceDataStatusTypes.defaultData;
 
 						tmpVar = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, i));
 						tmpVar.ValueStr = endValue.ToString();
-						tmpVar.Status = InstanceDataStatusTypes.Default;
+						tmpVar.Status = InstanceDataStatusTypes.defaultData;
 					}
 
                     //nur die ersten 2 Werte werden gelesen
@@ -225,22 +225,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 							strList[0].Read(comm);
 							InstanceVariable tmpVar = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, 0));
                             tmpVar.ValueDbl = strList[0].X1;
-							tmpVar.Status = InstanceDataStatusTypes.Cached;
+							tmpVar.Status = InstanceDataStatusTypes.allDataLoaded;
 							tmpVar = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, 0));
 							tmpVar.ValueDbl = strList[0].Y1;
-							tmpVar.Status = InstanceDataStatusTypes.Cached;
+							tmpVar.Status = InstanceDataStatusTypes.allDataLoaded;
 							tmpVar = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, 1));
 							tmpVar.ValueDbl = strList[0].X2;
-							tmpVar.Status = InstanceDataStatusTypes.Cached;
+							tmpVar.Status = InstanceDataStatusTypes.allDataLoaded;
 							tmpVar = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, 1));
 							tmpVar.ValueDbl = strList[0].Y2;
-							tmpVar.Status = InstanceDataStatusTypes.Cached;
+							tmpVar.Status = InstanceDataStatusTypes.allDataLoaded;
 
 							// P3 ab Version 4 und 5
 							if (DtmMethodsBase.DoubleParse(tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, 1)).ValueStr) >= endValue)
 							{
-								tableX.Status = InstanceDataStatusTypes.Cached;
-								tableY.Status = InstanceDataStatusTypes.Cached;
+								tableX.Status = InstanceDataStatusTypes.allDataLoaded;
+								tableY.Status = InstanceDataStatusTypes.allDataLoaded;
 								state = States.done;
 								success = true;
 								commFunctionState = CommJob.JobStates.done;
@@ -286,11 +286,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 								strList[i].Read(comm);
 								InstanceVariable tmpVar = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, j));
                                 tmpVar.ValueDbl = strList[i].X1;
-								tmpVar.Status = InstanceDataStatusTypes.Cached;
+								tmpVar.Status = InstanceDataStatusTypes.allDataLoaded;
 
 								tmpVar = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, j));
 								tmpVar.ValueDbl = strList[i].Y1;
-								tmpVar.Status = InstanceDataStatusTypes.Cached;
+								tmpVar.Status = InstanceDataStatusTypes.allDataLoaded;
 								j++;
 								
 								// This branch reads the second point only when the struct is
@@ -304,17 +304,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 									if (tmpVar != null) // bei der 4000 wird dieser 10te Wert nicht gelesen, bei der 9 schon
 									{
 										tmpVar.ValueDbl = strList[i].X2;
-										tmpVar.Status = InstanceDataStatusTypes.Cached;
+										tmpVar.Status = InstanceDataStatusTypes.allDataLoaded;
 
 										tmpVar = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, j));
 										tmpVar.ValueDbl = strList[i].Y2;
-										tmpVar.Status = InstanceDataStatusTypes.Cached;
+										tmpVar.Status = InstanceDataStatusTypes.allDataLoaded;
                                     }
 									j++;
 								}
 							}
-							tableX.Status = InstanceDataStatusTypes.Cached;
-							tableY.Status = InstanceDataStatusTypes.Cached;
+							tableX.Status = InstanceDataStatusTypes.allDataLoaded;
+							tableY.Status = InstanceDataStatusTypes.allDataLoaded;
 							state = States.done;
 							success = true;
 							commFunctionState = CommJob.JobStates.done;
@@ -409,17 +409,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 							for (int i = 0; i < tableLength; i++)
 							{
 								InstanceVariable tmpVar = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, i));
-								tmpVar.Status = InstanceDataStatusTypes.Cached;
+								tmpVar.Status = InstanceDataStatusTypes.allDataLoaded;
 							}
 
 							for (int i = 0; i < tableLength; i++)
 							{
 								InstanceVariable tmpVar = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, i));
-								tmpVar.Status = InstanceDataStatusTypes.Cached;
+								tmpVar.Status = InstanceDataStatusTypes.allDataLoaded;
 							}
 
-							tableX.Status = InstanceDataStatusTypes.Cached;
-							tableY.Status = InstanceDataStatusTypes.Cached;
+							tableX.Status = InstanceDataStatusTypes.allDataLoaded;
+							tableY.Status = InstanceDataStatusTypes.allDataLoaded;
 
 							state = States.done;
 							success = true;
@@ -486,10 +486,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					upload = true;
 
 			//oder falls die Daten "insgesamt" nicht vorhanden sind
-			if (this.tableX.Status != InstanceDataStatusTypes.Cached)
+			if (this.tableX.Status != InstanceDataStatusTypes.allDataLoaded)
 				upload = true;
 
-			if (this.tableY.Status != InstanceDataStatusTypes.Cached)
+			if (this.tableY.Status != InstanceDataStatusTypes.allDataLoaded)
 				upload = true;
 
             // A non-null page list that names neither table overrides all of the above. A null
@@ -519,10 +519,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					download = true;
 
 			//oder falls ein einzelner Datenpunkt verändert wurde
-			if (this.tableX.Status == InstanceDataStatusTypes.Changed)
+			if (this.tableX.Status == InstanceDataStatusTypes.validModified)
 				download = true;
 
-			if (this.tableY.Status == InstanceDataStatusTypes.Changed)
+			if (this.tableY.Status == InstanceDataStatusTypes.validModified)
 				download = true;
 
 			return download;
@@ -545,10 +545,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     doBoth = true;
 
             //oder falls die Daten "insgesamt" nicht vorhanden sind
-            if (this.tableX.Status != InstanceDataStatusTypes.Cached)
+            if (this.tableX.Status != InstanceDataStatusTypes.allDataLoaded)
                 doBoth = true;
 
-            if (this.tableY.Status != InstanceDataStatusTypes.Cached)
+            if (this.tableY.Status != InstanceDataStatusTypes.allDataLoaded)
                 doBoth = true;
             return doBoth;
 

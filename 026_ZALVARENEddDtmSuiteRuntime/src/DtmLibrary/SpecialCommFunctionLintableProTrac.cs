@@ -219,18 +219,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 						InstanceVariable var = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, i));
 						// RamUp marks the cleared value as not yet confirmed by the device. Only
 						// values that are actually read are switched to NvmUp below.
-						var.ValueStr = "0";var.Status = InstanceVariables.InstanceDataStatusTypes.RamUp;
+						var.ValueStr = "0";var.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                         var = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, i));
-						var.ValueStr = "0";var.Status = InstanceVariables.InstanceDataStatusTypes.RamUp;
+						var.ValueStr = "0";var.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                         if (densityTempLoad) 
                         {
                             InstanceVariable varProcessTemp = tableProcessTemp.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableProcessTemp.ID, i));
-                            varProcessTemp.ValueStr = "0"; varProcessTemp.Status = InstanceVariables.InstanceDataStatusTypes.RamUp;
+                            varProcessTemp.ValueStr = "0"; varProcessTemp.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                         }
                         var = tableCalDate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCalDate.ID, i));
-                        var.ValueStr = "0"; var.Status = InstanceVariables.InstanceDataStatusTypes.RamUp;
+                        var.ValueStr = "0"; var.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                         var = tableActive.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableActive.ID, i));
-                        var.ValueStr = "0"; var.Status = InstanceVariables.InstanceDataStatusTypes.RamUp;
+                        var.ValueStr = "0"; var.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
 					}
 					comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadCommand);
 					for (int i=0;i<usedPoints;i++)
@@ -270,13 +270,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 // The values are stored as strings made with ToString, in the same
                                 // way as the device copies in checkLinPoints, so both sides of
                                 // that comparison use the same formatting.
-                                var.ValueStr = comm.GetDataFloat(i * 10 + 1).ToString(); var.Status = InstanceVariables.InstanceDataStatusTypes.NvmUp;
+                                var.ValueStr = comm.GetDataFloat(i * 10 + 1).ToString(); var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 var = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, i));
-                                var.ValueStr = comm.GetDataFloat(i * 10 + 2).ToString(); var.Status = InstanceVariables.InstanceDataStatusTypes.NvmUp;
+                                var.ValueStr = comm.GetDataFloat(i * 10 + 2).ToString(); var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 if (densityTempLoad)
                                 {
                                     var = tableProcessTemp.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableProcessTemp.ID, i));
-                                    var.ValueStr = comm.GetDataFloat(i * 10 + 3).ToString(); var.Status = InstanceVariables.InstanceDataStatusTypes.NvmUp;
+                                    var.ValueStr = comm.GetDataFloat(i * 10 + 3).ToString(); var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 }
                                 var = tableCalDate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCalDate.ID, i));
                                 byte[] arrayByte = comm.GetDataArray(i * 10 + 4);
@@ -296,19 +296,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 }
                                 // Dates are stored as OLE Automation doubles. The download step
                                 // treats 0 as "no date".
-                                var.ValueDbl = calDate.ToOADate(); var.Status = InstanceVariables.InstanceDataStatusTypes.NvmUp;
+                                var.ValueDbl = calDate.ToOADate(); var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 if (ptFunc.IsCompatibleVersion("C", devData))
                                 {
                                     var = tableActive.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableActive.ID, i));
-                                    var.ValueStr = comm.GetDataInt(i * 10 + 5).ToString(); var.Status = InstanceVariables.InstanceDataStatusTypes.NvmUp;
+                                    var.ValueStr = comm.GetDataInt(i * 10 + 5).ToString(); var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 }
                             }
-							tableX.Status = InstanceVariables.InstanceDataStatusTypes.NvmUp;
-							tableY.Status = InstanceVariables.InstanceDataStatusTypes.NvmUp;
-                            if (densityTempLoad) tableProcessTemp.Status = InstanceVariables.InstanceDataStatusTypes.NvmUp;
-                            tableCalDate.Status = InstanceVariables.InstanceDataStatusTypes.NvmUp;
+							tableX.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+							tableY.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            if (densityTempLoad) tableProcessTemp.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            tableCalDate.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 							if (ptFunc.IsCompatibleVersion("C", devData))
-                                tableActive.Status = InstanceVariables.InstanceDataStatusTypes.NvmUp;
+                                tableActive.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 							state = States.done;
 						}
 						else
@@ -467,25 +467,25 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 InstanceVariable var = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, i));
 								// Only the tables that were written are set to NvmUp here.
 								// Calibration dates become NvmUp after their own packet succeeds.
-								var.Status = InstanceVariables.InstanceDataStatusTypes.NvmUp;
+								var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 var = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, i));
-								var.Status = InstanceVariables.InstanceDataStatusTypes.NvmUp;
+								var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 if (densityTempLoad)
                                 {
                                     var = tableProcessTemp.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableProcessTemp.ID, i));
-                                    var.Status = InstanceVariables.InstanceDataStatusTypes.NvmUp;
+                                    var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 }
                                 if (ptFunc.IsCompatibleVersion("C", devData))
                                 {
                                     var = tableActive.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableActive.ID, i));
-                                    var.Status = InstanceVariables.InstanceDataStatusTypes.NvmUp;
+                                    var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                                 }
 							}
-							tableX.Status = InstanceVariables.InstanceDataStatusTypes.NvmUp;
-							tableY.Status = InstanceVariables.InstanceDataStatusTypes.NvmUp;
-                            if (densityTempLoad) tableProcessTemp.Status = InstanceVariables.InstanceDataStatusTypes.NvmUp;
+							tableX.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+							tableY.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            if (densityTempLoad) tableProcessTemp.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             if (ptFunc.IsCompatibleVersion("C", devData))
-                                tableActive.Status = InstanceVariables.InstanceDataStatusTypes.NvmUp;
+                                tableActive.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 							state = States.downloadUsedPoints;
 						}						
 						else
@@ -567,9 +567,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             for (int i = 0; i < usedPoints; i++)
                             {
                                 InstanceVariable var = tableCalDate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCalDate.ID, i));
-                                var.Status = InstanceVariables.InstanceDataStatusTypes.NvmUp;
+                                var.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             }
-                            tableCalDate.Status = InstanceVariables.InstanceDataStatusTypes.NvmUp;
+                            tableCalDate.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 							state = States.done;
 						}
 						else 
@@ -647,8 +647,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             // Only X and Y are checked here. The temperature, date and active tables do not affect
             // the result.
-            if (this.tableX.Status != InstanceVariables.InstanceDataStatusTypes.NvmUp) stat = true;
-            if (this.tableY.Status != InstanceVariables.InstanceDataStatusTypes.NvmUp) stat = true;
+            if (this.tableX.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded) stat = true;
+            if (this.tableY.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded) stat = true;
             
             if (stat)
                 return true;

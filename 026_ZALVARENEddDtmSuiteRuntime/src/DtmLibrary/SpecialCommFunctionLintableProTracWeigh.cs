@@ -165,31 +165,31 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         // Initialize Table with device defaults
                         v = tableCountRate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCountRate.ID, i));
                         v.ValueStr = "0"; 
-                        v.Status = InstanceVariables.InstanceDataStatusTypes.New;
+                        v.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
 
                         v = tableFlow.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableFlow.ID, i));
                         v.ValueStr = "0";
-                        v.Status = InstanceVariables.InstanceDataStatusTypes.New;
+                        v.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
 
                         v = tableWeight.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableWeight.ID, i));
                         v.ValueStr = "0";
-                        v.Status = InstanceVariables.InstanceDataStatusTypes.New;
+                        v.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
 
                         v = tablePeriod.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tablePeriod.ID, i));
                         v.ValueStr = "0";
-                        v.Status = InstanceVariables.InstanceDataStatusTypes.New;
+                        v.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
 
                         v = tableSpeed.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableSpeed.ID, i));
                         v.ValueStr = "0";
-                        v.Status = InstanceVariables.InstanceDataStatusTypes.New;
+                        v.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
 
                         v = tableCalDate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCalDate.ID, i));
                         v.ValueStr = "0";
-                        v.Status = InstanceVariables.InstanceDataStatusTypes.New;
+                        v.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
 
                         v = tableActive.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableActive.ID, i));
                         v.ValueStr = "0";
-                        v.Status = InstanceVariables.InstanceDataStatusTypes.New;
+                        v.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                     }
 
                     // One Execute packet reads every used point at once. If any parameter fails,
@@ -293,23 +293,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                                 v = tableCountRate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCountRate.ID, i));
                                 v.ValueStr = comm.GetDataFloat((i * 10) + 1).ToString();
-                                v.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                                v.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                                 v = tableFlow.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableFlow.ID, i));
                                 v.ValueStr = comm.GetDataFloat((i * 10) + 2).ToString();
-                                v.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                                v.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                                 v = tableWeight.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableWeight.ID, i));
                                 v.ValueStr = comm.GetDataFloat((i * 10) + 3).ToString();
-                                v.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                                v.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                                 v = tablePeriod.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tablePeriod.ID, i));
                                 v.ValueStr = comm.GetDataFloat((i * 10) + 4).ToString();
-                                v.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                                v.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                                 v = tableSpeed.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableSpeed.ID, i));
                                 v.ValueStr = comm.GetDataFloat((i * 10) + 5).ToString();
-                                v.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                                v.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                                 v = tableCalDate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCalDate.ID, i));
                                 byte[] dateArray = comm.GetDataArray((i * 10) + 6);
@@ -332,21 +332,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                     dt = DateTime.Now;
                                 }
                                 v.ValueDbl = dt.ToOADate();
-                                v.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                                v.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                                 v = tableActive.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableActive.ID, i));
                                 v.ValueStr = comm.GetDataInt((i * 10) + 7).ToString();
-                                v.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                                v.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             }
                             // The tables become Valid only after the whole packet was read without
                             // error.
-                            tableCountRate.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
-                            tableFlow.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
-                            tableWeight.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
-                            tablePeriod.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
-                            tableSpeed.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
-                            tableCalDate.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
-                            tableActive.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                            tableCountRate.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            tableFlow.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            tableWeight.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            tablePeriod.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            tableSpeed.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            tableCalDate.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            tableActive.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                             state = States.done;
                         }
@@ -645,27 +645,27 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 InstanceVariable v;
 
                                 v = tableCountRate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCountRate.ID, i));
-                                v.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                                v.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                                 v = tableWeight.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableWeight.ID, i));
-                                v.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                                v.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                                 v = tablePeriod.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tablePeriod.ID, i));
-                                v.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                                v.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                                 v = tableSpeed.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableSpeed.ID, i));
-                                v.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                                v.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                                 v = tableActive.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableActive.ID, i));
-                                v.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                                v.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             }
-                            tableCountRate.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
-                            tableFlow.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
-                            tableWeight.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
-                            tablePeriod.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
-                            tableSpeed.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
-                            tableCalDate.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
-                            tableActive.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                            tableCountRate.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            tableFlow.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            tableWeight.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            tablePeriod.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            tableSpeed.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            tableCalDate.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+                            tableActive.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             // Download order: point data first, then the number of used points,
                             // then the comparison with the device table read earlier, then the
                             // calibration dates.
@@ -778,9 +778,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             {
                                 InstanceVariable v;
                                 v = tableCalDate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCalDate.ID, i));
-                                v.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                                v.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             }
-                            tableCalDate.Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+                            tableCalDate.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             state = States.done;
                         }
                         else
@@ -842,15 +842,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if ((ccIdx >= 0) && !((ChangeCounter)changeCounters[ccIdx]).IsEqual())
                 UpDnloadReq = true;
 
-            if (tableCountRate.Status != InstanceVariables.InstanceDataStatusTypes.Valid)
+            if (tableCountRate.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 UpDnloadReq = true;
-            if (tableFlow.Status != InstanceVariables.InstanceDataStatusTypes.Valid)
+            if (tableFlow.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 UpDnloadReq = true;
-            if (tableWeight.Status != InstanceVariables.InstanceDataStatusTypes.Valid)
+            if (tableWeight.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 UpDnloadReq = true;
-            if (tablePeriod.Status != InstanceVariables.InstanceDataStatusTypes.Valid)
+            if (tablePeriod.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 UpDnloadReq = true;
-            if (tableSpeed.Status != InstanceVariables.InstanceDataStatusTypes.Valid)
+            if (tableSpeed.Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                 UpDnloadReq = true;
             return UpDnloadReq;
         }

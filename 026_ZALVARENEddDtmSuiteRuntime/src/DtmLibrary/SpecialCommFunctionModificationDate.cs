@@ -66,7 +66,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					// The instance variable is set before the write completes, so it holds the new
 					// time even if the device rejects it.
 					devData.Variables["LastModificationDate"].ValueDbl = d.ToOADate();
-					devData.Variables["LastModificationDate"].Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+					devData.Variables["LastModificationDate"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
 					state = States.downloadStep1Wait;
 					break;
@@ -120,7 +120,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 								modificationDate = new DateTime (1970,1,1);
 							}
 							devData.Variables["LastModificationDate"].ValueDbl = modificationDate.ToOADate();
-							devData.Variables["LastModificationDate"].Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+							devData.Variables["LastModificationDate"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
 							state = States.done;
 							success = true;

@@ -98,20 +98,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 				// Statuses are set only after every value is written, so no field is marked Valid
 				// while another is still stale.
-				devdata.GetVariable( varName1 ).Status = InstanceVariables.InstanceDataStatusTypes.Valid;
-				devdata.GetVariable( varName2 ).Status = InstanceVariables.InstanceDataStatusTypes.Valid;
-				devdata.GetVariable( varName3 ).Status = InstanceVariables.InstanceDataStatusTypes.Valid;
-				devdata.GetVariable( varName4 ).Status = InstanceVariables.InstanceDataStatusTypes.Valid;
-				devdata.GetVariable( varName5 ).Status = InstanceVariables.InstanceDataStatusTypes.Valid;
-				devdata.GetVariable( varName6 ).Status = InstanceVariables.InstanceDataStatusTypes.Valid;
-				devdata.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.Valid;
+				devdata.GetVariable( varName1 ).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+				devdata.GetVariable( varName2 ).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+				devdata.GetVariable( varName3 ).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+				devdata.GetVariable( varName4 ).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+				devdata.GetVariable( varName5 ).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+				devdata.GetVariable( varName6 ).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+				devdata.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 			}
 			else
 			{
 				// Without a retrieved date the value is reset to 0.0 and marked Unknown, so an old
 				// date is never shown as current.
 				devdata.GetVariable("LastModificationDate").ValueDbl = 0.0;
-				devdata.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.Unknown;
+				devdata.GetVariable("LastModificationDate").Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
 			}
 		}
 	}

@@ -109,7 +109,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 if ((idx >= 0) && !(changeCounters[idx] as ChangeCounter).IsEqual())
                     retVal = true;
 
-                if (devData.GetVariable("Sensorlength_ResetValueBehaelterhoehe").Status == InstanceVariables.InstanceDataStatusTypes.Changed
+                if (devData.GetVariable("Sensorlength_ResetValueBehaelterhoehe").Status == InstanceVariables.InstanceDataStatusTypes.validModified
                     || devData.GetVariable("Sensorlength_ResetValueBehaelterhoehe").Modified == 1)
                     retVal = true;
 

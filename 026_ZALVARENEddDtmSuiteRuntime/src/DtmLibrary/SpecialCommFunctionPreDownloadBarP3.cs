@@ -120,18 +120,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				applChanged = true;
 			}
 
-            if (devData.GetVariable("ApplicationConfigPressure_ActiveApplication").Status == InstanceVariables.InstanceDataStatusTypes.Changed)
+            if (devData.GetVariable("ApplicationConfigPressure_ActiveApplication").Status == InstanceVariables.InstanceDataStatusTypes.validModified)
             {
                 applChanged = true;
                 downloadReq = true;
             }
 
 			// A changed unit requires a download but does not send the application.
-			if( devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status == InstanceVariables.InstanceDataStatusTypes.Changed
-				|| devData.GetVariable("DeviceUnits_TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.Changed
-				|| devData.GetVariable("DeviceUnits_DensityUnit").Status == InstanceVariables.InstanceDataStatusTypes.Changed
-				|| devData.GetVariable("DeviceUnits_FlowUnit").Status == InstanceVariables.InstanceDataStatusTypes.Changed
-				|| devData.GetVariable("DeviceUnits_PressureUnit").Status == InstanceVariables.InstanceDataStatusTypes.Changed)
+			if( devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status == InstanceVariables.InstanceDataStatusTypes.validModified
+				|| devData.GetVariable("DeviceUnits_TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.validModified
+				|| devData.GetVariable("DeviceUnits_DensityUnit").Status == InstanceVariables.InstanceDataStatusTypes.validModified
+				|| devData.GetVariable("DeviceUnits_FlowUnit").Status == InstanceVariables.InstanceDataStatusTypes.validModified
+				|| devData.GetVariable("DeviceUnits_PressureUnit").Status == InstanceVariables.InstanceDataStatusTypes.validModified)
 				downloadReq = true;
 
 			return downloadReq;

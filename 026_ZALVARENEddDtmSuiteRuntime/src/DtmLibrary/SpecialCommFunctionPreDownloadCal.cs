@@ -42,8 +42,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			switch (state)
 			{
 				case States.step1:
-					if (devData.GetVariable("MediumTypeSel").Status == InstanceVariables.InstanceDataStatusTypes.Changed
-						|| devData.GetVariable("DielectricConstant").Status == InstanceVariables.InstanceDataStatusTypes.Changed)
+					if (devData.GetVariable("MediumTypeSel").Status == InstanceVariables.InstanceDataStatusTypes.validModified
+						|| devData.GetVariable("DielectricConstant").Status == InstanceVariables.InstanceDataStatusTypes.validModified)
 					{
 						// The names are added to the caller's list so later steps know these
 						// parameters were already written.

@@ -60,9 +60,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         case 249:
                             // The three values are written together if any one of them has not
                             // been confirmed by the device.
-                            if ((devData.GetVariable("DensityConcentrationCarrier").Status != InstanceVariables.InstanceDataStatusTypes.statusInstVarReadByDevice) ||
-                                (devData.GetVariable("DensityConcentrationProduct").Status != InstanceVariables.InstanceDataStatusTypes.statusInstVarReadByDevice) ||
-                                (devData.GetVariable("DensityConcentrationUnit").Status != InstanceVariables.InstanceDataStatusTypes.statusInstVarReadByDevice)
+                            if ((devData.GetVariable("DensityConcentrationCarrier").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded) ||
+                                (devData.GetVariable("DensityConcentrationProduct").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded) ||
+                                (devData.GetVariable("DensityConcentrationUnit").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                             )
                             {
                                 comm = commServer.NewCommPacket(NetCommWrapper.Command.ieWrite);

@@ -88,10 +88,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // are skipped entirely.
                     if (
                         (
-                            (devData.GetVariable("AdjustMinPercent").Status == InstanceVariables.InstanceDataStatusTypes.statusInstVarDataChanged) ||
-                            (devData.GetVariable("AdjustMaxPercent").Status == InstanceVariables.InstanceDataStatusTypes.statusInstVarDataChanged) ||
-                            (devData.GetVariable("AdjustMinPhysical").Status == InstanceVariables.InstanceDataStatusTypes.statusInstVarDataChanged) ||
-                            (devData.GetVariable("AdjustMaxPhysical").Status == InstanceVariables.InstanceDataStatusTypes.statusInstVarDataChanged)
+                            (devData.GetVariable("AdjustMinPercent").Status == InstanceVariables.InstanceDataStatusTypes.validModified) ||
+                            (devData.GetVariable("AdjustMaxPercent").Status == InstanceVariables.InstanceDataStatusTypes.validModified) ||
+                            (devData.GetVariable("AdjustMinPhysical").Status == InstanceVariables.InstanceDataStatusTypes.validModified) ||
+                            (devData.GetVariable("AdjustMaxPhysical").Status == InstanceVariables.InstanceDataStatusTypes.validModified)
                         )
                        )
                     {
@@ -223,7 +223,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case States.downloadStepTube:
                     // The tube diameter is written only when it changed. Either way, the
                     // correction poll below still runs for tube devices.
-                    if (devData.Variables["TubeDiameter"].Status == InstanceVariables.InstanceDataStatusTypes.statusInstVarDataChanged)
+                    if (devData.Variables["TubeDiameter"].Status == InstanceVariables.InstanceDataStatusTypes.validModified)
                     {
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.ieWrite);
                         // The diameter index carries the current unit, so value and unit go out in
@@ -247,7 +247,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         {
                             // This is marked as read by the device so that a later pass does not
                             // send it again.
-                            devData.Variables["TubeDiameter"].Status = InstanceVariables.InstanceDataStatusTypes.statusInstVarReadByDevice;
+                            devData.Variables["TubeDiameter"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                             state = States.uploadStepCorrection;
                         }
                         else
@@ -331,7 +331,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         // next DoJob pass moves straight on to the next entry.
                         if (devData.Variables[applicationList[applicationIdx].ToString()] != null)
                         {
-                            if (devData.Variables[applicationList[applicationIdx]].Status == InstanceVariables.InstanceDataStatusTypes.statusInstVarDataChanged)
+                            if (devData.Variables[applicationList[applicationIdx]].Status == InstanceVariables.InstanceDataStatusTypes.validModified)
                             {
                                 Parameter p = parList.Items.GetItemByName(applicationList[applicationIdx]);
                                 if (p != null)
@@ -386,8 +386,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     {
                         // Unless the device has already confirmed the correction, FalseSignal is
                         // marked changed so that it is sent with the curve job.
-                        if (devData.Variables["PropagationVelocityCorrection"].Status != InstanceVariables.InstanceDataStatusTypes.statusInstVarReadByDevice)
-                                devData.Variables["FalseSignal"].Status = InstanceVariables.InstanceDataStatusTypes.statusInstVarDataChanged;
+                        if (devData.Variables["PropagationVelocityCorrection"].Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
+                                devData.Variables["FalseSignal"].Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                         // The child job uses its own packets. This one is created only so that
                         // Cancel has something to release.
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.ieWrite);

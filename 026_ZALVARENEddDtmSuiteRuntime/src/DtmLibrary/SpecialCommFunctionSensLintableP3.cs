@@ -84,10 +84,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         // slots the device does not report read as unused end points.
                         InstanceVariable iv = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, i));
                         iv.ValueStr = endValue.ToString();
-                        iv.Status = InstanceDataStatusTypes.notInit;
+                        iv.Status = InstanceDataStatusTypes.defaultData;
                         iv = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, i));
                         iv.ValueStr = endValue.ToString();
-                        iv.Status = InstanceDataStatusTypes.notInit;
+                        iv.Status = InstanceDataStatusTypes.defaultData;
                     }
                     for (int i = 0; i < strList.Length; i++)
                     {
@@ -114,24 +114,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             strList[0].Read(comm);
                             InstanceVariable iv = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, 0));
                             iv.ValueDbl = strList[0].X1;
-                            iv.Status = InstanceDataStatusTypes.valid;
+                            iv.Status = InstanceDataStatusTypes.allDataLoaded;
                             iv = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, 0));
                             iv.ValueDbl = strList[0].Y1;
-                            iv.Status = InstanceDataStatusTypes.valid;
+                            iv.Status = InstanceDataStatusTypes.allDataLoaded;
                             iv = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, 1));
                             iv.ValueDbl = strList[0].X2;
-                            iv.Status = InstanceDataStatusTypes.valid;
+                            iv.Status = InstanceDataStatusTypes.allDataLoaded;
                             iv = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, 1));
                             iv.ValueDbl = strList[0].Y2;
-                            iv.Status = InstanceDataStatusTypes.valid;
+                            iv.Status = InstanceDataStatusTypes.allDataLoaded;
 
 							// If the second point's X already reaches the end value, the table
 							// holds only two points and the second read is skipped.
 							if (DtmMethodsBase.DoubleParse(tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, 1)).ValueStr)
                                 >= endValue)
 							{
-                                tableX.Status = InstanceDataStatusTypes.valid;
-                                tableY.Status = InstanceDataStatusTypes.valid;
+                                tableX.Status = InstanceDataStatusTypes.allDataLoaded;
+                                tableY.Status = InstanceDataStatusTypes.allDataLoaded;
 								state = States.done;
 								success = true;
 								commFunctionState = CommJob.JobStates.done;
@@ -175,10 +175,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 strList[i].Read(comm);
                                 InstanceVariable iv = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, j));
                                 iv.ValueDbl = strList[i].X1;
-                                iv.Status = InstanceDataStatusTypes.valid;
+                                iv.Status = InstanceDataStatusTypes.allDataLoaded;
                                 iv = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, j));
                                 iv.ValueDbl = strList[i].Y1;
-                                iv.Status = InstanceDataStatusTypes.valid;
+                                iv.Status = InstanceDataStatusTypes.allDataLoaded;
                                 j++;
 
                                 // Used is 0 for a structure carrying two points, so its second
@@ -192,16 +192,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                     if (iv != null)
                                     {
                                         iv.ValueDbl = strList[i].X2;
-                                        iv.Status = InstanceDataStatusTypes.valid;
+                                        iv.Status = InstanceDataStatusTypes.allDataLoaded;
                                         iv = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, j));
                                         iv.ValueDbl = strList[i].Y2;
-                                        iv.Status = InstanceDataStatusTypes.valid;
+                                        iv.Status = InstanceDataStatusTypes.allDataLoaded;
                                     }
                                     j++;
                                 }
                             }
-                            tableX.Status = InstanceDataStatusTypes.valid;
-                            tableY.Status = InstanceDataStatusTypes.valid;
+                            tableX.Status = InstanceDataStatusTypes.allDataLoaded;
+                            tableY.Status = InstanceDataStatusTypes.allDataLoaded;
 
 							state = States.done;
 							success = true;
@@ -284,15 +284,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             for (int i = 0; i < tableLength; i++)
                             {
                                 InstanceVariable iv = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, i));
-                                iv.Status = InstanceDataStatusTypes.valid;
+                                iv.Status = InstanceDataStatusTypes.allDataLoaded;
                             }
                             for (int i = 0; i < tableLength; i++)
                             {
                                 InstanceVariable iv = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, i));
-                                iv.Status = InstanceDataStatusTypes.valid;
+                                iv.Status = InstanceDataStatusTypes.allDataLoaded;
                             }
-                            tableX.Status = InstanceDataStatusTypes.valid;
-                            tableY.Status = InstanceDataStatusTypes.valid;
+                            tableX.Status = InstanceDataStatusTypes.allDataLoaded;
+                            tableY.Status = InstanceDataStatusTypes.allDataLoaded;
                                             
 							state = States.done;
 							success = true;
@@ -350,9 +350,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             int changeCounterIndex = changeCounters.IndexOf(new ChangeCounter(changeCounterName));
             if (changeCounterIndex >= 0 && !(changeCounters[changeCounterIndex] as ChangeCounter).IsEqual())
                 result = true;
-            if(tableX.Status!=InstanceDataStatusTypes.valid)
+            if(tableX.Status!=InstanceDataStatusTypes.allDataLoaded)
                 result = true;
-            if (tableY.Status != InstanceDataStatusTypes.valid)
+            if (tableY.Status != InstanceDataStatusTypes.allDataLoaded)
                 result = true;
             if (pageParameterList != null && !pageParameterList.Contains("LinTabX") && !pageParameterList.Contains("LinTabY"))
                 result = false;
@@ -366,9 +366,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             int changeCounterIndex = changeCounters.IndexOf(new ChangeCounter(changeCounterName));
             if (changeCounterIndex >= 0 && !(changeCounters[changeCounterIndex] as ChangeCounter).IsEqual())
                 result = true;
-            if (tableX.Status == InstanceDataStatusTypes.changed)
+            if (tableX.Status == InstanceDataStatusTypes.validModified)
                 result = true;
-            if (tableY.Status == InstanceDataStatusTypes.changed)
+            if (tableY.Status == InstanceDataStatusTypes.validModified)
                 result = true;
             return result;
         }
@@ -384,9 +384,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             int changeCounterIndex = changeCounters.IndexOf(new ChangeCounter(changeCounterName));
             if (changeCounterIndex >= 0 && !(changeCounters[changeCounterIndex] as ChangeCounter).IsEqual())
                 result = true;
-            if (tableX.Status != InstanceDataStatusTypes.valid)
+            if (tableX.Status != InstanceDataStatusTypes.allDataLoaded)
                 result = true;
-            if (tableY.Status != InstanceDataStatusTypes.valid)
+            if (tableY.Status != InstanceDataStatusTypes.allDataLoaded)
                 result = true;
             return result;
         }

@@ -306,34 +306,34 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 		{
 			// Each switch covers four states. Any other value leaves the panel unchanged, so the
 			// earlier icon stays visible.
-			switch (devData.DataSetState)
+			switch ((InstanceVariables.InstanceDataStatusTypes)devData.DataSetState)
 			{
-				case InstanceVariables.InstanceDataStatusTypes.Valid:
-				case InstanceVariables.InstanceDataStatusTypes.Unknown:
+				case InstanceVariables.InstanceDataStatusTypes.allDataLoaded:
+				case InstanceVariables.InstanceDataStatusTypes.defaultData:
 					// clear
 					SetPanelInfo((int)PanelIndex.Changed, String.Empty, String.Empty, null);
 					break;
-				case InstanceVariables.InstanceDataStatusTypes.Invalid:
+				case InstanceVariables.InstanceDataStatusTypes.invalidModified:
 					// This passes an empty text with a tooltip, so only the icon is drawn and the
 					// message appears as the tooltip.
 					SetPanelInfo((int)PanelIndex.Changed, String.Empty, dictionary.Text("editor_sId_148"), icoInvalid);
 					break;
-				case InstanceVariables.InstanceDataStatusTypes.ValidModified:
+				case InstanceVariables.InstanceDataStatusTypes.validModified:
 					SetPanelInfo((int)PanelIndex.Changed, String.Empty, dictionary.Text("editor_sId_147"), icoChanged);
 					break;
 			}
 
 			switch (devData.ProvDataSetState)
 			{
-				case InstanceVariables.InstanceDataStatusTypes.Valid:
-				case InstanceVariables.InstanceDataStatusTypes.Unknown:
+				case InstanceVariables.InstanceDataStatusTypes.allDataLoaded:
+				case InstanceVariables.InstanceDataStatusTypes.defaultData:
 					// clear
 					SetPanelInfo((int)PanelIndex.ChangedInDev, String.Empty, String.Empty, null);
 					break;
-				case InstanceVariables.InstanceDataStatusTypes.Invalid:
+				case InstanceVariables.InstanceDataStatusTypes.invalidModified:
 					SetPanelInfo((int)PanelIndex.ChangedInDev, String.Empty, dictionary.Text("editor_sId_148"), icoInvalid);
 					break;
-				case InstanceVariables.InstanceDataStatusTypes.ValidModified:
+				case InstanceVariables.InstanceDataStatusTypes.validModified:
 					SetPanelInfo((int)PanelIndex.ChangedInDev, String.Empty, dictionary.Text("editor_sId_30"), icoModified);
 					break;
 			}

@@ -311,7 +311,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                     if ((edfTmp != null) && (edfTmp.Format == Format.Integer) && (edfTmp.CurrentValue.Length > edfTmp.FormatInfo))
                         editField.ToolTipStatus = dictionary.Text("dev1_sId_120411_155603", edfTmp.FormatInfo.ToString());
                 }
-                else if (devData.GetVariable(parameter, blockType.ToString(), blockNo).Status == InstanceVariables.InstanceDataStatusTypes.InvalidValue)
+                else if (devData.GetVariable(parameter, blockType.ToString(), blockNo).Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
                 {
                     // InvalidValue from the variable shows the permitted range as the tooltip.
                     editField.State = State.InvalidModified;

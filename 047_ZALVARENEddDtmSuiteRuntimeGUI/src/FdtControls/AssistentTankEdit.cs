@@ -7,7 +7,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;
 using ZALVAREN.EddDtmSuite.Runtime.Units;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceStorage;
 using ZALVAREN.EddDtmSuite.Runtime.Control.SpecialVariables;
@@ -198,7 +198,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 					if ( i < xVars.Variables.Count )
 					{
 						xVars.Variables[i].ValueStr = tankEditMain1.TankData.Xp[i].ToString();
-						xVars.Variables[i].Status = InstanceDataStatusTypes.Changed;
+						xVars.Variables[i].Status = InstanceDataStatusTypes.validModified;
 					}
 				}
 				for ( int i = 0; i < tankEditMain1.TankData.Yp.Length; i++ )
@@ -206,12 +206,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 					if ( i < yVars.Variables.Count )
 					{
 						yVars.Variables[i].ValueStr = tankEditMain1.TankData.Yp[i].ToString();
-						yVars.Variables[i].Status = InstanceDataStatusTypes.Changed;
+						yVars.Variables[i].Status = InstanceDataStatusTypes.validModified;
 					}
 				}
 				// Both arrays are marked Changed even when only the serialized string differs.
-				xVars.Status = InstanceDataStatusTypes.Changed;
-				yVars.Status = InstanceDataStatusTypes.Changed;
+				xVars.Status = InstanceDataStatusTypes.validModified;
+				yVars.Status = InstanceDataStatusTypes.validModified;
 			}
 			return deviceData;
 		}

@@ -900,7 +900,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 // Download is offered only if the assistant changed data, the device is online,
                 // and the merged data set differs from the device. Otherwise the request mode is
                 // ignored.
-                if (dataChanged && context.ConnectionState == DtmContext.ConnectionStates.Online && devData.ProvDataSetState == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.changed)
+                if (dataChanged && context.ConnectionState == DtmContext.ConnectionStates.Online && devData.ProvDataSetState == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified)
                 {
                     // withOfflineDataAsk asks the user first. Any other requested mode downloads
                     // straight away through the same path as the Apply button.

@@ -352,7 +352,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls {
                     // 1, 5, 12, 15 and 17 from offline data; any other id leaves devData
                     // unchanged.
                     devData.Merge( onlInstVar );
-                    devData.ProvDataSetState = InstanceVariables.InstanceDataStatusTypes.usable;
+                    devData.ProvDataSetState = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     break;
                 case 1:
                 case 5:
@@ -360,7 +360,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls {
                 case 15:
                 case 17:
                     devData.Merge( instanceData );
-                    devData.ProvDataSetState = InstanceVariables.InstanceDataStatusTypes.usable;
+                    devData.ProvDataSetState = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     break;
                 default:
                     break;
@@ -392,12 +392,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls {
         private void sendDeviceDataToBo ( bool saveRequest ) {
             // Only a data set marked changed is sent as changed and not persistent; after sending
             // it is always reset to usable.
-            if ( devData.ProvDataSetState == InstanceVariables.InstanceDataStatusTypes.changed ) {
-                devData.DataSetState = (Int32)InstanceVariables.InstanceDataStatusTypes.changed;
+            if ( devData.ProvDataSetState == InstanceVariables.InstanceDataStatusTypes.validModified ) {
+                devData.DataSetState = (Int32)InstanceVariables.InstanceDataStatusTypes.validModified;
                 devData.Persistent = 0;
             }
             this.sendMessageToBo( "SetOfflineData", devData.Serialize( ) );
-            devData.ProvDataSetState = InstanceVariables.InstanceDataStatusTypes.usable;
+            devData.ProvDataSetState = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             this.setLockMode( );
             this.updateStatusBar( );
         }
@@ -485,7 +485,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls {
             // A missing serial number variable hides both label and value; one that exists but is
             // not usable shows "---".
             if ( _iv != null )
-                if ( _iv.Status == InstanceVariables.InstanceDataStatusTypes.usable ) {
+                if ( _iv.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded ) {
                     disSerNumber.Text = _iv.ValueStr;
                 }
                 else {

@@ -416,7 +416,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             {
                 if (pendingCommJob != null)
                     locked = false;
-                if (devData.ProvDataSetState == InstanceVariables.InstanceDataStatusTypes.DownloadInWork)
+                if (devData.ProvDataSetState == InstanceVariables.InstanceDataStatusTypes.validModified)
                     locked = false;
             }
             else
@@ -715,7 +715,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 {
                     // The unsaved-data question is asked only after a completed download while the
                     // view is unlocked. Otherwise the flow goes straight to the No branch.
-                    if (devData.ProvDataSetState == InstanceVariables.InstanceDataStatusTypes.DownloadComplete && !(isLocked()))
+                    if (devData.ProvDataSetState == InstanceVariables.InstanceDataStatusTypes.validModified && !(isLocked()))
                     {
                         dlgResult = spFunctions.FdtQuestionBox(dictionary.Text("tessa_sId_1"),//"Unsaved data on measuring device detected!\nDo you want to upload data from device before closing?", 
                             MessageBoxButtons.YesNo, MessageBoxDefaultButton.Button1);
@@ -786,7 +786,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             else
             {                
                 // In offline mode, only a completed download triggers the unsaved-data question.
-                if (devData.ProvDataSetState == InstanceVariables.InstanceDataStatusTypes.DownloadComplete)
+                if (devData.ProvDataSetState == InstanceVariables.InstanceDataStatusTypes.validModified)
                 {
                     dlgResult = context.SpecificFunctionContext.FdtQuestionBox(dictionary.Text("tessa_sId_1"),//"Unsaved data on measuring device detected!\nDo you want to upload data from device before closing?", 
                         MessageBoxButtons.YesNo);

@@ -603,15 +603,15 @@ private bool initialize()
                 // online-changed EventHistory are taken over from the incoming data. The rest is
                 // kept in instanceData and not merged.
                 if (this.devData.GetVariable("DeviceTag").ValueStr != data.GetVariable("DeviceTag").ValueStr &&
-                    data.GetVariable("DeviceTag").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.OFFLINE_CHANGED)
+                    data.GetVariable("DeviceTag").Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified)
                 {
                     this.devData.GetVariable("DeviceTag").ValueStr = data.GetVariable("DeviceTag").ValueStr;
                     this.devData.GetVariable("DeviceTag").SetOfflineChanged();
 
                     // A data set already marked CURRENT keeps that state, and any other state
                     // becomes OFFLINE_CHANGED.
-                    if (this.devData.ProvDataSetState != ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.CURRENT)
-                        this.devData.ProvDataSetState = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.OFFLINE_CHANGED;
+                    if (this.devData.ProvDataSetState != ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified)
+                        this.devData.ProvDataSetState = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.validModified;
 
                     // set info
                     this.setInfo();
@@ -624,7 +624,7 @@ private bool initialize()
                 // GetVariable for EventHistory may return null in the incoming data, so it is
                 // checked before use. The value in devData is read without such a check.
                 if ((instanceVariable != null) && (instanceVariable.ValueStr != this.devData.GetVariable("EventHistory").ValueStr) &&
-                    (instanceVariable.Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ONLINE_CHANGED))
+                    (instanceVariable.Status == ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded))
                 {
                     this.devData.GetVariable("EventHistory").ValueStr = instanceVariable.ValueStr;
                     if (this.pageControl != null)
@@ -641,7 +641,7 @@ private bool initialize()
                 // Offline and trend merge the whole incoming data set and mark it online-changed.
                 this.devData.Merge(data);
 
-                this.devData.ProvDataSetState = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ONLINE_CHANGED;
+                this.devData.ProvDataSetState = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                 // set info
                 this.setInfo();
@@ -674,7 +674,7 @@ private bool initialize()
                 // merge the incomming device parameters
                 this.devData.Merge(data);
 
-                this.devData.ProvDataSetState = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.ONLINE_CHANGED;
+                this.devData.ProvDataSetState = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 
                 // Managers are notified after the merge and before the tree rebuild, so they read
                 // the merged values.

@@ -305,7 +305,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                     // The offline and device data are compared only when the
                                     // device reports them as not equal ("0"), or when a
                                     // provisional dataset is set.
-                                    if (isServiceView && ((asyncResult.SpecificData as CsrEqualCheck).EqualData == "0" || devData.ProvDataSetState == Variables.InstanceVariables.InstanceDataStatusTypes.Set))
+                                    if (isServiceView && ((asyncResult.SpecificData as CsrEqualCheck).EqualData == "0" || devData.ProvDataSetState == Variables.InstanceVariables.InstanceDataStatusTypes.validModified))
                                     {
                                         // dialogResult starts as Yes. A default dataset, a
                                         // synchronized start after an upload, a service recording
@@ -720,26 +720,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                         ZalvarenSubDeviceId deviceId = new ZalvarenSubDeviceId(context.DeviceTypeId);
                                         if (context.Plattform == SystemConstants.PLATFORM_P3 && deviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Radar)
                                         {
-                                            devData.Variables["ProfileManualAction_Action"].Status = Variables.InstanceVariables.InstanceDataStatusTypes.Unknown;
-                                            devData.Variables["ProfileManualAction_Distance"].Status = Variables.InstanceVariables.InstanceDataStatusTypes.Unknown;
+                                            devData.Variables["ProfileManualAction_Action"].Status = Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
+                                            devData.Variables["ProfileManualAction_Distance"].Status = Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
                                         }
                                         else if (context.Plattform == SystemConstants.PLATFORM_P3 && deviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MicroWave)
                                         {
                                             devData.Variables["FalseSignalFunctionSel"].ValueStr = (string)paramList.Items.GetItemByName("FalseSignalFunctionSel").GetPropertyValue("Default", "1");
-                                            devData.Variables["FalseSignalFunctionSel"].Status = Variables.InstanceVariables.InstanceDataStatusTypes.Unknown;
-                                            devData.Variables["FalseSignalManualEntriesAction_Ending"].Status = Variables.InstanceVariables.InstanceDataStatusTypes.Unknown;
-                                            devData.Variables["FalseSignalManualAction_Distance"].Status = Variables.InstanceVariables.InstanceDataStatusTypes.Unknown;
+                                            devData.Variables["FalseSignalFunctionSel"].Status = Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
+                                            devData.Variables["FalseSignalManualEntriesAction_Ending"].Status = Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
+                                            devData.Variables["FalseSignalManualAction_Distance"].Status = Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
                                             devData.Variables["FalseSignalManualAction_Distance"].ValueStr = "0";
-                                            devData.Variables["FalseSignalManualEntriesAction_Beginning"].Status = Variables.InstanceVariables.InstanceDataStatusTypes.Unknown;
+                                            devData.Variables["FalseSignalManualEntriesAction_Beginning"].Status = Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
                                         }
                                         else
                                         {
                                             devData.Variables["FalseSignalFunctionSel"].ValueStr = (string)paramList.Items.GetItemByName("FalseSignalFunctionSel").GetPropertyValue("Default", "1");
-                                            devData.Variables["FalseSignalFunctionSel"].Status = Variables.InstanceVariables.InstanceDataStatusTypes.Unknown;
-                                            devData.Variables["FalseSignalFunctionRangeTo"].Status = Variables.InstanceVariables.InstanceDataStatusTypes.Unknown;
-                                            devData.Variables["FalseSignalFunctionDistance"].Status = Variables.InstanceVariables.InstanceDataStatusTypes.Unknown;
+                                            devData.Variables["FalseSignalFunctionSel"].Status = Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
+                                            devData.Variables["FalseSignalFunctionRangeTo"].Status = Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
+                                            devData.Variables["FalseSignalFunctionDistance"].Status = Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
                                             devData.Variables["FalseSignalFunctionDistance"].ValueStr = "0";
-                                            devData.Variables["FalseSignalFunctionRangeFrom"].Status = Variables.InstanceVariables.InstanceDataStatusTypes.Unknown;
+                                            devData.Variables["FalseSignalFunctionRangeFrom"].Status = Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
                                         }
 
                                         this.OnParameterChanged(true);
@@ -831,12 +831,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                 if (asyncResult.SpecificData.ToString() != "")
                                 {
                                     devData.GetVariable("SafeParameterization").ValueStr = asyncResult.SpecificData.ToString();
-                                    devData.GetVariable("SafeParameterization").Status = Variables.InstanceVariables.InstanceDataStatusTypes.Unknown;
+                                    devData.GetVariable("SafeParameterization").Status = Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
                                 }
                                 else
                                 {
                                     devData.GetVariable("SafeParameterization").ValueStr = "";
-                                    devData.GetVariable("SafeParameterization").Status = Variables.InstanceVariables.InstanceDataStatusTypes.Unknown;
+                                    devData.GetVariable("SafeParameterization").Status = Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
                                     context.SpecificFunctionContext.FdtInfoBox(dictionary.Text("devB_sId_111114_115257"));
                                     // An empty result shows an info box, and break leaves the
                                     // fdtAppId switch. Everything after this point, including the
@@ -901,20 +901,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                     meinXDocument.XmlResolver = null;
                                     meinXDocument.LoadXml(asyncResult.SpecificData.ToString());
                                     devData.GetVariable("FalseEchoCurveBlob").ValueStr = meinXDocument.InnerText;
-                                    devData.GetVariable("FalseEchoCurveBlob").Status = Variables.InstanceVariables.InstanceDataStatusTypes.Unknown;
+                                    devData.GetVariable("FalseEchoCurveBlob").Status = Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
                                     // Both change counters are attributes of the document element.
                                     // A missing attribute gives an empty string, and that empty
                                     // value is stored.
                                     devData.GetVariable("ChangeCounterFalseSignalAdministrator").ValueStr = meinXDocument.DocumentElement.GetAttribute("ChangeCounterFalseSignalAdministrator");
                                     devData.GetVariable("FalseEchoBlob_ChangeCounter").ValueStr = meinXDocument.DocumentElement.GetAttribute("FalseEchoBlob_ChangeCounter");
 
-                                    devData.GetVariable("ChangeCounterFalseSignalAdministrator").Status = Variables.InstanceVariables.InstanceDataStatusTypes.Unknown;
-                                    devData.GetVariable("FalseEchoBlob_ChangeCounter").Status = Variables.InstanceVariables.InstanceDataStatusTypes.Unknown;
+                                    devData.GetVariable("ChangeCounterFalseSignalAdministrator").Status = Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
+                                    devData.GetVariable("FalseEchoBlob_ChangeCounter").Status = Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
                                 }
                                 else
                                 {
                                     devData.GetVariable("FalseEchoCurveBlob").ValueStr = "";
-                                    devData.GetVariable("FalseEchoCurveBlob").Status = Variables.InstanceVariables.InstanceDataStatusTypes.Unknown;
+                                    devData.GetVariable("FalseEchoCurveBlob").Status = Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
                                 }
 
                                 // The export runs whether or not the curve data was empty.

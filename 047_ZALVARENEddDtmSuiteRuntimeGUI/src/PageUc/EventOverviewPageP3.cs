@@ -6,7 +6,7 @@ using System.Xml;
 
 using FDT100;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DtmCommFunctionLibrary;
@@ -150,7 +150,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 					devData.GetVariable("EventHistory").ValueStr = (string)messageData.SpecificData;
 					// The new history is written back to the device data and marked Updated before
 					// the table is rebuilt from it.
-					devData.GetVariable("EventHistory").Status = InstanceDataStatusTypes.Updated;
+					devData.GetVariable("EventHistory").Status = InstanceDataStatusTypes.allDataLoaded;
 
                     EventHistory evh = new EventHistory();
                     evh.Deserialize((string)messageData.SpecificData);

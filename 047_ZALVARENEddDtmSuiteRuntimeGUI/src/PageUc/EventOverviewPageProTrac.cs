@@ -7,7 +7,7 @@ using System.Data;
 
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 using ZALVAREN.EddDtmSuite.Runtime.UI;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.FDTClasses;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.FunctionBlocks;
@@ -331,7 +331,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 						// The downloaded string replaces the stored "EventHistory" variable and is
 						// marked insync, so filter changes, saving and printing all use it.
 						devData.GetVariable("EventHistory").ValueStr = strEventHistory;
-						devData.GetVariable("EventHistory").Status = InstanceDataStatusTypes.insync;
+						devData.GetVariable("EventHistory").Status = InstanceDataStatusTypes.allDataLoaded;
 
 						EventHistory evh = new EventHistory();
 						evh.Deserialize(strEventHistory);
@@ -595,7 +595,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 			XmlElement data = (XmlElement)ch.SelectSingleNode("DynVal[@name=\"EventStorageStatus_CurrentEventId\"]");
 			if (data != null && data.Attributes.GetNamedItem("valueStr").Value != "")
 			{
-				if (data.GetAttribute("status") == ((int)InstanceDataStatusTypes.insync).ToString())
+				if (data.GetAttribute("status") == ((int)InstanceDataStatusTypes.allDataLoaded).ToString())
 				{
 					// uint.Parse throws on a non-numeric or negative value. Only values reported
 					// as insync are compared.
@@ -609,7 +609,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 			data = (XmlElement)ch.SelectSingleNode("DynVal[@name=\"ParamModifStorageStatus_CurrentParameterModificationId\"]");
 			if (data != null && data.Attributes.GetNamedItem("valueStr").Value != "")
 			{
-				if (data.GetAttribute("status") == ((int)InstanceDataStatusTypes.insync).ToString())
+				if (data.GetAttribute("status") == ((int)InstanceDataStatusTypes.allDataLoaded).ToString())
 				{
 					UInt32 newId = uint.Parse(data.GetAttribute("valueStr"));
 					if (newId > lastParId)

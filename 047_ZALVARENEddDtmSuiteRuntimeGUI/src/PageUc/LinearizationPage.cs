@@ -217,8 +217,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 				// CorrectionAtForced instead, and the change is still reported.
 				if (!linTabEditor1.CorrectData)
 				{
-					ivX.Status = InstanceVariables.InstanceDataStatusTypes.CorrectionAtForced;
-					ivY.Status = InstanceVariables.InstanceDataStatusTypes.CorrectionAtForced;
+					ivX.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
+					ivY.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
 					OnParameterChanged(false);
 				}
 				else
@@ -310,8 +310,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 
 				if (!linTabEditor1.CorrectData)
 				{
-					ivX.Status = InstanceVariables.InstanceDataStatusTypes.CorrectionAtForced;
-					ivY.Status = InstanceVariables.InstanceDataStatusTypes.CorrectionAtForced;
+					ivX.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
+					ivY.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
 					OnParameterChanged(false);
 				}
 				else

@@ -11,7 +11,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Functions;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 {
@@ -208,7 +208,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                     {
                         dataChanged = true;
                         ivar.ValueDbl = valNew;
-                        ivar.Status = InstanceDataStatusTypes.OFFLINECHANGED;
+                        ivar.Status = InstanceDataStatusTypes.validModified;
                     }
 
                     ivar = yVar.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(yVar.ID, ii));
@@ -221,7 +221,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                     {
                         dataChanged = true;
                         ivar.ValueDbl = valNew;
-                        ivar.Status = InstanceDataStatusTypes.OFFLINECHANGED;
+                        ivar.Status = InstanceDataStatusTypes.validModified;
                     }
                 }
 

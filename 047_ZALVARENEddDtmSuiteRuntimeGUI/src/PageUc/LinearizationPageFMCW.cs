@@ -12,7 +12,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Tortavik;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;
 using ZALVAREN.EddDtmSuite.Runtime.TextStorageJaldeto;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 {
@@ -207,7 +207,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                     {
                         bChanged = true;
                         iv.ValueDbl = dVal;
-                        iv.Status = InstanceDataStatusTypes.OfflineChanged;
+                        iv.Status = InstanceDataStatusTypes.validModified;
                     };
                     iv = ivaY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(ivaY.ID, i));
                     if (i < ltm.PercentTable.Pts.Count - 1) dVal = (i == 0) ? 0 : ltm.PercentTable.Pts[i].Y; else dVal = 100;
@@ -215,7 +215,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                     {
                         bChanged = true;
                         iv.ValueDbl = dVal;
-                        iv.Status = InstanceDataStatusTypes.OfflineChanged;
+                        iv.Status = InstanceDataStatusTypes.validModified;
                     };
                 };
                 // Arrays are flagged and a parameter change is raised only if some slot really

@@ -12,7 +12,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Tortavik;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;
 using ZALVAREN.EddDtmSuite.Runtime.TextStorageJaldeto;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 {
@@ -211,7 +211,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                     {
                         bChanged = true;
                         iv.ValueDbl = dVal;
-                        iv.Status = InstanceDataStatusTypes.OfflineChanged;
+                        iv.Status = InstanceDataStatusTypes.validModified;
                     };
                     iv = ivaY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(ivaY.ID, i));
                     if (i < ltm.PercentTable.Pts.Count - 1) dVal = (i == 0) ? 0 : ltm.PercentTable.Pts[i].Y; else dVal = 100;
@@ -219,7 +219,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                     {
                         bChanged = true;
                         iv.ValueDbl = dVal;
-                        iv.Status = InstanceDataStatusTypes.OfflineChanged;
+                        iv.Status = InstanceDataStatusTypes.validModified;
                     };
                 };
                 // The arrays are marked changed only when at least one slot actually differed, so

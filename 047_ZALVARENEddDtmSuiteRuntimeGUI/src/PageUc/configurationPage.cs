@@ -315,7 +315,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 			if (initFlag)
 				return;
 			if (this.radioButton1.Checked)
-				this.devData.ProvDataSetState = InstanceVariables.InstanceDataStatusTypes.DATASET_MODIFIED;
+				this.devData.ProvDataSetState = InstanceVariables.InstanceDataStatusTypes.validModified;
 		}
 
 		private void radioButton2_CheckedChanged(object sender, System.EventArgs e)
@@ -323,7 +323,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 			if (initFlag)
 				return;
 			if (this.radioButton2.Checked)
-				this.devData.ProvDataSetState = InstanceVariables.InstanceDataStatusTypes.DATASET_MODIFIED;
+				this.devData.ProvDataSetState = InstanceVariables.InstanceDataStatusTypes.validModified;
 		}
 
 		protected override bool AddInitialisation()
@@ -337,7 +337,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 
             // The page counts as enabled only when DeviceName has a data set. While it has none,
             // the controls are disabled and labelInfo1 is shown instead.
-            enabled=!(devData.GetVariable("DeviceName").Status == InstanceVariables.InstanceDataStatusTypes.DATASET_NOT_AVAILABLE);
+            enabled=!(devData.GetVariable("DeviceName").Status == InstanceVariables.InstanceDataStatusTypes.defaultData);
 
             DtmMethodsBase functions = new DtmMethodsBase();
 
@@ -352,7 +352,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                 this.panelRevision.Visible = true;
 
 
-				if (this.devData.GetVariable("Serialnumber").Status == InstanceVariables.InstanceDataStatusTypes.DATASET_NOT_AVAILABLE)
+				if (this.devData.GetVariable("Serialnumber").Status == InstanceVariables.InstanceDataStatusTypes.defaultData)
 					this.panelRevision.Enabled = false;
                 // This line always overrides the Serialnumber check above, so the panel's state
                 // follows only the DeviceName result.

@@ -359,6 +359,8 @@ namespace ViewAndPrint
 			this.Text = "Print Preview";
 			this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
 			this.Activated += new System.EventHandler(this.PrintPreview_Activated);
+			// Without a window manager (Xvfb) Mono raises no Activated; Shown starts the same one-shot timer.
+			this.Shown += new System.EventHandler(this.PrintPreview_Activated);
 			this.Closing += new System.ComponentModel.CancelEventHandler(this.PrintPreview_Closing);
 			((System.ComponentModel.ISupportInitialize)(this.c1PrintDocument1)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this.c1PrintPreviewControl1.PreviewPane)).EndInit();
@@ -448,13 +450,13 @@ namespace ViewAndPrint
 						ZoomModeEnum zoomMode = (ZoomModeEnum)((ToolStripMenuItem)item).Tag;
 						// The Actual and FitWidth zoom entries are hidden. Entries are recognised
 						// by a ZoomModeEnum in their Tag.
-						if (zoomMode == ZoomModeEnum.Actual)
+						if (zoomMode == ZoomModeEnum.ActualSize)
 							((ToolStripMenuItem)item).Visible = false;
 						if (zoomMode == ZoomModeEnum.FitPage)
 							((ToolStripMenuItem)item).Text = dictionary.Text("31178");
-						if (zoomMode == ZoomModeEnum.FitWidth)
+						if (zoomMode == ZoomModeEnum.PageWidth)
 							((ToolStripMenuItem)item).Visible = false;
-						if (zoomMode == ZoomModeEnum.FitBody)
+						if (zoomMode == ZoomModeEnum.TextWidth)
 							((ToolStripMenuItem)item).Text = dictionary.Text("axel_sId_37");
 					}
 				}

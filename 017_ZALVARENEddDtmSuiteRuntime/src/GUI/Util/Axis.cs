@@ -35,7 +35,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
         public virtual void Initialize(double min, double max, Rectangle graphArea, double zoomfactor)
         {
-            Initialize(min, max, graphArea, zoomfactor, UnitConversionTable.UnitMeter);
+            Initialize(min, max, graphArea, zoomfactor, HARTUnits.HART_Meter);
 
         }
 
@@ -151,7 +151,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             if (zoomfactor <= 0.0001)
                 zoomfactor = 1.0;
 
-            double range = UnitConversionTable.ConvertUnit((max - min) / zoomfactor, UnitConversionTable.UnitMeter, showUnit);
+            double range = UnitConversionTable.ConvertUnit((max - min) / zoomfactor, HARTUnits.HART_Meter, showUnit);
 
             // Keeps at least 0.1 so spacing and pixel scale stay finite. This changes only the
             // local max: this.max keeps the value passed in.
@@ -215,14 +215,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
             // Tick indices are whole multiples of disp in display units, rounded up at the start
             // so the first tick is never below min.
-            double dminIndex = UnitConversionTable.ConvertUnit(min / disp, UnitConversionTable.UnitMeter, showUnit);
+            double dminIndex = UnitConversionTable.ConvertUnit(min / disp, HARTUnits.HART_Meter, showUnit);
 
             int minIndex = (int)dminIndex;
             if (minIndex < dminIndex)
                 minIndex++;
 
             
-            double dmaxIndex = UnitConversionTable.ConvertUnit(max / disp, UnitConversionTable.UnitMeter, showUnit);
+            double dmaxIndex = UnitConversionTable.ConvertUnit(max / disp, HARTUnits.HART_Meter, showUnit);
 
             // The +1 makes the tick count include the last multiple that is not above max.
             int maxIndex = (int)dmaxIndex + 1;
@@ -261,7 +261,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 steps[i] = a;
                 // val is in meters for placement; text keeps the display-unit number so labels
                 // show round values.
-                a.val = UnitConversionTable.ConvertUnit(((i * show) + (minIndex)) * disp, showUnit, UnitConversionTable.UnitMeter);
+                a.val = UnitConversionTable.ConvertUnit(((i * show) + (minIndex)) * disp, showUnit, HARTUnits.HART_Meter);
                 a.text = (((i * show) + (minIndex)) * disp).ToString(formatstr);
                 
                 a.pos = (int)(pixelPerUnit * (a.val - this.min));

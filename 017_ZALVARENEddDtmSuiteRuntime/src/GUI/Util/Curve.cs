@@ -1,10 +1,6 @@
 using System;
 using System.Drawing;
-using EddEngine;
-using ZALVAREN.EddDtmSuite.Runtime.WaveMaster.EchoCurve;
-using static ZALVAREN.EddDtmSuite.Runtime.WaveMaster.EchoCurve.EchoKurveData;
-using ZALVAREN.EddDtmSuite.Runtime.WaveMaster.EchoCurve.EchoCurveP3;
-using ZALVAREN.EddDtmSuite.Runtime.Jaldeto.TFGateway.Util;
+using static ZALVAREN.EddDtmSuite.Runtime.EchoKurveData;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 {
@@ -331,7 +327,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 cType = (int)cdataP3.CurveType;
 
             if (detDataP3 != null)
-                cType = (int)CurveBase.CurveTypesP3.threshold;
+                cType = (int)CurveDataP3.CurveTypesP3.threshold;
             
 
             switch (cType)
@@ -382,7 +378,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 case (int)CurveDataP3.CurveTypesP3.detFalseSignalConfirmation:
                     pn = new Pen(Color.Coral);
                     break;
-                case (int)CurveBase.CurveTypesP3.threshold:
+                case (int)CurveDataP3.CurveTypesP3.threshold:
                     pn = new Pen(Color.Brown);
                     if (HoldCurve)
                         pn = new Pen(Color.RosyBrown);

@@ -880,7 +880,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                                         this.editFields[i].ToolTipStatus = dictionary.Text ("devB_sId_120411_155603", tb.FormatInfo.ToString());
 
 						}
-						else if (devData.GetVariable (edf.ID, BlockType.ToString(), blockNo).Status == InstanceVariables.InstanceDataStatusTypes.InvalidValue)
+						else if (devData.GetVariable (edf.ID, BlockType.ToString(), blockNo).Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
 						{
 							this.editFields[i].State = sgControls.State.InvalidModified;
                             RangeChecker rc = new RangeChecker(context, dictionary, devData, paramList);
@@ -901,7 +901,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
 					{
 						// A non-synchronized variable is marked only outside synchronized mode,
 						// and NonSynchronizedViewOptions 1 turns that mark off.
-						if (validVar.Status == InstanceVariables.InstanceDataStatusTypes.NonSynchronized && !context.SynchronizedModeActive)
+						if (validVar.Status == InstanceVariables.InstanceDataStatusTypes.defaultData && !context.SynchronizedModeActive)
 						{
 							// Rahmen trotzdem nicht beruecksichtigen; falls gewuenscht
 							bool	no_status = false;

@@ -480,10 +480,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 							if (!WithoutErrors)
 							{
 								devData.Variables["FalseSignal"].ValueStr = DataNew;
-								devData.Variables["FalseSignal"].Status = InstanceVariables.InstanceDataStatusTypes.m_ci_iDeviceChanged;
+								devData.Variables["FalseSignal"].Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
 								this.OnParameterChanged(false);
 							}
-							else if (DataNew != DataOld || devData.Variables["FalseSignal"].Status == InstanceVariables.InstanceDataStatusTypes.m_ci_iDeviceChanged)
+							else if (DataNew != DataOld || devData.Variables["FalseSignal"].Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
 							{
 								devData.Variables["FalseSignal"].ValueStr = DataNew;
 								devData.Variables["FalseSignal"].SetOfflineChanged();
@@ -548,10 +548,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 							if (!WithoutErrors)
 							{
 								devData.Variables["FalseSignal"].ValueStr = DataNew;
-								devData.Variables["FalseSignal"].Status = InstanceVariables.InstanceDataStatusTypes.m_ci_iDeviceChanged;
+								devData.Variables["FalseSignal"].Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
 								this.OnParameterChanged(false);
 							}
-							else if (DataNew != DataOld || devData.Variables["FalseSignal"].Status == InstanceVariables.InstanceDataStatusTypes.m_ci_iDeviceChanged)
+							else if (DataNew != DataOld || devData.Variables["FalseSignal"].Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
 							{
 								devData.Variables["FalseSignal"].ValueStr = DataNew;
 								devData.Variables["FalseSignal"].SetOfflineChanged();

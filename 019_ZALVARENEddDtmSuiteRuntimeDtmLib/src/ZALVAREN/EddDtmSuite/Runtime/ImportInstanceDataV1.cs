@@ -206,7 +206,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             switch (par1.DtmDataType)
                             {
-                                case InstanceVariables.InstanceDataTypes.ddtDateTime:
+                                case InstanceVariables.InstanceDataTypes.DateTime:
                                     // Date/time values lose their dots. For example, "12.34.56"
                                     // becomes "123456".
                                     inVar1.ValueStr = xmlPar1.GetAttribute("val").Replace(".", "");
@@ -449,13 +449,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (ivar != null)
                     {
                         ivar.ValueStr = sNewDbVal;
-                        ivar.Status = InstanceVariables.InstanceDataStatusTypes.isstDirty;
+                        ivar.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                     }
                     ivar = deviceData.GetVariable("DeviceDetailsColB", "", 0, i);
                     if (ivar != null)
                     {
                         ivar.ValueStr = sNewArchVal;
-                        ivar.Status = InstanceVariables.InstanceDataStatusTypes.isstDirty;
+                        ivar.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                     }
                 }
             }
@@ -715,9 +715,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                     deviceData.Groups.GetItemByType("LT").Blocks.Add(new Block(no));
                     oneTable = deviceData.Groups.GetItemByType("LT").Blocks.GetItemByName(no.ToString());
-                    varx = new InstanceVariableArray("LinTabX", InstanceVariables.InstanceDataTypes.ddtFloat, 33);
+                    varx = new InstanceVariableArray("LinTabX", InstanceVariables.InstanceDataTypes.Real, 33);
                     oneTable.Variables.Add(varx);
-                    vary = new InstanceVariableArray("LinTabY", InstanceVariables.InstanceDataTypes.ddtFloat, 33);
+                    vary = new InstanceVariableArray("LinTabY", InstanceVariables.InstanceDataTypes.Real, 33);
                     oneTable.Variables.Add(vary);
                 }
                 varx = deviceData.GetVariable("LinTabX", "LT", no) as InstanceVariableArray;
@@ -763,16 +763,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             switch (old)
             {
                 case "0":
-                    return InstanceVariables.InstanceDataStatusTypes.isstDefault;
+                    return InstanceVariables.InstanceDataStatusTypes.defaultData;
                 case "2":
-                    return InstanceVariables.InstanceDataStatusTypes.isstInvalid;
+                    return InstanceVariables.InstanceDataStatusTypes.invalidModified;
                 case "3":
-                    return InstanceVariables.InstanceDataStatusTypes.isstDirty;
+                    return InstanceVariables.InstanceDataStatusTypes.validModified;
                 case "4":
-                    return InstanceVariables.InstanceDataStatusTypes.isstValid;
+                    return InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 case "1":
                 default:
-                    return InstanceVariables.InstanceDataStatusTypes.isstDefault;
+                    return InstanceVariables.InstanceDataStatusTypes.defaultData;
             }
         }
 

@@ -114,7 +114,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                 }
 
-                if (parameter.DtmDataType == InstanceVariables.InstanceDataTypes.Float)
+                if (parameter.DtmDataType == InstanceVariables.InstanceDataTypes.Real)
                 {
                     double doubleRange = GetRangeValue(check, parameter);
                     double floatParameter = 0.0;

@@ -159,7 +159,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             int arrLen = int.Parse(arrProp.GetValue(context, devData, dictionary).ToString());
 
                             var = new InstanceVariableArray(param.Name,
-                                    InstanceVariables.InstanceDataTypes.VAR);
+                                    InstanceVariables.InstanceDataTypes.Ascii);
                             var.ValueStr = val;
 
                             (var as InstanceVariableArray).InitVariableArray(arrLen);
@@ -181,7 +181,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         else
                         {
                             var = new InstanceVariable(param.Name,
-                                    InstanceVariables.InstanceDataTypes.VAR);
+                                    InstanceVariables.InstanceDataTypes.Ascii);
                             var.ValueStr = val;
                         }
                         // Only reached when construction succeeded, so a failing parameter leaves

@@ -3,7 +3,7 @@ using System.IO;
 using System.Xml;
 using System.Diagnostics;
 using Jigfdt.Fdt100;
-using FdtTypes = Jigfdt.Fdt100.FdtTypes;
+using FdtTypes = ZALVAREN.EddDtmSuite.Runtime.FdtInterface.FdtTypes;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
