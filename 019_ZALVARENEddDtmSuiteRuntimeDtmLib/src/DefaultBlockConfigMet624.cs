@@ -1,13 +1,9 @@
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
 using ZALVAREN;
-using ZALVAREN.BasicFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
-using ZALVAREN.EddDtmSuite.Runtime.Context;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.BasicFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.Communication;
 
 /// <summary>
 /// Builds the default block layout for a new instance; every block is created through one

@@ -1,13 +1,9 @@
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
 using ZALVAREN;
-using ZALVAREN.BasicFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
-using ZALVAREN.EddDtmSuite.Runtime.Context;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.BasicFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.Communication;
 
 /// <summary>
 /// Three-channel layout where function, relay, current, display, process and CB blocks are numbered

@@ -1,13 +1,9 @@
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
 using ZALVAREN;
-using ZALVAREN.BasicFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
-using ZALVAREN.EddDtmSuite.Runtime.Context;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.BasicFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.Communication;
 
 /// <summary>
 /// Minimal layout with only edge and resource blocks; no function, application, process or

@@ -4,15 +4,9 @@ using System.Xml;
 
 
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.ComDevice;
-using ZALVAREN.EddDtmSuite.Runtime.ComDevice.DdContext;
-using ZALVAREN.EddDtmSuite.Runtime.ComDevice.DdComContext;
-using ZALVAREN.EddDtmSuite.Runtime.ComDevice.Hart;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.ComDevice.DdHelper.Method;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.ComDevice.DdHelper.ItemInformation;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -118,7 +112,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// </summary>
     /// <returns></returns>
     [DtmFunction("Liste der Messwerte die im Navigationsbereich angezeigt werden")]
-    [UsedVariables()]
+    [UsedVariables("")]
     public MvItemInfoList MeasValueList(DtmMethodArgument arg)
     {
       MetScanPrMethods functions = GetFunctionsByNamespace(arg.Context.FunctionNameSpace) as MetScanPrMethods;
@@ -160,7 +154,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// </summary>
     /// <returns></returns>
     [DtmFunction("Liste der Messwerte die im Trend angezeigt werden")]
-    [UsedVariables()]
+    [UsedVariables("")]
     public MvItemInfoList MeasValueTrendList(DtmMethodArgument arg)
     {
       // The trend always shows the same items as the navigation area.
@@ -172,7 +166,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// </summary>
     /// <returns></returns>
     [DtmFunction("Liste der Messwerte die auf der Messwert-Page angezeigt werden")]
-    [UsedVariables()]
+    [UsedVariables("")]
     public MvItemInfoList MeasValuePageList(DtmMethodArgument arg)
     {
       MetScanPrMethods functions = GetFunctionsByNamespace(arg.Context.FunctionNameSpace) as MetScanPrMethods;
@@ -327,7 +321,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// </summary>
     /// <returns></returns>
     [DtmFunction("Liste der Diagnosewerte die auf der Diagnose-Page angezeigt werden (momentan nur für MET gültig!)")]
-    [UsedVariables()]
+    [UsedVariables("")]
     public MvItemInfoList DiagValuePageList(DtmMethodArgument arg)
     {
       MetScanPrMethods functions = GetFunctionsByNamespace(arg.Context.FunctionNameSpace) as MetScanPrMethods;
@@ -660,7 +654,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// <param name="state">Gerätestatuswert</param>
     ///<returns>Statusklasse F,S,...</returns>
     [DtmFunction("Zuordnung Gerätestatus-Nummer zu Klasse F,S,...")]
-    [UsedVariables()]
+    [UsedVariables("")]
     public string GetDeviceStateClass(int state)
     {
       string state_class = "F";
@@ -691,7 +685,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// <param name="statusNumber">Gerätestatuswert</param>
     /// <returns>Namur-Status-Icon</returns>
     [DtmFunction("Zuordnung Gerätestatus-Nummer zu Namur-Status-Icon")]
-    [UsedVariables()]
+    [UsedVariables("")]
     public override DtmMethodsBase.StatusIconId GetNamurStatusIconIndex(DtmMethodArgument arg, string statusNumber)
     {
       // A status number that does not parse as an int shows the ok icon instead of raising an
@@ -732,8 +726,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// <summary>
     /// Trend / Messwertspeicher wird als P3-Trend angezeigt
     /// </summary>
-    [UsedVariables()]
-    [UsedFunctions]
+    [UsedVariables("")]
+    [UsedFunctions("")]
     [DtmFunction("Trend / Messwertspeicher wird als P3-Trend angezeigt")]
     public override bool ShowAsP3Trend()
     {
@@ -749,9 +743,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// </summary>
     /// <param name="arg"></param>
     /// <returns></returns>
-    [UsedFunctions]
+    [UsedFunctions("")]
     [DtmFunction("FDT Application-ID MainOperation sichtbar (=Inbetriebnahme und Wartung)")]
-    [UsedVariables()]
+    [UsedVariables("")]
     public override bool MainOperationVisible(DtmMethodArgument arg)
     {
       return true;
@@ -762,8 +756,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     #region HW-TAUSCH
 
     [DtmFunction("")]
-    [UsedFunctions()]
-    [UsedVariables()]
+    [UsedFunctions("")]
+    [UsedVariables("")]
     public override bool HardwareExchangeSupported(DtmContext context)
     {
       return true;
@@ -779,7 +773,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// <param name="arg"></param>
     /// <returns></returns>
     [DtmFunction("Gerät mit HART Kommunikation")]
-    [UsedFunctions()]
+    [UsedFunctions("")]
     [UsedVariables("HartCommunication")]
     public bool IsDeviceWithHartCommunication(DtmMethodArgument arg)
     {
@@ -794,8 +788,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// <param name="arg"></param>
     /// <returns></returns>
     [DtmFunction("Master Mode HART Kommunikation")]
-    [UsedFunctions()]
-    [UsedVariables()]
+    [UsedFunctions("")]
+    [UsedVariables("")]
     public SelectionList HartMasterModeList(DtmMethodArgument arg)
     {
       SelectionList selectionList = new SelectionList();
@@ -812,7 +806,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// <param name="arg"></param>
     /// <returns></returns>
     [DtmFunction("Addressbereich HART Kommunikation")]
-    [UsedVariables()]
+    [UsedVariables("")]
     [DDExportableList]
     public override SelectionList HartAddressList(DtmMethodArgument arg)
     {
@@ -826,7 +820,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     }
 
     [DtmFunction("Gerät unterstützt HART7 Adressbereich")]
-    [UsedVariables()]
+    [UsedVariables("")]
     public bool Hart7AddressRangeSupport(DtmMethodArgument arg)
     {
       // komischer Baustein, immer TRUE
@@ -840,7 +834,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// <returns></returns>
     [DtmFunction("Addressbereich HART Kommunikation")]
     [DDExportableList]
-    [UsedVariables()]
+    [UsedVariables("")]
     public SelectionList ScalingPreselectionList(DtmMethodArgument arg)
     {
       SelectionList selectionList = new SelectionList();
@@ -997,7 +991,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// <param name="arg"></param>
     /// <returns></returns>
     [UsedFunctions("IsDeviceWithHartCommunication")]
-    [UsedVariables()]
+    [UsedVariables("")]
     [DtmFunction("")]
     public string DisplayedValue1LabelId(DtmMethodArgument arg)
     {
@@ -1093,8 +1087,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     }
 
     [DtmFunction("")]
-    [UsedFunctions()]
-    [UsedVariables()]
+    [UsedFunctions("")]
+    [UsedVariables("")]
     public void PostEditPlicscomPageIdSel(DtmMethodArgument arg)
     {
       // if graph is selected an Hart were chosen, then reset Sensorvalue to Primary Variable.
@@ -1212,7 +1206,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		/// <param name="arg"></param>
 		/// <returns></returns>
 		[DtmFunction("UnitList passend zum Gerätetyp")]
-    [UsedFunctions()]
+    [UsedFunctions("")]
     [UsedVariables("UserDefinedUnit")]
     public override UnitList GetUnitList(DtmMethodArgument arg)
     {
@@ -1231,7 +1225,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// <returns></returns>
     [DtmFunction("Wiederholversuche auf dem HART Bus")]
     [DDExportableList]
-    [UsedVariables()]
+    [UsedVariables("")]
     public override SelectionList HartRetryList(DtmMethodArgument arg)
     {
       SelectionList selectionList = new SelectionList();
@@ -1249,8 +1243,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// <param name="arg"></param>
     /// <returns></returns>
     [DtmFunction("Hintergrundbeleuchtung")]
-    [UsedFunctions()]
-    [UsedVariables()]
+    [UsedFunctions("")]
+    [UsedVariables("")]
     public SelectionList BacklightList(DtmMethodArgument arg)
     {
       SelectionList selectionList = new SelectionList();
@@ -1262,7 +1256,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     }
 
     [DtmFunction("")]
-    [UsedFunctions()]
+    [UsedFunctions("")]
     [UsedVariables("SensorAddressSel2,SensorAddressSel3,SensorAddressSel4,SensorAddressSel")]
     public void PostEditSensorAddressSel(DtmMethodArgument arg)
     {
@@ -1278,7 +1272,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     }
 
     [DtmFunction("")]
-    [UsedFunctions()]
+    [UsedFunctions("")]
     [UsedVariables("HardwareVersion1,HardwareVersion2,HardwareVersion3,HardwareVersionAscii")]
     public void PostReadHardwareVersion(DtmMethodArgument arg)
     {
@@ -1290,9 +1284,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       arg.Variables.GetVariable("HardwareVersionAscii").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
     }
 
-    [UsedFunctions()]
+    [UsedFunctions("")]
     [DtmFunction("")]
-    [UsedVariables()]
+    [UsedVariables("")]
     public void PostReadHartMasterMode(DtmMethodArgument arg)
     {
       InstanceVariable masterModeVariable;
@@ -1324,7 +1318,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// <param name="arg"></param>
     /// <returns></returns>
     [DtmFunction("")]
-    [UsedVariables()]
+    [UsedVariables("")]
     public SelectionList ResetSelection(DtmMethodArgument arg)
     {
       SelectionList resetList = new SelectionList();
@@ -1576,9 +1570,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     }
 
 
-    [UsedFunctions()]
+    [UsedFunctions("")]
     [DtmFunction("")]
-    [UsedVariables()]
+    [UsedVariables("")]
     public bool DeviceLocked(DtmMethodArgument arg)
     {
       // In synchronized mode the live-connection check is left out; otherwise the device must also
@@ -1598,9 +1592,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       }
     }
 
-    [UsedFunctions()]
+    [UsedFunctions("")]
     [DtmFunction("")]
-    [UsedVariables()]
+    [UsedVariables("")]
     public bool DeviceNotLocked(DtmMethodArgument arg)
     {
         // This is not the exact negation of DeviceLocked, because both return false when

@@ -4,7 +4,6 @@ using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Communication;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {

@@ -2,9 +2,6 @@ using System;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.Ini;
-using ZALVAREN.EddDtmSuite.Runtime.RuntimeStrings;
-using ZALVAREN.EddDtmSuite.Runtime.ExtClasses;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {

@@ -6,8 +6,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
 	public partial class MetScanPrMethods : DtmMethodsBase 
 	{
-        [DtmFunction()]
-        [UsedVariables()]
+        [DtmFunction("")]
+        [UsedVariables("")]
         public void PostEditScaling(DtmMethodArgument arg)
         {
             // After a scaling change, each relay output whose thresholds are preset values
@@ -122,8 +122,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
         }
         
-        [DtmFunction()]
-        [UsedVariables()]
+        [DtmFunction("")]
+        [UsedVariables("")]
         public void PostEditThreshold(DtmMethodArgument arg, InstanceVariable var )
         {
             if (var.Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
@@ -134,22 +134,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
         }
 
-		[UsedVariables()]
-		[DtmFunction()]
+		[UsedVariables("")]
+		[DtmFunction("")]
 		public void PostEditAbLowerThreshold(DtmMethodArgument arg)
         {        
             PostEditThreshold(arg, arg.Variables.GetVariable("AbUpperThreshold", "AB", arg.BlockNo));
         }
         
-        [DtmFunction()]
-        [UsedVariables()]
+        [DtmFunction("")]
+        [UsedVariables("")]
         public void PostEditAbUpperThreshold(DtmMethodArgument arg)
         {          
             PostEditThreshold(arg, arg.Variables.GetVariable("AbLowerThreshold", "AB", arg.BlockNo));        
         }
 
-        [UsedVariables()]
-        [DtmFunction()]
+        [UsedVariables("")]
+        [DtmFunction("")]
         public int AbThresholdFormatInfo(DtmMethodArgument arg)
         {
             // The default precision is 2. With preset values the source block's scaling format is
@@ -166,7 +166,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             return format;
         }
 
-        [DtmFunction()]
+        [DtmFunction("")]
         [UsedVariables("AbPumpSwitchingForceTime,AbPumpSwitchingForce")]
         public void PostReadAbPumpSwitchingForceTime(DtmMethodArgument arg)
         {
@@ -191,7 +191,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     
 
         [UsedVariables("AbPumpSwitchingForceTime,AbPumpSwitchingForce")]
-        [DtmFunction()]
+        [DtmFunction("")]
         public void PostEditAbPumpSwitchingForce(DtmMethodArgument arg)
         {
             if(IsCompatibleVersion("S", arg.Variables))
@@ -221,14 +221,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         }
 
         [DtmFunction("Text 'Stunden' als Unit anzeigen")]
-        [UsedVariables()]
+        [UsedVariables("")]
         public string UnitHourString(DtmMethodArgument arg)
         {
             return arg.Dictionary.Text("6434"); // Stunden 6434
         }
 
         [DtmFunction("Durchflusseinheit als Skalierungseinheit ausgewählt?")]
-        [UsedVariables()]
+        [UsedVariables("")]
         public bool IsScalingUnitFlow(DtmMethodArgument arg)
         {
             bool erg = false;
@@ -304,8 +304,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 return string.Format(@"<reset id=""{0}"" blockNr=""1"" blockSel=""0""/>", resetType);
         }
 		
-        [UsedVariables()]
-        [DtmFunction()]
+        [UsedVariables("")]
+        [DtmFunction("")]
         public virtual SelectionList ResetAuswahl(DtmMethodArgument arg)
         {	SelectionList list = new SelectionList();
 
@@ -394,8 +394,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             return list;
         }
         [DtmFunction("Namur-Icon für Statusanzeige aus VVO Gerätestatus")]
-        [UsedFunctions()]
-        [UsedVariables()]
+        [UsedFunctions("")]
+        [UsedVariables("")]
         public override DtmMethodsBase.StatusIconId GetNamurStatusIconIndex(DtmMethodArgument arg, string statusNo)
         {
             // auf Zusammenfassung der Bilder achten.
@@ -455,9 +455,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         }
 
         
-        [UsedFunctions()]
+        [UsedFunctions("")]
         [DtmFunction("Namur-Index für Statusanzeige aus Mst-Gerätestatus")]
-        [UsedVariables()]
+        [UsedVariables("")]
         public int NamurStatusNoToMET(int namurStatusNoSensor) 
         {
             // 0 -> rot; 1 -> gelb; 3 -> grün; 4 -> grau 
@@ -481,8 +481,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         }
 
         [DtmFunction("Namur-Index für Statusanzeige aus Mst-Gerätestatus")]
-        [UsedFunctions()]
-        [UsedVariables()]
+        [UsedFunctions("")]
+        [UsedVariables("")]
         public bool NamurStatusCompareMet(int namurStatusNoMet, int namurStatusNoSensor) 
         {
             // Ergänzungen im MET: Optik blink bei Wartung und Ablauf Simulation -> siehe PostEditDeviceStatus, BlinkDeviceStatusCaption 
@@ -524,9 +524,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             return namurOk;
         }
 
-        [UsedFunctions()]
+        [UsedFunctions("")]
         [DtmFunction("Diagnosetexte für Gerätestatus/Messwertstatus")]
-        [UsedVariables()]
+        [UsedVariables("")]
         public override string GetStatusText(DtmMethodArgument arg, string statusNo)
         {
             int stat = 0;
@@ -619,8 +619,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             return result;
         }
 
-        [UsedVariables()]
-        [DtmFunction()]
+        [UsedVariables("")]
+        [DtmFunction("")]
         public virtual bool HartRetryCountVisible(DtmMethodArgument arg)
         {
             // The HART retry count is shown only to the service user.
@@ -630,7 +630,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 return false;
         }
 
-        [UsedVariables()]
+        [UsedVariables("")]
         [DtmFunction("Hardwareauswahl darf nur im Offline-Zustand erfolgen")]
         public bool CommunicationHardwareSelEnabled(DtmMethodArgument arg)
         {
@@ -667,7 +667,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         
 
         [DtmFunction("PostEdit für Einstellung der Kommunikations-Hardware")]
-        [UsedVariables()]
+        [UsedVariables("")]
         public void ChangeCommHardware(DtmMethodArgument arg)
         {
             int hardwareType = arg.Variables.GetVariable("CommunicationHardwareSel").ValueInt;
@@ -742,7 +742,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             return commHw.ValueInt == 9;
         }
 
-        [UsedVariables()]
+        [UsedVariables("")]
         [DtmFunction("Mail Konto sichtbar")]
         public bool MailAccountVisible(DtmMethodArgument arg)
         {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Xml;
 
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Enums;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite;
 using ZALVAREN.EddDtmSuite.Runtime;
@@ -867,7 +866,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			list.Items.Add( new SelctionListItem( (int)CM44_Methods.SmsModems.SIMENS, "Siemens-GSM / Insys-GPRS" ) );
 			// The unused entry is only offered when it is already selected or the user is at least
 			// superUser.
-			if( arg.Variables.GetVariable("SmsModem").ValueInt == (int)CM44_Methods.SmsModems.unused || (int)arg.Context.DtmUser >= (int)EddDtmSuite.Runtime.DeviceDescription.DtmUser.superUser )
+			if( arg.Variables.GetVariable("SmsModem").ValueInt == (int)CM44_Methods.SmsModems.unused || (int)arg.Context.DtmUser >= (int)DtmContext.DtmUsers.ServiceAndEngineeringTools )
 				list.Items.Add( new SelctionListItem( (int)CM44_Methods.SmsModems.unused, arg.Dictionary.Text("6359") ) );
 
 			return list;

@@ -1,9 +1,6 @@
 using System.Xml;
-using ZALVAREN.EddDtmSuite.Runtime.DtmInterfaces;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using System.Collections.Generic;
-using BlockDefAB;
-using BlockDefFB;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {

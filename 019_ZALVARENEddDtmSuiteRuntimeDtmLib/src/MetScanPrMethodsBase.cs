@@ -1,8 +1,5 @@
 using System;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.CommunicationObjects;
-using ZALVAREN.EddDtmSuite.Runtime.CommunicationObjects.HartCommandResults;
-using ZALVAREN.EddDtmSuite.Runtime.CommunicationObjects.HartCommands;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary

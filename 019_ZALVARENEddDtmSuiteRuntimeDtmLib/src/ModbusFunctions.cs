@@ -1,13 +1,8 @@
 using System;
 using System.Xml;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.XmlColors;
-using ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox;
-using ZALVAREN.EddDtmSuite.Runtime.ZalvarenFileSystem;
+using static ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.HartServerLib.Schema_Command48;
-using ZALVAREN.EddDtmSuite.Runtime.DataAccessTransformation;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Hart;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 

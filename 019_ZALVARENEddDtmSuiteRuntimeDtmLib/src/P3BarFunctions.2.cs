@@ -2,7 +2,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
 	using System.Collections.Generic;
 
-	using ZALVAREN.EddDtmSuite.Utilities;
 
 	public partial class P3BarFunctions : P3Functions
 	{

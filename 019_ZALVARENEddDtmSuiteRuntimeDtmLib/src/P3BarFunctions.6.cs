@@ -1,4 +1,3 @@
-using Fingerprints.Fingerprints;
 using System;
 using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime;

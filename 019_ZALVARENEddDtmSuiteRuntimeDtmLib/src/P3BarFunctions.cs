@@ -27,7 +27,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			return selectedisList;
 		}
 		
-		[DDExportableFieldbusType(DDExportableFieldbusType.Types.pb)]
+		[DDExportableFieldbusType(DDExportableFieldbusType.Types.Profibus)]
 		[DtmFunction("Auswahl Profibus Ident Number")]
 		[UsedVariables("")]
 		[UsedFunctions("")]
@@ -52,7 +52,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 		[UsedVariables("")]
 		[DtmFunction("Liste der Einheiten für Out Scale Unit")]
-		[DDExportableFieldbusType(DDExportableFieldbusType.Types.pb)]
+		[DDExportableFieldbusType(DDExportableFieldbusType.Types.Profibus)]
 		[UsedFunctions("CheckSiLimited")]
 		[DDExportableUnitList]
 		public override SelectionList PaOutscaleUnitList(DtmMethodArgument arg)
@@ -95,7 +95,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		/// is added, unlike secondary value 2 and the adjusted value.
 		/// </summary>
 		[DtmFunction("Liste der Einheiten für Secondary Value 1")]
-		[DDExportableFieldbusType(DDExportableFieldbusType.Types.pb)]
+		[DDExportableFieldbusType(DDExportableFieldbusType.Types.Profibus)]
 		[UsedVariables("")]
 		[UsedFunctions("PhysicalUnitList")]
 		[DDExportableUnitList]
@@ -112,7 +112,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		[DtmFunction("Liste der Einheiten für Secondary Value 2")]
 		[UsedVariables("")]
 		[UsedFunctions("PhysicalUnitList")]
-		[DDExportableFieldbusType(DDExportableFieldbusType.Types.pb)]
+		[DDExportableFieldbusType(DDExportableFieldbusType.Types.Profibus)]
 		public override SelectionList PA_TB1_SecondaryValue2UnitList(DtmMethodArgument arg)
 		{
 			UnitList unitList = new UnitList(UnitList.Table.PB_FF);
@@ -130,7 +130,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		[UsedVariables("")]
 		[UsedFunctions("PhysicalUnitList")]
 		[DDExportableUnitList]
-		[DDExportableFieldbusType(DDExportableFieldbusType.Types.pb)]
+		[DDExportableFieldbusType(DDExportableFieldbusType.Types.Profibus)]
 		public SelectionList PA_TB1_AdjustedValueUnitList(DtmMethodArgument arg)
 		{
 			UnitList unitList = new UnitList(UnitList.Table.PB_FF);
@@ -147,7 +147,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		[DtmFunction("Liste der Einheiten für Primary Value die im DTM angezeigt werden")]
 		[UsedVariables("")]
 		[UsedFunctions("")]
-		[DDExportableFieldbusType(DDExportableFieldbusType.Types.pb)]
+		[DDExportableFieldbusType(DDExportableFieldbusType.Types.Profibus)]
 		public override SelectionList PA_TB1_PrimaryValueUnitList(DtmMethodArgument arg)
 		{
 			UnitList unitList = new UnitList(UnitList.Table.PB_FF);
@@ -176,7 +176,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					   "IsFlowApplication," +
 					   "IsDensityVisible," +
 					   "StaticPressureVisible")]
-		[DDExportableFieldbusType(DDExportableFieldbusType.Types.pb)]
+		[DDExportableFieldbusType(DDExportableFieldbusType.Types.Profibus)]
 		public override SelectionList ChannelList(DtmMethodArgument arg)
 		{
 		    // The channel values are fixed codes shared by all applications. Which label a value

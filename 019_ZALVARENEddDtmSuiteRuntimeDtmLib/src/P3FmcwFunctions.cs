@@ -6,14 +6,9 @@ using System.Xml;
 
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox;
+using static ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Communication;
-using ZALVAREN.EddDtmSuite.Runtime.Communication.Protocol;
-using ZALVAREN.EddDtmSuite.Runtime.Communication.DeviceInterface;
-using ZALVAREN.EddDtmSuite.Runtime.Communication.ZALVAREN.P3;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceOverview.DataStorage;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -1458,7 +1453,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 		[DtmFunction("Liste für Quelle für Skalierung"), UsedFunctions(""), UsedVariables("")]
 		[DDExportableList()]
-		[DDExportableFieldbusType(DDExportableFieldbusType.Types.PaProfibus)]
+		[DDExportableFieldbusType(DDExportableFieldbusType.Types.Profibus)]
         [Obsolete("Werden zukünftig in der Suite gebaut")]
 		public override SelectionList ChannelList(DtmMethodArgument arg)
 		{
@@ -1475,7 +1470,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 		[DtmFunction("Liste der Einheiten für Out Scale Unit"), UsedFunctions("CheckSiLimited"), UsedVariables("")]
 		[DDExportableUnitList()]
-        [DDExportableFieldbusType(DDExportableFieldbusType.Types.PaProfibus)]
+        [DDExportableFieldbusType(DDExportableFieldbusType.Types.Profibus)]
         [Obsolete("Werden zukünftig in der Suite gebaut")]
 		public override SelectionList PaOutscaleUnitList(DtmMethodArgument arg)
 		{
@@ -1495,7 +1490,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 		[DtmFunction("Liste der Einheiten für Secondary Value 1"), UsedFunctions(""), UsedVariables("")]
 		[DDExportableUnitList()]
-		[DDExportableFieldbusType(DDExportableFieldbusType.Types.PaProfibus)]
+		[DDExportableFieldbusType(DDExportableFieldbusType.Types.Profibus)]
 		public override SelectionList PA_TB1_SecondaryValue1UnitList(DtmMethodArgument arg)
 		{            
 			UnitList units = new UnitList(UnitList.Table.PB_FF);
@@ -1509,7 +1504,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     
 		[DtmFunction("Liste der Einheiten für Secondary Value 2"), UsedFunctions("CheckSiLimited"), UsedVariables("")]
 		[DDExportableUnitList()]
-		[DDExportableFieldbusType(DDExportableFieldbusType.Types.PaProfibus)]
+		[DDExportableFieldbusType(DDExportableFieldbusType.Types.Profibus)]
 		public override SelectionList PA_TB1_SecondaryValue2UnitList(DtmMethodArgument arg)
 		{
 			UnitList units = new UnitList(UnitList.Table.PB_FF);
@@ -1522,7 +1517,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			return list;
 		}
 
-		[DtmFunction("Liste der Einheiten für Primary Value die im DTM angezeigt werden"), DDExportableFieldbusType(DDExportableFieldbusType.Types.PaProfibus), UsedFunctions(""), UsedVariables("")]
+		[DtmFunction("Liste der Einheiten für Primary Value die im DTM angezeigt werden"), DDExportableFieldbusType(DDExportableFieldbusType.Types.Profibus), UsedFunctions(""), UsedVariables("")]
 		[DDExportableUnitList()]
 		public override SelectionList PA_TB1_PrimaryValueUnitList(DtmMethodArgument arg)
 		{
@@ -1549,7 +1544,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 		[DtmFunction("Auswahl Profibus Ident Number"), UsedFunctions(""), UsedVariables("")]
 		[DDExportableList()]
-		[DDExportableFieldbusType(DDExportableFieldbusType.Types.PaProfibus)]
+		[DDExportableFieldbusType(DDExportableFieldbusType.Types.Profibus)]
 		public override SelectionList PbIdentNumberSelector(DtmMethodArgument arg)
 		{
 			SelectionList list = new SelectionList();
@@ -1569,7 +1564,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 		[DtmFunction("Liste für Channel"), UsedFunctions(""), UsedVariables("")]
 		[DDExportableList()]
-		[DDExportableFieldbusType(DDExportableFieldbusType.Types.PaFf)]
+		[DDExportableFieldbusType(DDExportableFieldbusType.Types.FF)]
         [Obsolete("Werden zukünftig in der Suite gebaut")]
 		public SelectionList ChannelFFList(DtmMethodArgument arg)
 		{
@@ -1586,7 +1581,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 		[DtmFunction("Liste der Einheiten für Secondary Value 2"), UsedFunctions("CheckSiLimited"), UsedVariables("")]
 		[DDExportableUnitList()]
-		[DDExportableFieldbusType(DDExportableFieldbusType.Types.PaFf)]
+		[DDExportableFieldbusType(DDExportableFieldbusType.Types.FF)]
         [Obsolete("Werden zukünftig in der Suite gebaut")]
 		public SelectionList FF_TB1_SecondaryValue2UnitList(DtmMethodArgument arg)
 		{

@@ -2,15 +2,8 @@
 
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Communication.HART;
-using ZALVAREN.EddDtmSuite.Runtime.Communication.USB;
-using ZALVAREN.EddDtmSuite.Runtime.Communication.DataLinkLayer;
-using ZALVAREN.EddDtmSuite.Runtime.Communication;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Types;
-using ZALVAREN.EddDtmSuite.Runtime.EDD;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLog;
 
 #endregion
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
@@ -859,10 +852,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// <summary>
         /// Auswahlliste für die Messgröße (Hauptmesswert)
         /// </summary>
-        [DtmFunction()]
+        [DtmFunction("")]
         [UsedFunctions("IsInterfaceApp")]
         [DDExportableList()]
-        [UsedVariables()]
+        [UsedVariables("")]
         public SelectionList DeviceVariableCodeList(DtmMethodArgument arg)
         {
             SelectionList list = new SelectionList();

@@ -130,7 +130,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("IsInterfaceApp")]
         [DtmFunctionAttribute("Liste für Quelle für Skalierung")]
         [DDExportableList]
-        [DDExportableFieldbusType(DDExportableFieldbusType.Types.PB)]
+        [DDExportableFieldbusType(DDExportableFieldbusType.Types.Profibus)]
         [UsedVariables("")]
         public override SelectionList ChannelList(DtmMethodArgument arg)
         {
@@ -196,7 +196,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         }
 
         [UsedFunctions("CheckSiLimited")]
-        [DDExportableFieldbusType(DDExportableFieldbusType.Types.PB)]
+        [DDExportableFieldbusType(DDExportableFieldbusType.Types.Profibus)]
         [DDExportableUnitList]
         [DtmFunctionAttribute("Liste der Einheiten für Out Scale Unit")]
         [UsedVariables("")]
@@ -240,7 +240,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
         [DDExportableUnitList]
         [DtmFunctionAttribute("Liste der Einheiten für Secondary Value 1")]
-        [DDExportableFieldbusType(DDExportableFieldbusType.Types.PB)]
+        [DDExportableFieldbusType(DDExportableFieldbusType.Types.Profibus)]
         [UsedVariables("")]
         [UsedFunctions("")]
         public override SelectionList PA_TB1_SecondaryValue1UnitList(DtmMethodArgument arg)
@@ -260,7 +260,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         }
 
         [DtmFunctionAttribute("Liste der Einheiten für Secondary Value 2")]
-        [DDExportableFieldbusType(DDExportableFieldbusType.Types.PB)]
+        [DDExportableFieldbusType(DDExportableFieldbusType.Types.Profibus)]
         [UsedVariables("")]
         [UsedFunctions("CheckSiLimited")]
         [DDExportableUnitList]
@@ -285,7 +285,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
         [UsedVariables("")]
         [DtmFunctionAttribute("Liste der Einheiten für Primary Value die im DTM angezeigt werden")]
-        [DDExportableFieldbusType(DDExportableFieldbusType.Types.PB)]
+        [DDExportableFieldbusType(DDExportableFieldbusType.Types.Profibus)]
         [UsedFunctions("")]
         [DDExportableUnitList]
         public override SelectionList PA_TB1_PrimaryValueUnitList(DtmMethodArgument arg)
@@ -347,7 +347,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         
 
         [DtmFunctionAttribute("Auswahl Profibus Ident Number")]
-        [DDExportableFieldbusType(DDExportableFieldbusType.Types.PB)]
+        [DDExportableFieldbusType(DDExportableFieldbusType.Types.Profibus)]
         [UsedVariables("")]        
         [UsedFunctions("")]
         [DDExportableList]

@@ -1,10 +1,4 @@
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.EnvironmentFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.CommonCustomizingFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.EddDescriptionImports;
 using System.Collections.Generic;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.HelpserFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DeviceFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmFunctions;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {

@@ -1,13 +1,9 @@
 using System;
 using System.Xml;
 
-using ZALVAREN.MD.PlicsDataType;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.DeviceDescription;
 
-using MD.Zalvaren.EddDomain.Commands.Parser;
-using ZALVAREN.EddDtmSuite.Runtime.NetDcl;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -623,7 +619,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		[UsedVariables("")]
 		[DtmFunction("Liste der Einheiten für Primary Value die im DTM angezeigt werden"),UsedFunctions("")]
 		[DDExportableUnitList]
-		[DDExportablePlattformType(DDExportablePlattformType.Types.Unkown)]
+		[DDExportablePlattformType(DDExportablePlattformType.Types.P2)]
 		public SelectionList PrimaryValuePressureList(DtmMethodArgument arg)
 		{
 			SelectionList sl = new SelectionList();

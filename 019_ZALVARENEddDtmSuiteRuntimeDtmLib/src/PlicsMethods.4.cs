@@ -1,16 +1,10 @@
 using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Services.DdInterface;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Menu;
-using ZALVAREN.EddDtmSuite.Runtime.Extensions;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.CommonLibrary.Extensions;
-using ZALVAREN.EddDtmSuite.Environment;
 using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 using System.Xml.XPath;
-using ZALVAREN.EddDtmSuite.Environment.Functions;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {

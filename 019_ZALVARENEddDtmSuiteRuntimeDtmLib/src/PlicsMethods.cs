@@ -4,9 +4,7 @@ using System.Diagnostics;
 
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox;
-using ZALVAREN.EddDtmSuite.Runtime.VvoHtmlDocumentation;
-using ZALVAREN.EddDtmSuite.Runtime.TextStorage;
+using static ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {

@@ -4,7 +4,6 @@ using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.Interface.InterfaceClasses;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -642,14 +641,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 		[UsedVariables("SafeOperation")]
 		[DtmFunctionAttribute("")]
-		public bool RadioPinEnabled(ZALVAREN.EddDtmSuite.Runtime.DtmMethodArgument arg)
+		public bool RadioPinEnabled(ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodArgument arg)
 		{
 			return arg.Variables.GetVariable("SafeOperation").ValueInt == 1;
 		}
 
 		[DtmFunctionAttribute("")]
 		[UsedVariables("SafeOperation,RadioPin")]
-		public void PostEditSafeOperation(ZALVAREN.EddDtmSuite.Runtime.DtmMethodArgument arg)
+		public void PostEditSafeOperation(ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodArgument arg)
 		{
 			// The PIN is tied to SafeOperation: "0000" means safe operation is off.
 			// PostReadSafeOperation relies on this when it derives SafeOperation back from the
@@ -668,7 +667,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 		[UsedVariables("RadioPin,SafeOperation")]
 		[DtmFunctionAttribute("")]
-		public void PostReadSafeOperation(ZALVAREN.EddDtmSuite.Runtime.DtmMethodArgument arg)
+		public void PostReadSafeOperation(ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodArgument arg)
 		{
 			// Any PIN other than "0000", including "9999" set by PostEditSafeOperation, counts as
 			// safe operation on.
@@ -767,7 +766,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
         [DtmFunctionAttribute("")]
         [UsedVariables("")]
-        public void PostEditT6xAddress(ZALVAREN.EddDtmSuite.Runtime.DtmMethodArgument arg)
+        public void PostEditT6xAddress(ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodArgument arg)
         {
             int radAddr = arg.Variables.GetVariable("T6xAddress").ValueInt;
             // All four EB blocks receive the same address, and their serial numbers are reset to
@@ -782,7 +781,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         }
         [DtmFunctionAttribute("")]
         [UsedVariables("")]
-        public void PostReadInputNo(ZALVAREN.EddDtmSuite.Runtime.DtmMethodArgument arg)
+        public void PostReadInputNo(ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodArgument arg)
         {
             if (isPradRStandalone(arg))
             {
@@ -798,7 +797,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         }
         [DtmFunctionAttribute("")]
         [UsedVariables("")]
-        public void PostEditT6xInputNo(ZALVAREN.EddDtmSuite.Runtime.DtmMethodArgument arg)
+        public void PostEditT6xInputNo(ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodArgument arg)
         {
             int selEbVal = arg.Variables.GetVariable("T6xInputNo").ValueInt;
             for (int i = 1; i <= 4; i++)

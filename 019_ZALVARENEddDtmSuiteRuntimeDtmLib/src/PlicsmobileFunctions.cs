@@ -4,24 +4,7 @@ using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.DdiComm;
 using System.Security.Cryptography;
-using ZALVAREN.EddDtmSuite.Runtime.Documentation;
-using ZALVAREN.EddDtmSuite.Runtime.Common;
-using ZALVAREN.EddDtmSuite.Runtime.Communication;
-using ZALVAREN.EddDtmSuite.Runtime.DdiType;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceHardwareExchange;
-using ZALVAREN.EddDtmSuite.Runtime.Dtm;
-using ZALVAREN.EddDtmSuite.Runtime.Dtm.DrillDown;
-using ZALVAREN.EddDtmSuite.Runtime.Ddi;
-using ZALVAREN.EddDtmSuite.Runtime.MessageSender;
-using ZALVAREN.EddDtmSuite.EnvironmentSpecificFunctions.AlarmSystem;
-using ZALVAREN.EddDtmSuite.Runtime.Scan;
-using ZALVAREN.EddDtmSuite.Runtime.VersionDatabase;
-using ZALVAREN.EddDtmSuite.Runtime.DtmType;
-using ZALVAREN.EddDtmSuite.Runtime.Alias;
-using ZALVAREN.EddDtmSuite.Runtime.VeyronDds;
-using ZALVAREN.EddDtmSuite.Runtime.TranslationDictionary;
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary

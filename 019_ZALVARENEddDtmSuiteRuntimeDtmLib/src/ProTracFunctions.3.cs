@@ -2,8 +2,6 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.UserDialog;
-using ZALVAREN.EddDtmSuite.Runtime.DtmHost.DD;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary

@@ -8,9 +8,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
   using System.Xml;
   
   using ZALVAREN.EddDtmSuite.Runtime;
-  using ZALVAREN.EddDtmSuite.Runtime.Communication;
-  using ZALVAREN.EddDtmSuite.Runtime.Communication.Hart.HartFunctions;
-  using ZALVAREN.EddDtmSuite.Runtime.Communication.Hart.Responses;
   using ZALVAREN.EddDtmSuite.Runtime.Text;
   
   #endregion
@@ -25,7 +22,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// </summary>
     /// <param name="App">Application Type </param>
     /// <returns>true if two current outputs can be used</returns>
-    [DtmFunction()]
+    [DtmFunction("")]
     [UsedVariables("")]
     [UsedFunctions("")]
     public bool IsCurrentOutput8to16(Applications App)
@@ -446,7 +443,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     }
 
 
-    [DtmFunction()]
+    [DtmFunction("")]
     [UsedVariables("")]
     [UsedFunctions("")]
     public string GetChannelName(string channel, ZALVAREN.EddDtmSuite.Runtime.Text.TextProvider dictionary)
@@ -490,7 +487,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       return channelName;
     }
 
-    [DtmFunction()]
+    [DtmFunction("")]
     [UsedVariables("")]
     [UsedFunctions("")]
     public string GetChannelParaName(string channel)
@@ -533,7 +530,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       return channelParaName;
     }
 
-    [DtmFunction()]
+    [DtmFunction("")]
     [UsedVariables("")]
     [UsedFunctions("")]
     public bool IsChannelActiv(int channelList, int channelNo)
@@ -591,7 +588,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// <param name="address">The address.</param>
     /// <param name="childList">The child list.</param>
     /// <returns>XmlElement</returns>
-    [DtmFunction()]
+    [DtmFunction("")]
     [UsedFunctions("")]
     [UsedVariables("")]
     public static XmlElement GetChildForAddress(int address, XmlDocument childList)
@@ -666,7 +663,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// <param name="arg">arg</param>
     /// <returns>PD 330A Current behaviour</returns>
     [DDExportableList()]
-    [DtmFunction()] 
+    [DtmFunction("")] 
     [UsedFunctions("")]
     [UsedVariables("")]
     public override SelectionList StromausgangStoerverhalten(DtmMethodArgument arg)
@@ -718,7 +715,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// <returns>item</returns>
     /// 
     [DDExportableList()]
-    [DtmFunction()]
+    [DtmFunction("")]
     [UsedVariables("ApplicationTypeSel,SsSlaveOutput,VaporSlaveOutput,WeighScaleSumSlaveOutput")]
     [UsedFunctions("IsHart,IsPa")]
     public SelectionList TrendRecordedValuesList(DtmMethodArgument arg)
@@ -860,7 +857,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// <param name="recordedValues">Bitmaske</param>
     /// <returns>ist das Bit enthalten bool</returns>
     /// 
-    [DtmFunction()]
+    [DtmFunction("")]
     [UsedVariables("")]
     [UsedFunctions("")]
     public bool checkIfTriggerValueInRecordedValues(int triggerValue, int recordedValues)
@@ -947,7 +944,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// </summary>
     /// <param name="arg">arg</param>
     /// <returns>UnitIdx</returns>
-    [DtmFunction()]
+    [DtmFunction("")]
     [UsedVariables("ApplicationTypeSel,DensityAdjustUnit,LevelAdjustUnit")]
     [UsedFunctions("CheckForDensityApp")] 
     public int GetAdjustmentUnit(DtmMethodArgument arg)

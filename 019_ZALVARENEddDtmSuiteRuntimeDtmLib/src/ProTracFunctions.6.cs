@@ -6,7 +6,6 @@ using System.IO;
 
 
 using ZALVAREN.EddDtmSuite;
-using ZALVAREN.EddDtmSuite.IO;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;

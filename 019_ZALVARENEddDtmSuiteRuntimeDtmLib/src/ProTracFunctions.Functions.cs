@@ -3,15 +3,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 	using System;
 	using ZALVAREN.EddDtmSuite.Runtime;
 	using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-	using ZALVAREN.EddDtmSuite.Runtime.OutputVariable;
-	using ZALVAREN.EddDtmSuite.Runtime.Profile;
-	using ZALVAREN.EddDtmSuite.Runtime.Protocol;
-	using ZALVAREN.EddDtmSuite.Runtime.MessageLogger;
-	using ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox;
-	using ZALVAREN.EddDtmSuite.Runtime.ParameterClasse;
-	using ZALVAREN.EddDtmSuite.Runtime.HartPrimitivMethod;
-	using ZALVAREN.EddDtmSuite.Runtime.DtmLibraryFunction;
-	using ZALVAREN.EddDtmSuite.Runtime.DtmLibraryMethod;
+	using static ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox;
 	using ZALVAREN.EddDtmSuite.Runtime.Variables;
 	using ZALVAREN.EddDtmSuite.Runtime.Text;
 	using System.Collections.Generic; 

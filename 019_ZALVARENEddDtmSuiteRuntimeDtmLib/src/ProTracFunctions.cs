@@ -1,9 +1,5 @@
 using System;
-using ZALVAREN.EddDtmSuite.DD;
-using ZALVAREN.EddDtmSuite.DD.Enums;
-using ZALVAREN.EddDtmSuite.DD.Variables;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceTypeFiles.Data;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary

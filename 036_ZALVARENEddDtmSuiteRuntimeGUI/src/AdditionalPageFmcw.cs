@@ -378,7 +378,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             // The documentation button stays usable only under the STANDARD licence. Every other
             // licence type disables it.
-            if (arg.Context.DtmLicence != DtmLicenceTypes.STANDARD)
+            if (arg.Context.DtmLicence != 1)
                 sgButtonDoku.Enabled = false;
 
             return true;

@@ -198,7 +198,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                     }
 
             // Print
-            if (context.DtmLicence != (int)Licences.Entry)
+            if (context.DtmLicence != 1)
             {
                 toolBarButtonPrint.Visible = false;
                 toolBarButtonPrintMet.Visible = false;

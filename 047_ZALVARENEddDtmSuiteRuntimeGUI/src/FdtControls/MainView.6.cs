@@ -357,7 +357,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 			readStartInfo();
 
 			//42726 zugriffstufen 3.x
-			if((int)context.DtmUser >= (int)DtmUserLevel.Service)
+			if((int)context.DtmUser >= (int)DtmContext.DtmUsers.ServiceAndEngineeringTools)
 					menuItemServiceLogin.Checked = true;
 				else
 					menuItemServiceLogin.Checked = false;

@@ -574,7 +574,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                                         ParameterUpload = true;
                                                 }
 
-                                                if (context.Plattform == SystemConstants.PLATFORM_P3 || ParameterUpload)
+                                                if (context.Plattform == "P3" || ParameterUpload)
                                                     if (context.ServiceRecordState == ServiceRecordStates.StopRequest)
                                                     {
                                                         state = GuiStates.preparingForRelease_stopServiceRecord;
@@ -602,7 +602,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                                         ParameterUpload = true;
                                                 }
 
-                                                if (context.Plattform == SystemConstants.PLATFORM_P3 || ParameterUpload)
+                                                if (context.Plattform == "P3" || ParameterUpload)
                                                     if (context.ServiceRecordState == ServiceRecordStates.StopRequest)
                                                     {
                                                         state = GuiStates.preparingForRelease_stopServiceRecord;
@@ -670,7 +670,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                     // The lock state is only taken from the SIL state for SIL
                                     // devices that are not on P3. PicoMDummy devices keep that
                                     // value under a different XML path.
-                                    if (func.IsSIL(new DtmMethodArgument(devData, context, dictionary)) && deviceId.Plattform != SystemConstants.PLATFORM_P3)
+                                    if (func.IsSIL(new DtmMethodArgument(devData, context, dictionary)) && deviceId.Plattform != "P3")
                                     {
                                         string silQuery = "DynVal[@name=\"SilState\"]";
                                         if (deviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PicoMDummy)
@@ -718,12 +718,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                         // is a P3 radar, a P3 microwave, or another device.
                                         echoManager.ServiceCallback(messageType, asyncResult);
                                         ZalvarenSubDeviceId deviceId = new ZalvarenSubDeviceId(context.DeviceTypeId);
-                                        if (context.Plattform == SystemConstants.PLATFORM_P3 && deviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Radar)
+                                        if (context.Plattform == "P3" && deviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Radar)
                                         {
                                             devData.Variables["ProfileManualAction_Action"].Status = Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
                                             devData.Variables["ProfileManualAction_Distance"].Status = Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
                                         }
-                                        else if (context.Plattform == SystemConstants.PLATFORM_P3 && deviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MicroWave)
+                                        else if (context.Plattform == "P3" && deviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MicroWave)
                                         {
                                             devData.Variables["FalseSignalFunctionSel"].ValueStr = (string)paramList.Items.GetItemByName("FalseSignalFunctionSel").GetPropertyValue("Default", "1");
                                             devData.Variables["FalseSignalFunctionSel"].Status = Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;

@@ -135,7 +135,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             // The refresh status bar is hidden in synchronized mode, when there is no
             // communication, or in the stand-alone reader host, because cyclic refresh does not
             // apply there.
-            if ((context.SynchronizedModeActive == true) || (context.CommunicationPossible == false) || (this.host.FdtAppId() == (int)HostAppId.DTM_QReader_Stand_Alone))
+            if ((context.SynchronizedModeActive == true) || (context.CommunicationPossible == false) || (this.host.FdtAppId() == 1))
                 this.dynValuesStatusInfo1.Visible = false;
             else
                 this.dynValuesStatusInfo1.Visible = true;

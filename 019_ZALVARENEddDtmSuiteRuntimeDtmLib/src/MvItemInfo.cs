@@ -1,0 +1,98 @@
+using System.Collections.Generic;
+using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
+
+namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
+{
+    /// <summary>Data a GetMvItemData function returns for one measured-value item.</summary>
+    public class DynamicItemData
+    {
+    }
+
+    /// <summary>
+    /// A node of the measured-value and diagnosis lists the device families build: a group with
+    /// sub-items (Items) and, at the top, blocks (Blocks). Pages and documentation render it.
+    /// </summary>
+    public class MvItemInfoList
+    {
+        public enum ViewTypeSelection { parammeterList, diagPage, String, Group, Table }
+
+        public string Name = "";
+        public string Label = "";
+        /// <summary>What the item shows, e.g. "Mw", "Variable", "Status", "Value", "Const".</summary>
+        public string ContentType = "";
+        public string ValueText = "";
+        public string UnitText = "";
+        public int ItemNo;
+        public bool Visible = true;
+        public ViewTypeSelection ViewType = ViewTypeSelection.parammeterList;
+        /// <summary>Function that reads the item's value from the dynamic data; null for plain variables.</summary>
+        public GetMvItemData DataFunction;
+        public List<MvItemInfo> Items = new List<MvItemInfo>();
+        public MvItemInfoListCollection Blocks = new MvItemInfoListCollection();
+
+        public MvItemInfoList()
+        {
+        }
+
+        public MvItemInfoList(string name, string label, ViewTypeSelection viewType, GetMvItemData dataFunction)
+        {
+            Name = name;
+            Label = label;
+            ViewType = viewType;
+            DataFunction = dataFunction;
+        }
+    }
+
+    /// <summary>One measured-value item: a variable (or a button, label ...) with its label.</summary>
+    public class MvItemInfo : MvItemInfoList
+    {
+        public enum ContolTypeSelection { Text, textBox, label, button, Int32, Adaption, DYW }
+
+        public ContolTypeSelection ControlType = ContolTypeSelection.Text;
+        public int BlockNo;
+        public string BlockType = "";
+
+        public MvItemInfo()
+        {
+        }
+
+        public MvItemInfo(string name, string label)
+        {
+            Name = name;
+            Label = label;
+        }
+
+        /// <summary>Item of a device variable, labelled with the text of its parameter's LabelId (else its name).</summary>
+        public MvItemInfo(string name, DtmMethodArgument arg)
+        {
+            Name = name;
+            Label = name;
+            Parameter par = arg.ParameterList == null ? null : arg.ParameterList.Items.GetItemByName(name);
+            string labelId = par == null ? "" : par.GetPropertyValue("LabelId", "") as string;
+            if (!string.IsNullOrEmpty(labelId) && arg.Dictionary != null) Label = arg.Dictionary.Text(labelId);
+        }
+
+        public MvItemInfo(string name, string label, ContolTypeSelection controlType)
+            : this(name, label)
+        {
+            ControlType = controlType;
+        }
+
+        public MvItemInfo(string name, string label, ContolTypeSelection controlType, GetMvItemData dataFunction)
+            : this(name, label, controlType)
+        {
+            DataFunction = dataFunction;
+        }
+
+        /// <summary>Item with a fixed value text, e.g. a button and its caption.</summary>
+        public MvItemInfo(string name, string label, string valueText, ContolTypeSelection controlType)
+            : this(name, label, controlType)
+        {
+            ValueText = valueText;
+        }
+    }
+
+    public class MvItemInfoListCollection : List<MvItemInfoList>
+    {
+    }
+}
