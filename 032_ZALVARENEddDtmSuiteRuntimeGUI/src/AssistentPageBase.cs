@@ -5,7 +5,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 	using System.Drawing.Drawing2D;
 	using System.ComponentModel;
 	using System.Windows.Forms;
-	using Assistent2BaseControl;
+	using static Assistent2BaseControl;
 	using DtmLibrary;
     using ZALVAREN.EddDtmSuite.Runtime.Variables;
     using ZALVAREN.EddDtmSuite.Runtime.Text;

@@ -137,8 +137,7 @@ namespace C1.C1Preview
 			pd.BeginPrint += (s, e) => page = pd.PrinterSettings.PrintRange == PrintRange.SomePages ? pd.PrinterSettings.FromPage - 1 : 0;
 			pd.PrintPage += (s, e) =>
 			{
-				e.Graphics.PageUnit = GraphicsUnit.Point;
-				DrawPage(new GdiCanvas(e.Graphics), page++);
+				DrawPage(new GdiCanvas(e.Graphics, e.Graphics.DpiX / 72f), page++);
 				int last = pd.PrinterSettings.PrintRange == PrintRange.SomePages ? Math.Min(pd.PrinterSettings.ToPage, pages.Count) : pages.Count;
 				e.HasMorePages = page < last;
 			};

@@ -271,20 +271,17 @@ namespace C1.Win.C1Preview
 
 		readonly Dictionary<int, Bitmap> pageImages = new Dictionary<int, Bitmap>();
 
-		/// <summary>A page drawn at the given pixel size: the bitmap's resolution maps the page's points onto it.</summary>
+		/// <summary>A page drawn at the given pixel size.</summary>
 		Bitmap PageImage(int page, Size size)
 		{
 			Bitmap bmp;
 			if (pageImages.TryGetValue(page, out bmp) && bmp.Size == size) return bmp;
 			bmp?.Dispose();
 			bmp = new Bitmap(Math.Max(1, size.Width), Math.Max(1, size.Height));
-			float dpi = 72f * size.Width / document.PaperSize.Width;
-			bmp.SetResolution(dpi, dpi);
 			using (var g = Graphics.FromImage(bmp))
 			{
 				g.Clear(Color.White);
-				g.PageUnit = GraphicsUnit.Point;
-				document.DrawPage(new GdiCanvas(g), page);
+				document.DrawPage(new GdiCanvas(g, size.Width / document.PaperSize.Width), page);
 			}
 			return pageImages[page] = bmp;
 		}

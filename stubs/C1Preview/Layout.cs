@@ -74,25 +74,27 @@ namespace C1.C1Preview
 		public override Op Offset(float dx, float dy) => new ImageOp(image, new RectangleF(rect.X + dx, rect.Y + dy, rect.Width, rect.Height));
 	}
 
-	/// <summary>Text measuring in points with System.Drawing.</summary>
+	/// <summary>Text measuring in points with System.Drawing (pixel fonts, one pixel per point).</summary>
 	static class Measure
 	{
-		static readonly Graphics g = CreateGraphics();
-		static Graphics CreateGraphics()
-		{
-			var graphics = Graphics.FromImage(new Bitmap(1, 1));
-			graphics.PageUnit = GraphicsUnit.Point;
-			return graphics;
-		}
+		static readonly Graphics g = Graphics.FromImage(new Bitmap(1, 1));
 
 		public static float LineHeight(Font font)
 		{
 			return font.SizeInPoints * font.FontFamily.GetLineSpacing(font.Style) / font.FontFamily.GetEmHeight(font.Style);
 		}
 
+		/// <summary>The font at scale pixels per point.</summary>
+		public static Font Scaled(Font font, float scale)
+		{
+			return new Font(font.FontFamily, font.SizeInPoints * scale, font.Style, GraphicsUnit.Pixel);
+		}
+
 		public static float Width(string text, Font font)
 		{
-			lock (g) return g.MeasureString(text, font, PointF.Empty, StringFormat.GenericTypographic).Width;
+			lock (g)
+				using (var f = Scaled(font, 1))
+					return g.MeasureString(text, f, PointF.Empty, StringFormat.GenericTypographic).Width;
 		}
 
 		/// <summary>Splits text into lines at line breaks and, where a line is too wide, between words.</summary>
@@ -270,33 +272,37 @@ namespace C1.C1Preview
 		}
 	}
 
-	/// <summary>Draws pages with System.Drawing (preview and printer); coordinates in points.</summary>
+	/// <summary>Draws pages with System.Drawing (preview and printer) at scale device pixels per point.</summary>
 	class GdiCanvas : ICanvas
 	{
 		readonly Graphics g;
-		public GdiCanvas(Graphics g) { this.g = g; }
+		readonly float k;
+		public GdiCanvas(Graphics g, float scale) { this.g = g; k = scale; g.PageUnit = GraphicsUnit.Pixel; }
+
+		RectangleF Scale(RectangleF r) => new RectangleF(r.X * k, r.Y * k, r.Width * k, r.Height * k);
 
 		public void DrawText(string text, Font font, RectangleF rect, AlignHorzEnum align)
 		{
 			float w = align == AlignHorzEnum.Left ? 0 : Measure.Width(text, font);
 			float x = align == AlignHorzEnum.Right ? rect.Right - w : align == AlignHorzEnum.Center ? rect.X + (rect.Width - w) / 2 : rect.X;
-			g.DrawString(text, font, Brushes.Black, x, rect.Y, StringFormat.GenericTypographic);
+			using (var f = Measure.Scaled(font, k))
+				g.DrawString(text, f, Brushes.Black, x * k, rect.Y * k, StringFormat.GenericTypographic);
 		}
 
 		public void Fill(RectangleF rect, Color color)
 		{
-			using (var brush = new SolidBrush(color)) g.FillRectangle(brush, rect);
+			using (var brush = new SolidBrush(color)) g.FillRectangle(brush, Scale(rect));
 		}
 
 		public void Line(float x1, float y1, float x2, float y2, LineDef line)
 		{
-			using (var pen = new Pen(line.Color, line.Width)) g.DrawLine(pen, x1, y1, x2, y2);
+			using (var pen = new Pen(line.Color, Math.Max(1, line.Width * k))) g.DrawLine(pen, x1 * k, y1 * k, x2 * k, y2 * k);
 		}
 
 		public void DrawImage(Image image, RectangleF rect)
 		{
 			g.InterpolationMode = InterpolationMode.HighQualityBicubic;
-			g.DrawImage(image, rect);
+			g.DrawImage(image, Scale(rect));
 		}
 	}
 }

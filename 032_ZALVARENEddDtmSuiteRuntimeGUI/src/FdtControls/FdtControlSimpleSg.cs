@@ -8,7 +8,6 @@ using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 using ProgressIndictor;
-using ProgressBarStatus;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 {

@@ -5,8 +5,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.exControl;
-using ZALVAREN.EddDtmSuite.Runtime.Functions;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 

@@ -5,7 +5,7 @@ using System.Diagnostics;
 using Jigfdt.Fdt100;
 using FdtTypes = ZALVAREN.EddDtmSuite.Runtime.FdtInterface.FdtTypes;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox;
+using static ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
