@@ -56,7 +56,7 @@
                         shot.Items[1] = new EchoShotItem(EchoShot.EchoShotItems.EchoData, VariablesAccess.GetValue("EchoData"));         
                         shot.Items[4] = new EchoShotItem(EchoShot.EchoShotItems.FalseSignal, VariablesAccess.GetValue("FalseSignal"));   
                         shot.Items[8] = new EchoShotItem(EchoShot.EchoShotItems.BereichseingrenzungEnd, VariablesAccess.GetValue("EchoCurveRangeLimitEnd")); 
-                        if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FMCW)
+                        if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                         {
                             shot.Items[2] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveRwLin, VariablesAccess.GetValue("EchoCurveRwLin"));  
                             shot.Items[12] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveRw, VariablesAccess.GetValue("EchoCurveRw"));
@@ -78,7 +78,7 @@
 
                         // The second-surface distance and the interface signal items are filled
                         // only for FMCW devices of type number "67".
-                        if ((subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FMCW) && (subDeviceId.DeviceTypeNo == "67"))
+                        if ((subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex) && (subDeviceId.DeviceTypeNo == "67"))
                         {
                             shot.Items[16] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveOberflDistanz,VariablesAccess.GetValue("EchoCurveDistance2")); 
                             shot.Items[18] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveStorSigDistPhasenschnittstelle,VariablesAccess.GetValue("EchoCurveApprovalInterface")); 
@@ -123,7 +123,7 @@
                         // whole string is treated as one plain P3 curve.
                         EchoDataOld = echoCurveString.Split('#');             
                         
-                        if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FMCW)
+                        if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                         {
                             if (EchoDataOld.Length >= 3)
                             {
@@ -162,7 +162,7 @@
                         //Offset
                         shot.Items[15] = new EchoShotItem(EchoShot.EchoShotItems.NullOFFSET,"0");
 
-                        if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FMCW)
+                        if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                         {
                             shot.Items[36] = new EchoShotItem(EchoShot.EchoShotItems.AdditionalDataEchoCurveP3Flex, VariablesAccess.GetValue("EchoCurveAddData"));
                             AdditionalInformationEchoCurveP3Flex addInfo = (AdditionalInformationEchoCurveP3Flex)shot.GetItemData(36);
@@ -227,7 +227,7 @@
                              shot.DateValue = tempEchoCurve.Date;
                              // The linear slot holds the Rw curve for devices that are not FMCW
                              // (see above), so it also takes the Rw scan rate.
-                             if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FMCW)
+                             if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                                   tempEchoCurve.AbtastrateGesamt = VariablesAccess.GetDblValue("EchoCurveScanRateLin");
                             else tempEchoCurve.AbtastrateGesamt = VariablesAccess.GetDblValue("EchoCurveScanRateRw");                           
                             if (tempEchoCurve.BereichseingrenzungEnd > dUserRange)
@@ -384,13 +384,13 @@
                     //P3 und diese anderen Benungen
                     if (context.Plattform == "P3")
                     {
-                        if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FMCW)
+                        if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                               viewer.SetCurvesName(dictionary.Text("2807"), dictionary.Text("2797"), "","");
                         else  viewer.SetCurvesName(dictionary.Text("2807"), dictionary.Text("2806"), dictionary.Text("178"), dictionary.Text("user1_sId_89"));
                         viewer.SondenLaengeText = dictionary.Text("4702");
                         viewer.StoersignalAusblendungText = dictionary.Text("178");
                     }
-                    else if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FMCW)
+                    else if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                          viewer.SetCurvesName(dictionary.Text("2807"), dictionary.Text("2797"), dictionary.Text("178"), dictionary.Text("2799"));
                     else viewer.SetCurvesName(dictionary.Text("2807"), dictionary.Text("2806"), dictionary.Text("178"), dictionary.Text("2799"));
 
@@ -525,10 +525,10 @@
                         Documentation.AddAttribute("Name", "Amplitude", columnH);
                         // The amplitude unit depends on the measuring type: dB for pulse and
                         // pulse_line, and mV for FMCW.
-                        if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.pulse
-                            || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.pulse_line)
+                        if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls
+                            || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcw)
                             Documentation.AddAttribute("Text", dictionary.Text("2706") + " [dB]", columnH);
-                        else if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FMCW)
+                        else if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                             Documentation.AddAttribute("Text", dictionary.Text("2706") + " [mV]", columnH);
 
                         SXmlElement columnP = new SXmlElement("Column");
@@ -542,10 +542,10 @@
                         SXmlElement columnM = new SXmlElement("Column");
                         Documentation.AddAttribute("Name", "Reliability", columnM);
 
-                        if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.pulse
-                                || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.pulse_line)
+                        if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls
+                                || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcw)
                             Documentation.AddAttribute("Text", dictionary.Text("4654") + " [dB]", columnM);
-                        else if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FMCW)
+                        else if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                             Documentation.AddAttribute("Text", dictionary.Text("user1_sId_120426_144043") + " [mV]", columnM);
                         
                         SXmlElement columnZ = new SXmlElement("Column");
@@ -592,10 +592,10 @@
                                 table.AddElement(columnW);
                                 table.AddElement(columnH);
                                 table.AddElement(columnP);
-                                if (subDeviceId.MeasType != ZalvarenSubDeviceId.MeasuringTypes.FMCW)
+                                if (subDeviceId.MeasType != ZalvarenSubDeviceId.MeasuringTypes.flex)
                                     table.AddElement(columnS);
                                 table.AddElement(columnM);
-                                if (subDeviceId.MeasType != ZalvarenSubDeviceId.MeasuringTypes.pulse_line)
+                                if (subDeviceId.MeasType != ZalvarenSubDeviceId.MeasuringTypes.fmcw)
                                     table.AddElement(columnZ);
                                 table.AddElement(columnF);
                                 pageElement.AddElement(table);

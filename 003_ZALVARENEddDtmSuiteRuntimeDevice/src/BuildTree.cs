@@ -462,9 +462,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 										break;
 									case "PaSecondaryValue2Unit":
 										ZalvarenSubDeviceId devclass = new ZalvarenSubDeviceId(context.DeviceTypeId);
-										if (devclass.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Tank_Vibrac ||
-											devclass.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Tank_Radar ||
-											devclass.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Tank_Guidedradar)
+										if (devclass.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son ||
+											devclass.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls ||
+											devclass.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
 											synchrronized = (var.Status == InstanceVariables.InstanceDataStatusTypes.defaultData);
 										break;
 									case "PinEnabled":

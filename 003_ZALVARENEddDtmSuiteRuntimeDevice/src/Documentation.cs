@@ -916,7 +916,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         nav.DeviceData.Add(er);
                     }
 
-                    if (c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.TOA)
+                    if (c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                     {
                         // MGC-Sensoradresse für TOA
                         if (VariablesAccess.GetValue("MgcAddress") != "")
@@ -974,8 +974,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     // SIL approval is shown on the cover only for P3, TOF or TOA devices, even
                     // when CheckSil allows it.
                     if ((context.Plattform == "P3") ||
-                        (c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.TOF) ||
-                        (c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.TOA))
+                        (c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx) ||
+                        (c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac))
                     {
                         er = new ElementResult("ApprovalSil",
                                                VariablesAccess.GetName("ApprovalSil"),
@@ -997,9 +997,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 nav.DeviceData.Add(er);
 
                 // Messbereich nur bei diesen Mess-Typen anzeigen
-                if (c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.HydrostatDifPressure ||
-                    c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.AbsoluteHydrostatDifPressure ||
-                    c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.ElectronicDifPressure)
+                if (c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel ||
+                    c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barAbs ||
+                    c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif)
                 {
                     // The range text uses unit index 7 of the pressure list and format "0.00#",
                     // for example min 0 and max 2.5 give "0.00 … 2.50" plus the unit.
@@ -1011,8 +1011,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     s += " " + ul.Unit(7);
 
                     // evtl. Messart auch anzeigen
-                    if (c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.HydrostatDifPressure ||
-                        c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.ElectronicDifPressure)
+                    if (c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel ||
+                        c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif)
                     {
                         // MeasurementType 3 and 2 add a dictionary suffix; other values add
                         // nothing.
@@ -1060,9 +1060,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 er.Visible = false;
                 nav.DeviceData.Add(er);
 
-                if (c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.TOF ||
-                    c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.HydrostatOvPressure ||
-                    c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.TOA)
+                if (c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx ||
+                    c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Prad6x ||
+                    c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                     er = new ElementResult("SensorDocumentation", "", dictionary.Text("5156"));
                 else
                     er = new ElementResult("SensorDocumentation", "", dictionary.Text("2225"));
@@ -1467,9 +1467,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
             string s = dictionary.Text("2225");
             ZalvarenSubDeviceId c = new ZalvarenSubDeviceId(VariablesAccess.GetValue("SubDeviceType"));
-            if (c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.TOF ||
-                c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.HydrostatOvPressure ||
-                c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.TOA)
+            if (c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx ||
+                c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Prad6x ||
+                c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                 s = dictionary.Text("5156");
             AddAttribute("fdt:name", s, returnVal);
 
@@ -1679,9 +1679,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             bool bDis = false;
 
             ZalvarenSubDeviceId c = new ZalvarenSubDeviceId(context.DeviceTypeId);
-            if (c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.TOF)
+            if (c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx)
                 bMet = true;
-            if (c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.HydrostatOvPressure)
+            if (c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Prad6x)
                 bHmp = true;
             if (c.FamilyName == "DISG1")
                 bDis = true;
@@ -1719,7 +1719,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             MvItemInfoList mwListAdjRes = new MvItemInfoList();
             // The extra lists only exist for TOA devices; for others they stay empty and the
             // matching cases produce empty pages.
-            if (c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.TOA)
+            if (c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
             {
                 mwListCnt = (MvItemInfoList)MethodBas.InvokeFunction("DiagnosisWindowCountRateList", new DtmMethodArgument(devData, context, dictionary, 0, parList), null);
                 mwListDig = (MvItemInfoList)MethodBas.InvokeFunction("DiagnosisWindowDigitalInputList", new DtmMethodArgument(devData, context, dictionary, 0, parList), null);
@@ -2001,9 +2001,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                             AddAttribute("Text", dictionary.Text("2223"), param2);
                             AddAttribute("Value", MethodBas.GetFirmwareVersionAscii(arg), param2);
                             page.AddElement(param2);
-                            if (ssd.MeasType == ZalvarenSubDeviceId.MeasuringTypes.HydrostatDifPressure ||
-                                ssd.MeasType == ZalvarenSubDeviceId.MeasuringTypes.ElectronicDifPressure ||
-                                ssd.MeasType == ZalvarenSubDeviceId.MeasuringTypes.AbsoluteHydrostatDifPressure)
+                            if (ssd.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel ||
+                                ssd.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif ||
+                                ssd.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barAbs)
                             {
                                 Parameter plicsPar = parList.Items.GetItemByName("MeasRangeMax");
 
@@ -2024,8 +2024,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                              param2);
                                 page.AddElement(param2);
                             }
-                            if (ssd.MeasType == ZalvarenSubDeviceId.MeasuringTypes.HydrostatDifPressure ||
-                                ssd.MeasType == ZalvarenSubDeviceId.MeasuringTypes.ElectronicDifPressure)
+                            if (ssd.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel ||
+                                ssd.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif)
                             {
                                 s = "---";
                                 if (arg.Variables.GetVariable("MeasurementType").ValueStr == "3")
@@ -3399,14 +3399,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
             ZalvarenSubDeviceId c = new ZalvarenSubDeviceId(context.DeviceTypeId);
 
-            if (c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.TOF)
+            if (c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx)
                 return BuildConfigurationMet(dynInfo);
             else
             {
 
                 DtmMethodsBase MethodBas = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
                 if (MethodBas.PlattformSwitchSupport(context))
-                    if (c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Radar)
+                    if (c.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls)
                     {
                         if (VariablesAccess.GetValue("FirmwareVersionConfig") == "P3")
                         {

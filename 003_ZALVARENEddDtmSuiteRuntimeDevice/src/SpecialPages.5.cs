@@ -44,7 +44,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
       // device type and not by any live value.
       ZalvarenSubDeviceId subdevice = new ZalvarenSubDeviceId(context.DeviceTypeId);
 
-      if (subdevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Radiometric)
+      if (subdevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
       {
         // Radiometric devices start with this table unit. On P2 and P3 it is replaced by the
         // device unit before any value uses it.
@@ -82,7 +82,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
         // Time stamps of peaks exist only for radiometric devices, and only when the parameter
         // list contains the time parameter.
-        if (subdevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Radiometric)
+        if (subdevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
         {
           x = paramList.Items.GetItemByName("PeakMeasValMinTime");
           if (x != null)
@@ -114,7 +114,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
         namestr = VariablesAccess.GetName("PeakMeasValMax");
         AddParameter("PeakMeasValMax", namestr, valueStr + " " + u, parentElement);
 
-        if (subdevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Radiometric)
+        if (subdevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
         {
           x = paramList.Items.GetItemByName("PeakMeasValMaxTime");
           if (x != null)
@@ -146,7 +146,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
           namestr = VariablesAccess.GetName("PeakTempValMin");
           AddParameter("PeakTempValMin", namestr, valueStr + " " + u, parentElement);
 
-          if (subdevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Radiometric)
+          if (subdevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
           {
             x = paramList.Items.GetItemByName("PeakTempValMinTime");
             if (x != null)
@@ -173,7 +173,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
           namestr = VariablesAccess.GetName("PeakTempValMax");
           AddParameter("PeakTempValMax", namestr, valueStr + " " + u, parentElement);
 
-          if (subdevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Radiometric)
+          if (subdevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
           {
             x = paramList.Items.GetItemByName("PeakTempValMaxTime");
             if (x != null)
@@ -187,7 +187,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
         }
         // The remaining factors and coefficients apply to radiometric devices only and are written
         // after all peaks, which fixes their position in the page.
-        if (subdevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Radiometric)
+        if (subdevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
         {
           valueStr = VariablesAccess.GetValue("DecayCompensationFactor");
           namestr = VariablesAccess.GetName("DecayCompensationFactor");
@@ -269,7 +269,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
         InstanceVariables.InstanceDataStatusTypes unitStatus;
         // Each P3 measuring type builds its own set of pages. A measuring type not matched below
         // adds no pages at all.
-        if (subdevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Pressure)
+        if (subdevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel)
         {
           // Every value group becomes its own page element, which is attached to parentElement
           // only after it is filled.
@@ -508,7 +508,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             parentElement.AddElement(parent);
           }
         }
-        else if (subdevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Level)
+        else if (subdevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls)
         {
           // The level type shows the physical peak values with the device unit resolved above,
           // since unitStr has not been reassigned yet here.
@@ -590,9 +590,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             parentElement.AddElement(parent);
           }
         }
-        else if (subdevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Flow ||
-                 subdevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FlowInterface ||
-                 subdevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FlowPassive)
+        else if (subdevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif ||
+                 subdevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barAbs ||
+                 subdevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif)
         {
           // Flow types use P3BarFunctions. The cast fails if the namespace of the device resolves
           // to another functions type.
@@ -740,7 +740,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
           parentElement.AddElement(parent);
         }
-        else if (subdevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.LevelVegapulsNf) //VPNF_WTSH_STEP;
+        else if (subdevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcw) //VPNF_WTSH_STEP;
         {
           // This level variant shows the level distance in the device unit, with a label text that
           // differs from the pressure branch.

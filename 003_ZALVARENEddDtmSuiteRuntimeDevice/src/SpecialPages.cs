@@ -434,7 +434,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                     // P3 Flex devices draw the curve on the neutral background; all others use the
                     // standard one.
-                    if(subDeviceId.Plattform == "P3" && subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Flex)
+                    if(subDeviceId.Plattform == "P3" && subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                         linColor = viewSettings.LinearisationBackgroundColorNeutral;
 
                     // The curve is drawn as a 400 x 400 bitmap from the same X and Y points that

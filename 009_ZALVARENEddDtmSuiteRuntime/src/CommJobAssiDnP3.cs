@@ -17,7 +17,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             DtmContext context, TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            this.jobType = JobTypes.assiDn;
+            this.jobType = JobTypes.assistantDownload;
             this.state = States.notStarted;
             this.onlineData = onlineData;
             this.devData = devData;
@@ -121,7 +121,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     downloadRequestInfo.SynchronizedMode = false;
 
                     JobRequestData initData_DOWNLOAD = new JobRequestData();
-                    initData_DOWNLOAD.JobType = JobTypes.download;
+                    initData_DOWNLOAD.JobType = JobTypes.downloadGui;
                     initData_DOWNLOAD.SpecificData = downloadRequestInfo.Serialize();
                     initData_DOWNLOAD.HideProgress = false;
                     initData_DOWNLOAD.SendFdtOnProgress = false;

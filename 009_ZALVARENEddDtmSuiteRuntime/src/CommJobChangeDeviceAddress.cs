@@ -43,7 +43,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 		public CommJobChangeDeviceAddress(JobRequestData initData, NetCommWrapper commServer, ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables devData, ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Parameters parList, ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Transactions transactionsList, DtmContext context, ZALVAREN.EddDtmSuite.Runtime.Text.TextProvider dictionary) : base (initData, commServer, dictionary) 
 		{
-			jobType = JobTypes.changeAddress;
+			jobType = JobTypes.changeDeviceAddress;
 			this.devData = devData;
 			this.parList = parList;
 			this.transactionsList = transactionsList;
@@ -103,7 +103,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			case States.notStarted:
 				break;
 			case States.ccSendAddressRetrieveReq:
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.fieldRead);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				switch(busType)
 				{
 					case "PB_DPV1":
@@ -129,7 +129,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					commStatus = comm.GetCommStatus();
 					switch (commStatus)
 					{
-						case (int)NetCommWrapper.CommStatus.Ok:
+						case (int)NetCommWrapper.VVOCommState.OK:
 							switch(busType)
 							{
 								case "PB_DPV1":
@@ -171,7 +171,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 							state = States.doneOK;
 							break;
-						case (int)NetCommWrapper.CommStatus.ErrCommDown:
+						case (int)NetCommWrapper.VVOCommState.Unconnected:
 							lastError = dictionary.Text("104");
 							state = States.doneError;
 							break;
@@ -202,7 +202,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				state = States.checkNewAddr;
 				break;
 			case States.checkNewAddr:
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.fieldRead);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				switch(busType)
 				{
 					case "PB_DPV1":
@@ -230,7 +230,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				if(comm.PollAsync())
 				{
 					commStatus = comm.GetCommStatus();
-					if (commStatus == (int)NetCommWrapper.CommStatus.Ok)
+					if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 					{
 						int newAddr = DtmMethodsBase.IntParse(bHandleLevelmasterAddr? addressLevelmaster: address);
 						int lowerLimit = DtmMethodsBase.IntParse(comm.GetStructDataString(1,0));
@@ -260,7 +260,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				}
 				break;
 			case States.checkAddressWritablePb:
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.fieldRead);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				comm.AddParameter(1, 42, true, IndexBytes("2,0,6")); // IM0 IM_param element at slot 2 idx 6 = IM_Hardware_Settings=devading
 				state = States.waitingCheckAddressWritablePb;
 				break;
@@ -271,7 +271,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					commStatus = comm.GetCommStatus();
 					switch (commStatus)
 					{
-						case (int)NetCommWrapper.CommStatus.Ok:
+						case (int)NetCommWrapper.VVOCommState.OK:
 							// Only a read-back of "0" allows the write. ErrCommDown also goes on
 							// to the write, while any other status stops the job.
 							bool bDevAddrHwDipSwitch = (comm.GetDataString(1) == "0");
@@ -285,7 +285,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								state = States.doneError;
 							}
 							break;
-						case (int)NetCommWrapper.CommStatus.ErrCommDown:
+						case (int)NetCommWrapper.VVOCommState.Unconnected:
 							state = States.changeAddress;
 							break;
 						default:
@@ -296,7 +296,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				}
 				break;
 			case States.changeAddress:
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.fieldWrite);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				switch(busType)
 				{
 					case "PB_DPV1":
@@ -324,7 +324,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				if(comm.PollAsync())
 				{
 					commStatus = comm.GetCommStatus();
-					if (commStatus == (int)NetCommWrapper.CommStatus.Ok)
+					if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 					{
 						bool setBusAddress = false;
 						// Under a USB parent TargetAddress is kept, and the levelmaster pass
@@ -384,7 +384,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				break;
 
 			case States.reestablishConnection:
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.fieldRead);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				switch(busType)
 				{
 					case "PB_DPV1":
@@ -410,7 +410,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				if(comm.PollAsync())
 				{
 					commStatus = comm.GetCommStatus();
-					if (commStatus == (int)NetCommWrapper.CommStatus.Ok)
+					if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 					{
 						// The read-back must equal the written value as text; for example, written
 						// "5" and read "05" fails.

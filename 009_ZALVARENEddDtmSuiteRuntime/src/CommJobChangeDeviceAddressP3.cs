@@ -36,7 +36,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     TextProvider    dictionary ) :
             base(initData, commServer, dictionary)
         {
-            this.jobType = JobTypes.ChangeDeviceAddress;
+            this.jobType = JobTypes.changeDeviceAddress;
             this.devData = devData;
             this.parList = parList;
             this.transactionsList = transactionsList;
@@ -95,7 +95,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // its writability (parameter 2). On HART, the single polling-address reply
                     // also carries the loop current mode.
                     case States.ccSendAddressRetrieveReq:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_FROM_HART_DEVICE);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         switch (busType) {
                             case "PB_DPV1":
                                 comm.AddParameterG3(1, (int)RdHartCmd.ReadSlaveAddress);
@@ -176,7 +176,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     case States.ccSendChkDeviceLockReq:
 
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_FROM_HART_DEVICE);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         // DeviceTypeId is parsed as decimal, and its ten-thousands digit picks the
                         // request. For example, "31234" gives 3 and "10169" gives 1. UInt32.Parse
                         // throws if the id is not a plain unsigned number.
@@ -328,7 +328,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.checkAddressWritablePb:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_FROM_HART_DEVICE);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameterG3(1, (int)RdHartCmd.ReadAddressWritability);
                         state = States.waitingCheckAddressWritablePb;
                         break;
@@ -365,7 +365,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.changeAddressPb:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.WRITE_TO_HART_DEVICE);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         comm.AddParameterG3(1, (int)WrHartCmd.SetSlaveAddress);
                         ZALVAREN.EddDtmSuite.Runtime.CommPacket.VvoStructElement[] udtPb = new ZALVAREN.EddDtmSuite.Runtime.CommPacket.VvoStructElement[1];
                         // The address string is passed as the value of a single UBYTE element. The
@@ -410,7 +410,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.changeAddressHart:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.WRITE_TO_HART_DEVICE);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                         comm.AddParameterG3(1, (int)WrHartCmd.SetPollingAddress);
 
@@ -445,7 +445,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.reestablishConnection:
 
                         // read generic device type
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_FROM_HART_DEVICE);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         // A probe request with no index bytes, used to confirm that the device
                         // answers at its new address.
                         comm.AddParameter(1, (int)HartMasterCommand.HartAny, false, IndexBytes(""));
@@ -476,7 +476,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.getAddressWritabilityAfterAddrChangePb:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_FROM_HART_DEVICE);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameterG3(1, (int)RdHartCmd.ReadAddressWritability);
                         state = States.waitingGetAddressWritabilityAfterAddrChangePb;
                         break;

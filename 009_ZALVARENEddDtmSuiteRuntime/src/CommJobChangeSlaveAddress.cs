@@ -104,7 +104,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     jobState = States.doneError;
                     break;
             }
-            jobType = JobTypes.ChangeSlaveAddress;
+            jobType = JobTypes.changeSlaveAddress;
         }
 
         protected override void doJob()
@@ -124,7 +124,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                     // check communication
                     case States.ccSendCommCheckReq:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.GENERIC);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter(1, 11, false, IndexBytes(""));
                         jobState = States.ccEvalCommCheckResp;
                         break;
@@ -153,7 +153,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
                     // identification
                     case States.idI2CSendIdentifyReq:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.GENERIC);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter(1, 93, false, IndexBytes("0"));      // Index 0: xx_Type
                         comm.AddParameter(2, 29, true, IndexBytes("0"));
                         comm.AddParameter(3, 93, false, IndexBytes("7"));      // Index 7: Field_Communication
@@ -282,20 +282,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 switch (parameters.BusTypeSensor)
                                 {
                                     case "HART":
-                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.GENERIC);
+                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                         comm.AddParameter(1, 48, false, IndexBytes("6,8"));       // Index 6: TransformerSettings, Index 8 : HartStartUp
                                         comm.SetSubAddr("0");
                                         jobState = States.idI2CEvalGetAddrResp;
                                         break;
                                     case "PB_DPV1":
-                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.GENERIC);
+                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                         comm.AddParameter(1, 48, false, IndexBytes("7,8"));       // Index 7: FF_Communication, Index 8 : Profibus_Communication
                                         comm.AddParameter(2, 48, false, IndexBytes("7,9"));       // Index 9: Modbus_Communication
                                         comm.SetSubAddr("0");
                                         jobState = States.idI2CEvalGetAddrResp;
                                         break;
                                     case "FF":
-                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.GENERIC);
+                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                         comm.AddParameter(1, 48, false, IndexBytes("9,8"));       // Index 9: FF_Devices, Index 8 : RB_ADDRESS
                                         comm.SetSubAddr("0");
                                         jobState = States.idI2CEvalGetAddrResp;
@@ -318,20 +318,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 switch (parameters.BusTypeSensor)
                                 {
                                     case "HART":
-                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.GENERIC);
+                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                         comm.AddParameterG3(1, 60007);
                                         comm.SetSubAddr("0");
                                         jobState = States.idI2CEvalGetAddrResp;
                                         break;
                                     case "PB_DPV1":
-                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.GENERIC);
+                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                         comm.AddParameterG3(1, (int)G3.PA_PB_DeviceAddress);
                                         comm.AddParameterG3(2, (int)G3.PA_PB_DeviceAddressWritability);
                                         comm.SetSubAddr("0");
                                         jobState = States.idI2CEvalGetAddrResp;
                                         break;
                                     case "FF":
-                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.GENERIC);
+                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                         comm.AddParameterG3(1, (int)G3.FF_DeviceAddress);
                                         comm.SetSubAddr("0");
                                         jobState = States.idI2CEvalGetAddrResp;
@@ -621,14 +621,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 switch (parameters.BusTypeSensor)
                                 {
                                     case "HART":
-                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.SET_DATA);
+                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                         comm.AddParameter(1, 48, false, IndexBytes("6,8")); // Index 6: TransformerSettings, Index 8 : HartStartUp
                                         comm.SetData(1, parameters.NewAddress);             // PollingAddress -> 1
                                         comm.SetSubAddr("0");
                                         jobState = States.acI2CEvalSetAddrResp;
                                         break;
                                     case "PB_DPV1":
-                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.SET_DATA);
+                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                         comm.AddParameter(1, 48, false, IndexBytes("7,8"));     // Index 7: FF_Communication, Index 8 : Profibus_Communication // DeviceAddress -> 1
                                         comm.SetData(1, parameters.NewAddress);
                                         comm.SetSubAddr("0");
@@ -645,14 +645,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 switch (parameters.BusTypeSensor)
                                 {
                                     case "HART":
-                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.SET_DATA);
+                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                         comm.AddParameter(1, 44, true, IndexBytes("1,0"));      // Index 1: ANALOG_SLAVE_MODE, Index 0 : GlobalParameter // PollingAddress -> 1
                                         comm.SetData(1, parameters.NewAddress);
                                         comm.SetSubAddr("0");
                                         jobState = States.acI2CEvalSetAddrResp;
                                         break;
                                     case "PB_DPV1":
-                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.SET_DATA);
+                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                         comm.AddParameter(1, 44, true, IndexBytes("2,0"));      // Index 2: PROFIBUS_SLAVE_MODE, Index 0 : GlobalParameter // DeviceAddress -> 1
                                         comm.SetData(1, parameters.NewAddress);
                                         comm.SetSubAddr("0");
@@ -669,7 +669,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 switch (parameters.BusTypeSensor)
                                 {
                                     case "HART":
-                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.SET_DATA);
+                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                         comm.AddParameterG3(1, 60006);
                                         CommPacket.VvoStructElement[] elementsSetG3AddrH = new CommPacket.VvoStructElement[2];
                                         elementsSetG3AddrH[0] = new CommPacket.VvoStructElement("PollingAddress_Data", "UBYTE", parameters.NewAddress);
@@ -681,7 +681,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         jobState = States.acI2CEvalSetAddrResp;
                                         break;
                                     case "PB_DPV1":
-                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.SET_DATA);
+                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                         comm.AddParameterG3(1, (int)G3.PA_PB_DeviceAddress);
                                         var elementsSetG3AddrP = new CommPacket.VvoStructElement[1];
                                         elementsSetG3AddrP[0] = new CommPacket.VvoStructElement("PA_PB_DeviceAddress_Data", "UBYTE", parameters.NewAddress);

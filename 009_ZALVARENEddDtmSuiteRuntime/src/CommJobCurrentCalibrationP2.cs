@@ -51,7 +51,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			this.context = context;
 			this.devData = devData;
 			this.parList = parList;
-			this.JobType = JobTypes.DtmAction_CurrentCalibrationP2;
+			this.JobType = JobTypes.currentOutputCalibration;
 			this.newActionXml = "";
 		}
 		
@@ -113,19 +113,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							this.state = States.initStep2Req;
 							break;
 						case "setStep1":
-							comm = commServer.NewCommPacket(NetCommWrapper.Command.IComm_Write);
+							comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 							comm.AddParameter(1, 96, true, CommJob.IndexBytes("136, 1, 0, 2, 3"));
 							comm.SetData(1, this.currentEnteredByUser);
 							this.state = States.setStep1Resp;
 							break;
 						case "setStep2":
-							comm = commServer.NewCommPacket(NetCommWrapper.Command.IComm_Write);
+							comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 							comm.AddParameter(1, 96, true, CommJob.IndexBytes("136, 2, 0, 2, 3"));
 							comm.SetData(1, this.currentEnteredByUser);
 							this.state = States.setStep2Resp;
 							break;
 						case "cancel":
-							comm = commServer.NewCommPacket(NetCommWrapper.Command.IComm_Write);
+							comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 							comm.AddParameter(1, 95, true, CommJob.IndexBytes("136, 0, 2, 3"));
 							comm.SetData(1, 0);
 							this.state = States.cancelResp;
@@ -144,7 +144,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 				
 				case States.initStep1Req:				
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.IComm_Write);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
 					comm.AddParameter(1, 95, true, CommJob.IndexBytes("136,0,2,3"));	//186
 					comm.SetData(1, 1);
@@ -157,7 +157,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 					
 				case States.initStep2Req:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.IComm_Write);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
 					comm.AddParameter(1, 95, true, CommJob.IndexBytes("136,0,2,3"));	//186
 					comm.SetData(1, 1);
@@ -172,7 +172,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 					
 				case States.initStep3Req:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.IComm_Write);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
 					comm.AddParameter(1, 95, true, CommJob.IndexBytes("136, 2, 2, 3"));	//186
 					comm.SetData(1, 1); 
@@ -191,7 +191,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 
 				case States.initStep4Req:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.IComm_Write);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 					comm.AddParameter(1, 81, true, CommJob.IndexBytes("128"));	//154
 					comm.SetData(1, 0);
 					this.state = States.initStep4Resp;
@@ -271,7 +271,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 
 				case States.currentReq:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.IComm_Read);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					comm.AddParameter(1, 27, true, CommJob.IndexBytes("0, 39, 2, 3"));	//155
 					this.state = States.currentResp;
 					break;
@@ -281,7 +281,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					{							
 						// Statuses up to errorSubst1 are accepted here, unlike the other steps,
 						// which require 0.
-						if ((this.commStatus = this.comm.GetCommStatus()) <= (int)NetCommWrapper.ErrorCode.errorSubst1)
+						if ((this.commStatus = this.comm.GetCommStatus()) <= (int)NetCommWrapper.VVOCommState.VVOErrorCode)
 						{													
 							// Example: a reading of 0.012 gives 12, which is shown as "$12".
 							double d = this.comm.GetDataFloat(1) * 1000.0;	//mA

@@ -59,7 +59,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             this.context = context;
             this.devData = devData;
             this.parList = parList;
-            JobType = JobTypes.CurrentCalibrationP3;
+            JobType = JobTypes.currentOutputCalibration;
             newActionXml = "";
         }
         #endregion
@@ -135,7 +135,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         case "setStep2":
                             // Both measured currents go out in one write, so setStep1 must have
                             // come before setStep2 or the lower value is still 0.
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.PDUVvoWrite);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             comm.AddParameterG3(1, (int)vvo3Index.CurrentCalibrationValues);
                             CommPacket.VvoStructElement[] setData = new CommPacket.VvoStructElement[2];
                             setData[0] = new CommPacket.VvoStructElement("LowerValue", "ULONG", (uint)currentEnteredByUser1);
@@ -147,7 +147,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // The abort write is built here and its result is checked in cancelResp,
                         // which ends the job as successful, not as an error.
                         case "cancel":
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.PDUVvoWrite);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             comm.AddParameterG3(1, (int)vvo3Index.CurrentOutputCalibrationAbort);
                             CommPacket.VvoStructElement[] setAbort = new CommPacket.VvoStructElement[1];
                             setAbort[0] = new CommPacket.VvoStructElement("Abort", "UBYTE", 1);
@@ -171,7 +171,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // Sets the first calibration point, of type 0 with value 10, then waits for the
                 // user to enter the current measured at that point.
                 case States.initStep1Req:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.PDUVvoWrite);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     comm.AddParameterG3(1, (int)vvo3Index.CurrentCalibrationPoint);
                     CommPacket.VvoStructElement[] data1 = new CommPacket.VvoStructElement[2];
                     data1[0] = new CommPacket.VvoStructElement("PointType", "UBYTE", 0);
@@ -183,7 +183,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // Sets the second calibration point, of type 1 with value 90; it is reached from
                 // "initStep2" or after the first measured value is confirmed.
                 case States.initStep2Req:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.PDUVvoWrite);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     comm.AddParameterG3(1, (int)vvo3Index.CurrentCalibrationPoint);
                     CommPacket.VvoStructElement[] data2 = new CommPacket.VvoStructElement[2];
                     data2[0] = new CommPacket.VvoStructElement("PointType", "UBYTE", 1);
@@ -258,7 +258,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
 
                 case States.currentReq:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.PDUVvoRead);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(1, 296, (byte)4);
                     state = States.currentResp;
                     break;

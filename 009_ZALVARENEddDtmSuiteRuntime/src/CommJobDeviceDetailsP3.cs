@@ -75,7 +75,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						textNo = 0;
 						rowNo = 0;
 						textRow = "";
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.P3ReadRecord);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 						structDef = new CommPacket.VvoStructElement[1];
 						structDef[0] = new CommPacket.VvoStructElement("ptr", "UBYTE", (Byte)0);
 						comm.AddParameterG3(1, idxPointer);
@@ -87,7 +87,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						if (comm.PollAsync())
 						{
 							CommStatus = comm.GetCommStatus();
-							if (CommStatus == (int)NetCommWrapper.vvoErrCodes.OK)
+							if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
 								state = States.loadText;
 							else
 								result = true;
@@ -95,7 +95,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						break;
 
 					case States.loadText:
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.P3GetRecord);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 						comm.AddParameterG3(1, idxText);
 						state = States.waitingText;
 						break;
@@ -104,7 +104,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						if (comm.PollAsync())
 						{
 							CommStatus = comm.GetCommStatus();
-							if (CommStatus == (int)NetCommWrapper.vvoErrCodes.OK)
+							if (CommStatus == (int)NetCommWrapper.VVOCommState.OK)
 							{
 								// Each good record restarts the 60-unit busy window, so the limit
 								// applies per record and not to the whole read.
@@ -239,7 +239,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 											TextProvider dictionary, string maxTextNr, DtmContext context) : base(initData, commServer, dictionary)
 		{
 			this.context = context;
-			this.jobType = JobTypes.DeviceDetailText;
+			this.jobType = JobTypes.deviceDetails;
 			state = States.notStarted;
 			xmlDoc = new XmlDocument();
 			xmlDoc.LoadXml("<DeviceDetails/>");
@@ -285,7 +285,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{
 							this.progress = this.progressData.GetProgressInfo(1, 0.7, this.jobType);
 							commStatus = names.CommStatus;
-							if (names.CommStatus == ((int)global::ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper.vvoErrCodes.OK))
+							if (names.CommStatus == ((int)global::ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper.VVOCommState.OK))
 								state = States.loadText;
 							else
 								state = States.doneError;
@@ -296,7 +296,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						if (text.doJob())
 						{
 							this.commStatus = text.CommStatus;
-							if (text.CommStatus == ((int)global::ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper.vvoErrCodes.OK))
+							if (text.CommStatus == ((int)global::ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper.VVOCommState.OK))
 							{
 								XmlElement result = (XmlElement)xmlDoc.SelectSingleNode("DeviceDetails");
 								string[] namesArr = names.TextList;
@@ -344,7 +344,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		/// </summary>
 		public override void GetSpecificData(ref global::ZALVAREN.EddDtmSuite.Runtime.CommServiceResult res)
 		{
-			if (commStatus == (int)global::ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper.vvoErrCodes.OK)
+			if (commStatus == (int)global::ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper.VVOCommState.OK)
 				res.SpecificData = xmlDoc.InnerXml;
 			else
 				res.ErrInfo = new CsrErrorInfo(commStatus.ToString(), lastError);

@@ -149,7 +149,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       string expectedDtmTypeId)
       : base(initData, commServer, dictionary)
     {
-      jobType = JobTypes.deviceIdent;
+      jobType = JobTypes.ident;
       this.state = States.notStarted;
       this.deviceName = "";
       this.subDeviceTypeId = "";
@@ -212,15 +212,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
               this.progressData.AddStep(1, 50, this.dictionary.Text("4214") + ".");
               this.progressData.AddStep(2, 50, this.dictionary.Text("4214") + "..");
 
-              this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.readSync);
+              this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
               ZalvarenSubDeviceId metId = new ZalvarenSubDeviceId(expectedDtmTypeId);
               // The expected DTM type decides the first request. Met and Met600 read the product
               // code and follow the Met path. All others read variable 93 at index 0, whose value
               // selects P2 or P3 in waitingStepPlics1.
               switch (metId.MeasType)
               {
-                case ZalvarenSubDeviceId.MeasuringTypes.Met:
-                case ZalvarenSubDeviceId.MeasuringTypes.Met600:
+                case ZalvarenSubDeviceId.MeasuringTypes.Met6xx:
+                case ZalvarenSubDeviceId.MeasuringTypes.Prad6x:
                   this.comm.AddParameter(1, (ushort)P2GenericVariables.ProductCode, false, CommJob.IndexBytes(""));
                   this.state = States.waitingStepMet1;
 
@@ -244,14 +244,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 bool success = true;
 
                 this.commStatus = comm.GetCommStatus();
-                if (this.commStatus == NetCommWrapper.Status.driverOk)
+                if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK)
                 {
                   // 65535 selects the P3 path and 20 or 0 the P2 path. Any other value ends the
                   // job with text 3338.
                   if (this.comm.GetDataString(1) == "65535")
                   {
                     // this is a zalvarenP3 cluster device - get identification by using dictionary
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.readSync);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(1, (ushort)P3Variables.DeviceIdentificationSummaryP3);
                     this.plattform = "P3";
                     this.deviceConnected = true;
@@ -263,7 +263,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                   {
                     // this is a zalvarenP2 cluster device
 
-                    this.comm = commServer.NewCommPacket(NetCommWrapper.Command.readSync);
+                    this.comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                     // waitingStepPlics2 reads these back by number: slot 1 for the boot check,
                     // then slots 2, 3, 4, 5 and 6 into serialnumber, deviceName, deviceTypeNo,
@@ -279,7 +279,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // For this type, slots 7 to 10 hold four bytes at index 2. Other types read
                     // three bytes at index 2 into slots 7 to 9 and three at index 0 into slots 11
                     // to 13, leaving slot 10 unset.
-                    if (metId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.CableVariaMillivolt)
+                    if (metId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                     {
                       this.comm.AddParameter(7, (ushort)P2GenericVariables.FirmwareVersionBoot, true, CommJob.IndexBytes("2,0"));
                       this.comm.AddParameter(8, (ushort)P2GenericVariables.FirmwareVersionBoot, true, CommJob.IndexBytes("2,1"));
@@ -321,7 +321,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {  // status != COMM_OK
                   // Text 4217 is used for a device error and the driver's error text otherwise.
                   // The same pattern ends the steps below.
-                  if (this.comm.GetCommStatus() == NetCommWrapper.Status.deviceError)
+                  if (this.comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                     this.lastError = this.dictionary.Text("4217");
                   else
                     this.lastError = this.CommErrorDescription();
@@ -340,12 +340,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // parameter status means the boot part is running, and the job ends successfully
                 // even if other parameters failed. Only the device name from slot 3 is kept; type,
                 // version and bus fields keep their defaults.
-                if (this.comm.GetParameterStatus(1) == NetCommWrapper.Status.driverOk && this.comm.GetDataString(1) == "36")
+                if (this.comm.GetParameterStatus(1) == (int)NetCommWrapper.VVOCommState.OK && this.comm.GetDataString(1) == "36")
                 {
                   this.runningBootPart = true;
 
                   // read device name
-                  if (this.comm.GetParameterStatus(3) == NetCommWrapper.Status.driverOk)
+                  if (this.comm.GetParameterStatus(3) == (int)NetCommWrapper.VVOCommState.OK)
                     this.deviceName = this.comm.GetDataString(3);
 
                   this.Success = true;
@@ -357,7 +357,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 }
 
                 this.commStatus = this.comm.GetCommStatus();
-                if (this.commStatus == NetCommWrapper.Status.driverOk)
+                if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK)
                 {
                   // this is a Plics P2 device
                   this.serialnumber = this.comm.GetDataString(2);
@@ -375,7 +375,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                   metId = new ZalvarenSubDeviceId(expectedDtmTypeId);
                   DeviceVersionInfo deviceVersion;
-                  if (metId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.CableVariaMillivolt)
+                  if (metId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                   {
                     // When slots 7 and 8 both read 1, the second byte is forced to 0 and slot 10
                     // is ignored. Example: slots 7 to 10 = 1,1,5,2 give (1,0,1,5), while 2,3,4,5
@@ -403,7 +403,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                   this.subDeviceTypeId = deviceId.SubId;
 
-                  this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.readSync);
+                  this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
 
                   // Slot 1 reads HartOnOff at an index chosen by bus type: 1,1 for HART, 2,1 for
@@ -421,7 +421,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     this.comm.AddParameter(1, (ushort)P2GenericVariables.HartOnOff, true, CommJob.IndexBytes("5,1"));
 
                   // Get field bus address
-                  if (metId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.CableVariaMillivolt)
+                  if (metId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                   {
                     // Here slot 2 becomes silDevice and slot 3 the raw lock state mapped in
                     // waitingStepPlics3.
@@ -448,7 +448,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                   doItAgain = true;
                 }
-                else if (this.comm.GetCommStatus() == NetCommWrapper.Status.deviceError)
+                else if (this.comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                 {
                   this.lastError = this.dictionary.Text("4217");
                   this.jobDone = true;
@@ -479,15 +479,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // Devices without that entry still finish identification, and the manufacturer ID
                 // falls back to the bus-type default below. The other slots are read without
                 // checking their own status.
-                if (this.commStatus == NetCommWrapper.Status.driverOk
-                  || (comm.GetCommStatus() == NetCommWrapper.Status.deviceError
+                if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK
+                  || (comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.VVOErrorCode
                     && comm.GetParameterStatus(4) == NetCommWrapper.Status.ps_Er_InvIndex))
                 {
                   // fieldBusAddress comes from the HartOnOff value requested in slot 1.
                   this.fieldBusAddress = this.comm.GetDataInt(1);
 
                   ZalvarenSubDeviceId deviceId = new ZalvarenSubDeviceId(this.deviceTypeNo, this.busType, this.measType);
-                  if (deviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.CableVariaMillivolt)
+                  if (deviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                   {
                     // there is no WHG flag in this case
                     this.silDevice = comm.GetDataInt(2);
@@ -510,7 +510,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                   }
 
                   // get field bus manufactoring id
-                  if (this.comm.GetParameterStatus(4) == NetCommWrapper.Status.driverOk)
+                  if (this.comm.GetParameterStatus(4) == (int)NetCommWrapper.VVOCommState.OK)
                     this.fieldBusManufacturerId = this.comm.GetDataInt(4);
                   else
                   {
@@ -528,9 +528,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                   }
 
                   // for sil systems (Sil_frozen)
-                  if (deviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.CableVariaMillivolt)
+                  if (deviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                   {
-                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.readSync);
+                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     this.comm.AddParameter(1, (ushort)P2Variables.MeasSysConfig, true, CommJob.IndexBytes("4"));
                     this.state = States.waitingP2Sil;
 
@@ -546,7 +546,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 }
                 else
                 {
-                  if (this.comm.GetCommStatus() == NetCommWrapper.Status.deviceError)
+                  if (this.comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                     this.lastError = this.dictionary.Text("4217");
                   else
                     this.lastError = this.CommErrorDescription();
@@ -567,10 +567,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
               if (this.comm.PollAsync())
               {
                 this.commStatus = this.comm.GetCommStatus();
-                if (this.commStatus == NetCommWrapper.Status.driverOk)
+                if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK)
                 {
                   this.silDevice = comm.GetDataInt(1);
-                  comm = commServer.NewCommPacket(NetCommWrapper.Command.readSync);
+                  comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                   comm.AddParameter(1, (ushort)P2Variables.CableVariaDescr, true, CommJob.IndexBytes("0"));
                   this.state = States.waitingP2SilState;
 
@@ -580,7 +580,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 // On a device error the device is treated as identified without SIL data. Any
                 // other failure ends the job with the driver's error text.
-                if (comm.GetCommStatus() == NetCommWrapper.Status.deviceError)
+                if (comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                   this.Success = true;
                 else
                 {
@@ -598,7 +598,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
               if (this.comm.PollAsync())
               {
                 this.commStatus = this.comm.GetCommStatus();
-                if (this.commStatus == NetCommWrapper.Status.driverOk)
+                if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK)
                 {
                   ProTracFunctions protrac = new ProTracFunctions();
                   this.silState = protrac.MappingDeviceLockStatesToP3(comm.GetDataInt(1), silDevice);
@@ -608,7 +608,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                   // with Success true.
                   if (this.silState == DtmContext.DeviceLockStates.SoftwareLocked && retryCnt < 3)
                   {
-                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.writeSync);
+                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
                     this.comm.AddParameter(1, (ushort)P2Variables.CableVariaDescr, true, CommJob.IndexBytes("1"));
                     this.comm.SetData(1, "1");
                     this.state = States.setSilStateP2;
@@ -623,7 +623,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 }
                 else
                 {
-                  if (this.comm.GetCommStatus() == NetCommWrapper.Status.deviceError)
+                  if (this.comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                     this.lastError = this.dictionary.Text("4217");
                   else
                     this.lastError = this.CommErrorDescription();
@@ -639,7 +639,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
               if (this.comm.PollAsync())
               {
                 this.commStatus = this.comm.GetCommStatus();
-                if (this.commStatus == NetCommWrapper.Status.driverOk)
+                if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK)
                 {
                   // The restart begins on the next doJob call, because doItAgain stays false here.
                   // The increment counts toward the same limit as setSilStateMet.
@@ -648,7 +648,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 }
                 else
                 {
-                  if (this.comm.GetCommStatus() == NetCommWrapper.Status.deviceError)
+                  if (this.comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                     this.lastError = this.dictionary.Text("4217");
                   else
                     this.lastError = this.CommErrorDescription();
@@ -665,7 +665,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
               if (this.comm.PollAsync())
               {
                 this.commStatus = this.comm.GetCommStatus();
-                if (this.commStatus == NetCommWrapper.Status.driverOk)
+                if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK)
                 {
                   // get man, type, silId, measPrinc, sn
                   CommPacket.VvoStructElement[] input = new CommPacket.VvoStructElement[7];
@@ -721,7 +721,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                   }
                   else
                   {
-                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.readSync);
+                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                     // min. approach: after ident we only need to read nami, devState and namurState, so we save one line of comm communication
 
@@ -733,7 +733,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 }
                 else
                 {
-                  if (this.comm.GetCommStatus() == NetCommWrapper.Status.deviceError)
+                  if (this.comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                     this.lastError = this.dictionary.Text("4217");
                   else
                     this.lastError = this.CommErrorDescription();
@@ -750,7 +750,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
               if (this.comm.PollAsync())
               {
                 this.commStatus = this.comm.GetCommStatus();
-                if (this.commStatus == NetCommWrapper.Status.driverOk)
+                if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK)
                 {
                   // get namuri, devState, detState
                   CommPacket.VvoStructElement[] input = new CommPacket.VvoStructElement[3];
@@ -781,7 +781,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     // Slot 1 is not requested. Slots 2 to 6 are read back by number in
                     // waitingStepG3.
-                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.readSync);
+                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                     this.comm.AddParameterG3(2, (ushort)P3Variables.FirmwareVersionSummaryP3);
                
@@ -795,7 +795,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 }
                 else
                 {
-                  if (this.comm.GetCommStatus() == NetCommWrapper.Status.deviceError)
+                  if (this.comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                     this.lastError = this.dictionary.Text("4217");
                   else
                     this.lastError = this.CommErrorDescription();
@@ -812,7 +812,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
               if (this.comm.PollAsync())
               {
                 this.commStatus = this.comm.GetCommStatus();
-                if (this.commStatus == NetCommWrapper.Status.driverOk)
+                if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK)
                 {
 
                   // get devVersion
@@ -883,7 +883,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 }
                 else
                 {
-                  if (this.comm.GetCommStatus() == NetCommWrapper.Status.deviceError)
+                  if (this.comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                     this.lastError = this.dictionary.Text("4217");
                   else
                     this.lastError = this.CommErrorDescription();
@@ -901,7 +901,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
               // false.
               if (subDevId.BusType == ZalvarenSubDeviceId.BusTypes.Ff)
               {
-                this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.readSync);
+                this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 this.comm.AddParameterG3(1, (ushort)P3Parameters.BlockFlags_RB);
                 this.state = States.waitingSimuLockG3;
               }
@@ -920,7 +920,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
               if (this.comm.PollAsync())
               {
                 int simuLockStatus = this.comm.GetCommStatus();
-                if (simuLockStatus == NetCommWrapper.Status.driverOk)
+                if (simuLockStatus == (int)NetCommWrapper.VVOCommState.OK)
                 {
                     ZalvarenSubDeviceId simuDevId = new ZalvarenSubDeviceId(subDeviceTypeId);
                     if (simuDevId.BusType == ZalvarenSubDeviceId.BusTypes.Ff)
@@ -942,7 +942,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 }
                 else
                 {
-                  if (this.comm.GetCommStatus() == NetCommWrapper.Status.deviceError)
+                  if (this.comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                     this.lastError = this.dictionary.Text("4217");
                   else
                     this.lastError = this.CommErrorDescription();
@@ -960,10 +960,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
               if (this.comm.PollAsync())
               {
                 this.commStatus = this.comm.GetCommStatus();
-                if (this.commStatus == NetCommWrapper.Status.driverOk)
+                if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK)
                 {
                   // this is a Metracon 11 device
-                  this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.readSync);
+                  this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                   // The product code result is not read; a good status is enough to continue.
                   // Slots 5 and 6 are not requested, and waitingStepMet2 reads back the same
                   // numbers.
@@ -989,7 +989,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 }
                 else
                 {
-                  if (this.comm.GetCommStatus() == NetCommWrapper.Status.deviceError)
+                  if (this.comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                     this.lastError = this.dictionary.Text("4217");
                   else
                     this.lastError = this.CommErrorDescription();
@@ -1004,12 +1004,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
               this.progress = this.progressData.GetProgressInfo((int)this.state, this.comm.GetProgress(), this.jobType);
               if (this.comm.PollAsync())
               {
-                if (this.comm.GetParameterStatus(1) == NetCommWrapper.Status.driverOk && this.comm.GetDataString(1) == "36")
+                if (this.comm.GetParameterStatus(1) == (int)NetCommWrapper.VVOCommState.OK && this.comm.GetDataString(1) == "36")
                 {
                   this.runningBootPart = true;
 
                   // read device name
-                  if (this.comm.GetParameterStatus(3) == NetCommWrapper.Status.driverOk)
+                  if (this.comm.GetParameterStatus(3) == (int)NetCommWrapper.VVOCommState.OK)
                     this.deviceName = this.comm.GetDataString(3);
 
                   this.Success = true;
@@ -1021,7 +1021,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 }
 
                 this.commStatus = this.comm.GetCommStatus();
-                if (this.commStatus == NetCommWrapper.Status.driverOk)
+                if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK)
                 {
                   // this is a Metracon 11 device
                   this.serialnumber = this.comm.GetDataString(2);
@@ -1075,7 +1075,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                   if (this.comm.GetDataString(4) == "1391")
                   {
                     // do P2-Sil handling
-                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.readSync);
+                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     this.comm.AddParameter(1, (ushort)P2Variables.MeasSysConfig, true, CommJob.IndexBytes("4,1,0"));
                     this.state = States.waitingMetSil;
 
@@ -1088,7 +1088,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                   if (this.subDeviceTypeId == "160820")
                   {
                     // zalvaren met tank 820 -- get pin attribute
-                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.readSync);
+                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     this.comm.AddParameter(1, 0x89, true, CommJob.IndexBytes("0,0")); // 0x89 = Binary input function in disalbe state (1 = released)
                     this.state = States.waitingDisPin;
 
@@ -1103,7 +1103,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 }
                 else
                 {
-                  if (this.comm.GetCommStatus() == NetCommWrapper.Status.deviceError)
+                  if (this.comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                     this.lastError = this.dictionary.Text("4217");
                   else
                     this.lastError = this.CommErrorDescription();
@@ -1126,7 +1126,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // ends successfully with Undefined.
                 silState = DtmContext.DeviceLockStates.Undefined;
                 this.commStatus = this.comm.GetCommStatus();
-                if (this.commStatus == NetCommWrapper.Status.driverOk && this.comm.GetDataInt(1) == 1)
+                if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK && this.comm.GetDataInt(1) == 1)
                   silState = DtmContext.DeviceLockStates.Sil;
 
                 this.comm.Release();
@@ -1141,11 +1141,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
               if (this.comm.PollAsync())
               {
                 this.commStatus = this.comm.GetCommStatus();
-                if (this.commStatus == NetCommWrapper.Status.driverOk)
+                if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK)
                 {
                   MetScanPrMethods metScan = new MetScanPrMethods();
                   this.silDevice = comm.GetDataInt(1);
-                  this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.readSync);
+                  this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                   this.comm.AddParameter(1, (ushort)P2Variables.MeasSysConfigLockStates, true, CommJob.IndexBytes("0"));
                   this.state = States.waitingMetSilState;
 
@@ -1155,7 +1155,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 // On a device error the device is treated as identified without SIL data. Any
                 // other failure ends the job with the driver's error text.
-                if (comm.GetCommStatus() == NetCommWrapper.Status.deviceError)
+                if (comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                   this.Success = true;
                 else
                 {
@@ -1174,7 +1174,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
               if (this.comm.PollAsync())
               {
                 this.commStatus = this.comm.GetCommStatus();
-                if (this.commStatus == NetCommWrapper.Status.driverOk)
+                if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK)
                 {
                   MetScanPrMethods metScan = new MetScanPrMethods();
                   // Same retry rule as the P2 path, but here the lock is released by writing
@@ -1182,7 +1182,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                   this.silState = metScan.MappingDeviceLockStatesToP3(comm.GetDataInt(1), silDevice);
                   if (this.silState == DtmContext.DeviceLockStates.SoftwareLocked && retryCnt < 3)
                   {
-                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.writeSync);
+                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
                     this.comm.AddParameter(1, (ushort)P2Variables.MeasSysConfigLockStates, true, CommJob.IndexBytes("1"));
                     this.comm.SetData(1, "1");
                     this.state = States.setSilStateMet;
@@ -1197,7 +1197,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 }
                 else
                 {
-                  if (this.comm.GetCommStatus() == NetCommWrapper.Status.deviceError)
+                  if (this.comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                     this.lastError = this.dictionary.Text("4217");
                   else
                     this.lastError = this.CommErrorDescription();
@@ -1213,7 +1213,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
               if (this.comm.PollAsync())
               {
                 this.commStatus = this.comm.GetCommStatus();
-                if (this.commStatus == NetCommWrapper.Status.driverOk)
+                if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK)
                 {
                   // The restart begins on the next doJob call, because doItAgain stays false. The
                   // increment counts toward the same limit as setSilStateP2.
@@ -1222,7 +1222,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 }
                 else
                 {
-                  if (this.comm.GetCommStatus() == NetCommWrapper.Status.deviceError)
+                  if (this.comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                     this.lastError = this.dictionary.Text("4217");
                   else
                     this.lastError = this.CommErrorDescription();
@@ -1265,7 +1265,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       // The branch follows commStatus, the status of the last packet whose status was stored, not
       // Success. waitingSimuLockG3 keeps its status in a local variable, so there commStatus still
       // holds the waitingStepG3 result.
-      if (this.commStatus == NetCommWrapper.Status.driverOk)
+      if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK)
       {
         CsrDeviceIdent data = new CsrDeviceIdent();
         data.BusType = busType;

@@ -238,7 +238,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
         /// </summary>
         private bool TrendAction() {
             if (!StateInitialized) {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Command_Read);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameter(1, 135, true, CommJob.IndexBytes("0,0"));
                 StateInitialized = true;
                 return false;
@@ -258,7 +258,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
         private bool TrendCount() {
             if (!StateInitialized) {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Command_Read);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameter(1, 134, true, CommJob.IndexBytes("1," + blockNr.ToString() + ",3"));
                 StateInitialized = true;
                 return false;
@@ -277,7 +277,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
         }
         private bool DnTrendAction() {
             if (!StateInitialized) {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Command_Set);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 xmlDoc = new System.Xml.XmlDocument();
                 xmlDoc.LoadXml(dnXml);
                 int parNr = 1;
@@ -316,7 +316,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
         }
         private bool TrendAttributes() {
             if (!StateInitialized) {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Command_Read);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameter(1, 134, true, CommJob.IndexBytes("1," + knr.ToString() + ",0")); //TrendMerkmalStart
                 comm.AddParameter(2, 134, true, CommJob.IndexBytes("1," + knr.ToString() + ",1")); //TrendMerkmalStop
                 comm.AddParameter(3, 134, true, CommJob.IndexBytes("1," + knr.ToString() + ",4")); //TrendMerkmalMeh
@@ -379,7 +379,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
         public bool DeviceTime() {
             if (!StateInitialized) {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Command_Read);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameter(1, 68, true, CommJob.IndexBytes("0,0,1,0")); //year
                 comm.AddParameter(2, 68, true, CommJob.IndexBytes("0,1,1,0")); //month
                 comm.AddParameter(3, 68, true, CommJob.IndexBytes("0,2,1,0")); //day
@@ -407,7 +407,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
         public bool SetRange() {
             if (!StateInitialized) {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Command_Set);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameter(1, 142, true, CommJob.IndexBytes("9," + knr.ToString() + ",0,51"));
                 // Trend times are kept as seconds since baseTime, while the device expects them
                 // relative to its own clock. metTime is subtracted for that reason, and the start
@@ -439,7 +439,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
         public bool RequestRange() {
             if (!StateInitialized) {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Command_Set);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameter(1, 141, true, CommJob.IndexBytes("9," + knr.ToString() + "," + compression));
                 comm.SetData(1, "1");
                 StateInitialized = true;
@@ -457,7 +457,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
         }
         public bool WaitRequestRange() {
             if (!StateInitialized) {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Command_Read);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameter(1, 141, true, CommJob.IndexBytes("9," + knr.ToString() + "," + compression));
                 StateInitialized = true;
                 return false;
@@ -488,7 +488,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
         }
         public bool PacketInfo() {
             if (!StateInitialized) {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Command_Read);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameter(1, 143, true, CommJob.IndexBytes("9," + knr.ToString() + "," + compression));
                 comm.AddParameter(2, 142, true, CommJob.IndexBytes("9," + knr.ToString() + ",8,251"));//Anzahl Messwerte
                 comm.AddParameter(3, 142, true, CommJob.IndexBytes("9," + knr.ToString() + ",9,251"));//Anzahl Messwerte bereit
@@ -532,7 +532,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
         }
         public bool CurveData() {
             if (!StateInitialized) {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Command_Read);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 // At most 11 packets, firstPack through firstPack+10, are requested in one
                 // exchange. The last batch is cut to anzahlPack-1.
                 lastPack = firstPack + 10;
@@ -735,18 +735,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                 case 0:
                 case 4://measured value: reset 57889
                     switch (subDeviceId.MeasType) {
-                        case ZalvarenSubDeviceId.MeasuringTypes.Microwave:
-                        case ZalvarenSubDeviceId.MeasuringTypes.TimePulse:
-                        case ZalvarenSubDeviceId.MeasuringTypes.Laser:
-                        case ZalvarenSubDeviceId.MeasuringTypes.Ultrasonic:
+                        case ZalvarenSubDeviceId.MeasuringTypes.puls:
+                        case ZalvarenSubDeviceId.MeasuringTypes.flex:
+                        case ZalvarenSubDeviceId.MeasuringTypes.fmcw:
+                        case ZalvarenSubDeviceId.MeasuringTypes.son:
                             switch (sensorUnit) {
                                 case 44://Meter
                                     dFakt = UnitConversionTable.ConvertUnit(1, 45, sensorUnit);
                                     break;
                             }
                             break;
-                        case ZalvarenSubDeviceId.MeasuringTypes.Temperature:
-                        case ZalvarenSubDeviceId.MeasuringTypes.Pressure:
+                        case ZalvarenSubDeviceId.MeasuringTypes.temperature:
+                        case ZalvarenSubDeviceId.MeasuringTypes.barRel:
                             switch (sensorUnit) {
                                 case 49://Bar
                                 case 48://mBar

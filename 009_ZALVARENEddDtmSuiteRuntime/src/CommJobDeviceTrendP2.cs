@@ -570,7 +570,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // Slot 17 is requested only for Densitometer and FlowRate. It must be read back
                 // under exactly the same condition, or GetDataInt(17) would address a slot that
                 // was never added.
-                if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Densitometer || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FlowRate)
+                if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son)
                     comm.AddParameter(17, 90, true, IndexBytes("1,96,1"));//Dichteumrechungsfaktor
 
                 StateInitialized = true;
@@ -623,7 +623,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // Sub-device id is rebuilt from the variable so the condition matches the one
                     // used when slot 17 was added.
                     subDeviceId = new ZalvarenSubDeviceId(devData.Variables["SubDeviceType"].ValueStr);
-                    if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Densitometer || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FlowRate)
+                    if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son)
                         deviceTrendInfo.Density = comm.GetDataInt(17)*1;
                     
                     return true;
@@ -1090,18 +1090,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case 4:
                     switch (subdeviceid.MeasType)
                     {
-                        case ZalvarenSubDeviceId.MeasuringTypes.DifferentialPressure:
-                        case ZalvarenSubDeviceId.MeasuringTypes.DifferentialPressure_LevelFlow:
-                        case ZalvarenSubDeviceId.MeasuringTypes.Pressure:
-                        case ZalvarenSubDeviceId.MeasuringTypes.Pressure_LevelFlow:
+                        case ZalvarenSubDeviceId.MeasuringTypes.barDif:
+                        case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                        case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+                        case ZalvarenSubDeviceId.MeasuringTypes.cap:
                             // For the pressure types, only unit 44 is converted, from base unit
                             // 45.
                             if (einheit == 44)
                                 trendUnitConversionFakt = UnitConversionTable.ConvertUnit(1, 45, einheit);
                             break;
-                        case ZalvarenSubDeviceId.MeasuringTypes.FlowRate:
-                        case ZalvarenSubDeviceId.MeasuringTypes.Densitometer:
-                        case ZalvarenSubDeviceId.MeasuringTypes.Level:
+                        case ZalvarenSubDeviceId.MeasuringTypes.son:
+                        case ZalvarenSubDeviceId.MeasuringTypes.proTrac:
+                        case ZalvarenSubDeviceId.MeasuringTypes.puls:
                             // The source unit is chosen by the class the configured unit belongs
                             // to. The first class that matches wins.
                             if (UnitConversionTable.IsSameClass(einheit, 45))
@@ -1123,7 +1123,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case 17:
                     switch (subdeviceid.MeasType)
                     {
-                        case ZalvarenSubDeviceId.MeasuringTypes.Level:
+                        case ZalvarenSubDeviceId.MeasuringTypes.puls:
                             if (UnitConversionTable.IsSameClass(einheit, 73))
                             {
                                 trendUnitConversionFakt = UnitConversionTable.ConvertUnit(1, 73, einheit);

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using NetCommWrapper;
+using static ZALVAREN.EddDtmSuite.Runtime.NetCommWrapper;
 using System.Collections;
 using System.IO;
 using System.Threading;
@@ -309,7 +309,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 					#region NetComm-Terminate
 					case (States.terminate):
-						this.comm = commServer.NewCommPacket(NetCommWrapper.Command.SendMessage);
+						this.comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 						// Tells the device the curve transfer is over, tagged with this job's
 						// Gui_Id.
 						this.comm.AddParameterG3(1,Vvo3Index.TrendCurveTransmissionFinished);
@@ -359,7 +359,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{	
 			if (!StateInitialized)
 			{
-				comm = commServer.NewCommPacket(Command.SendMessage);
+				comm = commServer.NewCommPacket(Command.download);
 				
 				// The Download element's attributes carry the settings; each attribute name must
 				// match a device variable name for the write-back after success.
@@ -440,7 +440,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{	
 			if (!StateInitialized)
 			{
-				comm = commServer.NewCommPacket(Command.SendMessage);
+				comm = commServer.NewCommPacket(Command.download);
 				comm.AddParameterG3(1, Vvo3Index.TrendActivation);
 				CommPacket.VvoStructElement[] element = new CommPacket.VvoStructElement[1];
 				element[0] = new CommPacket.VvoStructElement("Enable", "UBYTE","0");
@@ -483,7 +483,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				XmlElement start = (XmlElement)xmlDoc.DocumentElement.SelectSingleNode("TB_000/STARTTIME");
 				XmlElement end	 = (XmlElement)xmlDoc.DocumentElement.SelectSingleNode("TB_000/ENDTIME");
 
-				comm = commServer.NewCommPacket(Command.SendMessage);
+				comm = commServer.NewCommPacket(Command.download);
 				comm.AddParameterG3(1,this.Vvo3Index.TrendCurveRequestStartStopTime);
 				CommPacket.VvoStructElement[] elements = new CommPacket.VvoStructElement[5];
 				elements[0] = new CommPacket.VvoStructElement("StartTime_s", "ULONG",start.GetAttribute("valueStr"));
@@ -520,7 +520,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (!StateInitialized)
 			{
-				this.comm = commServer.NewCommPacket(Command.RequestMessage);
+				this.comm = commServer.NewCommPacket(Command.upload);
 				this.comm.AddParameterG3(1, Vvo3Index.TrendCurveStatus);
 				this.StateInitialized = true;
 
@@ -571,7 +571,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (!StateInitialized)
 			{
-				this.comm = commServer.NewCommPacket(Command.RequestMessage);
+				this.comm = commServer.NewCommPacket(Command.upload);
 				this.comm.AddParameterG3(1, Vvo3Index.TrendCurvePacketCount);
 				// The base settings are read for the recorded-values bit mask, and the status for
 				// the start time used in the trend file.
@@ -636,7 +636,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				// error.
 				if (packetCount > 0)
 				{
-					this.comm = commServer.NewCommPacket(Command.RequestMessage);
+					this.comm = commServer.NewCommPacket(Command.upload);
 					this.comm.AddParameterG3(1,Vvo3Index.TrendCurvePacketRead);
 					this.StateInitialized = true;
 					this.loop = true;
@@ -731,7 +731,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (!StateInitialized)
 			{
-				this.comm = commServer.NewCommPacket(Command.SendMessage);
+				this.comm = commServer.NewCommPacket(Command.download);
 				this.comm.AddParameterG3(1, Vvo3Index.TrendCurvePacketPointer);
 				CommPacket.VvoStructElement[] elements = new CommPacket.VvoStructElement[2];
 				elements[0] = new CommPacket.VvoStructElement("Gui_Id", "UWORD",this.gui_Id);
@@ -760,7 +760,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (!StateInitialized)
 			{
-				this.comm = commServer.NewCommPacket(Command.SendMessage);
+				this.comm = commServer.NewCommPacket(Command.download);
 				this.comm.AddParameterG3(1,Vvo3Index.TrendCurveTransmissionFinished);
 				CommPacket.VvoStructElement[] elements = new CommPacket.VvoStructElement[1];
 				elements[0] = new CommPacket.VvoStructElement("Gui_Id","UWORD",this.gui_Id);

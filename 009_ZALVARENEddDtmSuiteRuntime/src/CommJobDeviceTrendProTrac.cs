@@ -278,7 +278,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					
 					
 					case States.terminate:
-						comm = commServer.NewCommPacket( NetCommWrapper.Command.cmdSendVvoData);
+						comm = commServer.NewCommPacket( NetCommWrapper.Command.download);
 						comm.AddParameterG3( 1, Vvo3Index.TrendCurveTransmissionFinished);
 						CommPacket.VvoStructElement[] arrVvs = new CommPacket.VvoStructElement[1];
 						arrVvs[0] = new CommPacket.VvoStructElement( "Gui_Id", "UWORD", gui_Id);
@@ -317,7 +317,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if( !StateInitialized)
 			{
-				comm = commServer.NewCommPacket( NetCommWrapper.Command.cmdSendVvoData);
+				comm = commServer.NewCommPacket( NetCommWrapper.Command.download);
 
 				XmlElement ele = (XmlElement)xmlDoc.DocumentElement.SelectSingleNode( "TB_000/Download");
 				comm.AddParameter( 1, 257, true, IndexBytes( ""));	// Trend base record settings
@@ -379,7 +379,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if( !StateInitialized)
 			{
-				comm = commServer.NewCommPacket( NetCommWrapper.Command.cmdSendVvoData);
+				comm = commServer.NewCommPacket( NetCommWrapper.Command.download);
 				comm.AddParameter( 1, 260, true, IndexBytes( ""));	// Trend activation
 				comm.SetData( 1, "0");	// Trend off
 
@@ -415,7 +415,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				XmlElement startTimeEle = (XmlElement)xmlDoc.DocumentElement.SelectSingleNode( "TB_000/STARTTIME");
 				XmlElement endTimeEle = (XmlElement)xmlDoc.DocumentElement.SelectSingleNode( "TB_000/ENDTIME");
 
-				comm = commServer.NewCommPacket( NetCommWrapper.Command.cmdSendVvoData);
+				comm = commServer.NewCommPacket( NetCommWrapper.Command.download);
 				comm.AddParameter( 1, 233, true, IndexBytes( ""));	// Trend curve request start/stop time
 
 				comm.SetStructData( 1, 0, startTimeEle.GetAttribute( "valueStr"));
@@ -450,7 +450,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if( !StateInitialized)
 			{
-				comm = commServer.NewCommPacket( NetCommWrapper.Command.cmdReadVvoData);
+				comm = commServer.NewCommPacket( NetCommWrapper.Command.upload);
 				comm.AddParameter( 1, 235, true, IndexBytes( ""));	// Trend curve status
 				
 				StateInitialized = true;
@@ -497,7 +497,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if( !StateInitialized)
 			{
-				comm = commServer.NewCommPacket( NetCommWrapper.Command.cmdReadVvoData);
+				comm = commServer.NewCommPacket( NetCommWrapper.Command.upload);
 				// Don't change the sequence of parameter access, this is the sequence stated in
 				// the operating manual
 				comm.AddParameter( 1, 236, true, IndexBytes( ""));	// Trend curve packet count
@@ -544,7 +544,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			{
 				if( packetCount > 0)
 				{
-					comm = commServer.NewCommPacket( NetCommWrapper.Command.cmdReadVvoData);
+					comm = commServer.NewCommPacket( NetCommWrapper.Command.upload);
 					comm.AddParameter( 1, 238, true, IndexBytes( ""));	// Trend curve packet read
 
 					StateInitialized = true;
@@ -625,7 +625,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if( !StateInitialized)
 			{
-				comm = commServer.NewCommPacket( NetCommWrapper.Command.cmdSendVvoData);
+				comm = commServer.NewCommPacket( NetCommWrapper.Command.download);
 				comm.AddParameter( 1, 239, true, IndexBytes( ""));	// Trend curve packet pointer
 				comm.SetStructData( 1, 0, gui_Id.ToString());
 				comm.SetStructData( 1, 1, packetNo.ToString());
@@ -648,7 +648,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if( !StateInitialized)
 			{
-				comm = commServer.NewCommPacket( NetCommWrapper.Command.cmdSendVvoData);
+				comm = commServer.NewCommPacket( NetCommWrapper.Command.download);
 				comm.AddParameter( 1, 237, true, IndexBytes( ""));	// Trend curve transmission finished
 				comm.SetData( 1, gui_Id.ToString());
 

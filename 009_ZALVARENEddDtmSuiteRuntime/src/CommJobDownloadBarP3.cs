@@ -67,7 +67,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       DtmContext context, TextProvider dictionary, InstanceVariables onlineData, bool downloadOnlyChangedParameter)
       : base(initData, commServer, devData, parList, transactionsList, context, dictionary, onlineData, downloadOnlyChangedParameter)
     {
-      jobType = JobTypes.download_bar;
+      jobType = JobTypes.downloadGui;
 
       this.devData = devData;
       this.parList = parList;
@@ -266,7 +266,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         //---------------------------------------------------------------------------
         // write standard parameter
         case States.standardParameter:
-          comm = commServer.NewCommPacket(NetCommWrapper.Command.ExWrite);
+          comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
           items = getDownloadItemList();
 
@@ -332,9 +332,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             // ERROR1 counts as a partial success: only the parameters that failed are logged, and
             // the job goes on to the linearisation tables.
-            if (commStatus == NetCommWrapper.OK || commStatus == NetCommWrapper.ERROR1)
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK || commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
             {
-              if (commStatus == NetCommWrapper.ERROR1)
+              if (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
               {
                 for (int i = 0; i < items.Count; ++i)
                 {
@@ -343,7 +343,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                   // modified to display a fail msg, if a Baustein returns with a wrong commapcket status
                   // because the function DataArrived() of all download items is not called anymore
                   // -> but the commStatus tells a warning (0x35)
-                  if ((comm.GetParameterStatus(actItem.CommIndex) != NetCommWrapper.OK)
+                  if ((comm.GetParameterStatus(actItem.CommIndex) != (int)NetCommWrapper.VVOCommState.OK)
                     && (actItem.DownloadException != "2"))
                   {
                     string errInfo = actItem.GetErrorInfo(comm, parList, context, devData, dictionary, transactionsList);
@@ -531,7 +531,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
           if (synchronizedMode == true)
           {
             JobRequestData reloadData = new JobRequestData();
-            reloadData.JobType = CommJob.JobTypes.DevResultsLoadData;
+            reloadData.JobType = CommJob.JobTypes.uploadGui;
             reloadJob = CommJobFactoryP3.Upload(reloadData, commServer, devData,
               parList, transactionsList, context, dictionary);
 
@@ -540,7 +540,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
           else
           {
             JobRequestData reloadData = new JobRequestData();
-            reloadData.JobType = CommJob.JobTypes.uploadSWL;
+            reloadData.JobType = CommJob.JobTypes.uploadGuiNonSync;
             reloadData.SpecificData = pageParameterList;
             reloadJob = CommJobFactoryP3.UploadSwl(reloadData, commServer, devData,
               parList, transactionsList, context, dictionary);

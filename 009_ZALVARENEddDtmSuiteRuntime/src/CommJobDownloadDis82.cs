@@ -126,7 +126,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.standardParameter:
                     // A new packet is built on every pass through this state, and the previous one
                     // is dropped without Release.
-                    comm = commServer.NewCommPacket( NetCommWrapper.Command.COMM_SET_MULTI_LAW_PARA);
+                    comm = commServer.NewCommPacket( NetCommWrapper.Command.download);
 
                     items.Clear();
                     getDownloadItemList(items, changedParameterList);
@@ -195,7 +195,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         devData.GetVariable(@"DisplayedValue4Sel").Status == InstanceVariables.InstanceDataStatusTypes.validModified ||
                         !((ChangeCounter)changeCounters[changeCounterDisValSel]).IsEqual())
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.COMM_SET_MULTI_LAW_PARA);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                         int commIndex = 0;
                         // Four display slots, index 0 to 3, each send three parameters, so the
@@ -283,7 +283,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (devData.GetVariable(@"HartMasterModeSel").Status == InstanceVariables.InstanceDataStatusTypes.validModified ||
                         !((ChangeCounter)changeCounters[changeCounterSbIndex]).IsEqual())
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.COMM_GET_MULTI_LAW_PARA);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                         // The master mode shares parameter 42 with other bits, so it is read first
                         // and only bit 1 (value 2) is changed before it is written back.
@@ -323,7 +323,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 else
                                     challengeValue &= ~2;
 
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.COMM_SET_MULTI_LAW_PARA);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                 comm.AddParameter(1, 42, true, 1, 0, 0);
                                 comm.SetData(1, challengeValue);
 
@@ -379,7 +379,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.reload:
                     JobRequestData initDataReload = new JobRequestData();
-                    initDataReload.JobType = JobTypes.Reload;
+                    initDataReload.JobType = JobTypes.uploadGui;
                     // Reload reads everything back with the list of changed parameters, so the
                     // returned values are the ones the device actually holds.
                     reloadJob = new CommJobUploadJobDis82(initDataReload, commServer, devData, parList, transactionsList, context, dictionary, changedParameterList);

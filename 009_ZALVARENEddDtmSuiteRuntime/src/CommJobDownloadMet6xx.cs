@@ -217,7 +217,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
 
                 case CommJobDownloadMet6xx.States.standardParameter:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.command74);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     items.Clear();
                     // Only this general-parameter pass records names into changedParameterList,
                     // which the reload job later receives.
@@ -289,7 +289,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             if (devData.GetVariable("MaxTbCount").ValueInt > 0)
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.command75);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 for (int i = 0; i < devData.GetVariable("MaxTbCount").ValueInt; i++)
                                     comm.AddParameter(i, 135, true, IndexBytes(i.ToString() + ",1"));
                                 state = CommJobDownloadMet6xx.States.waitActionTB;
@@ -617,7 +617,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     int itemNr = 1;
                     // This packet is not sent in the file states; it is replaced by the PIN packet
                     // when the path reaches initPin.
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.command74);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     // A missing counter means the device has no such file, so the file step is
                     // skipped rather than treated as an error.
                     ChangeCounter changeCounter1 = changeCounters.GetItem("ChangeCounterFile1");
@@ -663,7 +663,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case CommJobDownloadMet6xx.States.initFile2:
                     blockTypeId = "file2";
                     itemNr = 2;
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.command74);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     ChangeCounter changeCounter2 = changeCounters.GetItem("ChangeCounterFile2");
                     if (changeCounter2 != null)
                     {
@@ -705,7 +705,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case CommJobDownloadMet6xx.States.initFile3:
                     blockTypeId = "file3";
                     itemNr = 3;
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.command74);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     ChangeCounter changeCounter3 = changeCounters.GetItem("ChangeCounterFile3");
                     if (changeCounter3 != null)
                     {
@@ -793,7 +793,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     int j = 0;
                     // Blocks 10 and 11 are the AB blocks holding relays 3 and 4.
                     int BlockNumber10 = 10;
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.command75);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameter(++j, 4134, true, new int[] { BlockNumber10 });
                     comm.AddParameter(++j, 4145, true, new int[] { 0, 39, BlockNumber10, 3 });
                     comm.AddParameter(++j, 4145, true, new int[] { 1, 39, BlockNumber10, 3 });
@@ -871,7 +871,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     // Only the values found to differ are added, so j numbers only the entries
                     // actually sent.
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.command74);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     if (relais3ChangedSil[0])
                     {
                         comm.AddParameter(++j, 4134, true, new int[] { BlockNumber10 });
@@ -938,7 +938,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (methodUDArgument.Variables.GetVariable("RadioChannel").Status == InstanceVariables.InstanceDataStatusTypes.validModified
                             || methodUDArgument.Variables.GetVariable("RadioPin").Status == InstanceVariables.InstanceDataStatusTypes.validModified)
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.command74);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             // Radio channel or radio PIN changes are followed by one extra write
                             // of "1" with transaction 20, index 10.
                             comm.AddParameter(1, 20, true, new int[] { 10 });
@@ -982,7 +982,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case CommJobDownloadMet6xx.States.reload:
                     JobRequestData jobInitData = new JobRequestData();
-                    jobInitData.JobType = CommJob.JobTypes.upVariablesMaster;
+                    jobInitData.JobType = CommJob.JobTypes.uploadGui;
                     // The reload receives changedParameterList so it reads back the parameters
                     // recorded as changed in this download.
                     reloadJob = new CommJobUploadMet6xx(jobInitData, commServer, devData, parList, transactionsList, context, dictionary, changedParameterList);
@@ -1130,7 +1130,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                             // Without its own counter group, a parameter counts as
                                             // changed on an import download or when its block
                                             // counter changed.
-                                            if (JobType == CommJob.JobTypes.dnVariablesImport || blockChanged)
+                                            if (JobType == CommJob.JobTypes.downloadFdt || blockChanged)
                                                 variableChanged = true;
                                             else
                                                 variableChanged = false;
@@ -1218,7 +1218,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.command74);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 for (int i = 0; i < items.Count; i++)
                 {
                     upDownloadItem item = items[i] as upDownloadItem;
@@ -1265,7 +1265,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // Block numbers start at 1 while bits start at 0, so block 3 clears bit 2.
                     ba.SetBit(BlockNumber - 1, false);
                 }
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.command74);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 // Transaction 156 with index 6,1,0 carries the MB list as a bit array; clearing a
                 // bit deactivates that block while its parameters are written.
                 comm.AddParameter(1, 156, true, IndexBytes("6,1,0"));
@@ -1301,7 +1301,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // The unmodified MbList from devData is written back, restoring the blocks cleared
                 // in DownloadDeactivateMbBlock.
                 ByteArray ba = new ByteArray(devData.GetVariable("MbList").ValueStr);
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.command74);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameter(1, 156, true, IndexBytes("6,1,0"));
                 byte[] bytes = ByteArray.HexToBytes(ba.StringValue);
                 comm.SetDataArray(1, bytes);

@@ -111,7 +111,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 
                 case States.standardParameter:
-                    comm = commServer.NewCommPacket( NetCommWrapper.Command.COMM_SET_MULTI_LAW_PARA);
+                    comm = commServer.NewCommPacket( NetCommWrapper.Command.download);
 
                     items.Clear();
                     getDownloadItemList(items, changedParameterList);
@@ -192,7 +192,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.reload:
                     JobRequestData initDataReload = new JobRequestData();
-                    initDataReload.JobType = JobTypes.Reload;
+                    initDataReload.JobType = JobTypes.uploadGui;
                     // The reload replaces the downloaded variables with the values actually read
                     // from the device.
                     reloadJob = new CommJobUploadModbus(initDataReload, commServer, devData, parList, transactionsList, context, dictionary, changedParameterList);

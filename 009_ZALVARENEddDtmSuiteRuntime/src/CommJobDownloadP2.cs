@@ -151,7 +151,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			TextProvider dictionary)
 			: base(initData, commServer, dictionary)
 		{
-			this.jobType = JobTypes.download;
+			this.jobType = JobTypes.downloadGui;
 			state = States.notStarted;
 
 			this.deviceName = "";	
@@ -315,9 +315,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					switch(id.MeasType)
 					{
 
-						case ZalvarenSubDeviceId.MeasuringTypes.levelPlusPf:
-						case ZalvarenSubDeviceId.MeasuringTypes.gampierPlusPf:
-						case ZalvarenSubDeviceId.MeasuringTypes.sonicPlusPf:
+						case ZalvarenSubDeviceId.MeasuringTypes.puls:
+						case ZalvarenSubDeviceId.MeasuringTypes.flex:
+						case ZalvarenSubDeviceId.MeasuringTypes.son:
 						{
 							preDownloadPlics = new SpecialCommFunctionPreDownloadSPF( commServer, context, 
 								SpecialCommFunctions.CommFunctionOperations.download, devData, 
@@ -326,7 +326,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							break;
 						}
 
-						case ZalvarenSubDeviceId.MeasuringTypes.Cal:
+						case ZalvarenSubDeviceId.MeasuringTypes.cap:
 						{
 							preDownloadPlics = new SpecialCommFunctionPreDownloadCal( commServer, context, 
 								SpecialCommFunctions.CommFunctionOperations.download, devData, 
@@ -381,7 +381,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				{
 					// Send standard parameters (just prepare) 
 
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.setManyVvoVariables);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 					// CommIndex ties each item to its slot in the packet, so per-parameter status
 					// can be read back after the transfer.
 					items = this.getDownloadItemList("vvo", changedParameterList );
@@ -500,7 +500,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// It is only transmitted if the devices support it and sens-linearisation is used
 					// This means uses linearisation is enabled and the cend is not the same as the sens
 					// because changes are alreadily transmitted seperately
-					if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.DMU)
+					if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel)
 					{
 						lintab = new SpecialCommFunctionLintable(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, 129, devData.Variables["SensLinTabX"] as InstanceVariableArray, devData.Variables["SensLinTabY"] as InstanceVariableArray);
 						lintab.EndValue=10000;
@@ -558,9 +558,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// point.
 					switch (id.MeasType)
 					{
-						case ZalvarenSubDeviceId.MeasuringTypes.levelPlusPf:
-						case ZalvarenSubDeviceId.MeasuringTypes.gampierPlusPf:
-						case ZalvarenSubDeviceId.MeasuringTypes.sonicPlusPf:
+						case ZalvarenSubDeviceId.MeasuringTypes.puls:
+						case ZalvarenSubDeviceId.MeasuringTypes.flex:
+						case ZalvarenSubDeviceId.MeasuringTypes.son:
 						{
 							// In this case: check if FalseSignalSuppression values are available
 							if(devData.Variables["FalseSignalSuppression"].Status == 
@@ -577,9 +577,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							break;
 						}
 
-						case ZalvarenSubDeviceId.MeasuringTypes.Gamapi:
-						case ZalvarenSubDeviceId.MeasuringTypes.Compusens:
-						case ZalvarenSubDeviceId.MeasuringTypes.DMU:
+						case ZalvarenSubDeviceId.MeasuringTypes.proTrac:
+						case ZalvarenSubDeviceId.MeasuringTypes.barDif:
+						case ZalvarenSubDeviceId.MeasuringTypes.barRel:
 						{
 							// In this cases skip the FalseSignalSuppression transmission
 							state = States.hartParameter;
@@ -628,7 +628,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						RequestfSCurve.FalseSignalDownload = true;
 
 						JobRequestData req = new JobRequestData();
-						req.JobType = CommJob.JobTypes.falseSignalDownLoad;
+						req.JobType = CommJob.JobTypes.falseSignal;
 						req.SpecificData = RequestfSCurve.SerializeXml();
 
 						DownLoadFalseSignalP2 = new CommJobEchoP2(req, 
@@ -803,7 +803,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// Reload parameter data from device
 
 					JobRequestData req = new JobRequestData();
-					req.JobType = CommJob.JobTypes.upload;
+					req.JobType = CommJob.JobTypes.uploadGui;
 					// The reload rereads only the names gathered in changedParameterList during
 					// this job.
 					reloadJob = new CommJobUploadP2(req, commServer, devData, parList, transactionsList, context,

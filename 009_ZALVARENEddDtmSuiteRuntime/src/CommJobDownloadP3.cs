@@ -153,7 +153,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                  bool downloadOnlyChangedParameter)
             : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.dnLoad;
+            jobType = JobTypes.downloadGui;
             state = States.notStarted;
             deviceName = "";
             changeCounter = new int[5];
@@ -259,7 +259,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         break;
                     case States.standardParameter:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.CD_downloadEx);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         items = getDownloadItemList();
                         for (int i = 0; i < items.Count; i++)
                         {
@@ -391,7 +391,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // schedules its own reload of the false signal.
                             requestfSCurve.ReloadFalseSignalAfterDownload = false;
                             JobRequestData requestFalseEchoDownload = new JobRequestData();
-                            requestFalseEchoDownload.JobType = JobTypes.fsDownload;
+                            requestFalseEchoDownload.JobType = JobTypes.falseSignal;
                             requestFalseEchoDownload.SpecificData = requestfSCurve.SerializeXml();
                             downloadFalseSignalP3 = new CommJobEchoP3(requestFalseEchoDownload, commServer, devData, context, parList, transactionsList, dictionary);
                             state = States.waitFalseSignalSuppression;
@@ -422,7 +422,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             requestfSCurve = new RequestEchoCurvesP3();
                             requestfSCurve.FalseSignalDownload = true;
                             JobRequestData requestFalseEchoDownload = new JobRequestData();
-                            requestFalseEchoDownload.JobType = JobTypes.falseSignalBlobDownload;
+                            requestFalseEchoDownload.JobType = JobTypes.falseSignalCurveBlob;
                             requestFalseEchoDownload.SpecificData = requestfSCurve.SerializeXml();
                             falseEchoBlob = new CommJobFalseEchoBlobP3(requestFalseEchoDownload, commServer, devData, parList, transactionsList, context, dictionary);
                             // The curve storage is written only when the device offers it and the
@@ -456,7 +456,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         requestfSCurve = new RequestEchoCurvesP3();
                         requestfSCurve.FalseSignalUpload = true;
                         JobRequestData requestFalseEcho = new JobRequestData();
-                        requestFalseEcho.JobType = JobTypes.fsUpload;
+                        requestFalseEcho.JobType = JobTypes.falseSignal;
                         requestFalseEcho.SpecificData = requestfSCurve.SerializeXml();
                         loadFalseSignalP3 = new CommJobEchoP3(requestFalseEcho, commServer, devData, context, parList, transactionsList, dictionary);
                         state = States.waitingReloadFalseSignal;
@@ -523,7 +523,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             JobRequestData request = new JobRequestData();
                             request.BlockingGui = true;
                             request.SendFdtOnProgress = false;
-                            request.JobType = JobTypes.subJob;
+                            request.JobType = JobTypes.changeDeviceAddress;
                             request.GuiId = "unknown";
                             System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
                             doc.LoadXml("<ChangeDeviceAddress subJob=\"changeAddress\" />");
@@ -581,14 +581,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (synchronizedMode)
                         {
                             JobRequestData request = new JobRequestData();
-                            request.JobType = JobTypes.upLoad;
+                            request.JobType = JobTypes.uploadGui;
                             reloadJob = CommJobFactoryP3.Upload(request, commServer, devData, parList, transactionsList, context, dictionary);
                             state = States.waitingReload;
                         }
                         else
                         {
                             JobRequestData request = new JobRequestData();
-                            request.JobType = JobTypes.upLoadSwl;
+                            request.JobType = JobTypes.uploadGuiNonSync;
                             request.SpecificData = pageParameterList;
                             reloadJob = CommJobFactoryP3.UploadSwl(request, commServer, devData, parList, transactionsList, context, dictionary);
                             state = States.waitingReload;

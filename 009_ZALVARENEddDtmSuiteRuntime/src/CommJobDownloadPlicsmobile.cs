@@ -62,7 +62,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                  break;
 
               case States.standardParameter:
-                 comm = commServer.NewCommPacket(NetCommWrapper.Command.DownloadParameter);
+                 comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                  items.Clear();
                  getDownloadItemList(items, changedParameterList);
                  // CommIndex is set to the item's position in this packet so that per-parameter
@@ -171,7 +171,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
               case States.initFile1:
                  Int32 fileNr1 = 1;
-                 comm = commServer.NewCommPacket(NetCommWrapper.Command.DownloadParameter);
+                 comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                  var changeCounter1 = changeCounters.GetItem("ChangeCounterFile1");
                  fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.Write, devData, parList, transactionsList, fileNr1);
                  // A file is written when one of its parameters changed or its change counter
@@ -198,7 +198,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
               case States.initFile2:
                  Int32 fileNr2 = 2;
-                 comm = commServer.NewCommPacket(NetCommWrapper.Command.DownloadParameter);
+                 comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                  var changeCounter2 = changeCounters.GetItem("ChangeCounterFile2");
                  fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.Write, devData, parList, transactionsList, fileNr2);
                  if (fileLoader.ParamChanged() || !changeCounter2.IsEqual())
@@ -222,7 +222,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
 
               case States.initFile3:
                  Int32 fileNr3 = 3;
-                 comm = commServer.NewCommPacket(NetCommWrapper.Command.DownloadParameter);
+                 comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                  var changeCounter3 = changeCounters.GetItem("ChangeCounterFile3");
                  fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.Write, devData, parList, transactionsList, fileNr3);
                  if (fileLoader.ParamChanged() || !changeCounter3.IsEqual())
@@ -273,7 +273,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
               // editor shows what the device actually holds.
               case States.reload:
                  JobRequestData reloadjobData = new JobRequestData();
-                 reloadjobData.JobType = CommJob.JobTypes.Reload;
+                 reloadjobData.JobType = CommJob.JobTypes.uploadGui;
                  reloadJob = new CommJobUploadPlicsmobile(reloadjobData, commServer, devData, parList, transactionsList, context, dictionary, changedParameterList);
                  state = States.waitReload;
                  break;

@@ -90,7 +90,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 		public CommJobDownloadProTrac(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, ZALVAREN.EddDtmSuite.Runtime.Text.TextProvider dictionary): base ( initData, commServer, dictionary)
 		{
-			jobType= JobTypes.downloadProTrac;		
+			jobType= JobTypes.downloadGui;		
 			state = States.notStarted;
 			deviceName = "";
 			this.changeCounter = new int[5];
@@ -213,7 +213,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						break;
 
 					case States.standardParameter:
-						comm= commServer.NewCommPacket (NetCommWrapper.Command.DListParameter);
+						comm= commServer.NewCommPacket (NetCommWrapper.Command.download);
 						// Only writable parameters with a VVO transaction that are modified, set
 						// by the instance, or in a change counter group that differs are sent;
 						// CommIndex is the position in this sorted list and is used later to look
@@ -233,11 +233,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						progress = progressData.GetProgressInfo ( (int)state, comm.GetProgress (), jobType);
 						if (comm.PollAsync ()) {
 							commStatus = comm.GetCommStatus();
-							if ((commStatus == (int)NetCommWrapper.PollResult.completedOk) || (commStatus == (int)NetCommWrapper.PollResult.completedWarning)) { // OK
+							if ((commStatus == (int)NetCommWrapper.VVOCommState.OK) || (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)) { // OK
 								// A warning result still counts as success; per-parameter status
 								// is then checked and range errors are logged, except for items
 								// whose DownloadException is "2", which stay hidden.
-								if (commStatus == (int)NetCommWrapper.PollResult.completedWarning) {
+								if (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode) {
 									for (int i=0; i<items.Count; i++) {
 										upDownloadItem item = items [i] as upDownloadItem;
 										if ((comm.GetParameterStatus (item.CommIndex) != 0)&&(item.DownloadException != "2")) { // (valueTooHigh bzw. valueTooLow) && nicht verstecken
@@ -493,7 +493,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						bool run = true;
 						if (hartComm != null) {
 							if (hartComm.PollAsync () ) {
-								if (hartComm.GetCommStatus() <= (int)NetCommWrapper.PollResult.completedWarning) { 
+								if (hartComm.GetCommStatus() <= (int)NetCommWrapper.VVOCommState.VVOErrorCode) { 
 									commStatus = hartComm.GetResponseCode();
 									if (commStatus != 0) {
 										HartTransaction hartTrans = ((items[hartTransmissionIndex] as upDownloadItem).LinkedTransaction as HartTransaction);
@@ -550,7 +550,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// accepted.
 					case States.reload:
 						JobRequestData req = new JobRequestData();
-						req.JobType = JobTypes.uploadProTrac;
+						req.JobType = JobTypes.uploadGui;
 						reloadJob = new CommJobUploadProTrac(req, commServer, devData, parList, transactionsList,context, dictionary, changedParameterList);
 
 						state = States.waitingReload;

@@ -90,7 +90,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public CommJobDynValuesDis82(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary)
         : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.dynValues;                                               //set job type to 'dynamic values'
+            jobType = JobTypes.dynamicValues;                                               //set job type to 'dynamic values'
             state = States.notStarted;
 
             items = new ArrayList();
@@ -297,7 +297,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             int idx = 0;
             // A new packet is built every cycle from the current list; only entries with enabled
             // "1" are requested, and their indexes are numbered from 1 in document order.
-            comm = commServer.NewCommPacket(NetCommWrapper.Command.ExecuteDevDataTransactions);
+            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
             // all xml variables enabled
             foreach (XmlElement variable in dynVarList.SelectNodes("DynValues/*"))
@@ -456,7 +456,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 // polling instance variable 158 
                 int idx = 0;
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.ExecuteDevDataTransactions);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 // The index bytes select the diagnostic item read for the sensor state;
                 // setInputSensorTag sends the same parameter with a different second index.
                 comm.AddParameter(idx, 158, true, IndexBytes("9,6,0,0,0,1,1")); // Diagnostic_Service
@@ -511,7 +511,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 // polling instance variable 158 
                 int idx = 0;
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.ExecuteDevDataTransactions);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameter(idx, 158, true, IndexBytes("9,1,0,0,0,1,1")); // Diagnostic_Service
                 StateInitialized = true;
                 return false;

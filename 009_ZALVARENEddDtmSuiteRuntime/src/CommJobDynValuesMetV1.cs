@@ -28,7 +28,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = CommJob.JobTypes.DynValuesMetV1;
+            jobType = CommJob.JobTypes.dynamicValues;
             state = States.notStarted;
             this.devData = new InstanceVariables(true);
             this.devData.Merge(devData);
@@ -127,7 +127,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // processed before it, or 0 if there was none.
                 int unitCode = 0;
                 bool usedChan;
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.cmdGetDeviceVariables);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 int[] refIndex;
                 foreach (XmlElement elChan in dynVarList.SelectNodes("DynValues/*"))
                 {
@@ -226,7 +226,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 // Any status up to and including a warning counts as success; worse statuses end
                 // the job through SetErrorStat without reading values.
-                if (commStatus <= (int)NetCommWrapper.CommStatus.warning)
+                if (commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                 {
                     return true;
                 }
@@ -299,7 +299,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     // When the packet status is worse than a warning, the element keeps its
                     // previous valueStr, valueStrFm and status.
-                    if (comm.GetCommStatus() <= (int)NetCommWrapper.CommStatus.warning)
+                    if (comm.GetCommStatus() <= (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                     {
                         double val = comm.GetDataFloat(idx);
                         el.SetAttribute("valueStr", val.ToString());
@@ -349,7 +349,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             dyn.Status = "0";
             // On a communication error the list is replaced by a fixed error document with
             // commError set and build 0, and the status carries the numeric comm status.
-            if (commStatus <= (int)NetCommWrapper.CommStatus.warning)
+            if (commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode)
             {
                 dyn.XmlData = dynVarList.InnerXml;
                 res.SpecificData = dyn;

@@ -54,7 +54,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public CommJobDynValuesModbus(JobRequestData initData, NetCommWrapper commServer, 
             InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary) : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.jobDynValuesModbus;
+            jobType = JobTypes.dynamicValues;
             state = States.notStarted;
             items = new ArrayList();
             // Works on a private merged copy of the device data, not on the caller's instance.
@@ -201,7 +201,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             int i = 0;
             // Parametersetzung:
-            comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteData);
+            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
             comm.AddParameter(++i, (byte)118, true, CommJob.IndexBytes("1,1,5"));
             comm.AddParameter(++i, (byte)118, true, CommJob.IndexBytes("1,2,5"));
             comm.AddParameter(++i, (byte)118, true, CommJob.IndexBytes("1,3,5"));
@@ -238,7 +238,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             int i = 0;
             // Parametersetzung:
-            comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteData);
+            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
             // The order of these parameters is the layout GetDynParam reads back. Each value
             // parameter (27) is directly followed by its unit parameter (118), because setValues

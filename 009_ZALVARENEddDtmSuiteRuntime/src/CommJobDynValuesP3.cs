@@ -142,7 +142,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             TextProvider dictionary):base(initData, commServer, dictionary)
         {
             requestManager = new RequestManager();
-            jobType = JobTypes.DynValues;
+            jobType = JobTypes.dynamicValues;
             state = States.notStarted;
             items = new ArrayList();
 
@@ -309,7 +309,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         
                         setActive();
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Cmd75_ReadVvoParametersVersion184);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                         items = getUploadItemList();
 
@@ -1045,7 +1045,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 // The new device time is the PC time plus the requested difference in seconds.
                 DateTime dt = DateTime.Now.AddSeconds(newTimeDifference);
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Cmd74_WriteVvoParametersVersion184);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameterG3(1,vvo3Index.TimeFormat);
                 CommPacket.VvoStructElement[] elements=new CommPacket.VvoStructElement[]{
                     new CommPacket.VvoStructElement("TimeFormat","UBYTE",newTimeFormat)
@@ -1100,7 +1100,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // poll completes.
             if (!stateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Cmd75_ReadVvoParametersVersion184);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameterG3(1,vvo3Index.TimeFormat);
                 comm.AddParameterG3(2,vvo3Index.Time);
                 stateInitialized = true;
@@ -1197,7 +1197,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             if (!stateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Cmd74_WriteVvoParametersVersion184);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                 XmlDocument doc = new XmlDocument();
                 doc.LoadXml(newSimulationXml);
@@ -1350,7 +1350,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             if (!stateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Cmd75_ReadVvoParametersVersion184);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                 // The ranges are read in the same order as they are evaluated below, so index
                 // matches the comm index.
@@ -1398,7 +1398,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             if (!stateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Cmd75_ReadVvoParametersVersion184);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                 foreach (XmlElement xml in dynVarList.SelectNodes("DynValues/DynVal[@simulationEnabled=\"1\"]"))
                 {

@@ -65,7 +65,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             DtmContext context, TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.CommDynValuesPMobile;
+            jobType = JobTypes.dynamicValues;
             this.devData = new InstanceVariables(true);
             this.devData.Merge(devData);
             this.parList = parList;
@@ -293,7 +293,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             PlicsmobileFunctions PlicsmobileFunctions = new PlicsmobileFunctions();
 
             int i = 0;
-			comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadValues);
+			comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 			comm.AddParameter(++i, 8, true, IndexBytes("7,1,0"));	// CHANGECOUNTER_EB
 			comm.AddParameter(++i, 72, true, IndexBytes("1,1"));	// STATUS
 			comm.AddParameter(++i, 151, true, IndexBytes("11, 0"));	// SIGNAL
@@ -611,7 +611,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // newTimeDifference is the requested offset in seconds from the PC clock; e.g.
                 // -3600 writes a time one hour behind this PC.
                 DateTime time = DateTime.Now.AddSeconds(newTimeDifference);
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadWriteValues);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameter(1, 68, true, IndexBytes("0,0,1,0"));	// YEAR
                 comm.SetData(1, time.Year.ToString());
                 comm.AddParameter(2, 68, true, IndexBytes("0,1,1,0"));	// MONTH
@@ -654,7 +654,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 if (comm.PollAsync())				// wait for write response
                 {
                     newTimeUploadRequired = true;
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadValues);    // read now
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);    // read now
                     comm.AddParameter(1, 8, true, IndexBytes("6,1,0"));// CC_EB
                     timeSubStateLoadCC = true;
                 }
@@ -670,7 +670,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadValues);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 if (newTimeUploadRequired)	// read write adjusted time values including LS setting
                 {
                     comm.AddParameter(1, 68, true, IndexBytes("0,0,1,0"));	// YEAR

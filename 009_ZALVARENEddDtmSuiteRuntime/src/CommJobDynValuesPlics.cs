@@ -88,7 +88,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     TextProvider dictionary)
                                     : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.JRequestCommDynVariables;
+            jobType = JobTypes.dynamicValues;
             state = States.notStarted;
             items = new ArrayList();
             // The job keeps its own copy of the device data. Later changes reach it only through
@@ -249,7 +249,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.standardParameter:
                         // All dynamic values are requested in one read packet. The CommIndex of
                         // each item is the index used later to pick its data out of the response.
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.readPartialParameter);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         items = getUploadItemList();
                         for (i=0; i<items.Count; i++)
                         {
@@ -698,7 +698,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case ZalvarenSubDeviceId.BusTypes.devTypeHART:
                     case ZalvarenSubDeviceId.BusTypes.devTypeProfibusPA:
                     case ZalvarenSubDeviceId.BusTypes.devTypeFoundationFieldbus:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.readPartialParameter);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         // The parameter numbers added here are the same indices used in the
                         // evaluation below. An entry added here must be read at the same number
                         // there.
@@ -711,54 +711,54 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (devData.Variables["HartAddress"].ValueInt == 0)
                             comm.AddParameter(4, 75, true, CommJob.IndexBytes("0,2,3"));
                         
-                        if ((measType == ZalvarenSubDeviceId.MeasuringTypes.MeasurandTank) &&
+                        if ((measType == ZalvarenSubDeviceId.MeasuringTypes.flex) &&
                             (subDevDetails.DeviceTypeNo == "67"))
                             comm.AddParameter(5, 75, true, CommJob.IndexBytes("0,3,2"));
-                        if ((measType == ZalvarenSubDeviceId.MeasuringTypes.MeasurandFlow) &&
+                        if ((measType == ZalvarenSubDeviceId.MeasuringTypes.barDif) &&
                             (devData.Variables["ApplicationType"].ValueInt == 2)) // Measurement of height=2
                             comm.AddParameter(6, 75, true, CommJob.IndexBytes("2,1,2"));
                         break;
                     // On this bus type, entries 3 and 4 are structures. Field 2 of each holds the
                     // simulation flag, matching the structure written in CommSimulation.
                     case ZalvarenSubDeviceId.BusTypes.devTypeFixed5:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.readPartialParameter);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter( 1, 75, true, CommJob.IndexBytes("0,1,2"));
                         comm.AddParameter( 2, 75, true, CommJob.IndexBytes("1,1,2"));
                         comm.AddParameter( 3, 113, true, CommJob.IndexBytes("1"));
 
                         switch (measType)
                             {
-                            case ZalvarenSubDeviceId.MeasuringTypes.MeasurandLih:
-                            case ZalvarenSubDeviceId.MeasuringTypes.MeasurandLhh:
-                            case ZalvarenSubDeviceId.MeasuringTypes.MeasurandFlow:
+                            case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                            case ZalvarenSubDeviceId.MeasuringTypes.son:
+                            case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                 // Entry 4 is read for this group only when the temperature value
                                 // is visible. The evaluation checks the same condition before
                                 // reading it.
                                 if (PlicsMethods.TempValueVisible(devData))
                             comm.AddParameter(4, 113, true, CommJob.IndexBytes("2"));
                                 break;
-                            case ZalvarenSubDeviceId.MeasuringTypes.MeasurandPress:
+                            case ZalvarenSubDeviceId.MeasuringTypes.barRel:
                             comm.AddParameter(4, 113, true, CommJob.IndexBytes("2"));
                             break;
                             }
 
-                        if ((measType == ZalvarenSubDeviceId.MeasuringTypes.MeasurandTank) &&
+                        if ((measType == ZalvarenSubDeviceId.MeasuringTypes.flex) &&
                             (subDevDetails.DeviceTypeNo == "67"))
                             comm.AddParameter(5, 75, true, CommJob.IndexBytes("0,3,2"));
-                        if ((measType == ZalvarenSubDeviceId.MeasuringTypes.MeasurandFlow) &&
+                        if ((measType == ZalvarenSubDeviceId.MeasuringTypes.barDif) &&
                             (devData.Variables["ApplicationType"].ValueInt == 2)) // Measurement of height=2
                             comm.AddParameter(6, 75, true, CommJob.IndexBytes("2,1,2"));
                         break;
                     case ZalvarenSubDeviceId.BusTypes.devTypeFixed24:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.readPartialParameter);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter( 1, 75, true, CommJob.IndexBytes("0,1,2"));
                         comm.AddParameter( 2, 75, true, CommJob.IndexBytes("1,1,2"));
                         comm.AddParameter( 3, 75, true, CommJob.IndexBytes("2,1,2"));
 
-                        if ((measType == ZalvarenSubDeviceId.MeasuringTypes.MeasurandTank) &&
+                        if ((measType == ZalvarenSubDeviceId.MeasuringTypes.flex) &&
                             (subDevDetails.DeviceTypeNo == "67"))
                             comm.AddParameter(4, 75, true, CommJob.IndexBytes("0,3,2"));
-                        if ((measType == ZalvarenSubDeviceId.MeasuringTypes.MeasurandFlow) &&
+                        if ((measType == ZalvarenSubDeviceId.MeasuringTypes.barDif) &&
                             (devData.Variables["ApplicationType"].ValueInt == 2)) // Measurement of height=2
                             comm.AddParameter(5, 75, true, CommJob.IndexBytes("2,1,2"));
                         break;
@@ -786,10 +786,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         case ZalvarenSubDeviceId.BusTypes.devTypeFoundationFieldbus:
                             switch (measType)
                             {
-                                case ZalvarenSubDeviceId.MeasuringTypes.MeasurandLih:
-                                case ZalvarenSubDeviceId.MeasuringTypes.MeasurandLhh:
-                                case ZalvarenSubDeviceId.MeasuringTypes.MeasurandInterface:
-                                case ZalvarenSubDeviceId.MeasuringTypes.MeasurandFlow:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                                case ZalvarenSubDeviceId.MeasuringTypes.son:
+                                case ZalvarenSubDeviceId.MeasuringTypes.cap:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                     // Each XPath result is cast and used directly, so the named
                                     // parameter must be a dynamic parameter of the current
                                     // parameter set, or SetAttribute fails on a null element.
@@ -819,14 +819,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 xmlElement.SetAttribute("simulation", comm.GetDataString(4));
                             }
 
-                            if ((measType == ZalvarenSubDeviceId.MeasuringTypes.MeasurandTank) &&
+                            if ((measType == ZalvarenSubDeviceId.MeasuringTypes.flex) &&
                                 (subDevDetails.DeviceTypeNo == "67"))
                             {
                                 xmlElement = (XmlElement)(dynVarSimuList.SelectSingleNode(@"DynValuesSimu//DynVar[@name=""LevelInterface""]"));
                                 xmlElement.SetAttribute("simulation", comm.GetDataString(5));
                             }
 
-                            if ((measType == ZalvarenSubDeviceId.MeasuringTypes.MeasurandFlow) &&
+                            if ((measType == ZalvarenSubDeviceId.MeasuringTypes.barDif) &&
                                 (devData.Variables["ApplicationType"].ValueInt == 2)) // Measurement of height=2
                             {
                                 xmlElement = (XmlElement)(dynVarSimuList.SelectSingleNode(@"DynValuesSimu//DynVar[@name=""Flow""]"));
@@ -845,19 +845,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 // For these measuring types, entry 1 belongs to the first
                                 // secondary value and entry 2 to the second. The other types use
                                 // the opposite order, matching the write order in CommSimulation.
-                                case ZalvarenSubDeviceId.MeasuringTypes.MeasurandLih:
-                                case ZalvarenSubDeviceId.MeasuringTypes.MeasurandLhh:
-                                case ZalvarenSubDeviceId.MeasuringTypes.MeasurandFlow:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                                case ZalvarenSubDeviceId.MeasuringTypes.son:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                     xmlElement = (XmlElement)(dynVarSimuList.SelectSingleNode(@"DynValuesSimu//DynVar[@name=""PaSecVal1""]"));
                                     xmlElement.SetAttribute("simulation", comm.GetDataString(1));
 
                                     xmlElement = (XmlElement)(dynVarSimuList.SelectSingleNode(@"DynValuesSimu//DynVar[@name=""PaSecVal2""]"));
                                     xmlElement.SetAttribute("simulation", comm.GetDataString(2));
                                     break;
-                                case ZalvarenSubDeviceId.MeasuringTypes.MeasurandLimit:
-                                case ZalvarenSubDeviceId.MeasuringTypes.MeasurandPress:
-                                case ZalvarenSubDeviceId.MeasuringTypes.MeasurandTank:
-                                case ZalvarenSubDeviceId.MeasuringTypes.MeasurandInterface:
+                                case ZalvarenSubDeviceId.MeasuringTypes.puls:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+                                case ZalvarenSubDeviceId.MeasuringTypes.flex:
+                                case ZalvarenSubDeviceId.MeasuringTypes.cap:
                                     xmlElement = (XmlElement)(dynVarSimuList.SelectSingleNode(@"DynValuesSimu//DynVar[@name=""PaSecVal2""]"));
                                     xmlElement.SetAttribute("simulation", comm.GetDataString(1));
 
@@ -873,28 +873,28 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                             switch (measType)
                               {
-                              case ZalvarenSubDeviceId.MeasuringTypes.MeasurandLih:
-                              case ZalvarenSubDeviceId.MeasuringTypes.MeasurandLhh:
-                              case ZalvarenSubDeviceId.MeasuringTypes.MeasurandFlow:
+                              case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                              case ZalvarenSubDeviceId.MeasuringTypes.son:
+                              case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                 if (PlicsMethods.TempValueVisible(devData))
                                 {
                                 xmlElement = (XmlElement)(dynVarSimuList.SelectSingleNode(@"DynValuesSimu//DynVar[@name=""PaOut2""]"));
                                 xmlElement.SetAttribute("simulation", comm.GetStructDataString(4, 2));
                                 }
                                 break;
-                              case ZalvarenSubDeviceId.MeasuringTypes.MeasurandPress:
+                              case ZalvarenSubDeviceId.MeasuringTypes.barRel:
                                   xmlElement = (XmlElement)(dynVarSimuList.SelectSingleNode(@"DynValuesSimu//DynVar[@name=""PaOut2""]"));
                                   xmlElement.SetAttribute("simulation", comm.GetStructDataString(4, 2));
                                   break;
                               }
 
-                            if ((measType == ZalvarenSubDeviceId.MeasuringTypes.MeasurandTank) &&
+                            if ((measType == ZalvarenSubDeviceId.MeasuringTypes.flex) &&
                                 (subDevDetails.DeviceTypeNo == "67"))
                               {
                               xmlElement = (XmlElement)(dynVarSimuList.SelectSingleNode(@"DynValuesSimu//DynVar[@name=""LevelInterface""]"));
                               xmlElement.SetAttribute("simulation", comm.GetDataString(5));
                               }
-                            if ((measType == ZalvarenSubDeviceId.MeasuringTypes.MeasurandFlow) &&
+                            if ((measType == ZalvarenSubDeviceId.MeasuringTypes.barDif) &&
                                 (devData.Variables["ApplicationType"].ValueInt == 2)) // Measurement of height=2
                               {
                               xmlElement = (XmlElement)(dynVarSimuList.SelectSingleNode(@"DynValuesSimu//DynVar[@name=""Flow""]"));
@@ -908,19 +908,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         case ZalvarenSubDeviceId.BusTypes.devTypeFixed24:
                             switch (measType)
                             {
-                                case ZalvarenSubDeviceId.MeasuringTypes.MeasurandLih:
-                                case ZalvarenSubDeviceId.MeasuringTypes.MeasurandLhh:
-                                case ZalvarenSubDeviceId.MeasuringTypes.MeasurandFlow:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                                case ZalvarenSubDeviceId.MeasuringTypes.son:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                     xmlElement = (XmlElement)(dynVarSimuList.SelectSingleNode(@"DynValuesSimu//DynVar[@name=""FfSecVal1""]"));
                                     xmlElement.SetAttribute("simulation", comm.GetDataString(1));
 
                                     xmlElement = (XmlElement)(dynVarSimuList.SelectSingleNode(@"DynValuesSimu//DynVar[@name=""FfSecVal2""]"));
                                     xmlElement.SetAttribute("simulation", comm.GetDataString(2));
                                     break;
-                                case ZalvarenSubDeviceId.MeasuringTypes.MeasurandLimit:
-                                case ZalvarenSubDeviceId.MeasuringTypes.MeasurandPress:
-                                case ZalvarenSubDeviceId.MeasuringTypes.MeasurandTank:
-                                case ZalvarenSubDeviceId.MeasuringTypes.MeasurandInterface:
+                                case ZalvarenSubDeviceId.MeasuringTypes.puls:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+                                case ZalvarenSubDeviceId.MeasuringTypes.flex:
+                                case ZalvarenSubDeviceId.MeasuringTypes.cap:
                                     xmlElement = (XmlElement)(dynVarSimuList.SelectSingleNode(@"DynValuesSimu//DynVar[@name=""FfSecVal2""]"));
                                     xmlElement.SetAttribute("simulation", comm.GetDataString(1));
 
@@ -937,13 +937,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             else
                                 xmlElement.SetAttribute("simulation", comm.GetDataString(3));
                             
-                            if ((measType == ZalvarenSubDeviceId.MeasuringTypes.MeasurandTank) &&
+                            if ((measType == ZalvarenSubDeviceId.MeasuringTypes.flex) &&
                             (subDevDetails.DeviceTypeNo == "67"))
                                 {
                                 xmlElement = (XmlElement)(dynVarSimuList.SelectSingleNode(@"DynValuesSimu//DynVar[@name=""LevelInterface""]"));
                                 xmlElement.SetAttribute("simulation", comm.GetDataString(4));
                                 }
-                            if ((measType == ZalvarenSubDeviceId.MeasuringTypes.MeasurandFlow) &&
+                            if ((measType == ZalvarenSubDeviceId.MeasuringTypes.barDif) &&
                                 (devData.Variables["ApplicationType"].ValueInt == 2)) // Measurement of height=2
                                 {
                                 xmlElement = (XmlElement)(dynVarSimuList.SelectSingleNode(@"DynValuesSimu//DynVar[@name=""Flow""]"));
@@ -1063,7 +1063,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // The slots are consumed in order, and the optional entries advance wert
                         // only when present. Example: at HART address 0 on a tank device of type
                         // "67", slots 0 to 4 go to numbers 1 to 5.
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.writePartialParameter);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         comm.AddParameter(1, 75, true, CommJob.IndexBytes("0,1,2"));
                         comm.SetData(1, simuFlag[wert]);
                         wert ++;
@@ -1082,7 +1082,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             comm.AddParameter(4, 75, true, CommJob.IndexBytes("0,2,3"));
                             comm.SetData(4, simuFlag[wert]);
                         }
-                        if ((measType == ZalvarenSubDeviceId.MeasuringTypes.MeasurandTank) &&
+                        if ((measType == ZalvarenSubDeviceId.MeasuringTypes.flex) &&
                             (subDevDetails.DeviceTypeNo == "67"))
                         {
                             wert++;
@@ -1091,7 +1091,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         // Flow shares the LinPercent device index "2,1,2", so it is not written
                         // when LinPercent was just enabled.
-                        if ((measType == ZalvarenSubDeviceId.MeasuringTypes.MeasurandFlow) &&
+                        if ((measType == ZalvarenSubDeviceId.MeasuringTypes.barDif) &&
                             (devData.Variables["ApplicationType"].ValueInt == 2) &&
                             (!linProzentSimuFlag)) // Measurement of height=2
                         {
@@ -1101,19 +1101,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         break;
                     case ZalvarenSubDeviceId.BusTypes.devTypeFixed5:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.writePartialParameter);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         
                         switch (measType)
                             {
-                            case ZalvarenSubDeviceId.MeasuringTypes.MeasurandLih:
-                            case ZalvarenSubDeviceId.MeasuringTypes.MeasurandLhh:
-                            case ZalvarenSubDeviceId.MeasuringTypes.MeasurandFlow:
+                            case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                            case ZalvarenSubDeviceId.MeasuringTypes.son:
+                            case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                 // For these measuring types, slot 0 goes to index "1,1,2" and slot
                                 // 1 to "0,1,2". The flag read uses the same swapped order.
                                 comm.AddParameter(1, 75, true, CommJob.IndexBytes("1,1,2"));
                                 comm.AddParameter(2, 75, true, CommJob.IndexBytes("0,1,2"));
                                 break;
-                            case ZalvarenSubDeviceId.MeasuringTypes.MeasurandInterface:
+                            case ZalvarenSubDeviceId.MeasuringTypes.cap:
                                 if (devData.GetVariable("PaSecondaryValue2Unit").ValueInt == 153)
                                     comm.AddParameter(1, 75, true, CommJob.IndexBytes("0,1,2"));
                             else
@@ -1136,9 +1136,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         wert = 2;
                         switch (measType)
                             {
-                            case ZalvarenSubDeviceId.MeasuringTypes.MeasurandLih:
-                            case ZalvarenSubDeviceId.MeasuringTypes.MeasurandLhh:
-                            case ZalvarenSubDeviceId.MeasuringTypes.MeasurandFlow:
+                            case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                            case ZalvarenSubDeviceId.MeasuringTypes.son:
+                            case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                 // Example: with the temperature value visible, entry 4 uses slot
                                 // 3. Otherwise wert stays 2, and entry 4 uses slot 2 like the
                                 // channel value.
@@ -1149,7 +1149,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 comm.SetStructData(4, 1, simuValueStr[wert]);
                                 comm.SetStructData(4, 2, simuFlag[wert]);
                                 break;
-                            case ZalvarenSubDeviceId.MeasuringTypes.MeasurandPress:
+                            case ZalvarenSubDeviceId.MeasuringTypes.barRel:
                             wert++;
                             comm.AddParameter(4, 113, true, CommJob.IndexBytes("2"));
                             comm.SetStructData(4, 0, paSimuStatus);
@@ -1157,14 +1157,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             comm.SetStructData(4, 2, simuFlag[wert]);
                             break;
                             }
-                        if ((measType == ZalvarenSubDeviceId.MeasuringTypes.MeasurandTank) &&
+                        if ((measType == ZalvarenSubDeviceId.MeasuringTypes.flex) &&
                             (subDevDetails.DeviceTypeNo == "67"))
                             {
                                 wert++;
                                 comm.AddParameter(5, 75, true, CommJob.IndexBytes("0,3,2"));
                                 comm.SetData(5, simuFlag[wert]);
                             }
-                        if ((measType == ZalvarenSubDeviceId.MeasuringTypes.MeasurandFlow) &&
+                        if ((measType == ZalvarenSubDeviceId.MeasuringTypes.barDif) &&
                             (devData.Variables["ApplicationType"].ValueInt == 2)) // Measurement of height=2
                             {
                                wert++;
@@ -1173,17 +1173,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             }
                         break;
                     case ZalvarenSubDeviceId.BusTypes.devTypeFixed24:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.writePartialParameter);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         
                         switch (measType)
                             {
-                            case ZalvarenSubDeviceId.MeasuringTypes.MeasurandLih:
-                            case ZalvarenSubDeviceId.MeasuringTypes.MeasurandLhh:
-                            case ZalvarenSubDeviceId.MeasuringTypes.MeasurandFlow:
+                            case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                            case ZalvarenSubDeviceId.MeasuringTypes.son:
+                            case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                 comm.AddParameter(1, 75, true, CommJob.IndexBytes("1,1,2"));
                                 comm.AddParameter(2, 75, true, CommJob.IndexBytes("0,1,2"));
                                 break;
-                            case ZalvarenSubDeviceId.MeasuringTypes.MeasurandInterface:
+                            case ZalvarenSubDeviceId.MeasuringTypes.cap:
                                 if (devData.GetVariable("FfSecondaryValue2Unit").ValueInt == 153)
                                     comm.AddParameter(1, 75, true, CommJob.IndexBytes("0,1,2"));
                             else
@@ -1202,14 +1202,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         comm.SetData(3, simuFlag[wert]);
                         if (simuFlag[wert] == "1")
                             linProzentSimuFlag = true;
-                        if ((measType == ZalvarenSubDeviceId.MeasuringTypes.MeasurandTank) &&
+                        if ((measType == ZalvarenSubDeviceId.MeasuringTypes.flex) &&
                             (subDevDetails.DeviceTypeNo == "67"))
                             {
                                 wert++;
                                 comm.AddParameter(4, 75, true, CommJob.IndexBytes("0,3,2"));
                                 comm.SetData(4, simuFlag[wert]);
                             }
-                        if ((measType == ZalvarenSubDeviceId.MeasuringTypes.MeasurandFlow) &&
+                        if ((measType == ZalvarenSubDeviceId.MeasuringTypes.barDif) &&
                             (devData.Variables["ApplicationType"].ValueInt == 2) &&
                             (!linProzentSimuFlag)) // Measurement of height=2
                             {
@@ -1258,7 +1258,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (simuVal.GetAttribute("enabled") == "1")
                     {
                         // A new packet is created for each enabled entry and assigned to comm.
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.writePartialParameter);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         // The value is parsed and formatted with the current culture, so the user
                         // interface must supply it in the same number format.
                         double val = Double.Parse(simuVal.GetAttribute("value"));
@@ -1315,9 +1315,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     case "PaSecVal1":
                                         switch (measType)
                                             {
-                                            case ZalvarenSubDeviceId.MeasuringTypes.MeasurandLih:
-                                            case ZalvarenSubDeviceId.MeasuringTypes.MeasurandLhh:
-                                            case ZalvarenSubDeviceId.MeasuringTypes.MeasurandFlow:
+                                            case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                                            case ZalvarenSubDeviceId.MeasuringTypes.son:
+                                            case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                                 if (PlicsMethods.LevelValueVisible(devData))
                                                     comm.AddParameter(1, 27, true, CommJob.IndexBytes("4," + devData.Variables["PaSecondaryValue1Unit"].ValueStr + ",1,2"));
                                                 else
@@ -1333,13 +1333,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     case "PaSecVal2":
                                         switch (measType)
                                             {
-                                            case ZalvarenSubDeviceId.MeasuringTypes.MeasurandLih:
-                                            case ZalvarenSubDeviceId.MeasuringTypes.MeasurandLhh:
-                                            case ZalvarenSubDeviceId.MeasuringTypes.MeasurandFlow:
+                                            case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                                            case ZalvarenSubDeviceId.MeasuringTypes.son:
+                                            case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                                 comm.AddParameter(1, 27, true, CommJob.IndexBytes("1,57,1,2"));
                                                 comm.SetData(1, val.ToString());
                                                 break;
-                                            case ZalvarenSubDeviceId.MeasuringTypes.MeasurandInterface:
+                                            case ZalvarenSubDeviceId.MeasuringTypes.cap:
                                                 // With a second secondary value unit of 153, the
                                                 // index uses selector 0 and the fixed unit 153.
                                                 // Otherwise it uses selector 4 and the stored unit.
@@ -1390,9 +1390,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                   case "FfSecVal1":
                                       switch (measType)
                                         {
-                                        case ZalvarenSubDeviceId.MeasuringTypes.MeasurandLih:
-                                        case ZalvarenSubDeviceId.MeasuringTypes.MeasurandLhh:
-                                        case ZalvarenSubDeviceId.MeasuringTypes.MeasurandFlow:
+                                        case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                                        case ZalvarenSubDeviceId.MeasuringTypes.son:
+                                        case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                           if (PlicsMethods.LevelValueVisible(devData))
                                             comm.AddParameter(1, 27, true, CommJob.IndexBytes("4," + devData.Variables["FfSecondaryValue1Unit"].ValueStr + ",1,2"));
                                           else
@@ -1408,13 +1408,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                   case "FfSecVal2":
                                     switch (measType)
                                       {
-                                      case ZalvarenSubDeviceId.MeasuringTypes.MeasurandLih:
-                                      case ZalvarenSubDeviceId.MeasuringTypes.MeasurandLhh:
-                                      case ZalvarenSubDeviceId.MeasuringTypes.MeasurandFlow:
+                                      case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                                      case ZalvarenSubDeviceId.MeasuringTypes.son:
+                                      case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                           comm.AddParameter(1, 27, true, CommJob.IndexBytes("1,57,1,2"));
                                           comm.SetData(1, val.ToString());
                                           break;
-                                        case ZalvarenSubDeviceId.MeasuringTypes.MeasurandInterface:
+                                        case ZalvarenSubDeviceId.MeasuringTypes.cap:
                                           if (devData.GetVariable("FfSecondaryValue2Unit").ValueInt == 153)
                                             {
                                           comm.AddParameter(1, 27, true, CommJob.IndexBytes("0,153,1,2"));

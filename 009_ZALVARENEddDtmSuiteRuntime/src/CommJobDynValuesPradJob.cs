@@ -62,7 +62,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context , TextProvider dictionary)
       : base(initData, commServer, dictionary)
     {
-      jobType = JobTypes.getDynValuesPradl;
+      jobType = JobTypes.dynamicValues;
       state = States.notStarted;
       // The job keeps its own merged copy, so later changes to the caller's instance do not reach
       // it.
@@ -275,7 +275,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       // Every parameter added here becomes one reply slot, numbered by wCnt from 1. GetDynParam
       // reads them back by the same index, so both methods must stay in the same order for each
       // device type.
-      comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadParameterLong);
+      comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
       comm.AddParameter(++wCnt, 8, true, IndexBytes("7,1,0"));      // statusinfo
       comm.AddParameter(++wCnt, 72, true, IndexBytes("1,0"));        // application
       comm.AddParameter(++wCnt, 151, true, IndexBytes("11, 0"));        // configuration telegram output

@@ -121,7 +121,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         
         public CommJobDynValuesProTrac(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary) : base (initData, commServer, dictionary)
         {
-            jobType = JobTypes.JdDynValues;
+            jobType = JobTypes.dynamicValues;
             state = States.notStarted;
             items = new ArrayList();
             // The job keeps its own merged copy of the device data, so later changes to the
@@ -244,7 +244,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.standardParameter:
                         // A single upload packet carries every dynamic parameter that has a VVO
                         // transaction. Its parameter index is the item's CommIndex.
-                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmUploadParameters);
+                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         this.items = this.getUploadItemList();
                         for (int i = 0; i < this.items.Count; i++)
                         {
@@ -737,7 +737,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 DateTime actTime = DateTime.Now.AddSeconds(newTimeDifference);
 
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.cmDownloadParameters);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameter(1, 68, true, IndexBytes("4,0"));
                 comm.SetData(1, actTime.Year.ToString());
                 comm.AddParameter(2, 68, true, IndexBytes("4,1"));
@@ -776,7 +776,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!this.StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.cmDownloadParameters);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameter(1, 20, true, IndexBytes("14"));
                 //COMM_ActionSet                  _ACSV                           //Action: Set date & time
                 comm.SetData(1, 1);
@@ -799,7 +799,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (!this.setTimeRequest) return true;
             if (!this.StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.cmUploadParameters);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameter(1, 20, true, IndexBytes("14")); //COMM_ActionDone
                 this.StateInitialized = true;
             }
@@ -839,7 +839,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (!this.StateInitialized)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.cmUploadParameters);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 if (this.newTimeUploadRequired)
                 {
                     //                COMM_DateTime_Hour              _DayTimeCommon_0             0x00 00   4            10
@@ -945,7 +945,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 int i = 0;
 
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.cmUploadParameters);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                 // The packet indices start at 0 here, while SetTime numbers its parameters from 1.
                 comm.AddParameter(i, 180, true, IndexBytes("38,32"));
@@ -1166,7 +1166,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 int i = 0;
                 bool simuEnabled = false;
 
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.cmDownloadParameters);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                 // Names not matched for the current bus type add nothing, so i counts only the
                 // parameters actually added.
@@ -1317,7 +1317,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         // Each enabled entry starts a new packet, but i keeps counting across
                         // entries, so a packet can begin at an index above 0.
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.cmDownloadParameters);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         string enabled = simu.GetAttribute("enabled");
                         string newVal = simu.GetAttribute("value");
                         {

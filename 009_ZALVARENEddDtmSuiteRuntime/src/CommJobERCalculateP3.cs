@@ -43,7 +43,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public CommJobERCalculateP3(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.CalculateERValue;
+            jobType = JobTypes.erCalculate;
             state = States.notStarted;
             this.devData = devData;
             this.parList = parList;
@@ -98,7 +98,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         progressData.AddStep(2, 80.0, dictionary.Text("alex_sId_120215_140947"));    // Message "Berechnung"
 
                         // Start Parameter Calculate Dielectric Constant
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.cmdRswSetGetParametersConfigureService);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         // Any application value other than "interface" selects the pipe parameters
                         // (674/675/305), here and in every later step.
                         if (application == "interface")
@@ -117,7 +117,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         progressData.AddStep(1, 40.0, dictionary.Text("chris_sId_153"));
 
                         // Start Parameter Validate New Value of Electric Constant
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.cmdRswSetGetParametersConfigureService);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         if (application == "interface")
                             comm.AddParameterG3(1, 158, 7); // 158 Validate New Value of Electric Constant
                         else
@@ -160,7 +160,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // There is no retry limit; only releaseRequest or a comm error ends the loop
                 // early.
                 case States.initActionFinished:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.cmdRswGetParametersConfigureService);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     if (application == "interface")
                         comm.AddParameterG3(1, 164); // 164 Calculate Dielectric Constant
                     else
@@ -183,7 +183,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                                 // The packet from the finished status read is replaced here
                                 // without calling Release on it.
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.cmdRswGetParametersConfigureService);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 if (application == "interface")
                                     comm.AddParameterG3(1, 166); // 166 Resulting Upper Dielectric Constant
                                 else

@@ -37,7 +37,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		public CommJobEchoCurveStorage( JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context,
 			TextProvider dictionary ): base( initData, commServer, dictionary )
 		{
-			jobType = JobTypes.EchoCurveStorage;
+			jobType = JobTypes.echoCurveStorage;
 			state = States.notStarted;
 			this.devData = devData;
 			this.parList = parList;
@@ -971,7 +971,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				// bytes for the frame around the data. For example, a maximum of 255 gives 245
 				// data bytes per packet.
 				this.packetSize = (ushort)(commServer.MaxDataLenResp - 10);		
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.STORE_CURVE);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				comm.AddParameterG3((byte)NetCommWrapper.Param.PARAM1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_StoreCurveRequest, context.DeviceTypeId));
 
 				CommPacket.VvoStructElement[] vvoStructElement = new CommPacket.VvoStructElement[1];
@@ -1011,7 +1011,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if(!this.StateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.READ);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				comm.AddParameterG3((byte)NetCommWrapper.Param.PARAM1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_StoreCurveResponse, context.DeviceTypeId));
 				this.StateInitialized = true;
                 loop = true;
@@ -1074,7 +1074,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				// Same packet size rule as for storing. The value goes into the load request, so
 				// packets read later never exceed one response.
 				this.packetSize = (ushort)(commServer.MaxDataLenResp - 10);		
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.STORE_CURVE);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				if(storageSel == StorageSelection.storedCurves)
 				{
 					comm.AddParameterG3((byte)NetCommWrapper.Param.PARAM1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_LoadStoredEchoCurveRequest_Date, context.DeviceTypeId));
@@ -1126,7 +1126,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			if(!this.StateInitialized)
 			{
 				// Reads the load response repeatedly until its status leaves 0.
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.READ);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				comm.AddParameterG3((byte)NetCommWrapper.Param.PARAM1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_LoadEchoCurveResponse, context.DeviceTypeId));
 				this.StateInitialized = true;
                 loop = true;
@@ -1185,7 +1185,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			{
 				// Reads how many packets the device has prepared for this session and restarts
 				// counting at packet 0.
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.READ);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				comm.AddParameterG3((byte)NetCommWrapper.Param.PARAM1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_GetPacketCountResponse, context.DeviceTypeId));
 				this.StateInitialized = true;
                 loop = true;
@@ -1228,7 +1228,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			{
 				if (this.packetCount > 0)
 				{
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.READ);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					comm.AddParameterG3((byte)NetCommWrapper.Param.PARAM1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_ReadPacketData, context.DeviceTypeId));
 					this.StateInitialized = true;
                     loop = true;
@@ -1325,7 +1325,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if(!this.StateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.STORE_CURVE);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				comm.AddParameterG3((byte)NetCommWrapper.Param.PARAM1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_SetPacketPointer, context.DeviceTypeId));
 				CommPacket.VvoStructElement[] vvoStructElement = new CommPacket.VvoStructElement[2];
 				vvoStructElement[0] = new CommPacket.VvoStructElement("Gui_Id","UWORD",this.gui_Id);
@@ -1358,7 +1358,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if(!this.StateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.STORE_CURVE);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				comm.AddParameterG3((byte)NetCommWrapper.Param.PARAM1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_TransmissionFinished, context.DeviceTypeId));
 				CommPacket.VvoStructElement[] vvoStructElement = new CommPacket.VvoStructElement[1];
 				vvoStructElement[0] = new CommPacket.VvoStructElement("Gui_Id","UWORD",gui_Id);
@@ -1387,7 +1387,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if(!this.StateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.STORE_CURVE);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				if (actionSel == ActionSelection.stopRecording)
 				{
 					comm.AddParameterG3((byte)NetCommWrapper.Param.PARAM1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_StopRecordingMemory, context.DeviceTypeId));

@@ -145,7 +145,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									DeviceDescription.Transactions transactionsList, DtmContext context,
 									ZALVAREN.EddDtmSuite.Runtime.Text.TextProvider dictionary) : base(initData, commServer, dictionary)
 		{
-			jobType = CommJob.JobTypes.getEventListP3;
+			jobType = CommJob.JobTypes.eventList;
 			state = States.notStarted;
 
 			this.devData = devData;
@@ -260,7 +260,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					{
 						string[] temp = new string[]{"Serialnumber", "DeviceTag", "DeviceName"};
 						items = upDownloadItemP3.GetUploadItemListP3(temp, devData, context, parList, transactionsList);
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.PARAMETER_READ_MULTI);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 						for (int i=0; i<items.Count; i++)
 						{
 							upDownloadItemP3 item = items[i] as upDownloadItemP3;
@@ -566,7 +566,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (!StateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.PARAMETER_READ_MULTI);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.struct_23_EventStorage, context.DeviceTypeId));
 				comm.AddParameterG3(2, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.struct_30_ParameterStorage, context.DeviceTypeId));
 				StateInitialized = true;
@@ -656,7 +656,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						eventId = startIdParams;
 
 
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.PARAMETER_WRITE);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				comm.AddParameterG3(1, vvo3Index.EventRequest);
 
 				CommPacket.VvoStructElement[] values = new CommPacket.VvoStructElement[]
@@ -695,7 +695,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (!StateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.PARAMETER_READ_MULTI);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				comm.AddParameterG3(1, vvo3Index.EventReadStatus);
 				StateInitialized = true;
 				loop = true;
@@ -744,7 +744,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (!StateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.PARAMETER_READ_MULTI);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				comm.AddParameterG3(1, vvo3Index.EventPacketCount);
 				StateInitialized = true;
 				loop = true;
@@ -784,7 +784,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				// With zero packets, the job goes straight to the finish write.
 				if (packetCount > 0)
 				{
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.PARAMETER_READ_MULTI);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					comm.AddParameterG3(1, vvo3Index.EventPacketRead);
 					StateInitialized = true;
 					loop = true;
@@ -877,7 +877,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (!StateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.PARAMETER_WRITE);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				comm.AddParameterG3(1, vvo3Index.EventPacketPointer);
 				CommPacket.VvoStructElement[] values = 
 					{
@@ -907,7 +907,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if (!StateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.PARAMETER_WRITE);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				comm.AddParameterG3(1, vvo3Index.EventTransmissionFinished);
 				CommPacket.VvoStructElement[] values = 
 					{

@@ -82,7 +82,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public CommJobFalseEchoBlobP3(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.uploadFalseSignalBlobP3;
+            jobType = JobTypes.falseSignalCurveBlob;
             state = States.notStarted;
             this.devData = devData;
             this.parList = parList;
@@ -377,7 +377,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // This local value shadows the timeout field and is only the settling limit in
                 // seconds sent to the device.
                 byte timeout = 60; // maximum possible settling
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.WRITE_DATA_STRUCT_G3);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 CommPacket.VvoStructElement[] dataStructElem;
                 if (actionSel == ActionSelection.loadCurveBlob)
                 {
@@ -408,7 +408,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (comm.PollAsync())
             {
                 commStatus = comm.GetCommStatus();
-                if (commStatus == NetCommWrapper.COMM_NO_ERROR)
+                if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                 {
                     loop = true;
                     return true;
@@ -422,7 +422,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (StateInitialized == false)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_DATA_STRUCT);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.echoFalseSignalCurveStatus, measType));
                 StateInitialized = true;
                 loop = true;
@@ -432,7 +432,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (comm.PollAsync())
             {
                 commStatus = comm.GetCommStatus();
-                if (commStatus == NetCommWrapper.COMM_NO_ERROR)
+                if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                 {
                     CommPacket.VvoStructElement[] dataStructElem = new CommPacket.VvoStructElement[]{
                             new CommPacket.VvoStructElement("GUI_Id", "UWORD"),                //  Gui_Id
@@ -475,7 +475,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (StateInitialized == false)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_DATA_STRUCT);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.echoFalseSignalCurveDataInfo, measType));
                 StateInitialized = true;
                 loop = true;
@@ -485,7 +485,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (comm.PollAsync())
             {
                 commStatus = comm.GetCommStatus();
-                if (commStatus == NetCommWrapper.COMM_NO_ERROR)
+                if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                 {
                     CommPacket.VvoStructElement[] dataStructElem = new CommPacket.VvoStructElement[]{
                             new CommPacket.VvoStructElement("PacketCount", "UWORD"),              //  PacketCount
@@ -510,7 +510,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // runs evalData and reads the change counter.
                 if (packetCount > 0)
                 {
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_DATA_STRUCT);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.echoFalseSignalCurveData, measType));
                     StateInitialized = true;
                     loop = true;
@@ -531,7 +531,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // the transfer finishes.
                 progress = progressData.GetProgressInfo((int)state, packetNo / (packetCount + 1.0), jobType);
                 commStatus = comm.GetCommStatus();
-                if (commStatus == NetCommWrapper.COMM_NO_ERROR)
+                if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                 {
                     CommPacket.VvoStructElement[] dataStructElem = new CommPacket.VvoStructElement[] {
                             new CommPacket.VvoStructElement("PacketNumber", "UWORD"),              //  PacketNumber
@@ -604,7 +604,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 if (packetCount > 0)
                 {
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.WRITE_DATA_STRUCT_G3);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.echoFalseSignalCurveData, measType));
                     CommPacket.VvoStructElement[] dataStructElem = new CommPacket.VvoStructElement[] {
                             new CommPacket.VvoStructElement("PacketNumber", "UWORD", packetNo),                                     //  PacketNumber
@@ -626,7 +626,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (comm.PollAsync())
             {
                 commStatus = comm.GetCommStatus();
-                if (commStatus == NetCommWrapper.COMM_NO_ERROR)
+                if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                 {
                     if ((UInt32)(packetNo + 1) >= packetCount)
                     {
@@ -660,7 +660,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (StateInitialized == false)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.WRITE_DATA_STRUCT_G3);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.echoFalseSignalCurveSetAddress, measType));
                 CommPacket.VvoStructElement[] dataStructElem = new CommPacket.VvoStructElement[] {
                         new CommPacket.VvoStructElement("Gui_Id", "UWORD", gui_Id),                        //  Gui_Id
@@ -675,7 +675,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (comm.PollAsync())
             {
                 commStatus = comm.GetCommStatus();
-                if (commStatus == NetCommWrapper.COMM_NO_ERROR)
+                if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                 {
                     StateInitialized = false;
                     loop = true;
@@ -694,7 +694,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (StateInitialized == false)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.WRITE_DATA_STRUCT_G3);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.echoFalseSignalCurveApply, measType));
                 CommPacket.VvoStructElement[] dataStructElem = new CommPacket.VvoStructElement[] {
                         new CommPacket.VvoStructElement("Gui_Id", "UWORD", gui_Id),                        //  Gui_Id
@@ -717,11 +717,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         private bool waitFalseSignalState()
         {
             // TDR rod and coax sensors skip waiting for the echo profile control to become idle.
-            if (measType == ZalvarenSubDeviceId.MeasuringTypes.TDR_rod || measType == ZalvarenSubDeviceId.MeasuringTypes.TDR_coax)
+            if (measType == ZalvarenSubDeviceId.MeasuringTypes.flex || measType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                 return true;
             if (StateInitialized == false)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_DATA_STRUCT);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.echoProfileControl, measType));
                 StateInitialized = true;
                 loop = true;
@@ -732,7 +732,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 StateInitialized = false;
                 commStatus = comm.GetCommStatus();
-                if (commStatus == NetCommWrapper.COMM_NO_ERROR)
+                if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                 {
                     CommPacket.VvoStructElement[] dataStructElem = new CommPacket.VvoStructElement[]{
                              new CommPacket.VvoStructElement("busy", "UBYTE"),              //  busy
@@ -761,7 +761,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (StateInitialized == false)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_DATA_STRUCT);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 // This reads the change counter of the false signal administrator. Both counter
                 // variables get the same value, so UploadRequired sees no difference until the
                 // device counter rises.
@@ -774,7 +774,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (comm.PollAsync())
             {
                 commStatus = comm.GetCommStatus();
-                if (commStatus == NetCommWrapper.COMM_NO_ERROR)
+                if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                 {
                     CommPacket.VvoStructElement[] dataStructElem = new CommPacket.VvoStructElement[]{
                              new CommPacket.VvoStructElement("counter", "UWORD"),              //  counter
@@ -819,7 +819,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             // The XML result is returned only if the last request succeeded. Otherwise the caller
             // gets the numeric status and lastError.
-            if (commStatus == NetCommWrapper.COMM_NO_ERROR)
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
             {
                 res.SpecificData = String.Format("<FalseEchoCurveBlob ChangeCounterFalseSignalAdministrator=\"{0}\" FalseEchoBlob_ChangeCounter=\"{1}\">{2}</FalseEchoCurveBlob>",
                     devData.GetVariable("ChangeCounterFalseSignalAdministrator").ValueStr, 

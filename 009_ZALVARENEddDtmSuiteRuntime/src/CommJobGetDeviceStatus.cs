@@ -22,7 +22,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public CommJobGetDeviceStatus(JobRequestData initData, NetCommWrapper commServer, Text.TextProvider dictionary, string deviceTypeNo)
             : base(initData, commServer, dictionary)
         {
-            this.jobType = CommJob.JobTypes.GetDeviceStatus;
+            this.jobType = CommJob.JobTypes.getDeviceStatus;
             state = States.notStarted;
             // "-1" is the status reported whenever no value could be read.
             status = "-1";
@@ -48,7 +48,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // The Met branch adds three steps weighted 25, 50 and 25 percent; the
                         // other branch a single step of 100 percent.
                         this.progressData.EndPerc = 10;
-                        this.comm = commServer.NewCommPacket(NetCommWrapper.Command.CsAccess);
+                        this.comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         if (devId.MeasType == 0xA0 || devId.MeasType == 0xAA)
                         {
                             this.progressData.AddStep(2, 25.0, this.dictionary.Text("4214") + ".");
@@ -84,7 +84,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     this.Success = true;
                                     this.lastError = string.Empty;
                                 }
-                                else if (comm.GetCommStatus() == NetCommWrapper.Status.CommError)
+                                else if (comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                                 {
                                     this.lastError = "E" + comm.GetParameterStatus(1).ToString();
                                     this.status = "-1";
@@ -121,7 +121,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     this.Success = true;
                                     this.lastError = string.Empty;
                                     this.comm.Release();
-                                    this.comm = commServer.NewCommPacket(NetCommWrapper.Command.CsAccess);
+                                    this.comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                     // The status read uses the freeze handle, and the value is
                                     // taken from the second byte of the answer.
                                     comm.AddParameter(1, 172, true, IndexBytes(this.FreezeHandle.ToString() + ",129,1,0"));
@@ -129,7 +129,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 }
                                 else
                                 {
-                                    if (comm.GetCommStatus() == NetCommWrapper.Status.CommError)
+                                    if (comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                                     {
                                         this.lastError = "E" + comm.GetParameterStatus(1).ToString();
                                         this.Success = false;
@@ -161,7 +161,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     this.Success = true;
                                     this.lastError = string.Empty;
                                     this.comm.Release();
-                                    this.comm = commServer.NewCommPacket(NetCommWrapper.Command.CsAccess);
+                                    this.comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                     // Releasing sends the handle with zero bytes and an empty data
                                     // array.
                                     comm.AddParameter(1, 172, true, IndexBytes(this.FreezeHandle.ToString() + ",0,0,0"));
@@ -170,7 +170,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 }
                                 else
                                 {
-                                    if (comm.GetCommStatus() == NetCommWrapper.Status.CommError)
+                                    if (comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                                     {
                                         this.lastError = "E" + comm.GetParameterStatus(1).ToString();
                                         this.status = "-1";
@@ -208,7 +208,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     // A failed release leaves Success false even though the status
                                     // read before it succeeded, while the status value already
                                     // read is kept.
-                                    if (comm.GetCommStatus() == NetCommWrapper.Status.CommError)
+                                    if (comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                                     {
                                         this.lastError = "E" + comm.GetParameterStatus(1).ToString();
                                         this.Success = false;

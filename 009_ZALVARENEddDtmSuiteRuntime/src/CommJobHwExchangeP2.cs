@@ -108,7 +108,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 Transactions transactionsList, DtmContext context, TextProvider dictionary)
                 : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.HardwareExchange;
+            jobType = JobTypes.hardwareExchangeP2;
             state = States.notStarted;
             measTypeId = "";
             items = new ArrayList();
@@ -202,13 +202,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             }
                             else if (subdeviceid.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son)
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameter(1, 29, true, IndexBytes("2"));
                                 state = States.baseDataResp2;
                             }
-                            else if (subdeviceid.MeasType == ZalvarenSubDeviceId.MeasuringTypes.protrac)
+                            else if (subdeviceid.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameter(1, 29, true, IndexBytes("0"));
                                 comm.AddParameter(2, 29, true, IndexBytes("6"));
                                 state = States.baseDataRespProtrac;
@@ -270,7 +270,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     else //Write Parameterset in Device
                     {
                         ZalvarenSubDeviceId subdeviceid = new ZalvarenSubDeviceId(deviceInfo.SubDeviceType);
-                        if (subdeviceid.MeasType == ZalvarenSubDeviceId.MeasuringTypes.protrac)
+                        if (subdeviceid.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                         {
                             // Protrac devices first get the PC clock, as separate year, month,
                             // day, hour, minute and second values. The parameter list is built
@@ -278,7 +278,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             state = States.writeDateProtrac1;
                             // Write Current Date + Time to Device in 2 Steps
                             DateTime curDateTime = DateTime.Now;
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             comm.AddParameter(1, 68, true, IndexBytes("4,0"));
                             comm.SetData(1, curDateTime.Year.ToString());
                             comm.AddParameter(2, 68, true, IndexBytes("4,1"));
@@ -317,7 +317,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         state = States.writeDateProtrac2;
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         comm.AddParameter(1, 20, true, IndexBytes("14"));
                         comm.SetData(1, 1);
                     }
@@ -325,7 +325,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.writeDateProtrac2:
                     if (comm.PollAsync())
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter(1, 20, true, IndexBytes("14"));
                         state = States.writeDateProtrac3;
                     }
@@ -354,7 +354,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             }
                             else
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameter(1, 20, true, IndexBytes("14"));
 
                             }
@@ -374,7 +374,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         UdItem udItem = new UdItem(nodeNo++, xe, textAttr);
                         items.Add(udItem);
                     }
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     for (int n = 0; n < items.Count; n++)
                     {
                         UdItem udItem = (UdItem)items[n];
@@ -401,7 +401,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 }
                             }
                             JobRequestData jobData2 = new JobRequestData();
-                            jobData2.JobType = JobTypes.OnlineDeviceDetails;
+                            jobData2.JobType = JobTypes.deviceDetails;
                             // The number of detail rows depends on the function namespace.
                             // Unlisted namespaces keep the previous value, initially 20.
                             switch (context.FunctionNameSpace)
@@ -470,7 +470,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 if (udItem.ParameterNo == 116)      // special hack -> set wait timer to retrieve new modification data
                                     bestelltextWaitTime = DateTime.Now.AddSeconds(10).ToOADate();
 
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                 comm.AddParameter(udItem.CommIdx, udItem.ParameterNo, true, IndexBytes(udItem.VvoIndex));
                                 comm.SetData(udItem.CommIdx, udItem.ParNode.GetAttribute("value"));
                                 state = States.writeStandardParameterResp;
@@ -548,7 +548,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
 
                 case States.reconnectReq:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // A read after the reconnect confirms the link. Its result is not checked;
                     // only completion moves on.
                     comm.AddParameter(1, 41, true, IndexBytes("0,0"));
@@ -665,7 +665,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 || (serviceDtmSubDeviceID.IsHartDevice() == currentSubDeviceID.IsHartDevice()))
                 {
                     if ((serviceDtmSubDeviceID.MeasType == currentSubDeviceID.MeasType)
-                       || (currentSubDeviceID.MeasType == ZalvarenSubDeviceId.MeasuringTypes.unknown))
+                       || (currentSubDeviceID.MeasType == ZalvarenSubDeviceId.MeasuringTypes.undefined))
                     {
                         deviceInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.ok;
                     }
@@ -777,27 +777,27 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (sonType == 0) hardwareExchangeMeasTypeId = "SON_S";
                     if (sonType == 1) hardwareExchangeMeasTypeId = "SON_L";
                     break;
-                case ZalvarenSubDeviceId.MeasuringTypes.pressureRep:
-                case ZalvarenSubDeviceId.MeasuringTypes.pressureAbs:
+                case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+                case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
                     hardwareExchangeMeasTypeId = "BAR";
                     break;
-                case ZalvarenSubDeviceId.MeasuringTypes.pressureDiff:
+                case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                     hardwareExchangeMeasTypeId = "DIF";
                     break;
                 case ZalvarenSubDeviceId.MeasuringTypes.flex:
                     hardwareExchangeMeasTypeId = "FLEX";
                     break;
-                case ZalvarenSubDeviceId.MeasuringTypes.cal:
+                case ZalvarenSubDeviceId.MeasuringTypes.cap:
                     hardwareExchangeMeasTypeId = "CAL";
                     break;
-                case ZalvarenSubDeviceId.MeasuringTypes.protrac:
+                case ZalvarenSubDeviceId.MeasuringTypes.proTrac:
                     hardwareExchangeMeasTypeId = "PROTRAC";
                     break;
-                case ZalvarenSubDeviceId.MeasuringTypes.plicsRadio:
+                case ZalvarenSubDeviceId.MeasuringTypes.Prad6x:
                     hardwareExchangeMeasTypeId = "PLICSRADIO";
                     break;
                 // PlicsMobile, Modbus and DIS80 devices
-                case ZalvarenSubDeviceId.MeasuringTypes.Other:
+                case ZalvarenSubDeviceId.MeasuringTypes.Met6xx:
                     if (deviceInfo.SubDeviceType == "160761" || deviceInfo.SubDeviceType == "160762")
                         hardwareExchangeMeasTypeId = "PLICSMOBILE";
                     if (deviceInfo.SubDeviceType == "160770")
@@ -1147,7 +1147,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     setError("illegal reset value");
                 else
                 {
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     comm.AddParameter(1, 22, true, IndexBytes(string.Format("{0},{1},{2}", resetIdx, resetBsNr, resetBsSel)));
                     comm.SetData(1, 1);
                     state++;
@@ -1177,7 +1177,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 if (DateTime.Now.ToOADate() > waitTime)
                 {
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameter(1, 22, true, IndexBytes(string.Format("{0},{1},{2}", resetIdx, resetBsNr, resetBsSel)));
                     state++;
                     // Later checks after a non-zero read run at once, because waitTime is cleared
@@ -1248,7 +1248,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             protected override void doDnDistReq()
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameter(1, 18, true, IndexBytes(string.Format("{0},0,45", distIdx)));
                 comm.SetData(1, distanz.ToString());
                 state++;
@@ -1267,7 +1267,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             protected override void doDnActionReq()
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameter(1, 19, true, IndexBytes(string.Format("{0}", IdxE19)));
                 comm.SetData(1, 1);
                 state++;
@@ -1289,7 +1289,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             protected override void doCheckReq()
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameter(1, 19, true, IndexBytes(string.Format("{0}", IdxE19)));
                 state++;
             }

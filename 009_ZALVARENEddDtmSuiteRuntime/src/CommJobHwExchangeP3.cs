@@ -43,7 +43,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 		public CommJobHwExchangeP3( JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary ) : base( initData, commServer, dictionary)
 		{
-            jobType = JobTypes.hwExchangeP3;
+            jobType = JobTypes.hardwareExchangeP3;
             state = States.notStarted;
             deviceIdent = new CsrHwExchange.DeviceIdentData();
             
@@ -125,7 +125,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                             deviceIdent.measTypeId = hardwareExchangeMeasType();
 
-                            comm = commServer.NewCommPacket( NetCommWrapper.Command.V3x1x1c04);
+                            comm = commServer.NewCommPacket( NetCommWrapper.Command.upload);
                             comm.AddParameterG3(1, 1);
                             // The electronics variant is read at parameter 2 only for types with a
                             // case here; SON, DIF and CAL end in error, and the state set below
@@ -134,12 +134,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							{
                                 case "PULS":
                                     comm.AddParameterG3(2, 233, 2);
-                                    measType = ZalvarenSubDeviceId.MeasuringTypes.Puls;
+                                    measType = ZalvarenSubDeviceId.MeasuringTypes.puls;
                                     context.FunctionNameSpace = "P3";
                                     break;
                                 case "FMCW":
                                     comm.AddParameterG3(2, 212, 2);
-                                    measType = ZalvarenSubDeviceId.MeasuringTypes.FMCW;
+                                    measType = ZalvarenSubDeviceId.MeasuringTypes.fmcw;
                                     context.FunctionNameSpace = "P3FMCW";
                                     break;
 								case "SON":
@@ -147,7 +147,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									break;
                                 case "BAR":
                                     comm.AddParameterG3(2, 128, 2);
-                                    measType = ZalvarenSubDeviceId.MeasuringTypes.Flex;
+                                    measType = ZalvarenSubDeviceId.MeasuringTypes.flex;
                                     context.FunctionNameSpace = "P3Bar";
                                     break;
                                 case "DIF":
@@ -155,7 +155,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     break;
                                 case "FLEX":
                                     comm.AddParameterG3(2, 212, 2);
-                                    measType = ZalvarenSubDeviceId.MeasuringTypes.Flex;
+                                    measType = ZalvarenSubDeviceId.MeasuringTypes.flex;
                                     context.FunctionNameSpace = "P3";
                                     break;
                                 case "CAL":
@@ -245,7 +245,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     // Picks the device node matching type, bus, variant and firmware; afterwards
                     // the document is expected to hold exactly the chosen node at the path below.
-                    if( ! f.SelectServiceDtm3DeviceNode( deviceIdent.measTypeId, deviceIdent.busType, deviceIdent.electronicsVariant, measType == ZalvarenSubDeviceId.MeasuringTypes.Flex, parameterDoc, deviceInfo.FirmwareVersion, context, dictionary))
+                    if( ! f.SelectServiceDtm3DeviceNode( deviceIdent.measTypeId, deviceIdent.busType, deviceIdent.electronicsVariant, measType == ZalvarenSubDeviceId.MeasuringTypes.flex, parameterDoc, deviceInfo.FirmwareVersion, context, dictionary))
                     {
                         state = States.doneError;
                         break;
@@ -290,7 +290,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         UdItem item = new UdItem(parIdx++, xe, textAttr, deviceIdent.busType);
                         items.Add(item);
                     }
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.V3x1x1c04);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     for (int i = 0; i < items.Count; i++)
                     {
                         UdItem item = items[i] as UdItem;
@@ -377,7 +377,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             text = item.Text;
                             if (!item.ReadOnly && !item.Hidden)
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.V3x1x1c02);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                 item.AddParameter(comm);
                                 state = States.writeStandardParameterResp;
                                 // Over a PB connection a new bus address is written and then the
@@ -443,7 +443,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
                 case States.writeSpareElReq:
-                    comm = commServer.NewCommPacket( NetCommWrapper.Command.V3x1x1c02);
+                    comm = commServer.NewCommPacket( NetCommWrapper.Command.download);
                     comm.AddParameterG3( 1, 3, 1);
                     // Clears the spare electronics flag at index 3, subindex 1.
                     CommPacket.VvoStructElement[] shortElec = new CommPacket.VvoStructElement[1] { new CommPacket.VvoStructElement("isspare", "UBYTE", 0) };
@@ -460,7 +460,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
                 case States.reconnectReq:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.V3x1x1c04);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // After a reconnect one read is sent and only its completion awaited, before
                     // writing continues.
                     comm.AddParameter(1, 93, false, CommJob.IndexBytes("0"));
@@ -566,7 +566,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // Types match when bus type or HART kind agree and the measuring type agrees or
                 // the driver type holds the placeholder.
                 if( subType.BusType == dtmType.BusType || subType.IsHartDevice() == dtmType.IsHartDevice())
-                    if( subType.MeasType == dtmType.MeasType || dtmType.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MeasuringTypes_PlaceHolder)
+                    if( subType.MeasType == dtmType.MeasType || dtmType.MeasType == ZalvarenSubDeviceId.MeasuringTypes.undefined)
                     deviceInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.equal;
                 
                 hwExchangeRes.TypeInfo = deviceInfo;
@@ -629,26 +629,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             ZalvarenSubDeviceId subDeviceIdent = new ZalvarenSubDeviceId(deviceInfo.SubDeviceType);
             switch (subDeviceIdent.MeasType)
             {
-                case ZalvarenSubDeviceId.MeasuringTypes.Puls:
+                case ZalvarenSubDeviceId.MeasuringTypes.puls:
                     res = "PULS";
                     break;
-                case ZalvarenSubDeviceId.MeasuringTypes.FMCW:
+                case ZalvarenSubDeviceId.MeasuringTypes.fmcw:
                     res = "FMCW";
                     break;
-                case ZalvarenSubDeviceId.MeasuringTypes.Levelscanner:
+                case ZalvarenSubDeviceId.MeasuringTypes.son:
                     res = "SON";
                     break;
-                case ZalvarenSubDeviceId.MeasuringTypes.Bar:
-                case ZalvarenSubDeviceId.MeasuringTypes.Vib:
+                case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+                case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
                     res = "BAR";
                     break;
-                case ZalvarenSubDeviceId.MeasuringTypes.Differential:
+                case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                     res = "DIF";
                     break;
-                case ZalvarenSubDeviceId.MeasuringTypes.Flex:
+                case ZalvarenSubDeviceId.MeasuringTypes.flex:
                     res = "FLEX";
                     break;
-                case ZalvarenSubDeviceId.MeasuringTypes.CalibrationDTM:
+                case ZalvarenSubDeviceId.MeasuringTypes.cap:
                     res = "CAL";
                     break;
            }
@@ -976,7 +976,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             protected override void doDnActionReq()
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.V3x1x1c02);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameterG3(1, resetIdx);
                 CommPacket.VvoStructElement[] vse = new CommPacket.VvoStructElement[1] { new CommPacket.VvoStructElement("reset", "UBYTE", resetType) };
                 comm.SetDataStructG3(1, ref vse);
@@ -1004,7 +1004,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 if (DateTime.Now.ToOADate() > waitTime)
                 {
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.V3x1x1c04);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(1, resetIdx);
                     state++;
                     waitTime = 0;
@@ -1058,7 +1058,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
            
             protected override void doDnActionReq()
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.V3x1x1c02);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameterG3(1, actionIdx);
                 CommPacket.VvoStructElement[] vse = new CommPacket.VvoStructElement[2]   { 
                                                                             new CommPacket.VvoStructElement("action", "UBYTE", actionType),
@@ -1097,7 +1097,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 if (DateTime.Now.ToOADate() > waitTime)
                 {
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.V3x1x1c04);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameterG3(1, actionIdx);
                     state++;
                     waitTime = 0;
@@ -1145,7 +1145,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             protected override void doGetUnitReq()
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.V3x1x1c04);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameterG3(1, 156);
                 comm.AddParameterG3(2, 157);
                 comm.AddParameterG3(3, 130);
@@ -1205,7 +1205,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             protected override void doDnActionReq()
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.V3x1x1c02);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 // Offset so the reading matches the entered distance: with entered 5.0, measured
                 // 4.8, old offset 0.1 and user offset 0.05 this gives 5.0 - 4.8 + 0.1 + 0.05 =
                 // 0.35.
@@ -1215,7 +1215,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 if ((offset + electronicOffset) > 0) // dont allow to exceed offset of elektronik part
                     offset = -electronicOffset;
 
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.V3x1x1c02);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameterG3(1, 156);
                 CommPacket.VvoStructElement[] vse;
                 vse = new CommPacket.VvoStructElement[1];
@@ -1259,7 +1259,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             protected override void doGetUnitReq()
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.V3x1x1c04);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameterG3(1, 131);
                 state++;
             }
@@ -1295,10 +1295,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             protected override void doDnActionReq()
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.V3x1x1c02);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 // The structure index is always taken for the Puls measuring type, whatever the
                 // device's type.
-                comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseSignalCmdCreateExtend, ZalvarenSubDeviceId.MeasuringTypes.Puls));
+                comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseSignalCmdCreateExtend, ZalvarenSubDeviceId.MeasuringTypes.puls));
                 CommPacket.VvoStructElement[] vse = new CommPacket.VvoStructElement[2];
                 vse[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", (byte)command);
                 vse[1] = new CommPacket.VvoStructElement("distance", "FLOAT", distance);
@@ -1317,8 +1317,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             protected override void doCheckReq()
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.V3x1x1c04);
-                comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseSignalAction, ZalvarenSubDeviceId.MeasuringTypes.Puls));
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FalseSignalAction, ZalvarenSubDeviceId.MeasuringTypes.puls));
                 state++;
             }
             protected override void doCheckResp()
@@ -1374,8 +1374,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             protected override void doGetUnitReq()
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.V3x1x1c04);
-                comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VesselProfile, ZalvarenSubDeviceId.MeasuringTypes.Flex));
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VesselProfile, ZalvarenSubDeviceId.MeasuringTypes.flex));
                 state++;
             }
             protected override void doGetUnitResp()
@@ -1413,7 +1413,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             protected override void doDnActionReq()
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.V3x1x1c02);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameterG3(1, vvo3Index);
                 CommPacket.VvoStructElement[] vse = new CommPacket.VvoStructElement[2];
                 vse[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", (byte)command);
@@ -1443,7 +1443,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // The error index depends on which calibration structure is used: 529 selects 133,
                 // every other index 717.
                 int errIdx = vvo3Index == 529 ? 133 : 717;
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.V3x1x1c04);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameterG3(1, vvo3Index);
                 comm.AddParameterG3(2, errIdx);
                 state++;

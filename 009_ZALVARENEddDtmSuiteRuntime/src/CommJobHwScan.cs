@@ -117,7 +117,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             progressData.AddStep((int)States.waitingStepPlics1, 50.0, dictionary.Text("4214") + ".");
                             progressData.AddStep((int)States.waitingStepPlics2, 50.0, dictionary.Text("4214") + "..");
 
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.viaPLICS);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             // This first request only reads one parameter. Its value decides which
                             // protocol path the scan takes.
                             comm.AddParameter(1, 93, false, CommJob.IndexBytes("0"));
@@ -142,7 +142,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     // job with an error.
                                     if (comm.GetDataString(1) == "65535")
                                     {
-                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.viaPLICS);
+                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                         comm.AddParameterG3(1, 0x0001);
                                         comm.AddParameterG3(3, 0x000b);
                                         comm.AddParameterG3(4, 0x0003);
@@ -156,7 +156,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     // one branch runs.
                                     if (comm.GetDataString(1) == "20" || comm.GetDataString(1) == "0")
                                     {
-                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.viaPLICS);
+                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                         comm.AddParameter(1, 41, true, CommJob.IndexBytes("0,0"));
                                         comm.AddParameter(2, 6, true, CommJob.IndexBytes("0,0"));
                                         comm.AddParameter(3, 29, true, CommJob.IndexBytes("0"));
@@ -249,7 +249,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         busSelect = "FF";
 
 
-                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.viaPLICS);
+                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                     // Parameter 1 of the next request depends on the bus type. If
                                     // none of these checks match, no parameter 1 is added, and the
                                     // address read in the next step comes from a parameter that
@@ -506,7 +506,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         this.hartIdent.SerialNumber = this.serialnumber;
                                         this.hartIdent.ShortTag = str1;
                                         this.hartIdent.SpareElectronics = this.vvoIdent.SpareElectronics;
-                                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.viaPLICS);
+                                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                         this.comm.AddParameterG3(1, 60007);
                                         this.state = CommJobHwScan.States.waitingStepHart_P3;
                                     }
@@ -518,7 +518,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         this.pbIdent.Device_man_id = this.fieldBusManufacturerId.ToString();
                                         this.pbIdent.Tag = str1;
                                         this.pbIdent.SpareElectronics = this.vvoIdent.SpareElectronics;
-                                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.viaPLICS);
+                                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                         this.comm.AddParameterG3(1, 16384);
                                         this.comm.AddParameterG3(2, 16418);
                                         this.comm.AddParameterG3(3, 16395);

@@ -74,7 +74,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		/// <param name="Dictionary">Reference to the instance of TextProvider</param>
 		public CommJobHwVerifyP3Sil(JobRequestData initData, NetCommWrapper commServer, DtmContext context, InstanceVariables devData, Parameters parList, Transactions transactionsList, TextProvider dictionary):base(initData, commServer, dictionary)
 		{
-			jobType=CommJob.JobTypes.HwVerifyP3Sil;
+			jobType=CommJob.JobTypes.hardwareVerifyP3Sil;
 			state=States.notStarted;
 			this.context=context;
 			this.devData=devData;
@@ -120,7 +120,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					state=States.loadStringConstant;
 					break; // job is postponed
 				case States.loadStringConstant:
-					this.comm=commServer.NewCommPacket(NetCommWrapper.Command.Command3);
+					this.comm=commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					this.comm.AddParameterG3(1,P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationString,this.subDeviceTypeId));
 					state=States.waitLoadStringConstant;
 					break;//job is postponed
@@ -150,7 +150,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// is replaced by the next one.
 					this.progress=this.progressData.GetProgressInfo((int)this.state, this.comm.GetProgress(), this.jobType);
 
-					this.comm=commServer.NewCommPacket(NetCommWrapper.Command.Command3);
+					this.comm=commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					this.comm.AddParameterG3(1,P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.DeviceInfo,this.subDeviceTypeId));
 					// Parameter 2 is index 16. Its data is read back below as the 19-character
 					// firmware version.
@@ -184,7 +184,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					}
 					break;//job is postponed
 				case States.request:
-					this.comm=commServer.NewCommPacket(NetCommWrapper.Command.Command2);
+					this.comm=commServer.NewCommPacket(NetCommWrapper.Command.download);
 					this.comm.AddParameterG3(1,P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationRequest,this.subDeviceTypeId));
 
 					CommPacket.VvoStructElement[] data2=new CommPacket.VvoStructElement[2];
@@ -208,7 +208,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{
 							// The state read is queued as soon as the request write succeeds. No
 							// wait is added before the first poll.
-							this.comm=commServer.NewCommPacket(NetCommWrapper.Command.Command3);
+							this.comm=commServer.NewCommPacket(NetCommWrapper.Command.upload);
 							this.comm.AddParameterG3(1,P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationState,this.subDeviceTypeId));
 							state=States.waitRequestState;
 						}
@@ -242,7 +242,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							}
 							else
 							{
-								this.comm=commServer.NewCommPacket(NetCommWrapper.Command.Command3);
+								this.comm=commServer.NewCommPacket(NetCommWrapper.Command.upload);
 								this.comm.AddParameterG3(1,P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationState,this.subDeviceTypeId));
 								state=States.waitRequestState;
 							}
@@ -255,7 +255,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					}
 					break;//job is postponed
 				case States.loadTextNo:
-					this.comm=commServer.NewCommPacket(NetCommWrapper.Command.Command3);
+					this.comm=commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					this.comm.AddParameterG3(1,P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationTextCount,this.subDeviceTypeId));
 					state=States.waitLoadTextNo;
 					break;//job is postponed
@@ -300,7 +300,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					
 					int index=1;
 					
-					this.comm=commServer.NewCommPacket(NetCommWrapper.Command.Command3);
+					this.comm=commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					// Every text takes three consecutive parameter slots: id, name and value. With
 					// 3 texts, slots 1 to 9 are used, and waitLoadText must read them back in the
 					// same order.

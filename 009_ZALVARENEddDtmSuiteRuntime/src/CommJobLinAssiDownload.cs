@@ -39,7 +39,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		/// <param name="Dictionary">Reference to the instance of TextProvider</param>
 		public CommJobLinAssiDownload(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary):base(initData, commServer, dictionary)
 		{
-			jobType=CommJob.JobTypes.LinAssiDownload;
+			jobType=CommJob.JobTypes.linearizationAssiDownload;
 			this.context=context;
 			// Device data is kept but not used by the download steps.
 			this.devData=devData;//device is in local address
@@ -78,7 +78,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						this.progressData.StartPerc=0;
 						this.progressData.EndPerc=100;
 					
-						this.comm=commServer.NewCommPacket(NetCommWrapper.Command.Command2);
+						this.comm=commServer.NewCommPacket(NetCommWrapper.Command.download);
 						// The adjustment is written with the physical min and max values taken
 						// from the request variables.
 						comm.AddParameterG3(1,"Level_AdjustmentData", transactionsList, 1, synchronizeData.GetVariable("Level_AdjustmentData_MinPhysicalValue").ValueStr, synchronizeData.GetVariable("Level_AdjustmentData_MaxPhysicalValue").ValueStr,0,100,0);

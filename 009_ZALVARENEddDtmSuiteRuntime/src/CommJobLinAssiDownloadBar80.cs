@@ -43,7 +43,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public CommJobLinAssiDownloadBar80(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList,
                                      Transactions transactionsList, DtmContext context, TextProvider dictionary) : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.lrvAssiDownloadBar80;
+            jobType = JobTypes.linearizationAssiDownload;
 
             this.context = context;
             this.devData = devData;
@@ -83,7 +83,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             progressData.StartPerc = 0;
                             progressData.EndPerc = 100;
 
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             // Transaction 1 carries the adjustment range, with the physical
                             // min/max mapped onto 0..100.
                             comm.AddParameterG3(1, "AdjustmentData", transactionsList, 1, synchronizeData.GetVariable("AdjustmentData_MinPhysicalValue").ValueStr,

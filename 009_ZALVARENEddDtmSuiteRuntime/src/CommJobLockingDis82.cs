@@ -54,7 +54,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public CommJobLockingDis82(JobRequestData initData, NetCommWrapper commServer, DtmContext context, InstanceVariables devData, Parameters parList, Transactions transactionsList, TextProvider dictionary) : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.protectionDis82;
+            jobType = JobTypes.lockingDis82;
 
             state = States.notStarted;
 
@@ -103,7 +103,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     //---------------
                     case States.checkPin:
                         //Write transand check pin...
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         // The index written depends on the current lock state: "0,3" when
                         // unlocked, "0,1" when locked. In any other lock state no parameter is
                         // added and the packet is sent empty.
@@ -156,7 +156,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     //Start
                     //---------------
                     case States.initAction:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Action);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter(1, 137, true, IndexBytes("0,0"));//select right here...
                         // The 60 second window restarts each time the action is re-issued, so it
                         // limits each attempt rather than the whole job.

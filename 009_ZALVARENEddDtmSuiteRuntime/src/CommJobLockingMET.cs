@@ -82,7 +82,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			TextProvider dictionary)
 			: base(initData, commServer, dictionary)
 		{
-			jobType = JobTypes.DtmFctCall;
+			jobType = JobTypes.lockingMET;
 			state = States.notStarted;
 			this.context = context;
 			this.devData = devData;
@@ -169,7 +169,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					}
 					break;
 				case States.checkPin:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.WRITE_IV);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 					// The index chosen depends on the current lock state: unlocked devices use
 					// index 2 with the PIN, locked or verifying use index 0 with the PIN, and
 					// LockedSIL writes the fixed value "1" at index 1. Any other state leaves the
@@ -199,7 +199,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{
 							// The state read is queued here so checkAction can poll it at once;
 							// success of the write alone does not show that the PIN was accepted.
-							comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_IV);
+							comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 							comm.AddParameter(1, 4307, true, IndexBytes("0"));
 							state = States.checkAction;
 						}
@@ -255,7 +255,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					}
 					break;
 				case States.loadStringConstant:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_IV);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					comm.AddParameter(1, 4297, true, IndexBytes("0"));
 					state = States.waitLoadStringConstant;
 					break;
@@ -276,7 +276,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					}
 					break;
 				case States.setLanguage:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.WRITE_IV);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 					comm.AddParameter(1, 4323, true, IndexBytes("0"));
 					// 1031 is the locale ID for German (Germany). Any other UI language gets the
 					// other code.
@@ -292,7 +292,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						commStatus = comm.GetCommStatus();
 						if (commStatus == 0)
 						{
-							comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_IV);
+							comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 							comm.AddParameter(1, 4296, true, IndexBytes("3"));
 							comm.AddParameter(2, 4297, true, IndexBytes("1"));
 							state = States.waitLoadInfo;
@@ -335,7 +335,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 				case States.loadText:
 					int i = 0;
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_IV);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					// At most 6 texts are read. The clamped count is stored back, so later loops
 					// and the reported TextCount use 6, not the device's value.
 					if (verificationTextCount > 6)
@@ -392,7 +392,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 
 				case States.reloadState:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_IV);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					// This read uses parameter slot 2, and GetDataInt reads slot 2 to match.
 					comm.AddParameter(2, 4307, true, IndexBytes("0"));
 					state = States.waitReloadState;
@@ -437,7 +437,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					}
 					break;
 				case States.verifyFail:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.WRITE_IV);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 					// Leaving verification mode is a write to parameter 4307 at index 1, the same
 					// parameter that is read back as the lock state.
 					comm.AddParameter(1, 4307, true, IndexBytes("1"));
@@ -486,7 +486,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			xmlDocList.LoadXml(dynValueList);
 			if (!StateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.WRITE_IV);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				foreach(XmlNode nDyn in xmlDocList.DocumentElement.SelectNodes("*"))
 				{
 					if (nDyn.Name.StartsWith("MST_"))
@@ -573,7 +573,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			xmlDocList.LoadXml(dynValueList);
 			if (!StateInitialized)
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.WRITE_IV);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				foreach(XmlNode nDyn in xmlDocList.DocumentElement.SelectNodes("*"))
 				{
 					if (nDyn.Name.StartsWith("MST_"))

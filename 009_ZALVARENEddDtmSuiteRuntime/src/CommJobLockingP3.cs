@@ -81,7 +81,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		public CommJobLockingP3(JobRequestData initData, NetCommWrapper commServer, DtmContext context,
 			InstanceVariables devData, Parameters parList, Transactions transactionsList, TextProvider dictionary) : base(initData, commServer, dictionary)
 		{
-			jobType = JobTypes.ParSil;
+			jobType = JobTypes.lockingP3;
 			state = States.notStarted;
 			this.context = context;
 			this.devData = devData;
@@ -142,7 +142,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if (action == SilFunctions.Actions.LockPin || action == SilFunctions.Actions.UnLockPin) // name pin checken
 					{
 						state = States.waitWritePin;
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoAccessService);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 						comm.AddParameterG3(1, "Pin", transactionsList, 1, pin);
 						if (action == SilFunctions.Actions.UnLockPin) action = SilFunctions.Actions.Verify;
 						if (action == SilFunctions.Actions.LockPin) action = SilFunctions.Actions.PinLock;
@@ -172,7 +172,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 										
 				case States.lockUnlock:
 					// look for result polling telegram
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoAccessService);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 					comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.SilAction, subDeviceTypeId));
 					dataArray = new CommPacket.VvoStructElement[2];
 					dataArray[0] = new CommPacket.VvoStructElement("action", VvoTransaction.VVODataTypes.DSUINT.ToString(), (int)action);
@@ -193,7 +193,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{
 							if (comm.GetParameterStatus(1) == 0)
 							{
-								comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoStructRead);
+								comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 								comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.SilAction, subDeviceTypeId));
 								state = States.checkAction;
 							}
@@ -245,7 +245,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							}
 							else
 							{
-								comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoStructRead);
+								comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 								comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.SilAction, subDeviceTypeId));
 								state = States.checkAction;
 							}
@@ -260,7 +260,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				case States.loadStringConstant:
 					progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoStructRead);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerifyString, subDeviceTypeId));
 					state = States.waitLoadStringConstant;
 
@@ -290,7 +290,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				case States.loadInfo:
 					progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoStructRead);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.SerialNumber, subDeviceTypeId));
 					comm.AddParameterG3(2, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.FunctionCheckRequired, subDeviceTypeId));
 					state = States.waitLoadInfo;
@@ -329,7 +329,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 
 				case States.request:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoAccessService);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 					comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.Verification, subDeviceTypeId));
 					dataArray = new CommPacket.VvoStructElement[2];
 					if (uploadParamType == "SIL")
@@ -356,7 +356,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 						if (commStatus == 0)
 						{
-							comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoStructRead);
+							comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 							comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationRequestState, subDeviceTypeId));
 							state = States.waitRequestState;
 						}
@@ -395,7 +395,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							else
 							{
 
-								comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoStructRead);
+								comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 								comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationRequestState, subDeviceTypeId));
 								state = States.waitRequestState;
 
@@ -410,7 +410,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 
 				case States.loadTextNo:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoStructRead);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationTextCount, subDeviceTypeId));
 					state = States.waitLoadTextNo;
 					break;
@@ -471,7 +471,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					progress = progressData.GetProgressInfo((int)state, value, jobType);
 
 					int par = 1;
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoStructRead);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					// Each text uses three consecutive parameter slots (id, name, value), so text
 					// i occupies slots 3i-2 to 3i. For a count of 2 that is slots 1..6;
 					// waitLoadText must read them back in the same order.
@@ -544,7 +544,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 				
 				case States.loadCountString:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoStructRead);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationCount, subDeviceTypeId));
 					state = States.waitLoadCountString;
 					break;
@@ -585,7 +585,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				case States.reloadState:
 					progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.VvoStructRead);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VendorState, subDeviceTypeId));
 					state = States.waitReloadState;
 					break;
@@ -625,7 +625,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				case States.reload: // load all parameters back
 					JobRequestData reloadInitData = new JobRequestData();
-					reloadInitData.JobType = JobTypes.Upload;
+					reloadInitData.JobType = JobTypes.uploadGui;
 					// The upload runs as a sub-job driven from this job's own doJob calls and
 					// shares the same commServer and variable containers.
 					reloadJob = (CommJobUploadP3)CommJobFactoryP3.Upload(reloadInitData, commServer, devData, parList, transactionsList, context, dictionary);

@@ -66,7 +66,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		public CommJobLockingProTrac(JobRequestData initData, NetCommWrapper commServer, DtmContext context, InstanceVariables devData, Parameters parList, Transactions transactionsList, TextProvider dictionary)
 			: base(initData, commServer, dictionary)
 		{
-			jobType = JobTypes.VerifyEnvelopeCurve;
+			jobType = JobTypes.lockingProTrac;
 			state = States.notStarted;
 			this.context = context;
 			this.devData = devData;
@@ -136,7 +136,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				/*************************************************************/
 				case States.checkPin:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteValues);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 					// The parameter 212 index depends on the lock state held before the action. A
 					// qualified lock is written with "1" instead of the PIN.
 					switch (context.OnlineInfo.LockState)
@@ -177,7 +177,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				/*************************************************************/
 				case States.initAction:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadValuesAcyclic);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					comm.AddParameter(1, 211, true, IndexBytes("0"));
 					timeout = new TimeoutCheck(60);
 					state = States.checkAction;
@@ -247,7 +247,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				/*************************************************************/
 				case States.loadStringConstant:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadValuesAcyclic);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					comm.AddParameter(1, 201, true, IndexBytes("0"));
 					state = States.waitLoadStringConstant;
 					break;
@@ -272,7 +272,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				/*************************************************************/
 				case States.setLanguage:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteValues);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 					comm.AddParameter(1, 227, true, IndexBytes("0"));
 					// The device text language is chosen from the UI locale. Locale 1031 gets one
 					// value and every other locale gets the other. This write must finish before
@@ -291,7 +291,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						commStatus = comm.GetCommStatus();
 						if (commStatus == (int)ComStatus.ecomSuccess)
 						{
-							comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadValuesAcyclic);
+							comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 							// One packet reads both the safety entry count (slot 1) and the device
 							// serial number (slot 2).
 							comm.AddParameter(1, 200, true, IndexBytes("3"));
@@ -342,7 +342,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				/*************************************************************/
 				case States.loadText:
 					int j = 0;
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadValuesAcyclic);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					for (int i = 1; i <= verificationTextCount; i++)
 					{
 						for (int n = 0; n <= 2; n++)
@@ -401,7 +401,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				/*************************************************************/
 				case States.loadInfoNonSil:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadValuesAcyclic);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					comm.AddParameter(1, 200, true, IndexBytes("5"));
 					state = States.waitLoadInfoNonSil;
 					break;
@@ -444,7 +444,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					lowByte = 1;
 					highByte = 0;
 					j = 0;
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadValuesAcyclic);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					for (int i = 1; i <= nonSilTextCount; i++)
 					{
 						for (int n = 0; n <= 2; n++)
@@ -496,7 +496,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				/*************************************************************/
 				case States.reloadState:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadValuesAcyclic);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					comm.AddParameter(2, 211, true, IndexBytes("0"));
 					state = States.waitReloadState;
 					break;
@@ -559,7 +559,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				/*************************************************************/
 				case States.verifyFail:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteValues);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 					comm.AddParameter(1, 211, true, IndexBytes("1"));
 					comm.SetData(1, "1");
 					state = States.waitingVerifyFail;

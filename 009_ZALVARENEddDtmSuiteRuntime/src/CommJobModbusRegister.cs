@@ -58,7 +58,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             this.context = context;
             this.subAdr = subAdr;
 
-            jobType = JobTypes.ModbusRegister;
+            jobType = JobTypes.modbusRegister;
             state = States.notStarted;
 
 			xmlDoc = new XmlDocument();
@@ -136,7 +136,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				case States.readDummyP11Req:
 					progress = progressData.GetProgressInfo((int)state, 1, jobType);
 
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadP11);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameter(1, 11, false, CommJob.IndexBytes(""));
                     comm.SendAsync();
                     state = States.pollDummyP11Resp;
@@ -236,14 +236,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					switch (n.Attributes.GetNamedItem("name").Value)
 					{
 						case "Holding Register":
-							funcCode = ModbusCommunication.FunctionCodes.ReadHoldingReg;
+							funcCode = ModbusCommunication.FunctionCodes.ReadHoldingRegisters;
 							break;
 						case "Input Register":
-							funcCode = ModbusCommunication.FunctionCodes.ReadInputReg;
+							funcCode = ModbusCommunication.FunctionCodes.ReadInputRegisters;
 							break;
 						default:
 							MessageBox.Show("internal error: unsupported register type in 'ModbusRegisters.xml'", "Modbus Registers");
-							funcCode = ModbusCommunication.FunctionCodes.ReadInputReg;
+							funcCode = ModbusCommunication.FunctionCodes.ReadInputRegisters;
 							break;
 					}
 
@@ -392,15 +392,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					switch (n.Attributes.GetNamedItem("name").Value)
 					{
 						case "Holding Register":
-							funcCode = ModbusCommunication.FunctionCodes.WriteGroupHoldingReg;
+							funcCode = ModbusCommunication.FunctionCodes.WriteMultipleRegisters;
 							break;
 						case "Input Register":
 							MessageBox.Show("internal error: Input Register cannot be written", "Modbus Registers");
-							funcCode = ModbusCommunication.FunctionCodes.WriteGroupHoldingReg;
+							funcCode = ModbusCommunication.FunctionCodes.WriteMultipleRegisters;
 							break;
 						default:
 							MessageBox.Show("internal error: unsupported register type in 'ModbusRegisters.xml'", "Modbus Registers");
-							funcCode = ModbusCommunication.FunctionCodes.WriteGroupHoldingReg;
+							funcCode = ModbusCommunication.FunctionCodes.WriteMultipleRegisters;
 							break;
 					}
 

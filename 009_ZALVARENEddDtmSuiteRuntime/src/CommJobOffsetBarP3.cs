@@ -37,7 +37,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             DtmContext context, Text.TextProvider dictionary)
            : base(initData, commServer, dictionary)
 		{
-			jobType = JobTypes.OffsetBarP3;
+			jobType = JobTypes.offsetCorrectionBarP3;
 			state = States.notStarted;
 			this.devData = devData;
             this.parList = parList;
@@ -77,7 +77,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						progressData.AddStep(1, 100, dictionary.Text("welsalio_sId_130529_090630"));
 
 						// set a new offset
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.ExecCommMethod);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 						comm.AddParameterG3(1, "OffsetCorrectionDirect", transactionsList, 1, new object[] { (int)1 });
 						state = States.waitingStep1;
 					}
@@ -97,7 +97,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						if (commStatus == 0)
 						{
 							// check the correction status
-							comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadValueG3);
+							comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 							comm.AddParameterG3(1, "OffsetCorrectionDirect", transactionsList, 1, new object[] { });
 							state = States.waitingStep2;
 						}
@@ -128,7 +128,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							if (vvoData[0].GetDataByte == 0)
 							{
                                 // get new offset
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadValueG3);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameterG3(1, "OffsetCustomer", transactionsList, 1, new object[] { });
 
                                 // Both offsets are read in one packet. The static-pressure value,
@@ -143,7 +143,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							else
 							{
 								// check again
-								comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadValueG3);
+								comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 								comm.AddParameterG3(1, "OffsetCorrectionDirect", transactionsList, 1, new object[] { });
 								state = States.waitingStep2;
 							}

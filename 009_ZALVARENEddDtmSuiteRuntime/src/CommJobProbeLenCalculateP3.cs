@@ -30,7 +30,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
     public CommJobProbeLenCalculateP3(JobRequestData initData, NetCommWrapper commServer, Runtime.Variables.InstanceVariables devData, Runtime.DeviceDescription.Parameters parList, Runtime.DeviceDescription.Transactions transactionsList, DtmContext context, Runtime.Text.TextProvider dictionary)
       : base(initData, commServer, dictionary)
     {
-      jobType = CommJob.JobTypes.extendedRead;
+      jobType = CommJob.JobTypes.probeLenCalculate;
       state = States.notStarted;
       this.devData = devData;
       this.parList = parList;
@@ -63,7 +63,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
           // Writing 1 to the Action element of parameter 165 starts the calculation on the device;
           // the result is read later from parameter 167.
-          comm = commServer.NewCommPacket(NetCommWrapper.Command.IP_CMD_Write_Acyclic);
+          comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
           comm.AddParameterG3(1, 165);
           CommPacket.VvoStructElement[] data = new CommPacket.VvoStructElement[1];
           data[0] = new CommPacket.VvoStructElement("Action", "UBYTE", 1);
@@ -87,7 +87,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         // Reached again after every "processing" answer, so the Action byte is re-read until the
         // device reports 0; there is no retry limit or delay here.
         case States.initActionFinished:
-          comm = commServer.NewCommPacket(NetCommWrapper.Command.IP_CMD_Read_Acyclic);
+          comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
           comm.AddParameterG3(1, 165);
 
           state = States.waitingActionFinished;
@@ -109,7 +109,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
               // still running.
               if(data[0].GetDataByte == (byte)0) // finished
               {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.IP_CMD_Read_Acyclic);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 comm.AddParameterG3(1, 167);
 
                 state = States.waitingStep2;

@@ -34,7 +34,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <param name="dictionary">TextProvider object</param>
         public CommJobReadVvoParameter(JobRequestData initData, NetCommWrapper commServer, TextProvider dictionary) : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.BarReadVvoParameter;
+            jobType = JobTypes.singleVvoParameterUpload;
             escape = true;
             char[] separator = { ';' };
             XmlDocument xDoc;
@@ -78,7 +78,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             else if (!waiting)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.RequestData);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 // The first call only sends the request; the reply is checked on the following
                 // calls.
                 comm.AddParameter(1, parameterNr, escape, index);
@@ -194,7 +194,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <param name="dictionary">TextProvider object</param>
         public CommJobWriteVvoParameter(JobRequestData initData, NetCommWrapper commServer, TextProvider dictionary) : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.BarWriteVvoParameter;
+            jobType = JobTypes.singleVvoParameterDownload;
             escape = true;
             char[] separator = { ';' };
             XmlDocument xDoc;
@@ -238,7 +238,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             else if (!waiting)
             {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.DownloadData);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                 comm.AddParameter(1, parameterNr, escape, index);
 
                 if (arrayLen == 0)
@@ -368,7 +368,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             : base(initData, commServer, dictionary)
         {
             XmlDocument xDoc;
-            jobType = JobTypes.BarReadVvoParameter;
+            jobType = JobTypes.singleVvo3Parameter;
 
             xDoc = new XmlDocument();
             xDoc.LoadXml(initData.SpecificData);
@@ -414,12 +414,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // attribute.
                     if (direction == "up")
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.RequestData);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameterG3(1, parameterIndex, (byte)parameterSubIndex);
                     }
                     else
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.DownloadData);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         comm.AddParameterG3(1, parameterIndex, (byte)parameterSubIndex);
                         comm.SetDataArray(1, reqData);
                     }

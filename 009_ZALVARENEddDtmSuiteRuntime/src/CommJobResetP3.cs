@@ -97,7 +97,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // unchanged in ResetHartFlag.
                     if (vvo3Index == P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.HartFlag, context.DeviceTypeId))
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadVvo);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         // This is a separate local from the field vvo3Index; the read targets
                         // index 60000, not the index given in the request data.
                         int vvo3index = 60000;
@@ -106,7 +106,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     else if (vvo3Index == P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.MeteringReset, context.DeviceTypeId))
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteVvo);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         comm.AddParameterG3((Int32)NetCommWrapper.CommParameter.Vvo, this.vvo3Index);
                         CommPacket.VvoStructElement[] ve = new CommPacket.VvoStructElement[1];
                         ve[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", 1);
@@ -115,7 +115,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     else
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteVvo);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         comm.AddParameterG3((Int32)NetCommWrapper.CommParameter.Vvo, this.vvo3Index);
                         CommPacket.VvoStructElement[] ve = new CommPacket.VvoStructElement[1];
                         ve[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", this.resetValue);
@@ -138,15 +138,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // by reading back the reset index.
                             if (vvo3Index == P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.AssetManagement, context.DeviceTypeId))
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadVvo);
-                                comm.AddParameterG3((Int32)NetCommWrapper.CommParameter.Vvo, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.OperatingHours, ZalvarenSubDeviceId.MeasuringTypes.Level));
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                                comm.AddParameterG3((Int32)NetCommWrapper.CommParameter.Vvo, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.OperatingHours, ZalvarenSubDeviceId.MeasuringTypes.puls));
 
                                 state = States.waitingFalseSignal;
                                 break;
                             }
                             else
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadVvo);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameterG3((Int32)NetCommWrapper.CommParameter.Vvo, this.vvo3Index);
                             }
                             // Skipped for asset management, where the break above leaves the state
@@ -180,7 +180,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             }
                             else
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadVvo);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameterG3((Int32)NetCommWrapper.CommParameter.Vvo, this.vvo3Index);
                             }
                         }
@@ -204,8 +204,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             if (ve[0].GetDataByte == 0) state = States.reload;
                             else
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadVvo);
-                                comm.AddParameterG3((Int32)NetCommWrapper.CommParameter.Vvo, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.OperatingHours, ZalvarenSubDeviceId.MeasuringTypes.Level));
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                                comm.AddParameterG3((Int32)NetCommWrapper.CommParameter.Vvo, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.OperatingHours, ZalvarenSubDeviceId.MeasuringTypes.puls));
                             }
                         }
                         else state = States.doneError;
@@ -228,7 +228,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (context.SynchronizedModeActive)
                     {
                         JobRequestData jobData = new JobRequestData();
-                        jobData.JobType = JobTypes.uploadP3;
+                        jobData.JobType = JobTypes.uploadGui;
                         reloadJob = CommJobFactoryP3.Upload(jobData, commServer, devData, parList, transactionsList, context, dictionary);
                         state = States.waitingReload;
                     }
@@ -320,7 +320,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // the flag. This path never goes through reload, so no parameters are reloaded
                 // afterwards.
                 case States.ResetHartFlag:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteVvo);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     comm.AddParameterG3((Int32)NetCommWrapper.CommParameter.Vvo, vvo3Index);
                     CommPacket.VvoStructElement[] ve2 = new CommPacket.VvoStructElement[1];
                     ve2[0] = new CommPacket.VvoStructElement("ConfigurationChangeCounter", "UWORD", ConfigChangeCounter);

@@ -73,7 +73,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             Parameters parList, Transactions transactionsList, DtmContext context, ZALVAREN.EddDtmSuite.Runtime.Text.TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = CommJob.JobTypes.resetPlics;
+            jobType = CommJob.JobTypes.reset;
 
             state = States.notStarted;
 
@@ -137,7 +137,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     progressData.AddStep(8, 80, dictionary.Text("6103")); //Uploading data from sensor
                     // The Download packet is created once and configured by the branch below; only
                     // the PTB hardware branch discards it.
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Download);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     if (resetType == ((int)ZalvarenSubDeviceId.JobActionIds.ResetTotalizer).ToString())
                     {
                         // A full totalizer reset writes index 1,1,2, while the single-totalizer
@@ -215,11 +215,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             }
                             else if (resetType == ((int)ZalvarenSubDeviceId.JobActionIds.ResetOffetAdjAll).ToString())
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.Upload);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameter(1, (int)ParListAddresses.ResetActionMultidrop, true, IndexBytes("0"));
                                 state = States.waitingT6xAutoKonfigCheck1;
                             }
-                            else if (new ZalvarenSubDeviceId(context.DeviceTypeId).MeasType == ZalvarenSubDeviceId.MeasuringTypes.protrac)
+                            else if (new ZalvarenSubDeviceId(context.DeviceTypeId).MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                             {
                                 // ProTrac devices get a 3 s pause before the action item is first
                                 // read back.
@@ -228,7 +228,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             }
                             else
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.Upload);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameter(1, (int)ParListAddresses.ActionItem, true, IndexBytes(string.Format("{0},{1},{2}", resetType, blockNo, blockSel)));
                                 state = States.waitingStep2;
                             }
@@ -269,20 +269,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 // confirmation through ActionItemExAT; the break leaves the switch
                                 // so the plics_3 check below is skipped.
                                 if (context.OnlineInfo.SilDevice == 1)
-                                    if (resetType == ((int)ZalvarenSubDeviceId.JobActionIds.ResetOffset).ToString() && subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.p2w)
+                                    if (resetType == ((int)ZalvarenSubDeviceId.JobActionIds.ResetOffset).ToString() && subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx)
                                     {
                                         state = States.initSilReset;
                                         break;
                                     }
 
-                                if (subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.plics_3)
+                                if (subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcw)
                                     state = States.NewResetValues;
                                 else
                                     state = States.reload;
                             }
                             else
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.Upload);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameter(1, (int)ParListAddresses.ActionItem, true, IndexBytes(string.Format("{0},{1},{2}", resetType, blockNo, blockSel)));
                                 state = States.waitingStep2;
                             }
@@ -301,7 +301,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.waitingTime:
                     if (waitTime.CompareTo(DateTime.Now) == -1)
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Upload);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter(1, (int)ParListAddresses.ActionItem, true, IndexBytes(string.Format("{0},{1},{2}", resetType, blockNo, blockSel)));
                         state = States.waitingStep2;
                     }
@@ -310,7 +310,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // Same write-then-poll pattern as the main action item, but on the extended item
                 // that SIL devices use for confirmation.
                 case States.initSilReset:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Download);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     comm.AddParameter(1, (int)ParListAddresses.ActionItemExAT, true, IndexBytes(string.Format("{0},{1},{2}", resetType, blockNo, blockSel)));
                     comm.SetData(1, "1");
                     state = States.waitingSilReset;
@@ -323,7 +323,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         commStatus = comm.GetCommStatus();
                         if (commStatus == CommPacket.CommSuccess)
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.Upload);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             comm.AddParameter(1, (int)ParListAddresses.ActionItemExAT, true, IndexBytes(string.Format("{0},{1},{2}", resetType, blockNo, blockSel)));
                             state = States.waitingSilResetUpload;
                             //init timeout
@@ -351,14 +351,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             if (comm.GetDataString(1) == "0") // Action Item:
                             {
                                 ZalvarenSubDeviceId subId = new ZalvarenSubDeviceId(context.DeviceTypeId);
-                                if (subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.plics_3)
+                                if (subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcw)
                                     state = States.NewResetValues;
                                 else
                                     state = States.reload;
                             }
                             else
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.Upload);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameter(1, (int)ParListAddresses.ActionItemExAT, true, IndexBytes(string.Format("{0},{1},{2}", resetType, blockNo, blockSel)));
                                 state = States.waitingSilResetUpload;
                             }
@@ -376,7 +376,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // plics_3 devices get fixed values written into two parameters, both in one
                 // packet, before the reload.
                 case States.NewResetValues:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Download);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     comm.AddParameter(1, 91, true, IndexBytes(string.Format("1,0")));
                     comm.SetData(1, "1.1");
                     comm.AddParameter(2, 118, true, IndexBytes(string.Format("6,0,0")));
@@ -413,7 +413,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 state = States.reload;
                             else
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.Upload);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameter(1, (int)ParListAddresses.PropSelection, true, IndexBytes(string.Format("{0},{1}", 53, 32)));
                                 state = States.waitingVaporComp;
                             }
@@ -434,12 +434,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // values.
                 case States.reload:
                     JobRequestData reload = new JobRequestData();
-                    reload.JobType = CommJob.JobTypes.readAll;
+                    reload.JobType = CommJob.JobTypes.uploadGui;
 
                     switch (new ZalvarenSubDeviceId(context.DeviceTypeId).MeasType)
                     {
-                        case ZalvarenSubDeviceId.MeasuringTypes.p2w:
-                        case ZalvarenSubDeviceId.MeasuringTypes.p2wBin:
+                        case ZalvarenSubDeviceId.MeasuringTypes.Met6xx:
+                        case ZalvarenSubDeviceId.MeasuringTypes.Prad6x:
                             switch (context.DeviceTypeId)
                             {
                                 // Modbus 160761&160762
@@ -461,7 +461,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             break;
 
                         // p2w end
-                        case ZalvarenSubDeviceId.MeasuringTypes.protrac:
+                        case ZalvarenSubDeviceId.MeasuringTypes.proTrac:
                             reloadJob = new CommJobUploadProTrac(reload, commServer, devData, parList, transactionsList, context, dictionary, null);
                             state = States.waitingReload;
                             break;
@@ -508,7 +508,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     else if (waitTime.CompareTo(DateTime.Now) == -1)
                     {
                         state = States.checkAfterReboot;
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.Upload);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         // Reading the device tag is a probe: any successful read means the device
                         // answers again after the reboot.
                         comm.AddParameter(1, (int)ParListAddresses.DeviceTag, true, IndexBytes(""));
@@ -556,7 +556,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // waitingT6xAutoKonfigCheck3 gives 60 s before the reload.
                             if (comm.GetDataInt(1) == 0)
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.Download);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                 comm.AddParameter(1, (int)ParListAddresses.ResetActionMultidrop, true, IndexBytes("9")); 
                                 comm.SetData(1, "1");
                                 state = States.waitingT6xAutoKonfigCheck2;
@@ -567,7 +567,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     state = States.doneError;
                                 else
                                 {
-                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Upload);
+                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                     comm.AddParameter(1, (int)ParListAddresses.ResetActionMultidrop, true, IndexBytes("0"));
                                     state = States.waitingT6xAutoKonfigCheck1;
                                 }

@@ -31,7 +31,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
     public CommJobSensorTrimBarP3(JobRequestData initData, NetCommWrapper commServer, Runtime.Variables.InstanceVariables devData, Runtime.DeviceDescription.Parameters parList, Runtime.DeviceDescription.Transactions transactionsList, DtmContext context, Runtime.Text.TextProvider dictionary)
       : base(initData, commServer, dictionary)
     {
-      jobType = CommJob.JobTypes.extendedWrite;
+      jobType = CommJob.JobTypes.sensorTrimBarP3;
       state = States.notStarted;
       this.devData = devData;
       this.parList = parList;
@@ -59,7 +59,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             Success = true;
             progressData.StartPerc = 0;
             progressData.EndPerc = 100;
-            comm = commServer.NewCommPacket(NetCommWrapper.Command.IP_CMD_Write_Acyclic);
+            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
             // An action other than "0", "1" or "2" adds no parameter and no progress step, yet the
             // empty packet is still polled.
@@ -92,7 +92,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             commStatus = comm.GetCommStatus();
             if (commStatus == CommPacket.COMM_STAT__OK)
             {
-              comm = commServer.NewCommPacket(NetCommWrapper.Command.IP_CMD_Read_Acyclic);
+              comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
               switch (action)
               {
                 case "0":  // calibration low
@@ -151,7 +151,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
               }
               else
               {
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.IP_CMD_Read_Acyclic);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 switch (action)
                 {
                   case "0":  // calibration low

@@ -63,7 +63,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 	                            ZALVAREN.EddDtmSuite.Runtime.Text.TextProvider dictionary)
 			: base(initData, commServer, dictionary)
 		{
-			jobType = ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.silverDocumentationMetallicDevice;
+			jobType = ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.silDocument;
 			state = States.notStarted;
 
 			this.context = context;
@@ -92,7 +92,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     state = States.setLanguage;
 					break;
 				case States.setLanguage:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.IP_CMD_Write_Acyclic);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 					comm.AddParameter(1, 4323, true, CommJob.IndexBytes("0"));
 					// Only locale 1031 selects German; every other UI language falls back to
 					// English (1033).
@@ -117,7 +117,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						commStatus = comm.GetCommStatus();
 						if(commStatus == CommPacket.COMM_STAT__OK)
 						{
-							comm = commServer.NewCommPacket(NetCommWrapper.Command.IP_CMD_Read_Acyclic);
+							comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 							comm.AddParameter(1, 4296, true, CommJob.IndexBytes("2"));
 							comm.AddParameter(2, 4297, true, CommJob.IndexBytes("1"));
 							state = States.waitLoadInfo;
@@ -154,7 +154,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 				case States.loadText:
 					int position = 0;
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.IP_CMD_Read_Acyclic);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					// Limits the job to six texts, which means at most 18 parameters in one
 					// packet; the clamped count is also what the XML reports as TextCount.
 					if (verificationTextCount > 6) verificationTextCount = 6;

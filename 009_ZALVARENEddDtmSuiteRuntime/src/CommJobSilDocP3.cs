@@ -78,7 +78,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                               TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.SILFileDoc;
+            jobType = JobTypes.silDocument;
             state = States.notStarted;
             this.context = context;
             this.devData = devData;
@@ -134,7 +134,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if(uploadParamType == "SIL")
                             progress = progressData.GetProgressInfo((int)state, 1, jobType);
                         
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteData);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             // The write selects the parameter group and the text language; the
                             // device builds the list that is read afterwards.
                             comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationRequest, subDeviceTypeId));
@@ -163,9 +163,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == (Int32) NetCommWrapper.ErrorCode.None)
+                            if (commStatus == (Int32) NetCommWrapper.VVOCommState.OK)
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadData);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationRequestState, subDeviceTypeId));
                                 state = States.waitRequestState;
                             }
@@ -181,7 +181,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == (int)NetCommWrapper.ErrorCode.None)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 data = new CommPacket.VvoStructElement[1];
                                 data[0] = new CommPacket.VvoStructElement("State", "UBYTE");
@@ -204,7 +204,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 {
                                     // A new read packet is needed for each poll, because the
                                     // earlier packet has already completed.
-                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadData);
+                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationRequestState, subDeviceTypeId));
                                     state = States.waitRequestState;
                                 }
@@ -218,7 +218,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.loadTextNo:
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadData);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VerificationListCount, subDeviceTypeId));
                             state = States.waitLoadTextNo;
                             break;
@@ -228,7 +228,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == (int)NetCommWrapper.ErrorCode.None)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 data = new CommPacket.VvoStructElement[1];
                                 data[0] = new CommPacket.VvoStructElement("Count", "UWORD");
@@ -282,7 +282,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         progress = progressData.GetProgressInfo((int)state, prog, jobType);
                         Int32 indx = 1;
                         /*Alle Texte abfragen */
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadData);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         for (Int32 j = 1; j <= verificationTextCount; j++)
                         {
                             // Each parameter takes three consecutive packet slots in the fixed
@@ -304,7 +304,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == (int)NetCommWrapper.ErrorCode.None)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 indx = 1;
                                 // The read order must match the order in which loadText added the
@@ -487,7 +487,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             // The stored record is returned in both cases, so after an error the caller may get an
             // earlier or empty value together with the error info.
-            if (commStatus == (int)NetCommWrapper.ErrorCode.None)
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
             {
                 res.SpecificData = devData.GetVariable("SafeParameterization").ValueStr;
                 res.Success = (int)CommServiceResult.ResultCode.OK;

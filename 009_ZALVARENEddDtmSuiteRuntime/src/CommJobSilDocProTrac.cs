@@ -75,7 +75,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 		public CommJobSilDocProTrac(JobRequestData initData, NetCommWrapper commServer, DtmContext context, Runtime.Variables.InstanceVariables devData, Runtime.DeviceDescription.Parameters parList, Runtime.DeviceDescription.Transactions transactionsList, Text.TextProvider dictionary) : base(initData, commServer, dictionary)
 		{
-			jobType = JobTypes.readVerification;
+			jobType = JobTypes.silDocument;
 			state = States.notStarted;
 			this.context = context;
 			this.devData = devData;
@@ -115,7 +115,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 					#region set Language
 					case States.setLanguage:
-					comm = commServer.NewCommPacket( NetCommWrapper.Command.Set );
+					comm = commServer.NewCommPacket( NetCommWrapper.Command.download );
 					comm.AddParameter(1, 227, true, IndexBytes("0"));
 					// The device language follows the dictionary language: German (locale 1031) or
 					// English (1033) for everything else. verificationLanguage records which one
@@ -142,7 +142,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						commStatus = comm.GetCommStatus();
 						if( commStatus == 0 )
 						{
-							comm = commServer.NewCommPacket( NetCommWrapper.Command.Get );
+							comm = commServer.NewCommPacket( NetCommWrapper.Command.upload );
 							// Index 2 of parameter 200 gives the number of safety texts, and
 							// parameter 201 gives the string stored as Snr. Both arrive in one
 							// packet, and the reply slots 1 and 2 are read below.
@@ -189,7 +189,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// All requests go into one packet. lc is the slot number, so the replies can
 					// be read back in the same order.
 					int lc = 0;
-					comm = commServer.NewCommPacket( NetCommWrapper.Command.Get );
+					comm = commServer.NewCommPacket( NetCommWrapper.Command.upload );
 					for(int ix = 1; ix <= verificationTextCount; ix++)
 					{
 						// Three requests per text share one lowByte and highByte and differ only
@@ -370,7 +370,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				
 					#region load Info NON SIL
 					case States.loadInfoNonSil:
-					comm = commServer.NewCommPacket( NetCommWrapper.Command.Get );
+					comm = commServer.NewCommPacket( NetCommWrapper.Command.upload );
 					// Index 4 of parameter 200 gives the number of non-safety texts, read from
 					// reply slot 1.
 					comm.AddParameter(1, 200, true, IndexBytes("4"));
@@ -403,7 +403,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					#region load NON SIL Text
 					case States.loadNonSilText:
 					int lg = 0;
-					comm = commServer.NewCommPacket( NetCommWrapper.Command.Get );
+					comm = commServer.NewCommPacket( NetCommWrapper.Command.upload );
 					for(int ix = 1; ix <= nonSilTextCount; ix++)
 					{
 						for(int iy=0; iy <= 2; iy++)

@@ -68,7 +68,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// Writing action = 1 to the proof-test structure starts the test. The
 					// structure index depends on the device type, so it is looked up for
 					// context.DeviceTypeId.
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.Set);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 					int iIndexNo=Runtime.DtmLibrary.P3Functions.Vvo3IndexNo(Runtime.DtmLibrary.P3Functions.Vvo3Struct.vvo4_reps_qSILProofTest,context.DeviceTypeId);
 					comm.AddParameterG3(1,iIndexNo);
 					CommPacket.VvoStructElement[] myStruct1 = 
@@ -86,7 +86,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						commStatus = comm.GetCommStatus();
 						if(commStatus == 0)
 						{							
-							comm = commServer.NewCommPacket(NetCommWrapper.Command.Get);
+							comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 							int iIndexNo2=Runtime.DtmLibrary.P3Functions.Vvo3IndexNo(Runtime.DtmLibrary.P3Functions.Vvo3Struct.vvo4_reps_qSILProofTest, context.DeviceTypeId);
 							comm.AddParameterG3(1, iIndexNo2);							
 							state = States.waitingStep2;
@@ -125,7 +125,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// without a limit on the number of reads.
 							if (b==0)
 							{									
-								comm = commServer.NewCommPacket(NetCommWrapper.Command.Get);
+								comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 								// The result is read from the separate proof-results structure,
 								// also indexed by device type.
 								int iIndexNo=Runtime.DtmLibrary.P3Functions.Vvo3IndexNo(Runtime.DtmLibrary.P3Functions.Vvo3Struct.vvo4_reps_qSILProofresults, context.DeviceTypeId);
@@ -134,7 +134,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							}
 							else
 							{
-								comm = commServer.NewCommPacket(NetCommWrapper.Command.Get);
+								comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 								int iIndexNo2=Runtime.DtmLibrary.P3Functions.Vvo3IndexNo(Runtime.DtmLibrary.P3Functions.Vvo3Struct.vvo4_reps_qSILProofTest, context.DeviceTypeId);
 								comm.AddParameterG3(1, iIndexNo2);							
 								state = States.waitingStep2;

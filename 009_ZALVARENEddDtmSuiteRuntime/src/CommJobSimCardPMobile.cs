@@ -63,7 +63,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context,
         TextProvider dictionary) : base(initData, commServer, dictionary)
       {
-        jobType = JobTypes.SimPin;
+        jobType = JobTypes.simCard;
         state = States.notStarted;
         this.devData = devData;
         this.context = context;
@@ -111,7 +111,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // call.
             if (jobData.Mode == CsrSimCard.Modes.getStatus)
             {
-            comm = commServer.NewCommPacket(NetCommWrapper.Command.Up);
+            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
             // Status read: slot 1 gets the remaining tries from parameter 137, and slot 2 gets the
             // status bit word from parameter 42.
             comm.AddParameter(1, 137, true, IndexBytes("3, 3")); //AnzVer
@@ -122,7 +122,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             if (jobData.Mode == CsrSimCard.Modes.writePin)
             {
-              comm = commServer.NewCommPacket(NetCommWrapper.Command.Down);
+              comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
               // Send and reset both put the PIN into parameter 138 first and then write "1" to
               // parameter 137; only the 137 index differs (3,0 for send, 3,2 for reset).
               comm.AddParameter(1, 138, true, IndexBytes("3, 0")); // 3,0 für pin senden
@@ -136,7 +136,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             if (jobData.Mode == CsrSimCard.Modes.resetPin)
             {
-              comm = commServer.NewCommPacket(NetCommWrapper.Command.Down);
+              comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
               comm.AddParameter(1, 138, true, IndexBytes("3, 0")); // 3,0 für pin senden
               comm.SetData(1, jobData.Pin.ToString());
 
@@ -241,7 +241,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
           // Builds a fresh upload of the same 137 index that was written, so its result code can
           // be polled; checkWritePin and waitCheckWritePin alternate until the deadline passes.
           case States.checkWritePin:
-              comm = commServer.NewCommPacket(NetCommWrapper.Command.Up);
+              comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
               if(jobData.Mode == CsrSimCard.Modes.writePin)
                 comm.AddParameter(1, 137, true, IndexBytes("3, 0"));

@@ -120,7 +120,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         this.transactionsList = transactionsList;
         this.parameterList = parameterList;
         this.context = context;
-        jobType = JobTypes.SingleParameter;
+        jobType = JobTypes.singleDeviceDataFdt;
 
 
         usedTransactions = new ArrayList();
@@ -255,17 +255,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime
              if (ba.Plattform == "P2")   //ist wirklich nur für P2 Geräte möglich das bMode ausgelesen wird, bbei P1 funkts nicht
              {
                // bei allen Mess-Geräten wird bMode ausgelesen, damit die Messeinheit bei Wasserfüllung ausgewählt werden kann
-               if (ba.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Echo ||
-                  ba.MeasType == ZalvarenSubDeviceId.MeasuringTypes.LevelSwitch ||
-                  ba.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Capacitive ||
-                  ba.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Guided ||
-                  ba.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Propagation ||
-                  ba.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PT1000 ||
-                  ba.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Levelflow)
+               if (ba.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls ||
+                  ba.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel ||
+                  ba.MeasType == ZalvarenSubDeviceId.MeasuringTypes.cap ||
+                  ba.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex ||
+                  ba.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son ||
+                  ba.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barAbs ||
+                  ba.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif)
                {
                  DeviceDescription.VvoTransaction varUploadUnits = (transactionsList.Items.GetItemByName("DeviceUnit")) as VvoTransaction;
 
-                 comm = commServer.NewCommPacket(NetCommWrapper.Command.Up);
+                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                  // The DeviceUnit transaction must exist for these devices, because varUploadUnits
                  // is used without a null check.
@@ -364,7 +364,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                   VvoTransaction travvo = usedTransactions[transactionIdx] as VvoTransaction;
 
-                  comm = commServer.NewCommPacket(NetCommWrapper.Command.Up);
+                  comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                   comm.AddParameter(1, travvo.Number, (travvo.Escape == 1), getVvoIndex(travvo, itemList));
 
@@ -503,7 +503,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                   VvoTransaction travvo = usedTransactions[transactionIdx] as VvoTransaction;
 
-                  comm = commServer.NewCommPacket(NetCommWrapper.Command.Down);
+                  comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                   comm.AddParameter(1, travvo.Number, (travvo.Escape == 1), getVvoIndex(travvo, itemList));
                   writeVvoVariable(1, itemList, travvo);

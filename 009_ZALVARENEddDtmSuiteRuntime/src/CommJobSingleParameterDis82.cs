@@ -43,7 +43,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			switch (specialFunctionId)
 			{
 				case "$DeviceState":
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.comVvoBlobRead_V3);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
 					comm.AddParameter(0, 0x9D, true, IndexBytes("1"));				// Loopstatus
 					for (int i=1;i<=4;i++)

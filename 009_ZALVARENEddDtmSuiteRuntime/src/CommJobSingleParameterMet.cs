@@ -39,7 +39,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			switch (specialFunctionId)
 			{
 				case "$DeviceState":
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.comVvoBlobRead_V3);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					comm.AddParameter(0, 0x48, true, IndexBytes("1,0"));		// Diagnosis
 					comm.AddParameter(1, 0x9C, true, IndexBytes("2,1,0"));// Warnings
 
@@ -86,7 +86,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									break;
 							}
 
-							comm = commServer.NewCommPacket(NetCommWrapper.Command.comVvoBlobRead_V3);
+							comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
 							// StringValue.Length*4 treats each character as one hex digit of 4
 							// bits. For example, "05" gives 8 bits, and bits 0 and 2 request

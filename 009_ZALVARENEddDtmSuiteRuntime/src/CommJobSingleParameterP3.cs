@@ -106,7 +106,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			this.parameterList = parameterList;
 			this.context = context;
 
-			this.jobType = JobTypes.fdtSingleDeviceParameter;
+			this.jobType = JobTypes.singleDeviceDataFdtP3;
 
 			usedTransactions = new ArrayList();
 			uploadItems = new ArrayList();
@@ -246,7 +246,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{
 							VvoG3Transaction tra = usedTransactions[transactionIdx] as VvoG3Transaction;
 
-							comm = commServer.NewCommPacket(NetCommWrapper.Command.comVvoBlobRead_V3);
+							comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 							comm.AddParameterG3(1, tra.Index);
 
 							state = States.waitingUpload;
@@ -314,7 +314,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							{
 								VvoG3Transaction tra = usedTransactions[transactionIdx] as VvoG3Transaction;
 
-								comm = commServer.NewCommPacket(NetCommWrapper.Command.comVvoBlobWrite_V3);
+								comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 								comm.AddParameterG3(1, tra.Index);
 								// The block is written whole; members not in itemList are taken
 								// from the read buffer.

@@ -56,7 +56,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 case "$DeviceState":
                     //Read state
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.RequestData);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // Requests parameter 72 with index "0,0" as the device state, stored in slot 1
                     // of the packet.
                     comm.AddParameter(1, 72, true, CommJob.IndexBytes("0,0"));

@@ -114,7 +114,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 progressData.AddStep(1, 100, dictionary.Text("usr1_sId_130830_075438"));
 
 
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.DownloadData);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             // Writes activationState into the first element of SensorSystemConfig;
                             // the read in the next step uses the same parameter.
                             comm.AddParameterG3(1, "SensorSystemConfig", transactionsList, 1, 1, activationState);
@@ -133,7 +133,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             commStatus = comm.GetCommStatus();
                             if (commStatus == CommPacket.NetCommOk)
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.RequestData);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameterG3(1, "SensorSystemConfig", transactionsList, 1);
                                 state = States.waitingStep2;
                             }
@@ -176,7 +176,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 else
                                 {
                                     // still activating, try again
-                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.RequestData);
+                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                     comm.AddParameterG3(1, "SensorSystemConfig", transactionsList, 1);
                                     // The state stays unchanged, so the device is polled until it
                                     // finishes, with no limit on the number of retries.
@@ -200,7 +200,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.reload:
                         JobRequestData newInitData;
                         newInitData = new JobRequestData();
-                        newInitData.JobType = CommJob.JobTypes.readVariablesP3;
+                        newInitData.JobType = CommJob.JobTypes.uploadGui;
 
                         // Change counters are reset before the reload so the freshly read values
                         // start with zero changes.

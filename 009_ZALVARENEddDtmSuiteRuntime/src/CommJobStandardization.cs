@@ -63,7 +63,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             this.subAdr = subAdr;
 
-            jobType = JobTypes.ZalvarenStandardization;
+            jobType = JobTypes.standardization;
             state = States.notStarted;
 
             // The parsed input document is replaced by an empty DataCollect element, so
@@ -133,7 +133,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         string unit = funcsPT.GetAdjustmentUnit(_args).ToString();
 
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.CmdStandardization);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         // Parameter 1 carries the total zero value; its index ends with the
                         // current adjustment unit.
                         comm.AddParameter(1, 177, true, IndexBytes("210,0," + unit));
@@ -158,9 +158,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == (int)NetCommWrapper.ErrorCodes.OK)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.CmdStandardization);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                 comm.AddParameter(1, 180, true, IndexBytes("61,32"));
 
                                 
@@ -196,7 +196,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             commStatus = comm.GetCommStatus();
                             // A failed status does not end the job here; the state stays and the
                             // next doJob polls again.
-                            if (commStatus == (int)NetCommWrapper.ErrorCodes.OK)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 state = States.waitingStandardizationAction;
                             }
@@ -207,7 +207,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // Builds the status read packet; it is sent by the polling in the next state.
                 case States.waitingStandardizationAction:
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.CmdSpecialAction);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter(1, 180, true, IndexBytes("61,32"));
                         
 
@@ -220,7 +220,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == (int)NetCommWrapper.ErrorCodes.OK)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
 
                                 // A returned value of 0 ends the standardization successfully; any
@@ -240,7 +240,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.initTimeLoop:
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.CmdSpecialAction);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         // The remaining time is only read in manual mode, so in automatic mode
                         // nTmpTime stays 0.
                         if (!automaticMode)
@@ -271,7 +271,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == (int)NetCommWrapper.ErrorCodes.OK)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 if (!automaticMode)
                                     nTmpTime = comm.GetDataInt(1);
@@ -367,7 +367,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// </summary>
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            if (commStatus == (int)NetCommWrapper.ErrorCodes.OK)
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                 res.SpecificData = xmlDoc.InnerXml;
             else
                 res.ErrInfo = new CsrErrorInfo(commStatus.ToString(), lastError);

@@ -40,7 +40,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       public CommJobUploadBarP3(JobRequestData initData, NetCommWrapper commServer, Variables.InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary)
          : base(initData, commServer, devData, parList, transactionsList, context, dictionary)
       {
-         this.jobType = JobTypes.CommUploadOfflineDevice;
+         this.jobType = JobTypes.uploadGui;
          this.state = States.notStarted;
          this.deviceName = "";
          this.changeCounters = new DtmLibrary.ChangeCounterArrayList();
@@ -149,7 +149,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
          case States.standardParameter:
             // A new bulk packet is built on each entry, including retries, so parameters from an
             // earlier attempt are never kept.
-            this.comm = this.commServer.NewCommPacket(Comm.Command.CmdReadBulk);
+            this.comm = this.commServer.NewCommPacket(Comm.Command.upload);
 
             // get all parameters to upload
             this.items = this.getUploadItemList();

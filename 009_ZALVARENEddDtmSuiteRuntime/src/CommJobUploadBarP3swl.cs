@@ -17,7 +17,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             Parameters parList, Transactions transactionsList, DtmContext context, ZALVAREN.EddDtmSuite.Runtime.Text.TextProvider dictionary)
             : base(initData, commServer, devData, parList, transactionsList, context, dictionary)
         {
-            jobType = ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.upload;
+            jobType = ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.uploadGuiNonSync;
             state = States.notStarted;
             deviceName = "";
 
@@ -155,7 +155,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
 
                 case States.standardParameter:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.C75_ReadParameterBulkTransm);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     items = getUploadItemList();
                     for (int i = 0; i < items.Count; i++)
                     {

@@ -61,7 +61,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                           parList, transactionsList,
                                           context, dictionary)
         {
-            this.jobType       = JobTypes.uploadDevice;
+            this.jobType       = JobTypes.uploadGui;
             state              = States.notStarted;
             deviceName         = "";
             changeCounters     = new ChangeCounterArrayList();
@@ -167,7 +167,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     else
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.CMD_UPLOADDEVICE);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.UnitsDevice, context.DeviceTypeId));
                         state = States.waitingReferencedParameters;
                     }
@@ -213,7 +213,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
 
                 case States.standardParameter:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.CMD_UPLOADDEVICE);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // Building the item list also refills postReadActions, which doneOK runs
                     // afterwards.
                     items = getUploadItemList();
@@ -321,7 +321,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     requestfSCurve = new RequestEchoCurvesP3();
                     requestfSCurve.FalseSignalUpload = true;
                     JobRequestData FSRequest = new JobRequestData();
-                    FSRequest.JobType = JobTypes.falseEchoCurve;
+                    FSRequest.JobType = JobTypes.falseSignal;
                     FSRequest.SpecificData = requestfSCurve.SerializeXml();
                     // Devices without a FalseSignal variable skip this upload completely; with it,
                     // an invalid variable forces a read even when the counters match.
@@ -358,7 +358,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         RequestEchoCurvesP3 blobCurveRequest = new RequestEchoCurvesP3();
                         blobCurveRequest.FalseSignalUpload = true;
                         JobRequestData blobRequest = new JobRequestData();
-                        blobRequest.JobType = JobTypes.falseEchoEepromStorageUpload;
+                        blobRequest.JobType = JobTypes.falseSignalCurveBlob;
                         blobRequest.SpecificData = blobCurveRequest.SerializeXml();
                         loadFalseEchoBlob = new CommJobFalseEchoBlobP3(blobRequest, commServer, devData, parList, transactionsList, context, dictionary);
                         // The blob is read only when the device offers the storage, the counters
@@ -393,7 +393,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if ( f3func.EchoCurveStorageAvailable(f3arg) )
                     {
                         JobRequestData ECRequest = new JobRequestData();
-                        ECRequest.JobType = JobTypes.echoCurveStorageUpload;
+                        ECRequest.JobType = JobTypes.echoCurveStorage;
                         ECRequest.SpecificData = "<EchoCurveStorage selection=\"LoadComparisonCurve\"/>";
                         loadEchoCurveStorage = new CommJobEchoCurveStorage(ECRequest, commServer, devData, parList, transactionsList, context, dictionary);
                         // As with the blob, the comparison curve needs device support, a changed

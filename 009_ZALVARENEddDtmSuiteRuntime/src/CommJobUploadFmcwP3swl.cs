@@ -33,7 +33,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public CommJobUploadFmcwP3swl(JobRequestData initData, NetCommWrapper commServer,
             InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, Text.TextProvider dictionary)
             : base(initData, commServer, devData, parList, transactionsList, context, dictionary) {
-            jobType = JobTypes.job_V3_swl_uploadFMCW;
+            jobType = JobTypes.uploadGuiNonSync;
 
             state = States.notStarted;
             deviceName = "";
@@ -134,7 +134,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // The units are read only when the physical unit is not already finished.
                         // Otherwise the unit comparison is skipped.
                         if (devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded) {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_DATA_G3);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.SupplementaryUnits, context.DeviceTypeId));
                             state = States.waitingReferencedParameters;
                         }
@@ -177,7 +177,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.standardParameter:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.READ_DATA_G3);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                         // The item list depends on the change counters and any invalidation done
                         // in the earlier states, so it must be built after them.
@@ -276,7 +276,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         requestfSCurve.FalseSignalUpload = true;
 
                         JobRequestData specData = new JobRequestData();
-                        specData.JobType = JobTypes.job_falseSignal;
+                        specData.JobType = JobTypes.falseSignal;
                         specData.SpecificData = requestfSCurve.SerializeXml();
 
                         // If the device has no FalseSignal variable, the false signal step is
@@ -322,7 +322,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             requestBlob.FalseSignalUpload = true;
 
                             JobRequestData specDataBlob = new JobRequestData();
-                            specDataBlob.JobType = JobTypes.job_falseEchoBlob;
+                            specDataBlob.JobType = JobTypes.falseSignalCurveBlob;
                             specDataBlob.SpecificData = requestBlob.SerializeXml();
 
                             loadFalseEchoBlob = new CommJobFalseEchoBlobP3(specDataBlob, commServer, devData, parList, transactionsList, context, dictionary);
@@ -357,7 +357,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         arg = new DtmMethodArgument(devData, context, dictionary);
                         if (func.EchoCurveStorageAvailable(arg)) {
                             JobRequestData specData3 = new JobRequestData();
-                            specData3.JobType = JobTypes.job_echoCurveStorage;
+                            specData3.JobType = JobTypes.echoCurveStorage;
                             specData3.SpecificData = "<EchoCurveStorage selection=\"LoadComparisonCurve\"/>";
 
                             loadEchoCurveStorage = new CommJobEchoCurveStorage(specData3, commServer, devData, parList, transactionsList, context, dictionary);

@@ -37,7 +37,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		public CommJobUploadJobDis82(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary, ArrayList changedParameterList)
 			: base (initData, commServer, dictionary)
 		{
-			this.jobType = CommJob.JobTypes.upload;
+			this.jobType = CommJob.JobTypes.uploadGui;
 			this.state = States.notStarted;
 			deviceName = "";
 			this.items = new ArrayList();
@@ -142,7 +142,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						
 #region standardParameter
 					case States.standardParameter:
-						comm = commServer.NewCommPacket( NetCommWrapper.Command.devReadRaw );
+						comm = commServer.NewCommPacket( NetCommWrapper.Command.upload );
 						// Items are built only after the change counters arrive, because the
 						// upload decision compares them.
 						items = getUploadItemList( false );

@@ -39,7 +39,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public CommJobUploadMetFile(JobRequestData initData, NetCommWrapper commServer, TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.uploadMetFile;
+            jobType = JobTypes.fileUpload;
             state = States.notStarted;
             // SpecificData is used as the file number as it is and written to the device as text.
             fileNumber = initData.SpecificData.ToString();
@@ -73,7 +73,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // because it repeats for each block.
                         progressData.AddStep(3, 95, dictionary.Text("103"));
 
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.DownloadData);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         // Writing the file number to parameter 20 with index 100 selects the file
                         // for the reads that follow.
                         comm.AddParameter(1, 20, true, IndexBytes("100"));
@@ -99,7 +99,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         break;
                     case States.loadNext:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.RequestData);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         // Every block is read with the same request; the device moves on to the
                         // next part of the file itself.
                         comm.AddParameter(1, 48, true, IndexBytes("100,0,1,1"));

@@ -63,7 +63,7 @@ public class CommJobUploadP2 : CommJob
 	public CommJobUploadP2( JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList,
 		Transactions transactionsList, DtmContext context, TextProvider dictionary, ArrayList changedParameterList ):base( initData, commServer, dictionary )
 	{
-		jobType = CommJob.JobTypes.PlicsUpload;
+		jobType = CommJob.JobTypes.uploadGui;
 
 
 		state = States.notStarted;
@@ -200,7 +200,7 @@ public class CommJobUploadP2 : CommJob
 
 
 
-				comm = commServer.NewCommPacket( NetCommWrapper.Command.TP_Req_Rsp );
+				comm = commServer.NewCommPacket( NetCommWrapper.Command.upload );
 				// Referenced variables are read first. Other transactions take their index values
 				// from these variables in devData, so the standard list must only be built once
 				// they are current.
@@ -304,7 +304,7 @@ public class CommJobUploadP2 : CommJob
 				{
 					commStatus = comm.GetCommStatus();
 
-					if ( commStatus == (int) NetCommWrapper.ThreadStatus.Ok | commStatus == (int) NetCommWrapper.ThreadStatus.Warning )
+					if ( commStatus == (int) NetCommWrapper.VVOCommState.OK | commStatus == (int) NetCommWrapper.VVOCommState.VVOErrorCode )
 					{
 						for( int item_index = 0; item_index < items.Count; item_index++ )
 						{
@@ -336,7 +336,7 @@ public class CommJobUploadP2 : CommJob
 			case States.standardParameter:
 
 
-				comm = commServer.NewCommPacket( NetCommWrapper.Command.TP_Req_Rsp );
+				comm = commServer.NewCommPacket( NetCommWrapper.Command.upload );
 				items = getUploadItemList( false, "vvo" );
 				for( int item_index = 0; item_index < items.Count; item_index++ )
 				{
@@ -365,7 +365,7 @@ public class CommJobUploadP2 : CommJob
 				{
 					commStatus = comm.GetCommStatus();
 
-					if ( commStatus == (int) NetCommWrapper.ThreadStatus.Ok | commStatus == (int) NetCommWrapper.ThreadStatus.Warning )
+					if ( commStatus == (int) NetCommWrapper.VVOCommState.OK | commStatus == (int) NetCommWrapper.VVOCommState.VVOErrorCode )
 					{
 						for( int item_index = 0; item_index < items.Count; item_index++ )
 						{
@@ -451,7 +451,7 @@ public class CommJobUploadP2 : CommJob
 
 				// Only RadarPlus instruments have this second table. All other types go straight
 				// to the false-signal step.
-				if( subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.RadarPlus )
+				if( subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel )
 				{
 					lintab = new SpecialCommFunctionLintable( commServer, context, SpecialCommFunctions.CommFunctionOperations.Download, 129, (InstanceVariableArray) devData.Variables[ "SensLinTabX" ], (InstanceVariableArray) devData.Variables[ "SensLinTabY" ] );
 					lintab.EndValue = 10000;
@@ -505,7 +505,7 @@ public class CommJobUploadP2 : CommJob
 				RequestfSCurve = new RequestEchoCurves();
 				// TDR instruments request the false-signal curve. Every other type requests the
 				// BLP curve.
-				if ( subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.TDR_Compact || subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.TDR_Modular )
+				if ( subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex || subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex )
 				{
 					RequestfSCurve.FalseSignalUpload = true;
 				}
@@ -518,7 +518,7 @@ public class CommJobUploadP2 : CommJob
 				{
 					JobRequestData RequestForfS = new JobRequestData()
 					{
-						JobType = CommJob.JobTypes.CurvesUpload,
+						JobType = CommJob.JobTypes.falseSignal,
 						SpecificData = RequestfSCurve.SerializeXml(),
 					};
 
@@ -570,7 +570,7 @@ public class CommJobUploadP2 : CommJob
 
 						//Save ChangeCounterCounter in case of downloading fS-Curve to Device
 						state = States.waitingFalseSignalChangeCounter;
-						comm = commServer.NewCommPacket( NetCommWrapper.Command.TP_Req_Rsp );
+						comm = commServer.NewCommPacket( NetCommWrapper.Command.upload );
 						comm.AddParameter( 1, 8, true, CommJob.IndexBytes( "3" ) );
 					}
 				}
@@ -585,7 +585,7 @@ public class CommJobUploadP2 : CommJob
 					commStatus = comm.GetCommStatus();
 					// Only Ok updates the counter; Warning does not. Any status continues to the
 					// HART step without an error.
-					if( commStatus == (int) NetCommWrapper.ThreadStatus.Ok )
+					if( commStatus == (int) NetCommWrapper.VVOCommState.OK )
 					{
 						int count = comm.GetDataInt( 1 );
 						for( int i = 0; i < changeCounters.Count; i++ )
@@ -805,7 +805,7 @@ public class CommJobUploadP2 : CommJob
 	public override void GetSpecificData( ref CommServiceResult res )
 	{
 		// The result is chosen by the last recorded communication status, not by Success.
-		if ( commStatus == (int) NetCommWrapper.ThreadStatus.Ok )
+		if ( commStatus == (int) NetCommWrapper.VVOCommState.OK )
 		{
 			CsrUpDownload d = new CsrUpDownload();
 			d.DeviceName = deviceName;

@@ -71,7 +71,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       TextProvider dictionary) :
       base(initData, commServer, dictionary)
     {
-      jobType = JobTypes.Upload;
+      jobType = JobTypes.uploadGui;
       this.devData = devData;
       this.parList = parList;
       this.transactionsList = transactionsList;
@@ -176,7 +176,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             else
             {
-              comm = commServer.NewCommPacket(NetCommWrapper.Command.GetDword);
+              comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
               // A single request for the device-data structure; its first two UWORD fields are
               // taken as physical unit and temperature unit below.
               comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.DeviceData, context.DeviceTypeId));
@@ -229,7 +229,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         #region // upload non-special items
         case States.standardParameter:
           {
-            comm = commServer.NewCommPacket(NetCommWrapper.Command.GetDword);
+            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
             items = getUploadItemList();
             for (int i = 0; i < items.Count; i++)
             {
@@ -338,7 +338,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
           requestfSCurve = new RequestEchoCurvesP3();
           requestfSCurve.FalseSignalUpload = true;
           JobRequestData requestDataTemp = new JobRequestData();
-          requestDataTemp.JobType = Runtime.CommJob.JobTypes.ReadEchoCurves;
+          requestDataTemp.JobType = Runtime.CommJob.JobTypes.falseSignal;
           requestDataTemp.SpecificData = requestfSCurve.SerializeXml();
           {
             if (devData.GetVariable("FalseSignal") != null)
@@ -376,7 +376,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
               RequestEchoCurvesP3 requestfScurveBlob = new RequestEchoCurvesP3();
               requestfScurveBlob.FalseSignalUpload = true;
               JobRequestData requestDataTempfScurveBlob = new JobRequestData();
-              requestDataTempfScurveBlob.JobType = CommJob.JobTypes.ReadFalseEchoCurveBlobP3;
+              requestDataTempfScurveBlob.JobType = CommJob.JobTypes.falseSignalCurveBlob;
               requestDataTempfScurveBlob.SpecificData = requestfScurveBlob.SerializeXml();
 
               loadFalseEchoBlob = new CommJobFalseEchoBlobP3(requestDataTempfScurveBlob, commServer, devData,
@@ -417,7 +417,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (functions.EchoCurveStorageAvailable(argument))
             {
               JobRequestData requestDataStorage = new JobRequestData();
-              requestDataStorage.JobType = Runtime.CommJob.JobTypes.UploadEchoCurveStorageP3;
+              requestDataStorage.JobType = Runtime.CommJob.JobTypes.echoCurveStorage;
               requestDataStorage.SpecificData = @"<EchoCurveStorage selection=""LoadComparisonCurve""/>";
               loadEchoCurveStorage = new CommJobEchoCurveStorage(requestDataStorage, commServer, devData,
                   parList, transactionsList, context, dictionary);

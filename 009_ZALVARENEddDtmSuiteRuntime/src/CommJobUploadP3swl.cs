@@ -70,7 +70,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public CommJobUploadP3swl(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary)
             : base(initData, commServer, dictionary)
         {
-            jobType = JobTypes.Upload;
+            jobType = JobTypes.uploadGuiNonSync;
 
             this.devData = devData;
             this.parList = parList;
@@ -173,7 +173,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // nothing to compare against.
                         if (devData.GetVariable("DeviceUnit").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                         {
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.PD2_RD_G3);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.DeviceConfig, this.context.DeviceTypeId));
                             state = States.waitingReferencedParameters;
                         }
@@ -222,7 +222,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     // standard parameters (Standard V3 pages)
                     case States.standardParameter:
-                       comm = commServer.NewCommPacket(NetCommWrapper.Command.PD2_RD_G3);
+                       comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                        
                         items = getUploadItemList();
                         for (int i = 0; i < items.Count; i++)
@@ -320,7 +320,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         requestfSCurve = new RequestEchoCurvesP3();
                         requestfSCurve.FalseSignalUpload = true;
                         JobRequestData fjr = new JobRequestData();
-                        fjr.JobType = JobTypes.LoadFalseEcho;
+                        fjr.JobType = JobTypes.falseSignal;
                         fjr.SpecificData = requestfSCurve.SerializeXml();
                         // If the device has no FalseSignal variable, this whole step is skipped.
                         if (devData.GetVariable("FalseSignal") != null)
@@ -360,7 +360,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             RequestEchoCurvesP3 requestCurve = new RequestEchoCurvesP3();
                             requestCurve.FalseSignalUpload = true;
                             JobRequestData jr6 = new JobRequestData();
-                            jr6.JobType = JobTypes.LoadFalseEchoCurveStorage;
+                            jr6.JobType = JobTypes.falseSignalCurveBlob;
                             jr6.SpecificData = requestCurve.SerializeXml();
                             loadFalseEchoBlob = new CommJobFalseEchoBlobP3(jr6, commServer, devData, parList, transactionsList, context, dictionary);
                             if (loadFalseEchoBlob.UploadRequired(changeCounters))
@@ -398,7 +398,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (f2.EchoCurveStorageAvailable(m2))
                         {
                             JobRequestData jr = new JobRequestData();
-                            jr.JobType = JobTypes.LoadComparisonCurve;
+                            jr.JobType = JobTypes.echoCurveStorage;
                             jr.SpecificData = "<EchoCurveStorage selection=\"LoadComparisonCurve\"/>";
                             loadEchoCurveStorage = new CommJobEchoCurveStorage(jr, commServer, devData, parList, transactionsList, context, dictionary);
                             // The comparison curve is read if its counter changed or its data is

@@ -88,7 +88,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			ZALVAREN.EddDtmSuite.Runtime.Text.TextProvider dictionary,
 			System.Collections.ArrayList changedParameterList) : base(initData, commServer, dictionary)
 		{
-			this.jobType = CommJob.JobTypes.CommJobUploadProTrac;
+			this.jobType = CommJob.JobTypes.uploadGui;
 			this.state = States.notStarted;
 			this.deviceName = "";
 			this.changeCounters = new System.Collections.ArrayList();
@@ -204,7 +204,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				// first. The standard list resolves VvoIndexRef values from devData when it is
 				// built, so those values must already be current.
 				case States.referencedParameters:
-					this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.VVOAccess);
+					this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     this.items = this.getUploadItemList(true, "vvo");
                     // With no referenced items there is nothing to poll, and the job moves
                     // straight on to the standard parameters.
@@ -226,7 +226,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if (this.comm.PollAsync())
 					{
 						this.commStatus = this.comm.GetCommStatus();
-						if ((this.commStatus == (int)NetCommWrapper.CommunicationReturnValue.OK) || (this.commStatus == (int)NetCommWrapper.CommunicationReturnValue.Warning))
+						if ((this.commStatus == (int)NetCommWrapper.VVOCommState.OK) || (this.commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode))
 						{
 							for (int i = 0; i < this.items.Count; i++)
 							{
@@ -247,7 +247,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					}
 					break;
 				case States.standardParameter:
-					this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.VVOAccess);
+					this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					// The list is rebuilt here rather than reused, so the indexes pick up the
 					// referenced values just read.
 					this.items = this.getUploadItemList(false, "vvo");
@@ -264,7 +264,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if (this.comm.PollAsync())
 					{
 						this.commStatus = this.comm.GetCommStatus();
-						if ((this.commStatus == (int)NetCommWrapper.CommunicationReturnValue.OK) || (this.commStatus == (int)NetCommWrapper.CommunicationReturnValue.Warning))
+						if ((this.commStatus == (int)NetCommWrapper.VVOCommState.OK) || (this.commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode))
 						{
 							for (int i = 0; i < this.items.Count; i++)
 							{
@@ -454,7 +454,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// The HART response code, not the communication status, decides
 							// success here.
 							this.commStatus = this.hartComm.GetResponseCode();
-							if (this.commStatus == (int)NetCommWrapper.CommunicationReturnValue.OK)
+							if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK)
 							{
 								for (int i = 0; i < this.items.Count; i++)
 								{
@@ -573,7 +573,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			// The result depends on the last status stored in commStatus. On OK, deviceName is
 			// reported, which is set to "" in the constructor and not changed in the shown code.
-			if (this.commStatus == (int)NetCommWrapper.CommunicationReturnValue.OK)
+			if (this.commStatus == (int)NetCommWrapper.VVOCommState.OK)
 			{
 				CsrUpDownload info = new CsrUpDownload();
 				info.DeviceName = this.deviceName;

@@ -64,7 +64,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			{
 				automaticMode = true;
 			}
-			this.jobType = JobTypes.DtmAction_PT51_VaporCalc;
+			this.jobType = JobTypes.vaporCalculate;
 			this.state = CommJobVaporCalculate.States.notStarted;
 		}
 		protected override void doJob()
@@ -100,7 +100,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				// The packet is only built here. Each following state polls the packet created by
 				// the previous state before building its own.
 				case States.initInpRefCounts:
-					this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.IComm_Write);
+					this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
 					this.comm.AddParameter(1, 177, true, CommJob.IndexBytes("246,0,240"));
 					this.comm.SetData(1, this.inputRefCounts);
 					this.state = States.initInpLevel;
@@ -111,7 +111,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						this.commStatus = this.comm.GetCommStatus();	
 						if(this.commStatus == 0)
 						{
-							this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.IComm_Write);
+							this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
 							// InpUnit is appended as the third index byte, so it must be a decimal
 							// byte value.
 							this.comm.AddParameter(1, 176, true, CommJob.IndexBytes("160,16,"+ this.inputUnit));
@@ -128,7 +128,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						this.commStatus = this.comm.GetCommStatus();	
 						if(this.commStatus == 0)
 						{
-							this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.IComm_Write);
+							this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
 							// Writing 1 here comes only after the reference counts and the level
 							// were accepted by the device.
 							this.comm.AddParameter(1, 180, true, CommJob.IndexBytes("85,32"));
@@ -151,7 +151,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					}		
 					break;
 				case States.initTimeToCollect:
-					this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.IComm_Read);
+					this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					if (subAdr != "") this.comm.SetSubAddr(subAdr);
 					this.comm.AddParameter(1, 179, true, CommJob.IndexBytes("20,0"));
 					// The slot numbers chosen here must match the reads in waitingTimeToCollect:
@@ -183,7 +183,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				// A fresh read is built on every pass. The loop repeats until the status is 2, the
 				// deadline passes, or a cancel arrives.
 				case States.initTimeLoop:
-					this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.IComm_Read);
+					this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					if (subAdr != "") this.comm.SetSubAddr(subAdr);
 					this.comm.AddParameter(1, 180, true, CommJob.IndexBytes("7,32"));
 					if (!automaticMode) this.comm.AddParameter(2, 178, true, CommJob.IndexBytes("34,16"));
@@ -242,7 +242,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					}
 					break;
 				case States.CancelAction:
-					this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.IComm_Write);
+					this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
 					this.comm.AddParameter(1, 180, true, CommJob.IndexBytes("4,32"));
 					this.comm.SetData(1, "1");
 					this.state = States.waitingCancelAction;

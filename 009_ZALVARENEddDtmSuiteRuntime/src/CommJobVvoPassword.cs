@@ -38,7 +38,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		public CommJobVvoPassword(JobRequestData initData, NetCommWrapper commServer, DtmContext context, InstanceVariables devData, TextProvider dictionary):
 				base(initData, commServer, dictionary)
 		{
-			this.jobType = JobTypes.DtmAction_PT51_VvoPassword;
+			this.jobType = JobTypes.vvoPassword;
 			this.state = States.initUpload;
 			this.context = context;
 			this.devData = devData;
@@ -80,7 +80,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			switch (this.state)
 			{
 				case States.initUpload:					
-					this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.IComm_Read);					
+					this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);					
 					this.comm.AddParameter(1, 9, true, CommJob.IndexBytes(""));			// device name
 					this.comm.AddParameter(2, 29, true, CommJob.IndexBytes("0"));		// device type
 					this.comm.AddParameter(3, 112, false, CommJob.IndexBytes(""));		// device revision
@@ -131,7 +131,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// The state is still waitingUpload2 only when the type check passed.
 							if (this.state == States.waitingUpload2)
 							{
-								this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.IComm_Read);
+								this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
 								this.comm.AddParameter(1, 161, false, CommJob.IndexBytes("1"));
 								this.comm.AddParameter(2, 161, false, CommJob.IndexBytes("2"));
 							}
@@ -176,7 +176,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 					
 				case States.initDownload:
-					this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.IComm_Write);
+					this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
 					if (this.saveVvoPw)
 					{
 						int i = 0;

@@ -245,7 +245,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 bool flag = communicationDtmChannel.SetCommunication();
 
-                context.DtmState = FdtInterface.FdtTypes.FdtStates.Connected;
+                context.DtmState = FdtInterface.FdtTypes.FdtStates.communication_set;
                 context.ConnectionState = DtmContext.ConnectionStates.Online;
                 context.ConnectedViaFieldbus = DtmContext.FieldbusProtocols.none;
                 sendGeneralMessage("ConnectionStateChanged", "");
@@ -272,7 +272,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 commServer.SetAddress(devData);
                 if (commServer.SetCommunication(communication))
                 {
-                    context.DtmState = FdtInterface.FdtTypes.FdtStates.Connected;
+                    context.DtmState = FdtInterface.FdtTypes.FdtStates.communication_set;
                     context.ConnectionState = DtmContext.ConnectionStates.Online;
                     context.ConnectedViaFieldbus = DtmContext.FieldbusProtocols.none;
                     sendGeneralMessage("ConnectionStateChanged", "");
@@ -285,7 +285,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 return false;
             }
             {
-                context.DtmState = FdtInterface.FdtTypes.FdtStates.Connected;
+                context.DtmState = FdtInterface.FdtTypes.FdtStates.communication_set;
                 context.ConnectionState = DtmContext.ConnectionStates.Online;
                 context.ConnectedViaFieldbus = DtmContext.FieldbusProtocols.none;
                 sendGeneralMessage("ConnectionStateChanged", "");
@@ -560,7 +560,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // interface block the download. The host is told the download finished
                     // unsuccessfully, yet this still returns true, because the request itself was
                     // handled.
-                    if (context.DtmState == FdtInterface.FdtTypes.FdtStates.Configured && 1.ToString() == (one.Ui.CallbackMessageString("GuiDataModified", "")))
+                    if (context.DtmState == FdtInterface.FdtTypes.FdtStates.configured && 1.ToString() == (one.Ui.CallbackMessageString("GuiDataModified", "")))
                     {
                         context.SpecificFunctionContext.FdtQuestionBox(dictionary.Text("dev2_sId_152", context.SystemGuiLabel), System.Windows.Forms.MessageBoxButtons.OK);       // data not transmitted
                         try
@@ -578,7 +578,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             JobRequestData request = new JobRequestData();
             request.FdtInvokeId = invokeId;
-            request.JobType = CommJob.JobTypes.WriteDeviceData;
+            request.JobType = CommJob.JobTypes.downloadFdt;
 
             // false from newCommJob means another job holds the communication, and this is
             // reported as text 8031.
@@ -603,7 +603,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             JobRequestData request = new JobRequestData();
             request.FdtInvokeId = invokeId;
-            request.JobType = CommJob.JobTypes.ReadDeviceData;
+            request.JobType = CommJob.JobTypes.uploadFdt;
 
             if (newCommJob(request)) return true;
 
@@ -746,7 +746,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             bCompareRuns = true;
             JobRequestData request = new JobRequestData();
             request.FdtInvokeId = "Compare";
-            request.JobType = CommJob.JobTypes.Compare;
+            request.JobType = CommJob.JobTypes.equalCheck;
 
             if (newCommJob(request))
             {
@@ -841,7 +841,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             bDevStatusRuns = true;
             JobRequestData request = new JobRequestData();
             request.FdtInvokeId = "GetDeviceStatus";
-            request.JobType = CommJob.JobTypes.GetDeviceStatus;
+            request.JobType = CommJob.JobTypes.getDeviceStatus;
             if (newCommJob(request))
             {
                 while (bDevStatusRuns == true)

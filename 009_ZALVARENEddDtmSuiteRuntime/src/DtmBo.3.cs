@@ -146,7 +146,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             Trace.WriteLine("DtmBo IDtmSingleDeviceDataAccess::ReadRequest " + invokeId);
             JobRequestData jd = new JobRequestData();
             // Any platform value other than "P3" selects the P350 job type.
-            if (context.Plattform == "P3") jd.JobType = CommJob.JobTypes.P3IOCommJob; else jd.JobType = CommJob.JobTypes.P350CommJob;
+            if (context.Plattform == "P3") jd.JobType = CommJob.JobTypes.singleDeviceDataFdtP3; else jd.JobType = CommJob.JobTypes.singleDeviceDataFdt;
             jd.FdtInvokeId = invokeId;
             jd.SpecificData = itemSelectionList;
             // If the job cannot be queued, the container is answered at once with a "noConnection"
@@ -167,7 +167,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public void WriteRequest(string invokeId, string itemList)
         {
             JobRequestData jd = new JobRequestData();
-            if (context.Plattform == "P3") jd.JobType = CommJob.JobTypes.P3IOCommJob; else jd.JobType = CommJob.JobTypes.P350CommJob;
+            if (context.Plattform == "P3") jd.JobType = CommJob.JobTypes.singleDeviceDataFdtP3; else jd.JobType = CommJob.JobTypes.singleDeviceDataFdt;
             jd.FdtInvokeId = invokeId;
             jd.SpecificData = itemList;
             // Observers are refused before any lock is taken. They get the same "noLock" error
@@ -412,7 +412,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 JobRequestData jd = new JobRequestData();
                 jd.FdtInvokeId = invokeId;
-                jd.JobType = CommJob.JobTypes.findHardware;
+                jd.JobType = CommJob.JobTypes.scanFdt;
                 // The hardware scan runs without a progress display.
                 jd.HideProgress = true;
                 if (newCommJob(jd))
@@ -461,7 +461,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 context.DtmCollection = "?";
             }
             // Set on both paths, so the DTM always reaches this state after Init.
-            context.DtmState = FdtTypes.FdtStates.ENVIRONMENT_SETTED;
+            context.DtmState = FdtTypes.FdtStates.new_created;
         }
 
         #endregion

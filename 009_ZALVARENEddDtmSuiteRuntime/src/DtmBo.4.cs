@@ -196,7 +196,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case "ReadProperties1":
                     break;
                 case "ReadPropertiesEnd":
-                    context.DtmState = FdtTypes.FdtStates.ReadConfigurationFinished;
+                    context.DtmState = FdtTypes.FdtStates.existing_created;
                     // Persistent = 1 marks the freshly loaded data as saved. WritePropertiesEnd
                     // treats 0 as unsaved changes.
                     devData.Persistent = 1;
@@ -378,7 +378,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case "GetBusType":
                     ZalvarenSubDeviceId subId = new ZalvarenSubDeviceId(context.DeviceTypeId);
                     // The Protrac measuring type takes precedence over the device-id table below.
-                    if (subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.ProtracPA)
+                    if (subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                     {
                         return "PROTRAC_BUS";
                     }
@@ -467,13 +467,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case "GetFdtUserlevel":
                     switch (context.FdtUser)
                     {
-                        case FdtTypes.FdtUsers.observer:
+                        case FdtTypes.FdtUsers.Observer:
                             return "observer";
-                        case FdtTypes.FdtUsers.operating:
+                        case FdtTypes.FdtUsers.Operator:
                             return "operator";
-                        case FdtTypes.FdtUsers.maintenance:
+                        case FdtTypes.FdtUsers.Maintenance:
                             return "maintenance";
-                        case FdtTypes.FdtUsers.planningEngineer:
+                        case FdtTypes.FdtUsers.PlanningEngineer:
                             return "planningEngineer";
                         default:
                             // Unexpected user levels fall back to the highest level,

@@ -427,35 +427,35 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 			// The checks are not exclusive with else, so when several apply, the last matching
 			// measuring type wins. An unmatched type returns an empty string.
-			if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.radarPulse)
+			if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son)
 				progId = "VEGASONP2.CSPFDTMP2";
 
-			if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.tdr)
+			if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls)
 				progId = "VEGAPULSP2.CSPFDTMP2";
 
-			if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.angle)
+			if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
 				if (id.Plattform == "P3")
 					progId = "VEGADTMWRP.DTMFLEXP3";
 				else
 					progId = "VEGAFLEXP2.CSPFDTMP2";
 
-			if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.gaugepressure || 
-				id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.absolutepressure)
+			if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel || 
+				id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barAbs)
 				if ( id.Plattform == "P3")
 					progId = "VEGABARP3.DTMBARP3";
 				else
 					progId = "VVODRUCKP2.CDRUCKP2DTM";
 
-			if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.pdm)
+			if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif)
 				progId = "VEGADTMWRP.DTMDIFMAIN";
 
-			if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.capacitive)
+			if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.cap)
 				progId = "VEGACALP2.CCALP2DTM";
 			
-			if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.protrac)
+			if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
 				progId = "VEGADTMWRP.DTMPROTRACMAIN";
 
-			if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.mets)
+			if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx)
 			{
 				// For the mets measuring type, the subdevice id string itself picks the ProgID;
 				// any id not listed uses the default.
@@ -487,7 +487,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				}
 			}
 
-			if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.mintrac)
+			if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Prad6x)
 				progId = "PLICSRADIO.CPRAD";
 
 			return progId;
@@ -501,7 +501,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 			// A save is requested only while the DTM holds the lock and a user is set; otherwise
 			// false is returned without calling the container.
-			if ( !context.FdtLock || context.FdtUser == FdtTypes.FdtUsers.no_user )
+			if ( !context.FdtLock || context.FdtUser == FdtTypes.FdtUsers.Observer )
 				return false;
 
 			try
@@ -567,23 +567,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 			switch ( context.DtmState )
 			{
-				case FdtTypes.FdtStates.dtm_not_connected:
+				case FdtTypes.FdtStates.up:
 					{
 						break;
 					}
-				case FdtTypes.FdtStates.dtm_opened:
+				case FdtTypes.FdtStates.running:
 					{
 						break;
 					}
-				case FdtTypes.FdtStates.device_validating:
+				case FdtTypes.FdtStates.new_enabled:
 					{
 						break;
 					}
-				case FdtTypes.FdtStates.devices_uploading:
+				case FdtTypes.FdtStates.existing_created:
 					{
 						break;
 					}
-				case FdtTypes.FdtStates.not_edited_uploaded:
+				case FdtTypes.FdtStates.configured:
 					{
 						// Single device parameter changes are reported at most once per tick, and
 						// only in the uploaded or edited states.
@@ -604,10 +604,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						}
 						break;
 					}
-				case FdtTypes.FdtStates.uploaded_but_edited:
-				case FdtTypes.FdtStates.downloaded_and_edited:
-				case FdtTypes.FdtStates.downloaded_and_not_edited:
-				case FdtTypes.FdtStates.downloading:
+				case FdtTypes.FdtStates.communication_set:
+				case FdtTypes.FdtStates.online:
+				case FdtTypes.FdtStates.going_offline:
+				case FdtTypes.FdtStates.going_online:
 					{
 						if ( singleDeviceParameterHandler.ContentChanged )
 						{
@@ -711,10 +711,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								// noise, signal strength or envelope curve job is still being
 								// processed gives way. The first such job gets a start time of 0,
 								// and the status job is prepared for release.
-								if (((jobs.State == JobManager.JobManagerStates.processing)) && (jobs.CurrentJob.JobType == CommJob.JobTypes.protracStatus) && (jobs.CurrentJob.JobState == CommJob.JobStates.ready) && (this.context.Plattform == "P3"))
+								if (((jobs.State == JobManager.JobManagerStates.processing)) && (jobs.CurrentJob.JobType == CommJob.JobTypes.dynamicValues) && (jobs.CurrentJob.JobState == CommJob.JobStates.ready) && (this.context.Plattform == "P3"))
 								{
 									foreach (CommJob job in jobs.Items)
-										if ((job.JobType == CommJob.JobTypes.noiseValue) || (job.JobType == CommJob.JobTypes.signalStrength) || (job.JobType == CommJob.JobTypes.envelopeCurve))
+										if ((job.JobType == CommJob.JobTypes.falseSignal) || (job.JobType == CommJob.JobTypes.echoCurveStorage) || (job.JobType == CommJob.JobTypes.deviceCurves))
 											if ((job.Canceled == false) && (job.JobState == CommJob.JobStates.process ))
 											{
 												job.NextStartTime = 0;
@@ -748,11 +748,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						}
 						break;
 					}
-				case FdtTypes.FdtStates.not_edited:
+				case FdtTypes.FdtStates.new_created:
 					{
 						break;
 					}
-				case FdtTypes.FdtStates.portable_device_validating:
+				case FdtTypes.FdtStates.destroyed:
 					{
 						break;
 					}

@@ -44,7 +44,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				switch(jobData.JobType)
 				{
-					case CommJob.JobTypes.DEVICE_IDENT:
+					case CommJob.JobTypes.ident:
 					{
 						if(context.CommunicationPossible == true)
 						{
@@ -65,7 +65,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						break;
 					}
 
-					case CommJob.JobTypes.EQUAL_CHECK:
+					case CommJob.JobTypes.equalCheck:
 					{
 						if(context.CommunicationPossible == true)
 						{
@@ -85,7 +85,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							return false;
 						break;
 					}
-					case CommJob.JobTypes.VVO_READ_PARAMETER:
+					case CommJob.JobTypes.singleVvoParameterUpload:
 					{
 						if(context.CommunicationPossible == true)
 						{
@@ -101,7 +101,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							return true;
 						break;
 					}
-					case CommJob.JobTypes.VVO_WRITE_PARAMETER:
+					case CommJob.JobTypes.singleVvoParameterDownload:
 					{
 						if(context.CommunicationPossible == true)
 						{
@@ -117,7 +117,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							return false;
 						break;
 					}
-					case CommJob.JobTypes.VVO_READ_3PARAMETER:
+					case CommJob.JobTypes.singleVvo3Parameter:
 					{
 						if(context.CommunicationPossible == true)
 						{
@@ -134,9 +134,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						break;
 					}
 
-					case CommJob.JobTypes.UPLOAD:
-					case CommJob.JobTypes.UPLOAD_OLD:
-					case CommJob.JobTypes.UPLOAD_GUI:
+					case CommJob.JobTypes.uploadFdt:
+					case CommJob.JobTypes.uploadGui:
+					case CommJob.JobTypes.uploadGuiNonSync:
 					{
 						if(context.CommunicationPossible == true)
 						{
@@ -161,7 +161,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// The upload works on a copy made by a serialize and deserialize round
 							// trip, so it does not write into devData directly.
 							InstanceVariables deviceCatalogData = InstanceVariables.DeSerialize(devData.Serialize());
-							if (jobData.JobType == CommJob.JobTypes.UPLOAD_GUI)
+							if (jobData.JobType == CommJob.JobTypes.uploadGuiNonSync)
 							{
 								// A GUI upload starts from the online data instead of the device
 								// data.
@@ -258,8 +258,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							return false;
 						break;
 					}
-					case CommJob.JobTypes.DOWNLOAD:
-					case CommJob.JobTypes.DOWNLOAD_OLD:
+					case CommJob.JobTypes.downloadFdt:
+					case CommJob.JobTypes.downloadGui:
 					{				
 						if(context.CommunicationPossible == true)
 						{
@@ -270,7 +270,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// request from the current device data. downloadAll stays false and
 							// the request is written back into jobData.SpecificData for the
 							// download job to read.
-							if (jobData.JobType == CommJob.JobTypes.DOWNLOAD)
+							if (jobData.JobType == CommJob.JobTypes.downloadFdt)
 							{
 								job = new CommJobDeviceIdent(
 									jobData,
@@ -387,7 +387,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							return false;
 						break;
 					}
-					case CommJob.JobTypes.DOWNLOAD_LIST:
+					case CommJob.JobTypes.dynamicValues:
 					{
 						if(context.CommunicationPossible == true)
 						{
@@ -396,7 +396,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// parameters and returns without creating a job.
 							for (int i = 0; i < jobs.Items.Count; i++)
 							{
-								if (jobs.Items[i].JobType == CommJob.JobTypes.DOWNLOAD_LIST)
+								if (jobs.Items[i].JobType == CommJob.JobTypes.dynamicValues)
 								{
 									jobs.Items[i].RegisterGui(jobData.GuiId);
 									// NextStartTime is set in DateTime ticks here, while elsewhere
@@ -444,11 +444,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 										// below then queues nothing while still returning true.
 										switch (devId.MeasType)
 										{
-											case ZalvarenSubDeviceId.MeasuringTypes.METV2:
+											case ZalvarenSubDeviceId.MeasuringTypes.Met6xx:
 												job = new CommJobDynValuesMetV2(jobData, commServer, onlineData, parList, transactionsList, context, dictionary);
 												break;
 
-											case ZalvarenSubDeviceId.MeasuringTypes.PRAD:
+											case ZalvarenSubDeviceId.MeasuringTypes.Prad6x:
 												job = new CommJobDynValuesPradJob(jobData, commServer, onlineData, parList, transactionsList, context, dictionary);
 												break;
 										}
@@ -485,7 +485,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							return true;
 						break;
 					}
-					case CommJob.JobTypes.RESET:
+					case CommJob.JobTypes.reset:
 					{
 						if(context.CommunicationPossible == true)
 						{
@@ -520,7 +520,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 						break;
 					}
-					case CommJob.JobTypes.EVENTLIST:
+					case CommJob.JobTypes.eventList:
 					{
 						if(context.CommunicationPossible == true)
 						{
@@ -548,7 +548,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						// true, as the error list case below does, instead of returning false.
 						break;
 					}
-					case CommJob.JobTypes.ERRORLIST:
+					case CommJob.JobTypes.errorList:
 					{
 						if(context.CommunicationPossible == true)
 						{
@@ -562,7 +562,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						}
 						break;
 					}
-					case CommJob.JobTypes.DC_MEAS:
+					case CommJob.JobTypes.dcMeasurement:
 					{
 						if(context.CommunicationPossible == true)
 						{
@@ -576,7 +576,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							return false;
 						break;
 					}
-					case CommJob.JobTypes.CHANGE_DEVICE_ADDRESS:
+					case CommJob.JobTypes.changeDeviceAddress:
 					{
 						if(context.CommunicationPossible == true)
 						{
@@ -614,7 +614,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							return false;
 						break;
 					}
-					case CommJob.JobTypes.GET_DEVICE_STATUS:
+					case CommJob.JobTypes.getDeviceStatus:
 					{
 						if(context.CommunicationPossible == true)
 						{
@@ -646,7 +646,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							return false;
 						break;
 					}
-					case CommJob.JobTypes.CHECK_TRANSACTION:
+					case CommJob.JobTypes.checkTransaction:
 					{
 						if(context.CommunicationPossible == true)
 						{
@@ -689,7 +689,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									break;
 							}
 
-							job.JobType = CommJob.JobTypes.CHECK_TRANSACTION;
+							job.JobType = CommJob.JobTypes.checkTransaction;
 							job.Priority = 0;
 							job.JobMode = CommJob.JobModes.singleJob;
 							jobs.Add(job);
@@ -700,7 +700,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							return false;
 						break;
 					}
-					case CommJob.JobTypes.DEVICE_DETAILS:
+					case CommJob.JobTypes.deviceDetails:
 					{
 						if(context.CommunicationPossible == true)
 						{
@@ -737,7 +737,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							return false;
 						break;
 					}
-					case CommJob.JobTypes.ECHOCURVE:
+					case CommJob.JobTypes.falseSignal:
 					{
 						if(context.CommunicationPossible == true)
 						{
@@ -764,7 +764,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							return false;
 						break;
 					}
-					case CommJob.JobTypes.ECHOCURVE_CYCLIC:
+					case CommJob.JobTypes.deviceCurves:
 					{
 						if(context.CommunicationPossible == true)
 						{
@@ -772,9 +772,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// further job is still created and queued.
 							for (int i = 0; i < jobs.Items.Count; i++)
 							{
-								if (jobs.Items[i].JobType == CommJob.JobTypes.ECHOCURVE_CYCLIC && jobs.Items[i].JobState == CommJob.JobStates.running)
+								if (jobs.Items[i].JobType == CommJob.JobTypes.deviceCurves && jobs.Items[i].JobState == CommJob.JobStates.running)
 									Debug.WriteLine("Job bereits vorhanden", "DtmBo");
-								if (jobs.Items[i].JobType == CommJob.JobTypes.ECHOCURVE_CYCLIC && jobs.Items[i].JobState == CommJob.JobStates.waiting)
+								if (jobs.Items[i].JobType == CommJob.JobTypes.deviceCurves && jobs.Items[i].JobState == CommJob.JobStates.waiting)
 									Debug.WriteLine("Job bereits vorhanden", "DtmBo");
 							}
 
@@ -799,7 +799,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							return false;
 						break;
 					}
-					case CommJob.JobTypes.DEVICE_TREND:
+					case CommJob.JobTypes.deviceTrend:
 					{
 						if(context.CommunicationPossible == true)
 						{
@@ -834,7 +834,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							return false;
 						break;
 					}
-					case CommJob.JobTypes.UPLOAD_MEAS_FILE:
+					case CommJob.JobTypes.fileUpload:
 					{
 						if (context.CommunicationPossible == true)
 						{
@@ -848,7 +848,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							return false;
 						break;
 					}
-					case CommJob.JobTypes.SINGLEPARAMETER:
+					case CommJob.JobTypes.singleDeviceDataFdt:
 					{
 						if(context.CommunicationPossible == true)
 						{
@@ -897,7 +897,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							return false;
 						break;
 					}
-					case CommJob.JobTypes.READNEWTRANSP:
+					case CommJob.JobTypes.singleDeviceDataFdtP3:
 					{
 						if (context.CommunicationPossible == true) 
 						{
@@ -933,7 +933,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							return false;
 						break;
 					}
-					case CommJob.JobTypes.FIRMWARE_UPDATE:
+					case CommJob.JobTypes.firmwareUpdate:
 					{
 						if(context.CommunicationPossible == true)
 						{
@@ -947,7 +947,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							return false;
 						break;
 					}
-					case CommJob.JobTypes.VVO_PASSWORD:
+					case CommJob.JobTypes.vvoPassword:
 					{
 						if(context.CommunicationPossible == true)
 						{
@@ -962,7 +962,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						break;
 					}
 
-					case CommJob.JobTypes.CHANGE_SLAVE_ADDRESS:
+					case CommJob.JobTypes.changeSlaveAddress:
 					{
 						if(context.CommunicationPossible == true)
 						{
@@ -976,7 +976,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							return false;
 						break;
 					}
-					case CommJob.JobTypes.LOCKING:
+					case CommJob.JobTypes.lockingP3:
 					{
 						if(context.CommunicationPossible == true)
 						{
@@ -990,7 +990,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							return false;
 						break;
 					}
-					case CommJob.JobTypes.LOCKING_PROTRAC:
+					case CommJob.JobTypes.lockingProTrac:
 					{
 						if(context.CommunicationPossible == true)
 						{
@@ -1004,7 +1004,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							return false;
 						break;
 					}
-					case CommJob.JobTypes.LOCKING_MET:
+					case CommJob.JobTypes.lockingMET:
 					{
 						if(context.CommunicationPossible == true)
 						{
@@ -1018,7 +1018,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							return false;
 						break;
 					}
-					case CommJob.JobTypes.LOCKING_DIS:
+					case CommJob.JobTypes.lockingDis82:
 					{
 						if(context.CommunicationPossible == true)
 						{
@@ -1033,7 +1033,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						break;
 					}
 
-					case CommJob.JobTypes.TEST_MEASURING_POINT:
+					case CommJob.JobTypes.eventTestMet:
 					{
 						if(context.CommunicationPossible == true)
 						{
@@ -1047,7 +1047,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							return false;
 						break;
 					}
-					case CommJob.JobTypes.SIL_PROOF_TEST:
+					case CommJob.JobTypes.silDocument:
 					{
 						if (context.CommunicationPossible == true)
 						{
@@ -1082,7 +1082,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					}
 
 					
-				case CommJob.JobTypes.COMPRESS_VVO:
+				case CommJob.JobTypes.dataCollect:
 					if (context.CommunicationPossible == true)
 					{
 						// The empty string is passed as is to the data collect job, as it is for
@@ -1097,7 +1097,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						return false;
 					break;
 
-				case CommJob.JobTypes.STANDARDIZATION:
+				case CommJob.JobTypes.standardization:
 					if (context.CommunicationPossible == true)
 					{
 						job = new CommJobStandardization(jobData, commServer, devData, dictionary, "", context);
@@ -1110,7 +1110,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						return false;
 					break;
 
-				case CommJob.JobTypes.VAPOR_CALCULATE:
+				case CommJob.JobTypes.vaporCalculate:
 					if (context.CommunicationPossible == true)
 					{
 						job = new CommJobVaporCalculate(jobData, commServer, devData, dictionary, "", context);
@@ -1123,7 +1123,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						return false;
 					break;
 
-				case CommJob.JobTypes.MODBUS_REGISTER:
+				case CommJob.JobTypes.modbusRegister:
 					if (context.CommunicationPossible == true)
 					{
 						job = new CommJobModbusRegister(jobData,
@@ -1141,7 +1141,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						return false;
 					break;
 
-				case CommJob.JobTypes.CNFG_SNSR_OFFSET: 	// return sensor signal
+				case CommJob.JobTypes.offsetCorrection: 	// return sensor signal
 						if (context.CommunicationPossible == true)
 						{
 							switch (context.FunctionNameSpace)
@@ -1165,7 +1165,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						else
 							return false;
 					break;
-				case CommJob.JobTypes.OFFSET:		// in prototype configuration page
+				case CommJob.JobTypes.offsetCorrectionBarP3:		// in prototype configuration page
 						if (context.CommunicationPossible == true)
 						{
 							// The OFFSET type always uses the bar P3 job, unlike CNFG_SNSR_OFFSET
@@ -1180,7 +1180,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							return false;
 					break;
 
-				case CommJob.JobTypes.CNFG_SNSR_CURRENTCALIBRATION:
+				case CommJob.JobTypes.currentOutputCalibration:
 					if (context.CommunicationPossible == true)
 					{
 						switch (context.FunctionNameSpace)
@@ -1203,13 +1203,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						return false;
 					break;
 
-				case CommJob.JobTypes.HW_EXCHANGE:
-				case CommJob.JobTypes.HW_EXCHANGE_P3:
+				case CommJob.JobTypes.hardwareExchangeP2:
+				case CommJob.JobTypes.hardwareExchangeP3:
 					if (context.CommunicationPossible == true)
 					{
 						// Both hardware exchange types share this case; the request type alone
 						// picks the P2 or P3 job.
-						if (jobData.JobType == CommJob.JobTypes.HW_EXCHANGE)
+						if (jobData.JobType == CommJob.JobTypes.hardwareExchangeP2)
 							job = new CommJobHwExchangeP2(jobData, commServer, devData, parList, transactionsList, context, dictionary);
 						else
 							job = new CommJobHwExchangeP3(jobData, commServer, devData, parList, transactionsList, context, dictionary);
@@ -1223,7 +1223,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						return false;
 					break;
 
-				case CommJob.JobTypes.HW_EXCHANGE_P3_SIL:
+				case CommJob.JobTypes.hardwareExchangeP3Sil:
 					if (context.CommunicationPossible == true)
 					{
 						job = new CommJobHwExchangeP3Sil(jobData, commServer, devData, parList, transactionsList, context, dictionary);
@@ -1236,7 +1236,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						return false;
 					break;
 
-				case CommJob.JobTypes.HW_SCAN_P3_SIL:
+				case CommJob.JobTypes.hardwareVerifyP3Sil:
 					if (context.CommunicationPossible == true)
 					{
 						job = new CommJobHwVerifyP3Sil(jobData, commServer, context, devData, parList, transactionsList, dictionary);
@@ -1249,7 +1249,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						return false;
 					break;
 
-				case CommJob.JobTypes.ECHOCURVE_STORAGE:
+				case CommJob.JobTypes.echoCurveStorage:
 					if (context.CommunicationPossible == true)
 					{
 						job = new CommJobEchoCurveStorage(jobData, 
@@ -1267,7 +1267,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					else
 						return false;
 					break;
-				case CommJob.JobTypes.FALSE_ECHO_BLOB_P3:
+				case CommJob.JobTypes.falseSignalCurveBlob:
 					if (context.CommunicationPossible == true)
 					{
 						// A new request is built instead of passing jobData on. Any SpecificData
@@ -1280,7 +1280,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 						JobRequestData request = new JobRequestData();
 						request.GuiId = jobData.GuiId;
-						request.JobType = CommJob.JobTypes.FALSE_ECHO_BLOB_P3;
+						request.JobType = CommJob.JobTypes.falseSignalCurveBlob;
 						// The request keeps the GUI id of the original, so results still reach the
 						// requesting view.
 						request.SpecificData = info.SerializeXml();
@@ -1302,7 +1302,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						return false;
 					break;
 
-				case CommJob.JobTypes.READ_SIMCARD_DATA_PMOBILE:
+				case CommJob.JobTypes.simCard:
 					if (context.CommunicationPossible == true)
 					{
 						job = new CommJobSimCardPMobile(jobData, 
@@ -1320,7 +1320,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					else
 						return false;
 					break;
-				case CommJob.JobTypes.SCANHARDWARE:
+				case CommJob.JobTypes.scanFdt:
 					if (context.CommunicationPossible == true)
 					{
 						job = new CommJobHwScan(jobData, 
@@ -1335,7 +1335,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					else
 						return false;
 					break;
-				case CommJob.JobTypes.ER_CALCULATE_P3:
+				case CommJob.JobTypes.erCalculate:
 					if (context.CommunicationPossible == true)
 					{
 						job = new CommJobERCalculateP3(jobData, commServer, onlineData, parList, transactionsList, context, dictionary);
@@ -1347,7 +1347,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					else
 						return false;
 					break;
-				case CommJob.JobTypes.PROBELEN_CALCULATE_P3:
+				case CommJob.JobTypes.probeLenCalculate:
 					if (context.CommunicationPossible == true)
 					{
 						job = new CommJobProbeLenCalculateP3(jobData, commServer, onlineData, parList, transactionsList, context, dictionary);
@@ -1359,7 +1359,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					else
 						return false;
 					break;
-				case CommJob.JobTypes.ASSI_DN_P3:
+				case CommJob.JobTypes.assistantDownload:
 					if (context.CommunicationPossible == true)
 					{
 						job = new CommJobAssiDnP3(jobData, 
@@ -1378,7 +1378,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					else
 						return false;
 					break;
-				case CommJob.JobTypes.SIL_PROOF_TEST_P3:
+				case CommJob.JobTypes.silProofTest:
 					if (context.CommunicationPossible == true)
 					{
 						job = new CommJobSilProofTest(
@@ -1398,7 +1398,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						return false;
 					break;
 
-				case CommJob.JobTypes.LIN_ASSI_DOWNLOAD_P380:
+				case CommJob.JobTypes.linearizationAssiDownload:
 					if (context.CommunicationPossible == true)
 					{
 						switch (context.FunctionNameSpace)
@@ -1438,7 +1438,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					else
 						return false;
 					break;
-				case CommJob.JobTypes.SLAVE_ACTIVATION:
+				case CommJob.JobTypes.slaveActivation:
 					if (context.CommunicationPossible == true)
 					{
 						job = new CommJobSlaveActivation(jobData, 
@@ -1456,7 +1456,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					else
 						return false;
 					break;
-				case CommJob.JobTypes.SENSOR_TRIM_BAR_P3:
+				case CommJob.JobTypes.sensorTrimBarP3:
 					if (context.CommunicationPossible == true)
 					{
 						job = new CommJobSensorTrimBarP3(jobData, 

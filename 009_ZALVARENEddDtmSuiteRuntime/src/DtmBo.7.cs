@@ -55,8 +55,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             switch (commJob.JobType)
             {
-                case CommJob.JobTypes.DeviceIdent:
-                    if (new ZalvarenSubDeviceId(this.context.DeviceTypeId).MeasType == ZalvarenSubDeviceId.MeasuringTypes.LEVEL)
+                case CommJob.JobTypes.ident:
+                    if (new ZalvarenSubDeviceId(this.context.DeviceTypeId).MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls)
                     {
                         // The caps below only ever lower these limits, except for the P3 branch,
                         // which raises them. The order matters: the device type 51150 override and
@@ -90,7 +90,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 if (commServer.MaxDataLenReq > 64) commServer.MaxDataLenReq = 64;
                                 if (commServer.MaxDataLenResp > 64) commServer.MaxDataLenResp = 64;
                             }
-                            if (new ZalvarenSubDeviceId(context.DeviceTypeId).MeasType == ZalvarenSubDeviceId.MeasuringTypes.LEVEL)
+                            if (new ZalvarenSubDeviceId(context.DeviceTypeId).MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls)
                             {
                                 if (commServer.MaxDataLenReq > 60) commServer.MaxDataLenReq = 60;
                                 if (commServer.MaxDataLenResp > 60) commServer.MaxDataLenResp = 60;
@@ -140,7 +140,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // differs online, and only when the device name has no edit still waiting
                         // to be written. It is also skipped while an upload or download sits in
                         // the queue, so a transfer in progress is not disturbed.
-                        if (configuredDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FLOW
+                        if (configuredDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif
                             && context.OnlineInfo.Plattform != context.Plattform
                             && devData.GetVariable("DeviceName").Status != InstanceVariables.InstanceDataStatusTypes.validModified)
                         {
@@ -148,7 +148,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // This scans the whole queue, including the job being handled now. The
                             // current job is DeviceIdent, so it can never count as a transfer.
                             for (int i = 0; i < jobs.Items.Count; i++)
-                                if (jobs.Items[i].JobType == CommJob.JobTypes.UploadDevice || jobs.Items[i].JobType == CommJob.JobTypes.DownloadDevice)
+                                if (jobs.Items[i].JobType == CommJob.JobTypes.uploadFdt || jobs.Items[i].JobType == CommJob.JobTypes.downloadFdt)
                                     transferPending = true;
                             if (!transferPending)
                             {
@@ -203,7 +203,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
 
-                case CommJob.JobTypes.GetDeviceStatus:
+                case CommJob.JobTypes.getDeviceStatus:
                     //Async-Response
                     CommServiceResult commServiceResult0 = new CommServiceResult();
                     (commJob as CommJobGetDeviceStatus).GetSpecificData(ref commServiceResult0);
@@ -218,7 +218,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         this.GetDeviceStatusEnd(commJob.FdtInvokeId, -1);
                     break;
 
-                case CommJob.JobTypes.CompareDevice:
+                case CommJob.JobTypes.equalCheck:
                     SortedList st = new SortedList();
                     bool result = false;
 
@@ -250,7 +250,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     else this.CompareEnd(commJob.FdtInvokeId, -1);
                     break;
 
-                case CommJob.JobTypes.ScanDevices:
+                case CommJob.JobTypes.hwScan:
                     if (this.hwScanAction != null)
                     {
                         this.hwScanAction.CheckResult(commJob.Success, (commJob as CommJobHwScan).GetScanResult(), (commJob as CommJobHwScan).ScannedBusType);
@@ -260,7 +260,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
 
-                case CommJob.JobTypes.Play:
+                case CommJob.JobTypes.reset:
                     if (commJob.FdtAbortRequest)
                         progress.NewProgress(new ProgressInfo(commJob.JobType, "", 100, false), commJob.SendFdtOnProgress);
                     else if (commJob.Success == true)
@@ -288,7 +288,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         else
                         {
                             this.devData.ModifiedInDevice = 1;
-                            this.devData.UploadState = (int)InstanceVariables.UploadStates.Necessary;
+                            this.devData.UploadState = (int)InstanceVariables.UploadStateInfo.noUpload;
                             this.devData.Persistent = 0;
                         }
                         this.sendOnlineDataChanged();
@@ -303,7 +303,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
 
-                case CommJob.JobTypes.Upgrade:
+                case CommJob.JobTypes.deviceDetails:
                     if (commJob.FdtAbortRequest)
                         progress.NewProgress(new ProgressInfo(commJob.JobType, "", 100, false), commJob.SendFdtOnProgress);
                     else if (commJob.Success == true)
@@ -326,7 +326,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
 
-                case CommJob.JobTypes.ReadEventsP3:
+                case CommJob.JobTypes.eventList:
                     if (commJob.FdtAbortRequest)
                         progress.NewProgress(new ProgressInfo(commJob.JobType, "", 100, false), commJob.SendFdtOnProgress);
                     else if (commJob.Success == true)
@@ -350,7 +350,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
 
-                case CommJob.JobTypes.ReadErrEventsP3:
+                case CommJob.JobTypes.errorList:
                     if (commJob.FdtAbortRequest)
                         progress.NewProgress(new ProgressInfo(commJob.JobType, "", 100, false), commJob.SendFdtOnProgress);
                     else if (commJob.Success == true)
@@ -371,8 +371,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
 
-                case CommJob.JobTypes.ResetEventsP3:
-                case CommJob.JobTypes.ResetErrEventsP3:
+                case CommJob.JobTypes.eventTestMet:
+                case CommJob.JobTypes.silProofTest:
                     if (commJob.FdtAbortRequest)
                         progress.NewProgress(new ProgressInfo(commJob.JobType, "", 100, false), commJob.SendFdtOnProgress);
                     else if (commJob.Success == false)
@@ -382,7 +382,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
 
-                case CommJob.JobTypes.UploadDevice:
+                case CommJob.JobTypes.uploadFdt:
                     if (commJob.FdtAbortRequest)
                         progress.NewProgress(new ProgressInfo(commJob.JobType, "", 100, false), commJob.SendFdtOnProgress);
                     else
@@ -425,7 +425,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // After an upload, saving is asked for only when the host holds an FDT
                             // lock and a user is set. After a download, saving is always asked
                             // for.
-                            if (this.context.FdtLock == true && context.FdtUser != FdtInterface.FdtTypes.FdtUsers.FdtNone)
+                            if (this.context.FdtLock == true && context.FdtUser != FdtInterface.FdtTypes.FdtUsers.Observer)
                                 this.FdtSaveRequest();
 
                             this.sendInstanceDataChanged();
@@ -440,7 +440,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
 
-                case CommJob.JobTypes.DownloadDevice:
+                case CommJob.JobTypes.downloadFdt:
                     if (commJob.FdtAbortRequest)
                         progress.NewProgress(new ProgressInfo(commJob.JobType, "", 100, false), commJob.SendFdtOnProgress);
                     else
@@ -506,7 +506,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
 
-                case CommJob.JobTypes.ChangeOnlineData:
+                case CommJob.JobTypes.uploadGuiNonSync:
                     // An abort leaves the switch at once, so none of the state below is touched.
                     if (commJob.FdtAbortRequest)
                     {
@@ -521,7 +521,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         onlineData.Merge(commJob.GetVariables());
                         // Any upload state that is still unset (-1) or No is lifted to 1. A state
                         // that is already higher is kept.
-                        if (onlineData.UploadState == -1 || onlineData.UploadState == (int)InstanceVariables.UploadStates.No)
+                        if (onlineData.UploadState == -1 || onlineData.UploadState == (int)InstanceVariables.UploadStateInfo.noUpload)
                             onlineData.UploadState = 1;
 
                         this.updateDynValJobData(onlineData);
@@ -554,7 +554,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
 
-                case CommJob.JobTypes.ChangeOnlineDataUpload:
+                case CommJob.JobTypes.uploadGui:
                     if (commJob.FdtAbortRequest)
                         progress.NewProgress(new ProgressInfo(commJob.JobType, "", 100, false), commJob.SendFdtOnProgress);
                     else if (commJob.Success == true)
@@ -567,7 +567,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // The JobType test is always true inside this case. Jobs owned by
                         // getUploadStateOnShow or readOfflineParameters update only the live data.
                         // All others also copy the data into the stored set and save it.
-                        if (commJob.JobType == CommJob.JobTypes.ChangeOnlineDataUpload
+                        if (commJob.JobType == CommJob.JobTypes.uploadGui
                                 && commJob.OwnerId != ((int)ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.FunctionSetTypes.Types.getUploadStateOnShow).ToString()
                                 && commJob.OwnerId != ((int)ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.FunctionSetTypes.Types.readOfflineParameters).ToString()
                                 )
@@ -613,7 +613,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
 
-                case CommJob.JobTypes.CyclicReadDynVals:
+                case CommJob.JobTypes.dynamicValues:
                     if (commJob.Success == true)
                     {
                         // A result that comes back while a pause was asked for is dropped, and the
@@ -648,7 +648,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
 
-                case CommJob.JobTypes.CyclicReadOnlineData:
+                case CommJob.JobTypes.deviceTrend:
                     // This case does nothing if no variable changed. It does not touch the
                     // connection state on failure either.
                     if (commJob.Success == true && commJob.VariablesChanged)
@@ -662,7 +662,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
 
-                case CommJob.JobTypes.CyclicReadOnlineDataP3:
+                case CommJob.JobTypes.echoCurveStorage:
                     if (commJob.FdtAbortRequest)
                         progress.NewProgress(new ProgressInfo(commJob.JobType, "", 100, false), commJob.SendFdtOnProgress);
                     else if (commJob.Success == true)
@@ -685,7 +685,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
 
-                case CommJob.JobTypes.ReadSingleParameter:
+                case CommJob.JobTypes.singleDeviceDataFdt:
                     IDtmSingleDeviceDataAccessEvents DtmBoSingleDeviceDataAccessEvents = context.SpecificFunctionContext.FdtContainer as IDtmSingleDeviceDataAccessEvents;
                     CommJobSingleParameter csp = commJob as CommJobSingleParameter;
                     // A cancelled single-parameter job sends no response event to the host.
@@ -706,13 +706,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // A successful or failed write always marks both data sets as out of
                             // step with the device. The response XML carries the actual outcome.
                             this.devData.ModifiedInDevice = 1;
-                            this.devData.UploadState = (int)InstanceVariables.UploadStates.Necessary;
-                            this.onlineData.UploadState = (int)InstanceVariables.UploadStates.Necessary;
+                            this.devData.UploadState = (int)InstanceVariables.UploadStateInfo.noUpload;
+                            this.onlineData.UploadState = (int)InstanceVariables.UploadStateInfo.noUpload;
                             this.devData.Persistent = 0;
                         }
                     }
                     break;
-                case CommJob.JobTypes.ReadSingleParameterP3:
+                case CommJob.JobTypes.singleDeviceDataFdtP3:
                     IDtmSingleDeviceDataAccessEvents DtmBoSingleDeviceDataAccessEvents2 = context.SpecificFunctionContext.FdtContainer as IDtmSingleDeviceDataAccessEvents;
                     CommJobSingleParameterP3 csp2 = commJob as CommJobSingleParameterP3;
                     if (!commJob.Canceled)
@@ -728,14 +728,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             DtmBoSingleDeviceDataAccessEvents2.OnWriteResponse(commJob.FdtInvokeId,
                                            singleDeviceParameterHandler.GetResponseXml(csp2.GetResultData(), csp2.RequestType, this.devData.GetVariable("DeviceTag").ValueStr));
                             this.devData.ModifiedInDevice = 1;
-                            this.devData.UploadState = (int)InstanceVariables.UploadStates.Necessary;
-                            this.onlineData.UploadState = (int)InstanceVariables.UploadStates.Necessary;
+                            this.devData.UploadState = (int)InstanceVariables.UploadStateInfo.noUpload;
+                            this.onlineData.UploadState = (int)InstanceVariables.UploadStateInfo.noUpload;
                             this.devData.Persistent = 0;
                         }
                     }
                     break;
-                case CommJob.JobTypes.DownloadP3:
-                case CommJob.JobTypes.CheckDevType:
+                case CommJob.JobTypes.downloadGui:
+                case CommJob.JobTypes.checkTransaction:
                     if (commJob.FdtAbortRequest)
                         progress.NewProgress(new ProgressInfo(commJob.JobType, "", 100, false), commJob.SendFdtOnProgress);
                     else
@@ -772,8 +772,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             else
                             {
                                 this.devData.ModifiedInDevice = 1;
-                                this.devData.UploadState = (int)InstanceVariables.UploadStates.Necessary;
-                                onlineData.UploadState = (int)InstanceVariables.UploadStates.Necessary;
+                                this.devData.UploadState = (int)InstanceVariables.UploadStateInfo.noUpload;
+                                onlineData.UploadState = (int)InstanceVariables.UploadStateInfo.noUpload;
                                 this.devData.Persistent = 0;
                             }
                             this.sendOnlineDataChanged();
@@ -790,7 +790,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 string DeviceParameters = dictionary.Text("mark_sId_503") + "\n" + commJob.GetLastError();
                                 // CheckDevType fails without a message box. Download failures do
                                 // report the last error.
-                                if (commJob.JobType != CommJob.JobTypes.CheckDevType)
+                                if (commJob.JobType != CommJob.JobTypes.checkTransaction)
                                     context.SpecificFunctionContext.DtmEvents.OnErrorMessage(context.DtmSystemTag, DeviceParameters);
                             }
                         }
@@ -814,7 +814,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                     }
                     break;
-                case CommJob.JobTypes.LockDevice:
+                case CommJob.JobTypes.lockingP3:
                     CommServiceResult commServiceResult5 = new CommServiceResult();
                     commJob.GetSpecificData(ref commServiceResult5);
                     // Success is 1 when the locking service succeeded. For any other value the
@@ -841,9 +841,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
 
-                case CommJob.JobTypes.FunctionGetOperatingState:
-                case CommJob.JobTypes.FunctionGetLockingState:
-                case CommJob.JobTypes.FunctionSilEventReset:
+                case CommJob.JobTypes.lockingProTrac:
+                case CommJob.JobTypes.lockingMET:
+                case CommJob.JobTypes.lockingDis82:
                     CommServiceResult commServiceResult2 = new CommServiceResult();
                     commJob.GetSpecificData(ref commServiceResult2);
                     if (commServiceResult2.Success == 1)
@@ -864,12 +864,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
 
-                case CommJob.JobTypes.FunctionCheckDeviceIdent:
+                case CommJob.JobTypes.hardwareVerifyP3Sil:
                     break;
 
-                case CommJob.JobTypes.Test1:
-                case CommJob.JobTypes.Test2:
-                case CommJob.JobTypes.Test3:
+                case CommJob.JobTypes.singleVvoParameterUpload:
+                case CommJob.JobTypes.singleVvoParameterDownload:
+                case CommJob.JobTypes.singleVvo3Parameter:
                     // Results from the communication test go only to the test tool. The return
                     // skips the context-changed check and the UI callbacks at the end.
                     if (commJob.OwnerId == "comtest")
@@ -881,9 +881,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
 
-                case CommJob.JobTypes.HwExchangeScanDevices:
-                case CommJob.JobTypes.HwExchangeRead:
-                case CommJob.JobTypes.HwExchangeWrite:
+                case CommJob.JobTypes.hardwareExchangeP3Sil:
+                case CommJob.JobTypes.hardwareExchangeP2:
+                case CommJob.JobTypes.hardwareExchangeP3:
                     CommServiceResult commServiceResult4 = new CommServiceResult();
                     commJob.GetSpecificData(ref commServiceResult4);
                     CsrHwExchange csrHwExchange = commServiceResult4.SpecificData as CsrHwExchange;
@@ -896,7 +896,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             ZalvarenSubDeviceId actDevice = new ZalvarenSubDeviceId(this.context.DeviceTypeId);
                             ZalvarenSubDeviceId newDevice = new ZalvarenSubDeviceId(csrHwExchange.TypeInfo.SubDeviceType);
                             bool Confirmed = false;
-                            if (newDevice.MeasType == actDevice.MeasType || (actDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.USER && Confirmed == true))
+                            if (newDevice.MeasType == actDevice.MeasType || (actDevice.MeasType == ZalvarenSubDeviceId.MeasuringTypes.undefined && Confirmed == true))
                             {
                                 if (newDevice.BusType == actDevice.BusType && newDevice.SubId != actDevice.SubId)
                                 {
@@ -912,51 +912,51 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         else if (this.context.DeviceTypeId == "91000" || this.context.DeviceTypeId == "92000" || this.context.DeviceTypeId == "94000")
                         {//flexT
                             if (csrHwExchange.TypeInfo != null && csrHwExchange.TypeInfo.Plattform == "P3")
-                                if (commJob.JobType == CommJob.JobTypes.HwExchangeWrite)
+                                if (commJob.JobType == CommJob.JobTypes.hardwareExchangeP3)
                                     this.sendContextChanged();
                         }
                     break;
 
-                case CommJob.JobTypes.LongFrameAddressAssignment:
+                case CommJob.JobTypes.changeSlaveAddress:
                     break;
 
-                case CommJob.JobTypes.ReadOfflineParameters:
+                case CommJob.JobTypes.fileUpload:
                     break;
 
-                case CommJob.JobTypes.DownloadBar:
+                case CommJob.JobTypes.linearizationAssiDownload:
                     if (this.context.SynchronizedModeActive == true)
                     {
                         if (commJob.GetSynchronizeData() != null)
                             this.devData.Merge(commJob.GetSynchronizeData(), true, false, false, false);
                         else
                         {
-                            this.devData.ModifiedInDevice = (int)InstanceVariables.ModifiedInDeviceStates.yes;
-                            this.devData.Persistent = (int)InstanceVariables.PersistentTypes.False;
+                            this.devData.ModifiedInDevice = 1;
+                            this.devData.Persistent = (int)InstanceVariables.StorageState.transient;
                         }
                     }
                     break;
-                case CommJob.JobTypes.SynchronizeDataP3:
+                case CommJob.JobTypes.changeDeviceAddress:
                     if (commJob.Success && this.context.SynchronizedModeActive && commJob.GetSynchronizeData() != null)
                     {
                         this.devData.Merge(commJob.GetSynchronizeData(), true, false, false, false);
-                        this.devData.Persistent = (int)InstanceVariables.PersistentTypes.False;
+                        this.devData.Persistent = (int)InstanceVariables.StorageState.transient;
                     }
                     break;
-                case CommJob.JobTypes.ReadOfflineParametersExp:
+                case CommJob.JobTypes.slaveActivation:
                     if (commJob.Success && this.context.SynchronizedModeActive)
                     {
                         this.devData.Merge(this.onlineData);
-                        this.devData.Persistent = (int)InstanceVariables.PersistentTypes.False;
+                        this.devData.Persistent = (int)InstanceVariables.StorageState.transient;
                     }
                     break;
 
-                case CommJob.JobTypes.DtmWrUpdate:
+                case CommJob.JobTypes.modbusRegister:
                     if (commJob.Success == true)
                     {
                         this.updateDynValJobData(onlineData);
                     }
                     break;
-                case CommJob.JobTypes.CalcOffsetPrAndCust:
+                case CommJob.JobTypes.offsetCorrectionBarP3:
                     if (commJob.FdtAbortRequest)
                         progress.NewProgress(new ProgressInfo(commJob.JobType, "", 100, false), commJob.SendFdtOnProgress);
                     else if (commJob.Success == true)
@@ -985,7 +985,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         progress.NewProgress(new ProgressInfo(commJob.JobType, "", 100, false), commJob.SendFdtOnProgress);
                     }
                     break;
-                case CommJob.JobTypes.P3CalcER:
+                case CommJob.JobTypes.erCalculate:
                     if (commJob.FdtAbortRequest)
                         progress.NewProgress(new ProgressInfo(commJob.JobType, "", 100, false), commJob.SendFdtOnProgress);
                     else if (commJob.Success == true)
@@ -1011,7 +1011,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     break;
 
-                case CommJob.JobTypes.P3ResetOutputStatus:
+                case CommJob.JobTypes.currentOutputCalibration:
                     if (commJob.FdtAbortRequest)
                         progress.NewProgress(new ProgressInfo(commJob.JobType, "", 100, false), commJob.SendFdtOnProgress);
                     else if (commJob.Success == true)

@@ -143,7 +143,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (result == DialogResult.Yes)
                     {
                         job = new JobRequestData();
-                        job.JobType = CommJob.JobTypes.closeComtest;
+                        job.JobType = CommJob.JobTypes.uploadGui;
                         job.GuiId = "comtest";
                         this.newCommJob(job);
                     }
@@ -163,7 +163,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // The parent bus type is read before the state change and the events, so
                     // handlers of those events see it.
                     context.BusTypeParent = commServer.GetBusTypeParent();
-                    this.context.DtmState = FdtTypes.FdtStates.OpenOnline;
+                    this.context.DtmState = FdtTypes.FdtStates.online;
                     // A failing frame event handler is only logged, so the connection state and
                     // the notifications below are still updated.
                     try
@@ -182,7 +182,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // Mirrors the online case; the connection falls back to Connected rather than
                 // disconnected, because only the device went offline.
                 case "offline":
-                    this.context.DtmState = FdtTypes.FdtStates.OpenOffline;
+                    this.context.DtmState = FdtTypes.FdtStates.communication_set;
                     try
                     {
                         context.SpecificFunctionContext.DtmEvents.OnOnlineStateChanged(context.DtmSystemTag, false);

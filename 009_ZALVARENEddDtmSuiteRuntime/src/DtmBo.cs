@@ -67,7 +67,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             System.Diagnostics.Debug.WriteLine("Assembly: " + assembly.FullName);
             System.Diagnostics.Debug.WriteLine("Path: " + assembly.Location);
             context = new DtmContext();
-            context.DtmState = ZALVAREN.EddDtmSuite.Runtime.FdtInterface.FdtTypes.FdtStates.stCreated;
+            context.DtmState = ZALVAREN.EddDtmSuite.Runtime.FdtInterface.FdtTypes.FdtStates.up;
             context.FunctionCall = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodsBase();
             try
             {
@@ -154,7 +154,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             // Observer is the default user level. It is kept when the attribute is absent or holds
             // a value not listed below.
-            context.DtmState = ZALVAREN.EddDtmSuite.Runtime.FdtInterface.FdtTypes.FdtStates.stConfigured;
+            context.DtmState = ZALVAREN.EddDtmSuite.Runtime.FdtInterface.FdtTypes.FdtStates.configured;
             context.FdtUser = ZALVAREN.EddDtmSuite.Runtime.FdtInterface.FdtTypes.FdtUsers.Observer;
             ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML.FdtXmlDocument doc = new ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML.FdtXmlDocument(userInfo);
             ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML.FdtXmlElement userLevelElement = doc.SelectSingleElement("x:FDT/x:FDTUserInformation");
@@ -266,9 +266,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             ViewSettings viewSettings = ViewSettings.LoadFromFile(context.DtmPath +
                 @"\xml\ViewSettings.xml");
 
-            // Only the stOffline state loads stored data. Every other state is treated as a DTM
+            // Only the existing_created state loads stored data. Every other state is treated as a DTM
             // with no device.
-            if (context.DtmState == FdtTypes.FdtStates.stOffline)
+            if (context.DtmState == FdtTypes.FdtStates.existing_created)
             {
                 // Without a DeviceTypeId an empty parameter set is used instead of loading from
                 // file.
@@ -295,7 +295,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     VariableHandling.LoadDevData(parList, false, context, ref devData, dictionary);
                 }
 
-                context.DtmState = FdtTypes.FdtStates.stInit;
+                context.DtmState = FdtTypes.FdtStates.running;
                 // The device type is taken from the loaded data, so GetDeviceType relies on
                 // SubDeviceType being present in that data.
                 context.DeviceTypeId = devData.GetVariable("SubDeviceType").ValueStr;
@@ -316,7 +316,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // In synchronized mode, data that was already uploaded gets its change counters
                 // locked at -1 and is marked as modified online. This makes it count as differing
                 // from the device.
-                if (context.SpecificFunctionContext.StartOptions.SynchronizedMode && devData.UploadState == InstanceVariables.DataSetUploadState.Uploaded)
+                if (context.SpecificFunctionContext.StartOptions.SynchronizedMode && devData.UploadState == (int)InstanceVariables.UploadStateInfo.partialUpload)
                 {
                     foreach (InstanceVariable instvar in devData.Variables)
                         if (instvar.ID.StartsWith("ChangeCounter"))
@@ -324,7 +324,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             instvar.ValueInt = -1;
                             instvar.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
                         }
-                    devData.ModifiedInDevice = InstanceVariables.DataStatus.Modified;
+                    devData.ModifiedInDevice = 1;
                     devData.DataSetState = (int)InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 }
                 // onlineData begins as a copy of the device data.
@@ -352,7 +352,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 comtest = new ComtestApplication(context, thisDeviceInfo);
             }
             else
-                context.DtmState = FdtTypes.FdtStates.stNoDevice;
+                context.DtmState = FdtTypes.FdtStates.new_enabled;
 
             // functions and the timer handler are set up on every successful path, even with no
             // device. The tick is attached here but stays disabled until startTimer.
@@ -445,7 +445,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // Load Parameter for Device
             VariableHandling.LoadDevData(parList, true, context, ref devData, dictionary);
             // A new instance starts out not uploaded.
-            devData.UploadState = InstanceVariables.DataSetUploadState.NotUploaded;
+            devData.UploadState = (int)InstanceVariables.UploadStateInfo.noUpload;
             devData.GetVariable("SubDeviceType").ValueStr = context.DeviceTypeId;
             devData.GetVariable("DeviceBmp").ValueStr = ((ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodsBase)context.FunctionCall).DeviceBitmapFile(thisDeviceInfo,
                 new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodArgument(devData, context, dictionary, 0, parList));
@@ -479,7 +479,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             comtest = new ComtestApplication(context, thisDeviceInfo);
             // The state changes only after everything has loaded, so a failure earlier leaves the
             // DTM in its previous state.
-            context.DtmState = FdtTypes.FdtStates.stInit;
+            context.DtmState = FdtTypes.FdtStates.running;
 
             System.Diagnostics.Debug.WriteLine("-DtmBo IDtm::InitNew ");
             return true;
@@ -543,7 +543,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.FdtFunctions.PrepareToDelete, context.DtmState) == false)
                 return false;
             // This only marks the state. Resources are freed in PrepareToRelease.
-            context.DtmState = FdtTypes.FdtStates.stDeleting;
+            context.DtmState = FdtTypes.FdtStates.destroyed;
             return true;
         }
 
@@ -583,7 +583,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 // Data never persisted is offered to the frame for saving before the channels and
                 // windows go. A failure there is swallowed so release still finishes.
-                if (devData.Persistent == (int)InstanceVariables.PersistentState.NotPersistent)
+                if (devData.Persistent == (int)InstanceVariables.StorageState.transient)
                 {
                     try
                     {
@@ -696,12 +696,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.FdtFunctions.ReleaseCommunication, context.DtmState) == false)
                 return false;
             // Release goes through the BLE channel when it exists, otherwise through commServer.
-            // Either way, success drops the state back to stConfigured and offline.
+            // Either way, success drops the state back to configured and offline.
             if (ReferenceEquals(communicationDtmChannel, null))
             {
                 if (commServer.ReleaseCommunication())
                 {
-                    context.DtmState = FdtTypes.FdtStates.stConfigured;
+                    context.DtmState = FdtTypes.FdtStates.configured;
                     context.ConnectionState = DtmContext.ConnectionStates.DTMOffline;
                     context.ConnectedViaFieldbus = DtmContext.FieldbusProtocols.none;
                     functions.SendOnFunctionsChanged();
@@ -714,7 +714,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             else
                 if (communicationDtmChannel.ReleaseCommunication())
                 {
-                    context.DtmState = FdtTypes.FdtStates.stConfigured;
+                    context.DtmState = FdtTypes.FdtStates.configured;
                     context.ConnectionState = DtmContext.ConnectionStates.DTMOffline;
                     context.ConnectedViaFieldbus = DtmContext.FieldbusProtocols.none;
                     // Only the BLE path also sends a ConnectionStateChanged message before

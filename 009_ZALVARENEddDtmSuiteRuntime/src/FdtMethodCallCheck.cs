@@ -30,18 +30,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // fails at the lookup in CheckFdtState.
             eaFdtStatesToArrayPos = new FdtTypes.FdtStates[]
             {
-                FdtTypes.FdtStates.FDT_S_CONNECTED,
-                FdtTypes.FdtStates.FDT_S_CHANNEL_CONNECTED,
-                FdtTypes.FdtStates.FDT_S_CHANNEL_DISCONNECTED,
-                FdtTypes.FdtStates.FDT_S_DISCONNECTED,
-                FdtTypes.FdtStates.FDT_S_ONLINE,
-                FdtTypes.FdtStates.FDT_S_OFFLINE,
-                FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION,
-                FdtTypes.FdtStates.FDT_S_BUSY,
-                FdtTypes.FdtStates.FDT_S_GOING_ONLINE,
-                FdtTypes.FdtStates.FDT_S_GOING_OFFLINE,
-                FdtTypes.FdtStates.FDT_S_UNKNOWN,
-                FdtTypes.FdtStates.FDT_S_RELEASED
+                FdtTypes.FdtStates.up,
+                FdtTypes.FdtStates.new_created,
+                FdtTypes.FdtStates.new_enabled,
+                FdtTypes.FdtStates.existing_created,
+                FdtTypes.FdtStates.running,
+                FdtTypes.FdtStates.configured,
+                FdtTypes.FdtStates.communication_set,
+                FdtTypes.FdtStates.going_online,
+                FdtTypes.FdtStates.online,
+                FdtTypes.FdtStates.going_offline,
+                FdtTypes.FdtStates.destroyed,
+                FdtTypes.FdtStates.zombie
             };
             // There is one row per method number 0..83, which gives 84 rows, and one column per
             // entry of eaFdtStatesToArrayPos (twelve). All cells start false, so any state not
@@ -52,140 +52,140 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             #region initializing the method table
             // IPersist
-            SetPossibleState(0, FdtTypes.FdtStates.FDT_S_CONNECTED, FdtTypes.FdtStates.FDT_S_RELEASED);
+            SetPossibleState(0, FdtTypes.FdtStates.up, FdtTypes.FdtStates.zombie);
             // Every row from 0 to 83 is set by exactly one call below. The calls are grouped by
             // interface rather than by number, so their order does not matter; each call touches
             // only its own row.
-            SetPossibleState(1, FdtTypes.FdtStates.FDT_S_CONNECTED, FdtTypes.FdtStates.FDT_S_RELEASED);
-            SetPossibleState(2, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(3, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(4, FdtTypes.FdtStates.FDT_S_CONNECTED, FdtTypes.FdtStates.FDT_S_RELEASED);
+            SetPossibleState(1, FdtTypes.FdtStates.up, FdtTypes.FdtStates.zombie);
+            SetPossibleState(2, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(3, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(4, FdtTypes.FdtStates.up, FdtTypes.FdtStates.zombie);
 
             // IDtm
-            SetPossibleState(5, FdtTypes.FdtStates.FDT_S_CHANNEL_CONNECTED, FdtTypes.FdtStates.FDT_S_DISCONNECTED);
-            SetPossibleState(6, FdtTypes.FdtStates.FDT_S_CHANNEL_DISCONNECTED);
-            SetPossibleState(7, FdtTypes.FdtStates.FDT_S_ONLINE);
-            SetPossibleState(8, FdtTypes.FdtStates.FDT_S_OFFLINE);
-            SetPossibleState(9, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(10, FdtTypes.FdtStates.FDT_S_OFFLINE);
-            // Rows 0, 1 and 4 allow only FDT_S_CONNECTED and FDT_S_RELEASED. Rows 2 and 3 share
+            SetPossibleState(5, FdtTypes.FdtStates.new_created, FdtTypes.FdtStates.existing_created);
+            SetPossibleState(6, FdtTypes.FdtStates.new_enabled);
+            SetPossibleState(7, FdtTypes.FdtStates.running);
+            SetPossibleState(8, FdtTypes.FdtStates.configured);
+            SetPossibleState(9, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(10, FdtTypes.FdtStates.configured);
+            // Rows 0, 1 and 4 allow only up and zombie. Rows 2 and 3 share
             // the offline-and-later set used by most data methods.
-            SetPossibleState(11, FdtTypes.FdtStates.FDT_S_CONNECTED, FdtTypes.FdtStates.FDT_S_CHANNEL_DISCONNECTED, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_UNKNOWN);
-            SetPossibleState(12, FdtTypes.FdtStates.FDT_S_CHANNEL_DISCONNECTED, FdtTypes.FdtStates.FDT_S_ONLINE, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION, FdtTypes.FdtStates.FDT_S_GOING_ONLINE);
-            SetPossibleState(13, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(14, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(15, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(16, FdtTypes.FdtStates.FDT_S_ONLINE, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
+            SetPossibleState(11, FdtTypes.FdtStates.up, FdtTypes.FdtStates.new_enabled, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.destroyed);
+            SetPossibleState(12, FdtTypes.FdtStates.new_enabled, FdtTypes.FdtStates.running, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.communication_set, FdtTypes.FdtStates.online);
+            SetPossibleState(13, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(14, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(15, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(16, FdtTypes.FdtStates.running, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
 
             // IDtm2
-            SetPossibleState(17, FdtTypes.FdtStates.FDT_S_CHANNEL_CONNECTED, FdtTypes.FdtStates.FDT_S_DISCONNECTED);
-            SetPossibleState(18, FdtTypes.FdtStates.FDT_S_CHANNEL_DISCONNECTED, FdtTypes.FdtStates.FDT_S_ONLINE, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
+            SetPossibleState(17, FdtTypes.FdtStates.new_created, FdtTypes.FdtStates.existing_created);
+            SetPossibleState(18, FdtTypes.FdtStates.new_enabled, FdtTypes.FdtStates.running, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
 
             // IDtmActiveXInformation
-            SetPossibleState(42, FdtTypes.FdtStates.FDT_S_ONLINE, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(43, FdtTypes.FdtStates.FDT_S_ONLINE, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
+            SetPossibleState(42, FdtTypes.FdtStates.running, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(43, FdtTypes.FdtStates.running, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
 
             // IDtmApplication
-            SetPossibleState(45, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
+            SetPossibleState(45, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
             // Rows 44 and 45 carry the same states, so listing 45 before 44 has no effect.
-            SetPossibleState(44, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
+            SetPossibleState(44, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
 
             // IDtmChannel
-            SetPossibleState(46, FdtTypes.FdtStates.FDT_S_ONLINE, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
+            SetPossibleState(46, FdtTypes.FdtStates.running, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
 
             // IDtmDocumentation
-            SetPossibleState(47, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
+            SetPossibleState(47, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
 
             // IDtmDiagnosis
-            SetPossibleState(48, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(49, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(50, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(51, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
+            SetPossibleState(48, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(49, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(50, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(51, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
 
             // IDtmInformation, IDtmInformation2
-            SetPossibleState(54, FdtTypes.FdtStates.FDT_S_CHANNEL_DISCONNECTED, FdtTypes.FdtStates.FDT_S_ONLINE, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(55, FdtTypes.FdtStates.FDT_S_CHANNEL_DISCONNECTED, FdtTypes.FdtStates.FDT_S_ONLINE, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
+            SetPossibleState(54, FdtTypes.FdtStates.new_enabled, FdtTypes.FdtStates.running, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(55, FdtTypes.FdtStates.new_enabled, FdtTypes.FdtStates.running, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
 
             // IDtmImportExport
-            SetPossibleState(53, FdtTypes.FdtStates.FDT_S_OFFLINE);
-            SetPossibleState(52, FdtTypes.FdtStates.FDT_S_OFFLINE);
+            SetPossibleState(53, FdtTypes.FdtStates.configured);
+            SetPossibleState(52, FdtTypes.FdtStates.configured);
 
             // IDtmOnlineDiagnosis, IDtmOnlineParameter
-            SetPossibleState(56, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(57, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(59, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(60, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(58, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
+            SetPossibleState(56, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(57, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(59, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(60, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(58, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
 
             // IDtmParameter
-            SetPossibleState(61, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(62, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
+            SetPossibleState(61, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(62, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
 
             // IDtmHardwareIdentification
-            SetPossibleState(73, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(72, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
+            SetPossibleState(73, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(72, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
 
             // IFdtCommunicationEvents, IFdtCommunicationEvents2
-            SetPossibleState(63, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(64, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(65, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(66, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(67, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
+            SetPossibleState(63, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(64, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(65, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(66, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(67, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
 
             // IFdtEvents
-            SetPossibleState(68, FdtTypes.FdtStates.FDT_S_ONLINE, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(69, FdtTypes.FdtStates.FDT_S_ONLINE, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(70, FdtTypes.FdtStates.FDT_S_ONLINE, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(71, FdtTypes.FdtStates.FDT_S_ONLINE, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
+            SetPossibleState(68, FdtTypes.FdtStates.running, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(69, FdtTypes.FdtStates.running, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(70, FdtTypes.FdtStates.running, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(71, FdtTypes.FdtStates.running, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
 
             // IFdtChannel, IFdtChannelActiveXInformation
-            SetPossibleState(74, FdtTypes.FdtStates.FDT_S_ONLINE, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(75, FdtTypes.FdtStates.FDT_S_ONLINE, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(76, FdtTypes.FdtStates.FDT_S_ONLINE, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(77, FdtTypes.FdtStates.FDT_S_ONLINE, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(78, FdtTypes.FdtStates.FDT_S_ONLINE, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(79, FdtTypes.FdtStates.FDT_S_ONLINE, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
+            SetPossibleState(74, FdtTypes.FdtStates.running, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(75, FdtTypes.FdtStates.running, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(76, FdtTypes.FdtStates.running, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(77, FdtTypes.FdtStates.running, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(78, FdtTypes.FdtStates.running, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(79, FdtTypes.FdtStates.running, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
 
             // IFdtChannelSubTopology, IFdtChannelSubTopology2
-            SetPossibleState(19, FdtTypes.FdtStates.FDT_S_ONLINE, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(20, FdtTypes.FdtStates.FDT_S_ONLINE, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(21, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(22, FdtTypes.FdtStates.FDT_S_ONLINE, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(23, FdtTypes.FdtStates.FDT_S_ONLINE, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(24, FdtTypes.FdtStates.FDT_S_ONLINE, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
+            SetPossibleState(19, FdtTypes.FdtStates.running, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(20, FdtTypes.FdtStates.running, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(21, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(22, FdtTypes.FdtStates.running, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(23, FdtTypes.FdtStates.running, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(24, FdtTypes.FdtStates.running, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
 
             // IFdtChannelScan
-            SetPossibleState(25, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(26, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
+            SetPossibleState(25, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(26, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
 
             // IFdtCommunication
-            SetPossibleState(27, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(28, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(29, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(30, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(31, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(32, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(33, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(34, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
+            SetPossibleState(27, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(28, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(29, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(30, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(31, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(32, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(33, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(34, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
 
             // IFdtFunctionBlockData
-            SetPossibleState(80, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(81, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
+            SetPossibleState(80, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(81, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
 
             // IDtmSingleInstanceDataAccess
-            SetPossibleState(35, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(36, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(37, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
+            SetPossibleState(35, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(36, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(37, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
 
             // IDtmSingleDeviceDataAccess
-            SetPossibleState(38, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(39, FdtTypes.FdtStates.FDT_S_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(40, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
-            SetPossibleState(41, FdtTypes.FdtStates.FDT_S_GOING_ONLINE, FdtTypes.FdtStates.FDT_S_BUSY, FdtTypes.FdtStates.FDT_S_OFFLINE_SIMULATION);
+            SetPossibleState(38, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(39, FdtTypes.FdtStates.configured, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(40, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
+            SetPossibleState(41, FdtTypes.FdtStates.online, FdtTypes.FdtStates.going_online, FdtTypes.FdtStates.communication_set);
 
             // Responce
-            SetPossibleState(82, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_BUSY);
-            SetPossibleState(83, FdtTypes.FdtStates.FDT_S_GOING_OFFLINE, FdtTypes.FdtStates.FDT_S_BUSY);
+            SetPossibleState(82, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.going_online);
+            SetPossibleState(83, FdtTypes.FdtStates.going_offline, FdtTypes.FdtStates.going_online);
             #endregion
         }
         #endregion --------- Declaration ---------------------------
@@ -194,7 +194,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// Tells whether interface method number eMethod may run while the object is in state
         /// eStatus. It returns true when the table marks that pair as allowed. Otherwise it writes
         /// a debug line and returns false; it never throws for a listed pair. For example,
-        /// CheckFdtState(7, FDT_S_OFFLINE) returns false because row 7 only allows FDT_S_ONLINE.
+        /// CheckFdtState(7, configured) returns false because row 7 only allows running.
         /// </summary>
         public static bool CheckFdtState(int eMethod, FdtTypes.FdtStates eStatus)
         {

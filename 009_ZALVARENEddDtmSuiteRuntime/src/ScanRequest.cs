@@ -99,7 +99,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // On reaching 100 it wraps to 5 so the bar keeps moving until the real result
                     // comes, e.g. 95 + 10 gives 5, not done.
                     if (progressPercent >= 100) progressPercent = 5; // Cyclic progress (not direct done) only for User Interface
-                    progress.NewProgress(new ProgressInfo(CommJob.JobTypes.waitForScan, dictionary.Text("6140"),
+                    progress.NewProgress(new ProgressInfo(CommJob.JobTypes.scanFdt, dictionary.Text("6140"),
                         progressPercent, true), true);
                 }
                 break;
@@ -109,7 +109,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 // Set first so progress events arriving later cannot lower the bar from 100.
                 finished = true;
-                progress.NewProgress(new ProgressInfo(CommJob.JobTypes.waitForScan, dictionary.Text("6140"), 100, false), true);
+                progress.NewProgress(new ProgressInfo(CommJob.JobTypes.scanFdt, dictionary.Text("6140"), 100, false), true);
 
                 if (invokeId.StartsWith("ScanAddByInvokedFunction:") || invokeId.StartsWith("ScanAddByUserControl") )
                 {

@@ -71,7 +71,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			bool bFlex = false;
 
             ZalvarenSubDeviceId vsdi = new ZalvarenSubDeviceId(this.deviceTypeNo);
-            bFlex = vsdi.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FMCWGuided;
+            bFlex = vsdi.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex;
 			return bFlex;
 
 		}
@@ -86,7 +86,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             bool bFlex = false;
 
             ZalvarenSubDeviceId vsdi = new ZalvarenSubDeviceId(this.deviceTypeNo);
-            bFlex = vsdi.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FMCWGuided;
+            bFlex = vsdi.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex;
             if (bFlex)
                 bFlex = vsdi.DeviceTypeNo == "67";
             return bFlex;
@@ -100,7 +100,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             bool bFlex = false;
 
             ZalvarenSubDeviceId vsdi = new ZalvarenSubDeviceId(this.deviceTypeNo);
-            bFlex = vsdi.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FMCWGuided;
+            bFlex = vsdi.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex;
             if (bFlex)
                 bFlex = vsdi.Plattform == "P3";
             return bFlex;
@@ -114,7 +114,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             bool bPuls = false;
 
             ZalvarenSubDeviceId vsdi = new ZalvarenSubDeviceId(this.deviceTypeNo);
-            bPuls = vsdi.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Pulse;
+            bPuls = vsdi.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls;
             return bPuls;
 
         }
@@ -128,7 +128,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             bool bFmcw = false;
 
             ZalvarenSubDeviceId vsdi = new ZalvarenSubDeviceId(this.deviceTypeNo);
-            bFmcw = vsdi.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MultipleFrequencyWave;
+            bFmcw = vsdi.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcw;
             return bFmcw;
 
         }
@@ -139,7 +139,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             bool bSon = false;
 
             ZalvarenSubDeviceId vsdi = new ZalvarenSubDeviceId(DeviceTypeNo);
-            bSon = vsdi.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Ultrasonic;
+            bSon = vsdi.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son;
             return bSon;
 
         }
@@ -168,7 +168,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 ZalvarenSubDeviceId vsdi = new ZalvarenSubDeviceId(this.deviceTypeNo);
                 if (vsdi.DeviceTypeNo != null)
                 {
-                    if (vsdi.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Ultrasonic)
+                    if (vsdi.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son)
                     {
                         switch (DtmMethodsBase.IntParse(vsdi.DeviceTypeNo))
                         {
@@ -186,7 +186,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 break;
                         }
                     }
-                    if (vsdi.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Pulse)
+                    if (vsdi.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls)
                     {
 
                         switch (DtmMethodsBase.IntParse(vsdi.DeviceTypeNo))
@@ -209,7 +209,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
 
                     // Checked last, so this type always gets 150.
-                    if (vsdi.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MultipleFrequencyWave)
+                    if (vsdi.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcw)
                         maxDb = 150;
                 }
 

@@ -67,6 +67,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             public ArrayList ImportVariables = new ArrayList();
         }
 
+        /// <summary>Block types of the instance data (see InstanceVariables.BlockTypes).</summary>
+        protected static class NamedVariableType
+        {
+            public const string EB = "EB";
+            public const string FB = "FB";
+            public const string AB = "AB";
+            public const string LT = "LT";
+            public const string PB = "PB";
+            public const string TB = "TB";
+            public const string CB = "CB";
+        }
+
         #endregion
 
         /// <summary>Status that marks a variable as changed in this session.</summary>

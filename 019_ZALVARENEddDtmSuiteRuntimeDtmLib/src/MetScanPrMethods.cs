@@ -327,12 +327,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 arg.Variables.GetVariable("MaxRelaisCount").ValueInt = 6;
                 arg.Variables.GetVariable("MaxPbCount").ValueInt = 4;
                 arg.Variables.GetVariable("MaxDigitalInputCount").ValueInt = 4;
-                arg.Variables.GetVariable("AbValueSel", VariableGroup.AB, 10).ValueInt = 1;
-                arg.Variables.GetVariable("AbValueSel", VariableGroup.AB, 10).SetOfflineChanged();
-                arg.Variables.GetVariable("AbValueSel", VariableGroup.AB, 11).ValueInt = 0;
-                arg.Variables.GetVariable("AbValueSel", VariableGroup.AB, 11).SetOfflineChanged();
-                arg.Variables.GetVariable("AbValueSel", VariableGroup.AB, 2).ValueInt = 1;
-                arg.Variables.GetVariable("AbValueSel", VariableGroup.AB, 2).SetOfflineChanged();
+                arg.Variables.GetVariable("AbValueSel", NamedVariableType.AB, 10).ValueInt = 1;
+                arg.Variables.GetVariable("AbValueSel", NamedVariableType.AB, 10).SetOfflineChanged();
+                arg.Variables.GetVariable("AbValueSel", NamedVariableType.AB, 11).ValueInt = 0;
+                arg.Variables.GetVariable("AbValueSel", NamedVariableType.AB, 11).SetOfflineChanged();
+                arg.Variables.GetVariable("AbValueSel", NamedVariableType.AB, 2).ValueInt = 1;
+                arg.Variables.GetVariable("AbValueSel", NamedVariableType.AB, 2).SetOfflineChanged();
             }
             else
             {
@@ -353,20 +353,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 //Relais3 und 4 auf Füllstand Massendurchfluss und Energie(=Füllstand*Flussgeschwindigkeit*Heizwert*Querschnitt) setzen und Skalierung setzen
                 for (int abNo = 10; abNo <= 11; abNo++)
                 {
-                    arg.Variables.GetVariable("AbValueSel", VariableGroup.AB, abNo).ValueInt = 4;
-                    arg.Variables.GetVariable("AbValueSel", VariableGroup.AB, abNo).SetOfflineChanged();
+                    arg.Variables.GetVariable("AbValueSel", NamedVariableType.AB, abNo).ValueInt = 4;
+                    arg.Variables.GetVariable("AbValueSel", NamedVariableType.AB, abNo).SetOfflineChanged();
                     // The unit is set through the string group overload and without
                     // SetOfflineChanged, unlike the neighbouring writes.
                     arg.Variables.GetVariable("AbUnitSel", "AB", abNo).ValueStr = "39";
-                    arg.Variables.GetVariable("AbUpperThreshold", VariableGroup.AB, abNo).ValueInt = 20;
-                    arg.Variables.GetVariable("AbUpperThreshold", VariableGroup.AB, abNo).SetOfflineChanged();
-                    arg.Variables.GetVariable("AbLowerThreshold", VariableGroup.AB, abNo).ValueInt = 4;
-                    arg.Variables.GetVariable("AbLowerThreshold", VariableGroup.AB, abNo).SetOfflineChanged();
+                    arg.Variables.GetVariable("AbUpperThreshold", NamedVariableType.AB, abNo).ValueInt = 20;
+                    arg.Variables.GetVariable("AbUpperThreshold", NamedVariableType.AB, abNo).SetOfflineChanged();
+                    arg.Variables.GetVariable("AbLowerThreshold", NamedVariableType.AB, abNo).ValueInt = 4;
+                    arg.Variables.GetVariable("AbLowerThreshold", NamedVariableType.AB, abNo).SetOfflineChanged();
                 }
 
                 //Ausgang 1 auf Leckstromkurve umschalten
-                arg.Variables.GetVariable("AbValueSel", VariableGroup.AB, 2).ValueInt = 10;
-                arg.Variables.GetVariable("AbValueSel", VariableGroup.AB, 2).SetOfflineChanged();
+                arg.Variables.GetVariable("AbValueSel", NamedVariableType.AB, 2).ValueInt = 10;
+                arg.Variables.GetVariable("AbValueSel", NamedVariableType.AB, 2).SetOfflineChanged();
             }
 
             // ApprovalSil is written last in both branches and is stored as given, so any non-zero
@@ -559,7 +559,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     {
                         // A missing CbType variable is taken to mean that the whole block is
                         // absent.
-                        if (devData.GetVariable("CbType", VariableGroup.CB, i) == null)
+                        if (devData.GetVariable("CbType", NamedVariableType.CB, i) == null)
                         {
                             // Block neu erstellen und anlegen
                             BlockBuilder bb = new BlockBuilder(devData, parList);
@@ -590,8 +590,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     {
                         case "AB":
                             // FB zu dem AB gehört anhand der Relais-Referenz holen
-                            InstanceVariable abSourceBlock = devData.GetVariable("AbSourceBlock", VariableGroup.AB, blockNo);
-                            InstanceVariable abType = devData.GetVariable("AbType", VariableGroup.AB, blockNo); //(#14978 Bei MET391/SIL3 MT ausblenden)
+                            InstanceVariable abSourceBlock = devData.GetVariable("AbSourceBlock", NamedVariableType.AB, blockNo);
+                            InstanceVariable abType = devData.GetVariable("AbType", NamedVariableType.AB, blockNo); //(#14978 Bei MET391/SIL3 MT ausblenden)
                             //Kein Baum ist gesetzt und zum Relais passt die Eingangsmessstelle (kann auch AUS sein)
                             if (context.DeviceTypeId == "160391" || context.DeviceTypeId == "161391")
                                 if (blockNo == GetPossibleFaultRelaisAb(new DtmMethodArgument(devData, context, (TextProvider)null)))
@@ -636,7 +636,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             break;
                         case "PB":
                             // PB-Block, welcher auf diesen FB zeigt
-                            InstanceVariable pbSourceBlock = devData.GetVariable("PbSourceBlock", VariableGroup.PB, blockNo);
+                            InstanceVariable pbSourceBlock = devData.GetVariable("PbSourceBlock", NamedVariableType.PB, blockNo);
                             if (pbSourceBlock != null && pbSourceBlock.ValueStr == parentBlockNo.ToString())
                                 retVal = true;
                             break;
@@ -656,7 +656,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             break;
                         case "TB":
                             // TB wird schon beim Trendinhalt-Neuanlegen verwendet
-                            InstanceVariable trendActive = devData.GetVariable("TrendActive", VariableGroup.TB, blockNo);
+                            InstanceVariable trendActive = devData.GetVariable("TrendActive", NamedVariableType.TB, blockNo);
                             // TB blocks count only while their trend is active (value 1).
                             if ((trendActive != null) && (trendActive.ValueInt == 1))
                                 retVal = true;
@@ -672,13 +672,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     {
                         case "AB":
                             // FB zu dem AB gehört anhand der Relais-Referenz holen
-                            InstanceVariable abSourceBlock = devData.GetVariable("AbSourceBlock", VariableGroup.AB, blockNo);
+                            InstanceVariable abSourceBlock = devData.GetVariable("AbSourceBlock", NamedVariableType.AB, blockNo);
                             if (abSourceBlock != null && ItemNoFromBlockNo(abSourceBlock.ValueInt, "FB", context.DeviceTypeId) == parentItem)
                                 retVal = true;
                             break;
                         case "PB":
                             // PB-Block, welcher auf diesen FB zeigt
-                            InstanceVariable pbSourceBlock = devData.GetVariable("PbSourceBlock", VariableGroup.PB, blockNo);
+                            InstanceVariable pbSourceBlock = devData.GetVariable("PbSourceBlock", NamedVariableType.PB, blockNo);
                             if (pbSourceBlock != null && ItemNoFromBlockNo(pbSourceBlock.ValueInt, "FB", context.DeviceTypeId) == parentItem)
                                 retVal = true;
                             break;
@@ -717,15 +717,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case "InputMetScan":
                     // The EB shown on this page is the one the FB points to, not the EB with the
                     // FB's own number.
-                    ebNo = devData.GetVariable("FbSourceBlock", VariableGroup.FB, blockNo).ValueInt;
-                    GetChangedStatusForVariable(ref modifed, ref invalid, devData.GetVariable("EbSensorAddress", VariableGroup.EB, ebNo));
-                    GetChangedStatusForVariable(ref modifed, ref invalid, devData.GetVariable("EbValueSel", VariableGroup.EB, ebNo));
-                    GetChangedStatusForVariable(ref modifed, ref invalid, devData.GetVariable("FbSourceBlock", VariableGroup.FB, blockNo));
+                    ebNo = devData.GetVariable("FbSourceBlock", NamedVariableType.FB, blockNo).ValueInt;
+                    GetChangedStatusForVariable(ref modifed, ref invalid, devData.GetVariable("EbSensorAddress", NamedVariableType.EB, ebNo));
+                    GetChangedStatusForVariable(ref modifed, ref invalid, devData.GetVariable("EbValueSel", NamedVariableType.EB, ebNo));
+                    GetChangedStatusForVariable(ref modifed, ref invalid, devData.GetVariable("FbSourceBlock", NamedVariableType.FB, blockNo));
                     break;
                 case "C62Input":
                     ebNo = blockNo;
-                    GetChangedStatusForVariable(ref modifed, ref invalid, devData.GetVariable("EbSensorAddress", VariableGroup.EB, ebNo));
-                    GetChangedStatusForVariable(ref modifed, ref invalid, devData.GetVariable("EbValueSel", VariableGroup.EB, ebNo));
+                    GetChangedStatusForVariable(ref modifed, ref invalid, devData.GetVariable("EbSensorAddress", NamedVariableType.EB, ebNo));
+                    GetChangedStatusForVariable(ref modifed, ref invalid, devData.GetVariable("EbValueSel", NamedVariableType.EB, ebNo));
                     break;
                 case "OutputsMetScan":
                     int itemNo = ItemNoFromBlockNo(blockNo, "FB", context.DeviceTypeId);
@@ -733,14 +733,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // StoermeldeRelaisPage.
                     for (int abNo = 2; abNo <= devData.GetVariable("MaxAbCount").ValueInt; abNo++)
                     {
-                        InstanceVariable relSourceBlock = devData.GetVariable("AbSourceBlock", VariableGroup.AB, abNo);
+                        InstanceVariable relSourceBlock = devData.GetVariable("AbSourceBlock", NamedVariableType.AB, abNo);
                         if (relSourceBlock != null)
                             if (itemNo == ItemNoFromBlockNo(relSourceBlock.ValueInt, "FB", context.DeviceTypeId))
                                 GetChangedStatusForVariable(ref modifed, ref invalid, relSourceBlock);
                     }
                     for (int pbNo = 1; pbNo <= devData.GetVariable("MaxPbCount").ValueInt; pbNo++)
                     {
-                        InstanceVariable stromSourceBlock = devData.GetVariable("PbSourceBlock", VariableGroup.PB, pbNo);
+                        InstanceVariable stromSourceBlock = devData.GetVariable("PbSourceBlock", NamedVariableType.PB, pbNo);
                         if (stromSourceBlock != null)
                             if (itemNo == ItemNoFromBlockNo(stromSourceBlock.ValueInt, "FB", context.DeviceTypeId))
                                 GetChangedStatusForVariable(ref modifed, ref invalid, stromSourceBlock);
@@ -752,9 +752,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     GetChangedStatusForVariable(ref modifed, ref invalid, devData.GetVariable("Backlight"));
                     for (int abNo = 2; abNo <= devData.GetVariable("MaxAbCount").ValueInt; abNo++)
                     {
-                        if (devData.GetVariable("AbType", VariableGroup.AB, abNo) != null)
-                            if (devData.GetVariable("AbType", VariableGroup.AB, abNo).ValueInt == 5)
-                                GetChangedStatusForVariable(ref modifed, ref invalid, devData.GetVariable("AbValueSel", VariableGroup.AB, abNo));
+                        if (devData.GetVariable("AbType", NamedVariableType.AB, abNo) != null)
+                            if (devData.GetVariable("AbType", NamedVariableType.AB, abNo).ValueInt == 5)
+                                GetChangedStatusForVariable(ref modifed, ref invalid, devData.GetVariable("AbValueSel", NamedVariableType.AB, abNo));
                     }
                     break;
                 case "DisplayC62":
@@ -763,13 +763,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // On the C62 display page only ABs from 18 upward can be display blocks.
                     for (int abNo = 18; abNo <= devData.GetVariable("MaxAbCount").ValueInt; abNo++)
                     {
-                        if (devData.GetVariable("AbType", VariableGroup.AB, abNo) != null)
-                            if (devData.GetVariable("AbType", VariableGroup.AB, abNo).ValueInt == 5)
-                                GetChangedStatusForVariable(ref modifed, ref invalid, devData.GetVariable("AbSourceBlock", VariableGroup.AB, abNo));
+                        if (devData.GetVariable("AbType", NamedVariableType.AB, abNo) != null)
+                            if (devData.GetVariable("AbType", NamedVariableType.AB, abNo).ValueInt == 5)
+                                GetChangedStatusForVariable(ref modifed, ref invalid, devData.GetVariable("AbSourceBlock", NamedVariableType.AB, abNo));
                     }
                     break;
                 case "StoermeldeRelaisPage":
-                    GetChangedStatusForVariable(ref modifed, ref invalid, devData.GetVariable("AbAlarmSelection", VariableGroup.AB, 1));
+                    GetChangedStatusForVariable(ref modifed, ref invalid, devData.GetVariable("AbAlarmSelection", NamedVariableType.AB, 1));
                     break;
                 case "C62Messstelle":
                 case "ScanMstPage":
@@ -787,15 +787,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     break;
                 case "TrendMemoryManagement":
                     for (int tbItemNo = 0; tbItemNo < devData.GetVariable("MaxTbCount").ValueInt; tbItemNo++)
-                        GetChangedStatusForVariable(ref modifed, ref invalid, devData.GetVariable("TrendMaxMemory", VariableGroup.TB, tbItemNo));
+                        GetChangedStatusForVariable(ref modifed, ref invalid, devData.GetVariable("TrendMaxMemory", NamedVariableType.TB, tbItemNo));
                     break;
                 case "LinearisierungTabelle":
                     int ltNo = blockNo;
                     // Numbers below 128 are FB numbers whose linearisation selection names the
                     // table. Larger numbers are used directly as the table number.
                     if (blockNo < 128)
-                        ltNo = devData.GetVariable("FbLinearisationTypeSel", VariableGroup.FB, blockNo).ValueInt;
-                    GetChangedStatusForVariable(ref modifed, ref invalid, devData.GetVariable("LinTabX", VariableGroup.LT, ltNo));
+                        ltNo = devData.GetVariable("FbLinearisationTypeSel", NamedVariableType.FB, blockNo).ValueInt;
+                    GetChangedStatusForVariable(ref modifed, ref invalid, devData.GetVariable("LinTabX", NamedVariableType.LT, ltNo));
                     break;
                 default:
                     base.GetChangedStatusForPage(ref modifed, ref invalid, pg, devData, context, paramList, blockNo);

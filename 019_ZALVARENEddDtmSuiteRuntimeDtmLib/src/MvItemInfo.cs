@@ -14,7 +14,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// </summary>
     public class MvItemInfoList
     {
-        public enum ViewTypeSelection { parammeterList, diagPage, String, Group, Table }
+        public enum ViewTypeSelection { parammeterList, diagPage, diagTable }
 
         public string Name = "";
         public string Label = "";
@@ -94,5 +94,67 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
     public class MvItemInfoListCollection : List<MvItemInfoList>
     {
+    }
+
+    /// <summary>A diagnosis table: column captions and widths, rows from its DataFunction.</summary>
+    public class MvTableItemInfo : MvItemInfoList
+    {
+        public string[] Caption;
+        public int[] ColumnWidth;
+
+        public MvTableItemInfo(string name, string label, ViewTypeSelection viewType, string[] caption, int[] columnWidth, GetMvItemData dataFunction)
+            : base(name, label, viewType, dataFunction)
+        {
+            Caption = caption;
+            ColumnWidth = columnWidth;
+        }
+    }
+
+    /// <summary>Value, unit and state of a measured value.</summary>
+    public class DynamicValueParameter : DynamicItemData
+    {
+        public enum StateIconSelection { NoIcon, Warning }
+
+        public string ValueText = "";
+        public string UnitText = "";
+        public StateIconSelection StateIcon = StateIconSelection.NoIcon;
+        public string StateInfo = "";
+    }
+
+    /// <summary>Device state shown on a diagnosis page.</summary>
+    public class DiagnosisItemDataDiagPage : DynamicItemData
+    {
+        public string ShortMessageText = "";
+        public string ErrorText = "";
+        public string PageMessageText = "";
+        public DtmMethodsBase.StatusIconId Symbol = DtmMethodsBase.StatusIconId.unvisible;
+        public string SymbolTooltip = "";
+    }
+
+    /// <summary>Text of one parameter on a diagnosis page.</summary>
+    public class DiagnosisItemDataDiagParameter : DynamicItemData
+    {
+        public string Text = "";
+    }
+
+    /// <summary>Rows of a diagnosis table, one cell per column.</summary>
+    public class DiagnosisItemDataDiagTable : DynamicItemData
+    {
+        private List<string[]> rows = new List<string[]>();
+
+        public void AddRow(string[] cells)
+        {
+            rows.Add(cells);
+        }
+
+        public int RowCount
+        {
+            get { return rows.Count; }
+        }
+
+        public string[] GetRow(int index)
+        {
+            return rows[index];
+        }
     }
 }

@@ -24,7 +24,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             fmcw = 11,
             Met6xx = 160,
             Prad6x = 170,
-            USB = 240
+            USB = 240,
+            // Kinds that no device code parses to; callers test them by name.
+            temperature = 200,
+            VL = 201,   // VEGALOG
+            VM = 202,   // VEGAMIP
+            VT = 203,   // VEGATOR
+            VV = 204    // VEGAVIB
         }
 
 

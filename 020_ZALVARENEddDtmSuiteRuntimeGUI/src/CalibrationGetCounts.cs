@@ -336,7 +336,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				CommServiceResult comsr = messageData as CommServiceResult;
 				// Live count-rate updates for the display; a reply without a CountRate entry
 				// leaves the shown value as it is.
-				if (comsr.JobType == CommJob.JobTypes.DynamicValuesRequestJob.ToString())
+				if (comsr.JobType == CommJob.JobTypes.dynamicValues.ToString())
 				{
 					XmlElement res_comm = (comsr.SpecificData as CsrDynValues).GetDynValues();
 					XmlElement dynVal = (XmlElement)res_comm.SelectSingleNode("DynVal[@name=\"CountRate\"]");
@@ -348,9 +348,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					return "1";
 
 				}
-				else if (comsr.JobType == CommJob.JobTypes.EddParamProviderJob.ToString())
+				else if (comsr.JobType == CommJob.JobTypes.dataCollect.ToString())
 				{
-					if (comsr.JobType == CommJob.JobTypes.EddParamProviderJob.ToString())
+					if (comsr.JobType == CommJob.JobTypes.dataCollect.ToString())
 					{
 						ProTracFunctions proTracFunctions = new ProTracFunctions();
 						XmlDocument doc = new XmlDocument();

@@ -194,7 +194,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 			if (messageData is CommServiceResult) {
 				CommServiceResult csr = messageData as CommServiceResult;
 
-				if (csr.JobType == CommJob.JobTypes.DeviceCollectDataAction.ToString ()) {
+				if (csr.JobType == CommJob.JobTypes.dataCollect.ToString ()) {
 					if (csr.Success == 1) { // success?
 						XmlDocument xmlDoc = new XmlDocument ();
 						// External resolution is switched off before parsing the device reply.

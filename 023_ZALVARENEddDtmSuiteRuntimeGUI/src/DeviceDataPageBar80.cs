@@ -121,7 +121,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 CommServiceResult csr = messageData as CommServiceResult;
                 // Unspecific results carry the device identity, which is the source of the current
                 // lock state.
-                if (csr.JobType == CommJob.JobTypes.Unspecific.ToString())
+                if (csr.JobType == CommJob.JobTypes.ident.ToString())
                 {
                     CsrDeviceIdent cdi = csr.SpecificData as CsrDeviceIdent;
                     LockState = (DeviceLockStates)cdi.LockState;
@@ -129,8 +129,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                 // After a successful lock or unlock, the controls are refreshed. A locked device
                 // also blocks the forward step until ValidatePage runs.
-                if (csr.JobType == CommJob.JobTypes.LockDevice.ToString()
-                || csr.JobType == CommJob.JobTypes.UnlockDevice.ToString())
+                if (csr.JobType == CommJob.JobTypes.lockingP3.ToString()
+                || csr.JobType == CommJob.JobTypes.lockingProTrac.ToString())
                 {
                     if (csr.Success == 1)
                     {
@@ -149,7 +149,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 }
 
                 // Only a successful download reports the asynchronous action as finished.
-                if (csr.JobType == CommJob.JobTypes.Download.ToString())
+                if (csr.JobType == CommJob.JobTypes.downloadGui.ToString())
                 {
                     if (csr.Success == 1)
                     {

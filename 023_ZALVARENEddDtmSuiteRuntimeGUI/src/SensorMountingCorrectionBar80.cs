@@ -443,7 +443,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 CommServiceResult res = messageData as CommServiceResult;
 
-                if (res.JobType == CommJob.JobTypes.CsrDynValues.ToString())
+                if (res.JobType == CommJob.JobTypes.dynamicValues.ToString())
                 {
                     XmlElement dynValues = (res.SpecificData as CsrDynValues).GetDynValues();                    
 
@@ -476,7 +476,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     }
                 }
 
-                if (res.JobType == CommJob.JobTypes.CsrDeviceIdent.ToString())
+                if (res.JobType == CommJob.JobTypes.ident.ToString())
                 {
                     CsrDeviceIdent ident = res.SpecificData as CsrDeviceIdent;
                     // The lock state is cached here and read when a lock/unlock result arrives. It
@@ -484,7 +484,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     LockState = (DeviceLockStates)ident.LockState;
                 }
 
-                if (res.JobType == CommJob.JobTypes.CsrParaLockUnlock.ToString())
+                if (res.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString())
                 {
                     if (res.Success == 1)
                     {
@@ -502,7 +502,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     else
                         arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("author_b_sId_248"));
                 }                
-                if (res.JobType == CommJob.JobTypes.CsrParaManualOffsetCapturePrimaryValue.ToString())
+                if (res.JobType == CommJob.JobTypes.offsetCorrection.ToString())
                 {
                     if (res.Success == 1)
                     {
@@ -515,14 +515,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         
                     }
                 }
-                if (res.JobType == CommJob.JobTypes.CsrParaManualOffsetCapturePrimaryValueApply.ToString())
+                if (res.JobType == CommJob.JobTypes.downloadGui.ToString())
                 {
                     if (res.Success == 1)
                         onAsyncActionFinished(true);
                     else
                         arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("author_b_sId_248"));
                 }
-                if (res.JobType == CommJob.JobTypes.CsrParaOffsetCorrectionSemiAuto.ToString())
+                if (res.JobType == CommJob.JobTypes.offsetCorrectionBarP3.ToString())
                 {
                     if (res.Success == 1)
                     {

@@ -206,7 +206,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			string name = "";
 			UnitList ul = new UnitList((int)UnitList.UnitSystem.UNITSYSTEM_METRIC);
 			ZalvarenSubDeviceId subDeviceId = new ZalvarenSubDeviceId (SubDeviceType);
-			if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MET){
+			if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx){
 				name = this.GetCurvesNameMET();
 			}else
 				if(subDeviceId.IsHartDevice() || subDeviceId.IsSVersion()){
@@ -245,20 +245,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							{
 								//this is the EddSupport Ressource Id of its text "Value"
 								switch(subDeviceId.MeasType){
-									case ZalvarenSubDeviceId.MeasuringTypes.LP:
-									case ZalvarenSubDeviceId.MeasuringTypes.DPC:
+									case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+									case ZalvarenSubDeviceId.MeasuringTypes.barDif:
 									    if(isDruckMeh(trendMerkmalMeh))
 											displayName = "10144";//###EddSupport Ressource Id Pressure
 										else
 											displayName = "2003";
 										break;
-									case ZalvarenSubDeviceId.MeasuringTypes.MP:
+									case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
 									    if(isDruckMeh(trendMerkmalMeh))
 											displayName = "10139";
 										else
 											displayName = "2003";
 										break;
-								    case ZalvarenSubDeviceId.MeasuringTypes.DMS:
+								    case ZalvarenSubDeviceId.MeasuringTypes.cap:
 										UnitList ul = new UnitList((int)UnitList.UnitSystem.UNITSYSTEM_METRIC);
 										if(trendMerkmalMeh == ul.UnitNo("pF"))
 											displayName = "176";
@@ -268,7 +268,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 										default:
 											// Needs SubDeviceType to have at least three
 											// characters; a shorter one makes Substring throw.
-											if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.DP && SubDeviceType.Substring(SubDeviceType.Length-3) == "67")
+											if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex && SubDeviceType.Substring(SubDeviceType.Length-3) == "67")
 												displayName = "130";
 											else
 												displayName = "8";
@@ -277,13 +277,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							}
 						break;
 				case 1:
-					if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MP && trendMesswertSelect == 4)
+					if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barAbs && trendMesswertSelect == 4)
 						displayName = "editor1_sId_124";
 					else
 						displayName = "9";
 					break;
 				case 2:
-					if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MP && trendMesswertSelect == 4)
+					if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barAbs && trendMesswertSelect == 4)
 						if(trendMesswertNr == 3 || trendMesswertNr == 10){
 							displayName = "editor2_sId_52";
 						}else
@@ -300,7 +300,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if((trendMesswertNr == 3) && (trendMesswertSelect == 2))
 						displayName = "129";
 					if((trendMesswertNr == 1) && (trendMesswertSelect == 2))
-						if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.DP && SubDeviceType.Substring(SubDeviceType.Length-3) == "67")
+						if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex && SubDeviceType.Substring(SubDeviceType.Length-3) == "67")
 							displayName = "131";
 						else
 							displayName = "2003";
@@ -336,16 +336,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{
 							//this is the EddSupport Ressource Id of its text "Value"
 							switch(subDeviceId.MeasType){
-								case ZalvarenSubDeviceId.MeasuringTypes.LP:
-								case ZalvarenSubDeviceId.MeasuringTypes.DPC:
-								case ZalvarenSubDeviceId.MeasuringTypes.MP:
+								case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+								case ZalvarenSubDeviceId.MeasuringTypes.barDif:
+								case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
 									if(isDruckMeh(trendMerkmalMeh))
 										displayName = "47";//###EddSupport Ressource Id Pressure
 									else
 										displayName = "2003";
 									break;
 								default:
-									if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.DP && SubDeviceType.Substring(SubDeviceType.Length-3) == "67")
+									if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex && SubDeviceType.Substring(SubDeviceType.Length-3) == "67")
 										displayName = "130";
 									else
 										displayName = "46";
@@ -357,9 +357,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				case 1:
 					switch(subDeviceId.MeasType){
-						case ZalvarenSubDeviceId.MeasuringTypes.LP:
-						case ZalvarenSubDeviceId.MeasuringTypes.DPC:
-						case ZalvarenSubDeviceId.MeasuringTypes.MP:
+						case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+						case ZalvarenSubDeviceId.MeasuringTypes.barDif:
+						case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
 							displayName = "46";
 							break;
 						default:
@@ -378,9 +378,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// Both branches do the same thing, so the measuring type does not change the
 					// result here.
 					switch(subDeviceId.MeasType){
-						case ZalvarenSubDeviceId.MeasuringTypes.LP:
-						case ZalvarenSubDeviceId.MeasuringTypes.DPC:
-						case ZalvarenSubDeviceId.MeasuringTypes.MP:
+						case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+						case ZalvarenSubDeviceId.MeasuringTypes.barDif:
+						case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
 							if((trendMesswertNr == 3) && (trendMesswertSelect == 2))
 								displayName = "3800";
 							break;
@@ -396,7 +396,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if((trendMesswertNr == 3) && (trendMesswertSelect == 2))
 						displayName = "129";
 					if((trendMesswertNr == 1) && (trendMesswertSelect == 2))
-						if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.DP && SubDeviceType.Substring(SubDeviceType.Length-3) == "67")
+						if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex && SubDeviceType.Substring(SubDeviceType.Length-3) == "67")
 							displayName = "131";
 						else
 							displayName = "2003";
@@ -422,13 +422,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{
 							//this is the EddSupport Ressource Id of its text "Value"
 							switch(subDeviceId.MeasType){
-								case ZalvarenSubDeviceId.MeasuringTypes.LP:
-								case ZalvarenSubDeviceId.MeasuringTypes.DPC:
-								case ZalvarenSubDeviceId.MeasuringTypes.MP:
+								case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+								case ZalvarenSubDeviceId.MeasuringTypes.barDif:
+								case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
 									displayName = "47";
 									break;
 								default:
-									if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.DP && SubDeviceType.Substring(SubDeviceType.Length-3) == "67")
+									if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex && SubDeviceType.Substring(SubDeviceType.Length-3) == "67")
 										displayName = "130";
 									else
 										displayName = "46";
@@ -438,9 +438,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 				case 1:
 					switch(subDeviceId.MeasType){
-						case ZalvarenSubDeviceId.MeasuringTypes.LP:
-						case ZalvarenSubDeviceId.MeasuringTypes.DPC:
-						case ZalvarenSubDeviceId.MeasuringTypes.MP:
+						case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+						case ZalvarenSubDeviceId.MeasuringTypes.barDif:
+						case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
 							displayName = "46";
 							break;
 						default:
@@ -467,7 +467,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if((trendMesswertNr == 3) && (trendMesswertSelect == 2))
 						displayName = "129";
 					if((trendMesswertNr == 1) && (trendMesswertSelect == 2))
-						if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.DP && SubDeviceType.Substring(SubDeviceType.Length-3) == "67")
+						if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex && SubDeviceType.Substring(SubDeviceType.Length-3) == "67")
 							displayName = "131";
 						else
 							displayName = "2003";

@@ -33,7 +33,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             bool flag = false;
             ZalvarenSubDeviceId id = new ZalvarenSubDeviceId(this.DeviceTypeNo);
-            if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Vibration)
+            if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx)
             {
                 return true;
             }

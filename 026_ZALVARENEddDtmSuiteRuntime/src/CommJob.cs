@@ -1,4 +1,3 @@
-using CommWrapperJaldeto;
 using System;
 using System.Collections;
 using System.Diagnostics;
@@ -8,7 +7,6 @@ using System.Xml;
 using System.Xml.Serialization;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.Util;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
@@ -57,7 +55,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             dataCollect, silDocument, standardization, offsetCorrection, offsetCorrectionBarP3, currentOutputCalibration,
             hardwareExchangeP2, hardwareExchangeP3, hardwareExchangeP3Sil, hardwareVerifyP3Sil, echoCurveStorage,
             falseSignalCurveBlob, simCard, hwScan, vaporCalculate, modbusRegister, erCalculate, probeLenCalculate,
-            assistantDownload, silProofTest, linearizationAssiDownload, slaveActivation, sensorTrimBarP3
+            assistantDownload, silProofTest, linearizationAssiDownload, slaveActivation, sensorTrimBarP3, checkTransaction
         }
 
 

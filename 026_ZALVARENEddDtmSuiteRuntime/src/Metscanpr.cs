@@ -4,7 +4,6 @@ using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.AssiTransFunctions;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {
@@ -254,7 +253,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					return true;		// Nothing to be done...
 			
 				int idx = 0;
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadBlock);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				foreach ( XmlNode node in dynVarList.SelectNodes("DynValues/*/STATISTIK") )
 				{
 					// The last three characters of the parent element name must be a number, which
@@ -325,7 +324,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			if ( !StateInitialized )
 			{
-				comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadBlock);
+				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 				// Put Statistik Start-Index 1 in parameter 8, subindex 1
 				comm.AddParameter(001, 48, true, CommJob.IndexBytes("8,0,1,0"));
 				StateInitialized = true;

@@ -481,7 +481,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (messageData is CommServiceResult)
             {
                 CommServiceResult result = messageData as CommServiceResult;
-                if (result.JobType == CommJob.JobTypes.Execute.ToString())
+                if (result.JobType == CommJob.JobTypes.dynamicValues.ToString())
                 {
                     XmlElement dynValues = ((result.SpecificData as CsrDynValues).GetDynValues() as XmlElement);
                     if (dynValues != null)
@@ -523,16 +523,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         }
                     }
                 }
-                if ((result.JobType == CommJob.JobTypes.Download.ToString()) && (result.Success == 1))
+                if ((result.JobType == CommJob.JobTypes.downloadGui.ToString()) && (result.Success == 1))
                 {
                     this.updateControls();
                     this.showInfo();
                 }
-                else if (result.JobType == CommJob.JobTypes.Download.ToString())
+                else if (result.JobType == CommJob.JobTypes.downloadGui.ToString())
                 {
                     base.arg.Context.SpecificFunctionContext.FdtExclamationBox(base.arg.Dictionary.Text("userB_sId_248"));
                 }
-                if ((result.JobType == CommJob.JobTypes.Upload.ToString()) && (result.Success == 1))
+                if ((result.JobType == CommJob.JobTypes.uploadGui.ToString()) && (result.Success == 1))
                 {
                     this.updateControls();
                     this.showInfo();
@@ -542,11 +542,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     this.timer1.Interval = 0x3e8;
                     this.timer1.Enabled = true;
                 }
-                else if (result.JobType == CommJob.JobTypes.Upload.ToString())
+                else if (result.JobType == CommJob.JobTypes.uploadGui.ToString())
                 {
                     base.arg.Context.SpecificFunctionContext.FdtExclamationBox(base.arg.Dictionary.Text("userB_sId_248"));
                 }
-                if (result.JobType == CommJob.JobTypes.EchoCurveStorage.ToString())
+                if (result.JobType == CommJob.JobTypes.echoCurveStorage.ToString())
                 {
                     if (result.Success == 1)
                     {
@@ -562,7 +562,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         base.arg.Context.SpecificFunctionContext.FdtExclamationBox(base.arg.Dictionary.Text("userB_sId_248"));
                     }
                 }
-                if (result.JobType == CommJob.JobTypes.AsyncWrite.ToString())
+                if (result.JobType == CommJob.JobTypes.downloadGui.ToString())
                 {
                     if (result.Success == 1)
                     {

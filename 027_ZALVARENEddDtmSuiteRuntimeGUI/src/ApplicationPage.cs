@@ -840,8 +840,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         // After a device download or upload, the ER characteristics are evaluated again before the
         // controls reread their values, so dependent fields show the device state. A failure shows
         // a message and leaves the controls as they are.
-        if (csr.JobType == CommJob.JobTypes.DownloadDevice.ToString() ||
-            csr.JobType == CommJob.JobTypes.UploadDevice.ToString())
+        if (csr.JobType == CommJob.JobTypes.downloadGui.ToString() ||
+            csr.JobType == CommJob.JobTypes.uploadGui.ToString())
         {
           if (csr.Success == 1)
           {
@@ -853,7 +853,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         }
 
         // The upload started in initPage ends here. Only success finishes the pending action.
-        if (csr.JobType == CommJob.JobTypes.UploadNonSync.ToString())
+        if (csr.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString())
           if (csr.Success == 1)
             onAsyncActionFinished(true);
           else
@@ -862,7 +862,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         // If SetAppLocked fails, the upper-medium selection falls back to id 0. It is pushed
         // through OnValueChanged so the variable matches the dropdown, then forward navigation is
         // released and the change is reported.
-        if (csr.JobType == CommJob.JobTypes.SetAppLocked.ToString())
+        if (csr.JobType == CommJob.JobTypes.assistantDownload.ToString())
           if (csr.Success == 1)
             onAsyncActionFinished(true);
           else

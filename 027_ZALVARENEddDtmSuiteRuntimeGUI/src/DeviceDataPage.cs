@@ -528,7 +528,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			{ // es ist ein Ergebnis von DTM Comm-Functions
 				CommServiceResult result = messageData as CommServiceResult;
 
-				if (result.JobType == CommJob.JobTypes.IDENT.ToString())
+				if (result.JobType == CommJob.JobTypes.ident.ToString())
 				{
 					CsrDeviceIdent ident = result.SpecificData as CsrDeviceIdent;
 					// An IDENT result updates the lock state that the write branch checks.
@@ -536,8 +536,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				}
 
 				// on PG-Write result
-				if (result.JobType == CommJob.JobTypes.PROGRAM.ToString() ||
-					result.JobType == CommJob.JobTypes.PROBELEN_CALCULATE.ToString())
+				if (result.JobType == CommJob.JobTypes.downloadGui.ToString() ||
+					result.JobType == CommJob.JobTypes.probeLenCalculate.ToString())
 				{
 					if (result.Success == 1)
 					{
@@ -560,7 +560,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 						this.arg.Context.SpecificFunctionContext.FdtExclamationBox( this.arg.Dictionary.Text("author2_sId_248") );
 				}
 
-				if (result.JobType == CommJob.JobTypes.DOWNLOAD.ToString())
+				if (result.JobType == CommJob.JobTypes.downloadGui.ToString())
 				{
 					if (result.Success == 1)
 					{
@@ -570,7 +570,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 						this.arg.Context.SpecificFunctionContext.FdtExclamationBox( this.arg.Dictionary.Text("author2_sId_248") );
 				}
 
-				if (result.JobType == CommJob.JobTypes.ProbeLenCalculateDialg.ToString())
+				if (result.JobType == CommJob.JobTypes.probeLenCalculate.ToString())
 				{
 					if (result.Success == 1)
 					{
@@ -589,7 +589,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					}
 				}
 
-				if (result.JobType == CommJob.JobTypes.UploadNonSync.ToString())
+				if (result.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString())
 				{
 					if (result.Success == 1)
 					{

@@ -396,7 +396,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			if (messageData is CommServiceResult)
 			{
 				CommServiceResult csr = messageData as CommServiceResult;
-				if (csr.JobType == CommJob.JobTypes.ReadDynValues.ToString())
+				if (csr.JobType == CommJob.JobTypes.dynamicValues.ToString())
 				{
 					XmlElement rootValues = (csr.SpecificData as CsrDynValues).GetDynValues();
 					if (rootValues != null)
@@ -424,7 +424,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 					// The else binds to the inner if, so the warning appears only when a
 					// WriteDynValues job fails.
-					if (csr.JobType == CommJob.JobTypes.WriteDynValues.ToString())
+					if (csr.JobType == CommJob.JobTypes.falseSignal.ToString())
 						if (csr.Success == 1)
 							this.updateVisibleControls();
 
@@ -433,7 +433,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 				// After the activity log loads, the dynamic distance and profile values are
 				// re-read so the next callback can refresh the fields.
-				if (csr.JobType == CommJob.JobTypes.LoadActivityLog.ToString())
+				if (csr.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString())
 					if (csr.Success == 1)
 					{
 						this.updateVisibleControls();
@@ -442,7 +442,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         if (readVariables != "") this.onAction("UploadNonSyncDyn", readVariables, ref assis_msg);
 					}
 
-				if (csr.JobType == CommJob.JobTypes.WriteSensorRecognitionByAssistant.ToString())
+				if (csr.JobType == CommJob.JobTypes.falseSignal.ToString())
 					if (csr.Success == 1)
 						this.onAsyncActionFinished(true);
 					else
@@ -450,7 +450,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                 // A successful special command (such as the masking request) changes the masking
                 // profile, so distance and profile values are uploaded again.
-                if (csr.JobType == CommJob.JobTypes.SpecialCommand.ToString())
+                if (csr.JobType == CommJob.JobTypes.falseSignal.ToString())
                 {
                     if (csr.Success == 1)
                     {

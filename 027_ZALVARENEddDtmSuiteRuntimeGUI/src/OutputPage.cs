@@ -414,7 +414,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 CommServiceResult result = messageData as CommServiceResult;
                 // Upload and UploadNonSync are handled alike, so the page refreshes after either.
-                if ((result.JobType == CommJob.JobTypes.Upload.ToString()) || (result.JobType == CommJob.JobTypes.UploadNonSync.ToString()))
+                if ((result.JobType == CommJob.JobTypes.uploadGui.ToString()) || (result.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString()))
                 {
                     if (result.Success == 1)
                     {
@@ -426,7 +426,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         this.arg.Context.SpecificFunctionContext.FdtExclamationBox(this.arg.Dictionary.Text("msmith_sId_248"));
                     }
                 }
-                if (result.JobType == CommJob.JobTypes.Download.ToString())
+                if (result.JobType == CommJob.JobTypes.downloadGui.ToString())
                 {
                     if (result.Success == 1)
                     {

@@ -389,7 +389,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 							{
 								string result = "0";
 								JobRequestData rd = new JobRequestData();
-								rd.JobType = CommJob.JobTypes.JobParameterRead;
+								rd.JobType = CommJob.JobTypes.uploadGuiNonSync;
 								rd.SpecificData = paramList;
 								rd.HideProgress = false;
 								rd.SendFdtOnProgress = false;
@@ -493,12 +493,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				// A dynamic read is cached for later page reloads. A successful parameter read is
 				// merged into deviceData before the page is told to refresh. Any other job type
 				// goes straight to the page.
-				if(cr.JobType==CommJob.JobTypes.JobDynamicRead.ToString())
+				if(cr.JobType==CommJob.JobTypes.dynamicValues.ToString())
 				{
 					this.lastDynamicValues = cr;
 					return this.parameterPage.ServiceCallback(messageType, messageData as CommServiceResult);
 				}
-				if(cr.JobType==CommJob.JobTypes.JobParameterRead.ToString())
+				if(cr.JobType==CommJob.JobTypes.uploadGuiNonSync.ToString())
 				{
 					if(cr.Success == 1)
 					{

@@ -241,18 +241,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				// device type id.
 				switch (zalvarenSubDeviceId.MeasType)	// Label nach Messprinzip unterscheiden
 				{
-					case ZalvarenSubDeviceId.MeasuringTypes.VF:		// VEGAFLEX I
+					case ZalvarenSubDeviceId.MeasuringTypes.flex:		// VEGAFLEX I
 					case ZalvarenSubDeviceId.MeasuringTypes.VL:		// VEGALOG
 					case ZalvarenSubDeviceId.MeasuringTypes.VM:		// VEGAMIP
 					case ZalvarenSubDeviceId.MeasuringTypes.VT:		// VEGATOR
-					case ZalvarenSubDeviceId.MeasuringTypes.VC:		// VEGACAP
+					case ZalvarenSubDeviceId.MeasuringTypes.cap:		// VEGACAP
 					case ZalvarenSubDeviceId.MeasuringTypes.VV:		// VEGAVIB
-					case ZalvarenSubDeviceId.MeasuringTypes.VPR:	// VEGAPOINT_RADAR
+					case ZalvarenSubDeviceId.MeasuringTypes.puls:	// VEGAPOINT_RADAR
 					{
 						lblHdrTag.Text = dictionary.Text("2902") + ":";	// "Messstelle:"
 						break;
 					}
-					case ZalvarenSubDeviceId.MeasuringTypes.VR:		// VEGARAY
+					case ZalvarenSubDeviceId.MeasuringTypes.proTrac:		// VEGARAY
 					{
 						lblHdrTag.Text = dictionary.Text("user_sId_235") + ":";	// "Tag:"
 						break;

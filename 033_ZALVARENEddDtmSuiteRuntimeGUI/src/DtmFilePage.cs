@@ -210,7 +210,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             ZalvarenSubDeviceId id = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
             // Weight and gas velocity devices take only tag, measuring point tag and hostname. All
             // others add false echo and special parameters, and lab parameters stay off.
-            if ((id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Weight) || (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.GasVelocity))
+            if ((id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac) || (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac))
 	        {
 		        importOptions.ImportTag = true;
                 importOptions.ImportMstTag = true;
@@ -261,8 +261,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 CommServiceResult result = messageData as CommServiceResult;
                 // Only write and measuring point results end the action. A failed result shows a
                 // message and leaves the action unfinished.
-                if (result.JobType == CommJob.JobTypes.WritePlcs.ToString()
-                    || result.JobType == CommJob.JobTypes.SetMeasuringPoint.ToString())
+                if (result.JobType == CommJob.JobTypes.downloadGui.ToString()
+                    || result.JobType == CommJob.JobTypes.downloadGui.ToString())
                 {
                     if (result.Success == 1)
                         onAsyncActionFinished(true);
@@ -398,19 +398,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             ZalvarenSubDeviceId id = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
             // Set service flags only raise a message and never block. Distance devices need both
             // flags present, Level devices only ServiceFlag.
-            if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Distance
+            if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls
                 && importData.GetVariable("ServiceFlag") != null
                 && importData.GetVariable("ServiceFlagRd") != null)
                 if (importData.GetVariable("ServiceFlag").ValueInt != 0
                     || importData.GetVariable("ServiceFlagRd").ValueInt != 0)
                     arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("4414"));
-            if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Level
+            if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son
                 && importData.GetVariable("ServiceFlag") != null
                 && importData.GetVariable("ServiceFlag").ValueInt != 0)
                 arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("4414"));
             // importOptions was rebuilt for this file, so the probe type is imported only when
             // this file holds a valid sensor selection.
-            if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Flow)
+            if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.cap)
             {
                 InstanceVariable var = importData.GetVariable("CalSensorTypeSel");
                 if (var != null && var.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)

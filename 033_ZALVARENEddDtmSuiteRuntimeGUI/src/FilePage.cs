@@ -269,8 +269,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 // Both the replace job and the header write finish the step on success and
                 // re-enable going back. On failure only a message is shown and the action stays
                 // open.
-                if ((res.JobType == CommJob.JobTypes.DoXmlDtmReplace.ToString()) ||
-                    (res.JobType == CommJob.JobTypes.DoHartHeaderWrite.ToString()))
+                if ((res.JobType == CommJob.JobTypes.hardwareExchangeP2.ToString()) ||
+                    (res.JobType == CommJob.JobTypes.hardwareExchangeP3.ToString()))
                 {
                     if (res.Success == 1)
                     {

@@ -121,8 +121,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 CommServiceResult res = messageData as CommServiceResult;
                 // A successful reset or upload each reports the action finished. A failed one
                 // shows a message instead.
-                if ((res.JobType == CommJob.JobTypes.DoClearDeviceChangeCounterAndParameterState.ToString()) ||
-                    (res.JobType == CommJob.JobTypes.DoUpLoadDevice.ToString()))
+                if ((res.JobType == CommJob.JobTypes.uploadGui.ToString()) ||
+                    (res.JobType == CommJob.JobTypes.uploadGui.ToString()))
                 {
                     if (res.Success == 1)
                         onAsyncActionFinished(true);

@@ -401,7 +401,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             ZalvarenSubDeviceId subDevId = new ZalvarenSubDeviceId(this.DeviceSubDevTypeId);
             // Both conditions must hold: platform "P3" and measuring type Pressure.
-            if (subDevId.Plattform == "P3" && subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Pressure)
+            if (subDevId.Plattform == "P3" && subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel)
                 return true;
             else
                 return false;

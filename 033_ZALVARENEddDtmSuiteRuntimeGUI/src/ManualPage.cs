@@ -389,7 +389,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				ZALVAREN.EddDtmSuite.Runtime.CommServiceResult objResult = messageData as ZALVAREN.EddDtmSuite.Runtime.CommServiceResult;
 				// Only write job results finish the page. Other job types and message types are
 				// ignored, and "1" is always returned.
-				if( objResult.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.Write.ToString() || objResult.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.WriteSingleValue.ToString())
+				if( objResult.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.hardwareExchangeP2.ToString() || objResult.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.hardwareExchangeP3.ToString())
 				{
 					if( objResult.Success == 1 )
 					{

@@ -359,7 +359,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				// Only the result of the manufacturing write job is handled. Success lets the user
 				// step back again and finishes the page action.
 				if (res.JobType == CommJob.JobTypes
-					.CommSrvWriteManufacturingP3Service.ToString())
+					.hardwareExchangeP3.ToString())
 					if (res.Success == 1)
 					{
 						navigator.BlockStepBack = false;

@@ -206,7 +206,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			ZalvarenSubDeviceId devicedevice = new ZalvarenSubDeviceId((navigator as HwExNavigator).DeviceSubDevTypeId);
 			// On a sub-type mismatch, capacitive devices keep file restore enabled, while other
 			// devices can only skip restore.
-			if(dtmsubid.MeasType==ZalvarenSubDeviceId.MeasuringTypes.Capacitive)
+			if(dtmsubid.MeasType==ZalvarenSubDeviceId.MeasuringTypes.cap)
 			{
 				if(devicedevice.SubId!=dtmdevice.SubId)
 				{
@@ -321,8 +321,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			{
 				CommServiceResult res=(CommServiceResult)messageData;
 
-				if(res.JobType==CommJob.JobTypes.Monitor.ToString() ||
-					res.JobType==CommJob.JobTypes.ReadInstanceData.ToString())
+				if(res.JobType==CommJob.JobTypes.downloadGui.ToString() ||
+					res.JobType==CommJob.JobTypes.downloadGui.ToString())
 				{
 					if(res.Success==1)
 						onAsyncActionFinished(true);

@@ -253,7 +253,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			ZalvarenSubDeviceId dssid=new ZalvarenSubDeviceId((navigator as HwExNavigator).DeviceSubDevTypeId);
 			// Capacitive devices offer only internet or file initialization, so the manual and
 			// expert options and their labels are hidden.
-			if(dssid.MeasType==ZalvarenSubDeviceId.MeasuringTypes.Capacitive)
+			if(dssid.MeasType==ZalvarenSubDeviceId.MeasuringTypes.cap)
 			{
 				this.rbManual.Visible=false;
 				this.rbExpert.Visible=false;

@@ -104,28 +104,28 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       switch (MeasType)
       {
         case "PULS":
-          MeasTypeOk = (mySubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Puls);
+          MeasTypeOk = (mySubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls);
           break;
         case "FLEX":
-          MeasTypeOk = (mySubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Flex);
+          MeasTypeOk = (mySubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex);
           break;
         case "BAR":
-          MeasTypeOk = (mySubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.BarDigital || mySubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.BarerDruck);
+          MeasTypeOk = (mySubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel || mySubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barAbs);
           break;
         case "CAL":
-          MeasTypeOk = (mySubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Con);
+          MeasTypeOk = (mySubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.cap);
           break;
         case "PLICSRADIO":
           MeasTypeOk = ((int)mySubId.MeasType == 170);
           break;
         case "SON_L": // SON_L -> SON
-          MeasTypeOk = (mySubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Son);
+          MeasTypeOk = (mySubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son);
           break;
         case "SON_S": // SON_S -> SON
-          MeasTypeOk = (mySubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Son);
+          MeasTypeOk = (mySubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son);
           break;
         case "DIF":
-          MeasTypeOk = (mySubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Dif);
+          MeasTypeOk = (mySubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif);
           break;
         case "PLICSMOBILE":
           MeasTypeOk = ((int)mySubId.MeasType == 160);
@@ -320,29 +320,29 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       string measType = "";
       switch (id.MeasType)
       {
-        case ZalvarenSubDeviceId.MeasuringTypes.Puls:
+        case ZalvarenSubDeviceId.MeasuringTypes.puls:
           measType = "PULS";
           break;
-        case ZalvarenSubDeviceId.MeasuringTypes.Fmcw:
+        case ZalvarenSubDeviceId.MeasuringTypes.fmcw:
           measType = "FMCW";
           break;
-        case ZalvarenSubDeviceId.MeasuringTypes.Son:
+        case ZalvarenSubDeviceId.MeasuringTypes.son:
           measType = "SON";
           break;
-        case ZalvarenSubDeviceId.MeasuringTypes.BarerDruck:
-        case ZalvarenSubDeviceId.MeasuringTypes.BarDigital:
+        case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+        case ZalvarenSubDeviceId.MeasuringTypes.barRel:
           measType = "BAR";
           break;
-        case ZalvarenSubDeviceId.MeasuringTypes.Dif:
+        case ZalvarenSubDeviceId.MeasuringTypes.barDif:
           measType = "DIF";
           break;
-        case ZalvarenSubDeviceId.MeasuringTypes.Flex:
+        case ZalvarenSubDeviceId.MeasuringTypes.flex:
           measType = "FLEX";
           break;
-        case ZalvarenSubDeviceId.MeasuringTypes.Con:
+        case ZalvarenSubDeviceId.MeasuringTypes.cap:
           measType = "CAL";
           break;                                        
-        case ZalvarenSubDeviceId.MeasuringTypes.Pro:
+        case ZalvarenSubDeviceId.MeasuringTypes.proTrac:
           switch (id.SubId)
           {
             case "71203": measType = "MINITRAC31_HART"; break;

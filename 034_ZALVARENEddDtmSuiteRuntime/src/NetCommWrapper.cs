@@ -101,7 +101,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		#endregion
 		#region Methods
 
-
+		/// <summary>
+		/// Creates the communication server, routes its events and sets language and bus address.
+		/// </summary>
+		public NetCommWrapper(DtmContext context, string language, InstanceVariables devData, string commChannelInfoReference, ZALVAREN.EddDtmSuite.Runtime.Text.TextProvider dictionary)
+		{
+			commServer = new VvoCommWrapper.cWrapperClass();
+			commServer.OnScanResponse += new __cWrapper_OnScanResponseEventHandler(commServer_OnScanResponse);
+			commServer.OnlineStateReached += new __cWrapper_OnlineStateReachedEventHandler(commServer_OnlineStateReached);
+			commServer.OfflineStateReached += new __cWrapper_OfflineStateReachedEventHandler(commServer_OfflineStateReached);
+			commServer.OnPasswordChanged += new __cWrapper_OnPasswordChangedEventHandler(commServer_OnPasswordChanged);
+			SetLanguage(language);
+			SetAddress(devData);
+		}
 	
 		/// <summary>
 		/// Shows if the instrument uses the HART-Protocol to connect

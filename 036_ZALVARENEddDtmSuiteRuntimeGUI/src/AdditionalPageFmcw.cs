@@ -396,8 +396,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 ZALVAREN.EddDtmSuite.Runtime.CommServiceResult cr = (messageData as ZALVAREN.EddDtmSuite.Runtime.CommServiceResult);
 
-                if ((cr.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.UploadVariables.ToString())
-                  || (cr.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.BlobVariables.ToString()))
+                if ((cr.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.uploadGui.ToString())
+                  || (cr.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.falseSignalCurveBlob.ToString()))
                 {
                     if (cr.Success == 1)
                     {
@@ -441,7 +441,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     else // Upload failed
                         arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("lena_sId_248"));
                 }
-                else if (cr.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.Action.ToString())
+                else if (cr.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.lockingP3.ToString())
                 {
                     // A successful Action job means the lock was applied. After that, all three
                     // functions are disabled and back and cancel are blocked, so the user can only
@@ -459,7 +459,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     else
                         arg.Context.SpecificFunctionContext.FdtInfoBox(arg.Dictionary.Text("kai_sId_120522_135008"));
                 }
-                else if (cr.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.P3StostLoadComparisonCurveBlob.ToString())
+                else if (cr.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.deviceCurves.ToString())
                 {
                   // test if client is operating in private dialog mode
                   if (!arg.Context.PrivateDialogEnabled) 

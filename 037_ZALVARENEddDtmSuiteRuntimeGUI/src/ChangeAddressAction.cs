@@ -727,7 +727,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				data.BlockingGui = true;
 				data.SendFdtOnProgress = false;
 				data.SpecificData = doc.OuterXml;
-				data.JobType = CommJob.JobTypes.ChangeAddress;
+				data.JobType = CommJob.JobTypes.changeDeviceAddress;
 				data.GuiId = "unknown";
 				string strError = "";
 				// Set before the job starts so that a page rebuilt during the job sees it. It is
@@ -759,7 +759,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			if(messageType == "ServiceCallback")
 			{
 				CommServiceResult result = messageData as CommServiceResult;
-				if(result.JobType == CommJob.JobTypes.ChangeAddress.ToString())
+				if(result.JobType == CommJob.JobTypes.changeDeviceAddress.ToString())
 				{
 					// Cleared on any ChangeAddress result, success or failure, so the page is
 					// usable again either way.

@@ -189,7 +189,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (messageData is ProgressInfo)
             {
                 ProgressInfo pi = messageData as ProgressInfo;
-                if (pi.JobType == CommJob.JobTypes.MeasurementSupervision)
+                if (pi.JobType == CommJob.JobTypes.currentOutputCalibration)
                 {
                     // "$" marks a live current reading, while the fixed strings are replies that
                     // end the pending action.
@@ -208,7 +208,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 CommServiceResult result = messageData as CommServiceResult;
 
-                if (result.JobType == CommJob.JobTypes.MeasurementSupervision.ToString())
+                if (result.JobType == CommJob.JobTypes.currentOutputCalibration.ToString())
                 {
                     // Job end counts as success here, even when the job failed; the failure is
                     // only reported in a message box.

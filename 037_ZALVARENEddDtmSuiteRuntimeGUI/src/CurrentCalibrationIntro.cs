@@ -131,7 +131,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             string err = "";
 
             JobRequestData jd = new JobRequestData();
-            jd.JobType = CommJob.JobTypes.MeasurementSupervision;
+            jd.JobType = CommJob.JobTypes.currentOutputCalibration;
             jd.BlockingGui = false;
             jd.SendFdtOnProgress = false;
             jd.SpecificData = "";
@@ -158,7 +158,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (messageData is ProgressInfo)
             {
                 ProgressInfo pi = messageData as ProgressInfo;
-                if (pi.JobType == CommJob.JobTypes.MeasurementSupervision)
+                if (pi.JobType == CommJob.JobTypes.currentOutputCalibration)
                 {
                     // The device has entered the first calibration point, so the wizard may move
                     // on.
@@ -175,7 +175,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                 // The job ending before initStep1Resp arrives means the page could not advance, so
                 // finished is reported with false.
-                if (result.JobType == CommJob.JobTypes.MeasurementSupervision.ToString())
+                if (result.JobType == CommJob.JobTypes.currentOutputCalibration.ToString())
                 {
                     hideCommunication();
                     onAsyncActionFinished(false);

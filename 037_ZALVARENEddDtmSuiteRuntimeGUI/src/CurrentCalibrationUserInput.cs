@@ -206,7 +206,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (messageData is ProgressInfo)
             {
                 ProgressInfo pi = messageData as ProgressInfo;
-                if (pi.JobType == CommJob.JobTypes.MeasurementSupervision)
+                if (pi.JobType == CommJob.JobTypes.currentOutputCalibration)
                 {
                     // Any of these replies ends the pending action, whichever command was sent.
                     if (pi.AdditionalInformation == "initStep1Resp" || pi.AdditionalInformation == "initStep2Resp" || pi.AdditionalInformation == "initStep3Resp" || pi.AdditionalInformation == "cancel")
@@ -220,7 +220,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 CommServiceResult result = messageData as CommServiceResult;
 
-                if (result.JobType == CommJob.JobTypes.MeasurementSupervision.ToString())
+                if (result.JobType == CommJob.JobTypes.currentOutputCalibration.ToString())
                 {
                     hideCommunication();
                     // If the job ends while a page is waiting, that action is reported as failed.

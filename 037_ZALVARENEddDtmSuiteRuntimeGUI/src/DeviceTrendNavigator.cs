@@ -35,7 +35,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             
             // The ProTrac flag comes from the device type id, while the P3 flag comes from the
             // context platform.
-            if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.ProTrac)
+            if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                 isProTrac = true;
             else
                 isProTrac = false;

@@ -615,7 +615,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             ZalvarenSubDeviceId devID = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
             switch (devID.MeasType)
             {
-                case ZalvarenSubDeviceId.MeasuringTypes.WaveGuideRadar:
+                case ZalvarenSubDeviceId.MeasuringTypes.flex:
                     pictureArea.Image = PictureGenerator.LoadPictureFile(arg.Context.DtmPicturePath, @"Pages\PgXX_TrendStartStop_Grau.png");
                     break;
                 default:

@@ -479,7 +479,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 				CommServiceResult msg = messageData as CommServiceResult;
 
-				if (msg.JobType == CommJob.JobTypes.DeviceTrend.ToString())
+				if (msg.JobType == CommJob.JobTypes.deviceTrend.ToString())
 				{
 					if (msg.Success == 1)
 					{
@@ -508,7 +508,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				
 				// This is the same handling as the trend result, applied to the echo curve storage
 				// job.
-				if (msg.JobType == CommJob.JobTypes.EchoCurveStorage.ToString())
+				if (msg.JobType == CommJob.JobTypes.echoCurveStorage.ToString())
 				{
 					if (msg.Success == 1)
 					{

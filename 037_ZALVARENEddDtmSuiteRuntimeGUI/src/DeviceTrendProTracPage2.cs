@@ -514,7 +514,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			ZalvarenSubDeviceId subDev = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
 
 			// NIVOCAP devices get the grey variant of the illustration.
-			if( subDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.NIVOCAP )
+			if( subDev.MeasType == ZalvarenSubDeviceId.MeasuringTypes.cap )
 				pictureArea.Image = PictureGenerator.LoadPictureFile(arg.Context.DtmPicturePath,  "Pages\\PgXX_TrendStartStop_Grau.png");
 			else
 				pictureArea.Image = PictureGenerator.LoadPictureFile(arg.Context.DtmPicturePath,  "Pages\\PgXX_TrendStartStop.png");

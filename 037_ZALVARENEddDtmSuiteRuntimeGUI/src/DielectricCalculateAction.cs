@@ -149,7 +149,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             jrd.SpecificData = xmlDoc.InnerXml;
 
-            jrd.JobType = CommJob.JobTypes.RunEmpfDielektrumsKonstante;
+            jrd.JobType = CommJob.JobTypes.erCalculate;
             jrd.GuiId = "unknown";
 
             string result = "";
@@ -169,7 +169,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
          {
             CommServiceResult csr = (messageData as CommServiceResult);
 
-            if (csr.JobType == CommJob.JobTypes.ReadDynVar.ToString())
+            if (csr.JobType == CommJob.JobTypes.dynamicValues.ToString())
             {
                XmlElement xDynvals = (csr.SpecificData as CsrDynValues).GetDynValues();
 
@@ -206,7 +206,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             // A successful and a failed result both end the async action with true; a failure is
             // reported only through the message box.
-            if (csr.JobType == CommJob.JobTypes.RunEmpfDielektrumsKonstante.ToString())
+            if (csr.JobType == CommJob.JobTypes.erCalculate.ToString())
                if (csr.SpecificData.ToString() != "")
                {
                   System.Xml.XmlDocument xDoc = new System.Xml.XmlDocument();

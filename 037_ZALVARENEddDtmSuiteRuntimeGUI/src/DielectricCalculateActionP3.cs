@@ -194,7 +194,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             CommServiceResult csr = (messageData as CommServiceResult);
 
             // Live readings refresh the box only until the user interacts with it.
-            if (csr.JobType == CommJob.JobTypes.ReadDynVar.ToString() && userInputFlag == false)
+            if (csr.JobType == CommJob.JobTypes.dynamicValues.ToString() && userInputFlag == false)
             {
                //Dyn Vars
                XmlElement xDynvals = (csr.SpecificData as CsrDynValues).GetDynValues();
@@ -234,7 +234,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             }
 
 
-            if (csr.JobType == CommJob.JobTypes.CalculateER.ToString())
+            if (csr.JobType == CommJob.JobTypes.erCalculate.ToString())
                if (csr.Success == 1)
                {
                   System.Xml.XmlDocument xDoc = new System.Xml.XmlDocument();

@@ -222,7 +222,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                 // Callbacks for other job types are ignored, so only the ERCalculate result ends
                 // the pending action.
-                if (serviceResult.JobType == CommJob.JobTypes.ERCalculate.ToString())
+                if (serviceResult.JobType == CommJob.JobTypes.erCalculate.ToString())
                     if (serviceResult.Success == (int)COMMRESULT.COMM_OK)
                         this.onAsyncActionFinished(true);
                     else

@@ -227,7 +227,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       {
         CommServiceResult csr = messageData as CommServiceResult;
         // Only dynamic-value read results update the live distance; other messages are ignored.
-        if (csr.JobType == CommJob.JobTypes.ServiceReadDynValues.ToString())
+        if (csr.JobType == CommJob.JobTypes.dynamicValues.ToString())
         {
           if (csr.Success == (int)CommServiceResult.SUCCESS)
           {

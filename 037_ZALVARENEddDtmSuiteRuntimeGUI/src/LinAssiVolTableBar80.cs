@@ -927,7 +927,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				CommServiceResult csr = messageData as CommServiceResult;
 				
 				// Job has been finished, there was a sensor value read job 
-				if (csr.JobType == CommJob.JobTypes.JobSensorValue.ToString())
+				if (csr.JobType == CommJob.JobTypes.dynamicValues.ToString())
 				{
 					// A writable measured-height box means the reading is not wanted; the result
 					// is ignored and "0" is returned.
@@ -964,7 +964,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 						sgTextActualHeight.CurrentValue = "---";
 				}
 				
-				if (csr.JobType == CommJob.JobTypes.JobStartMeasurement.ToString())
+				if (csr.JobType == CommJob.JobTypes.linearizationAssiDownload.ToString())
 					hideCommunication();
 			}
             return "1";

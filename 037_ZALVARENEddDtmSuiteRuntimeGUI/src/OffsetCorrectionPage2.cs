@@ -247,7 +247,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (messageData is CommServiceResult)
             {
                 CommServiceResult commResult = messageData as CommServiceResult;
-                if (commResult.JobType == CommJob.JobTypes.CalOffset.ToString())
+                if (commResult.JobType == CommJob.JobTypes.offsetCorrection.ToString())
                 {
                     // On success the back step is released and the offsets reported by the device
                     // are kept, so a later cancel can send them back.
@@ -266,7 +266,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     else
                         arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("dev1_sId_248"));
                 }
-                else if (commResult.JobType == CommJob.JobTypes.Readvalues.ToString())
+                else if (commResult.JobType == CommJob.JobTypes.dynamicValues.ToString())
                 {
                     if (commResult.Success == (int)Runtime.CommServiceResult.Results.Success)
                     {

@@ -138,7 +138,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (messageData is CommServiceResult)
             {
                 CommServiceResult commResult = messageData as CommServiceResult;
-                if (commResult.JobType == CommJob.JobTypes.CalOffset.ToString())
+                if (commResult.JobType == CommJob.JobTypes.offsetCorrection.ToString())
                 {
                     if (commResult.Success == (int)Runtime.CommServiceResult.Results.Success)
                     {

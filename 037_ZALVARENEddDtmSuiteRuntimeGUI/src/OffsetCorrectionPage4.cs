@@ -214,7 +214,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 CommServiceResult commResult = messageData as CommServiceResult;
                 // Unlike the previous page, only the plain Distance value is read, whatever the
                 // bus type.
-                if (commResult.JobType == CommJob.JobTypes.Readvalues.ToString())
+                if (commResult.JobType == CommJob.JobTypes.dynamicValues.ToString())
                 {                    
                     if (commResult.Success == (int)Runtime.CommServiceResult.Results.Success)
                     {

@@ -149,7 +149,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 CommServiceResult commResult = messageData as CommServiceResult;
                 // Both upload job types end the action; no success check is made, so a failed
                 // upload finishes it as well.
-                if ((commResult.JobType == CommJob.JobTypes.Upload.ToString() )||( commResult.JobType == CommJob.JobTypes.UploadConfigurationData.ToString()))
+                if ((commResult.JobType == CommJob.JobTypes.uploadGui.ToString() )||( commResult.JobType == CommJob.JobTypes.uploadGui.ToString()))
                 {                    
                     onAsyncActionFinished(true);
                 }

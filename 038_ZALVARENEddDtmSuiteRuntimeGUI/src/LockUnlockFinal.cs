@@ -141,9 +141,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (messageData is CommServiceResult)
             {
                 CommServiceResult csr = messageData as CommServiceResult;
-                if (csr.JobType == CommJob.JobTypes.onlineLock.ToString() ||
-                    csr.JobType == CommJob.JobTypes.onlineSilLock.ToString() ||
-                    csr.JobType == CommJob.JobTypes.onlineUnlock.ToString())
+                if (csr.JobType == CommJob.JobTypes.lockingP3.ToString() ||
+                    csr.JobType == CommJob.JobTypes.lockingMET.ToString() ||
+                    csr.JobType == CommJob.JobTypes.lockingProTrac.ToString())
                 {
                     // A job can succeed at the communication level and still report a refused lock
                     // in its specific data, so both flags are checked.

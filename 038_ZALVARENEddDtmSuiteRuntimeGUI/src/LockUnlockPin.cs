@@ -295,9 +295,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				CommServiceResult csr = messageData as CommServiceResult;
 				// Only lock, unlock and temporary-unlock job results are handled; every other
 				// callback falls through and still gets "1".
-				if (csr.JobType == CommJob.JobTypes.LockDevice.ToString() ||
-					csr.JobType == CommJob.JobTypes.UnlockDevice.ToString() ||
-					csr.JobType == CommJob.JobTypes.UnlockDeviceTemporarily.ToString())
+				if (csr.JobType == CommJob.JobTypes.lockingP3.ToString() ||
+					csr.JobType == CommJob.JobTypes.lockingProTrac.ToString() ||
+					csr.JobType == CommJob.JobTypes.lockingMET.ToString())
 					if (csr.Success == 1)
 					{
 						// Assumes a successful lock job always carries CsrLocking as SpecificData;

@@ -382,9 +382,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (messageData is ZALVAREN.EddDtmSuite.Runtime.CommServiceResult)
             {
                 ZALVAREN.EddDtmSuite.Runtime.CommServiceResult csr = messageData as ZALVAREN.EddDtmSuite.Runtime.CommServiceResult;
-                if (csr.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.JobSilSetLocking.ToString() 
-                    || csr.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.JobSilClearLocking.ToString() 
-                    || csr.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.JobSilUnlockSIL.ToString())
+                if (csr.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.lockingP3.ToString() 
+                    || csr.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.lockingProTrac.ToString() 
+                    || csr.JobType == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.lockingMET.ToString())
                 {
                     // Success == 1 only means the job ran; whether the device accepted the locking
                     // is read from the CsrLocking payload below.

@@ -239,7 +239,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                 // Only LockUnlock replies finish the action. Results of other job types are
                 // ignored, but "1" is still returned.
-                if (commResult.JobType == Runtime.CommJob.JobTypes.LockUnlock.ToString())
+                if (commResult.JobType == Runtime.CommJob.JobTypes.lockingP3.ToString())
                 {
                     if (commResult.Success == 1)
                     {

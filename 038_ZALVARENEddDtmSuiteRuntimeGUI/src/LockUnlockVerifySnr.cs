@@ -194,9 +194,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                 // LockUnlock, Check and LockingReadStatus replies are handled alike. A transport
                 // success still requires the device-side locking result to report success.
-                if (commResult.JobType == Runtime.CommJob.JobTypes.LockUnlock.ToString() ||
-                    commResult.JobType == Runtime.CommJob.JobTypes.Check.ToString() ||
-                    commResult.JobType == Runtime.CommJob.JobTypes.LockingReadStatus.ToString())
+                if (commResult.JobType == Runtime.CommJob.JobTypes.lockingP3.ToString() ||
+                    commResult.JobType == Runtime.CommJob.JobTypes.lockingProTrac.ToString() ||
+                    commResult.JobType == Runtime.CommJob.JobTypes.lockingMET.ToString())
                 {
                     if (commResult.Success == 1)
                     {

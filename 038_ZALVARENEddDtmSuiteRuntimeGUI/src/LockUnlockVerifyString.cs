@@ -227,9 +227,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         CommServiceResult csr = messageData as CommServiceResult;
         // Only locking-related jobs are handled here. Results of any other job type are ignored,
         // and the method still returns "1".
-        if (csr.JobType == CommJob.JobTypes.SilActionSet.ToString() ||
-            csr.JobType == CommJob.JobTypes.SilGetLockStateAndActions.ToString() ||
-            csr.JobType == CommJob.JobTypes.GetState.ToString())
+        if (csr.JobType == CommJob.JobTypes.lockingP3.ToString() ||
+            csr.JobType == CommJob.JobTypes.lockingMET.ToString() ||
+            csr.JobType == CommJob.JobTypes.lockingProTrac.ToString())
         {
           if (csr.Success == 1)
           {

@@ -100,7 +100,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				jobData.OwnerId = "comtest";
 				jobData.GuiId = "comtest";
-				jobData.JobType = CommJob.JobTypes.JT_COMTEST;
+				jobData.JobType = CommJob.JobTypes.singleVvo3Parameter;
 				jobData.SpecificData = request;
 
 				return jobData;

@@ -29,6 +29,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Variables
 		/// </summary>
 		public enum BlockTypes  { none = -1, SB = 0, EB, FB, AB, LT, PB, MB, FFB, TB, CB };
 		public enum UploadStateInfo {legacyDataset =-1, noUpload = 0, partialUpload = 1, standardUpload =2};
+		// Selection values of CommunicationHardwareSel and HartCommunication.
+		public enum HwCommSelections { cHwBt5600 = 8, cHwPort = 9, cHwUsb = 12 }
+		public enum HartCommSel { cHartDisabled = 0, cHartPrim = 1 }
 		
 
 		// Datasets created using SBS2/SBS1 devices, will not contain this attribute -  for compatibility reasons we assigned a negative value!

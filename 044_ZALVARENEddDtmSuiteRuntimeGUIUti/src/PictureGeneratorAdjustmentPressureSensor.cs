@@ -29,7 +29,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
             switch (subDevice.MeasType)
             {
-                case ZalvarenSubDeviceId.MeasuringTypes.Pressure:
+                case ZalvarenSubDeviceId.MeasuringTypes.barRel:
 
                     // Expects instance data; any other application type value leaves PictureName
                     // unchanged.

@@ -48,19 +48,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                     switch (id.MeasType)
                     {
                         // Measuring types without a case keep the empty placeholder picture.
-                        case ZalvarenSubDeviceId.MeasuringTypes.Pressure:
+                        case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                             break;
-                        case ZalvarenSubDeviceId.MeasuringTypes.Barrier:
+                        case ZalvarenSubDeviceId.MeasuringTypes.barRel:
                             break;
-                        case ZalvarenSubDeviceId.MeasuringTypes.Calibration:
+                        case ZalvarenSubDeviceId.MeasuringTypes.cap:
                             break;
-                        case ZalvarenSubDeviceId.MeasuringTypes.Flex:
+                        case ZalvarenSubDeviceId.MeasuringTypes.flex:
                             fn = pictureNameFlexP3(tmpvar.ValueInt, context.DeviceTypeId);
                             break;
-                        case ZalvarenSubDeviceId.MeasuringTypes.Puls:
+                        case ZalvarenSubDeviceId.MeasuringTypes.puls:
                             fn = pictureNamePulsP3(tmpvar.ValueInt, context.DeviceTypeId);
                             break;
-                        case ZalvarenSubDeviceId.MeasuringTypes.Fmcw:
+                        case ZalvarenSubDeviceId.MeasuringTypes.son:
                             break;
                     } // switch
                 }  
@@ -69,25 +69,25 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                     tmpvar = instData.GetVariable("ApplicationTypeSel");
                     switch (id.MeasType)
                     {
-                        case ZalvarenSubDeviceId.MeasuringTypes.Pressure:
+                        case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                             fn = pictureNameDifP2(tmpvar.ValueInt);
                             break;
-                        case ZalvarenSubDeviceId.MeasuringTypes.Barrier:
-                        case ZalvarenSubDeviceId.MeasuringTypes.Hydrostatic:
+                        case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+                        case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
                             fn = pictureNameBarP2(tmpvar.ValueInt, id);
                             break;
-                        case ZalvarenSubDeviceId.MeasuringTypes.Calibration:
+                        case ZalvarenSubDeviceId.MeasuringTypes.cap:
                             // Calibration uses its own sensor type selection rather than the
                             // application type.
                             fn = pictureNameCalP2(instData.GetVariable("CalSensorTypeSel").ValueInt);
                             break;
-                        case ZalvarenSubDeviceId.MeasuringTypes.Flex:
+                        case ZalvarenSubDeviceId.MeasuringTypes.flex:
                             fn = pictureNameFlexP2(tmpvar.ValueInt);
                             break;
-                        case ZalvarenSubDeviceId.MeasuringTypes.Puls:
+                        case ZalvarenSubDeviceId.MeasuringTypes.puls:
                             fn = pictureNamePulsP2(tmpvar.ValueInt);
                             break;
-                        case ZalvarenSubDeviceId.MeasuringTypes.Fmcw:
+                        case ZalvarenSubDeviceId.MeasuringTypes.son:
                             fn = pictureNameSonP2(tmpvar.ValueInt);
                             break;
                     } //switch
@@ -114,12 +114,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
             // Locking is checked per platform: P2 devices use the service flag, P3 devices the
             // application lock.
-            if ((id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Puls) ||
-                (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Fmcw))
+            if ((id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls) ||
+                (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son))
                 if ((context.Plattform == "P2") && instData != null && instData.GetVariable("ServiceFlag").ValueInt != 0) isLocked = true;
 
-            if ((id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Puls) ||
-                (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Flex))
+            if ((id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls) ||
+                (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex))
                 if ((context.Plattform == "P3") && instData != null && instData.GetVariable("ApplicationLocked").ValueInt != 0) isLocked = true;
 
             // show info if all or only service tab commands locked.

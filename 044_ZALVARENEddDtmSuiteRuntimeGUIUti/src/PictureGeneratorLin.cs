@@ -89,7 +89,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
 						Color backColor = viewSettings.LinearisationBackgroundColorStandard;
 
-                        if( currentSubDeviceId.Plattform == "P3" && currentSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Pres )
+                        if( currentSubDeviceId.Plattform == "P3" && currentSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex )
                             backColor = viewSettings.LinearisationBackgroundColorNeutral;
 
                         // A numeric selectedItem is passed as an offset to the graph; a
@@ -119,7 +119,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                     baseType = currentSubDeviceId.TypePictureNameKey;
                     // The Met case builds the name from the function-block type, the sensor type
                     // and a shape suffix.
-                    if (currentSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met)
+                    if (currentSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx)
                     {
                         #region Met special case
                         String addon = "";
@@ -255,7 +255,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                         curr = pictPath + @"pages\" + curr;
                         #endregion 
                     }
-                    else if (currentSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Brdg && ( instData.GetVariable("ApplicationTypeSel")).ValueInt == 2)
+                    else if (currentSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif && ( instData.GetVariable("ApplicationTypeSel")).ValueInt == 2)
                     {
                         switch (variable.ValueStr)
                         {
@@ -276,7 +276,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                         // "Linear.png".
                         curr = pictPath + @"pages\" + selectedTypeForImage + ".png";
                     }
-                    else if (currentSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Brdg && (instData.GetVariable("ApplicationTypeSel")).ValueInt == 1)
+                    else if (currentSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif && (instData.GetVariable("ApplicationTypeSel")).ValueInt == 1)
                     {
                         // This is the default for values 0 to 2. Note the capitalisation "Lin"
                         // here, while the cases use "LIN".
@@ -295,7 +295,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                         }
                         curr = pictPath + @"pages\" + selectedTypeForImage + ".png";
                     }
-                    else if (currentSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Brdg && (instData.GetVariable("ApplicationTypeSel")).ValueInt == 0)
+                    else if (currentSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif && (instData.GetVariable("ApplicationTypeSel")).ValueInt == 0)
                     {
                         switch (variable.ValueStr)
                         {
@@ -352,17 +352,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                         // Measuring types not listed keep the default suffix "1x06x".
                         switch (currentSubDeviceId.MeasType)
                         {
-                            case ZalvarenSubDeviceId.MeasuringTypes.Paddel:
+                            case ZalvarenSubDeviceId.MeasuringTypes.puls:
                                 {
                                     signalSuffix = "1x06x";
                                 }
                                 break;
-                            case ZalvarenSubDeviceId.MeasuringTypes.SNap:
+                            case ZalvarenSubDeviceId.MeasuringTypes.son:
                                 {
                                     signalSuffix = "2x06x";
                                 }
                                 break;
-                            case ZalvarenSubDeviceId.MeasuringTypes.Pres:
+                            case ZalvarenSubDeviceId.MeasuringTypes.flex:
                                 {
                                     if (currentSubDeviceId.Plattform == "P3")
                                     {
@@ -377,8 +377,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                                         signalSuffix = "3x06x";
                                 }
                                 break;
-                            case ZalvarenSubDeviceId.MeasuringTypes.MeasPressure:
-                            case ZalvarenSubDeviceId.MeasuringTypes.MeasPressureP33:
+                            case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+                            case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
                                 {
                                     signalSuffix = "5x06x";
                                     if (currentSubDeviceId.DeviceTypeNo == "150")
@@ -391,12 +391,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
                                 }
                                 break;
-                            case ZalvarenSubDeviceId.MeasuringTypes.Brdg:
+                            case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                 {
                                     signalSuffix = "8xxxx";
                                 }
                                 break;
-                            case ZalvarenSubDeviceId.MeasuringTypes.CL:
+                            case ZalvarenSubDeviceId.MeasuringTypes.cap:
                                 {
                                     signalSuffix = "6x06x";
                                 }

@@ -34,7 +34,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 				case "P3":
 				switch (deviceId.MeasType)
 				{
-					case ZalvarenSubDeviceId.MeasuringTypes.Level:
+					case ZalvarenSubDeviceId.MeasuringTypes.puls:
 						// The cast assumes the P3 namespace yields P3Functions; any other type
 						// throws.
 						P3Functions functions = (P3Functions)global::ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
@@ -43,37 +43,37 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 						else
 						filenname = "PgPS_Pin_1x06x.png";
 						break;
-					case ZalvarenSubDeviceId.MeasuringTypes.GuidedWave:
+					case ZalvarenSubDeviceId.MeasuringTypes.flex:
 						filenname = "PgPS_Pin_1x06x.png";
 						break;
-					case ZalvarenSubDeviceId.MeasuringTypes.AcousticBatch:
+					case ZalvarenSubDeviceId.MeasuringTypes.son:
 						filenname = "PgPS_Pin_1x06x.png";
 						break;
-					case ZalvarenSubDeviceId.MeasuringTypes.Generic: //flow and pressure
-					case ZalvarenSubDeviceId.MeasuringTypes.Flow:
-					case ZalvarenSubDeviceId.MeasuringTypes.Pressure:
+					case ZalvarenSubDeviceId.MeasuringTypes.barAbs: //flow and pressure
+					case ZalvarenSubDeviceId.MeasuringTypes.barDif:
+					case ZalvarenSubDeviceId.MeasuringTypes.barRel:
 						filenname = "PgPS_Pin_1x06x.png";
 						break;
-					case ZalvarenSubDeviceId.MeasuringTypes.Signal:
+					case ZalvarenSubDeviceId.MeasuringTypes.cap:
 						break;
 				}
 					break;
 				default:
 				switch (deviceId.MeasType)
 				{
-					case ZalvarenSubDeviceId.MeasuringTypes.Level:
+					case ZalvarenSubDeviceId.MeasuringTypes.puls:
 						filenname = "PgPS_Pin_1x06x.png";
 						break;
-					case ZalvarenSubDeviceId.MeasuringTypes.AcousticBatch:
+					case ZalvarenSubDeviceId.MeasuringTypes.son:
 						filenname = "PgPS_Pin_1x06x.png";
 						break;
-					case ZalvarenSubDeviceId.MeasuringTypes.PressureB80:
+					case ZalvarenSubDeviceId.MeasuringTypes.Met6xx:
 						if (context.DeviceTypeId == "160820")
 							filenname = "PgDIS_Lock.png";
 						else
 							filenname = "PgMET391_Lock.png";
 						break;
-					case ZalvarenSubDeviceId.MeasuringTypes.Process:
+					case ZalvarenSubDeviceId.MeasuringTypes.proTrac:
 						filenname = "PgPRO_Lock_7xxxx.png";
 						break;
 				}

@@ -38,14 +38,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
 			switch (tmpSdi.MeasType)
 			{
-				case ZalvarenSubDeviceId.MeasuringTypes.Liquiphant:
+				case ZalvarenSubDeviceId.MeasuringTypes.flex:
 					// Only device type number 67 among the Liquiphant types has its own picture.
 					if (tmpSdi.DeviceTypeNo == "67")
 						pictureName	= "Pages\\PgFX_ADDPA_32067.png";
 					break;
-				case ZalvarenSubDeviceId.MeasuringTypes.Plics:
-				case ZalvarenSubDeviceId.MeasuringTypes.Levelflex:
-				case ZalvarenSubDeviceId.MeasuringTypes.PlicsFloat:
+				case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+				case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+				case ZalvarenSubDeviceId.MeasuringTypes.barDif:
 					pictureName	= "Pages\\PgBR_ADDPA_x2xxx.png";
 					break;
 			}	// switch (tmpSdi.MeasType)

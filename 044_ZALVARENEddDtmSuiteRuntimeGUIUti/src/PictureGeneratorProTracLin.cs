@@ -294,7 +294,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                         && var.ValueDbl!=correlationFactor)
                     {
                         var.ValueDbl=correlationFactor;
-                        var.Modified=(int)InstanceVariables.InstanceVariableModificationType.modified;
+                        var.Modified=1;
                     }
                 }
             }

@@ -51,7 +51,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
         bool currentLimitSetted = false;
         int currentMode;
 
-        if (subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MET_PR)
+        if (subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx)
         {
           currentMode = instData.GetVariable("AbCurrentModeSel", "AB", blockNo).ValueInt;
           hartActivated = false;
@@ -74,7 +74,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
         // grid choice then depends only on whether the device is MET_TDR.
         if (hartActivated)
         {
-          if (subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MET_TDR)
+          if (subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
             pictFilename = "PgXX_Current_Grid3.png";
           else
             pictFilename = "PgXX_Current_Grid.png";
@@ -89,7 +89,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
         {
           switch (subDevId.MeasType)
           {
-            case ZalvarenSubDeviceId.MeasuringTypes.MET_TANK:
+            case ZalvarenSubDeviceId.MeasuringTypes.puls:
               // With ApplicationType 2, any LinearisationTypeSel other than 0, 3, 9, 10 or 128
               // leaves pictFilename empty, but a curve is still computed.
               if (instData.GetVariable("ApplicationType").ValueInt == 2)
@@ -122,12 +122,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
               else
                 p = GetCurrentLineSPF(arg, currentLimitSetted, currentMode);
               break;
-            case ZalvarenSubDeviceId.MeasuringTypes.MET_SWITCH:
+            case ZalvarenSubDeviceId.MeasuringTypes.son:
               break;
             default:
               // isSIL is only evaluated for the two MET_PR device ids, and only outside the HART
               // branch. In every other case, no label is drawn.
-              if (subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MET_PR)
+              if (subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx)
                 if (context.DeviceTypeId == "160391" || context.DeviceTypeId == "161391")
                 {
                   MetScanPrMethods met = new MetScanPrMethods();
@@ -196,7 +196,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
       // Scale texts and the unit are only drawn for MET_TDR devices. instData is used here without
       // the null check made above.
-      if (subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MET_TDR)
+      if (subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
       {
         Font newFont = new Font("Microsoft Sans Serif", 7, FontStyle.Regular, GraphicsUnit.Point, 0);
         StringFormat alignment = new StringFormat();

@@ -74,7 +74,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             }
             else
             {
-                if ( currentSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Pro )
+                if ( currentSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac )
                     imageName = "Pages\\PgPRO_Inbetriebnahme_7xxxx.png";
             }
             // Only the file name is kept, so "Pages\\PgPS_GS_1x06x.png" is recorded as

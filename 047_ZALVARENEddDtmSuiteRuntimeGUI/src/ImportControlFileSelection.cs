@@ -596,9 +596,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			Runtime.DtmLibrary.ZalvarenSubDeviceId subId = new Runtime.DtmLibrary.ZalvarenSubDeviceId(this.arg.Context.DeviceTypeId);
 			// Only the first if is braced by nothing: the P3 test and its else-if are both
 			// governed by the measuring type and non-error condition.
-			if (bigMessageState != 2 && (subId.MeasType == Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.Level ||
-													subId.MeasType == Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.SoundVelocity ||
-													subId.MeasType == Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.LevelInterface)) // issue 58352: for oildiff20121112
+			if (bigMessageState != 2 && (subId.MeasType == Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.puls ||
+													subId.MeasType == Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.son ||
+													subId.MeasType == Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.flex)) // issue 58352: for oildiff20121112
 				if (this.arg.Context.Plattform == "P3")
 				{
 					if (this.arg.Variables.GetVariable("ApplicationLocked").ValueInt != 0)
@@ -623,8 +623,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			//    Zum Aktualisieren der Daten aus dem Gerät, verwenden Sie bitte den Modus "Daten aus Sicherung ohne Tag lesen". 
 
 			if (this.arg.Context.Plattform == "P3" )
-				if (instVariables.UploadState == InstanceVariables.UploadMode.DataFromDevice ||
-					instVariables.UploadState == InstanceVariables.UploadMode.DataFromDeleteFunction)
+				if (instVariables.UploadState == (int)InstanceVariables.UploadStateInfo.standardUpload ||
+					instVariables.UploadState == (int)InstanceVariables.UploadStateInfo.partialUpload)
 					if ((navigator as ImportAssiNavigator).ImportSelection == DtmMethodsBase.ImportMode.SelectiveImportAll ||
 					    (navigator as ImportAssiNavigator).ImportSelection == DtmMethodsBase.ImportMode.SelectiveImportRelevant)
 					{
@@ -643,19 +643,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 			if (this.arg.Context.Plattform != "P3" )
 			{
-				if (subId.MeasType == Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.Level
+				if (subId.MeasType == Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.puls
 					&& instVariables.GetVariable("ServiceFlag") != null
 					&& instVariables.GetVariable("ServiceFlagRd") != null)
 					if (instVariables.GetVariable("ServiceFlag").ValueInt != 0
 						|| instVariables.GetVariable("ServiceFlagRd").ValueInt != 0)
 						this.arg.Context.SpecificFunctionContext.FdtExclamationBox(this.arg.Dictionary.Text("4414"));
 
-				if (subId.MeasType == Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.SoundVelocity
+				if (subId.MeasType == Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.son
 					&& instVariables.GetVariable("ServiceFlag") != null
 					&& instVariables.GetVariable("ServiceFlag").ValueInt != 0)
 					this.arg.Context.SpecificFunctionContext.FdtExclamationBox(this.arg.Dictionary.Text("4414"));
 
-				if (subId.MeasType == Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.DensityBeta)
+				if (subId.MeasType == Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.cap)
 				{
 					InstanceVariable tmpVar = instVariables.GetVariable("CalSensorTypeSel");
 					if (tmpVar != null && tmpVar.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
@@ -673,9 +673,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 				// aus Trk#18721: wenn die Sicherungsdatei aus einem PA Geraet stammt, kann der Import fehlerhaft verlaufen, 
 				// weil der Parameter ApplicationLocked Initialisierungsproblem unterliegt, solange es nicht aus dem Gerät gelesen wird.
-				if (subId.MeasType == Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.Pressure ||
-					subId.MeasType == Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.Level ||
-					subId.MeasType == Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.LevelInterface)//issue 58352: for oildiff20121112
+				if (subId.MeasType == Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.barRel ||
+					subId.MeasType == Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.puls ||
+					subId.MeasType == Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.flex)//issue 58352: for oildiff20121112
 					if (instVariables.GetVariable("ApplicationLocked").ValueInt != 0
 						&& (navigator as ImportAssiNavigator).ImportSelection == DtmMethodsBase.ImportMode.AllNotProtectedData)
 						this.arg.Context.SpecificFunctionContext.FdtExclamationBox(this.arg.Dictionary.Text("4414"));
@@ -688,8 +688,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 
 	
-				if (instVariables.UploadState == InstanceVariables.UploadMode.DataFromDevice ||
-					instVariables.UploadState == InstanceVariables.UploadMode.DataFromDeleteFunction)
+				if (instVariables.UploadState == (int)InstanceVariables.UploadStateInfo.standardUpload ||
+					instVariables.UploadState == (int)InstanceVariables.UploadStateInfo.partialUpload)
 					if ((navigator as ImportAssiNavigator).ImportSelection == DtmMethodsBase.ImportMode.SelectiveImportAll ||
 					    (navigator as ImportAssiNavigator).ImportSelection == DtmMethodsBase.ImportMode.SelectiveImportRelevant)
 							this.arg.Context.SpecificFunctionContext.FdtExclamationBox(this.arg.Dictionary.Text("Jonas_sId_120321_115630"));

@@ -394,7 +394,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// the Plics controls, so this branch must match the panel that the init code made
 			// visible.
 			ZalvarenSubDeviceId currSubId	= new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
-			if (currSubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.NGL || currSubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.BAF)
+			if (currSubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx || currSubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Prad6x)
 			{
 				((ImportAssiNavigator)navigator).ImportOptions.ImportTag					= sgMetDeviceTag.CurrentValue;
 				((ImportAssiNavigator)navigator).ImportOptions.ImportMstTag					= sgMetTags.CurrentValue;
@@ -446,7 +446,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				// The address option stays disabled unless every condition below holds. It is then
 				// enabled and pre-checked.
 				sgMetAddress.Enabled										= false;
-				if(currSubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.NGL && !funcSet.IsPlicsMobile(arg) && !funcSet.IsModbus(arg))
+				if(currSubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx && !funcSet.IsPlicsMobile(arg) && !funcSet.IsModbus(arg))
 				{
 					if(funcSet.IsCommunication(arg))
 					{
@@ -477,7 +477,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 			ZalvarenSubDeviceId currSubId	= new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
 			if(arg.Context.Plattform == "P3" ||
-				currSubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FMCW)
+				currSubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcw)
 				sgPlicsTag.Label											= arg.Dictionary.Text ("dev2_sId_107");		// Geräte-Tag
 			else
 				sgPlicsTag.Label											= arg.Dictionary.Text ("4404");		// Messstellen-Tag
@@ -492,8 +492,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			sgNote.Label													= arg.Dictionary.Text ("dev1_sId_599");
 			sgPlicsParSel.Label												= arg.Dictionary.Text ("dev2_sId_341");		// Bitte wählen Sie den Datensatz
 			sgPlicsAddress.Label											= arg.Dictionary.Text ("dev2_sId_389");		// Geräteadresse importieren
-			if(currSubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MLEV ||
-				currSubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MLEC)
+			if(currSubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls ||
+				currSubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son)
 				sgPlicsStEcho.Visible										= true;
 			else
 				sgPlicsStEcho.Visible										= false;
@@ -501,12 +501,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			bool bIsLocked													= false;
 			if(currSubId.Plattform == "P2")
 			{
-				if(currSubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MLEV)
+				if(currSubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls)
 					if(importVariables.GetVariable("ServiceFlag").ValueInt != 0 ||
 						importVariables.GetVariable("ServiceFlagRd").ValueInt != 0)
 						bIsLocked	= true;
 				
-				if(currSubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MLEC)
+				if(currSubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son)
 					if(importVariables.GetVariable("ServiceFlag").ValueInt != 0)
 						bIsLocked	= true;
 			}
@@ -526,16 +526,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 						sgPlicsStEcho.Enabled										= false;
 				}
 
-				if(currSubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MLEV)
+				if(currSubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls)
 					if (importVariables.GetVariable("ApplicationLocked") != null && importVariables.GetVariable("ApplicationLocked").ValueInt != 0)
 						bIsLocked												= true;
 			}
 
 			bParLabor = false;
-			if (currSubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MLEV ||
-				currSubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MLEC ||
-				currSubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MLEU ||
-				currSubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FMCW)
+			if (currSubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls ||
+				currSubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son ||
+				currSubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex ||
+				currSubId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcw)
 			{
 				bAdvPar												= true;
 				bAdvParSpecial										= true;

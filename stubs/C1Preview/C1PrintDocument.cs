@@ -110,15 +110,15 @@ namespace C1.C1Preview
 		internal List<KeyValuePair<string, int>> Outline()
 		{
 			var entries = new List<KeyValuePair<string, int>>();
-			var todo = new Stack<RenderObject>(new[] { Body });
-			while (todo.Count > 0)
+			Action<RenderObject> walk = null;
+			walk = ro =>
 			{
-				var ro = todo.Pop();
-				if (ro is RenderArea area) foreach (var child in area.Children) todo.Push(child);
+				if (ro is RenderArea area) foreach (var child in area.Children) walk(child);
 				if (ro is RenderToc toc)
 					foreach (var item in toc.Items)
 						if (pageOf.TryGetValue(item.Item2, out int page)) entries.Add(new KeyValuePair<string, int>(item.Item1, page));
-			}
+			};
+			walk(Body);
 			return entries;
 		}
 

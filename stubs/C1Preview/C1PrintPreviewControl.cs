@@ -353,7 +353,7 @@ namespace C1.Win.C1Preview
 		public ToolStripButton HistoryNext { get; } = new ToolStripButton("Forward") { ToolTipText = "Next view" };
 		public ToolStripLabel LblPage { get; } = new ToolStripLabel("Page");
 		public ToolStripLabel LblOfPages { get; } = new ToolStripLabel(" / 0");
-		internal ToolStripTextBox PageNo { get; } = new ToolStripTextBox { Width = 40 };
+		internal ToolStripLabel PageNo { get; } = new ToolStripLabel("");
 		public string ToolTipGoToFirstPage { set { FileToolBar.Tip(GoFirst, value); } }
 		public string ToolTipGoToPrevPage { set { FileToolBar.Tip(GoPrev, value); } }
 		public string ToolTipGoToNextPage { set { FileToolBar.Tip(GoNext, value); } }
@@ -459,7 +459,6 @@ namespace C1.Win.C1Preview
 			n.GoLast.Click += (s, e) => PreviewPane.GoToPage(PreviewPane.PageCount - 1);
 			n.HistoryPrev.Click += (s, e) => PreviewPane.History(-1);
 			n.HistoryNext.Click += (s, e) => PreviewPane.History(1);
-			n.PageNo.KeyDown += (s, e) => { int no; if (e.KeyCode == Keys.Enter && int.TryParse(n.PageNo.Text, out no)) PreviewPane.GoToPage(no - 1); };
 			p.Single.Click += (s, e) => PreviewPane.SetViewMode(ViewModeEnum.Single);
 			p.Continuous.Click += (s, e) => PreviewPane.SetViewMode(ViewModeEnum.Continuous);
 			p.Facing.Click += (s, e) => PreviewPane.SetViewMode(ViewModeEnum.Facing);
@@ -473,7 +472,7 @@ namespace C1.Win.C1Preview
 			t.Find.Click += (s, e) => PreviewTextSearchPanel.Visible = !PreviewTextSearchPanel.Visible;
 			z.DropZoomFactor.DropDownItemClicked += (s, e) =>
 			{
-				if (e.ClickedItem.Tag is ZoomModeEnum mode) PreviewPane.SetZoom(mode, 1);
+				if (e.ClickedItem.Tag is ZoomModeEnum mode) PreviewPane.SetZoom(mode, PreviewPane.Zoom);
 				else if (e.ClickedItem.Tag is float factor) PreviewPane.SetZoom(ZoomModeEnum.Custom, factor);
 			};
 			PreviewOutlineView.AfterSelect += (s, e) => { if (e.Node?.Tag is int page) PreviewPane.GoToPage(page); };

@@ -38,9 +38,6 @@ namespace C1.C1Preview
 			double d;
 			if (s.EndsWith("%") && double.TryParse(s.TrimEnd('%'), NumberStyles.Float, CultureInfo.InvariantCulture, out d))
 				return new Unit(d, DimensionEnum.Percentage);
-			foreach (var u in new[] { "mm", "cm", "in", "pt" })
-				if (s.EndsWith(u) && double.TryParse(s.Substring(0, s.Length - 2), NumberStyles.Float, CultureInfo.InvariantCulture, out d))
-					return new Unit(d, u == "mm" ? UnitTypeEnum.Mm : u == "cm" ? UnitTypeEnum.Cm : u == "in" ? UnitTypeEnum.Inch : UnitTypeEnum.Point);
 			return new Unit(s);
 		}
 
@@ -172,7 +169,6 @@ namespace C1.C1Preview
 		readonly List<RenderObject> list = new List<RenderObject>();
 		public void Add(RenderObject ro) { list.Add(ro); }
 		public void Clear() { list.Clear(); }
-		public int Count => list.Count;
 		public IEnumerator<RenderObject> GetEnumerator() => list.GetEnumerator();
 		IEnumerator IEnumerable.GetEnumerator() => list.GetEnumerator();
 	}
@@ -195,7 +191,6 @@ namespace C1.C1Preview
 
 	public class RenderText : RenderObject
 	{
-		public RenderText() : this("") { }
 		public RenderText(string text) { Text = text; }
 		public RenderText(string text, Font font) : this(text) { Style.Font = font; }
 		public RenderText(string text, AlignHorzEnum align) : this(text) { Style.TextAlignHorz = align; }
@@ -249,7 +244,6 @@ namespace C1.C1Preview
 	public class RenderEmpty : RenderObject
 	{
 		readonly BreakEnum breakBefore;
-		public RenderEmpty() { }
 		public RenderEmpty(BreakEnum breakBefore) { this.breakBefore = breakBefore; }
 		public RenderEmpty(Unit height) { Height = height; }
 

@@ -19,20 +19,16 @@ public class FdtChannel
 	public event GetChannelParametersEventsDelegate OnGetChannelParameters;
 	public event SetChannelParametersEventsDelegate OnSetChannelParameters;
 
-	private readonly string systemTag;
-	private readonly object boCallback;
 	private ChannelObject channelObject;
 
 	/// <param name="channelId">channel reference, the channel's id in the topology</param>
-	/// <param name="systemTag">system tag of the DTM owning the channel</param>
+	/// <param name="systemTag">system tag of the DTM owning the channel (not needed here)</param>
 	/// <param name="channelIndex">index of the channel within the DTM</param>
-	/// <param name="boCallback">business object of the owning DTM</param>
+	/// <param name="boCallback">business object of the owning DTM (not needed here)</param>
 	public FdtChannel(string channelId, string systemTag, int channelIndex, object boCallback)
 	{
 		ChannelId = channelId;
 		ChannelIndex = channelIndex;
-		this.systemTag = systemTag;
-		this.boCallback = boCallback;
 		channelObject = new ChannelObject(this);
 	}
 

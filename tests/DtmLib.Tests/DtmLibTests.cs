@@ -104,3 +104,65 @@ namespace DtmLib.Tests
         }
     }
 }
+
+namespace DtmLib.Tests
+{
+    using ZALVAREN.EddDtmSuite.Runtime;
+    using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
+    using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
+    using ZALVAREN.EddDtmSuite.Runtime.Variables;
+
+    public class ChangeVariableTests
+    {
+        /// <summary>Device functions as a family class names them in the device description.</summary>
+        private class Family : DtmMethodsBase
+        {
+            public string OldValueSeen;
+
+            public bool RangeOk(DtmMethodArgument arg)
+            {
+                return DoubleParse(arg.ValueToCheck) <= 10;
+            }
+
+            public void RangeChanged(DtmMethodArgument arg)
+            {
+                OldValueSeen = arg.PostEditOldValue;
+            }
+        }
+
+        private static ElementPropertyConst prop(string name, string value)
+        {
+            ElementPropertyConst p = new ElementPropertyConst();
+            p.Name = name;
+            p.ConstValue = value;
+            return p;
+        }
+
+        [Fact]
+        public void ValidationRefusesAndPostEditSeesTheOldValue()
+        {
+            InstanceVariables data = new InstanceVariables();
+            InstanceVariable range = new InstanceVariable("Range", InstanceVariables.InstanceDataTypes.Real);
+            range.ValueStr = "1";
+            data.Variables.Add(range);
+            Parameters pars = new Parameters();
+            Parameter p = new Parameter();
+            p.Name = "Range";
+            p.PropertyList.Add(prop("ValidationFunction", "RangeOk"));
+            p.PropertyList.Add(prop("PostEditAction", "RangeChanged"));
+            pars.Items.Add(p);
+            Family f = new Family();
+            DtmMethodArgument arg = new DtmMethodArgument(data, new DtmContext(), null, 0, pars);
+
+            Assert.False(f.ChangeVariable("Range", "11", arg, pars));
+            Assert.Equal("1", range.ValueStr);
+            Assert.Null(f.OldValueSeen);
+
+            Assert.True(f.ChangeVariable("Range", "7,5", arg, pars));
+            Assert.Equal("7,5", range.ValueStr);
+            Assert.Equal(DtmMethodsBase.vma_TagID, range.Status);
+            Assert.Equal("1", f.OldValueSeen);
+            Assert.False(f.ChangeVariable("Unknown", "1", arg, pars));
+        }
+    }
+}

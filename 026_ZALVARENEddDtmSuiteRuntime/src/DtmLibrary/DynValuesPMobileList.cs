@@ -2,7 +2,6 @@ using System;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.WorkingMethod;
 using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 

@@ -1,10 +1,9 @@
 using System;
 using System.Collections;
-using ZALVAREN.EddDtmSuite.Runtime.CommPacket;
+using static ZALVAREN.EddDtmSuite.Runtime.CommPacket;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Common;
-using ZALVAREN.EddDtmSuite.Runtime.CommJob;
+using static ZALVAREN.EddDtmSuite.Runtime.CommJob;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 
 
@@ -66,7 +65,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             switch (state)
             {
                 case States.uploadStep1:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.getMultiple);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // Slot numbers 1 to 3 must match the slots read back in uploadStep1Wait.
                     comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO_VEGATOR_ADD_ELECTRONICS_SERIAL_NO, context.DeviceTypeId));
                     comm.AddParameterG3(2, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO_VEGATOR_ADD_ELECTRONICS_HARDWARE_INFO, context.DeviceTypeId));

@@ -1,10 +1,10 @@
 using System;
 using System.Collections;
-using ZALVAREN.EddDtmSuite.Runtime.CommPacket;
+using static ZALVAREN.EddDtmSuite.Runtime.CommPacket;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.CommJob;
+using static ZALVAREN.EddDtmSuite.Runtime.CommJob;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -33,7 +33,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public SpecialCommFunctionArrayListProTrac(NetCommWrapper commServer, DtmContext context, CommFunctionOperations operation, string listParName, ArrayList changeCounters, InstanceVariables devData, Parameters parList, Transactions transactionsList)
             : base(commServer, context, operation)
         {
-            if (operation == CommFunctionOperations.Upload)
+            if (operation == CommFunctionOperations.upload)
                 state = States.uploadStep1;
             else
                 state = States.downloadStep1;
@@ -61,7 +61,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
 
                 case States.downloadStep1:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.setMultiple);    // Write current set to the device
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);    // Write current set to the device
                     index = 0;
                     // When nothing is stale, no request is sent, and the job ends with success.
                     if (inputDownloadRequired())
@@ -144,7 +144,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 
                 case States.uploadStep1:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.getMultiple);    // Read current set from the device
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);    // Read current set from the device
                     index = 0;
                     if (inputUploadRequired())
                     {

@@ -1,8 +1,8 @@
 using System;
-using ZALVAREN.EddDtmSuite.Runtime.CommPacket;
+using static ZALVAREN.EddDtmSuite.Runtime.CommPacket;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.CommJob;
+using static ZALVAREN.EddDtmSuite.Runtime.CommJob;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -37,8 +37,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             ZalvarenSubDeviceId subDeviceDef = new ZalvarenSubDeviceId(context.DeviceTypeId);
             switch (subDeviceDef.MeasType)
             {
-                case ZalvarenSubDeviceId.MeasuringTypes.PointClassic1_KF_MAINS:
-                case ZalvarenSubDeviceId.MeasuringTypes.PointClassic1_KF_BAT:
+                case ZalvarenSubDeviceId.MeasuringTypes.Met6xx:
+                case ZalvarenSubDeviceId.MeasuringTypes.Prad6x:
                     return new SpecialCommFunctionChangeCounterMet(commServer, context, operation, devData, parList, transactionsList);
             }
 
@@ -112,7 +112,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         }
                     }
 
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.getMultiple);    // Read current set from the device
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);    // Read current set from the device
                     for (int i = 0; i < changeCounters.Count; i++)
                     {
                         ChangeCounter chgCounter = changeCounters[i] as ChangeCounter;

@@ -76,7 +76,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     }
 
                     //compose telegram
-                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdRead);
+                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                     for (int i = 0; i < this.changeCounters.Count; i++)
                     {
@@ -153,7 +153,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // reading block counters.
                     if (this.devData.GetVariable("MaxMbCount") != null)
                     {
-                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdRead);
+                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         // Blocks are numbered from 1 to MaxMbCount inclusive, and the block number
                         // is used as the slot index. Blocks without an MbType variable are left
                         // out of the packet.
@@ -216,7 +216,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case States.uploadChangeCounterCb:
                     if (this.devData.GetVariable("MaxCbCount") != null)
                     {
-                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdRead);
+                        this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         for (int i = 1; i <= this.devData.GetVariable("MaxCbCount").ValueInt; i++)
                         {
                             if (this.devData.GetVariable("CbType", "CB", i) != null)

@@ -7,8 +7,8 @@ using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     /// <summary>
-    /// Holder for P3 change-counter results and the last modification date. It copies them into
-    /// instance data but has no DoJob of its own here.
+    /// Reads the P3 change counters and the last modification date and copies them into
+    /// instance data.
     /// </summary>
     public class SpecialCommFunctionChangeCounterP3 : SpecialCommFunctionChangeCounter
     {
@@ -40,6 +40,90 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             this.changeCounters = new ChangeCounterArrayList();
             this.tra = new VvoG3Transaction();
             this.modificationDateOk = false;
+        }
+
+        /// <summary>
+        /// Reads the change counters and the global change date with one packet, one G3 item per
+        /// transaction that holds them.
+        /// </summary>
+        public override void DoJob()
+        {
+            switch (this.state)
+            {
+                case States.uploadStep1:
+                    P3Functions p3Functions = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(this.context.FunctionNameSpace);
+                    ArrayList names = new ArrayList();
+                    foreach (string name in p3Functions.GetChangeCounterList(new DtmMethodArgument(this.devData, this.context, null)).Split(','))
+                    {
+                        Parameter par = this.parList.Items.GetItemByName(name);
+                        if (par != null && par.CheckVersion(this.context.OnlineInfo.FirmwareVersion))
+                        {
+                            this.changeCounters.Add(new ChangeCounter(name, this.devData.GetVariable(name).ValueStr));
+                            names.Add(name);
+                        }
+                    }
+                    names.AddRange(new string[] { p3Functions.GetParNameGlobalChangeYear(), p3Functions.GetParNameGlobalChangeMonth(), p3Functions.GetParNameGlobalChangeDay(),
+                        p3Functions.GetParNameGlobalChangeHour(), p3Functions.GetParNameGlobalChangeMinute(), p3Functions.GetParNameGlobalChangeSecond() });
+                    this.trans = new ArrayList();
+                    foreach (string name in names)
+                    {
+                        Parameter par = this.parList.Items.GetItemByName(name);
+                        VvoG3Transaction g3 = par == null ? null : this.transactionsList.Items.GetItemByName(par.TransactionName) as VvoG3Transaction;
+                        if (g3 != null && !this.trans.Contains(g3))
+                            this.trans.Add(g3);
+                    }
+                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                    for (int i = 0; i < this.trans.Count; i++)
+                        this.comm.AddParameterG3(i, ((VvoG3Transaction)this.trans[i]).Index);
+                    this.state = States.uploadStep1Wait;
+                    break;
+
+                case States.uploadStep1Wait:
+                    this.progress = this.comm.GetProgress();
+                    if (!this.comm.PollAsync())
+                        break;
+                    this.commStatus = this.comm.GetCommStatus();
+                    if (this.commStatus != 0)
+                    {
+                        if (this.retryManager.RetryCheck(this.comm))
+                            this.state = States.uploadStep1;
+                        else
+                            this.setError();
+                        break;
+                    }
+                    Hashtable values = new Hashtable();
+                    for (int i = 0; i < this.trans.Count; i++)
+                    {
+                        this.tra = (VvoG3Transaction)this.trans[i];
+                        CommPacket.VvoStructElement[] elements = this.comm.GetDataStructG3ForTransaction(i, this.tra, this.context.OnlineInfo.Vvo3ParameterVersion);
+                        if (elements != null)
+                            foreach (CommPacket.VvoStructElement e in elements)
+                                values[e.Name] = e.Data;
+                    }
+                    foreach (ChangeCounter cc in this.changeCounters)
+                        if (values.ContainsKey(cc.Name))
+                            cc.CounterDevice = Convert.ToInt64(values[cc.Name]);
+                    P3Functions functions = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(this.context.FunctionNameSpace);
+                    try
+                    {
+                        this.modificationDate = new DateTime(Convert.ToInt32(values[functions.GetParNameGlobalChangeYear()]), Convert.ToInt32(values[functions.GetParNameGlobalChangeMonth()]),
+                            Convert.ToInt32(values[functions.GetParNameGlobalChangeDay()]), Convert.ToInt32(values[functions.GetParNameGlobalChangeHour()]),
+                            Convert.ToInt32(values[functions.GetParNameGlobalChangeMinute()]), Convert.ToInt32(values[functions.GetParNameGlobalChangeSecond()]));
+                        this.modificationDateOk = true;
+                    }
+                    catch (ArgumentOutOfRangeException)
+                    {
+                        // no date stored in the device (or not read): SetModificationDate clears it
+                        this.modificationDateOk = false;
+                    }
+                    this.state = States.done;
+                    this.success = true;
+                    break;
+
+                case States.done:
+                    this.commFunctionState = CommJob.JobStates.done;
+                    break;
+            }
         }
 
         private void setError()

@@ -56,7 +56,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             && (this.devData.GetVariable("TrendSourceType", this.blockType, i).ValueInt == 255))
                         {//kurve ist aktiv, aber hat noch kein Quelltyp => aufbereiten
                             this.kurveNr = i;    //trendnr
-                            this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdWriteSpecial);
+                            this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
                             this.comm.AddParameter(0, 131, true, CommJob.IndexBytes("0," + this.kurveNr + ",1"));
                             // This writes 2 to index (0, trend, 1) of parameter 131.
                             this.comm.SetData(0, 2);
@@ -74,7 +74,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         this.commStatus = comm.GetCommStatus();
                         if (this.commStatus == 0)
                         {
-                            this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdWriteSpecial);
+                            this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
                             // Parameter 135 at (trend, 0) is set to 1 here and to 0 in the next
                             // step. The pair must be sent in this order.
                             this.comm.AddParameter(0, 135, true, CommJob.IndexBytes(this.kurveNr + ",0"));
@@ -92,7 +92,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         this.commStatus = comm.GetCommStatus();
                         if (this.commStatus == 0)
                         {
-                            this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdWriteSpecial);
+                            this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
                             this.comm.AddParameter(0, 135, true, CommJob.IndexBytes(this.kurveNr + ",0"));
                             this.comm.SetData(0, 0);
                             this.state = States.waitTrendActionEnd;
@@ -108,7 +108,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         this.commStatus = comm.GetCommStatus();
                         if (this.commStatus == 0)
                         {
-                            this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdWriteSpecial);
+                            this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
                             // The last write clears parameter 135 at (trend, 1). It is sent only
                             // after both writes to sub-index 0 have succeeded.
                             this.comm.AddParameter(0, 135, true, CommJob.IndexBytes(this.kurveNr + ",1"));

@@ -51,10 +51,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             switch (state)
             {
                 case States.initGetHandle:
-                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdRead);
-                    // The last index byte chooses the handle mode: 0 when fileDownload reads from
+                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                    // The last index byte chooses the handle mode: 0 when upload reads from
                     // the device, 1 when writing to it. The free request later uses 2.
-                    if (this.operation == CommFunctionOperations.fileDownload)
+                    if (this.operation == CommFunctionOperations.upload)
                         this.comm.AddParameter(1, 166, true, CommJob.IndexBytes(this.fileNr.ToString() + ",255,0"));
                     else
                         this.comm.AddParameter(1, 166, true, CommJob.IndexBytes(this.fileNr.ToString() + ",255,1"));
@@ -74,7 +74,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             // initFreeHandle later reads bytes 0 to 3, so the answer must have at
                             // least 4 bytes.
                             this.fHandle = this.comm.GetDataArray(1);
-                            if (this.operation == CommFunctionOperations.fileDownload)
+                            if (this.operation == CommFunctionOperations.upload)
                                 this.state = States.initDataUp;
                             else
                                 this.state = States.initDataDn;
@@ -83,7 +83,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     break;
 
                 case States.initDataUp:
-                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdRead);
+                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // Slot i holds segment 32 of parameter i, and slot i + Count holds segment 33.
                     // The result loops depend on this layout. File 3 uses 3 as the third index
                     // byte, other files use 1.
@@ -166,7 +166,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     break;
 
                 case States.initDataDn:
-                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdWriteSpecial);
+                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
                     for (int i = 0; i <= this.paramArray.Count - 1; i++)
                     {
                         fileParameter fp = this.paramArray[i] as fileParameter;
@@ -227,7 +227,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     break;
 
                 case States.initFreeHandle:
-                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.cmdWriteSpecial);
+                    this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
                     this.comm.AddParameter(1, 166, true, CommJob.IndexBytes(this.fileNr.ToString() + ",255,2"));
                     // The handle from the open request is sent back byte by byte as struct
                     // elements 0 to 3.

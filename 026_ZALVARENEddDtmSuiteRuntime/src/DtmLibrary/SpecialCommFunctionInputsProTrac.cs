@@ -83,7 +83,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             switch (state)
             {
                 case States.downloadStep1:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.write);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     // This call also resets inpCount, so the loop below runs over the slave input
                     // count.
                     if (inputDownloadRequired())
@@ -132,7 +132,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                 // Uploads always run, with no check of whether the stored values are valid.
                 case States.uploadStep1:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.read);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     if (inpCount > 0)
                     {
                         for (int i = 0; i < inpCount; i++)
@@ -159,7 +159,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         commStatus = comm.GetCommStatus();
                         // Both busy and device_true count as a good read here. The lintable class
                         // accepts only busy.
-                        if ((commStatus == NetCommWrapper.CommStatus.busy) ||
+                        if ((commStatus == (int)NetCommWrapper.VVOCommState.Busy) ||
                             (commStatus == NetCommWrapper.CommStatus.device_true))
                         {
                             for (int i = 0; i < inpCount; i++)

@@ -99,7 +99,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         y.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
                     }
 
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.read);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // Slots 0..3 hold X0, Y0, X1 and Y1 in that order, which the reads below rely
                     // on.
                     comm.AddParameter(0, 70, true,
@@ -119,7 +119,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         commStatus = comm.GetCommStatus();
                         // Only the busy status counts as success for these reads. Any other status
                         // aborts through setError.
-                        if (commStatus == NetCommWrapper.CommStatus.busy)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.Busy)
                         {
                             InstanceVariable x = tableX.Variables.GetItemByID(DtmMethodsBase.
                                 GetLinTableItemName(tableX.ID, 0));
@@ -157,7 +157,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     break;
 
                 case States.uploadStep2:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.read);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // The slot number is the row index, so GetDataString(i) below reads row i.
                     // Slots 0 and 1 are left unused.
                     for (int i = 2; i < tableLength; i++)
@@ -173,7 +173,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == NetCommWrapper.CommStatus.busy)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.Busy)
                         {
                             for (int i = 2; i < tableLength; i++)
                             {
@@ -190,7 +190,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     break;
 
                 case States.uploadStep3:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.read);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     for (int i = 2; i < tableLength; i++)
                         comm.AddParameter(i, 70, true,
                             CommJob.IndexBytes(tableNo.ToString() + "," + i.ToString() + ",1"));
@@ -204,7 +204,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == NetCommWrapper.CommStatus.busy)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.Busy)
                         {
                             for (int i = 2; i < tableLength; i++)
                             {
@@ -226,7 +226,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     break;
 
                 case States.download:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.write);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     // Slots start at 1. X rows take slots 1..n and Y rows take n+1..2n. For
                     // example, with length 5, X uses slots 1..5 and Y uses slots 6..10.
                     int j = 1;
@@ -257,7 +257,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == NetCommWrapper.CommStatus.busy)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.Busy)
                         {
                             // The items are marked valid only after the write has finished with a
                             // busy status.

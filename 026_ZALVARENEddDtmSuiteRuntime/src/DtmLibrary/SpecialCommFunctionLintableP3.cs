@@ -84,7 +84,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             public bool Read(CommPacket comm)
             {
                 bool success = true;
-                if (comm.GetParameterStatus(commIndex) == (byte)NetCommWrapper.ParameterStatus.OK)
+                if (comm.GetParameterStatus(commIndex) == (byte)NetCommWrapper.VVOCommState.OK)
                 {
                     success = comm.GetDataStructG3(commIndex, ref data);
                     if (success)
@@ -205,7 +205,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                     }
 
-                    this.comm = commServer.NewCommPacket( NetCommWrapper.Command.CmdPeek );
+                    this.comm = commServer.NewCommPacket( NetCommWrapper.Command.upload );
                     // Only the first struct is requested here, because its second X decides
                     // whether the rest is needed.
                     strList[0].SetUpload(comm);
@@ -220,7 +220,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					{
 						commStatus = comm.GetCommStatus();
 						// Step 1 accepts only OK, while step 2 also accepts WARNING.
-						if (commStatus == (int)NetCommWrapper.CommStatus.OK)
+						if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 						{
 							strList[0].Read(comm);
 							InstanceVariable tmpVar = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, 0));
@@ -258,7 +258,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 				case States.uploadStep2:
 					//Vorbereiten der restlichen Punkte
-					this.comm =commServer.NewCommPacket(NetCommWrapper.Command.CmdPeek);
+					this.comm =commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					// Starts at 1 because struct 0 was read in step 1.
 					for (int i = 1; i < strList.Length; i++ )
 						strList[i].SetUpload(comm);
@@ -276,7 +276,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					if (comm.PollAsync())
 					{
 						commStatus = comm.GetCommStatus();
-						if (commStatus <= (int)NetCommWrapper.CommStatus.WARNING)
+						if (commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode)
 						{
 							// The running point index starts after the two points from struct 0.
 							// Each struct advances it by 1 or 2 depending on Used.
@@ -330,7 +330,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				#endregion
 				#region download
 				case States.download:
-					this.comm = commServer.NewCommPacket(NetCommWrapper.Command.CmdPoke);
+					this.comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
 					int tableIndex = 0;
 					// Once any X reaches the end value, this and every later point are forced to
@@ -402,7 +402,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					if (comm.PollAsync())
 					{
 						commStatus = comm.GetCommStatus();
-						if (commStatus == (int)NetCommWrapper.CommStatus.OK)
+						if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 						{
 							// Only after a fully OK reply are the points and arrays marked Cached.
 							// On failure they keep their previous status.

@@ -151,7 +151,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             // An upload reads the table directly. A download first reads the device's current
             // point count and points, so they can be compared with the edited table after writing.
-            if (operation == CommFunctionOperations.Upload)                         //if upload, update
+            if (operation == CommFunctionOperations.upload)                         //if upload, update
                 state = States.uploadStep1;
             else                                                                    //else first num of used points
                 state = States.uploadUsedPointsDn;
@@ -232,7 +232,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         var = tableActive.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableActive.ID, i));
                         var.ValueStr = "0"; var.Status = InstanceVariables.InstanceDataStatusTypes.defaultData;
 					}
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadCommand);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					for (int i=0;i<usedPoints;i++)
 					{
 						// Parameter keys are i*10 + n, where n is a slot from 1 to 5 for the field
@@ -317,7 +317,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					break;
 					                                                                //before download read from device the No. of used linearization points
 				case States.uploadUsedPointsDn: 
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadCommand);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // "14,0" holds the Level point count and "13,0" holds the Density count. The
                     // same parameter is written back in downloadUsedPoints.
                     if (app == "Level") comm.AddParameter(1, 181, true, CommJob.IndexBytes("14,0"));
@@ -348,7 +348,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					break;
 					                                                                //read from device used linearization points
 				case States.uploadLinPointsDn:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadCommand);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					for (int i=0;i<devUsedPoints;i++)
 					{
                         comm.AddParameter(i * 10 + 1, 187, true, CommJob.IndexBytes(appIdx.ToString() + "," + i.ToString() + ",0,240"));  //1 -> X
@@ -381,7 +381,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					}
 					break;
 					case States.download:
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteCommand);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         int[] tableXdeviceinterchange = new int[usedPoints];
                         int[] tableXSorted = new int[usedPoints];
                         double[] tableYdeviceinterchange = new double[usedPoints];
@@ -494,7 +494,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					break;
                 //download no. of used points
                 case States.downloadUsedPoints:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteCommand);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     if (app == "Level") comm.AddParameter(1, 181, true, CommJob.IndexBytes("14,0"));
                     else comm.AddParameter(1, 181, true, CommJob.IndexBytes("13,0"));
                     // The point count is written only after the points themselves have been
@@ -536,7 +536,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     state = States.downloadCalibrationTime;                  //download calibration points time
                     break;
                 case States.downloadCalibrationTime:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.WriteCommand);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     for (int i = 0; i < usedPoints; i++)
                     {
                         InstanceVariable var = tableCalDate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCalDate.ID, i));

@@ -126,7 +126,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             // On download the device table is read first, so the model points can later be
             // compared against the points already stored in the device.
-            if (operation == CommFunctionOperations.Upload)
+            if (operation == CommFunctionOperations.upload)
                 state = States.uploadStep1;
             else
                 //On Download read the device calibration table first
@@ -194,7 +194,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                     // One Execute packet reads every used point at once. If any parameter fails,
                     // the whole read fails and setError ends the job.
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Execute);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                     for (int i = 0; i < this.usedPoints; ++i)
                     {
@@ -358,7 +358,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // Reads the device's current number of used calibration points before its table is
                 // fetched.
                 case States.uploadUsedPointsDn:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Execute);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameter(
                         1,
                         181,
@@ -391,7 +391,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     }
                     break;
                 case States.uploadLinPointsDn:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Execute);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 
                     // Same request layout as the upload, without the date field 6, for the number
                     // of points the device reports.
@@ -475,7 +475,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // Everything sent here is also written back into the model at the sorted position
                 // i, so after the download the model lists its points in ascending count rate like
                 // the device.
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Download);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                 
                     double[] tableDevCountRate = new double[usedPoints];
@@ -677,7 +677,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     break;
 
                 case States.downloadUsedPoints:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Download);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     comm.AddParameter(
                         1,
                         181,
@@ -733,7 +733,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 break;
 
                 case States.downloadCalibrationTime:
-                comm = commServer.NewCommPacket(NetCommWrapper.Command.Download);
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
                 for (int i = 0; i < usedPoints; ++i)
                     {

@@ -1,6 +1,5 @@
 using System;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Util;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
@@ -28,9 +27,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 													Parameters parList,
 													Transactions transactionsList) : base (commServer, context, operation)
 		{
-			// Only UploadOnline reads the date from the device; every other operation writes the
+			// Only upload reads the date from the device; every other operation writes the
 			// current time to it.
-			if (operation == CommFunctionOperations.UploadOnline)
+			if (operation == CommFunctionOperations.upload)
 				state = States.uploadStep1;
 			else
 				state = States.downloadStep1;
@@ -44,7 +43,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			switch (state)
 			{
 				case States.downloadStep1:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.DeviceLinearization);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 					// The six parameters carry year, month, day, hour, minute and second in that
 					// order, matching the SetData indices below.
 					comm.AddParameter(0, 7, true, CommJob.IndexBytes("0,0,0"));
@@ -85,7 +84,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 
 				case States.uploadStep1:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadParameter);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					comm.AddParameter(0, 7, true, CommJob.IndexBytes("0,0,0"));
 					comm.AddParameter(1, 7, true, CommJob.IndexBytes("1,0,0"));
 					comm.AddParameter(2, 7, true, CommJob.IndexBytes("2,0,0"));

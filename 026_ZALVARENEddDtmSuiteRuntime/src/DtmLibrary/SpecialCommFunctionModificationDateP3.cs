@@ -1,6 +1,5 @@
 using System;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Util;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
@@ -51,6 +50,80 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			modificationDateOk = false;
 		}
 		
+		/// <summary>
+		/// Reads the six date parameters, one G3 item per transaction that holds them.
+		/// </summary>
+		public override void DoJob()
+		{
+			switch (state)
+			{
+				case States.uploadStep1:
+					P3Functions funcs = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
+					transactions = new System.Collections.ArrayList();
+					foreach (string name in DateParameterNames(funcs))
+					{
+						Parameter par = parList.Items.GetItemByName(name);
+						VvoG3Transaction tra = par == null ? null : transactionsList.Items.GetItemByName(par.TransactionName) as VvoG3Transaction;
+						if (tra != null && !transactions.Contains(tra))
+							transactions.Add(tra);
+					}
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+					for (int i = 0; i < transactions.Count; i++)
+						comm.AddParameterG3(i, ((VvoG3Transaction)transactions[i]).Index);
+					state = States.uploadStep1Wait;
+					break;
+
+				case States.uploadStep1Wait:
+					progress = comm.GetProgress();
+					if (!comm.PollAsync())
+						break;
+					commStatus = comm.GetCommStatus();
+					if (commStatus != 0)
+					{
+						if (retryManager.RetryCheck(comm))
+							state = States.uploadStep1;
+						else
+							setError();
+						break;
+					}
+					System.Collections.Hashtable values = new System.Collections.Hashtable();
+					for (int i = 0; i < transactions.Count; i++)
+					{
+						CommPacket.VvoStructElement[] elements = comm.GetDataStructG3ForTransaction(i, (VvoG3Transaction)transactions[i], context.OnlineInfo.Vvo3ParameterVersion);
+						if (elements != null)
+							foreach (CommPacket.VvoStructElement e in elements)
+								values[e.Name] = e.Data;
+					}
+					string[] names = DateParameterNames((P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace));
+					try
+					{
+						modificationDate = new DateTime(Convert.ToInt32(values[names[0]]), Convert.ToInt32(values[names[1]]), Convert.ToInt32(values[names[2]]),
+							Convert.ToInt32(values[names[3]]), Convert.ToInt32(values[names[4]]), Convert.ToInt32(values[names[5]]));
+						modificationDateOk = true;
+					}
+					catch (ArgumentOutOfRangeException)
+					{
+						// no date stored in the device: SetModificationDate clears it
+						modificationDateOk = false;
+					}
+					state = States.done;
+					success = true;
+					break;
+
+				case States.done:
+					commFunctionState = CommJob.JobStates.done;
+					break;
+			}
+		}
+
+		private System.Collections.ArrayList transactions;
+
+		private static string[] DateParameterNames(P3Functions funcs)
+		{
+			return new string[] { funcs.GetParNameGlobalChangeYear(), funcs.GetParNameGlobalChangeMonth(), funcs.GetParNameGlobalChangeDay(),
+				funcs.GetParNameGlobalChangeHour(), funcs.GetParNameGlobalChangeMinute(), funcs.GetParNameGlobalChangeSecond() };
+		}
+
 		private void setError()
 		{
 			state = States.done;

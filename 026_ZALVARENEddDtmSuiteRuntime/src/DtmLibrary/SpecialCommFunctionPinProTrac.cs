@@ -1,5 +1,4 @@
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Util;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
@@ -37,7 +36,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			switch (state)
 			{
 				case States.downloadStep1:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.DeviceLinearization);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 					// The PIN goes as a string to parameter 138 at index bytes "2,4".
 					comm.AddParameter(0, 138, true, CommJob.IndexBytes("2,4"));
 					comm.SetData(0, devData.GetVariable("Pin").ValueStr);
@@ -63,7 +62,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					break;
 
 				case States.downloadStepActionStart:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.DeviceLinearization);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 					comm.AddParameter(0, 137, true, CommJob.IndexBytes("2,2"));
 					// Writing 1 to parameter 137 starts the action; the device resets it to 0 when
 					// finished.
@@ -82,7 +81,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 						{
 							// The read packet is built here so that the next state only has to
 							// poll it.
-							comm = commServer.NewCommPacket(NetCommWrapper.Command.ReadParameter);
+							comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 							comm.AddParameter(0, 137, true, CommJob.IndexBytes("2,2"));
 							state = States.downloadStepActionEndWait;
 						}

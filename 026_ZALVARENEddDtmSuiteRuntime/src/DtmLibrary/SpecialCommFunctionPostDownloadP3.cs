@@ -1,6 +1,5 @@
 using System;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Util;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
@@ -45,9 +44,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				case States.uploadStep1:
 					// Devices other than pulse radar go straight to done and send nothing.
 					state = States.done;
-                    if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PulseRadar)
+                    if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls)
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.DeviceLinearization);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         comm.AddParameterG3(1, (Int32)vvo3IndexPuls.DeviceConfigPulsRadarSet, (byte)4);
 
                         CommPacket.VvoStructElement[] inData = new CommPacket.VvoStructElement[1];
@@ -99,7 +98,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		public bool DownloadRequired(System.Collections.ArrayList changeCounters)
 		{
 			bool retVal = false;
-            if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PulseRadar &&
+            if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls &&
                 devData.GetVariable("ProbetypePulsRadar").ValueInt == 3)
             {
                 string s = "ChangeCounterCustomerParameter";

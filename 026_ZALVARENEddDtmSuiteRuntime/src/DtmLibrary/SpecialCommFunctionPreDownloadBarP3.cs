@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Util;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
@@ -55,7 +54,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					// must run before DoJob.
 					if(applChanged)
 					{
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.DeviceLinearization);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 						// The active application string is passed as the single argument to the
 						// ApplicationConfigPressure transaction.
 						comm.AddParameterG3(1, "ApplicationConfigPressure", transactionsList, 1, new object[] { devData.GetVariable("ApplicationConfigPressure_ActiveApplication").ValueStr });

@@ -1,5 +1,4 @@
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Util;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
@@ -50,7 +49,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 						changedParameterList.Add("MediumTypeSel");
 						changedParameterList.Add("DielectricConstant");
 
-						comm = commServer.NewCommPacket(NetCommWrapper.Command.DeviceLinearization);
+						comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
 						comm.AddParameter(0, 126, true, CommJob.IndexBytes("9"));
 						comm.SetData(0, devData.GetVariable("MediumTypeSel").ValueStr);

@@ -1,9 +1,8 @@
 using System;
 
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.CommPacket;
-using ZALVAREN.EddDtmSuite.Runtime.CommJob;
-using ZALVAREN.EddDtmSuite.Runtime.EDDClasses;
+using static ZALVAREN.EddDtmSuite.Runtime.CommPacket;
+using static ZALVAREN.EddDtmSuite.Runtime.CommJob;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using System.Collections;
@@ -65,7 +64,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 (devData.GetVariable("DensityConcentrationUnit").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                             )
                             {
-                                comm = commServer.NewCommPacket(NetCommWrapper.Command.ieWrite);
+                                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                 String Unit = devData.GetVariable("DensityConcentrationUnit").ValueStr;
                                 // The unit is written first in the packet, and it is also part of
                                 // the carrier and product indexes, so both values are stored under
@@ -104,7 +103,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus <= NetCommWrapper.CommErrors.ieInfo)
+                        if (commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                         {
                             state = States.done;
                             success = true;

@@ -1,9 +1,8 @@
 using System;
 
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.CommPacket;
-using ZALVAREN.EddDtmSuite.Runtime.CommJob;
-using ZALVAREN.EddDtmSuite.Runtime.EDDClasses;
+using static ZALVAREN.EddDtmSuite.Runtime.CommPacket;
+using static ZALVAREN.EddDtmSuite.Runtime.CommJob;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using System.Collections;
@@ -95,7 +94,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         )
                        )
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ieRead);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         // add 2 parameters
                         comm.AddParameter(0, 1, true, CommJob.IndexBytes("1,0," + unitCode + ",1"));
                         // Slot 0 reads the physical max distance and slot 1 the max percent. They
@@ -114,7 +113,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         // Without adjustment changes, tube devices still go through the tube step.
                         // All other types go straight to the application step.
                         subDeviceId = new ZalvarenSubDeviceId(devData.Variables["SubDeviceType"].ValueStr);
-                        if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.SPF_TUBE)
+                        if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls)
                             state = States.downloadStepTube;
                         else
                             state = States.initApplication;
@@ -126,7 +125,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         commStatus = comm.GetCommStatus();
                         // Only ieNoError is accepted here, so an info status also ends the job
                         // with an error. The write waits accept anything up to ieInfo.
-                        if (commStatus == NetCommWrapper.CommErrors.ieNoError)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             distMax = (double)comm.GetDataFloat(0);
                             percentMax = (double)comm.GetDataFloat(1);
@@ -142,7 +141,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // If the new min is above it (for example new min 90 with max 80), the max is
                 // raised first.
                 case States.downloadStep1:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.ieWrite);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     // add 2 parameters
                     if (percentMax >= DtmMethodsBase.DoubleParse(devData.GetVariable("AdjustMinPercent").ValueStr))
                     {
@@ -172,7 +171,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus <= NetCommWrapper.CommErrors.ieInfo)
+                        if (commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                             state = States.downloadStep2;
                         else
                             setError();
@@ -181,7 +180,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // The second write sends the other point of each pair. Each branch is the mirror
                 // of downloadStep1, so the device receives both values exactly once.
                 case States.downloadStep2:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.ieWrite);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     if (percentMax >= DtmMethodsBase.DoubleParse(devData.GetVariable("AdjustMinPercent").ValueStr))
                     {
                         comm.AddParameter(0, 1, true, CommJob.IndexBytes("1,3,57,1"));
@@ -208,10 +207,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus <= NetCommWrapper.CommErrors.ieInfo)
+                        if (commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                         {
                             subDeviceId = new ZalvarenSubDeviceId(devData.Variables["SubDeviceType"].ValueStr);
-                            if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.SPF_TUBE)
+                            if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls)
                                 state = States.downloadStepTube;
                             else
                                 state = States.initApplication;
@@ -225,7 +224,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // correction poll below still runs for tube devices.
                     if (devData.Variables["TubeDiameter"].Status == InstanceVariables.InstanceDataStatusTypes.validModified)
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ieWrite);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         // The diameter index carries the current unit, so value and unit go out in
                         // one packet. Slot 1 writes 1 to the correction flag read back in
                         // uploadStepCorrection.
@@ -243,7 +242,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus <= NetCommWrapper.CommErrors.ieInfo)
+                        if (commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                         {
                             // This is marked as read by the device so that a later pass does not
                             // send it again.
@@ -258,7 +257,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // is no retry limit, so a device that never clears the flag keeps the job in this
                 // loop.
                 case States.uploadStepCorrection:
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.ieRead);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     comm.AddParameter(0, 16, true, CommJob.IndexBytes("1,0,0,0"));
                     state = States.uploadStepCorrectionWait;
                     break;
@@ -267,7 +266,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus <= NetCommWrapper.CommErrors.ieInfo)
+                        if (commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                         {
                             if (comm.GetDataInt(0) == 0)
                                 state = States.initApplication;
@@ -282,9 +281,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     subDeviceId = new ZalvarenSubDeviceId(devData.Variables["SubDeviceType"].ValueStr);
                     // Only tube and rope devices have the application settings. Other types move
                     // on to the propagation velocity step.
-                    if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.SPF_TUBE || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.SPF_ROPE)
+                    if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ieRead);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter(0, 144, true, CommJob.IndexBytes("0"));
                         state = States.waitApplication;
                         // The index is reset here so the list is always walked from its first
@@ -298,7 +297,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == NetCommWrapper.CommErrors.ieNoError)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             // A non-zero value is taken as the lock flag. In that case no
                             // application value is written and the job ends successfully.
@@ -356,7 +355,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                             else
                                                 index[n] = (vi as VvoIndexConst).IndexValue;
                                         }
-                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ieWrite);
+                                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                                         comm.AddParameter(0, vvo.Number, true, index);
                                         comm.SetData(0, devData.GetVariable(applicationList[applicationIdx]).ValueStr);
                                         state = States.downloadApplicationWait;
@@ -373,7 +372,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus <= NetCommWrapper.CommErrors.ieInfo)
+                        if (commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                             state = States.downloadApplication;
                         else
                             setError();
@@ -382,7 +381,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case States.PropVelocityCorrection:
                     subDeviceId = new ZalvarenSubDeviceId(devData.Variables["SubDeviceType"].ValueStr);
                     if (
-                        (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.SPF_GUIDED_WAVE) && (devData.Variables["PropagationVelocityCorrection"].ToString() != null))
+                        (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex) && (devData.Variables["PropagationVelocityCorrection"].ToString() != null))
                     {
                         // Unless the device has already confirmed the correction, FalseSignal is
                         // marked changed so that it is sent with the curve job.
@@ -390,7 +389,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 devData.Variables["FalseSignal"].Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                         // The child job uses its own packets. This one is created only so that
                         // Cancel has something to release.
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ieWrite);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         unfreezeCurves = new SpecialCommFunctionUnfreezeCurves(commServer, context, CommFunctionOperations.download,
                                                                         devData, parList, transactionsList);
                         state = States.PropVelocityCorrectionWait;

@@ -1,7 +1,6 @@
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.CommPacket;
-using ZALVAREN.EddDtmSuite.Runtime.CommJob;
-using ZALVAREN.EddDtmSuite.Runtime.EDDClasses;
+using static ZALVAREN.EddDtmSuite.Runtime.CommPacket;
+using static ZALVAREN.EddDtmSuite.Runtime.CommJob;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 
@@ -51,9 +50,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // The state is set to done before the type check, so that types other than
                     // tube finish on the next pass.
                     state = States.done;
-                    if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.SPF_TUBE)
+                    if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls)
                     {
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.ieRead);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameterG3(1, (int)vvo3IndexPuls.ApplicationLocked);
                         state = States.uploadStep1Wait;
                     }
@@ -64,7 +63,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         commStatus = comm.GetCommStatus();
                         // A read failure only sets errorMessage. success is still set true when
                         // the done state runs.
-                        if (commStatus == NetCommWrapper.CommErrors.ieNoError)  // ignore errors
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)  // ignore errors
                         {
                             VvoStructElement[] dataStruct = new VvoStructElement[] {new VvoStructElement("ApplicationLocked", "UBYTE")};
                             comm.GetDataStructG3(1, ref dataStruct);
@@ -101,7 +100,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public bool UploadRequired()
         {
             bool result = false;
-            if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.SPF_TUBE)
+            if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls)
                 result = true;
             return result;
         }

@@ -97,7 +97,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         if (i == strList.Length - 1 && strList.Length % 2 == 1)
                             strList[i].Used = 1;
                     }
-                    comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // Only the first structure (points 0 and 1) is read first, to learn whether
                     // the table ends there.
                     strList[0].SetUpload(comm);
@@ -148,7 +148,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 				// Upload step 2
                 case States.uploadStep2:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.Read);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                     // Structures from index 1 on go into a single read packet.
                     for (int i = 1; i < strList.Length; i++)
                         strList[i].SetUpload(comm);
@@ -217,7 +217,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 				// Download
 				case States.download:
-					comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                     // k walks the table points; each structure takes the points at k and k+1.
                     int k = 0;
                     bool done = false;

@@ -1,6 +1,5 @@
 using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
@@ -74,55 +73,55 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         case ZalvarenSubDeviceId.BusTypes.D_031_A4:
                         case ZalvarenSubDeviceId.BusTypes.D_031_TOF:
                         case ZalvarenSubDeviceId.BusTypes.D_0314_B:
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             comm.AddParameter(1, 75, true, CommJob.IndexBytes("0,1,2"));
                             comm.AddParameter(2, 75, true, CommJob.IndexBytes("1,1,2"));
                             comm.AddParameter(3, 75, true, CommJob.IndexBytes("2,1,2"));
                             comm.AddParameter(4, 75, true, CommJob.IndexBytes("0,2,3"));
                             // The fifth switch is only added for device type "67" measuring level.
-                            if(mpType == ZalvarenSubDeviceId.MeasuringTypes.Level && id.DeviceTypeNo == "67")
+                            if(mpType == ZalvarenSubDeviceId.MeasuringTypes.flex && id.DeviceTypeNo == "67")
                                 comm.AddParameter(5, 75, true, CommJob.IndexBytes("0,3,2"));
                             comm.SetData(1, stSimu[0]);
                             comm.SetData(2, stSimu[1]);
                             comm.SetData(3, stSimu[2]);
                             comm.SetData(4, stSimu[3]);
-                            if (mpType == ZalvarenSubDeviceId.MeasuringTypes.Level && id.DeviceTypeNo == "67")
+                            if (mpType == ZalvarenSubDeviceId.MeasuringTypes.flex && id.DeviceTypeNo == "67")
                                 comm.SetData(5, stSimu[4]);
                             state = States.initSimuWait;
                             break;
                         case ZalvarenSubDeviceId.BusTypes.D_054_PTP:
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             comm.AddParameter(1, 75, true, CommJob.IndexBytes("0,1,2"));
                             comm.AddParameter(2, 75, true, CommJob.IndexBytes("1,1,2"));
                             // This bus uses parameter 113 for the third flag, and the fourth slot
                             // exists only for pressure devices.
                             comm.AddParameter(3, 113, true, CommJob.IndexBytes("1"));
-                            if(mpType == ZalvarenSubDeviceId.MeasuringTypes.Pressure)
+                            if(mpType == ZalvarenSubDeviceId.MeasuringTypes.barRel)
                                 comm.AddParameter(4, 113, true, CommJob.IndexBytes("2"));
-                            if (mpType == ZalvarenSubDeviceId.MeasuringTypes.Level && id.DeviceTypeNo == "67")
+                            if (mpType == ZalvarenSubDeviceId.MeasuringTypes.flex && id.DeviceTypeNo == "67")
                                 comm.AddParameter(5, 75, true, CommJob.IndexBytes("0,3,2"));
                             comm.SetData(1, stSimu[0]);
                             comm.SetData(2, stSimu[1]);
                             comm.SetData(3, stSimu[2]);
-                            if(mpType == ZalvarenSubDeviceId.MeasuringTypes.Pressure)
+                            if(mpType == ZalvarenSubDeviceId.MeasuringTypes.barRel)
                                 comm.SetData(4, stSimu[3]);
-                            if (mpType == ZalvarenSubDeviceId.MeasuringTypes.Level && id.DeviceTypeNo == "67")
+                            if (mpType == ZalvarenSubDeviceId.MeasuringTypes.flex && id.DeviceTypeNo == "67")
                                 comm.SetData(5, stSimu[4]);
                             state = States.initSimuWait;
                             break;
                         case ZalvarenSubDeviceId.BusTypes.D_Lin:
-                            comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+                            comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             comm.AddParameter(1, 75, true, CommJob.IndexBytes("0,1,2"));
                             comm.AddParameter(2, 75, true, CommJob.IndexBytes("1,1,2"));
                             comm.AddParameter(3, 75, true, CommJob.IndexBytes("2,1,2"));
-                            if (mpType == ZalvarenSubDeviceId.MeasuringTypes.Level && id.DeviceTypeNo == "67")
+                            if (mpType == ZalvarenSubDeviceId.MeasuringTypes.flex && id.DeviceTypeNo == "67")
                                 comm.AddParameter(4, 75, true, CommJob.IndexBytes("0,3,2"));
                             comm.SetData(1, stSimu[0]);
                             comm.SetData(2, stSimu[1]);
                             comm.SetData(3, stSimu[2]);
                             // On this bus the fourth packet slot carries stSimu[3], the flag for
                             // id 3.
-                            if (mpType == ZalvarenSubDeviceId.MeasuringTypes.Level && id.DeviceTypeNo == "67")
+                            if (mpType == ZalvarenSubDeviceId.MeasuringTypes.flex && id.DeviceTypeNo == "67")
                                 comm.SetData(4, stSimu[3]);
                             state = States.initSimuWait;
                             break;
@@ -152,7 +151,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					foreach (XmlElement elem in xmlDoc.SelectNodes ("Simulation/*"))
 						if (elem.GetAttribute ("enabled") == "1")
 						{
-							comm = commServer.NewCommPacket(NetCommWrapper.Command.Write);
+							comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 							// value is parsed with the current culture, so the decimal separator
 							// must match it.
 							double d = double.Parse(elem.GetAttribute("value"));

@@ -57,7 +57,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         // at sub-indices 0 and 1 with a trailing 45, plus 0x33 and 0x35 writes of
                         // "1" at index echoCurveRequest.
                         int objectIndex = 0x07;// Nr. 7 Demo.PvModeResponse
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.sccWriteImmediately);
+                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         comm.AddParameter(0, 0x34, true, CommJob.IndexBytes(objectIndex + ",0,45"));
                         comm.AddParameter(1, 0x34, true, CommJob.IndexBytes(objectIndex + ",1,45"));
                         comm.SetData(0, devData.GetVariable("EchoCurveRangeLimitStart").ValueStr);

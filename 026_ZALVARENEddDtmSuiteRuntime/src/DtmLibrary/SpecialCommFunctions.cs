@@ -3,7 +3,6 @@ using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.AssiTransFunctions;
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary

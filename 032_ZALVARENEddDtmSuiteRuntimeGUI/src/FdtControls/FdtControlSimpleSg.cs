@@ -68,12 +68,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 		{
       this.panelAction = new System.Windows.Forms.Panel();
       this.buttonClose = new System.Windows.Forms.Button();
-      this.statusBar1 = new ProgressBarStatus.StatusBarDb();
+      this.statusBar1 = new StatusBarDb();
       this.panelParameter = new System.Windows.Forms.Panel();
       this.panelCommunication = new System.Windows.Forms.Panel();
       this.labelCommunication = new System.Windows.Forms.Label();
       this.progressIndicatorCommunication = new ProgressIndictor.ProgressIndicator();
-      this.panelHeader = new ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls.sgHeader();
+      this.panelHeader = new ZALVAREN.EddDtmSuite.Runtime.GUI.sgHeader();
       this.panelAppl = new System.Windows.Forms.Panel();
       this.panelAction.SuspendLayout();
       this.panelCommunication.SuspendLayout();

@@ -352,10 +352,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 				case FdtTypes.FdtUsers.Maintenance:
 					text = dictionary.Text("editor_sId_8");
 					break;
-				case FdtTypes.FdtUsers.SysSpecialist:
+				case FdtTypes.FdtUsers.Observer:
 					text = dictionary.Text("editor_sId_7");
 					break;
-				case FdtTypes.FdtUsers.Administrator:
+				case FdtTypes.FdtUsers.PlanningEngineer:
 					if (context.FdtAdminFlag == true)
 						text = dictionary.Text("editor_sId_50");
 					else
@@ -404,12 +404,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 		{
 			switch (context.DtmState)
 			{
-				case FdtTypes.FdtStates.cDTMStateConnecting:
+				case FdtTypes.FdtStates.going_online:
 					// Passing null as the tooltip makes SetPanelInfo reuse the text as the
 					// tooltip.
 					SetPanelInfo((int)PanelIndex.Status, dictionary.Text("editor_sId_59"), null, icoConnecting);
 					break;
-				case FdtTypes.FdtStates.cDTMStateConnected:
+				case FdtTypes.FdtStates.online:
 					// The same commError check appears in both the Connected and Disconnected
 					// states, so a communication error shows the disturbed icon whichever way the
 					// connection is recorded.
@@ -418,10 +418,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 					else
 						SetPanelInfo((int)PanelIndex.Status, dictionary.Text("8021"), null, icoConnected);
 					break;
-				case FdtTypes.FdtStates.cDTMStateDisconnecting:
+				case FdtTypes.FdtStates.going_offline:
 					SetPanelInfo((int)PanelIndex.Status, dictionary.Text("editor_sId_59"), null, icoDisconnecting);
 					break;
-				case FdtTypes.FdtStates.cDTMStateDisconnected:
+				case FdtTypes.FdtStates.communication_set:
 					if (connectionState == FdtControlBase.ConnectionStates.commError)
 						SetPanelInfo((int)PanelIndex.Status, dictionary.Text("3504"), null, icoDiconnectedDisturbed);
 					else

@@ -107,7 +107,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
             else
             {
                 helpLink = pg.Name + ".html";
-                if (pg.OnlineHelpMode == Page.HelpMode.OnlineOnly)
+                if (pg.OnlineHelpMode == Page.HelpMode.NoHelp)
                     helpLink = "";
                 hp.SetHelpKeyword(this, helpLink);
                 hp.SetShowHelp(this, context.PrivateDialogEnabled);

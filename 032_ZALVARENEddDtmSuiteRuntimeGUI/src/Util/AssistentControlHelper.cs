@@ -249,7 +249,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             DtmMethodsBase dtmMethodsBase = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
             DtmMethodArgument dtmMethodArgument = new DtmMethodArgument(devData, context, dictionary, blockNo, paramList);
 
-            dtmMethodArgument.Cause = DtmMethodArgument.MethodCause.ManualInput;
+            dtmMethodArgument.Cause = DtmMethodArgument.MethodCause.postEdit;
 
             // The format result is passed as the legality flag, and the value is written either
             // way.
@@ -274,7 +274,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
         {
             DtmMethodsBase dtmMethodsBase = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
             DtmMethodArgument dtmMethodArgument = new DtmMethodArgument(devData, context, dictionary, blockNo, paramList);
-            dtmMethodArgument.Cause = DtmMethodArgument.MethodCause.ManualInput;
+            dtmMethodArgument.Cause = DtmMethodArgument.MethodCause.postEdit;
 
             // Checkbox values are always reported as legal.
             dtmMethodsBase.ChangeVariable(parameter, blockType.ToString(), blockNo, edfControl.CurrentValue.ToString(), dtmMethodArgument, paramList, true);
@@ -284,7 +284,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
         {
             DtmMethodsBase dtmMethodsBase = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
             DtmMethodArgument dtmMethodArgument = new DtmMethodArgument(devData, context, dictionary, blockNo, paramList);
-            dtmMethodArgument.Cause = DtmMethodArgument.MethodCause.ManualInput;
+            dtmMethodArgument.Cause = DtmMethodArgument.MethodCause.postEdit;
 
             dtmMethodsBase.ChangeVariable(parameter, blockType.ToString(), blockNo, edfControl.CurrentValueId.ToString(), dtmMethodArgument, paramList);
         }

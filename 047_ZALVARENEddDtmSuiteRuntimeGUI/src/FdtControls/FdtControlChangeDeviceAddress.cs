@@ -466,7 +466,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 job.BlockingGui = true;
                 job.GuiId = this.fdtInvokeId;
                 job.HideProgress = true;
-                job.JobType = CommJob.JobTypes.ServiceChangeDeviceAddress;
+                job.JobType = CommJob.JobTypes.changeDeviceAddress;
                 job.OwnerId = this.userControlInvokeId;
                 job.SendFdtOnProgress = false;
                 // Reading is requested first; the panel stays disabled in getAddress state until
@@ -517,7 +517,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
                 // Callbacks from other job types, other owners or unfinished jobs are dropped, so
                 // only the final result of this control's own address job moves the state machine.
-                if (result.JobType != ((CommJob.JobTypes)CommJob.JobTypes.ServiceChangeDeviceAddress).ToString())
+                if (result.JobType != ((CommJob.JobTypes)CommJob.JobTypes.changeDeviceAddress).ToString())
                 {
                     return;
                 }
@@ -1220,7 +1220,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 job.BlockingGui = true;
                 job.GuiId = this.fdtInvokeId;
                 job.HideProgress = true;
-                job.JobType = CommJob.JobTypes.ServiceChangeDeviceAddress;
+                job.JobType = CommJob.JobTypes.changeDeviceAddress;
                 job.OwnerId = this.userControlInvokeId;
                 job.SendFdtOnProgress = false;
                 job.SpecificData = ((XmlNode)doc).OuterXml;

@@ -298,7 +298,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 		private void setEnabled()
 		{
 			// Upload and download are offered only while the state is Opened or Closed.
-			if(context.DtmState==FdtInterface.FdtTypes.FdtStates.Opened || context.DtmState==FdtInterface.FdtTypes.FdtStates.Closed)
+			if(context.DtmState==FdtInterface.FdtTypes.FdtStates.online || context.DtmState==FdtInterface.FdtTypes.FdtStates.communication_set)
 			{
 				cmdUpload.Enabled=true;
 				cmdDownload.Enabled=true;
@@ -337,7 +337,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
         {
             JobRequestData newJob = new JobRequestData();
             newJob.GuiId = fdtInvokeId;
-            newJob.JobType = CommJob.JobTypes.RoutingNewApplicationAddress;
+            newJob.JobType = CommJob.JobTypes.ident;
             // The buttons are locked only when the request was accepted with "1"; otherwise an
             // info box reports that the action cannot be run.
             if (sendMessageToBoString("NewCommJob", newJob.Serialize()) == "1")
@@ -354,7 +354,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
 			JobRequestData newJob=new JobRequestData();
 			newJob.GuiId = fdtInvokeId;
-            newJob.JobType = CommJob.JobTypes.DdApplication9;
+            newJob.JobType = CommJob.JobTypes.singleVvoParameterUpload;
             // The job's specific data is the request element's XML, carrying the index string as
             // the ParameterData attribute.
             newJob.SpecificData = req.InnerXml;
@@ -374,7 +374,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
             JobRequestData newJob=new JobRequestData();
 			newJob.GuiId = fdtInvokeId;
-            newJob.JobType = CommJob.JobTypes.DdApplication10;
+            newJob.JobType = CommJob.JobTypes.singleVvoParameterDownload;
             newJob.SpecificData = req.InnerXml;
 			if(sendMessageToBoString("NewCommJob", newJob.Serialize())=="1")
                 commRunning(true);

@@ -112,7 +112,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 }
                 case "Reset":
                 {
-                    rd.JobType = CommJob.JobTypes.resetAction;
+                    rd.JobType = CommJob.JobTypes.reset;
                     rd.SpecificData = actionData;
                     if (startCommJob(rd) == false)
                         result = "0";
@@ -122,7 +122,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 }
                 case "DeviceDetails":
                 {
-                    rd.JobType = CommJob.JobTypes.getDeviceDetails;
+                    rd.JobType = CommJob.JobTypes.deviceDetails;
                     rd.SpecificData = actionData;
                     rd.HideProgress = false;
                     rd.SendFdtOnProgress = false;
@@ -146,7 +146,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 case "FalseSignal":
                 {
                     // get echo data
-                    rd.JobType = CommJob.JobTypes.getFalseSignalData;
+                    rd.JobType = CommJob.JobTypes.falseSignal;
                     rd.SpecificData = actionData;
                     rd.HideProgress = false;
                     rd.SendFdtOnProgress = false;
@@ -180,7 +180,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 }
                 case "DcMeasurement":
                 {
-                    rd.JobType = CommJob.JobTypes.measureDC;
+                    rd.JobType = CommJob.JobTypes.dcMeasurement;
                     rd.SpecificData = actionData;
                     if (startCommJob(rd) == false)
                         result = "0";
@@ -190,7 +190,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 }
                 case "DeviceTrend":
                 {
-                    rd.JobType = CommJob.JobTypes.getDeviceTrend;
+                    rd.JobType = CommJob.JobTypes.deviceTrend;
                     rd.SpecificData = actionData;
                     rd.HideProgress = false;
                     rd.SendFdtOnProgress = false;
@@ -203,7 +203,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 }
                 case "EchoCurveStorage":
                 {
-                    rd.JobType = CommJob.JobTypes.getEchoCurveBlob;
+                    rd.JobType = CommJob.JobTypes.echoCurveStorage;
                     rd.SpecificData = actionData;
                     rd.HideProgress = false;
                     rd.SendFdtOnProgress = false;
@@ -219,13 +219,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                     // The device type ids are checked before the platform. A device matching none
                     // of these branches keeps the job type rd had on construction.
                     if (context.DeviceTypeId == "160391" || context.DeviceTypeId == "161391")
-                        rd.JobType = CommJob.JobTypes.lockUnlock391Sil;
+                        rd.JobType = CommJob.JobTypes.lockingMET;
                     else if (context.DeviceTypeId == "160820")
-                        rd.JobType = CommJob.JobTypes.lockUnlockBarPo_3;
+                        rd.JobType = CommJob.JobTypes.lockingDis82;
                     else if (context.Plattform == "P3")
-                        rd.JobType = CommJob.JobTypes.lockUnlockP3;
+                        rd.JobType = CommJob.JobTypes.lockingP3;
                     else if (context.Plattform == "P2")
-                        rd.JobType = CommJob.JobTypes.lockUnlockP2;
+                        rd.JobType = CommJob.JobTypes.lockingProTrac;
 
                     rd.SpecificData = actionData;
                     rd.HideProgress = false;
@@ -240,7 +240,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 case "EventList":
                 {
                     {
-                        rd.JobType = CommJob.JobTypes.getEventList;
+                        rd.JobType = CommJob.JobTypes.eventList;
                         rd.SpecificData = actionData;
                         rd.HideProgress = false;
                         rd.SendFdtOnProgress = false;
@@ -255,7 +255,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 case "ErrorList":
                 {
                     {
-                        rd.JobType = CommJob.JobTypes.getErrorList;
+                        rd.JobType = CommJob.JobTypes.errorList;
                         rd.SpecificData = actionData;
                         rd.HideProgress = false;
                         rd.SendFdtOnProgress = false;
@@ -272,7 +272,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 case "EventTestMetDelayed":
                 {
                     {
-                        rd.JobType = CommJob.JobTypes.eventtest;
+                        rd.JobType = CommJob.JobTypes.eventTestMet;
                         rd.SpecificData = actionData;
                         // The delayed variant runs the same job without blocking the GUI.
                         if (actionType == "EventTestMetDelayed")
@@ -288,7 +288,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 case "GetCountsDynamic":
                 {
                     {
-                        rd.JobType = CommJob.JobTypes.getCounts;
+                        rd.JobType = CommJob.JobTypes.dataCollect;
                         rd.SpecificData = actionData;
                         // The dynamic variant neither blocks the GUI nor sends progress to the
                         // frame application, so it can run while the user keeps working.
@@ -306,7 +306,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 }
                 case "Standardization":
                 {
-                    rd.JobType = CommJob.JobTypes.standardizationPlics;
+                    rd.JobType = CommJob.JobTypes.standardization;
                     rd.SpecificData = actionData;
                     if (startCommJob(rd) == false)
                         result = "0";
@@ -362,7 +362,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 }
                 case "OffsetCorrectionBarP3":
                 {
-                    rd.JobType = CommJob.JobTypes.offsetCorrectionBar;
+                    rd.JobType = CommJob.JobTypes.offsetCorrectionBarP3;
                     rd.SpecificData = actionData;
                     rd.HideProgress = false;
                     rd.SendFdtOnProgress = false;
@@ -379,14 +379,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
                     // The cancel XML is sent only when a counts job is pending. Otherwise an empty
                     // string is sent as the job data.
-                    if (pendingCommJob != null && pendingCommJob.JobType == CommJob.JobTypes.getCounts)
+                    if (pendingCommJob != null && pendingCommJob.JobType == CommJob.JobTypes.dataCollect)
                     {
                         XmlDocument x = new XmlDocument();
                         x.LoadXml("<DataCollect/>");
                         XmlElement root = x.SelectSingleNode("DataCollect") as XmlElement;
                         root.SetAttribute("Action", "Cancel");
                         collectData = x.InnerXml.ToString();
-                        rd.JobType = CommJob.JobTypes.getCounts;
+                        rd.JobType = CommJob.JobTypes.dataCollect;
                         rd.SpecificData = collectData;
                         rd.HideProgress = false;
                         rd.SendFdtOnProgress = false;
@@ -419,7 +419,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 }
                 case "SilDocument":
                 {
-                    rd.JobType = CommJob.JobTypes.sildocument;
+                    rd.JobType = CommJob.JobTypes.silDocument;
                     rd.SpecificData = actionData;
                     rd.HideProgress = false;
                     rd.SendFdtOnProgress = false;
@@ -432,7 +432,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 }
                 case "ERCalculate":
                 {
-                    rd.JobType = CommJob.JobTypes.epsilonRCalculation;
+                    rd.JobType = CommJob.JobTypes.erCalculate;
                     rd.SpecificData = actionData;
                     if (startCommJob(rd) == false)
                         result = "0";
@@ -442,7 +442,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 }
                 case "ProbeLenCalculate":
                 {
-                    rd.JobType = CommJob.JobTypes.probLenCalculation;
+                    rd.JobType = CommJob.JobTypes.probeLenCalculate;
                     rd.SpecificData = actionData;
                     if (startCommJob(rd) == false)
                         result = "0";
@@ -452,7 +452,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 }
                 case "StartProofTest":
                 {
-                    rd.JobType = CommJob.JobTypes.startProofTest;
+                    rd.JobType = CommJob.JobTypes.silProofTest;
                     rd.SpecificData = actionData;
                     rd.BlockingGui = true;
                     if (startCommJob(rd) == false)
@@ -492,7 +492,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 }
                 case "Upload":
                 {
-                    rd.JobType = CommJob.JobTypes.upload;
+                    rd.JobType = CommJob.JobTypes.uploadGui;
                     rd.SpecificData = actionData;
                     rd.HideProgress = false;
                     rd.SendFdtOnProgress = false;
@@ -505,7 +505,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 }
                 case "UploadPage":
                 {
-                    rd.JobType = CommJob.JobTypes.uploadPage;
+                    rd.JobType = CommJob.JobTypes.uploadGuiNonSync;
                     rd.SpecificData = actionData;
                     rd.HideProgress = false;
                     rd.SendFdtOnProgress = false;
@@ -518,7 +518,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 }
                 case "Download":
                 {
-                    rd.JobType = CommJob.JobTypes.download;
+                    rd.JobType = CommJob.JobTypes.downloadGui;
                     rd.SpecificData = actionData;
                     rd.HideProgress = false;
                     rd.SendFdtOnProgress = false;
@@ -565,7 +565,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 }
                 case "LinearizationAssiDownload":
                 {
-                    rd.JobType = CommJob.JobTypes.downloadLinearization;
+                    rd.JobType = CommJob.JobTypes.linearizationAssiDownload;
                     rd.SpecificData = actionData;
                     rd.HideProgress = false;
                     rd.SendFdtOnProgress = false;
@@ -578,7 +578,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 }
                 case "SensorTrim":
                 {
-                    rd.JobType = CommJob.JobTypes.p3sensorTrim;
+                    rd.JobType = CommJob.JobTypes.sensorTrimBarP3;
                     rd.SpecificData = actionData;
                     rd.HideProgress = false;
                     rd.SendFdtOnProgress = false;
@@ -712,7 +712,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                     // uses the current values.
                                     if (context.SynchronizedModeActive == true)
                                         this.sendDeviceDataToBo(true);
-                                    if (startCommJob(CommJob.JobTypes.download) == false)
+                                    if (startCommJob(CommJob.JobTypes.downloadGui) == false)
                                         context.SpecificFunctionContext.FdtExclamationBox(dictionary.Text("jdoe_sId_245"));
                                     return;
                                 }

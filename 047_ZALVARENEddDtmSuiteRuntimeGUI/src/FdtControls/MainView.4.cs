@@ -443,7 +443,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls {
             }
             switch ( context.DtmState ) {
                 case FdtTypes.FdtStates.online:
-                case FdtTypes.FdtStates.reading:
+                case FdtTypes.FdtStates.going_online:
                     if ( fdtAppId == 12 ) {
                         if ( state == GuiStates.running || state == GuiStates.equalCheck ) {
                             mvDisplay.Online = ( connectionState != ConnectionStates.nocommunication );
@@ -454,11 +454,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls {
                     }
                     statusBar1.SetNamurIcon( namurStatusId, dictionary );
                     break;
-                case FdtTypes.FdtStates.offline:
+                case FdtTypes.FdtStates.running:
                     mvDisplay.Online = false;
                     statusBar1.SetNamurIcon( DtmMethodsBase.StatusIconId.None, dictionary );
                     break;
-                case FdtTypes.FdtStates.invalid:
+                case FdtTypes.FdtStates.zombie:
                     mvDisplay.Online = false;
                     statusBar1.SetNamurIcon( DtmMethodsBase.StatusIconId.None, dictionary );
                     break;
@@ -514,7 +514,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls {
             // Several checks below may set panelSilLock in turn; the last one that applies decides
             // its visibility.
             ZalvarenSubDeviceId _vsd = new ZalvarenSubDeviceId( context.DeviceTypeId );
-            if ( _vsd.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Level ) {
+            if ( _vsd.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls ) {
                 DtmMethodsBase _d_met = DtmMethodsBase.GetFunctionsByNamespace( context.FunctionNameSpace );
                 if ( context.CommunicationPossible == true && _d_met.IsSIL( new DtmMethodArgument( devData, context, dictionary ) ) )
                     panelSilLock.Visible = true;

@@ -43,7 +43,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             menuItemServiceLogin.Visible = context.DtmVendor.ShowServiceLogin;
             menuItemViewEcho.Text = dictionary.Text("tessa_sId_5");
 
-            if ((int)vsdId.MeasType == 160 || (int)vsdId.MeasType == 170 || vsdId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.optiBar)
+            if ((int)vsdId.MeasType == 160 || (int)vsdId.MeasType == 170 || vsdId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                 menuItemPrintParam.Text = dictionary.Text("5156");
             else
                 menuItemPrintParam.Text = dictionary.Text("2225");
@@ -57,7 +57,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             if (fdtAppId != (int)FdtAppId.Port && fdtAppId != (int)FdtAppId.Live)
                 menuItemViewEcho.Visible = dev.EchoCurveAvailable(context.DeviceTypeId);
 
-            if (context.Plattform == "P3" || context.DeviceTypeId == "160820" || vsdId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.optiBar)
+            if (context.Plattform == "P3" || context.DeviceTypeId == "160820" || vsdId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                 menuItemViewDtmTrend.Text = dictionary.Text("mira_sId_132");
             else
                 menuItemViewDtmTrend.Text = dictionary.Text("mira_sId_131");
@@ -68,7 +68,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
             // The service recording panel appears only in Frame when the device is online,
             // connected and supports recording.
-            if (dev.ServiceRecordingAvailable(context.DeviceTypeId) && fdtAppId == (int)FdtAppId.Frame && context.DtmState == FdtTypes.FdtStates.Online_Connected)
+            if (dev.ServiceRecordingAvailable(context.DeviceTypeId) && fdtAppId == (int)FdtAppId.Frame && context.DtmState == FdtTypes.FdtStates.online)
                 panelServiceRecording.Visible = true;
             else
                 menuItemSepServiceRec.Visible = false;
@@ -84,55 +84,55 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             // The change-address items are shown only when online and connected, and only for
             // Admin or Expert users on the device kinds listed below. All other cases hide them.
             bool lockCACMenu = false;
-            if (context.DtmState == FdtTypes.FdtStates.Online_Connected)
+            if (context.DtmState == FdtTypes.FdtStates.online)
             {
                 switch (vsdId.MeasType)
                 {
                     // These measuring types never show change address.
-                    case ZalvarenSubDeviceId.MeasuringTypes.mekis:
-                    case ZalvarenSubDeviceId.MeasuringTypes.mekle:
-                    case ZalvarenSubDeviceId.MeasuringTypes.levflexpro:
-                    case ZalvarenSubDeviceId.MeasuringTypes.optiBar:
+                    case ZalvarenSubDeviceId.MeasuringTypes.Prad6x:
+                    case ZalvarenSubDeviceId.MeasuringTypes.USB:
+                    case ZalvarenSubDeviceId.MeasuringTypes.fmcw:
+                    case ZalvarenSubDeviceId.MeasuringTypes.proTrac:
                         break;
 
-                    case ZalvarenSubDeviceId.MeasuringTypes.pressure:
-                    case ZalvarenSubDeviceId.MeasuringTypes.capacitive:
+                    case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+                    case ZalvarenSubDeviceId.MeasuringTypes.cap:
                     case ZalvarenSubDeviceId.MeasuringTypes.temperature:
-                    case ZalvarenSubDeviceId.MeasuringTypes.mekon:
-                    case ZalvarenSubDeviceId.MeasuringTypes.pressure_differential:
+                    case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                    case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                         if (vsdId.IsHartDevice())
                         {
                             // For HART devices in this group, change address requires ApprovalSil
                             // to be "0", or a P3 pressure device.
-                            if (devData.GetVariable("ApprovalSil").ValueStr == "0" || (context.Plattform == "P3" && vsdId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.pressure))
-                                lockCACMenu = context.FdtUser == FdtTypes.FdtUsers.Admin || context.FdtUser == FdtTypes.FdtUsers.Expert;
+                            if (devData.GetVariable("ApprovalSil").ValueStr == "0" || (context.Plattform == "P3" && vsdId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel))
+                                lockCACMenu = context.FdtUser == FdtTypes.FdtUsers.PlanningEngineer || context.FdtUser == FdtTypes.FdtUsers.Maintenance;
                         }
                         else if (vsdId.BusType == ZalvarenSubDeviceId.BusTypes.profibusDp)
-                            lockCACMenu = context.FdtUser == FdtTypes.FdtUsers.Admin || context.FdtUser == FdtTypes.FdtUsers.Expert;
+                            lockCACMenu = context.FdtUser == FdtTypes.FdtUsers.PlanningEngineer || context.FdtUser == FdtTypes.FdtUsers.Maintenance;
                         break;
 
-                    case ZalvarenSubDeviceId.MeasuringTypes.barraflex:
-                    case ZalvarenSubDeviceId.MeasuringTypes.barrasonic:
-                    case ZalvarenSubDeviceId.MeasuringTypes.zalvarenFinder:
+                    case ZalvarenSubDeviceId.MeasuringTypes.flex:
+                    case ZalvarenSubDeviceId.MeasuringTypes.son:
+                    case ZalvarenSubDeviceId.MeasuringTypes.puls:
                         if (vsdId.IsHartDevice())
                         {
                             if (context.Plattform == "P3")
                             {
                                 // On P3 these two device type ids never get change address.
                                 if (context.DeviceTypeId != "50180" && context.DeviceTypeId != "80180")
-                                    lockCACMenu = context.FdtUser == FdtTypes.FdtUsers.Admin || context.FdtUser == FdtTypes.FdtUsers.Expert;
+                                    lockCACMenu = context.FdtUser == FdtTypes.FdtUsers.PlanningEngineer || context.FdtUser == FdtTypes.FdtUsers.Maintenance;
                             }
                             else if (devData.GetVariable("ApprovalSil").ValueStr == "0")
-                                lockCACMenu = context.FdtUser == FdtTypes.FdtUsers.Admin || context.FdtUser == FdtTypes.FdtUsers.Expert;
+                                lockCACMenu = context.FdtUser == FdtTypes.FdtUsers.PlanningEngineer || context.FdtUser == FdtTypes.FdtUsers.Maintenance;
                         }
                         else if (vsdId.BusType == ZalvarenSubDeviceId.BusTypes.profibusDp)
-                            lockCACMenu = context.FdtUser == FdtTypes.FdtUsers.Admin || context.FdtUser == FdtTypes.FdtUsers.Expert;
+                            lockCACMenu = context.FdtUser == FdtTypes.FdtUsers.PlanningEngineer || context.FdtUser == FdtTypes.FdtUsers.Maintenance;
                         break;
 
-                    case ZalvarenSubDeviceId.MeasuringTypes.activeReflector:
+                    case ZalvarenSubDeviceId.MeasuringTypes.Met6xx:
                         // Active reflectors show change address only for device type number 770.
                         if (vsdId.DeviceTypeNo == "770")
-                            lockCACMenu = context.FdtUser == FdtTypes.FdtUsers.Admin || context.FdtUser == FdtTypes.FdtUsers.Expert;
+                            lockCACMenu = context.FdtUser == FdtTypes.FdtUsers.PlanningEngineer || context.FdtUser == FdtTypes.FdtUsers.Maintenance;
                         break;
                 }
             }
@@ -147,7 +147,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
             // This relies on the FdtUsers ordering, so every user up to Normal loses import and
             // service recording.
-            if (context.FdtUser <= FdtTypes.FdtUsers.Normal)
+            if (context.FdtUser <= FdtTypes.FdtUsers.Operator)
             {
                 menuImport.Enabled = false;
                 panelServiceRecording.Enabled = false;
@@ -248,7 +248,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
             //Servicerecorder -> Toolbarbuttons
             if (!context.CommunicationPossible ||
-                (context.Plattform == "P2" && vsdId.MeasType != ZalvarenSubDeviceId.MeasuringTypes.optiBar))  //optibar
+                (context.Plattform == "P2" && vsdId.MeasType != ZalvarenSubDeviceId.MeasuringTypes.proTrac))  //optibar
             {
                 toolBarButtonSepSvr1.Visible = false;
                 toolBarButtonSvrStart.Visible = false;
@@ -260,7 +260,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             {
                 DtmMethodsBase dev = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
                 if (dev.ServiceRecordingAvailable(context.DeviceTypeId) && fdtAppId == (int)FdtAppId.Frame &&
-                    context.DtmState == FdtTypes.FdtStates.Online_Connected)
+                    context.DtmState == FdtTypes.FdtStates.online)
                 {
                     // While recording, only End and Pause are enabled. Otherwise only Start is
                     // enabled and Pause is released.
@@ -306,7 +306,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             rd.JobType = job;
             rd.OwnerId = fdtAppId.ToString();
             rd.SendFdtOnProgress = false;
-            if (job == CommJob.JobTypes.Download)
+            if (job == CommJob.JobTypes.downloadGui)
             {
                 DownloadRequestInfo dreqinfo = new DownloadRequestInfo();
                 dreqinfo.InstanceDataXml = devData.Serialize();
@@ -324,7 +324,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 rd.SpecificData = dreqinfo.Serialize();
             }
 
-            if (job == CommJob.JobTypes.SetFdtOnline)
+            if (job == CommJob.JobTypes.dynamicValues)
             {
                 // SetFdtOnline runs without blocking the GUI and without a progress display.
                 rd.BlockingGui = false; rd.HideProgress = true;
@@ -332,7 +332,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
             // ZalvarenApply is non-blocking except during an echo upload, where the request keeps
             // its own BlockingGui and HideProgress values.
-            if (job == CommJob.JobTypes.ZalvarenApply && state != GuiStates.echo_upload)
+            if (job == CommJob.JobTypes.deviceCurves && state != GuiStates.echo_upload)
             {
                 rd.BlockingGui = false; rd.HideProgress = true;
             }
@@ -353,7 +353,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             {
                 // After an accepted download, the instance data is marked as modified in the
                 // device.
-                if (rd.JobType == CommJob.JobTypes.Download)
+                if (rd.JobType == CommJob.JobTypes.downloadGui)
                     instanceData.ModifiedInDevice = 1;
 
                 // Only blocking jobs become pendingCommJob. That field drives the progress panel
@@ -363,9 +363,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
                 // Only these long-running jobs offer the cancel button. showCommPanel(false) hides
                 // it again.
-                if (rd.JobType == CommJob.JobTypes.ResetZalvarenToFactory ||
-                    rd.JobType == CommJob.JobTypes.ImportFromXml ||
-                    rd.JobType == CommJob.JobTypes.ImportDataFromScTool)
+                if (rd.JobType == CommJob.JobTypes.reset ||
+                    rd.JobType == CommJob.JobTypes.assistantDownload ||
+                    rd.JobType == CommJob.JobTypes.dataCollect)
                     buttonCancelCommAction.Visible = true;
 
                 // setLockMode runs after pendingCommJob is set, so that the panel appears and the
@@ -423,8 +423,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 locked = false;
 
             // None and Normal users always end with "locked" false, whatever the device state is.
-            if (context.FdtUser == FdtTypes.FdtUsers.None ||
-                context.FdtUser == FdtTypes.FdtUsers.Normal)
+            if (context.FdtUser == FdtTypes.FdtUsers.Observer ||
+                context.FdtUser == FdtTypes.FdtUsers.Operator)
             {
                 locked = false;
             }
@@ -526,8 +526,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             // job is pending, the user is above Normal and no duplicate GUI holds the lock. Any
             // missing condition counts as locked.
             if (context.FdtLock && context.DeviceUnLocked &&
-                pendingCommJob == null && context.FdtUser != FdtTypes.FdtUsers.None &&
-                context.FdtUser != FdtTypes.FdtUsers.Normal && !lockedByDuplicateGui)
+                pendingCommJob == null && context.FdtUser != FdtTypes.FdtUsers.Observer &&
+                context.FdtUser != FdtTypes.FdtUsers.Operator && !lockedByDuplicateGui)
                 return false;
             else
                 return true;
@@ -556,8 +556,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             else if (lockException == 2)
             {
                 if (context.FdtLock && pendingCommJob == null &&
-                    context.FdtUser != FdtTypes.FdtUsers.None &&
-                    context.FdtUser != FdtTypes.FdtUsers.Normal && !lockedByDuplicateGui)
+                    context.FdtUser != FdtTypes.FdtUsers.Observer &&
+                    context.FdtUser != FdtTypes.FdtUsers.Operator && !lockedByDuplicateGui)
                     return false;
                 else
                     return true;
@@ -702,7 +702,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             {
                 // Closing during a factory reset asks for confirmation first. Answering No becomes
                 // Cancel, so the method returns 0.
-                if (pendingCommJob != null && pendingCommJob.JobType == CommJob.JobTypes.ResetZalvarenToFactory)
+                if (pendingCommJob != null && pendingCommJob.JobType == CommJob.JobTypes.reset)
                 {
                     dlgResult = spFunctions.FdtQuestionBox(
                         dictionary.Text("tessa_sId_193"), //"Are you sure to cancel?"
@@ -741,7 +741,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
                     // Return 2 means closing waits for the download. The state records that the
                     // view is being released.
-                    if (startCommJob(CommJob.JobTypes.Download))
+                    if (startCommJob(CommJob.JobTypes.downloadGui))
                     {
                         state = GuiStates.preparingForRelease_downloading;
                         return 2;
@@ -814,7 +814,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                             MessageBoxButtons.YesNo);
                         if (dlgResult == DialogResult.Yes)
                         {
-                            if (startCommJob(CommJob.JobTypes.Download))
+                            if (startCommJob(CommJob.JobTypes.downloadGui))
                             {
                                 state = GuiStates.preparingForRelease_downloading;
                                 return 2;

@@ -226,7 +226,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 			string fileslist = ("\"" + ServiceRecordDir + "\\;" + ServiceRecordName);
 
 			ZalvarenSubDeviceId subId = new ZalvarenSubDeviceId(context.DeviceTypeId);
-			if (subId.Plattform == "P3" || subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcw80GHz)
+			if (subId.Plattform == "P3" || subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcw)
 			{
 				fileslist += ";" + EchoFileBase.EchoCurveP3Ext + ";" + TrendFileBase.DeviceTrendP3Ext + ";" + TrendFileBase.DtmTrendExt ;
 				fileslist += ";" + VendorSpecifics.FileExtensions.EventListFileExtensions[0] + ";." + context.ExportFileExtension;

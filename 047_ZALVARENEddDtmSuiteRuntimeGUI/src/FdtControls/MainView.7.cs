@@ -6,7 +6,7 @@ using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.CommJob;
+using static ZALVAREN.EddDtmSuite.Runtime.CommJob;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using EDDSubTypes;
 using System.Xml.Serialization;
@@ -379,7 +379,7 @@ private bool initialize()
             }
             mvDisplay.Online = true;
             // start the identification
-            if (startCommJob(CommJob.JobTypes.identification) == false)
+            if (startCommJob(CommJob.JobTypes.ident) == false)
                 context.SpecificFunctionContext.OnError(dictionary.Text("jdoe_sId_3"));
 
             if (this.context.PactwareDirectMode)

@@ -51,7 +51,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 {
                     bool fullCommunicationPanel = false;
                     // EchoCurve curve =-> echoPageControl
-                    if (progressInfo.JobType == CommJob.JobTypes.UploadEchoCurve)
+                    if (progressInfo.JobType == CommJob.JobTypes.deviceCurves)
                     {
                         fullCommunicationPanel = true;
                         if (echoPageControl is echoPage)
@@ -61,7 +61,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                         if (pageControl is EchoDataPage)
                             (pageControl as EchoDataPage).Progress = progressInfo.Percent;
                     }
-                    else if (progressInfo.JobType == CommJob.JobTypes.UploadTrend)
+                    else if (progressInfo.JobType == CommJob.JobTypes.deviceTrend)
                     {
                         if (pageControl is TrendPage)
                             if (pageControl.Name == "GeraeteTrend" || pageControl.Name == "DeviceTrend")
@@ -73,7 +73,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                         // open.
                         devTrendManager.Progress = progressInfo.Percent;
                     }
-                    else if (progressInfo.JobType == CommJob.JobTypes.UploadEchoCurveStorage)
+                    else if (progressInfo.JobType == CommJob.JobTypes.echoCurveStorage)
                     {
                         if (pageControl is EchoCurveStoragePageP3)
                             (pageControl as EchoCurveStoragePageP3).Progress = progressInfo.Percent;
@@ -140,7 +140,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                     centerCommPanel();
 
                     // Only pressure test progress is passed on to the assistant.
-                    if (assistent != null && progressInfo.JobType == CommJob.JobTypes.PressureTest)
+                    if (assistent != null && progressInfo.JobType == CommJob.JobTypes.currentOutputCalibration)
                         assistent.CallbackMessage(messageType, (object)progressInfo);
                 }
                 else
@@ -184,15 +184,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 // was. Any result that is not an error marks the view online.
                 if (asyncResult.Success == (byte)CommServiceResult.Results.Error)
                 {
-                    if (asyncResult.JobType == CommJob.JobTypes.DownloadAllP3.ToString()
-                       || asyncResult.JobType == CommJob.JobTypes.UploadAllP3.ToString()
-                       || asyncResult.JobType == CommJob.JobTypes.UploadDynamicValue.ToString()
-                       || asyncResult.JobType == CommJob.JobTypes.DynamicValueUpload.ToString()
-                       || asyncResult.JobType == CommJob.JobTypes.TestCommunication.ToString()
-                       || asyncResult.JobType == CommJob.JobTypes.ConnectOnline.ToString()
-                       || asyncResult.JobType == CommJob.JobTypes.UploadAll.ToString()
-                       || asyncResult.JobType == CommJob.JobTypes.UploadPage.ToString()
-                       || asyncResult.JobType == CommJob.JobTypes.DownloadAll.ToString())
+                    if (asyncResult.JobType == CommJob.JobTypes.downloadGui.ToString()
+                       || asyncResult.JobType == CommJob.JobTypes.uploadGui.ToString()
+                       || asyncResult.JobType == CommJob.JobTypes.dynamicValues.ToString()
+                       || asyncResult.JobType == CommJob.JobTypes.dynamicValues.ToString()
+                       || asyncResult.JobType == CommJob.JobTypes.ident.ToString()
+                       || asyncResult.JobType == CommJob.JobTypes.equalCheck.ToString()
+                       || asyncResult.JobType == CommJob.JobTypes.uploadGui.ToString()
+                       || asyncResult.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString()
+                       || asyncResult.JobType == CommJob.JobTypes.downloadGui.ToString())
                         connectionState = ConnectionStates.Offline;
                 }
                 else
@@ -217,7 +217,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                             switch (state)
                             {
                                 case GuiStates.identification:
-                                    if (asyncResult.JobType == CommJob.JobTypes.TestCommunication.ToString())
+                                    if (asyncResult.JobType == CommJob.JobTypes.ident.ToString())
                                     {
                                         if (asyncResult.Success != (byte)CommServiceResult.Results.Error)
                                         {
@@ -239,7 +239,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                             {
                                                 if (context.SynchronizedModeActive)
                                                 {
-                                                    if (!startCommJob(CommJob.JobTypes.ConnectOnline))
+                                                    if (!startCommJob(CommJob.JobTypes.equalCheck))
                                                     {
                                                         context.SpecificFunctionContext.OnError(dictionary.Text("devA_sId_3"));
                                                         this.switchToOfflineMode();
@@ -289,7 +289,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                             }
                             #endregion
 
-                            if (asyncResult.JobType == CommJob.JobTypes.ConnectOnline.ToString())
+                            if (asyncResult.JobType == CommJob.JobTypes.equalCheck.ToString())
                             {
                                 if (asyncResult.Success != (byte)CommServiceResult.Results.Error)
                                 {
@@ -315,7 +315,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                         bool skipEqualCheck = functions.IsDefaultDataset(devData, context)
                                              || ((context.SpecificFunctionContext.StartOptions.SynchronizedMode && devData.UploadState == 1)
                                                  || guiStartInfo.IndexOf("StartServiceRecording") >= 0);
-                                        if (!skipEqualCheck && context.FdtUser != FdtInterface.FdtTypes.FdtUsers.Novice && context.FdtUser != FdtInterface.FdtTypes.FdtUsers.Production)
+                                        if (!skipEqualCheck && context.FdtUser != FdtInterface.FdtTypes.FdtUsers.Observer && context.FdtUser != FdtInterface.FdtTypes.FdtUsers.Operator)
                                             if (context.DeviceUnLocked)
                                             {
                                                 ZalvarenSubDeviceId subDeviceId = new ZalvarenSubDeviceId(context.DeviceTypeId);
@@ -323,8 +323,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                                 // text is shown. It does not change which actions
                                                 // are offered.
                                                 bool Seriennummeridentisch = context.OnlineInfo.SerialNumber == devData.GetVariable("Serialnumber").ValueStr;
-                                                if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PicoMDummy
-                                                    || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PicoUDummy)
+                                                if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx
+                                                    || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Prad6x)
                                                     if (context.DeviceTypeId == "160770" || context.DeviceTypeId == "160820" ||
                                                         context.DeviceTypeId == "160762" || context.DeviceTypeId == "160761")
                                                     {
@@ -368,7 +368,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                                 this.state = GuiStates.init_up_down_loading;
                                             }
                                         if (dialogResult == DialogResult.No)
-                                            if (!startCommJob(functions is P3Functions ? CommJob.JobTypes.DownloadAllP3 : CommJob.JobTypes.DownloadAll))
+                                            if (!startCommJob(functions is P3Functions ? CommJob.JobTypes.downloadGui : CommJob.JobTypes.downloadGui))
                                             {
                                                 context.SpecificFunctionContext.OnError(dictionary.Text("devA_sId_3"));
                                                 this.switchToOfflineMode();
@@ -436,35 +436,35 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                             // All these jobs finish without any change of state. Clearing the
                             // pending job and recalculating the lock mode re-enables the UI that
                             // was blocked while the job ran.
-                            if (asyncResult.JobType == CommJob.JobTypes.CommissioningFinish.ToString() ||
-                               asyncResult.JobType == CommJob.JobTypes.UploadDynamicValue.ToString() ||
-                               asyncResult.JobType == CommJob.JobTypes.CommissioningStart.ToString() ||
-                               asyncResult.JobType == CommJob.JobTypes.DownloadDynamicLibrary.ToString() ||
-                               asyncResult.JobType == CommJob.JobTypes.CheckWear.ToString() ||
-                               asyncResult.JobType == CommJob.JobTypes.LockDevice.ToString() ||
-                               asyncResult.JobType == CommJob.JobTypes.LockProcess.ToString() ||
-                               asyncResult.JobType == CommJob.JobTypes.EqualCheck.ToString() ||
-                               asyncResult.JobType == CommJob.JobTypes.SafeParameterizationRead.ToString() ||
-                               asyncResult.JobType == CommJob.JobTypes.ExtraLowDynamicsDeactivation.ToString() ||
-                               asyncResult.JobType == CommJob.JobTypes.UploadTrend.ToString() ||
-                               asyncResult.JobType == CommJob.JobTypes.DownloadLinearization.ToString() ||
-                               asyncResult.JobType == CommJob.JobTypes.UploadStatus_M1.ToString() ||
-                               asyncResult.JobType == CommJob.JobTypes.UploadStatus_M2.ToString() ||
-                               asyncResult.JobType == CommJob.JobTypes.UploadStatus_M3.ToString() ||
-                               asyncResult.JobType == CommJob.JobTypes.ConformityAdjustment.ToString() ||
-                               asyncResult.JobType == CommJob.JobTypes.BasicLinearizationDownload.ToString() ||
-                               asyncResult.JobType == CommJob.JobTypes.PressureTest.ToString() ||
-                               asyncResult.JobType == CommJob.JobTypes.ExtraLow.ToString() ||
-                               asyncResult.JobType == CommJob.JobTypes.RestorePendingModification.ToString() ||
-                               asyncResult.JobType == CommJob.JobTypes.UploadEchoCurveStorage.ToString() ||
-                               asyncResult.JobType == CommJob.JobTypes.FalseSignalCurveUpload.ToString() ||
-                               asyncResult.JobType == CommJob.JobTypes.SaveFileLinearization.ToString() ||
-                               asyncResult.JobType == CommJob.JobTypes.ServicerecordingClosed.ToString() ||
-                               asyncResult.JobType == CommJob.JobTypes.RestorePendingModificationAllDevice.ToString() ||
-                               asyncResult.JobType == CommJob.JobTypes.WriteExpertCodes.ToString() ||
-                               asyncResult.JobType == CommJob.JobTypes.FalseSignalCurveDownload.ToString() ||
-                               asyncResult.JobType == CommJob.JobTypes.UnlockDevice.ToString() ||
-                               asyncResult.JobType == CommJob.JobTypes.UnlockProcess.ToString()
+                            if (asyncResult.JobType == CommJob.JobTypes.assistantDownload.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.dynamicValues.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.standardization.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.reset.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.equalCheck.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.lockingP3.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.lockingMET.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.equalCheck.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.silDocument.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.slaveActivation.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.deviceTrend.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.linearizationAssiDownload.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.eventList.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.errorList.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.eventTestMet.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.offsetCorrection.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.linearizationAssiDownload.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.currentOutputCalibration.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.sensorTrimBarP3.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.hardwareExchangeP2.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.echoCurveStorage.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.falseSignalCurveBlob.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.linearizationAssiDownload.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.deviceCurves.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.hardwareExchangeP3.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.vvoPassword.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.falseSignal.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.lockingProTrac.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.lockingDis82.ToString()
                              )
 
                             {
@@ -472,17 +472,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                 setLockMode();
                             }
 
-                            if (asyncResult.JobType == CommJob.JobTypes.UploadAll.ToString() ||
-                             asyncResult.JobType == CommJob.JobTypes.UploadAllP3.ToString() ||
-                             asyncResult.JobType == CommJob.JobTypes.UploadPage.ToString() ||
-                             asyncResult.JobType == CommJob.JobTypes.DownloadAllP3.ToString() ||
-                             asyncResult.JobType == CommJob.JobTypes.DownloadAll.ToString() ||
-                             asyncResult.JobType == CommJob.JobTypes.UploadEchoCurve.ToString())
+                            if (asyncResult.JobType == CommJob.JobTypes.uploadGui.ToString() ||
+                             asyncResult.JobType == CommJob.JobTypes.uploadGui.ToString() ||
+                             asyncResult.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString() ||
+                             asyncResult.JobType == CommJob.JobTypes.downloadGui.ToString() ||
+                             asyncResult.JobType == CommJob.JobTypes.downloadGui.ToString() ||
+                             asyncResult.JobType == CommJob.JobTypes.deviceCurves.ToString())
                             {
                                 // An echo curve upload that finishes in running state or during
                                 // the release download leaves the pending job, lock mode and
                                 // toolbar as they are. Every other bulk transfer clears them.
-                                if (asyncResult.JobType == CommJob.JobTypes.UploadEchoCurve.ToString()
+                                if (asyncResult.JobType == CommJob.JobTypes.deviceCurves.ToString()
                                     && (state == GuiStates.preparingForRelease_downloading || state == GuiStates.running))
                                 {
                                 }
@@ -546,8 +546,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                         // mode is not already active. Otherwise a running service
                                         // recording is stopped first, and after that the view is
                                         // released.
-                                        if (asyncResult.JobType == CommJob.JobTypes.DownloadAllP3.ToString() ||
-                                           asyncResult.JobType == CommJob.JobTypes.DownloadAll.ToString())
+                                        if (asyncResult.JobType == CommJob.JobTypes.downloadGui.ToString() ||
+                                           asyncResult.JobType == CommJob.JobTypes.downloadGui.ToString())
                                             if (synchronizeBeforeClose && !context.SynchronizedModeActive)
                                                 if (startUpload(""))
                                                     state = GuiStates.preparingForRelease_uploading;
@@ -567,7 +567,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                                 StopServiceRecord();
                                                 bool ParameterUpload = false;
                                                 ZalvarenSubDeviceId deviceId = new ZalvarenSubDeviceId(context.DeviceTypeId);
-                                                if (deviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.ProTrac)
+                                                if (deviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                                                 {
                                                     ProTracFunctions p3Func = new ProTracFunctions();
                                                     if (p3Func.IsCompatibleVersion("H", devData))
@@ -588,14 +588,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                     case GuiStates.preparingForRelease_uploading:
                                         // Same close sequence as after the release download, but
                                         // only once the release upload job has finished.
-                                        if (asyncResult.JobType == CommJob.JobTypes.UploadAllP3.ToString() ||
-                                            asyncResult.JobType == CommJob.JobTypes.UploadAll.ToString())
+                                        if (asyncResult.JobType == CommJob.JobTypes.uploadGui.ToString() ||
+                                            asyncResult.JobType == CommJob.JobTypes.uploadGui.ToString())
                                             if (context.ServiceRecordState == ServiceRecordStates.RecordActive)
                                             {
                                                 StopServiceRecord();
                                                 bool ParameterUpload = false;
                                                 ZalvarenSubDeviceId deviceId = new ZalvarenSubDeviceId(context.DeviceTypeId);
-                                                if (deviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.ProTrac)
+                                                if (deviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                                                 {
                                                     ProTracFunctions p3Func = new ProTracFunctions();
                                                     if (p3Func.IsCompatibleVersion("H", devData))
@@ -625,7 +625,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                             // was stopping. It has to follow the state switch above, which may
                             // have just set preparingForRelease_stopServiceRecord.
                             if (state == GuiStates.preparingForRelease_stopServiceRecord &&
-                                asyncResult.JobType == CommJob.JobTypes.ServicerecordingClosed.ToString())
+                                asyncResult.JobType == CommJob.JobTypes.deviceCurves.ToString())
                             {
                                 ServiceRecordClosed(asyncResult);
                                 prepareReadyToClose();
@@ -656,7 +656,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                 if (assistent != null)
                                     assistent.CallbackMessage(messageType, (object)asyncResult);
 
-                                if (asyncResult.JobType == CommJob.JobTypes.DynamicValueUpload.ToString())
+                                if (asyncResult.JobType == CommJob.JobTypes.dynamicValues.ToString())
                                 {
                                     dynValues.LastDynamicValues = asyncResult;
                                     if (asyncResult.ErrInfo != null)
@@ -673,7 +673,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                     if (func.IsSIL(new DtmMethodArgument(devData, context, dictionary)) && deviceId.Plattform != "P3")
                                     {
                                         string silQuery = "DynVal[@name=\"SilState\"]";
-                                        if (deviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.PicoMDummy)
+                                        if (deviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx)
                                             silQuery = "SIL_CPU/SilState";
                                         XmlNode silStateNode = mvList.SelectSingleNode(silQuery);
                                         if (silStateNode != null)
@@ -706,9 +706,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                 if (echoManager != null)
                                 {
 
-                                    if (asyncResult.JobType == CommJob.JobTypes.UploadEchoCurve.ToString())
+                                    if (asyncResult.JobType == CommJob.JobTypes.deviceCurves.ToString())
                                         echoManager.ServiceCallback(messageType, asyncResult);
-                                    if (asyncResult.JobType == CommJob.JobTypes.DownloadLinearization.ToString())
+                                    if (asyncResult.JobType == CommJob.JobTypes.linearizationAssiDownload.ToString())
                                     {
                                         // After a linearization download, the action and distance
                                         // fields for manual profiles or false signals are set to
@@ -718,12 +718,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                         // is a P3 radar, a P3 microwave, or another device.
                                         echoManager.ServiceCallback(messageType, asyncResult);
                                         ZalvarenSubDeviceId deviceId = new ZalvarenSubDeviceId(context.DeviceTypeId);
-                                        if (context.Plattform == "P3" && deviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Radar)
+                                        if (context.Plattform == "P3" && deviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls)
                                         {
                                             devData.Variables["ProfileManualAction_Action"].Status = Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
                                             devData.Variables["ProfileManualAction_Distance"].Status = Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
                                         }
-                                        else if (context.Plattform == "P3" && deviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.MicroWave)
+                                        else if (context.Plattform == "P3" && deviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.fmcw)
                                         {
                                             devData.Variables["FalseSignalFunctionSel"].ValueStr = (string)paramList.Items.GetItemByName("FalseSignalFunctionSel").GetPropertyValue("Default", "1");
                                             devData.Variables["FalseSignalFunctionSel"].Status = Variables.InstanceVariables.InstanceDataStatusTypes.defaultData;
@@ -745,7 +745,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                         this.OnParameterChanged(true);
                                     }
 
-                                    if (asyncResult.JobType == CommJob.JobTypes.DownloadAll.ToString())
+                                    if (asyncResult.JobType == CommJob.JobTypes.downloadGui.ToString())
                                     {
                                         if (functions.FalseSignalCurveAvailable(context.DeviceTypeId))
                                             echoManager.ServiceCallback(messageType, asyncResult);
@@ -754,13 +754,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
 
                                 if (devTrendManager != null)
-                                    if (asyncResult.JobType == CommJob.JobTypes.UploadTrend.ToString() ||
-                                       asyncResult.JobType == CommJob.JobTypes.DynamicValueUpload.ToString())
+                                    if (asyncResult.JobType == CommJob.JobTypes.deviceTrend.ToString() ||
+                                       asyncResult.JobType == CommJob.JobTypes.dynamicValues.ToString())
                                         devTrendManager.ServiceCallback(messageType, data);
                                 if (dtmTrendManager != null)
-                                    if (asyncResult.JobType == CommJob.JobTypes.DynamicValueUpload.ToString())
+                                    if (asyncResult.JobType == CommJob.JobTypes.dynamicValues.ToString())
                                         dtmTrendManager.ServiceCallback(messageType, data);
-                                if (echoManagerStorage != null && asyncResult.JobType == CommJob.JobTypes.UploadEchoCurveStorage.ToString())
+                                if (echoManagerStorage != null && asyncResult.JobType == CommJob.JobTypes.echoCurveStorage.ToString())
                                 {
                                     echoManagerStorage.ServiceCallback(messageType, asyncResult);
                                     if (pageControl is ComparisonCurvePageP3)
@@ -772,7 +772,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                 if (asyncResult.SpecificData is CsrDynValues && functions.CheckAutomaticUploadRequired(context, devData, (asyncResult.SpecificData as CsrDynValues).GetDynValues()))
                                     startUpload("");
 
-                                if (asyncResult.JobType == CommJob.JobTypes.UploadPage.ToString() && fdtAppId == fdtApplicationId_EXPERT)
+                                if (asyncResult.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString() && fdtAppId == fdtApplicationId_EXPERT)
                                 {
                                     CsrPageUpload pageUpload = asyncResult.SpecificData as CsrPageUpload;
                                     // The page parameters are merged into the offline data. An
@@ -803,15 +803,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                 // After a download outside synchronized mode, the current page is
                                 // read back, so the page shows what the device now holds.
                                 // currentPage must be set here.
-                                if (asyncResult.JobType == CommJob.JobTypes.DownloadAllP3.ToString() ||
-                                    asyncResult.JobType == CommJob.JobTypes.DownloadAll.ToString())
+                                if (asyncResult.JobType == CommJob.JobTypes.downloadGui.ToString() ||
+                                    asyncResult.JobType == CommJob.JobTypes.downloadGui.ToString())
                                     if (!context.SynchronizedModeActive && context.CommunicationPossible && fdtAppId == fdtApplicationId_EXPERT)
                                     {
                                         this.startUpload(currentPage.Name);
                                         lastPageUpload = currentPage.Name;
                                     }
 
-                                if (asyncResult.JobType == CommJob.JobTypes.WriteExpertCodes.ToString())
+                                if (asyncResult.JobType == CommJob.JobTypes.vvoPassword.ToString())
                                 {
                                     if (asyncResult.ErrInfo != null)
                                         context.SpecificFunctionContext.FdtMessageBox(asyncResult.ErrInfo.Message, dictionary.Text("DevA_sId_121217_085702"), MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
@@ -825,7 +825,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                 }
                             }
 
-                            if (asyncResult.JobType == CommJob.JobTypes.SafeParameterizationRead.ToString())
+                            if (asyncResult.JobType == CommJob.JobTypes.silDocument.ToString())
                             {
                                 if (asyncResult == null) return;
                                 if (asyncResult.SpecificData.ToString() != "")
@@ -877,18 +877,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                 }
                             }
 
-                            if (asyncResult.JobType == CommJob.JobTypes.EqualCheck.ToString() && asyncResult.SpecificData.ToString() != "")
+                            if (asyncResult.JobType == CommJob.JobTypes.equalCheck.ToString() && asyncResult.SpecificData.ToString() != "")
                                 context.SpecificFunctionContext.FdtInfoBox(asyncResult.SpecificData.ToString());
 
-                            if (asyncResult.JobType == CommJob.JobTypes.ServicerecordingClosed.ToString() && context.ServiceRecordState == ServiceRecordStates.StopRequest)
+                            if (asyncResult.JobType == CommJob.JobTypes.deviceCurves.ToString() && context.ServiceRecordState == ServiceRecordStates.StopRequest)
                                 ServiceRecordClosed(asyncResult);
 
-                            if (asyncResult.JobType == CommJob.JobTypes.UnlockDevice.ToString())
+                            if (asyncResult.JobType == CommJob.JobTypes.lockingProTrac.ToString())
                             {
                                 setInfo();
                                 populateMvList();
                             }
-                            if (asyncResult.JobType == CommJob.JobTypes.FalseSignalCurveUpload.ToString())
+                            if (asyncResult.JobType == CommJob.JobTypes.falseSignalCurveBlob.ToString())
                             {
                                 if (asyncResult == null)
                                     return;
@@ -930,9 +930,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                         // only reaches the assistant.
                         if (state == GuiStates.preparingForRelease_downloading)
                             prepareReadyToClose();
-                        if (asyncResult.JobType == CommJob.JobTypes.UploadAll.ToString() ||
-                         asyncResult.JobType == CommJob.JobTypes.DownloadAll.ToString() ||
-                         asyncResult.JobType == CommJob.JobTypes.CheckWear.ToString())
+                        if (asyncResult.JobType == CommJob.JobTypes.uploadGui.ToString() ||
+                         asyncResult.JobType == CommJob.JobTypes.downloadGui.ToString() ||
+                         asyncResult.JobType == CommJob.JobTypes.equalCheck.ToString())
                         {
                             pendingCommJob = null;
                             this.state = GuiStates.running;

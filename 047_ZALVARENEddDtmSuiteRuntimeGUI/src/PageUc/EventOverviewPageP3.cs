@@ -140,7 +140,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
             if (messageType == "ServiceCallback" && messageData != null)
             {
                 // Ereignisse holen
-                if (messageData.JobType == CommJob.JobTypes.ReadEventList.ToString() && messageData.Success != (int)CommJob.JobResults.NoSuccess)
+                if (messageData.JobType == CommJob.JobTypes.eventList.ToString() && messageData.Success != (int)CommJob.JobResults.NoSuccess)
                 {
                     // Button wieder aktivieren
                     if(context.ConnectionState == DtmContext.ConnectionStates.Connected)
@@ -164,7 +164,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 
                 // A CheckServiceResult message only updates the hint about new entries; it does
                 // not reload the table.
-                if (messageData.JobType == CommJob.JobTypes.CheckServiceResult.ToString())
+                if (messageData.JobType == CommJob.JobTypes.dynamicValues.ToString())
                     updateChangedInfo(messageData);
             }
             // The callback returns "1" whatever message came in.

@@ -322,7 +322,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 				{
 					// Only a successful getEventHistory job stores and displays the data. On
 					// failure btnEvent stays disabled and the previous history remains.
-					if (messageData.JobType == CommJob.JobTypes.getEventHistory.ToString() && messageData.Success != 0)
+					if (messageData.JobType == CommJob.JobTypes.eventList.ToString() && messageData.Success != 0)
 					{
                         if (context.ConnectionState == DtmContext.ConnectionStates.OnlinePlus)
                             btnEvent.Enabled = true;
@@ -342,7 +342,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 						ExportEventTable(evh);
 					}
 
-					if (messageData.JobType == CommJob.JobTypes.getDynValues.ToString())
+					if (messageData.JobType == CommJob.JobTypes.dynamicValues.ToString())
 						updateChangedInfo(messageData);
 				}
 			}

@@ -335,7 +335,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 							if(valX < oldValX && valX == 0 && valY == 0)
 							{   // duplicated 0.0
 								#region modify max/min-scaling data
-                                if (context.Plattform == "P3" || id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.HydroStatik)
+                                if (context.Plattform == "P3" || id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif)
                                 {
                                     lin.Xp[i] = 100;
                                     valX = 100;
@@ -510,7 +510,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
         /// </summary>
         public override string ServiceCallback(string messageType, CommServiceResult messageData)
         {
-            if (messageData.JobType == CommJob.JobTypes.ReadDynamicValues.ToString())
+            if (messageData.JobType == CommJob.JobTypes.dynamicValues.ToString())
             {
                 XmlElement dynVals = (messageData.SpecificData as CsrDynValues).GetDynValues();
                 // "---" is shown when no dynamic values or no percent element is found.
@@ -530,9 +530,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                         case ZalvarenSubDeviceId.BusTypes.Ff:
                             switch (id.MeasType)
                             {
-                                case ZalvarenSubDeviceId.MeasuringTypes.Cap:
-                                case ZalvarenSubDeviceId.MeasuringTypes.Cam:
-                                case ZalvarenSubDeviceId.MeasuringTypes.Hydro:
+                                case ZalvarenSubDeviceId.MeasuringTypes.cap:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
                                     xmlPercent = (XmlElement)dynVals.SelectSingleNode("DynVal[@name=\"FfSecVal2\"]");
                                     break;
                                 default:
@@ -543,9 +543,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                         case ZalvarenSubDeviceId.BusTypes.Pb:
                             switch (id.MeasType)
                             {
-                                case ZalvarenSubDeviceId.MeasuringTypes.Cap:
-                                case ZalvarenSubDeviceId.MeasuringTypes.Cam:
-                                case ZalvarenSubDeviceId.MeasuringTypes.Hydro:
+                                case ZalvarenSubDeviceId.MeasuringTypes.cap:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
                                     xmlPercent = (XmlElement)dynVals.SelectSingleNode("DynVal[@name=\"PbSecVal2\"]");
                                     break;
                                 default:
@@ -556,7 +556,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                         default:
                             switch (id.MeasType)
                             {
-                                case ZalvarenSubDeviceId.MeasuringTypes.HydroStatik:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                     // Dynamic values are grouped per measurement block, with the
                                     // block number padded to three digits, for example block 1
                                     // gives "MST_001".

@@ -285,7 +285,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
         public override string ServiceCallback(string messageType, CommServiceResult messageData)
         {
             // Only cyclic updates are handled. The method returns "1" for every message type.
-            if (messageData.JobType == CommJob.JobTypes.CYCLICVARIABLESTOUPDATE.ToString())
+            if (messageData.JobType == CommJob.JobTypes.dynamicValues.ToString())
             {
                 // This placeholder stays when no matching value is found for the bus and measuring
                 // type.
@@ -306,9 +306,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                         case ZalvarenSubDeviceId.BusTypes.BUSTYPE_FF:
                             switch (subDevId.MeasType)
                             {
-                                case ZalvarenSubDeviceId.MeasuringTypes.MeasType_5:
-                                case ZalvarenSubDeviceId.MeasuringTypes.MSPP:
-                                case ZalvarenSubDeviceId.MeasuringTypes.MeasType_W:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                     dynVal = (XmlElement)dv.SelectSingleNode("DynVal[@name=\"FfSecVal2\"]");
                                     break;
                                 default:
@@ -319,9 +319,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                         case ZalvarenSubDeviceId.BusTypes.BUSTYPE_PB:
                             switch (subDevId.MeasType)
                             {
-                                case ZalvarenSubDeviceId.MeasuringTypes.MeasType_5:
-                                case ZalvarenSubDeviceId.MeasuringTypes.MSPP:
-                                case ZalvarenSubDeviceId.MeasuringTypes.MeasType_W:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                     dynVal = (XmlElement)dv.SelectSingleNode("DynVal[@name=\"PbSecVal2\"]");
                                     break;
                                 default:
@@ -333,7 +333,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                         case ZalvarenSubDeviceId.BusTypes.BUSTYPE_4YOU:
                             switch (subDevId.MeasType)
                             {
-                                case ZalvarenSubDeviceId.MeasuringTypes.VEGABAR_80_level:
+                                case ZalvarenSubDeviceId.MeasuringTypes.barRel:
                                     // The block element name is "MST_" followed by the block
                                     // number in three digits, so block 7 reads "MST_007".
                                     XmlElement dynBlockElement = (XmlElement)dv.SelectSingleNode(String.Format("MST_{0}", this.blockNo.ToString("000")));

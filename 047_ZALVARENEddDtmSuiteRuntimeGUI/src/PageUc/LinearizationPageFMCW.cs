@@ -262,7 +262,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
         /// </summary>
         public override string ServiceCallback(string messageType, CommServiceResult messageData)
         {
-            if (messageData.JobType == CommJob.JobTypes.READ_DYNVALUES.ToString())
+            if (messageData.JobType == CommJob.JobTypes.dynamicValues.ToString())
             {
                 System.Xml.XmlElement xeDynValues = (messageData.SpecificData as CsrDynValues).GetDynValues();
                 // Shown when dyn values are missing or no matching node exists.
@@ -283,9 +283,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                             // first.
                             switch (vsdId.MeasType)
                             {
-                                case ZalvarenSubDeviceId.MeasuringTypes.TWIN:
-                                case ZalvarenSubDeviceId.MeasuringTypes.TWINMINI:
-                                case ZalvarenSubDeviceId.MeasuringTypes.mTWIN:
+                                case ZalvarenSubDeviceId.MeasuringTypes.puls:
+                                case ZalvarenSubDeviceId.MeasuringTypes.fmcw:
+                                case ZalvarenSubDeviceId.MeasuringTypes.son:
                                     xeDynVal = (System.Xml.XmlElement)xeDynValues.SelectSingleNode("DynVal[@name=\"FfSecVal2\"]");
                                     break;
                                 default:
@@ -296,9 +296,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                         case ZalvarenSubDeviceId.BusTypes.ST68 :
                             switch (vsdId.MeasType)
                             {
-                                case ZalvarenSubDeviceId.MeasuringTypes.TWIN:
-                                case ZalvarenSubDeviceId.MeasuringTypes.TWINMINI:
-                                case ZalvarenSubDeviceId.MeasuringTypes.mTWIN:
+                                case ZalvarenSubDeviceId.MeasuringTypes.puls:
+                                case ZalvarenSubDeviceId.MeasuringTypes.fmcw:
+                                case ZalvarenSubDeviceId.MeasuringTypes.son:
                                     xeDynVal = (System.Xml.XmlElement)xeDynValues.SelectSingleNode("DynVal[@name=\"PbSecVal2\"]");
                                     break;
                                 default:
@@ -311,7 +311,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                             // node. Example: blockNo 12 selects "MST_012".
                             switch (vsdId.MeasType)
                             {
-                                case ZalvarenSubDeviceId.MeasuringTypes.Flexis80:
+                                case ZalvarenSubDeviceId.MeasuringTypes.flex:
                                 // Multisensor für Flexis-80
                                 System.Xml.XmlElement xeMs = 
                                         (System.Xml.XmlElement)xeDynValues.SelectSingleNode(string.Format("MST_{0}", blockNo.ToString("000")));

@@ -266,7 +266,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
         /// </summary>
         public override string ServiceCallback(string messageType, CommServiceResult messageData)
         {
-            if (messageData.JobType == CommJob.JobTypes.READ_DYNVALUES.ToString())
+            if (messageData.JobType == CommJob.JobTypes.dynamicValues.ToString())
             {
                 System.Xml.XmlElement xeDynValues = (messageData.SpecificData as CsrDynValues).GetDynValues();
                 // Stays "---" when no dyn values arrive or no matching node is found.
@@ -287,9 +287,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                             // other types as their first.
                             switch (vsdId.MeasType)
                             {
-                                case ZalvarenSubDeviceId.MeasuringTypes.TWIN:
-                                case ZalvarenSubDeviceId.MeasuringTypes.TWINMINI:
-                                case ZalvarenSubDeviceId.MeasuringTypes.mTWIN:
+                                case ZalvarenSubDeviceId.MeasuringTypes.puls:
+                                case ZalvarenSubDeviceId.MeasuringTypes.fmcw:
+                                case ZalvarenSubDeviceId.MeasuringTypes.son:
                                     xeDynVal = (System.Xml.XmlElement)xeDynValues.SelectSingleNode("DynVal[@name=\"FfSecVal2\"]");
                                     break;
                                 default:
@@ -300,9 +300,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                         case ZalvarenSubDeviceId.BusTypes.ST68 :
                             switch (vsdId.MeasType)
                             {
-                                case ZalvarenSubDeviceId.MeasuringTypes.TWIN:
-                                case ZalvarenSubDeviceId.MeasuringTypes.TWINMINI:
-                                case ZalvarenSubDeviceId.MeasuringTypes.mTWIN:
+                                case ZalvarenSubDeviceId.MeasuringTypes.puls:
+                                case ZalvarenSubDeviceId.MeasuringTypes.fmcw:
+                                case ZalvarenSubDeviceId.MeasuringTypes.son:
                                     xeDynVal = (System.Xml.XmlElement)xeDynValues.SelectSingleNode("DynVal[@name=\"PbSecVal2\"]");
                                     break;
                                 default:
@@ -315,7 +315,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                             // block node. Example: blockNo 5 selects "MST_005".
                             switch (vsdId.MeasType)
                             {
-                                case ZalvarenSubDeviceId.MeasuringTypes.Flexis80:
+                                case ZalvarenSubDeviceId.MeasuringTypes.flex:
                                 // Multisensor für Flexis-80
                                 System.Xml.XmlElement xeMs = 
                                         (System.Xml.XmlElement)xeDynValues.SelectSingleNode(string.Format("MST_{0}", blockNo.ToString("000")));

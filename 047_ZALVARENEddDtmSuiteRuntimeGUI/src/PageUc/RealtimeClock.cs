@@ -280,7 +280,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 		{
 			// Only GetDynamics results are handled here. Every other job type is acknowledged with
 			// "1" and has no effect.
-			if (messageData.JobType != Runtime.CommJob.JobTypes.GetDynamics.ToString()) return "1";
+			if (messageData.JobType != Runtime.CommJob.JobTypes.dynamicValues.ToString()) return "1";
 
 			// Device values are taken only before the first load or while a write is pending.
 			// While running or editing they are ignored, so a refresh cannot overwrite what the

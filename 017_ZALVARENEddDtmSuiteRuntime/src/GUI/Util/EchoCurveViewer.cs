@@ -252,7 +252,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 this.spgOffset			=	DtmMethodsBase.DoubleParse(this.SensorInfo.Spg_offset);
 				ZalvarenSubDeviceId tmpSel  =	new ZalvarenSubDeviceId(this.SensorInfo.DeviceTypeNo);
 				
-                if(tmpSel.MeasType==ZalvarenSubDeviceId.MeasuringTypes.FmcwRadar24Ghz)
+                if(tmpSel.MeasType==ZalvarenSubDeviceId.MeasuringTypes.flex)
 					if(sPlattform != "P3")
 						actualRange = new ViewRange(rangeStart, rangeEnd, -0.8, 1.6);
 					else
@@ -478,7 +478,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 				this.maxDb = SensorInfo.MaxDb;
                 this.spgOffset = DtmMethodsBase.DoubleParse(SensorInfo.Spg_offset);
 				ZalvarenSubDeviceId tmpSel = new ZalvarenSubDeviceId(SensorInfo.DeviceTypeNo);
-                if (tmpSel.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FmcwRadar24Ghz)
+                if (tmpSel.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                     actualRange = new ViewRange(rangeStart, rangeEnd, -0.8, 1.6);
 				else
                     actualRange = new ViewRange(rangeStart, rangeEnd, 0, maxDb);
@@ -534,7 +534,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
             // The flex layout, with its volt axis and volt curves, is chosen by the measuring type
             // alone.
-            this.bFlexSensor = (tmpSel.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FmcwRadar24Ghz);
+            this.bFlexSensor = (tmpSel.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex);
 
             bDrawBackground =       !((iGraphParts & 0x01) == 0);
             bDrawGraph =            !((iGraphParts & 0x02) == 0);

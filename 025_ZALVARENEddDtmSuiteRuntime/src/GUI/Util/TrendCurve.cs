@@ -264,7 +264,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             DateTime minValue = DateTime.MinValue;
             string str = "";
             ZalvarenSubDeviceId id = new ZalvarenSubDeviceId(this.trendData.trendSensorInfo.DeviceTypeNo);
-            bool bStandardDevice = (id.Plattform != "P3") && (id.MeasType != ZalvarenSubDeviceId.MeasuringTypes.ProTrac);
+            bool bStandardDevice = (id.Plattform != "P3") && (id.MeasType != ZalvarenSubDeviceId.MeasuringTypes.proTrac);
             if (trendData.GetLength() == 0)
             {
                 dtDateOfValue = minValue;
@@ -401,7 +401,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
         {
             string str = "";
             ZalvarenSubDeviceId id = new ZalvarenSubDeviceId(this.trendData.trendSensorInfo.DeviceTypeNo);
-            if ((id.Plattform == "P3") || (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.ProTrac))
+            if ((id.Plattform == "P3") || (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac))
             {
                 iStatus &= -4097;
                 if (iStatus == 0)
@@ -435,7 +435,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
             if (iStatus < 0x3e8)
             {
-                if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.ProTrac)
+                if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                 {
                     ProTracFunctions functions = new ProTracFunctions();
                     return (sStoerung + " (X " + iStatus.ToString("000") + ")");

@@ -150,7 +150,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
             InstanceVariables.BlockTypes BlockType;
             DtmMethodsBase funct = DtmMethodsBase.GetFunctionsByNamespace (context.FunctionNameSpace);
             DtmMethodArgument Arg = new DtmMethodArgument(devData, context, dictionary, blockNo, paramList);
-            Arg.Cause = DtmMethodArgument.MethodCause.Edit;
+            Arg.Cause = DtmMethodArgument.MethodCause.postEdit;
 
 
             // ignoreChangeEvents is true while fields are being built or refreshed, so value
@@ -174,12 +174,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
 
                 switch (edf.Type)
                 {
-                    case PageElement.InputFieldType.SelectionList: // Auswahlliste
+                    case PageElement.InputFieldType.ListBox: // Auswahlliste
                         funct.ChangeVariable (edf.ID, BlockType.ToString(), blockNo, ((sgDropdownList)ctl).CurrentValueId.ToString(), Arg, paramList );
                         resolveFunction (edf.PropertyList.GetItemByName ("PostEditAction"), devData, true );
                         break;
 
-                    case PageElement.InputFieldType.Checkbox:      // Ja/Nein
+                    case PageElement.InputFieldType.CheckBox:      // Ja/Nein
                         string s = "0";
                         // A checkbox is written as the string "1" for checked and "0" for
                         // unchecked.
@@ -188,7 +188,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                         resolveFunction (edf.PropertyList.GetItemByName ("PostEditAction"), devData, true);
                         break;
 
-                    case PageElement.InputFieldType.EditBox:       // Freitext
+                    case PageElement.InputFieldType.TextBox:       // Freitext
                         bool bInputCorrect = ((sgTextBox)ctl).ValidateInputFormat();
                         // Scaling Factor
                         ElementPropertyConst ecScalingFactor;
@@ -336,7 +336,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                     
                     switch(edf.Type)
 					{
-                        case PageElement.InputFieldType.SelectionList: // Auswahlliste
+                        case PageElement.InputFieldType.ListBox: // Auswahlliste
                             // Selection lists, edit boxes and checkboxes are only created when a
                             // parameter of the same ID exists. Buttons, labels and notes are
                             // created without one.
@@ -354,7 +354,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                             }
 						    break;
 
-                        case PageElement.InputFieldType.EditBox:       // Freitext
+                        case PageElement.InputFieldType.TextBox:       // Freitext
                             if (param != null)
                             {
                                 sgTextBox tb = new sgTextBox();
@@ -385,7 +385,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
 							newField.Tag	= edf.ID;
 						    break;
 
-                        case PageElement.InputFieldType.Checkbox:      // Ja/Nein
+                        case PageElement.InputFieldType.CheckBox:      // Ja/Nein
                             if (param != null)
                             {
                                 sgCheckbox cb = new sgCheckbox();
@@ -490,7 +490,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                         }
                         else
                         {
-                            if (pg.OnlineHelpMode == Page.HelpMode.Html)
+                            if (pg.OnlineHelpMode == Page.HelpMode.NoHelp)
                             {
                                 hp.SetHelpKeyword (newField, "");
                                 hp.SetShowHelp (newField, context.PrivateDialogEnabled);
@@ -737,7 +737,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
 
 		        switch(edf.Type)
 				{
-                    case PageElement.InputFieldType.SelectionList: // Auswahlliste
+                    case PageElement.InputFieldType.ListBox: // Auswahlliste
                         if (fieldVisible)
                         {
                             // A selection list is enabled only when the parameter Enabled, version
@@ -756,7 +756,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                         }
 						break;
 
-                    case PageElement.InputFieldType.EditBox:       // Freitext
+                    case PageElement.InputFieldType.TextBox:       // Freitext
                         sgTextBox tb = (sgTextBox) this.editFields[i];
                         if (param != null)
                         {
@@ -841,7 +841,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
 						this.editFields[i].Enabled	= (edf.Editable) && enabled;
 						break;
 
-					case PageElement.InputFieldType.Checkbox:      // Ja/Nein
+					case PageElement.InputFieldType.CheckBox:      // Ja/Nein
                         if ( param != null ) 
 						{
                             enabled  = (bool) param.GetPropertyValue ("Enabled", context, devData, dictionary, BlockType.ToString(), blockNo, true);
@@ -1428,7 +1428,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
             DtmMethodArgument Arg = new DtmMethodArgument(devData, context, dictionary, blockNo, paramList);
 
 			// first check for getDynVal
-			if (messageData.JobType == CommJob.JobTypes.COMMJOB_DYNVAL.ToString ())
+			if (messageData.JobType == CommJob.JobTypes.dynamicValues.ToString ())
 			{		
 				// Dynamische Inhalte in der Maske steuern
 				dynInfo = ( messageData.SpecificData as CsrDynValues ).GetDynValues ();
@@ -1440,19 +1440,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
 				return "1";
 			}
 
-            if ( messageData.JobType == CommJob.JobTypes.COMMJOB_ERMEASUREMENT_COM.ToString () )
+            if ( messageData.JobType == CommJob.JobTypes.dcMeasurement.ToString () )
 			{		
 				return "1";
             }
 
-            if ( messageData.JobType == CommJob.JobTypes.COMMJOB_ArrayDecl.ToString () )
+            if ( messageData.JobType == CommJob.JobTypes.reset.ToString () )
 			{		
 				// Liste der verfuegbaren Punkte wird neu aufgebaut
 				AddInitialisation();
  				return "1";
 			}
 
-            if (messageData.JobType == CommJob.JobTypes.COMMJOB_SaveFlexLength.ToString())
+            if (messageData.JobType == CommJob.JobTypes.downloadGui.ToString())
             {
                 if (messageData.Success == 0)
                     context.SpecificFunctionContext.FdtMessageBox (dictionary.Text ("devB_sId_660"), dictionary.Text ("devB_sId_460"), MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
@@ -1462,7 +1462,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 return "1";
             }
 
-            if (messageData.JobType == CommJob.JobTypes.COMMJOB_ProbeLenCalculate.ToString())
+            if (messageData.JobType == CommJob.JobTypes.probeLenCalculate.ToString())
             {
                 
                 if (messageData.Success == 0)
@@ -1482,7 +1482,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 return "1";
             }
 
-            if (messageData.JobType == CommJob.JobTypes.COMMJOB_ERCalculate.ToString())
+            if (messageData.JobType == CommJob.JobTypes.erCalculate.ToString())
             {
                 if (messageData.Success == 0)
                 {
@@ -1501,7 +1501,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 return "1";
             }
 
-            if (messageData.JobType == CommJob.JobTypes.COMMJOB_CpgSetProofTest.ToString())
+            if (messageData.JobType == CommJob.JobTypes.silProofTest.ToString())
             {
                 if (messageData.Success == 0)
                     context.SpecificFunctionContext.FdtExclamationBox (dictionary.Text ("devA_sId_248"));
@@ -1510,7 +1510,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
 
             }
 
-            if (messageData.JobType == CommJob.JobTypes.COMMJOB_WriteSlaveParameter.ToString())
+            if (messageData.JobType == CommJob.JobTypes.slaveActivation.ToString())
             {
                 if (messageData.Success == 0)
                 {
@@ -1528,7 +1528,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 return "1";
             }
 
-            if (messageData.JobType == CommJob.JobTypes.COMMJOB_OffsetCorrection.ToString())
+            if (messageData.JobType == CommJob.JobTypes.offsetCorrectionBarP3.ToString())
             {
                 if (messageData.Success == 0)
                 {

@@ -152,7 +152,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
 			int nTrendActivationStatus;
 
-			if (messageData.JobType != CommJob.JobTypes.dynVals.ToString())
+			if (messageData.JobType != CommJob.JobTypes.dynamicValues.ToString())
 				return "1";
 
 			// The reply's "time" attribute is a tick count, turned into a DateTime for the status

@@ -133,7 +133,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
         {
             const string SearchStr = "DynVal";
 
-            if (messageData.JobType != CommJob.JobTypes.dynVals.ToString())
+            if (messageData.JobType != CommJob.JobTypes.dynamicValues.ToString())
                 return "1";
 
             XmlElement dynValues = (messageData.SpecificData as CsrDynValues).GetDynValues();

@@ -243,13 +243,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             // Without braces, each else binds to the nearest if. Volume with ApplicationType 2
             // gives "Q%" for LinearisationTypeSel 3 or 10 and "lin%" otherwise. Flow gives "%".
             // Every other type gives "lin%".
-            if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Volume
+            if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son
                 && devData.Variables["ApplicationType"].ValueInt == 2)
                 if (arg.Variables.GetVariable("LinearisationTypeSel").ValueInt == 3 ||
                     arg.Variables.GetVariable("LinearisationTypeSel").ValueInt == 10)
                     bargraphPercent.UnitStr = "Q%";
                 else bargraphPercent.UnitStr = "lin%";
-            else if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Flow)
+            else if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif)
                 bargraphPercent.UnitStr = "%";
             else bargraphPercent.UnitStr = "lin%";
 
@@ -282,7 +282,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             System.Xml.XmlElement measValueNode;
             // For platform "P3" limit detection, the percent comes from a different dynamic value
             // than LinPercent.
-            if (context.Plattform == "P3" && subDeviceId.MeasType == ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.LimitDetection)
+            if (context.Plattform == "P3" && subDeviceId.MeasType == ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.cap)
                 measValueNode = dynVal.SelectSingleNode("DynVal[@name=\"Level_ProportionalValueAndLinValues_Value2\"]") as System.Xml.XmlElement;
             else measValueNode = dynVal.SelectSingleNode("DynVal[@name=\"LinPercent\"]") as System.Xml.XmlElement;
             if (measValueNode != null)
@@ -382,7 +382,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
         {
             // Results of other job types are acknowledged with the same ready result, without
             // touching the display.
-            if(messageData.JobType != CommJob.JobTypes.Online.MeasuringValueWindow.ToString())
+            if(messageData.JobType != CommJob.JobTypes.dynamicValues.ToString())
                 return ((int)CallBackResult.EM_ReadyResult).ToString();
 
             ZalvarenSubDeviceId subDeviceId = new ZalvarenSubDeviceId(devData.Variables["SubDeviceType"].ValueStr);

@@ -219,7 +219,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 			
 			// Only interface measurement gives the interface label its own text; the level label
 			// text also depends on this type.
-			if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Interface)
+			if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
 			{
 				labelLevelPercent.Text = dictionary.Text("alex_sId_120313_080132");
 				labelInterfacePercent.Text = dictionary.Text("alex_sId_120312_175718");
@@ -510,7 +510,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
 			// Only dynamic value updates refresh the page; every other job type returns "1"
 			// without changing anything.
-			if (messageData.JobType != CommJob.JobTypes.UpdateDynValues.ToString()) 
+			if (messageData.JobType != CommJob.JobTypes.dynamicValues.ToString()) 
 				return "1";
 
 			ZalvarenSubDeviceId subDeviceId = new ZalvarenSubDeviceId(devData.Variables["SubDeviceType"].ValueStr);

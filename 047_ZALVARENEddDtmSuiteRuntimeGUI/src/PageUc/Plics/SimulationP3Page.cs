@@ -192,7 +192,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
         {
             // Only replies carrying dynamic values matter here. Other job types are acknowledged
             // without being processed.
-            if (messageData.JobType != CommJob.JobTypes.GetCommJobData.ToString())
+            if (messageData.JobType != CommJob.JobTypes.dynamicValues.ToString())
                 return ServiceCallbackResult.Ok;
 
             dynInfo.LoadXml((messageData.SpecificData as CsrDynValues).XmlData);

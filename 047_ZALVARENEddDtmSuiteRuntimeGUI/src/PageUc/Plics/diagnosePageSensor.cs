@@ -245,7 +245,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                 return;
 
             ZalvarenSubDeviceId mySub = new ZalvarenSubDeviceId(context.DeviceTypeId);
-            if (mySub.MeasType == ZalvarenSubDeviceId.MeasuringTypes.ScintillationSensor)
+            if (mySub.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
             {
                 countRateList = (MvItemInfoList)functions.InvokeFunction("DiagnosisWindowCountRateList", new DtmMethodArgument(this.devData, this.context, this.dictionary, 0));
                 digitalInputList = (MvItemInfoList)functions.InvokeFunction("DiagnosisWindowDigitalInputList", new DtmMethodArgument(this.devData, this.context, this.dictionary, 0));
@@ -340,13 +340,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                             // A scintillation sensor gets one extra leading row for the actual
                             // block mode, so 7 rows instead of 6. The update fills the rows in the
                             // same order.
-                            if (mySub.MeasType == ZalvarenSubDeviceId.MeasuringTypes.ScintillationSensor)
+                            if (mySub.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                                 tabGr3.InitTable(7);
                             else
                                 tabGr3.InitTable(6);
 
                             int RowNr = 0;
-                            if (mySub.MeasType == ZalvarenSubDeviceId.MeasuringTypes.ScintillationSensor)
+                            if (mySub.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                                 tabGr3.SetValue(RowNr++, dictionary.Text("anton_sId_516"), "---");
                             tabGr3.SetValue(RowNr++, dictionary.Text("3854"), "---");
                             tabGr3.SetValue(RowNr++, dictionary.Text("1292"), "---");
@@ -488,12 +488,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         DiagPageTableSg tabGr15 = new DiagPageTableSg();
                         this.exList1.AddPage(tabGr15, ((MvItemInfoList)mwList.Items[i]).Name);
                         //HART and Modbus don't have 'Sensor Electronic Temp'
-                        if (mySub.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Profibus || mySub.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Foundation || mySub.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Modbus)
+                        if (mySub.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel || mySub.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif || mySub.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barAbs)
                         {
                             // Profibus and Foundation get 6 rows, Modbus gets 5 and every other
                             // type gets 3. Rows 3 and 4 hold the measuring range, and row 5 holds
                             // the measurement type.
-                            if (mySub.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Profibus || mySub.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Foundation)
+                            if (mySub.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel || mySub.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif)
                                 tabGr15.InitTable(6);
                             else
                                 tabGr15.InitTable(5);
@@ -504,16 +504,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         tabGr15.SetValue(1, dictionary.Text("1099"), "");
                         tabGr15.SetValue(2, dictionary.Text("2223"), "");
 
-                        if (mySub.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Profibus ||
-                            mySub.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Foundation ||
-                            mySub.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Modbus)
+                        if (mySub.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel ||
+                            mySub.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif ||
+                            mySub.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barAbs)
                         {
                             ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Parameter rangePar = paramList.Items.GetItemByName("MeasRangeMax");
                             tabGr15.SetValue(3, dictionary.Text("1090"), "");
                             tabGr15.SetValue(4, dictionary.Text("1091"), "");
                         }
-                        if (mySub.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Profibus ||
-                            mySub.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Foundation)
+                        if (mySub.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel ||
+                            mySub.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif)
                             // Measurement type Level / Interface
                             tabGr15.SetValue(5, dictionary.Text("anton_sId_127"), "");
                         break;
@@ -820,7 +820,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                             XmlElement valEle;
                             ChNrPa = ChNr;
                             //Scintillation sensor
-                            if (mySub2.MeasType == ZalvarenSubDeviceId.MeasuringTypes.ScintillationSensor)
+                            if (mySub2.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                                 valEle = (XmlElement)DynetOnServer.SelectSingleNode(string.Format("DynVal[@name=\"PaOut{0}State\"]", ChNrPa));
                             else
                             {
@@ -849,7 +849,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                                 // initialisationP2. On a scintillation sensor the mode row comes
                                 // first, then quality, substatus and the four alarms.
                                 int rowPa = 0;
-                                if (mySub2.MeasType == ZalvarenSubDeviceId.MeasuringTypes.ScintillationSensor)
+                                if (mySub2.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                                 {
                                     string me = "---";
                                     XmlElement eleMode = (XmlElement)DynetOnServer.SelectSingleNode(string.Format("DynVal[@name=\"PaFb{0}ActualMode\"]", ChNrPa));
@@ -1032,9 +1032,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         tabGr15.SetValue(0, dictionary.Text("31360"), methArgContext.Variables.GetVariable("DeviceName").ValueStr);
                         tabGr15.SetValue(1, dictionary.Text("1099"), methArgContext.Variables.GetVariable("Serialnumber").ValueStr);
                         tabGr15.SetValue(2, dictionary.Text("2223"), functions.GetFirmwareVersionAscii(methArgContext));
-                        if (mySub2.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Profibus ||
-                            mySub2.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Foundation ||
-                            mySub2.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Modbus)
+                        if (mySub2.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel ||
+                            mySub2.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif ||
+                            mySub2.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barAbs)
                         {
                             //Measuring range
                             ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Parameter pa = paramList.Items.GetItemByName("MeasRangeMax");
@@ -1044,8 +1044,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                             tabGr15.SetValue(3, methArgContext.Variables.GetVariable("MeasRangeMin").ValueStr + " " + DtmMethodsBase.UnitString((int)pa.GetPropertyValue("UnitCode", 7), "VVO2"));
                             tabGr15.SetValue(4, methArgContext.Variables.GetVariable("MeasRangeMax").ValueStr + " " + DtmMethodsBase.UnitString((int)pa.GetPropertyValue("UnitCode", 7), "VVO2"));
                         }
-                        if (mySub2.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Profibus ||
-                            mySub2.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Foundation)
+                        if (mySub2.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel ||
+                            mySub2.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif)
                             // Measurement type Level / Interface
                             if (methArgContext.Variables.GetVariable("MeasurementType").ValueStr == "3")
                                 tabGr15.SetValue(5, dictionary.Text("84"));
@@ -1325,7 +1325,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
         {
             // Only cyclic dynamic-value jobs update the page. Every other job is answered with "1"
             // without touching the display.
-            if (messageData.JobType != ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.JobCyclicData.ToString())
+            if (messageData.JobType != ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.dynamicValues.ToString())
                 return "1";
 
             updateValuesP2(messageType, messageData);

@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl;
 using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.List;
 using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page;
-using ZALVAREN.EddDtmSuite.Runtime.CommJob;
+using static ZALVAREN.EddDtmSuite.Runtime.CommJob;
 using ZALVAREN.EddDtmSuite.Runtime.CommServices;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
@@ -652,7 +652,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
         {
             // Non-cyclic results are acknowledged without touching the display, and both paths
             // report the message as complete.
-            if (messageData.JobType != CommJob.JobTypes.CyclicDynValues.ToString())
+            if (messageData.JobType != CommJob.JobTypes.dynamicValues.ToString())
                 return "1";
             else
             {

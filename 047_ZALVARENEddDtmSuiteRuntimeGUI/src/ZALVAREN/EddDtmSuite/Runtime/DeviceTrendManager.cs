@@ -89,7 +89,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				// the P3 format, and other P2 devices use V1. The object is only replaced when it
 				// has the wrong type, so data in a matching file is kept.
 				var subDeviceId = new ZalvarenSubDeviceId(value.DeviceTypeId);
-				bool bTransLevel = subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Level_BT;
+				bool bTransLevel = subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls;
 
 				if (this.trendFile is DeviceTrendP3)
 				{
@@ -324,7 +324,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			// The file type is chosen again from the current context, using the same rule as in
 			// the Context setter, before the empty file is created.
 			var subDeviceId = new ZalvarenSubDeviceId(context.DeviceTypeId);
-			bool bTransLevel = subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Level_BT;
+			bool bTransLevel = subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls;
 
 			if (this.trendFile is DeviceTrendP3)
 			{
@@ -361,7 +361,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			// For a one-time upload, SpecificData holds the stored path without extension. On
 			// success that file is loaded, and it is then announced for export with the trend
 			// extension added.
-			if (commServiceResult.JobType == CommJob.JobTypes.DataUpload.ToString())
+			if (commServiceResult.JobType == CommJob.JobTypes.deviceTrend.ToString())
 			{
 				if (commServiceResult.SpecificData as string != null)
 				{
@@ -398,7 +398,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 			// A cyclic upload carries the recording windows of the device as dynamic values. Both
 			// window arrays are rebuilt each time.
-			if (commServiceResult.JobType == CommJob.JobTypes.DataUploadCyclic.ToString() && commServiceResult.SpecificData is CsrDynValues)
+			if (commServiceResult.JobType == CommJob.JobTypes.dynamicValues.ToString() && commServiceResult.SpecificData is CsrDynValues)
 			{
 				// get the data
 				XmlElement dynValues = (commServiceResult.SpecificData as CsrDynValues).GetDynValues();
@@ -408,7 +408,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				int iTbCount = 0;
 				// Only LevelTB devices have several trend blocks. If MaxTbCount cannot be read,
 				// there are zero blocks.
-				if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.LevelTB)
+				if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
 				{
 					try { iTbCount = devData.GetVariable("MaxTbCount").ValueInt; }
 					catch { }
@@ -416,7 +416,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				
                 // P3 and Level_BT devices always have exactly one window, so index 0 below is
                 // always valid for them.
-                if (subDeviceId.Plattform == "P3" || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Level_BT)
+                if (subDeviceId.Plattform == "P3" || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls)
 					iTbCount = 1;
 				
 
@@ -442,7 +442,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					}
 				}
                // Set dynamic data for Puls64   TrendFirstTime and TrendLastTime
-				if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Level_BT)
+				if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls)
 				{                    
 						string NameTrendRecordFirstTimeS = "TrendStatus_RecordFirstTime_s";
 						string NameTrendRecordLastTimeS = "TrendStatus_RecordLastTime_s";
@@ -458,7 +458,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				}
                 // Set dynamic data for P2 TrendFirstTime and TrendLastTime
-                if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.LevelTB) //Transmitter Level TLBxx
+                if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac) //Transmitter Level TLBxx
 				{
 					for (int i = 0; i < iTbCount; i++)
 					{
@@ -536,7 +536,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 string sSubDeviceType = devData.Variables["SubDeviceType"].ValueStr;
 				ZalvarenSubDeviceId subDeviceId = new ZalvarenSubDeviceId(sSubDeviceType);
 
-				if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.LevelTB)
+				if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
 				{
                 	if (dtaMwStart == null || dtaMwEnd == null)
 						result = false;

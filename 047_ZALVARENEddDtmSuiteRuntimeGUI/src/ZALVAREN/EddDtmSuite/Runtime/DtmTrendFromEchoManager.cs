@@ -82,7 +82,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				ZalvarenSubDeviceId deviceDefinition = new ZalvarenSubDeviceId(trendData.trendSensorInfo.DeviceTypeNo);
 				// special case for DXR427 -> have variables for 1.Channel and 2.Channel
-				if(deviceDefinition.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Level1_OnlyFmcw && deviceDefinition.DeviceTypeNo == "67")
+				if(deviceDefinition.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex && deviceDefinition.DeviceTypeNo == "67")
 					nrOfEcho = 2;
 
 				for(int echoNr = 0; echoNr < nrOfEcho; echoNr++)

@@ -928,7 +928,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			CommServiceResult serviceResult = CommServiceResult.DeSerialize((string)messageData);
 
-			if (serviceResult.JobType == CommJob.JobTypes.DtmTrendRead.ToString())
+			if (serviceResult.JobType == CommJob.JobTypes.dynamicValues.ToString())
 			{
 				// Runs while recording, and also once after a new trend or a unit reload, so that
 				// units appear even when no row is added.
@@ -1127,7 +1127,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						    // Flat layout on P3, Nivutherm or DISG1 devices. The value list is
 						    // fetched again on every callback, so that a change on the device can
 						    // be detected.
-						    if (context.Plattform == "P3" || attribute2.MeasType == DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.Nivutherm || attribute2.FamilyName == "DISG1")
+						    if (context.Plattform == "P3" || attribute2.MeasType == DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.Met6xx || attribute2.FamilyName == "DISG1")
 						    {
 							    DtmLibrary.DtmMethodsBase cDtmMethods = DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 
@@ -1488,7 +1488,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			    else
 			    {
 				    DtmLibrary.ZalvarenSubDeviceId attribute2 = new DtmLibrary.ZalvarenSubDeviceId(context.DeviceTypeId);
-				    if (context.Plattform == "P3" || attribute2.MeasType == DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.Nivutherm)
+				    if (context.Plattform == "P3" || attribute2.MeasType == DtmLibrary.ZalvarenSubDeviceId.MeasuringTypes.Met6xx)
 					    if (IsRecordFile)
 					    {
 						    DtmLibrary.DtmMethodsBase cDtmMethods = DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(

@@ -9,7 +9,7 @@ using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 using VVO.EddDtmSuite.Runtime;
 using Jigfdt.Fdt100;
-using FdtTypes;
+using static ZALVAREN.EddDtmSuite.Runtime.FdtInterface.FdtTypes;
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface 
@@ -423,12 +423,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
 	
 
 		/// <summary>
-		/// Notifies the host only while the DTM is not in the DtmRunning state. Host errors are
+		/// Notifies the host only while the DTM is not in the running state. Host errors are
 		/// logged and swallowed.
 		/// </summary>
 		public void SendOnFunctionsChanged()
 		{
-			if(context.DtmState!=FdtStates.DtmRunning)
+			if(context.DtmState!=FdtStates.running)
 			{
 				try
 				{
@@ -553,10 +553,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
 
 			bool spareELtype = context.OnlineInfo.IsSpareElectronics;
 
-			bool isDTMUserMaint = context.FdtUser == FdtUsers.FdtUserMaintenance;
-			bool isDTMUserSvcZalvaren = (context.FdtUser == FdtUsers.FdtUserMaintenance) ||
-				(context.FdtUser == FdtUsers.FdtUserService);
-			bool isDTMUserOperator = context.FdtUser == FdtUsers.FdtUserOperator;
+			bool isDTMUserMaint = context.FdtUser == FdtUsers.Maintenance;
+			bool isDTMUserSvcZalvaren = (context.FdtUser == FdtUsers.Maintenance) ||
+				(context.FdtUser == FdtUsers.PlanningEngineer);
+			bool isDTMUserOperator = context.FdtUser == FdtUsers.Operator;
 
 			// True as soon as any UI window of this DTM is open.
 			bool moreUIs = uiClientList.Count==0?false:true;
@@ -620,10 +620,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
 			// online states. Offline parameterize is always listed.
 			switch(context.DtmState)
 			{
-				case FdtTypes.FdtStates.DtmActiveOnlineParameterized:
-				case FdtTypes.FdtStates.DtmConnectedNotOnline:
-				case FdtTypes.FdtStates.DtmConnectedOnlineParameterized: 
-				case FdtTypes.FdtStates.DtmOpDiConnectedOnlineParameterized:
+				case FdtTypes.FdtStates.going_online:
+				case FdtTypes.FdtStates.communication_set:
+				case FdtTypes.FdtStates.online: 
+				case FdtTypes.FdtStates.going_offline:
 					result += standardFunctionXml(funcs[(int) DtmFunctions.FunctionID.fdtOnlineParameterize]);
 					result += standardFunctionXml(funcs[(int) DtmFunctions.FunctionID.fdtDiagnosis]);
 
@@ -824,10 +824,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
 
 			bool spareELtype = context.OnlineInfo.IsSpareElectronics;
 
-			bool isDTMUserMaint = context.FdtUser == FdtUsers.FdtUserMaintenance;
-			bool isDTMUserSvcZalvaren = (context.FdtUser == FdtUsers.FdtUserMaintenance) ||
-				(context.FdtUser == FdtUsers.FdtUserService);
-			bool isDTMUserOperator = context.FdtUser == FdtUsers.FdtUserOperator;
+			bool isDTMUserMaint = context.FdtUser == FdtUsers.Maintenance;
+			bool isDTMUserSvcZalvaren = (context.FdtUser == FdtUsers.Maintenance) ||
+				(context.FdtUser == FdtUsers.PlanningEngineer);
+			bool isDTMUserOperator = context.FdtUser == FdtUsers.Operator;
 
 			bool moreUIs = uiClientList.Count==0?false:true;
 

@@ -445,7 +445,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
 		public void SendOnFunctionsChanged()
 		{
 			// In the offline state the frame is not notified of function changes.
-			if( context.DtmState == FdtTypes.FdtStates.offline ) return; // nicht im offline model
+			if( context.DtmState == FdtTypes.FdtStates.running ) return; // nicht im offline model
 			try
 			{
 				context.SpecificFunctionContext.DtmEvents.OnFunctionChanged(context.DtmSystemTag);
@@ -565,10 +565,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
             DtmMethodsBase meths = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 
             bool findDevice = context.OnlineInfo.IsSpareElectronics;
-            bool noDevice = context.FdtUser == FdtTypes.FdtUsers.noDevice;
+            bool noDevice = context.FdtUser == FdtTypes.FdtUsers.Maintenance;
             // Used as spelled: true for the noDevice and findDevice users.
-            bool online = context.FdtUser == FdtTypes.FdtUsers.noDevice || context.FdtUser == FdtTypes.FdtUsers.findDevice;
-            bool expertMode = context.FdtUser == FdtTypes.FdtUsers.expertMode;
+            bool online = context.FdtUser == FdtTypes.FdtUsers.Maintenance || context.FdtUser == FdtTypes.FdtUsers.PlanningEngineer;
+            bool expertMode = context.FdtUser == FdtTypes.FdtUsers.Operator;
             // Any open UI client counts as blocking for firmware update, hardware exchange and
             // main operation.
             bool blocked = !(uiClientList.Count == 0);
@@ -642,9 +642,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
             switch (context.DtmState)
             {
                 case FdtTypes.FdtStates.online:
-                case FdtTypes.FdtStates.secured_online:
-                case FdtTypes.FdtStates.synchronized_online:
-                case FdtTypes.FdtStates.maintenance:
+                case FdtTypes.FdtStates.going_online:
+                case FdtTypes.FdtStates.communication_set:
+                case FdtTypes.FdtStates.going_offline:
                     {
                         res += standardFunctionXml(funcs[(int)FunctionID.fdtOnlineParameterize]);
                         res += standardFunctionXml(funcs[(int)FunctionID.fdtDiagnosis]);
@@ -713,7 +713,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
 
 			// DevVariable measuring types always list the child address function. Other types list
 			// it only for the device types named below.
-			if (zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.DevVariable) {
+			if (zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx) {
 				res += functionXml (funcs [(int)FunctionID.zalvarenChildAddress]);
 			} else {
 				switch (context.DeviceTypeId) {
@@ -765,7 +765,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
 					break;
 			}
 
-			if (zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.DevVariable) {
+			if (zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx) {
 				res += functionXml (funcs [(int)FunctionID.zalvarenScanAndAdd]);
 			} else {
 				switch (context.DeviceTypeId) {
@@ -831,8 +831,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
 				funcs [(int)FunctionID.zalvarenHwExchange].Enabled = funcs [(int)FunctionID.zalvarenHwExchange].Enabled && context.DeviceUnLocked;
 
 				switch (zalvarenSubDeviceId.MeasType) {
-				case ZalvarenSubDeviceId.MeasuringTypes.Radar:
-				case ZalvarenSubDeviceId.MeasuringTypes.Ultrasonic:
+				case ZalvarenSubDeviceId.MeasuringTypes.puls:
+				case ZalvarenSubDeviceId.MeasuringTypes.son:
 					if (zalvarenSubDeviceId.DeviceTypeNo != "150")
 						res += functionXml (funcs [(int)FunctionID.zalvarenHwExchange]);
 					break;
@@ -885,9 +885,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
             DtmMethodsBase meths = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 
             bool findDevice = context.OnlineInfo.IsSpareElectronics;
-            bool noDevice = context.FdtUser == FdtTypes.FdtUsers.noDevice;
-            bool online = context.FdtUser == FdtTypes.FdtUsers.noDevice || context.FdtUser == FdtTypes.FdtUsers.findDevice;
-            bool expertMode = context.FdtUser == FdtTypes.FdtUsers.expertMode;
+            bool noDevice = context.FdtUser == FdtTypes.FdtUsers.Maintenance;
+            bool online = context.FdtUser == FdtTypes.FdtUsers.Maintenance || context.FdtUser == FdtTypes.FdtUsers.PlanningEngineer;
+            bool expertMode = context.FdtUser == FdtTypes.FdtUsers.Operator;
             bool blocked = !(uiClientList.Count == 0);
             string res = "";
 

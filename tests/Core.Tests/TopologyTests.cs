@@ -7,7 +7,7 @@ using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 
 namespace Core.Tests
 {
-    public class ParentDtmTests
+    public class TopologyTests
     {
         // Frame whose topology has one parent DTM above "child".
         class Topology : FakeFrame, IFdtTopology
@@ -19,7 +19,11 @@ namespace Core.Tests
             public bool ReleaseDtmForSystemTag(string systemTag) { Released.Add(systemTag); return true; }
             public string CreateChild(string deviceType, string channelPath) { throw new NotSupportedException(); }
             public bool DeleteChild(string systemTag, string channelPath) { throw new NotSupportedException(); }
-            public string GetChildNodes(string systemTag, string channelPath) { throw new NotSupportedException(); }
+            public string GetChildNodes(string systemTag, string channelPath)
+            {
+                return channelPath != "usb1/VVOCommunication" ? "<FDT xmlns=\"x-schema:DTMSystemTagListSchema.xml\"/>" :
+                    "<FDT xmlns=\"x-schema:DTMSystemTagListSchema.xml\"><DtmChildList><DtmSystemTagList><DtmSystemTag systemTag=\"s1\"/><DtmSystemTag systemTag=\"s2\"/></DtmSystemTagList></DtmChildList></FDT>";
+            }
             public string GetDtmInfoList() { throw new NotSupportedException(); }
             public bool MoveChild(string systemTag, string destinationchannelPath) { throw new NotSupportedException(); }
         }
@@ -61,6 +65,16 @@ namespace Core.Tests
             Assert.Equal("", subType);
             Assert.Equal(new[] { "usb1" }, frame.Released.ToArray());
             Assert.Contains("deviceTypeId=\"240000\"", ParentDtm.GetInfoXml(context));
+        }
+
+        // The children of a channel are asked for with the channel path "systemTag/channelId".
+        [Fact]
+        public void ChildrenOfAChannel()
+        {
+            DtmContext context = new DtmContext();
+            context.FdtContainer = new Topology();
+            Assert.Equal(new[] { "s1", "s2" }, new FdtChildList("usb1", "VVOCommunication", context).ChildList);
+            Assert.Empty(new FdtChildList("usb1", "HART", context).ChildList);
         }
     }
 }
