@@ -91,7 +91,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							case "setStep1":								
 							case "setStep2":
 								// The entered current is parsed only for the two set actions.
-								this.currentEnteredByUser = CommJob.Double(doc.DocumentElement.GetAttribute("current"));					     
+								this.currentEnteredByUser = DtmMethodsBase.DoubleParse(doc.DocumentElement.GetAttribute("current"));					     
 								this.nextStepRequest =  doc.DocumentElement.GetAttribute("action");														
 								break;
 							default:

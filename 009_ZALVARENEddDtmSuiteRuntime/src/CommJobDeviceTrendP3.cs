@@ -273,7 +273,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							new SpecialCommFunctionChangeCounterP3(
 							commServer,
 							context,
-							SpecialCommFunctions.CommFunctionOperations.UpdateVariablesWithRead,
+							SpecialCommFunctions.CommFunctionOperations.upload,
 							devData,
 							parList,
 							transactionsList);
@@ -287,7 +287,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						#region Wait For VariableLoading
 					case (States.waitingLoadChangeCounters):
 						changeCounterLoader.DoJob();
-						if (changeCounterLoader.CommFunctionState == CommJob.JobStates.doneOk)
+						if (changeCounterLoader.CommFunctionState == CommJob.JobStates.done)
 						{
 							P3Functions functions = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 

@@ -253,14 +253,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 					case States.reload:
 						changeCounterLoader = new SpecialCommFunctionChangeCounterP2( commServer, context,
-							SpecialCommFunctions.CommFunctionOperations.Download, devData, parList, transactionsList);
+							SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
 						state = States.waitingLoadChangeCounters;
 						break;
 					
 					case States.waitingLoadChangeCounters:
 						changeCounterLoader.DoJob();
 
-						if( changeCounterLoader.CommFunctionState == JobStates.Done)
+						if( changeCounterLoader.CommFunctionState == JobStates.done)
 						{
 							if( changeCounterLoader.Success)
 							{

@@ -140,7 +140,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
           //load ChangeCounter groups
           changeCounterLoader = new SpecialCommFunctionChangeCounterP3(commServer, context, 
-            SpecialCommFunctions.CommFunctionOperations.Upload, devData, parList, transactionsList);
+            SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
 
           // continue with next state
           state = States.waitingBaseData;
@@ -235,7 +235,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
           //special pre downloads
           specialPreDownloads = new SpecialCommFunctionPreDownloadBarP3(commServer, context,
-            SpecialCommFunctions.CommFunctionOperations.Download, devData, dictionary, transactionsList);
+            SpecialCommFunctions.CommFunctionOperations.download, devData, dictionary, transactionsList);
 
           // Uses the change counters loaded in waitingBaseData. After a slave change it relies on
           // the same baseline.
@@ -386,7 +386,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         case States.linTable:
           // 128 is passed as the table size for both linearisation tables.
-          lintab = new SpecialCommFunctionLintableP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.Download,
+          lintab = new SpecialCommFunctionLintableP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.download,
             128, (InstanceVariableArray)devData.Variables["LinTabX"], (InstanceVariableArray)devData.Variables["LinTabY"],dictionary);
 
           if (lintab.DownloadRequired(changeCounters) == true)
@@ -414,7 +414,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         
         case States.linTableDif:
 
-          sensLintab = new SpecialCommFunctionSensLintableP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.Download,
+          sensLintab = new SpecialCommFunctionSensLintableP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.download,
             128, (InstanceVariableArray)devData.Variables["SensLinTabX"],
             (InstanceVariableArray)devData.Variables["SensLinTabY"], dictionary);
           // Sensor linearisation table uses an end value of 10000, in the units of the table.

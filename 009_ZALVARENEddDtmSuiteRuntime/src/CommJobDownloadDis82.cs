@@ -96,7 +96,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // The change counters are read first so that later steps can tell whether the
                     // device was changed by someone else since the last upload.
                     changeCounterLoader = new SpecialCommFunctionChangeCounterMet(commServer, context,
-                                                                SpecialCommFunctions.CommFunctionOperations.Upload,
+                                                                SpecialCommFunctions.CommFunctionOperations.upload,
                                                                 devData, parList, transactionsList);
                     state = States.waitBaseData;
                     break;
@@ -105,7 +105,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
 
                     changeCounterLoader.DoJob();
-                    if (changeCounterLoader.CommFunctionState == JobStates.Done)
+                    if (changeCounterLoader.CommFunctionState == JobStates.done)
                     {
                         if (changeCounterLoader.Success)
                         {
@@ -355,14 +355,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.modificationDate:
                     modificationDate = new SpecialCommFunctionModificationDate(commServer, context,
-                                                                SpecialCommFunctions.CommFunctionOperations.Download,
+                                                                SpecialCommFunctions.CommFunctionOperations.download,
                                                                 devData, parList, transactionsList);
                     state = States.waitModificationDate;
                     break;
 
                 case States.waitModificationDate:
                     modificationDate.DoJob();
-                    if (modificationDate.CommFunctionState == JobStates.Done)
+                    if (modificationDate.CommFunctionState == JobStates.done)
                     {
                         // Progress moves only once the sub-function is done, so it does not change
                         // while the sub-function is still running.
@@ -391,7 +391,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // The reload reports 0 to 100 percent, while this step expects a fraction from
                     // 0 to 1.
                     progress = progressData.GetProgressInfo((int)state, reloadJob.Progress.Percent / 100d, jobType);   // devide by 100
-                    if (reloadJob.JobState == JobStates.Done)
+                    if (reloadJob.JobState == JobStates.done)
                     {
                         Success = reloadJob.Success;
                         if (!Success)

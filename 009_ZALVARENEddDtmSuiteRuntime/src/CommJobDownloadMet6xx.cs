@@ -185,7 +185,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     progressData.AddStep((int)CommJobDownloadMet6xx.States.waitReload, 10, dictionary.Text("103"));
 
                     progress = progressData.GetProgressInfo((int)this.state, 0.5, this.jobType);
-                    changeCounterLoader = new SpecialCommFunctionChangeCounterMet(commServer, context, SpecialCommFunctions.CommFunctionOperations.load, devData, this.parList, transactionsList);
+                    changeCounterLoader = new SpecialCommFunctionChangeCounterMet(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, this.parList, transactionsList);
                     // SIL mode is fixed at job start; it decides whether the PIN goes through the
                     // SIL path and whether SIL CPU parameters of the AB blocks are skipped.
                     if(context.OnlineInfo.SilDevice == 1)
@@ -561,7 +561,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         lintab = new SpecialCommFunctionLintable(
                             commServer,
                             context,
-                            SpecialCommFunctions.CommFunctionOperations.save,
+                            SpecialCommFunctions.CommFunctionOperations.download,
                             lintabNr,
                             devData.Groups["LT"].Blocks[lintabNr.ToString()].Variables["LinTabX"] as InstanceVariableArray,
                             devData.Groups["LT"].Blocks[lintabNr.ToString()].Variables["LinTabY"] as InstanceVariableArray);
@@ -626,7 +626,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         fileLoader = new SpecialCommFunctionFileLoader(
                             commServer,
                             context,
-                            SpecialCommFunctions.CommFunctionOperations.save,
+                            SpecialCommFunctions.CommFunctionOperations.download,
                             devData,
                             parList,
                             transactionsList,
@@ -670,7 +670,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         fileLoader = new SpecialCommFunctionFileLoader(
                             commServer,
                             context,
-                            SpecialCommFunctions.CommFunctionOperations.save,
+                            SpecialCommFunctions.CommFunctionOperations.download,
                             devData,
                             parList,
                             transactionsList,
@@ -712,7 +712,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         fileLoader = new SpecialCommFunctionFileLoader(
                             commServer,
                             context,
-                            SpecialCommFunctions.CommFunctionOperations.save,
+                            SpecialCommFunctions.CommFunctionOperations.download,
                             devData,
                             parList,
                             transactionsList,
@@ -960,7 +960,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case CommJobDownloadMet6xx.States.modificationDate:
                     // The modification date is stamped after all writes and before the reload, so
                     // the reloaded data includes it.
-                    modificationDate = new SpecialCommFunctionModificationDate(commServer, context, SpecialCommFunctions.CommFunctionOperations.save, devData, parList, transactionsList);
+                    modificationDate = new SpecialCommFunctionModificationDate(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList);
                     state = States.waitModificationDate;
                     break;
 

@@ -82,7 +82,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // The change counters are read here as well, although this job does not
                     // compare any of them itself.
                     changeCounterLoader = new SpecialCommFunctionChangeCounterMet(commServer, context,
-                                                                SpecialCommFunctions.CommFunctionOperations.Upload,
+                                                                SpecialCommFunctions.CommFunctionOperations.upload,
                                                                 devData, parList, transactionsList);
                     state = States.waitBaseData;
                     break;
@@ -91,7 +91,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
 
                     changeCounterLoader.DoJob();
-                    if (changeCounterLoader.CommFunctionState == JobStates.Done)
+                    if (changeCounterLoader.CommFunctionState == JobStates.done)
                     {
                         if (changeCounterLoader.Success)
                         {
@@ -169,14 +169,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.modificationDate:
                     modificationDate = new SpecialCommFunctionModificationDate(commServer, context,
-                                                SpecialCommFunctions.CommFunctionOperations.Download,
+                                                SpecialCommFunctions.CommFunctionOperations.download,
                                                 devData, parList, transactionsList);
                     state = States.waitModificationDate;
                     break;
 
                 case States.waitModificationDate:
                     modificationDate.DoJob();
-                    if (modificationDate.CommFunctionState == JobStates.Done)
+                    if (modificationDate.CommFunctionState == JobStates.done)
                     {
                         // Progress is not updated while the modification date runs or while the
                         // reload runs, so the bar stays at its last value until doneOk.
@@ -201,7 +201,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.waitReload:
                     reloadJob.DoJob();
-                    if (reloadJob.JobState == JobStates.Done)
+                    if (reloadJob.JobState == JobStates.done)
                     {
                         Success = reloadJob.Success;
                         if (!Success)

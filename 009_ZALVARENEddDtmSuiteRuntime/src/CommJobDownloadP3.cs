@@ -219,12 +219,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // The change counters are read from the device before anything is written.
                         // They are the baseline for predicting the counters after the download,
                         // and for deciding later which optional blocks need a download.
-                        changeCounterLoader = new SpecialCommFunctionChangeCounterP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.UpDownload, devData, parList, transactionsList);
+                        changeCounterLoader = new SpecialCommFunctionChangeCounterP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
                         state = States.waitingBaseData;
                         break;
                     case States.waitingBaseData:
                         changeCounterLoader.DoJob();
-                        if (changeCounterLoader.CommFunctionState == CommJob.JobStates.jobDone)
+                        if (changeCounterLoader.CommFunctionState == CommJob.JobStates.done)
                         {
 
                             functions1 = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
@@ -354,7 +354,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.linTable:
                         // The table is built from LinTabX and LinTabY, and it is only sent when
                         // DownloadRequired sees a need based on the change counters.
-                        lintab = new SpecialCommFunctionLintableP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.Download, 0x80,
+                        lintab = new SpecialCommFunctionLintableP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, 0x80,
                                                                 (InstanceVariableArray)devData.Variables["LinTabX"],
                                                                 (InstanceVariableArray)devData.Variables["LinTabY"], dictionary);
                         if (lintab.DownloadRequired(changeCounters))
@@ -365,7 +365,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.waitingLinTable:
                         progress = progressData.GetProgressInfo((int)state, lintab.Progress, jobType);
                         lintab.DoJob();
-                        if (lintab.CommFunctionState == CommJob.JobStates.jobDone)
+                        if (lintab.CommFunctionState == CommJob.JobStates.done)
                             if (lintab.Success)
                                 state = States.falseSignalSuppression;
                             else
@@ -401,7 +401,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
                     case States.waitFalseSignalSuppression:
                         downloadFalseSignalP3.DoJob();
-                        if (downloadFalseSignalP3.JobState == CommJob.JobStates.jobDone)
+                        if (downloadFalseSignalP3.JobState == CommJob.JobStates.done)
                         {
                             Success = downloadFalseSignalP3.Success;
                             if (!Success)
@@ -442,7 +442,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // shown.
                         progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
                         falseEchoBlob.DoJob();
-                        if (falseEchoBlob.JobState == CommJob.JobStates.jobDone)
+                        if (falseEchoBlob.JobState == CommJob.JobStates.done)
                         {
                             // A failed blob download does not stop the job. The error is logged,
                             // and the false signal is read back anyway so the local data matches
@@ -466,11 +466,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         loadFalseSignalP3.DoJob();
                         // The result of the false signal reload is not checked, so a failed reload
                         // still continues.
-                        if (loadFalseSignalP3.JobState == CommJob.JobStates.jobDone)
+                        if (loadFalseSignalP3.JobState == CommJob.JobStates.done)
                             state = States.postDownloadSpecialParameters;
                         break;
                     case States.postDownloadSpecialParameters:
-                        specialPostDownloads = new SpecialCommFunctionPostDownloadP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.Download, devData);
+                        specialPostDownloads = new SpecialCommFunctionPostDownloadP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, devData);
                         if (specialPostDownloads.DownloadRequired(changeCounters))
                             state = States.waitPostDownloadSpecialParameters;
                         else
@@ -478,7 +478,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
                     case States.waitPostDownloadSpecialParameters:
                         specialPostDownloads.DoJob();
-                        if (specialPostDownloads.CommFunctionState == CommJob.JobStates.jobDone)
+                        if (specialPostDownloads.CommFunctionState == CommJob.JobStates.done)
                         {
                             Success = specialPostDownloads.Success;
                             if (!Success)
@@ -491,7 +491,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         break;
                     case States.reloadSpecificParameters:
-                        specialReload = new SpecialCommFunctionReloadP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.Download, devData);
+                        specialReload = new SpecialCommFunctionReloadP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, devData);
                         if (specialReload.UploadRequired())
                             state = States.waitReloadSpecificParameters;
                         else
@@ -499,7 +499,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
                     case States.waitReloadSpecificParameters:
                         specialReload.DoJob();
-                        if (specialReload.CommFunctionState == CommJob.JobStates.jobDone)
+                        if (specialReload.CommFunctionState == CommJob.JobStates.done)
                         {
                             Success = specialReload.Success;
                             if (!Success)
@@ -545,7 +545,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.waitChangeDeviceAddress:
                         progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
                         changeAddressP3.DoJob();
-                        if (changeAddressP3.JobState == CommJob.JobStates.jobDone)
+                        if (changeAddressP3.JobState == CommJob.JobStates.done)
                             if (changeAddressP3.Success)
                                 state = States.reload;
                             else
@@ -598,7 +598,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // reached from the shown transitions.
                     case States.waitingReloadChangeCounter:
                         changeCounterLoader.DoJob();
-                        if (changeCounterLoader.CommFunctionState == CommJob.JobStates.jobDone)
+                        if (changeCounterLoader.CommFunctionState == CommJob.JobStates.done)
                         {
                             P3Functions functions2 = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
                             if (changeCounterLoader.Success)
@@ -612,7 +612,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.waitingReload:
                         progress = progressData.GetProgressInfo((int)state, reloadJob.Progress.Percent / 100.0, jobType);
                         reloadJob.DoJob();
-                        if (reloadJob.JobState == JobStates.jobDone)
+                        if (reloadJob.JobState == JobStates.done)
                         {
                             Success = reloadJob.Success;
                             if (!Success)

@@ -40,14 +40,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                  progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
                  // The change counters are read before anything is written; the file states later
                  // compare against them to decide whether a file needs writing.
-                 changeCounterLoader = new SpecialCommFunctionChangeCounterMet(commServer, context, SpecialCommFunctions.CommFunctionOperations.Read, devData, parList, transactionsList);
+                 changeCounterLoader = new SpecialCommFunctionChangeCounterMet(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
                  state = States.waitBaseData;
                  break;
 
               case States.waitBaseData:
                  progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
                  changeCounterLoader.DoJob();
-                 if (changeCounterLoader.CommFunctionState == CommJob.JobStates.jobDone) {
+                 if (changeCounterLoader.CommFunctionState == CommJob.JobStates.done) {
                     if (changeCounterLoader.Success) {
                        changeCounters = changeCounterLoader.ChangeCounterList;
                        state = States.standardParameter;
@@ -173,7 +173,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                  Int32 fileNr1 = 1;
                  comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                  var changeCounter1 = changeCounters.GetItem("ChangeCounterFile1");
-                 fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.Write, devData, parList, transactionsList, fileNr1);
+                 fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList, fileNr1);
                  // A file is written when one of its parameters changed or its change counter
                  // differs; otherwise it is skipped. A file failure moves to doneError without
                  // setting lastError.
@@ -186,7 +186,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
               case States.waitFile1:
                  progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
                  fileLoader.DoJob();
-                 if (fileLoader.CommFunctionState == CommJob.JobStates.jobDone) {
+                 if (fileLoader.CommFunctionState == CommJob.JobStates.done) {
                     if (fileLoader.Success) {
                        state = States.initFile2;
                     }
@@ -200,7 +200,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                  Int32 fileNr2 = 2;
                  comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                  var changeCounter2 = changeCounters.GetItem("ChangeCounterFile2");
-                 fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.Write, devData, parList, transactionsList, fileNr2);
+                 fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList, fileNr2);
                  if (fileLoader.ParamChanged() || !changeCounter2.IsEqual())
                     state = States.waitFile2;
                  else
@@ -210,7 +210,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
               case States.waitFile2:
                  progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
                  fileLoader.DoJob();
-                 if (fileLoader.CommFunctionState == CommJob.JobStates.jobDone) {
+                 if (fileLoader.CommFunctionState == CommJob.JobStates.done) {
                     if (fileLoader.Success) {
                        state = States.initFile3;
                     }
@@ -224,7 +224,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                  Int32 fileNr3 = 3;
                  comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                  var changeCounter3 = changeCounters.GetItem("ChangeCounterFile3");
-                 fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.Write, devData, parList, transactionsList, fileNr3);
+                 fileLoader = new SpecialCommFunctionFileLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList, fileNr3);
                  if (fileLoader.ParamChanged() || !changeCounter3.IsEqual())
                     state = States.waitFile3;
                  else
@@ -233,7 +233,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
               case States.waitFile3:
                  progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
                  fileLoader.DoJob();
-                 if (fileLoader.CommFunctionState == CommJob.JobStates.jobDone) {
+                 if (fileLoader.CommFunctionState == CommJob.JobStates.done) {
                     if (fileLoader.Success) {
                        state = States.postDownloadActions;
                     }
@@ -253,13 +253,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                  }
                  break;
               case States.modificationDate:
-                 var mod = new SpecialCommFunctionModificationDate(commServer, context, SpecialCommFunctions.CommFunctionOperations.Write, devData, parList, transactionsList);
+                 var mod = new SpecialCommFunctionModificationDate(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList);
                  modificationDate = mod;
                  state = States.waitModificationDate;
                  break;
               case States.waitModificationDate:
                  modificationDate.DoJob();
-                 if (modificationDate.CommFunctionState == CommJob.JobStates.jobDone) {
+                 if (modificationDate.CommFunctionState == CommJob.JobStates.done) {
                     if (modificationDate.Success) {
                        state = States.reload;
                     }
@@ -279,7 +279,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                  break;
               case States.waitReload:
                  reloadJob.DoJob();
-                 if (reloadJob.JobState == CommJob.JobStates.jobDone) {
+                 if (reloadJob.JobState == CommJob.JobStates.done) {
                     this.Success = reloadJob.Success;
                     if (this.Success == false) {
                        lastError = reloadJob.GetLastError();

@@ -172,7 +172,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// decide what must be sent.
 					case States.changeCounters:
 						state = States.waitingChangeCounters;
-						changeCounterLoader = SpecialCommFunctionChangeCounter.NewCounterLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.Upload, devData, parList, transactionsList);
+						changeCounterLoader = SpecialCommFunctionChangeCounter.NewCounterLoader(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
 						break;
 
 					case States.waitingChangeCounters:
@@ -194,7 +194,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						// The pre-download step receives changedParameterList by reference and may
 						// fill it; the standard parameter step below adds to the same list, and
 						// the reload at the end receives it as well.
-						preDownloadProTrac = new SpecialCommFunctionPreDownloadProTrac(commServer, context, SpecialCommFunctions.CommFunctionOperations.Download, devData, parList, transactionsList, deviceUnit, ref changedParameterList);
+						preDownloadProTrac = new SpecialCommFunctionPreDownloadProTrac(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList, deviceUnit, ref changedParameterList);
 						state = States.waitingPreDownloadActions;
 						break;
 
@@ -264,7 +264,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// only when the firmware is compatible with "C". Each table is sent only when
 					// its change counters show a difference.
 					case States.linTableDensity:
-						lintab = new SpecialCommFunctionLintableProTrac(commServer, context, SpecialCommFunctions.CommFunctionOperations.Download, "Density", devData);
+						lintab = new SpecialCommFunctionLintableProTrac(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, "Density", devData);
 						if (lintab.UpDnloadRequired(changeCounters)) { 
 							state = States.waitingLinTable;
 						} else { 
@@ -273,7 +273,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						break;
 
 					case States.linTableLevel:
-						lintab = new SpecialCommFunctionLintableProTrac(commServer, context, SpecialCommFunctions.CommFunctionOperations.Download, "Level", devData);
+						lintab = new SpecialCommFunctionLintableProTrac(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, "Level", devData);
 						if (lintab.UpDnloadRequired(changeCounters)) { 
 							state = States.waitingLinTable;
 						} else { 
@@ -310,7 +310,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						break;
 
 					case States.linTableWeigh:
-						lintabWeigh = new SpecialCommFunctionLintableProTracWeigh(commServer, context, SpecialCommFunctions.CommFunctionOperations.Download, "Weigh", devData);
+						lintabWeigh = new SpecialCommFunctionLintableProTracWeigh(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, "Weigh", devData);
 						if (lintabWeigh.UpDnloadRequired(changeCounters)) { 
 							state = States.waitingLinTableWeigh;
 						} else { 
@@ -338,13 +338,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// always performed, with no change check, and its parameter names are added to
 					// changedParameterList so the reload reads them back.
 					case States.inputXRay:
-						inputs = new SpecialCommFunctionInputsProTrac(commServer, context, SpecialCommFunctions.CommFunctionOperations.Download, ProTracFunctions.Applications.XRay, devData, parList, transactionsList);
+						inputs = new SpecialCommFunctionInputsProTrac(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, ProTracFunctions.Applications.XRay, devData, parList, transactionsList);
 						state = States.waitingInputXRay;
 						this.changedParameterList.Add("InpXRayAddr");
 						break;
 
 					case States.inputAutoStandardize:
-						inputs = new SpecialCommFunctionInputsProTrac(commServer, context, SpecialCommFunctions.CommFunctionOperations.Download, ProTracFunctions.Applications.AutoStandardization, devData, parList, transactionsList);
+						inputs = new SpecialCommFunctionInputsProTrac(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, ProTracFunctions.Applications.AutoStandardization, devData, parList, transactionsList);
 						state = States.waitingInputAutoStandardize;
 						this.changedParameterList.Add("InpAutostandardizeAddr");
 						this.changedParameterList.Add("InpAutostandardizeVal");
@@ -352,7 +352,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						break;
 
 					case States.inputSummation:
-						inputs = new SpecialCommFunctionInputsProTrac(commServer, context, SpecialCommFunctions.CommFunctionOperations.Download, ProTracFunctions.Applications.Summation, devData, parList, transactionsList);
+						inputs = new SpecialCommFunctionInputsProTrac(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, ProTracFunctions.Applications.Summation, devData, parList, transactionsList);
 						state = States.waitingInputSummation;
 						this.changedParameterList.Add("InpSummationAddr");
 						break;
@@ -414,7 +414,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								state = States.changePin;
 								break;
 						}
-						arrayList =  new SpecialCommFunctionArrayListProTrac(commServer, context, SpecialCommFunctions.CommFunctionOperations.Download, arrayListType, changeCounters, devData, parList, transactionsList);
+						arrayList =  new SpecialCommFunctionArrayListProTrac(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, arrayListType, changeCounters, devData, parList, transactionsList);
 						state = States.waitingInputArrayList;
 						break;
 
@@ -457,7 +457,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// is not checked, so a PIN failure does not stop the job.
 					case States.changePin:
 						if (devData.GetVariable("Pin").Status == InstanceVariables.InstanceDataStatusTypes.validModified) {
-							pin = new SpecialCommFunctionPinProTrac(commServer, context, SpecialCommFunctions.CommFunctionOperations.Download, devData, parList, transactionsList);
+							pin = new SpecialCommFunctionPinProTrac(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList);
 							state = States.waitingChangePin;
 						}
 						else { 
@@ -527,7 +527,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// The modification date is stamped after all writes and before the reload, so
 					// the read-back includes it.
 					case States.modificationDate:
-						modificationDate = new SpecialCommFunctionModificationDate(commServer, context, SpecialCommFunctions.CommFunctionOperations.Download, devData, parList, transactionsList);
+						modificationDate = new SpecialCommFunctionModificationDate(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList);
 						state = States.waitingModificationDate;
 						break;
 

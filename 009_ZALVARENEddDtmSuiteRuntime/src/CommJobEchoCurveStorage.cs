@@ -316,7 +316,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// devData reflects the modified device. The new values are handed on through
 					// VariablesChanged.
 					case States.reload:
-                        changeCounterLoader = new SpecialCommFunctionChangeCounterP3(this.commServer, this.context, SpecialCommFunctions.CommFunctionOperations.Load,
+                        changeCounterLoader = new SpecialCommFunctionChangeCounterP3(this.commServer, this.context, SpecialCommFunctions.CommFunctionOperations.upload,
 							this.devData, this.parList, this.transactionsList);
 						state = States.waitingLoadChangeCounters;
 						break;

@@ -183,7 +183,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.baseDataResp:
                     progress = progressData.GetProgressInfo((int)state, 1, jobType);
                     identJob.DoJob();
-                    if (identJob.JobState == CommJob.JobStates.Ready)
+                    if (identJob.JobState == CommJob.JobStates.done)
                     {
                         if (identJob.Success)
                         {
@@ -436,7 +436,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.loadDeviceDetails:
                     detailsLoader.DoJob();
                     progress = progressData.GetProgressInfo((int)state, (double)detailsLoader.Progress.Percent / 100, jobType);
-                    if (detailsLoader.JobState == CommJob.JobStates.Ready)
+                    if (detailsLoader.JobState == CommJob.JobStates.done)
                     {
                         if (detailsLoader.Success)
                         {
@@ -593,7 +593,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // so this proceeds at once.
                     if (DateTime.Now.ToOADate() > bestelltextWaitTime)
                     {
-                        modificationDate = new SpecialCommFunctionModificationDate(commServer, context, SpecialCommFunctions.CommFunctionOperations.Execute, devData, parList, transactionsList);
+                        modificationDate = new SpecialCommFunctionModificationDate(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, devData, parList, transactionsList);
                         state = States.waitingModificationDate;
                     }
                     break;
@@ -601,7 +601,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.waitingModificationDate:
                     modificationDate.DoJob();
 
-                    if (modificationDate.CommFunctionState == CommJob.JobStates.Ready)
+                    if (modificationDate.CommFunctionState == CommJob.JobStates.done)
                     {
                         if (modificationDate.Success)
                         {
@@ -621,7 +621,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
                 case States.reloadIdent:
                     identJob.DoJob();
-                    if (identJob.JobState == CommJob.JobStates.Ready)
+                    if (identJob.JobState == CommJob.JobStates.done)
                     {
                         if (identJob.Success)
                         {

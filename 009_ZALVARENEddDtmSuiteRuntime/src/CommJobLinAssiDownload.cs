@@ -135,7 +135,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// The table writer runs its own step machine. It is driven by
 							// lintab.DoJob in waitingLinTable and reports its own success and
 							// error.
-							this.lintab=new SpecialCommFunctionLintableP3(commServer, this.context, SpecialCommFunctionLintableP3.CommFunctionOperations.Write, 128, (InstanceVariableArray)synchronizeData.GetVariable("LinTabX"), (InstanceVariableArray)synchronizeData.GetVariable("LinTabY"), dictionary);
+							this.lintab=new SpecialCommFunctionLintableP3(commServer, this.context, SpecialCommFunctionLintableP3.CommFunctionOperations.download, 128, (InstanceVariableArray)synchronizeData.GetVariable("LinTabX"), (InstanceVariableArray)synchronizeData.GetVariable("LinTabY"), dictionary);
 							this.state=States.waitingLinTable;
 						}
 						break;
@@ -145,7 +145,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						
 						// Both branches end only when the table writer reports Done. Until then
 						// the job stays in this state.
-						if (this.lintab.CommFunctionState==CommJob.JobStates.Done) 
+						if (this.lintab.CommFunctionState==CommJob.JobStates.done) 
 							if (this.lintab.Success)
 								this.state=States.doneOK;
 							else

@@ -153,7 +153,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             if (synchronizeData.GetVariable("LinTabX") is InstanceVariableArray)
                             {
                                 //send the linearisation table but don't write the coordinates to the instance variables
-                                lintab = new SpecialCommFunctionLintableP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.writeValues, 128, (InstanceVariableArray)synchronizeData.GetVariable("LinTabX"), (InstanceVariableArray)synchronizeData.GetVariable("LinTabY"), dictionary);
+                                lintab = new SpecialCommFunctionLintableP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, 128, (InstanceVariableArray)synchronizeData.GetVariable("LinTabX"), (InstanceVariableArray)synchronizeData.GetVariable("LinTabY"), dictionary);
                                 state = States.waitingLinTable;
                             }
                             break;
@@ -163,7 +163,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // its result once its state reaches OK.
                             progress = progressData.GetProgressInfo((int)state, lintab.Progress, jobType);
                             lintab.DoJob();
-                            if (lintab.CommFunctionState == JobStates.OK)
+                            if (lintab.CommFunctionState == JobStates.done)
                             {
                                 // The lintable result does not change commStatus, so a table
                                 // failure still reaches GetSpecificData with commStatus 0.

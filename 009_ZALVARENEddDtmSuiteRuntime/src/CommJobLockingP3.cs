@@ -636,7 +636,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					progress = progressData.GetProgressInfo((int)state, reloadJob.Progress.Percent / 100.0, jobType);
 					reloadJob.DoJob();
 
-					if (reloadJob.JobState == JobStates.Done)
+					if (reloadJob.JobState == JobStates.done)
 					{
 						Success = reloadJob.Success;
 						if (!Success)

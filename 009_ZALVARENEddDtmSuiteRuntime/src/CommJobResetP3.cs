@@ -234,7 +234,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     else
                     {
-                        changeCounterLoader = new SpecialCommFunctionChangeCounterP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.Download, devData, parList, transactionsList);
+                        changeCounterLoader = new SpecialCommFunctionChangeCounterP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
                         state = States.waitingReloadChangeCounter;
                     }
 
@@ -244,7 +244,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     changeCounterLoader.DoJob();
                     // This state finishes OK even when the change counter download fails; in that
                     // case only the parameter state update is skipped.
-                    if (changeCounterLoader.CommFunctionState == CommJob.JobStates.jobDone)
+                    if (changeCounterLoader.CommFunctionState == CommJob.JobStates.done)
                     {
                         P3Functions functions = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
                         if (changeCounterLoader.Success)
@@ -260,7 +260,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // The reload job reports progress in percent, so it is divided by 100 to get
                     // the 0 to 1 fraction used by comm.GetProgress.
                     progress = progressData.GetProgressInfo((Int32)state, reloadJob.Progress.Percent / 100.0, jobType);
-                    if (reloadJob.JobState == JobStates.jobDone)
+                    if (reloadJob.JobState == JobStates.done)
                     {
                         Success = reloadJob.Success;
                         if (Success == false)

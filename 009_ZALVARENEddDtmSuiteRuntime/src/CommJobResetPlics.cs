@@ -479,7 +479,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // is scaled into this job's reload step.
                     reloadJob.DoJob();
                     progress = progressData.GetProgressInfo((int)state, reloadJob.Progress.Percent / 100.0, jobType);
-                    if (reloadJob.JobState == CommJob.JobStates.finished)
+                    if (reloadJob.JobState == CommJob.JobStates.done)
                     {
                         Success = reloadJob.Success;
                         if (!Success)

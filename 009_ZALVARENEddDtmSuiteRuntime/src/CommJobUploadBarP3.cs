@@ -86,7 +86,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // set is prepared while it still holds the previous serial number.
             DtmLibrary.DtmMethodsBase.PrepareForChangedSerialnumber(devData, context.OnlineInfo.SerialNumber, context);
             CopyDataFromIdentInfo(devData, context);
-            this.changeCounterLoader = new DtmLibrary.SpecialCommFunctionChangeCounterP3(commServer, this.context, SpecialCommFunctions.CommFunctionOperations.DownloadData, this.devData, this.parList, this.transactionsList);
+            this.changeCounterLoader = new DtmLibrary.SpecialCommFunctionChangeCounterP3(commServer, this.context, SpecialCommFunctions.CommFunctionOperations.upload, this.devData, this.parList, this.transactionsList);
             // Captured after CopyDataFromIdentInfo has written the serial number from the ident
             // info, and handed to PostReadCheckSerialNumber once all reads are done.
             this.serialNumberOld = this.devData.GetVariable("Serialnumber").ValueStr;
@@ -98,7 +98,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             this.progress = this.progressData.GetProgressInfo((int)state, this.changeCounterLoader.Progress, this.jobType);
 
             this.changeCounterLoader.DoJob();
-            if (this.changeCounterLoader.CommFunctionState == JobStates.Done)
+            if (this.changeCounterLoader.CommFunctionState == JobStates.done)
             {
                if (this.changeCounterLoader.Success == true)
                {
@@ -208,7 +208,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
          case States.addElectronics:
             // for sensorspecific functions
-            this.addElectronics = new SpecialCommFunctionAddElectronicsP3(this.commServer, this.context, SpecialCommFunctions.CommFunctionOperations.DownloadData, this.devData);
+            this.addElectronics = new SpecialCommFunctionAddElectronicsP3(this.commServer, this.context, SpecialCommFunctions.CommFunctionOperations.upload, this.devData);
             // Electronics data is read only if the function reports that it is needed; otherwise
             // the job skips straight to the linearisation table.
             if (this.addElectronics.UploadRequired(null))
@@ -221,7 +221,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // The result of this step is not checked, so the job goes on to the linearisation
             // table whatever its outcome.
             this.addElectronics.DoJob();
-            if (this.addElectronics.CommFunctionState == JobStates.Done)
+            if (this.addElectronics.CommFunctionState == JobStates.done)
             {
                state = States.linTable;
             }
@@ -230,7 +230,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
          case States.linTable:
             // The offline "LinTabX" and "LinTabY" arrays are handed in, and the size argument is
             // 128.
-            this.lintab = new DtmLibrary.SpecialCommFunctionLintableP3(this.commServer, this.context, SpecialCommFunctions.CommFunctionOperations.DownloadData, 128, (Variables.InstanceVariableArray)(object)this.devData.Variables["LinTabX"], (Variables.InstanceVariableArray)(object)this.devData.Variables["LinTabY"], this.dictionary);
+            this.lintab = new DtmLibrary.SpecialCommFunctionLintableP3(this.commServer, this.context, SpecialCommFunctions.CommFunctionOperations.upload, 128, (Variables.InstanceVariableArray)(object)this.devData.Variables["LinTabX"], (Variables.InstanceVariableArray)(object)this.devData.Variables["LinTabY"], this.dictionary);
             // UploadRequired compares the change counters itself, so after the reset above this
             // table is read again.
             if (this.lintab.UploadRequired(this.changeCounters, null)) // checks the change counter itself
@@ -242,7 +242,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
          case States.waitingLinTable:
             this.progress = this.progressData.GetProgressInfo((int)state, this.lintab.Progress, this.jobType);
             this.lintab.DoJob();
-            if (this.lintab.CommFunctionState == JobStates.Done)
+            if (this.lintab.CommFunctionState == JobStates.done)
             {
                if (this.lintab.Success == true)
                {
@@ -262,7 +262,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             break;
 
          case States.linTableDif:
-            this.sensLintab = new SpecialCommFunctionSensLintableP3(this.commServer, this.context, SpecialCommFunctions.CommFunctionOperations.DownloadData, 128, (Variables.InstanceVariableArray)(object)this.devData.Variables["SensLinTabX"], (Variables.InstanceVariableArray)(object)this.devData.Variables["SensLinTabY"], this.dictionary);
+            this.sensLintab = new SpecialCommFunctionSensLintableP3(this.commServer, this.context, SpecialCommFunctions.CommFunctionOperations.upload, 128, (Variables.InstanceVariableArray)(object)this.devData.Variables["SensLinTabX"], (Variables.InstanceVariableArray)(object)this.devData.Variables["SensLinTabY"], this.dictionary);
             // EndValue is set only for the sensor table and must be set before UploadRequired and
             // DoJob run.
             this.sensLintab.EndValue = 10000;
@@ -275,7 +275,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
          case States.waitingLinTableDif:
             this.progress = this.progressData.GetProgressInfo((int)state, this.sensLintab.Progress, this.jobType);
             this.sensLintab.DoJob();
-            if (this.sensLintab.CommFunctionState == JobStates.Done)
+            if (this.sensLintab.CommFunctionState == JobStates.done)
             {
                if (this.sensLintab.Success == true)
                {

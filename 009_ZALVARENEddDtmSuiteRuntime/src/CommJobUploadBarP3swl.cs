@@ -90,7 +90,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     DtmMethodsBase.PrepareForChangedSerialnumber(devData, context.OnlineInfo.SerialNumber, context);
                     CommJobUploadBarP3.CopyDataFromIdentInfo(devData, context);
                     changeCounterLoader = new SpecialCommFunctionChangeCounterP3(commServer, context,
-                       ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctions.CommFunctionOperations.read, devData, parList, transactionsList);
+                       ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
                     // Take this snapshot after PrepareForChangedSerialnumber and
                     // CopyDataFromIdentInfo have run. The doneOK state compares it with the value
                     // after the upload, so PostReadCheckSerialNumber can react to a different
@@ -198,7 +198,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.addElectronics:
                     addElectronics = new SpecialCommFunctionAddElectronicsP3(commServer, context,
-                        ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctions.CommFunctionOperations.read, devData);
+                        ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctions.CommFunctionOperations.upload, devData);
                     if (addElectronics.UploadRequired(pageParameterList))
                         state = States.waitaddElectronics;
                     else
@@ -217,7 +217,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // The LinTabX and LinTabY arrays are passed in as the current contents. On
                     // success, the device's tables replace the entries under the same keys.
                     lintab = new SpecialCommFunctionLintableP3(commServer, context,
-                       ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctions.CommFunctionOperations.read, 128,
+                       ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctions.CommFunctionOperations.upload, 128,
                        (ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariableArray)devData.Variables["LinTabX"],
                        (ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariableArray)devData.Variables["LinTabY"], dictionary);
                     // The decision depends on the change counters, which may have been forced to

@@ -134,7 +134,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.waitingBaseData:
                     progress = progressData.GetProgressInfo((int) state, changeCounterLoader.Progress, jobType);
                     changeCounterLoader.DoJob();
-                    if ( changeCounterLoader.CommFunctionState == JobStates.doneProcessing )
+                    if ( changeCounterLoader.CommFunctionState == JobStates.done )
                     {
                         if ( changeCounterLoader.Success )
                         {
@@ -277,7 +277,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // The outcome of this function is not checked, so a failed electronics read
                     // does not stop the upload.
                     addElectronics.DoJob();
-                    if ( addElectronics.CommFunctionState == JobStates.doneProcessing )
+                    if ( addElectronics.CommFunctionState == JobStates.done )
                     {
                         state = States.linTable;
                     }
@@ -298,7 +298,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.waitingLinTable:
                     progress = progressData.GetProgressInfo((int) state, lintab.Progress, jobType);
                     lintab.DoJob();
-                    if ( lintab.CommFunctionState == JobStates.doneProcessing )
+                    if ( lintab.CommFunctionState == JobStates.done )
                     {
                         if ( lintab.Success )
                         {
@@ -344,7 +344,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // The result of the false-signal read is not checked; the job moves on once it
                     // finishes.
                     loadFalseSignalP3.DoJob();
-                    if ( loadFalseSignalP3.JobState == JobStates.doneProcessing )
+                    if ( loadFalseSignalP3.JobState == JobStates.done )
                     {
                         state = States.falseSignalCurveBlob;
                     }
@@ -376,7 +376,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.waitingFalseSignalCurveBlob:
                     progress = progressData.GetProgressInfo( (int) state, 0.5, jobType );
                     loadFalseEchoBlob.DoJob();
-                    if ( loadFalseEchoBlob.JobState == JobStates.doneProcessing )
+                    if ( loadFalseEchoBlob.JobState == JobStates.done )
                     {
                         state = States.comparisonCurve;
                         String falseEchoBlobError = loadFalseEchoBlob.GetLastError();
@@ -410,7 +410,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 case States.waitComparisonCurve:
                     progress = progressData.GetProgressInfo( (int) state, 0.5, jobType );
                     loadEchoCurveStorage.DoJob();
-                    if ( loadEchoCurveStorage.JobState == JobStates.doneProcessing )
+                    if ( loadEchoCurveStorage.JobState == JobStates.done )
                     {
                         // Both branches end in doneOK, and doneOK sets Success back to true, so a
                         // failed curve read never fails the upload.

@@ -96,7 +96,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         CommJobUploadFmcwP3.CopyDataFromIdentInfo(devData, context);
 
-                        changeCounterLoader = new SpecialCommFunctionChangeCounterP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.loadVariables,
+                        changeCounterLoader = new SpecialCommFunctionChangeCounterP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload,
                              devData, parList, transactionsList);
 
 
@@ -113,7 +113,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         changeCounterLoader.DoJob();
 
-                        if (changeCounterLoader.CommFunctionState == JobStates.jobDone) {
+                        if (changeCounterLoader.CommFunctionState == JobStates.done) {
                             if (changeCounterLoader.Success) {
                                 changeCounters = changeCounterLoader.ChangeCounterList;
                                 // Cached values whose change counter group differs from the device
@@ -220,7 +220,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.addElectronics:
-                        addElectronics = new SpecialCommFunctionAddElectronicsP3(this.commServer, this.context, SpecialCommFunctions.CommFunctionOperations.loadVariables, devData);
+                        addElectronics = new SpecialCommFunctionAddElectronicsP3(this.commServer, this.context, SpecialCommFunctions.CommFunctionOperations.upload, devData);
                         // The extra electronics step runs only when its parameters are on the
                         // page.
                         if (addElectronics.UploadRequired(pageParameterList))
@@ -233,14 +233,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // The result of the extra electronics upload is not checked, so a failure
                         // here does not stop the upload.
                         addElectronics.DoJob();
-                        if (addElectronics.CommFunctionState == JobStates.jobDone)
+                        if (addElectronics.CommFunctionState == JobStates.done)
                             state = States.linTable;
                         break;
 
                     case States.linTable:
                         // The linearization table is read with 128 as a fixed size, into the
                         // existing LinTabX and LinTabY arrays.
-                        lintab = new SpecialCommFunctionLintableP3(this.commServer, context, SpecialCommFunctions.CommFunctionOperations.loadVariables, 128,
+                        lintab = new SpecialCommFunctionLintableP3(this.commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, 128,
                              (InstanceVariableArray)this.devData.Variables["LinTabX"],
                              (InstanceVariableArray)this.devData.Variables["LinTabY"], dictionary);
 
@@ -255,7 +255,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         lintab.DoJob();
 
-                        if (lintab.CommFunctionState == JobStates.jobDone) {
+                        if (lintab.CommFunctionState == JobStates.done) {
                             if (lintab.Success) {
                                 // The table objects in devData are replaced with the ones that
                                 // were just loaded.
@@ -309,7 +309,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // Failure of the false signal sub-job is not checked, and the upload goes
                         // on to the curve blob step.
                         loadFalseSignalP3.DoJob();
-                        if (loadFalseSignalP3.JobState == CommJob.JobStates.jobDone) {
+                        if (loadFalseSignalP3.JobState == CommJob.JobStates.done) {
                             state = States.falseSignalCurveBlob;
                         }
                         break;
@@ -342,7 +342,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.waitingFalseSignalCurveBlob:
                         progress = progressData.GetProgressInfo((int)state, 0.5, this.jobType);
                         loadFalseEchoBlob.DoJob();
-                        if (loadFalseEchoBlob.JobState == CommJob.JobStates.jobDone) {
+                        if (loadFalseEchoBlob.JobState == CommJob.JobStates.done) {
                             state = States.comparisonCurve;
                             // An error from the blob load is logged, not treated as fatal. The
                             // upload still ends in doneOK.
@@ -383,7 +383,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         progress = progressData.GetProgressInfo((int)state, 0.5, this.jobType);
 
                         loadEchoCurveStorage.DoJob();
-                        if (loadEchoCurveStorage.JobState == CommJob.JobStates.jobDone) {
+                        if (loadEchoCurveStorage.JobState == CommJob.JobStates.done) {
                             // Both branches lead to doneOK, and doneOK sets Success back to true,
                             // so the result of the curve load does not decide the job result.
                             Success = loadEchoCurveStorage.Success;

@@ -113,7 +113,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						devData.GetVariable("FirmwareVersion").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 						devData.GetVariable("SubDeviceType").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 						serialNumberOld = devData.GetVariable("Serialnumber").ValueStr;
-						changeCounterLoader = new SpecialCommFunctionChangeCounterMet( commServer, context, SpecialCommFunctions.CommFunctionOperations.read, devData, parList, transactionsList );
+						changeCounterLoader = new SpecialCommFunctionChangeCounterMet( commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList );
 						state = States.waitingBaseData;
 						break;
 #endregion
@@ -188,7 +188,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					case States.modificationDate:
 						if (reloadAfterDownload == false)
 						{
-							modificationDate = new SpecialCommFunctionModificationDate( commServer, context, SpecialCommFunctions.CommFunctionOperations.read, devData, parList, transactionsList );
+							modificationDate = new SpecialCommFunctionModificationDate( commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList );
 							state = States.waitingModificationDate;
 						}
 						else

@@ -149,7 +149,7 @@ public class CommJobUploadP2 : CommJob
 				devData.GetVariable( "FirmwareVersionBoot" ).ValueStr = context.OnlineInfo.FirmwareVersionBoot.ToString();
 				devData.GetVariable( "FirmwareVersionBoot" ).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 devData.GetVariable("SubDeviceType").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
-				changeCounterLoader = SpecialCommFunctionChangeCounter.NewCounterLoader( commServer, context, SpecialCommFunctions.CommFunctionOperations.Download, devData, parList, transactionsList );
+				changeCounterLoader = SpecialCommFunctionChangeCounter.NewCounterLoader( commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList );
 				// The serial number is kept before any parameter is read, so doneOK can compare it
 				// with the value the instrument reports.
 				serialNumberOld = devData.GetVariable( "Serialnumber" ).ValueStr;
@@ -169,7 +169,7 @@ public class CommJobUploadP2 : CommJob
 				changeCounterLoader.DoJob();
 
 
-				if( changeCounterLoader.CommFunctionState == CommJob.JobStates.Ready ) {
+				if( changeCounterLoader.CommFunctionState == CommJob.JobStates.done ) {
 					if( changeCounterLoader.Success )
 					{
 						// The change counters must be in place before any item list is built,
@@ -401,7 +401,7 @@ public class CommJobUploadP2 : CommJob
 			case States.linTable:
 
 
-				lintab = new SpecialCommFunctionLintable( commServer, context, SpecialCommFunctions.CommFunctionOperations.Download, 128, (InstanceVariableArray) devData.Variables[ "LinTabX" ], (InstanceVariableArray) devData.Variables[ "LinTabY" ] );
+				lintab = new SpecialCommFunctionLintable( commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, 128, (InstanceVariableArray) devData.Variables[ "LinTabX" ], (InstanceVariableArray) devData.Variables[ "LinTabY" ] );
 				// The table is loaded only when its change counters show the instrument differs
 				// from the stored data.
 				if( lintab.UpDnloadRequired( changeCounters ) )
@@ -425,7 +425,7 @@ public class CommJobUploadP2 : CommJob
 				lintab.DoJob();
 
 
-				if( lintab.CommFunctionState == CommJob.JobStates.Ready ) {
+				if( lintab.CommFunctionState == CommJob.JobStates.done ) {
 					if( lintab.Success )
 					{
 						devData.Variables[ "LinTabX" ] = lintab.GetTableX();
@@ -453,7 +453,7 @@ public class CommJobUploadP2 : CommJob
 				// to the false-signal step.
 				if( subId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel )
 				{
-					lintab = new SpecialCommFunctionLintable( commServer, context, SpecialCommFunctions.CommFunctionOperations.Download, 129, (InstanceVariableArray) devData.Variables[ "SensLinTabX" ], (InstanceVariableArray) devData.Variables[ "SensLinTabY" ] );
+					lintab = new SpecialCommFunctionLintable( commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, 129, (InstanceVariableArray) devData.Variables[ "SensLinTabX" ], (InstanceVariableArray) devData.Variables[ "SensLinTabY" ] );
 					lintab.EndValue = 10000;
 					if( lintab.UpDnloadRequiredSensLin( changeCounters ) )
 					{
@@ -480,7 +480,7 @@ public class CommJobUploadP2 : CommJob
 				lintab.DoJob();
 
 
-				if( lintab.CommFunctionState == CommJob.JobStates.Ready ) {
+				if( lintab.CommFunctionState == CommJob.JobStates.done ) {
 					if( lintab.Success )
 					{
 						devData.Variables[ "SensLinTabX" ] = lintab.GetTableX();
@@ -551,7 +551,7 @@ public class CommJobUploadP2 : CommJob
 				LoadFalseSignalP2.DoJob();
 
 
-				if( LoadFalseSignalP2.JobState == CommJob.JobStates.Ready )
+				if( LoadFalseSignalP2.JobState == CommJob.JobStates.done )
 				{
 					// The sub-job's result replaces the overall Success.
 					base.Success = LoadFalseSignalP2.Success;
@@ -688,7 +688,7 @@ public class CommJobUploadP2 : CommJob
 				// after a download.
 				if( !reloadAfterDownload )
 				{
-					modificationDate = new SpecialCommFunctionModificationDate( commServer, context, SpecialCommFunctions.CommFunctionOperations.Download, devData, parList, transactionsList );
+					modificationDate = new SpecialCommFunctionModificationDate( commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList );
 					state = States.waitingModificationDate;
 				}
 				else
@@ -707,7 +707,7 @@ public class CommJobUploadP2 : CommJob
 				modificationDate.DoJob();
 
 
-				if( modificationDate.CommFunctionState == CommJob.JobStates.Ready ) {
+				if( modificationDate.CommFunctionState == CommJob.JobStates.done ) {
 					if( modificationDate.Success )
 					{
 						state = States.doneOK;

@@ -125,7 +125,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
           CopyDataFromIdentInfo(devData, context);
 
           {
-            changeCounterLoader = new SpecialCommFunctionChangeCounterP3(this.commServer, context, SpecialCommFunctions.CommFunctionOperations.Upload,
+            changeCounterLoader = new SpecialCommFunctionChangeCounterP3(this.commServer, context, SpecialCommFunctions.CommFunctionOperations.upload,
               devData, parList, transactionsList);
             // The serial number is kept before any reading so that the done state can compare it
             // with the value held after the upload.
@@ -139,7 +139,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
           // Done.
           progress = progressData.GetProgressInfo((int)state, changeCounterLoader.Progress, jobType);
           changeCounterLoader.DoJob();
-          if (changeCounterLoader.CommFunctionState == CommJob.JobStates.Done)
+          if (changeCounterLoader.CommFunctionState == CommJob.JobStates.done)
           {
             if (changeCounterLoader.Success)
             {
@@ -275,7 +275,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         #endregion
         case States.addElectronics:
           addElectronics = new SpecialCommFunctionAddElectronicsP3(
-                commServer, context, SpecialCommFunctions.CommFunctionOperations.Upload,
+                commServer, context, SpecialCommFunctions.CommFunctionOperations.upload,
                 devData);
 
           // Extra electronics are read only if the function reports it is needed; the job moves on
@@ -292,7 +292,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         case States.waitaddElectronics:
           addElectronics.DoJob();
-          if (addElectronics.CommFunctionState == CommJob.JobStates.Done)
+          if (addElectronics.CommFunctionState == CommJob.JobStates.done)
           {
             state = States.linTable;
           }
@@ -300,7 +300,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         case States.linTable:
           // The table is built with 128 passed as its size, for the LinTabX and LinTabY arrays.
-          lintab = new SpecialCommFunctionLintableP3(this.commServer, context, SpecialCommFunctions.CommFunctionOperations.Upload, 128,
+          lintab = new SpecialCommFunctionLintableP3(this.commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, 128,
             (InstanceVariableArray)devData.Variables["LinTabX"], (InstanceVariableArray)devData.Variables["LinTabY"], dictionary);
 
           if (lintab.UploadRequired(changeCounters, null))
@@ -317,7 +317,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
           progress = progressData.GetProgressInfo((int)state, lintab.Progress, jobType);
 
           lintab.DoJob();
-          if (lintab.CommFunctionState == CommJob.JobStates.Done)
+          if (lintab.CommFunctionState == CommJob.JobStates.done)
           {
             if (lintab.Success)
             {
@@ -362,7 +362,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
           {
             loadFalseSignalP3.DoJob();
-            if (loadFalseSignalP3.JobState == CommJob.JobStates.Done)
+            if (loadFalseSignalP3.JobState == CommJob.JobStates.done)
               this.state = CommJobUploadP3.States.falseSignalCurveBlob;
           }
           break;
@@ -399,7 +399,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
           {
             loadFalseEchoBlob.DoJob();
-            if (loadFalseEchoBlob.JobState == CommJob.JobStates.Done)
+            if (loadFalseEchoBlob.JobState == CommJob.JobStates.done)
             {
               this.state = CommJobUploadP3.States.comparisonCurve;
               string lasterror = loadFalseEchoBlob.GetLastError();
@@ -439,7 +439,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
           {
             loadEchoCurveStorage.DoJob();
-            if (loadEchoCurveStorage.JobState == CommJob.JobStates.Done)
+            if (loadEchoCurveStorage.JobState == CommJob.JobStates.done)
             {
               this.Success = loadEchoCurveStorage.Success;
               if (!Success) this.state = CommJobUploadP3.States.doneOK;

@@ -136,7 +136,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         DtmMethodsBase.PrepareForChangedSerialnumber(devData, context.OnlineInfo.SerialNumber, context);
                         CommJobUploadP3.CopyDataFromIdentInfo(devData, context);
 
-                        changeCounterLoader = new SpecialCommFunctionChangeCounterP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.Download, devData, parList, transactionsList);
+                        changeCounterLoader = new SpecialCommFunctionChangeCounterP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactionsList);
                         // The serial number is saved before reading so that
                         // PostReadCheckSerialNumber can compare it with the value read from the
                         // device.
@@ -148,7 +148,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         progress = progressData.GetProgressInfo((int)state, changeCounterLoader.Progress, jobType);
                         changeCounterLoader.DoJob();
 
-                        if (changeCounterLoader.CommFunctionState == JobStates.Done)
+                        if (changeCounterLoader.CommFunctionState == JobStates.done)
                             if (changeCounterLoader.Success)
                             {
                                 changeCounters = changeCounterLoader.ChangeCounterList;
@@ -267,7 +267,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
 
                     case States.addElectronics:                        
-                        addElectronics = new SpecialCommFunctionAddElectronicsP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.Download,devData);
+                        addElectronics = new SpecialCommFunctionAddElectronicsP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload,devData);
                         // The electronics data is fetched only when one of its parameters is on
                         // this page. Its result does not affect Success.
                         if (addElectronics.UploadRequired(pageParameterList))
@@ -278,7 +278,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     case States.waitaddElectronics:
                         addElectronics.DoJob();
-                        if (addElectronics.CommFunctionState == JobStates.Done)
+                        if (addElectronics.CommFunctionState == JobStates.done)
                         {
                             state = States.linTable;
                         }
@@ -288,7 +288,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.linTable:
                         // The table size is 128 points. The received tables replace the LinTabX
                         // and LinTabY arrays completely.
-                        lintab = new SpecialCommFunctionLintableP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.Download,
+                        lintab = new SpecialCommFunctionLintableP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.upload,
                            128, (InstanceVariableArray)devData.Variables["LinTabX"], (InstanceVariableArray)devData.Variables["LinTabY"], dictionary);
                         // The table is read only when its counter changed and it is shown on this
                         // page. A failed read ends the job with an error.
@@ -301,7 +301,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.waitingLinTable:
                         progress = progressData.GetProgressInfo((int)state, lintab.Progress, jobType);
                         lintab.DoJob();
-                        if (lintab.CommFunctionState == JobStates.Done)
+                        if (lintab.CommFunctionState == JobStates.done)
                             if (lintab.Success)
                             {
                                 devData.Variables["LinTabX"] = lintab.GetTableX();
@@ -349,7 +349,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // done.
                         progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
                         loadFalseSignalP3.DoJob();
-                        if (loadFalseSignalP3.JobState == JobStates.Done)
+                        if (loadFalseSignalP3.JobState == JobStates.done)
                             state = States.falseSignalCurveBlob;
                         break;
                     case States.falseSignalCurveBlob:
@@ -380,7 +380,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.waitingFalseSignalCurveBlob:
                         progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
                         loadFalseEchoBlob.DoJob();
-                        if (loadFalseEchoBlob.JobState == JobStates.Done)
+                        if (loadFalseEchoBlob.JobState == JobStates.done)
                         {
                             state = States.comparisonCurve;
                             String lError = loadFalseEchoBlob.GetLastError();
@@ -422,7 +422,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.waitComparisonCurve:
                         progress = progressData.GetProgressInfo((int)state, 0.5, jobType);
                         loadEchoCurveStorage.DoJob();
-                        if (loadEchoCurveStorage.JobState == JobStates.Done)
+                        if (loadEchoCurveStorage.JobState == JobStates.done)
                         {
                             Success = loadEchoCurveStorage.Success;
                             if (!Success)

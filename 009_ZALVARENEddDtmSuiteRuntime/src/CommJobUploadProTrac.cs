@@ -175,13 +175,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 					// The change counters are read first because every later step decides from
 					// them what needs to be read.
-					this.changeCounterLoader = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctionChangeCounter.NewCounterLoader(this.commServer, this.context, ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctions.CommFunctionOperations.Read, this.devData, this.parList, this.transactionsList);
+					this.changeCounterLoader = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctionChangeCounter.NewCounterLoader(this.commServer, this.context, ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctions.CommFunctionOperations.upload, this.devData, this.parList, this.transactionsList);
 					this.state = States.waitingBaseData;
 					break;
 				case States.waitingBaseData:
 					this.progress = this.progressData.GetProgressInfo((int)this.state, changeCounterLoader.Progress, this.jobType);
 					this.changeCounterLoader.DoJob();
-					if (this.changeCounterLoader.CommFunctionState == JobStates.JobFinished)
+					if (this.changeCounterLoader.CommFunctionState == JobStates.done)
 					{
 						if (this.changeCounterLoader.Success)
 						{
@@ -289,7 +289,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				// change.
 				case States.linTableDensity:
 					// Linear tables: Use both because maybe only "Linear table Weigh" was modified
-					this.lintab = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctionLintableProTrac(this.commServer, this.context, ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctions.CommFunctionOperations.Read, "Density", this.devData);
+					this.lintab = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctionLintableProTrac(this.commServer, this.context, ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctions.CommFunctionOperations.upload, "Density", this.devData);
 					if (this.lintab.UpDnloadRequired(changeCounters))
 						this.state = States.waitingLinTable;
 					else
@@ -297,7 +297,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 				case States.linTableLevel:
 					// Linear tables: Use both because maybe only "Linear table Weigh" was modified
-					this.lintab = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctionLintableProTrac(this.commServer, this.context, ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctions.CommFunctionOperations.Read, "Level", this.devData);
+					this.lintab = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctionLintableProTrac(this.commServer, this.context, ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctions.CommFunctionOperations.upload, "Level", this.devData);
 					if (this.lintab.UpDnloadRequired(changeCounters))
 						this.state = States.waitingLinTable;
 					else
@@ -309,7 +309,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				case States.waitingLinTable:
 					this.progress = this.progressData.GetProgressInfo((int)this.state, this.lintab.Progress, this.jobType);
 					this.lintab.DoJob();
-					if (this.lintab.CommFunctionState == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobStates.JobFinished)
+					if (this.lintab.CommFunctionState == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobStates.done)
 					{
 						if (this.lintab.Success)
 						{
@@ -335,7 +335,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				case States.linTableWeigh:
 					// The weigh table has its own loader and is checked separately, because its
 					// counter can change while density and level stay equal.
-					this.lintabWeigh = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctionLintableProTracWeigh(this.commServer, this.context, ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctions.CommFunctionOperations.Read, "Weigh", this.devData);
+					this.lintabWeigh = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctionLintableProTracWeigh(this.commServer, this.context, ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctions.CommFunctionOperations.upload, "Weigh", this.devData);
 					if (this.lintabWeigh.UpDnloadRequired(changeCounters))
 						this.state = States.waitingLinTableWeigh;
 					else
@@ -344,7 +344,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				case States.waitingLinTableWeigh:
 					this.progress = this.progressData.GetProgressInfo((int)this.state, this.lintabWeigh.Progress, this.jobType);
 					this.lintabWeigh.DoJob();
-					if (this.lintabWeigh.CommFunctionState == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobStates.JobFinished)
+					if (this.lintabWeigh.CommFunctionState == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobStates.done)
 					{
 						if (this.lintabWeigh.Success)
 							this.state = States.inputArrayList;
@@ -378,12 +378,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					}
 					// The loader receives the change counters, so each array list decides for
 					// itself whether a read is needed.
-					this.arrayList = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctionArrayListProTrac(this.commServer, this.context, ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctions.CommFunctionOperations.Read, arrayName, this.changeCounters, this.devData, this.parList, this.transactionsList);
+					this.arrayList = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctionArrayListProTrac(this.commServer, this.context, ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctions.CommFunctionOperations.upload, arrayName, this.changeCounters, this.devData, this.parList, this.transactionsList);
 					this.state = States.waitingInputArrayList;
 					break;
 				case States.waitingInputArrayList:
 					this.arrayList.DoJob();
-					if (this.arrayList.CommFunctionState == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobStates.JobFinished)
+					if (this.arrayList.CommFunctionState == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobStates.done)
 					{
 						if (this.arrayList.Success)
 						{
@@ -492,7 +492,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// download ends without it.
 					if (!this.reloadAfterDownload)
 					{
-						this.modificationDate = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctionModificationDate(this.commServer, this.context, ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctions.CommFunctionOperations.Read, this.devData, this.parList, this.transactionsList);
+						this.modificationDate = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctionModificationDate(this.commServer, this.context, ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctions.CommFunctionOperations.upload, this.devData, this.parList, this.transactionsList);
 						this.state = States.waitingModificationDate;
 					}
 					else
@@ -500,7 +500,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 				case States.waitingModificationDate:
 					this.modificationDate.DoJob();
-					if (this.modificationDate.CommFunctionState == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobStates.JobFinished)
+					if (this.modificationDate.CommFunctionState == ZALVAREN.EddDtmSuite.Runtime.CommJob.JobStates.done)
 					{
 						if (this.modificationDate.Success)
 							this.state = States.doneOK;

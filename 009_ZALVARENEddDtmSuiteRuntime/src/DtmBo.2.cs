@@ -775,7 +775,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             iCompareResult = -1;
                             System.Diagnostics.Debug.WriteLine("Compare Timeout");
                         }
-                        if (currJob.JobState == CommJob.JobStates.isRunning)
+                        if (currJob.JobState == CommJob.JobStates.inWork)
                         {
                             flag1 = true;
                             System.Diagnostics.Debug.WriteLine("Compare Job runns");

@@ -632,12 +632,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// -------------------------------
 							// handle current work-load
 							// -------------------------------
-							if (jobs.State != JobManager.JobManagerStates.idle)
+							if (jobs.State != JobManager.JobManagerStates.noJobs)
 							{
-								if (jobs.State == JobManager.JobManagerStates.ready)
+								if (jobs.State == JobManager.JobManagerStates.noJobSelected)
 								{
 									jobs.SelectNextJob();
-									if (jobs.State == JobManager.JobManagerStates.processing)
+									if (jobs.State == JobManager.JobManagerStates.jobSelected)
 									{
 										// A job that fails its start check is prepared for release
 										// but still runs through the timer and progress steps for
@@ -661,7 +661,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								}
 								// The state is checked again after SelectNextJob, so a job
 								// selected in this tick is processed at once.
-								if (jobs.State == JobManager.JobManagerStates.processing)
+								if (jobs.State == JobManager.JobManagerStates.jobSelected)
 								{
 									jobs.DoJobs();
 									if ((jobs.CurrentJob != null) && (jobs.CurrentJob.HideProgress == false))
@@ -677,7 +677,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 										}
 									}
 								}
-								if (jobs.State == JobManager.JobManagerStates.finishCyclic)
+								if (jobs.State == JobManager.JobManagerStates.jobDone)
 								{
 									// A finished job is checked, then either suspended until its
 									// next start time if it is cyclic, or removed.
@@ -711,11 +711,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								// noise, signal strength or envelope curve job is still being
 								// processed gives way. The first such job gets a start time of 0,
 								// and the status job is prepared for release.
-								if (((jobs.State == JobManager.JobManagerStates.processing)) && (jobs.CurrentJob.JobType == CommJob.JobTypes.dynamicValues) && (jobs.CurrentJob.JobState == CommJob.JobStates.ready) && (this.context.Plattform == "P3"))
+								if (((jobs.State == JobManager.JobManagerStates.jobSelected)) && (jobs.CurrentJob.JobType == CommJob.JobTypes.dynamicValues) && (jobs.CurrentJob.JobState == CommJob.JobStates.inWork) && (this.context.Plattform == "P3"))
 								{
 									foreach (CommJob job in jobs.Items)
 										if ((job.JobType == CommJob.JobTypes.falseSignal) || (job.JobType == CommJob.JobTypes.echoCurveStorage) || (job.JobType == CommJob.JobTypes.deviceCurves))
-											if ((job.Canceled == false) && (job.JobState == CommJob.JobStates.process ))
+											if ((job.Canceled == false) && (job.JobState == CommJob.JobStates.waiting ))
 											{
 												job.NextStartTime = 0;
 												jobs.CurrentJob.PrepareToRelease();

@@ -55,7 +55,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								dictionary,
 								devData.GetVariable("SubDeviceType").ValueStr);
 							job.Priority = 0;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							startTimer();
 						}
@@ -77,7 +77,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								context,
 								dictionary);
 							job.Priority = 0;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							startTimer();
 						}
@@ -93,7 +93,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								commServer,
 								dictionary);
 							job.Priority = 0;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							startTimer();
 						}
@@ -109,7 +109,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								commServer,
 								dictionary);
 							job.Priority = 0;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							startTimer();
 						}
@@ -125,7 +125,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								commServer,
 								dictionary);
 							job.Priority = 0;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							startTimer();
 						}
@@ -154,7 +154,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								// NextStartTime 1 on the identification job and the default on the
 								// upload job put identification ahead of the upload in the queue.
 								job.NextStartTime = 1;
-								job.JobMode = CommJob.JobModes.singleJob;
+								job.JobMode = CommJob.JobModes.oneShot;
 								jobs.Add(job);
 							}
 
@@ -249,7 +249,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// job classes.
 							job.JobType = jobData.JobType;
 							job.Priority = 0;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 
 							jobs.Add(job);
 							startTimer();
@@ -281,7 +281,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 								job.Priority = 0;
 								job.NextStartTime = 1;
-								job.JobMode = CommJob.JobModes.singleJob;
+								job.JobMode = CommJob.JobModes.oneShot;
 								jobs.Add(job);
 
 								DownloadRequestInfo downloadRequest = new DownloadRequestInfo();
@@ -306,7 +306,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 									job.Priority = 0;
 									job.NextStartTime = 1;
-									job.JobMode = CommJob.JobModes.singleJob;
+									job.JobMode = CommJob.JobModes.oneShot;
 									jobs.Add(job);
 								}
 
@@ -375,7 +375,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// NextStartTime 2 against 1 for the identification job places the
 							// download after identification.
 							job.NextStartTime = 2;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							
 							startTimer();
@@ -476,7 +476,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								// onDemand mode, unlike the singleJob mode used everywhere else,
 								// is what lets the existing job be reused by later DOWNLOAD_LIST
 								// requests.
-								job.JobMode = CommJob.JobModes.onDemand;
+								job.JobMode = CommJob.JobModes.cyclic;
 								jobs.Add(job);
 								startTimer();
 							}
@@ -511,7 +511,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								break;}
 							}
 							job.Priority = 0;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							startTimer();
 						}
@@ -539,7 +539,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// jobs such as event lists, echo curves, trends and details. Standard
 							// jobs use priority 0 and the normal timer.
 							job.Priority = 1;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							
 							startTimer(fastTimer);
@@ -555,7 +555,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// The ProTrac error list job is used whatever the namespace.
 							job = new CommJobErrorListProTrac(jobData, commServer, onlineData, parList, transactionsList, context, dictionary);
 							job.Priority = 1;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							
 							startTimer(fastTimer);
@@ -568,7 +568,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{
 							job = new CommJobDcMeasPlics(jobData, commServer, onlineData, parList, transactionsList, context, dictionary);
 							job.Priority = 0;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							startTimer();
 						}
@@ -590,7 +590,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									devData.GetVariable("SubDeviceType").ValueStr);
 								job.Priority = 0;
 								job.NextStartTime = 1;
-								job.JobMode = CommJob.JobModes.singleJob;
+								job.JobMode = CommJob.JobModes.oneShot;
 								jobs.Add(job);
 							}
 
@@ -606,7 +606,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								break;}
 							}
 							job.Priority = 0;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							startTimer();
 						}
@@ -628,7 +628,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								devData.GetVariable("SubDeviceType").ValueStr);
 							job.Priority = 0;
 							job.NextStartTime = 1;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 
 							job = new CommJobGetDeviceStatus(
@@ -638,7 +638,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								devData.GetVariable("SubDeviceType").ValueStr);
 							job.Priority = 0;
 							job.NextStartTime = 0;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							startTimer();
 						}
@@ -658,7 +658,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								devData.GetVariable("SubDeviceType").ValueStr);
 							job.Priority = 0;
 							job.NextStartTime = 1;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							// A transaction check runs a normal upload on a copy of the device
 							// data, retyped below as CHECK_TRANSACTION. Dis has no case here.
@@ -691,7 +691,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 							job.JobType = CommJob.JobTypes.checkTransaction;
 							job.Priority = 0;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							
 							startTimer();
@@ -729,7 +729,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									break;
 							}
 							job.Priority = 1;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							startTimer(fastTimer);
 						}
@@ -756,7 +756,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									break;
 							}
 							job.Priority = 1;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							startTimer(fastTimer);
 						}
@@ -772,7 +772,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// further job is still created and queued.
 							for (int i = 0; i < jobs.Items.Count; i++)
 							{
-								if (jobs.Items[i].JobType == CommJob.JobTypes.deviceCurves && jobs.Items[i].JobState == CommJob.JobStates.running)
+								if (jobs.Items[i].JobType == CommJob.JobTypes.deviceCurves && jobs.Items[i].JobState == CommJob.JobStates.inWork)
 									Debug.WriteLine("Job bereits vorhanden", "DtmBo");
 								if (jobs.Items[i].JobType == CommJob.JobTypes.deviceCurves && jobs.Items[i].JobState == CommJob.JobStates.waiting)
 									Debug.WriteLine("Job bereits vorhanden", "DtmBo");
@@ -791,7 +791,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									break;
 							}
 							job.Priority = 1;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							startTimer(fastTimer);
 						}
@@ -826,7 +826,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									break;
 							}
 							job.Priority = 1;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							startTimer(fastTimer);
 						}
@@ -840,7 +840,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{
 							job = new CommJobUploadMetFile(jobData, commServer, dictionary);
 							job.Priority = 0;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							startTimer();
 						}
@@ -860,7 +860,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								devData.GetVariable("SubDeviceType").ValueStr);
 							job.Priority = 0;
 							job.NextStartTime = 1;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 
 							switch(context.FunctionNameSpace)
@@ -888,7 +888,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 							}
 							job.Priority = 0;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							
 							startTimer();
@@ -910,7 +910,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							
 							job.Priority = 0;
 							job.NextStartTime = 1;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 
 							// READNEWTRANSP always uses the P3 single parameter job, after
@@ -924,7 +924,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								singleDeviceParameterHandler);
 
 							job.Priority = 0;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 
 							startTimer();
@@ -939,7 +939,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{
 							job = new CommJobFirmwareUpdate(jobData, commServer, context, dictionary);
 							job.Priority = 0;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							startTimer(fastTimer);
 						}
@@ -953,7 +953,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{
 							job = new CommJobVvoPassword(jobData, commServer, context, devData, dictionary);
 							job.Priority = 0;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							startTimer();
 						}
@@ -968,7 +968,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{
 							job = new CommJobChangeSlaveAddress(jobData, commServer, context, dictionary);
 							job.Priority = 0;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							startTimer();
 						}
@@ -982,7 +982,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{
 							job = new CommJobLockingP3(jobData, commServer, context, devData, parList, transactionsList, dictionary);
 							job.Priority = 0;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							startTimer();
 						}
@@ -996,7 +996,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{
 							job = new CommJobLockingProTrac(jobData, commServer, context, devData, parList, transactionsList, dictionary);
 							job.Priority = 0;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							startTimer();
 						}
@@ -1010,7 +1010,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{
 							job = new CommJobLockingMET(jobData, commServer, context, devData, parList, transactionsList, dictionary);
 							job.Priority = 0;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							startTimer();
 						}
@@ -1024,7 +1024,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{
 							job = new CommJobLockingDis82(jobData, commServer, context, devData, parList, transactionsList, dictionary);
 							job.Priority = 0;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							startTimer();
 						}
@@ -1039,7 +1039,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{
 							job = new CommJobEventTestMet(jobData, commServer, context, devData, parList, transactionsList, dictionary);
 							job.Priority = 0;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							startTimer();
 						}
@@ -1072,7 +1072,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								}
 							}
 							job.Priority = 0;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							startTimer();
 						}
@@ -1089,7 +1089,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						// the jobs that follow.
 						job = new CommJobDataCollect(jobData, commServer, devData, parList, transactionsList, dictionary, "", context);
 						job.Priority = 0;
-						job.JobMode = CommJob.JobModes.singleJob;
+						job.JobMode = CommJob.JobModes.oneShot;
 						jobs.Add(job);
 						startTimer();
 					}
@@ -1102,7 +1102,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					{
 						job = new CommJobStandardization(jobData, commServer, devData, dictionary, "", context);
 						job.Priority = 0;
-						job.JobMode = CommJob.JobModes.singleJob;
+						job.JobMode = CommJob.JobModes.oneShot;
 						jobs.Add(job);
 						startTimer();
 					}
@@ -1115,7 +1115,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					{
 						job = new CommJobVaporCalculate(jobData, commServer, devData, dictionary, "", context);
 						job.Priority = 0;
-						job.JobMode = CommJob.JobModes.singleJob;
+						job.JobMode = CommJob.JobModes.oneShot;
 						jobs.Add(job);
 						startTimer();
 					}
@@ -1133,7 +1133,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							"", context);
 
 						job.Priority = 0;
-						job.JobMode = CommJob.JobModes.singleJob;
+						job.JobMode = CommJob.JobModes.oneShot;
 						jobs.Add(job);
 						startTimer();
 					}
@@ -1158,7 +1158,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								}
 							}
 							job.Priority = 0;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							startTimer();
 						}
@@ -1172,7 +1172,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// above.
 							job = new CommJobOffsetBarP3(jobData, commServer, onlineData, parList, transactionsList, context, dictionary);
 							job.Priority = 0;
-							job.JobMode = CommJob.JobModes.singleJob;
+							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							startTimer();
 						}
@@ -1195,7 +1195,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								break;}
 						}
 						job.Priority = 0;
-						job.JobMode = CommJob.JobModes.singleJob;
+						job.JobMode = CommJob.JobModes.oneShot;
 						jobs.Add(job);
 						startTimer();
 					}
@@ -1215,7 +1215,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							job = new CommJobHwExchangeP3(jobData, commServer, devData, parList, transactionsList, context, dictionary);
 
 						job.Priority = 0;
-						job.JobMode = CommJob.JobModes.singleJob;
+						job.JobMode = CommJob.JobModes.oneShot;
 						jobs.Add(job);
 						startTimer();
 					}
@@ -1228,7 +1228,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					{
 						job = new CommJobHwExchangeP3Sil(jobData, commServer, devData, parList, transactionsList, context, dictionary);
 						job.Priority = 0;
-						job.JobMode = CommJob.JobModes.singleJob;
+						job.JobMode = CommJob.JobModes.oneShot;
 						jobs.Add(job);
 						startTimer();
 					}
@@ -1241,7 +1241,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					{
 						job = new CommJobHwVerifyP3Sil(jobData, commServer, context, devData, parList, transactionsList, dictionary);
 						job.Priority = 0;
-						job.JobMode = CommJob.JobModes.singleJob;
+						job.JobMode = CommJob.JobModes.oneShot;
 						jobs.Add(job);
 						startTimer();
 					}
@@ -1260,7 +1260,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							context, 
 							dictionary);
 						job.Priority = 1;
-						job.JobMode = CommJob.JobModes.singleJob;
+						job.JobMode = CommJob.JobModes.oneShot;
 						jobs.Add(job);
 						startTimer(fastTimer);
 					}
@@ -1294,7 +1294,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							dictionary);
 
 						job.Priority = 1;
-						job.JobMode = CommJob.JobModes.singleJob;
+						job.JobMode = CommJob.JobModes.oneShot;
 						jobs.Add(job);
 						startTimer(fastTimer);
 					}
@@ -1313,7 +1313,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							context, 
 							dictionary);
 						job.Priority = 0;
-						job.JobMode = CommJob.JobModes.singleJob;
+						job.JobMode = CommJob.JobModes.oneShot;
 						jobs.Add(job);
 						startTimer();
 					}
@@ -1328,7 +1328,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							context, 
 							dictionary);
 						job.Priority = 0;
-						job.JobMode = CommJob.JobModes.singleJob;
+						job.JobMode = CommJob.JobModes.oneShot;
 						jobs.Add(job);
 						startTimer();
 					}
@@ -1340,7 +1340,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					{
 						job = new CommJobERCalculateP3(jobData, commServer, onlineData, parList, transactionsList, context, dictionary);
 						job.Priority = 0;
-						job.JobMode = CommJob.JobModes.singleJob;
+						job.JobMode = CommJob.JobModes.oneShot;
 						jobs.Add(job);
 						startTimer();
 					}
@@ -1352,7 +1352,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					{
 						job = new CommJobProbeLenCalculateP3(jobData, commServer, onlineData, parList, transactionsList, context, dictionary);
 						job.Priority = 0;
-						job.JobMode = CommJob.JobModes.singleJob;
+						job.JobMode = CommJob.JobModes.oneShot;
 						jobs.Add(job);
 						startTimer();
 					}
@@ -1371,7 +1371,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							context, 
 							dictionary);
 						job.Priority = 0;
-						job.JobMode = CommJob.JobModes.singleJob;
+						job.JobMode = CommJob.JobModes.oneShot;
 						jobs.Add(job);
 						startTimer();
 					}
@@ -1390,7 +1390,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							context, 
 							dictionary);
 						job.Priority = 0;
-						job.JobMode = CommJob.JobModes.singleJob;
+						job.JobMode = CommJob.JobModes.oneShot;
 						jobs.Add(job);
 						startTimer();
 					}
@@ -1431,7 +1431,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						}
 
 						job.Priority = 0;
-						job.JobMode = CommJob.JobModes.singleJob;
+						job.JobMode = CommJob.JobModes.oneShot;
 						jobs.Add(job);
 						startTimer();
 					}
@@ -1449,7 +1449,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							context, 
 							dictionary);
 						job.Priority = 0;
-						job.JobMode = CommJob.JobModes.singleJob;
+						job.JobMode = CommJob.JobModes.oneShot;
 						jobs.Add(job);
 						startTimer();
 					}
@@ -1467,7 +1467,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							context, 
 							dictionary);
 						job.Priority = 0;
-						job.JobMode = CommJob.JobModes.singleJob;
+						job.JobMode = CommJob.JobModes.oneShot;
 						jobs.Add(job);
 						startTimer();
 					}

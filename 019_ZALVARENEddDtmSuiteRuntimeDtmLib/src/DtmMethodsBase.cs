@@ -930,6 +930,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             return new SelectionList();
         }
 
+        /// <summary>Languages of the device display; a family lists those its display offers.</summary>
+        public virtual SelectionList DisplaySprache(DtmMethodArgument arg)
+        {
+            return new SelectionList();
+        }
+
         public virtual SelectionList StromausgangStoerverhalten(DtmMethodArgument arg)
         {
             return new SelectionList();

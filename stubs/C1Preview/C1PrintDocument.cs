@@ -37,8 +37,8 @@ namespace C1.C1Preview
 		public PageLayouts PageLayouts { get; } = new PageLayouts();
 
 		// paper and margins in points; A4 portrait with 20 mm margins until page setup changes them
-		internal SizeF PaperSize = new SizeF(595.3f, 841.9f);
-		internal RectangleF Margins = RectangleF.FromLTRB(56.7f, 56.7f, 56.7f, 56.7f);
+		internal SizeF PaperSize { get; set; } = new SizeF(595.3f, 841.9f);
+		internal RectangleF Margins { get; set; } = RectangleF.FromLTRB(56.7f, 56.7f, 56.7f, 56.7f);
 
 		/// <summary>Number of generated pages.</summary>
 		public int PageCount => pages.Count;

@@ -98,8 +98,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                     case ZalvarenSubDeviceId.MeasuringTypes.barRel:
                     case ZalvarenSubDeviceId.MeasuringTypes.cap:
                     case ZalvarenSubDeviceId.MeasuringTypes.temperature:
-                    case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
-                    case ZalvarenSubDeviceId.MeasuringTypes.barDif:
+                    case ZalvarenSubDeviceId.MeasuringTypes.flex:
+                    case ZalvarenSubDeviceId.MeasuringTypes.son:
                         if (vsdId.IsHartDevice())
                         {
                             // For HART devices in this group, change address requires ApprovalSil
@@ -111,8 +111,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                             lockCACMenu = context.FdtUser == FdtTypes.FdtUsers.PlanningEngineer || context.FdtUser == FdtTypes.FdtUsers.Maintenance;
                         break;
 
-                    case ZalvarenSubDeviceId.MeasuringTypes.flex:
-                    case ZalvarenSubDeviceId.MeasuringTypes.son:
+                    case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                    case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                     case ZalvarenSubDeviceId.MeasuringTypes.puls:
                         if (vsdId.IsHartDevice())
                         {
