@@ -113,7 +113,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// <returns></returns>
     [DtmFunction("Liste der Messwerte die im Navigationsbereich angezeigt werden")]
     [UsedVariables("")]
-    public MvItemInfoList MeasValueList(DtmMethodArgument arg)
+    public override MvItemInfoList MeasValueList(DtmMethodArgument arg)
     {
       MetScanPrMethods functions = GetFunctionsByNamespace(arg.Context.FunctionNameSpace) as MetScanPrMethods;
 
@@ -155,7 +155,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// <returns></returns>
     [DtmFunction("Liste der Messwerte die im Trend angezeigt werden")]
     [UsedVariables("")]
-    public MvItemInfoList MeasValueTrendList(DtmMethodArgument arg)
+    public override MvItemInfoList MeasValueTrendList(DtmMethodArgument arg)
     {
       // The trend always shows the same items as the navigation area.
       return MeasValueList(arg);
@@ -167,7 +167,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// <returns></returns>
     [DtmFunction("Liste der Messwerte die auf der Messwert-Page angezeigt werden")]
     [UsedVariables("")]
-    public MvItemInfoList MeasValuePageList(DtmMethodArgument arg)
+    public override MvItemInfoList MeasValuePageList(DtmMethodArgument arg)
     {
       MetScanPrMethods functions = GetFunctionsByNamespace(arg.Context.FunctionNameSpace) as MetScanPrMethods;
 
@@ -322,7 +322,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// <returns></returns>
     [DtmFunction("Liste der Diagnosewerte die auf der Diagnose-Page angezeigt werden (momentan nur für MET gültig!)")]
     [UsedVariables("")]
-    public MvItemInfoList DiagValuePageList(DtmMethodArgument arg)
+    public override MvItemInfoList DiagValuePageList(DtmMethodArgument arg)
     {
       MetScanPrMethods functions = GetFunctionsByNamespace(arg.Context.FunctionNameSpace) as MetScanPrMethods;
 

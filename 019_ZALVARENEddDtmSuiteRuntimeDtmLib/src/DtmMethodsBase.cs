@@ -144,20 +144,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public object InvokeFunction(string name, object dtmMethodArgument, object defaultReturn)
         {
             if (string.IsNullOrEmpty(name)) return defaultReturn;
-            foreach (MethodInfo mi in GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
+            // The most derived class first, so a family's method wins over one it hides.
+            for (Type t = GetType(); t != null; t = t.BaseType)
             {
-                if (mi.Name != name) continue;
-                ParameterInfo[] pars = mi.GetParameters();
-                try
+                foreach (MethodInfo mi in t.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
                 {
-                    if (pars.Length == 1 && pars[0].ParameterType.IsInstanceOfType(dtmMethodArgument))
-                        return mi.Invoke(this, new object[] { dtmMethodArgument });
-                    if (pars.Length == 0)
-                        return mi.Invoke(this, null);
-                }
-                catch (TargetInvocationException ex)
-                {
-                    throw ex.InnerException;
+                    if (mi.Name != name) continue;
+                    ParameterInfo[] pars = mi.GetParameters();
+                    try
+                    {
+                        if (pars.Length == 1 && pars[0].ParameterType.IsInstanceOfType(dtmMethodArgument))
+                            return mi.Invoke(this, new object[] { dtmMethodArgument });
+                        if (pars.Length == 0)
+                            return mi.Invoke(this, null);
+                    }
+                    catch (TargetInvocationException ex)
+                    {
+                        throw ex.InnerException;
+                    }
                 }
             }
             return defaultReturn;

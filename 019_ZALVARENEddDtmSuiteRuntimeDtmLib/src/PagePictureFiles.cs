@@ -1444,7 +1444,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             switch (instData.GetVariable("ApplicationTypeSel").ValueInt)
             {
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.Level:
+                case (int)ProTracFunctions.Applications.level:
                     {
                         // These device numbers have no level adjustment picture with an extension.
                         switch (subDeviceType.DeviceTypeNo)
@@ -1461,32 +1461,32 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         }
                         break;
                     }
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.Density:
+                case (int)ProTracFunctions.Applications.density:
                     {
                         picture = "PgPRO_APP_Density" + picExt + ".png";
                         break;
                     }
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.MassFlow:
+                case (int)ProTracFunctions.Applications.massFlow:
                     {
                         picture = "PgPRO_APP_MassFlow" + picExt + ".png";
                         break;
                     }
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.WeighScale:
+                case (int)ProTracFunctions.Applications.weighScale:
                     {
                         picture = "PgPRO_ADJ_WeighScale" + picExtFiber + ".png";
                         break;
                     }
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.StdSlave:
+                case (int)ProTracFunctions.Applications.stdSlave:
                     {
                         picture = "PgPRO_APP_StdSlave" + picExt + ".png";
                         break;
                     }
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.PointLevel:
+                case (int)ProTracFunctions.Applications.pointLevel:
                     {
                         picture = "PgPRO_ADJ_PointLevel" + picExt + ".png";
                         break;
                     }
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.SummSlave:
+                case (int)ProTracFunctions.Applications.summationSlave:
                     {
                         switch (subDeviceType.DeviceTypeNo)
                         {
@@ -1502,17 +1502,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         }
                         break;
                     }
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.VaporComp:
+                case (int)ProTracFunctions.Applications.vaporCompensation:
                     {
                         picture = "PgPRO_APP_VaporComp" + picExt + ".png";
                         break;
                     }
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.WeighScale_SummSlave:
+                case (int)ProTracFunctions.Applications.weighScaleSumSlave:
                     {
                         picture = "PgPRO_APP_WeighScale_SummSlave" + picExtFiber + ".png";
                         break;
                     }
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.XRay:
+                case (int)ProTracFunctions.Applications.xRayAlarm:
                     {
                         picture = "PgPRO_APP_XRay" + picExt + ".png";
                         break;
@@ -1533,7 +1533,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // level device gives PgPRO_ADJ_Point plus the extension.
             switch (instData.GetVariable("ApplicationTypeSel").ValueInt)
             {
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.StdSlave:
+                case (int)ProTracFunctions.Applications.stdSlave:
                     {
                         stdAdj = "StdSlave_";
                         if (instData.GetVariable("PointLevelAdjustMode").ValueInt == 1)
@@ -1542,7 +1542,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             stdAdj += "1";
                         break;
                     }
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.PointLevel:
+                case (int)ProTracFunctions.Applications.pointLevel:
                     {
                         stdAdj = "PointLevel_";
                         if (instData.GetVariable("PointLevelAdjustMode").ValueInt == 1)
@@ -1551,7 +1551,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             stdAdj += "1";
                         break;
                     }
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.XRay:
+                case (int)ProTracFunctions.Applications.xRayAlarm:
                     {
                         stdAdj = "XRAY_";
                         if (instData.GetVariable("XRayAdjustMode").ValueInt == 1)
@@ -1589,7 +1589,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // text, so the default picture is never reached in that case.
             switch (int.Parse(selectedItem))
             {
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.Level:
+                case (int)ProTracFunctions.Applications.level:
                     picture = "PgPRO_APP_Level.png";
 
                     // This is the first character of the key. Each later check appends one more
@@ -1687,7 +1687,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                     }
                     break;
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.Density:
+                case (int)ProTracFunctions.Applications.density:
                     if (instData.GetVariable("InpAutostandardizeDig").ValueInt != 0 || instData.GetVariable("OptAutostandardize").ValueInt != 0)
                         viaPic = "1";
                     else
@@ -1735,7 +1735,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             break;
                     }
                     break;
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.MassFlow:
+                case (int)ProTracFunctions.Applications.massFlow:
                     if (instData.GetVariable("InpAutostandardizeDig").ValueInt != 0 || instData.GetVariable("OptAutostandardize").ValueInt != 0)
                         viaPic = "1";
                     else
@@ -1782,7 +1782,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             break;
                     }
                     break;
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.WeighScale:
+                case (int)ProTracFunctions.Applications.weighScale:
                     picture = "PgPRO_APP_WeighScale.png";
                     // The weigh scale ignores the standard extension. Only these four device
                     // numbers get "_Fiber", and all others get no suffix at all.
@@ -1857,7 +1857,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             break;
                     }
                     break;
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.PointLevel:
+                case (int)ProTracFunctions.Applications.pointLevel:
                     if (instData.GetVariable("OptXRay").ValueInt != 0)
                         viaPic = "1";
                     else
@@ -1867,10 +1867,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     else
                         picture = "PgPRO_APP_PointLevel" + picExt + ".png";
                     break;
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.StdSlave:
+                case (int)ProTracFunctions.Applications.stdSlave:
                     picture = "PgPRO_APP_StdSlave" + picExt + ".png";
                     break;
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.SummSlave:
+                case (int)ProTracFunctions.Applications.summationSlave:
                     if (instData.GetVariable("InpAutostandardizeDig").ValueInt != 0 || instData.GetVariable("OptAutostandardize").ValueInt != 0)
                         viaPic = "1";
                     else
@@ -1895,10 +1895,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             break;
                     }
                     break;
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.VaporComp:
+                case (int)ProTracFunctions.Applications.vaporCompensation:
                     picture = "PgPRO_APP_VaporComp" + picExt + ".png";
                     break;
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.WeighScale_SummSlave:
+                case (int)ProTracFunctions.Applications.weighScaleSumSlave:
                     // This resets the extension computed above, so only the fiber device numbers
                     // carry a suffix for this application.
                     picExt = "";
@@ -1913,7 +1913,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     }
                     picture = "PgPRO_APP_WeighScale_SummSlave" + picExt + ".png";
                     break;
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.XRay:
+                case (int)ProTracFunctions.Applications.xRayAlarm:
                     picture = "PgPRO_APP_XRay" + picExt + ".png";
                     break;
             }
@@ -1979,16 +1979,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // level picture.
             switch (instData.GetVariable("ApplicationTypeSel").ValueInt)
             {
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.Level:
+                case (int)ProTracFunctions.Applications.level:
                     picture = "PgPRO_Istwertkorrektur_automatisch" + picExt + ".png";
                     break;
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.Density:
+                case (int)ProTracFunctions.Applications.density:
                     picture = "PgPRO_Istwertkorrektur_Density_automatisch" + picExt + ".png";
                     break;
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.MassFlow:
+                case (int)ProTracFunctions.Applications.massFlow:
                     picture = "PgPRO_Istwertkorrektur_MassFlow_automatisch" + picExt + ".png";
                     break;
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.SummSlave:
+                case (int)ProTracFunctions.Applications.summationSlave:
                     picture = "PgPRO_Istwertkorrektur_Density_automatisch" + picExt + ".png";
                     break;
             }
@@ -2008,7 +2008,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             switch (instData.GetVariable("ApplicationTypeSel").ValueInt)
             {
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.Level:
+                case (int)ProTracFunctions.Applications.level:
                     // Here the suffix depends on both the application and the device number. A
                     // device number missing from a switch leaves the suffix empty, which gives the
                     // plain picture name.
@@ -2049,7 +2049,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     picture = "PgPRO_Hintergrundstrahlung_Level" + picExt + ".png";
                     break;
 
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.Density:
+                case (int)ProTracFunctions.Applications.density:
                     picExt = p.GetStandardPicExtFromDevType(subDeviceType.DeviceTypeNo);
 
                     picture = "PgPRO_Hintergrundstrahlung_Density" + picExt + ".png";
@@ -2057,7 +2057,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                 // For point level, 197 and 196 map to _PT31, while 202 and 211 map to _MT32. This
                 // differs from the level mapping.
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.PointLevel:
+                case (int)ProTracFunctions.Applications.pointLevel:
                     switch (subDeviceType.DeviceTypeNo)
                     {
                         case "203":
@@ -2095,7 +2095,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     picture = "PgPRO_Hintergrundstrahlung_PointLevel" + picExt + ".png";
                     break;
 
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.MassFlow:
+                case (int)ProTracFunctions.Applications.massFlow:
                     switch (subDeviceType.DeviceTypeNo)
                     {
                         case "203":
@@ -2131,13 +2131,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     picture = "PgPRO_Hintergrundstrahlung_MassFlow" + picExt + ".png";
                     break;
 
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.StdSlave:
+                case (int)ProTracFunctions.Applications.stdSlave:
                     picExt = p.GetStandardPicExtFromDevType(subDeviceType.DeviceTypeNo);
 
                     picture = "PgPRO_Hintergrundstrahlung_StdSlave" + picExt + ".png";
                     break;
 
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.WeighScale:
+                case (int)ProTracFunctions.Applications.weighScale:
                     picExt = "";
                     switch (subDeviceType.DeviceTypeNo)
                     {
@@ -2152,7 +2152,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     picture = "PgPRO_Hintergrundstrahlung_WeighScale" + picExt + ".png";
                     break;
 
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.SummSlave:
+                case (int)ProTracFunctions.Applications.summationSlave:
                     switch (subDeviceType.DeviceTypeNo)
                     {
                         case "202":
@@ -2182,13 +2182,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     picture = "PgPRO_Hintergrundstrahlung_SummSlave" + picExt + ".png";
                     break;
 
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.VaporComp:
+                case (int)ProTracFunctions.Applications.vaporCompensation:
                     picExt = p.GetStandardPicExtFromDevType(subDeviceType.DeviceTypeNo);
 
                     picture = "PgPRO_Hintergrundstrahlung_VaporComp" + picExt + ".png";
                     break;
 
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.WeighScale_SummSlave:
+                case (int)ProTracFunctions.Applications.weighScaleSumSlave:
                     picExt = "";
                     switch (subDeviceType.DeviceTypeNo)
                     {
@@ -2359,7 +2359,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // Only density gets its own picture. Every other application keeps the manual default.
             switch (appType)
             {
-                case (int)ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac.ApplicationTypeSelEnum.Density:
+                case (int)ProTracFunctions.Applications.density:
                     picExt = p.GetStandardPicExtFromDevType(subDeviceType.DeviceTypeNo);
 
                     picture = "PgPRO_Istwertkorrektur_Density_Manuell" + picExt + ".png";

@@ -52,6 +52,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 case States.uploadStep1:
                     P3Functions p3Functions = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(this.context.FunctionNameSpace);
+                    this.changeCounters.Clear();
                     ArrayList names = new ArrayList();
                     foreach (string name in p3Functions.GetChangeCounterList(new DtmMethodArgument(this.devData, this.context, null)).Split(','))
                     {
