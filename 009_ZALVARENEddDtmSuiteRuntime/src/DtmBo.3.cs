@@ -38,8 +38,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime
     {
         #region Private Member
 
-        // Comparison of stored data sets
-        private FdtDtmCompare fdtComparer;
 
         #endregion
 

@@ -648,11 +648,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         }
 
 
-        private enum PrepareToReleaseCommunicationStates
-        {
-            waitingForRequest,
-            requestRecieved
-        }
 
 
         private PrepareToReleaseCommunicationStates releaseCommState 

@@ -10,8 +10,6 @@ using System.Diagnostics;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {
-	public delegate void StartVariableEditEventDelegate(Object sender, ref bool success, ref String message);
-	public delegate void EndVariableEditEventDelegate(Object sender, bool variableChanged);
 
 	/// <summary>
 	/// Builds and parses the FDT parameter XML for tag, bus address, channels and variables, and
