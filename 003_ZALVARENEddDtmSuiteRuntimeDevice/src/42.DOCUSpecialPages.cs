@@ -51,42 +51,42 @@
                         // Each item goes into the fixed slot of its EchoShotItems kind. Later
                         // lookups read these slots through GetItemData with the enum value cast to
                         // int, so slot and kind have to stay in step.
-                        shot.Items[3] = new EchoShotItem(EchoShot.EchoShotItems.FalseSignalSuppression, VariablesAccess.GetValue("FalseSignalSuppression"));     
-                        shot.Items[0] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurve, VariablesAccess.GetValue("EchoCurve")); 
-                        shot.Items[1] = new EchoShotItem(EchoShot.EchoShotItems.EchoData, VariablesAccess.GetValue("EchoData"));         
-                        shot.Items[4] = new EchoShotItem(EchoShot.EchoShotItems.FalseSignal, VariablesAccess.GetValue("FalseSignal"));   
-                        shot.Items[8] = new EchoShotItem(EchoShot.EchoShotItems.BereichseingrenzungEnd, VariablesAccess.GetValue("EchoCurveRangeLimitEnd")); 
+                        shot.Items[3] = new EchoShotItem(EchoShot.EchoShotItems.Stoerechokurve, VariablesAccess.GetValue("FalseSignalSuppression"));     
+                        shot.Items[0] = new EchoShotItem(EchoShot.EchoShotItems.Echokurve, VariablesAccess.GetValue("EchoCurve")); 
+                        shot.Items[1] = new EchoShotItem(EchoShot.EchoShotItems.Echos, VariablesAccess.GetValue("EchoData"));         
+                        shot.Items[4] = new EchoShotItem(EchoShot.EchoShotItems.Stoerechos, VariablesAccess.GetValue("FalseSignal"));   
+                        shot.Items[8] = new EchoShotItem(EchoShot.EchoShotItems.MB_Ende, VariablesAccess.GetValue("EchoCurveRangeLimitEnd")); 
                         if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                         {
-                            shot.Items[2] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveRwLin, VariablesAccess.GetValue("EchoCurveRwLin"));  
-                            shot.Items[12] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveRw, VariablesAccess.GetValue("EchoCurveRw"));
+                            shot.Items[2] = new EchoShotItem(EchoShot.EchoShotItems.Rohwertkurve, VariablesAccess.GetValue("EchoCurveRwLin"));  
+                            shot.Items[12] = new EchoShotItem(EchoShot.EchoShotItems.log_Echokurve, VariablesAccess.GetValue("EchoCurveRw"));
                         }
                         else
                         {
                             // Curves that are not FMCW have no separate linear curve. The Rw curve
                             // is stored in the RwLin slot instead, and slot 12 gets an empty
                             // value.
-                            shot.Items[2] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveRwLin, VariablesAccess.GetValue("EchoCurveRw"));  
-                            shot.Items[12] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveRw, "");  
+                            shot.Items[2] = new EchoShotItem(EchoShot.EchoShotItems.Rohwertkurve, VariablesAccess.GetValue("EchoCurveRw"));  
+                            shot.Items[12] = new EchoShotItem(EchoShot.EchoShotItems.log_Echokurve, "");  
                         }
 
                         shot.MB_Start = DtmMethodsBase.DoubleParse(VariablesAccess.GetValue("EchoCurveRangeLimitStart"));
-                        shot.Items[5] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveDistance,VariablesAccess.GetValue("EchoCurveDistance")); 
-                        shot.Items[7] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveStorSigDist,VariablesAccess.GetValue("EchoCurveApproval")); 
-                        shot.Items[6] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveStorSigDistType,"0");
-                        shot.Items[30] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurvePercent, VariablesAccess.GetValue("EchoCurvePercent")); 
+                        shot.Items[5] = new EchoShotItem(EchoShot.EchoShotItems.Distanz,VariablesAccess.GetValue("EchoCurveDistance")); 
+                        shot.Items[7] = new EchoShotItem(EchoShot.EchoShotItems.Echo_vermessen,VariablesAccess.GetValue("EchoCurveApproval")); 
+                        shot.Items[6] = new EchoShotItem(EchoShot.EchoShotItems.Dist_Status,"0");
+                        shot.Items[30] = new EchoShotItem(EchoShot.EchoShotItems.Percent, VariablesAccess.GetValue("EchoCurvePercent")); 
 
                         // The second-surface distance and the interface signal items are filled
                         // only for FMCW devices of type number "67".
                         if ((subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex) && (subDeviceId.DeviceTypeNo == "67"))
                         {
-                            shot.Items[16] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveOberflDistanz,VariablesAccess.GetValue("EchoCurveDistance2")); 
-                            shot.Items[18] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveStorSigDistPhasenschnittstelle,VariablesAccess.GetValue("EchoCurveApprovalInterface")); 
-                            shot.Items[17] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveStorSigDistPhasenschnittstelleType,"0");
+                            shot.Items[16] = new EchoShotItem(EchoShot.EchoShotItems.Distanz_2,VariablesAccess.GetValue("EchoCurveDistance2")); 
+                            shot.Items[18] = new EchoShotItem(EchoShot.EchoShotItems.Echo_vermessen_2,VariablesAccess.GetValue("EchoCurveApprovalInterface")); 
+                            shot.Items[17] = new EchoShotItem(EchoShot.EchoShotItems.Dist_Status_2,"0");
                         }
 
-                        shot.Items[10] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveFSTFront, VariablesAccess.GetValue("GradientFSTFront")); 
-                        shot.Items[11] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveFSTback, VariablesAccess.GetValue("GradientFSTback")); 
+                        shot.Items[10] = new EchoShotItem(EchoShot.EchoShotItems.St_Steigung_a, VariablesAccess.GetValue("GradientFSTFront")); 
+                        shot.Items[11] = new EchoShotItem(EchoShot.EchoShotItems.St_Steigung_e, VariablesAccess.GetValue("GradientFSTback")); 
 
                         double adiffmax = DtmMethodsBase.DoubleParse(VariablesAccess.GetValue("AdjustMaxPhysical"));                  
                         double adiffmin = DtmMethodsBase.DoubleParse(VariablesAccess.GetValue("AdjustMinPhysical"));                                                                         
@@ -104,7 +104,7 @@
                         shot.Max_Abgleich = Math.Round(MB_Diff,7); 
                         shot.Min_Abgleich = Math.Round(MA_Diff,7);
 
-                        shot.Items[15] = new EchoShotItem(EchoShot.EchoShotItems.NullOFFSET,"0");
+                        shot.Items[15] = new EchoShotItem(EchoShot.EchoShotItems.AufzeichnungsRaster,"0");
 
                     }
                     else if (context.Plattform == "P3")
@@ -135,8 +135,8 @@
                         {
                             shot.DateValue = DtmMethodsBase.DoubleParse(EchoDataOld[0]);
                             shot.Items[21] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveP3, EchoDataOld[1]);
-                            shot.Items[20] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveP3Lin, EchoDataOld[2]); 
-                            shot.Items[22] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveP3Rw, EchoDataOld[3]); 
+                            shot.Items[20] = new EchoShotItem(EchoShot.EchoShotItems.DetectionCurveP3, EchoDataOld[2]); 
+                            shot.Items[22] = new EchoShotItem(EchoShot.EchoShotItems.RawCurveP3, EchoDataOld[3]); 
                         }
                         else shot.Items[21] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveP3, VariablesAccess.GetValue("EchoCurve")); 
 
@@ -151,23 +151,23 @@
                         if (EchoDataOld.Length >= 3)
                         {
                             shot.DateValue = DtmMethodsBase.DoubleParse(EchoDataOld[0]);
-                            shot.Items[23] = new EchoShotItem(EchoShot.EchoShotItems.EchoDataP3, EchoDataOld[1]);
-                            shot.Items[26] = new EchoShotItem(EchoShot.EchoShotItems.EchoDataRadarP3, EchoDataOld[2]);
+                            shot.Items[23] = new EchoShotItem(EchoShot.EchoShotItems.EchosP3, EchoDataOld[1]);
+                            shot.Items[26] = new EchoShotItem(EchoShot.EchoShotItems.FalseSignalsP3, EchoDataOld[2]);
                         }
-                        else shot.Items[23] = new EchoShotItem(EchoShot.EchoShotItems.EchoDataP3, VariablesAccess.GetValue("EchoData"));
+                        else shot.Items[23] = new EchoShotItem(EchoShot.EchoShotItems.EchosP3, VariablesAccess.GetValue("EchoData"));
 
                         //FalseSignal
-                        shot.Items[24] = new EchoShotItem(EchoShot.EchoShotItems.FalseSignalSuppressionP3, VariablesAccess.GetValue("FalseSignalSuppression"));
+                        shot.Items[24] = new EchoShotItem(EchoShot.EchoShotItems.FalseSignalCurveP3, VariablesAccess.GetValue("FalseSignalSuppression"));
 
                         //Offset
-                        shot.Items[15] = new EchoShotItem(EchoShot.EchoShotItems.NullOFFSET,"0");
+                        shot.Items[15] = new EchoShotItem(EchoShot.EchoShotItems.AufzeichnungsRaster,"0");
 
                         if (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
                         {
-                            shot.Items[36] = new EchoShotItem(EchoShot.EchoShotItems.AdditionalDataEchoCurveP3Flex, VariablesAccess.GetValue("EchoCurveAddData"));
+                            shot.Items[36] = new EchoShotItem(EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3, VariablesAccess.GetValue("EchoCurveAddData"));
                             AdditionalInformationEchoCurveP3Flex addInfo = (AdditionalInformationEchoCurveP3Flex)shot.GetItemData(36);
                         }
-                        else shot.Items[27] = new EchoShotItem(EchoShot.EchoShotItems.AdditionalDataEchoCurveP3, VariablesAccess.GetValue("EchoCurveAddData"));  
+                        else shot.Items[27] = new EchoShotItem(EchoShot.EchoShotItems.AdditionalInformationEchoCurve, VariablesAccess.GetValue("EchoCurveAddData"));  
                         
                         // The start begins at 0. The range scan below can only move it lower, to
                         // the most negative -XOffset of any P3 curve that is present.
@@ -192,7 +192,7 @@
                     {
                         EchoKurveData tempEchoCurve;
 
-                        tempEchoCurve = (EchoKurveData)shot.GetItemData((int)EchoShot.EchoShotItems.FalseSignalSuppression);
+                        tempEchoCurve = (EchoKurveData)shot.GetItemData((int)EchoShot.EchoShotItems.Stoerechokurve);
                         if (tempEchoCurve != null)
                         {
                              shot.DateValue = tempEchoCurve.Date;
@@ -203,7 +203,7 @@
                                     dUserRange = tempEchoCurve.BereichseingrenzungEnd;
                         }
 
-                        tempEchoCurve = (EchoKurveData)shot.GetItemData((int)EchoShot.EchoShotItems.EchoCurveRw);
+                        tempEchoCurve = (EchoKurveData)shot.GetItemData((int)EchoShot.EchoShotItems.log_Echokurve);
                         if (tempEchoCurve != null)
                         {
                              shot.DateValue = tempEchoCurve.Date;
@@ -212,7 +212,7 @@
                                 dUserRange = tempEchoCurve.BereichseingrenzungEnd;
                         }
 
-                        tempEchoCurve = (EchoKurveData)shot.GetItemData((int)EchoShot.EchoShotItems.EchoCurve);
+                        tempEchoCurve = (EchoKurveData)shot.GetItemData((int)EchoShot.EchoShotItems.Echokurve);
                         if (tempEchoCurve != null)
                         {
                              shot.DateValue = tempEchoCurve.Date;
@@ -221,7 +221,7 @@
                                   dUserRange = tempEchoCurve.BereichseingrenzungEnd;
                         }
 
-                        tempEchoCurve = (EchoKurveData)shot.GetItemData((int)EchoShot.EchoShotItems.EchoCurveRwLin);
+                        tempEchoCurve = (EchoKurveData)shot.GetItemData((int)EchoShot.EchoShotItems.Rohwertkurve);
                         if (tempEchoCurve != null)
                         {
                              shot.DateValue = tempEchoCurve.Date;
@@ -234,19 +234,19 @@
                                   dUserRange = tempEchoCurve.BereichseingrenzungEnd;
                         }
 
-                        double dEchoCurveRangeLimitEnd = (double)shot.GetItemData((int)EchoShot.EchoShotItems.BereichseingrenzungEnd);
+                        double dEchoCurveRangeLimitEnd = (double)shot.GetItemData((int)EchoShot.EchoShotItems.MB_Ende);
                         // The stored range end is replaced if its integer part is 0 or if it is
                         // shorter than the largest curve range. For example, 0.4 truncates to 0
                         // and is replaced.
                         if ((int)dEchoCurveRangeLimitEnd == 0 || dEchoCurveRangeLimitEnd < dUserRange)
-                            shot.Items[(int)EchoShot.EchoShotItems.BereichseingrenzungEnd] = new EchoShotItem(EchoShot.EchoShotItems.BereichseingrenzungEnd, dUserRange.ToString()); 
+                            shot.Items[(int)EchoShot.EchoShotItems.MB_Ende] = new EchoShotItem(EchoShot.EchoShotItems.MB_Ende, dUserRange.ToString()); 
                     }
                     else if (context.Plattform == "P3")
                     {
                         CurveDataP3 tempEchoCurve;
 
                         //Bei P3 mehr als bei P2.
-                        tempEchoCurve = (CurveDataP3)shot.GetItemData((int)EchoShot.EchoShotItems.FalseSignalSuppressionP3);
+                        tempEchoCurve = (CurveDataP3)shot.GetItemData((int)EchoShot.EchoShotItems.FalseSignalCurveP3);
                         if (tempEchoCurve != null)
                         {
                             if (tempEchoCurve.BereichseingrenzungEnd > dUserRange)
@@ -256,7 +256,7 @@
                                     shot.MB_Start = -tempEchoCurve.XOffset;
                         }
 
-                        tempEchoCurve = (CurveDataP3)shot.GetItemData((int)EchoShot.EchoShotItems.EchoCurveP3Lin);
+                        tempEchoCurve = (CurveDataP3)shot.GetItemData((int)EchoShot.EchoShotItems.DetectionCurveP3);
                         if (tempEchoCurve != null)
                         {
                             if (tempEchoCurve.BereichseingrenzungEnd > dUserRange)
@@ -274,7 +274,7 @@
                                 shot.MB_Start = -tempEchoCurve.XOffset;
                         }
 
-                        tempEchoCurve = (CurveDataP3)shot.GetItemData((int)EchoShot.EchoShotItems.EchoCurveP3Rw);
+                        tempEchoCurve = (CurveDataP3)shot.GetItemData((int)EchoShot.EchoShotItems.RawCurveP3);
                         if (tempEchoCurve != null)
                         {
                             if (tempEchoCurve.BereichseingrenzungEnd > dUserRange)
@@ -296,7 +296,7 @@
                                 dMaxValue = tempEchoCurve.MaxValue;
                         }
 
-                        tempEchoCurve = (CurveDataP3)shot.GetItemData((int)EchoShot.EchoShotItems.EchoCurveP3Frequenzband);
+                        tempEchoCurve = (CurveDataP3)shot.GetItemData((int)EchoShot.EchoShotItems.RawCurveP3Volt);
                         if (tempEchoCurve != null)
                         {
                             if (tempEchoCurve.BereichseingrenzungEnd > dUserRange)
@@ -329,7 +329,7 @@
                         
                         // On P3 the range end is always overwritten with the computed maximum,
                         // unlike P2, where it is only raised.
-                        shot.Items[8] = new EchoShotItem(EchoShot.EchoShotItems.BereichseingrenzungEnd,dUserRange.ToString()); 
+                        shot.Items[8] = new EchoShotItem(EchoShot.EchoShotItems.MB_Ende,dUserRange.ToString()); 
                     }
                     // Echo Kurve zeichnen
                     EchoPictureInfo info = new EchoPictureInfo();
@@ -408,7 +408,7 @@
                     {
                         dMaxValue = (float)Math.Round(dMaxValue + 0.1f, 1);
                         dMinValue = (float)Math.Round(dMinValue - 0.1f, 1);
-                        viewer.Zoom(shot.MB_Start, (double)shot.GetItemData((int)EchoShot.EchoShotItems.BereichseingrenzungEnd), dMinValue, dMaxValue);
+                        viewer.Zoom(shot.MB_Start, (double)shot.GetItemData((int)EchoShot.EchoShotItems.MB_Ende), dMinValue, dMaxValue);
                     }
 
                     // The bitmap is requested at 600x400, independently of the 600x450 drawing
@@ -479,7 +479,7 @@
                         Documentation.AddAttribute("Name", "Treshold", column6);
                         Documentation.AddAttribute("Text", dictionary.Text("2703") + " [dB]", column6);
 
-                        EchodatenType echoData = (EchodatenType)shot.GetItemData((int)EchoShot.EchoShotItems.EchoData);
+                        EchodatenType echoData = (EchodatenType)shot.GetItemData((int)EchoShot.EchoShotItems.Echos);
                         if (echoData != null)
                         {
                             int anzahlEchos = echoData.AnzahlEchos;
@@ -488,8 +488,8 @@
                             {
                                 // Positions and widths are stored in internal distance units and
                                 // converted to the device unit used in the column headers.
-                                double ortKorr = UnitConversionTable.ConvertUnit(echoDatenEK[i].OrtKorr, UnitConversionTable.MeasureTypes.DtmDistance, iIndex);
-                                double laenge = UnitConversionTable.ConvertUnit(echoDatenEK[i].Laenge, UnitConversionTable.MeasureTypes.DtmDistance, iIndex);
+                                double ortKorr = UnitConversionTable.ConvertUnit(echoDatenEK[i].OrtKorr, HARTUnits.HART_Meter, iIndex);
+                                double laenge = UnitConversionTable.ConvertUnit(echoDatenEK[i].Laenge, HARTUnits.HART_Meter, iIndex);
                                 AddParameter("EchoDataDist" + (i + 1).ToString(), (i + 1).ToString(), ortKorr.ToString("0.00"), column);
                                 AddParameter("EchoDataAmp" + (i + 1).ToString(), (i + 1).ToString(), echoDatenEK[i].AmpNorm.ToString("0"), column2);
                                 AddParameter("EchoDataWidth" + (i + 1).ToString(), (i + 1).ToString(), laenge.ToString("0.00"), column3);
@@ -567,7 +567,7 @@
                         // parsed middle part.
                         if (EchoDataNew.Length >= 3)
                         {
-                            EchosDataP3 echoData = (EchosDataP3)shot.GetItemData((int)EchoShot.EchoShotItems.EchoDataP3);
+                            EchosDataP3 echoData = (EchosDataP3)shot.GetItemData((int)EchoShot.EchoShotItems.EchosP3);
                             if (echoData != null)
                             {
                                 int anzahlEchos = echoData.AnzahlEchos;
@@ -576,8 +576,8 @@
                                 {
                                     // P3 positions use the level measure type rather than
                                     // distance, and they are shown with three decimals.
-                                    double ort = UnitConversionTable.ConvertUnit(echoDatenP3[i].Ort, UnitConversionTable.MeasureTypes.DtmLevel, iIndex);
-                                    double laenge = UnitConversionTable.ConvertUnit(echoDatenP3[i].Laenge, UnitConversionTable.MeasureTypes.DtmLevel, iIndex);
+                                    double ort = UnitConversionTable.ConvertUnit(echoDatenP3[i].Ort, HARTUnits.HART_Meter, iIndex);
+                                    double laenge = UnitConversionTable.ConvertUnit(echoDatenP3[i].Laenge, HARTUnits.HART_Meter, iIndex);
                                     AddParameter("EchoDataId" + (i + 1).ToString(), (i + 1).ToString(), echoDatenP3[i].IdNr.ToString("0"), columnID);
                                     AddParameter("EchoDataDist" + (i + 1).ToString(), (i + 1).ToString(), ort.ToString("0.000"), columnW);
                                     AddParameter("EchoDataAmp" + (i + 1).ToString(), (i + 1).ToString(), echoDatenP3[i].Amplitude.ToString("0.0"), columnH);

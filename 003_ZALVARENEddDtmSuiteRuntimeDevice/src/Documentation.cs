@@ -5,19 +5,14 @@ using System.IO;
 using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DocumentationAttributes;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.UI;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using System.Diagnostics;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.HartDeviceFunctions;
 using System.Drawing;
 using System.Xml.Serialization;
-using ZALVAREN.EddDtmSuite.Runtime.Echocurve;
-using ZALVAREN.EddDtmSuite.Runtime.PictureGenerator;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 {
@@ -817,7 +812,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                 // On FF the device tag comes from the FF PD tag variable; P3 uses a different
                 // variable name from other platforms.
-                if (c.BusType == ZalvarenSubDeviceId.BusTypes.FF)
+                if (c.BusType == ZalvarenSubDeviceId.BusTypes.ff)
                 {
                     if (c.Plattform == "P3")
                         er = new ElementResult("DeviceTag",
@@ -866,7 +861,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     nav.DeviceData.Add(er);
                 }
 
-                if (c.BusType == ZalvarenSubDeviceId.BusTypes.FF)
+                if (c.BusType == ZalvarenSubDeviceId.BusTypes.ff)
                 {
                     er = new ElementResult("DeviceAddress",
                                            VariablesAccess.GetName("FfNodeAddress"),
@@ -874,7 +869,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     er.Synchronized = VariablesAccess.IsSyncronized("FfNodeAddress");
                     nav.DeviceData.Add(er);
                 }
-                else if (c.BusType == ZalvarenSubDeviceId.BusTypes.PROFIBUS_PA)
+                else if (c.BusType == ZalvarenSubDeviceId.BusTypes.pb)
                 {
                     if (c.Plattform == "P3")
                         er = new ElementResult("DeviceAddress",
@@ -901,9 +896,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         nav.DeviceData.Add(er);
                     }
                 }
-                else if ((c.BusType == ZalvarenSubDeviceId.BusTypes.HART) ||
-                         (c.BusType == ZalvarenSubDeviceId.BusTypes.HART_2) ||
-                         (c.BusType == ZalvarenSubDeviceId.BusTypes.MODBUS)
+                else if ((c.BusType == ZalvarenSubDeviceId.BusTypes.hart4L) ||
+                         (c.BusType == ZalvarenSubDeviceId.BusTypes.hart2L1) ||
+                         (c.BusType == ZalvarenSubDeviceId.BusTypes.hart2L2) ||
+                         (c.BusType == ZalvarenSubDeviceId.BusTypes.vbus)
                         )
                 {
                     //nur bei wire2wireoder Modbus DeviceAddress anzeigen
@@ -1124,11 +1120,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                 #region Bitmap vom Gerät
                 //DeviceBmp
-                string sBmp = context.DtmPath + "\\Bitmaps\\Documentation\\setup2.png";
+                string sBmp = Path.Combine(context.DtmPath, "Bitmaps", "Documentation", "setup2.png");
                 if (MethodBas is ProTracFunctions)
-                    sBmp = context.DtmPath + "\\Bitmaps\\Documentation\\ProTrac.png";
+                    sBmp = Path.Combine(context.DtmPath, "Bitmaps", "Documentation", "ProTrac.png");
                 if (MethodBas is P3FmcwFunctions)
-                    sBmp = context.DtmPath + "\\Bitmaps\\Documentation\\DocuPS_11169.jpg";
+                    sBmp = Path.Combine(context.DtmPath, "Bitmaps", "Documentation", "DocuPS_11169.jpg");
 
                 // A 1×1 placeholder is used when the file is missing, so a picture entry always
                 // exists and the viewer finds the name.
@@ -1168,7 +1164,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                 #region Bitmap Vendor
                 //VendorImage
-                string sLogo = context.DtmPath + "\\Bitmaps\\Documentation\\Logo.png";
+                string sLogo = Path.Combine(context.DtmPath, "Bitmaps", "Documentation", "Logo.png");
                 bmp = new Bitmap(1, 1);
                 if (File.Exists(sLogo))
                     bmp = new Bitmap(sLogo);
@@ -1293,7 +1289,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 nav.DeviceData.Add(er);
 
                 //VendorImage
-                string sLogo = context.DtmPath + "\\Bitmaps\\Documentation\\Logo.png";
+                string sLogo = Path.Combine(context.DtmPath, "Bitmaps", "Documentation", "Logo.png");
                 Bitmap bmp = new Bitmap(1, 1);
                 if (File.Exists(sLogo))
                     bmp = new Bitmap(sLogo);
@@ -1650,7 +1646,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             }
             proc.StartInfo.Arguments = arg;
             // The viewer is started by file name with the viewer path as working directory.
-            proc.StartInfo.FileName = "ViewAndPrint.exe";
+            proc.StartInfo.FileName = Path.Combine(sViewerPath, "ViewAndPrint.exe");
             proc.StartInfo.WorkingDirectory = sViewerPath;
             Trace.WriteLine(proc.StartInfo.WorkingDirectory, "Viewer WorkingDirectory: ");
             Trace.WriteLine(proc.StartInfo.Arguments, "Viewer Arguments: ");
@@ -2906,9 +2902,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                         // to OK; PA and FF show the quality text.
                                         switch (dev.BusType)
                                         {
-                                            case ZalvarenSubDeviceId.BusTypes.HART:
-                                            case ZalvarenSubDeviceId.BusTypes.HART_2:
-                                            case ZalvarenSubDeviceId.BusTypes.MODBUS:
+                                            case ZalvarenSubDeviceId.BusTypes.hart4L:
+                                            case ZalvarenSubDeviceId.BusTypes.hart2L1:
+                                            case ZalvarenSubDeviceId.BusTypes.hart2L2:
+                                            case ZalvarenSubDeviceId.BusTypes.vbus:
                                                 if (val.GetAttribute("valueStr") == "0")
                                                     s = "OK";
                                                 else if (val.GetAttribute("valueStr") == "")
@@ -2916,10 +2913,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                                 else
                                                     s = MethodBas.GetMvalStatusText(arg, val.GetAttribute("valueStr"));
                                                 break;
-                                            case ZalvarenSubDeviceId.BusTypes.PROFIBUS_PA:
+                                            case ZalvarenSubDeviceId.BusTypes.pb:
                                                 s = MethodBas.PaOutStatusQualityText(arg, val.GetAttribute("valueStr"));
                                                 break;
-                                            case ZalvarenSubDeviceId.BusTypes.FF:
+                                            case ZalvarenSubDeviceId.BusTypes.ff:
                                                 s = MethodBas.PaOutStatusQualityText(arg, val.GetAttribute("valueStr"));
                                                 break;
                                         }
@@ -3287,7 +3284,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                     switch (block.ViewType)
                     {
-                        case MvItemInfoList.ViewTypeSelection.String:
+                        case MvItemInfoList.ViewTypeSelection.diagPage:
                             {
                                 param = new SXmlElement("Parameter");
                                 AddAttribute("Name", block.Name, param);
@@ -3298,7 +3295,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                 returnVal.AddElement(param);
                                 break;
                             }
-                        case MvItemInfoList.ViewTypeSelection.Group:
+                        case MvItemInfoList.ViewTypeSelection.parammeterList:
                             {
                                 page = new SXmlElement("Page");
                                 AddAttribute("Label", block.Label, page);
@@ -3322,7 +3319,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                 returnVal.AddElement(page);
                                 break;
                             }
-                        case MvItemInfoList.ViewTypeSelection.Table:
+                        case MvItemInfoList.ViewTypeSelection.diagTable:
                             {
                                 page = new SXmlElement("Page");
                                 AddAttribute("Label", block.Label, page);

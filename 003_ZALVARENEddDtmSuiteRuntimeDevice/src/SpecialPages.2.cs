@@ -5,13 +5,10 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
-using ZALVAREN.EddDtmSuite.Runtime.Constants;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.Editorcontrols.Extended;
 using System.Drawing;
-using Menu = ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Menu;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 {

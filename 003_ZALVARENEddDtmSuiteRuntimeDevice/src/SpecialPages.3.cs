@@ -1,13 +1,7 @@
 using System;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Echo;
-using ZALVAREN.EddDtmSuite.Runtime.Fdt;
-using ZALVAREN.EddDtmSuite.Runtime.StringConverter;
-using ZALVAREN.EddDtmSuite.Runtime.PictureGenerator;
-using ZALVAREN.EddDtmSuite.GUILibrary;
 using Microsoft.Win32;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 {

@@ -5,7 +5,6 @@ using ZALVAREN.EddDtmSuite.Runtime.Tank;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
-using ZALVAREN.EddDtmSuite.Runtime.Documentation;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using System.Diagnostics;
 using System.Drawing;
@@ -327,7 +326,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     }
                     else
                     {
-                        dialogDisplaysPercent = dtmMeth.Scaled0And100PercentValues(mArg, out st0, out st100, out ScalingUnit);
+                        dialogDisplaysPercent = dtmMeth.Scaled0And100PercentValues(mArg, ref st0, ref st100, ref ScalingUnit);
                         percentFormat = "0." + new string('0', (int)paramList.Items["LinTabX"].GetPropertyValue("FormatInfo", (object)3));
                         scaledFormat = percentFormat;
                     }

@@ -208,7 +208,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             InstanceVariable var=GetInstanceVariable (id, BlockNo);
             if (var!=null)
             {
-                ParameterList dtmParameters = paramList.Items;
+                ParameterCollection dtmParameters = paramList.Items;
                 // varDesc is used without a null check. If the variable exists but has no
                 // description, the next line throws.
                 ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Parameter varDesc=dtmParameters.GetItemByName (id);

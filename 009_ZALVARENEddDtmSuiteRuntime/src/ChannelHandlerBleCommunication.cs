@@ -149,7 +149,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         protected override void channel_OnConnectRequest(string id, IFdtCommunicationEvents callBack, string invokeId, string protocolId, string fieldbusFrame, ref bool success)
         {
             // Calls not allowed in the current DTM state return early and leave success untouched.
-            if (!FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.MethodIndexBles.OnConnectRequest, context.DtmState))
+            if (!FdtMethodCallCheck.CheckFdtState((int)eIFdtCommunication.ConnectRequest, context.DtmState))
                 return;
 
             // only one port (ConnectRequestId) can be accepted
@@ -167,7 +167,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         protected override void channel_OnAbort(string id, string fieldbusFrame)
         {
-            if (!FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.MethodIndexBles.OnAbort, context.DtmState))
+            if (!FdtMethodCallCheck.CheckFdtState((int)eIFdtCommunication.Abort, context.DtmState))
                 return;
 
             // Only a flag is set; the release happens on the next DoConnectionJobs call, which
@@ -182,7 +182,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// </summary>
         protected override void channel_OnDisconnectRequest(string id, string invokeId, string fieldbusFrame, ref bool success)
         { 
-            if (!FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.MethodIndexBles.OnDisconnectRequest, context.DtmState))
+            if (!FdtMethodCallCheck.CheckFdtState((int)eIFdtCommunication.DisconnectRequest, context.DtmState))
                 return;
 
             // The disconnect id is stored so the later OnDisconnectResponse can answer with it;
@@ -194,7 +194,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         protected override void channel_OnTransactionRequest(string id, string invokeId, string fieldbusFrame, ref bool success)
         {
-            if (!FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.MethodIndexBles.OnTransactionRequest, context.DtmState))
+            if (!FdtMethodCallCheck.CheckFdtState((int)eIFdtCommunication.TransactionRequest, context.DtmState))
                 return;
 
             // Without an active connection the request is accepted but never stored, so no

@@ -70,7 +70,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         // IFdtChannel
         protected void channel_OnGetChannelPath(String id, ref String chnlPath)
         {
-            if (false == FdtMethodCallCheck.CheckFdtState((int)VvoDtmCoreLib.MethodId.FDTID_Channel_getChannelPath, context.DtmState)) return;
+            if (false == FdtMethodCallCheck.CheckFdtState((int)eIFdtChannel.GetChannelPath, context.DtmState)) return;
             // Path is system tag and channel id joined by "/", e.g. "Tank1" and "HART" give
             // "Tank1/HART".
             chnlPath = context.DtmSystemTag + "/" + id;
@@ -78,7 +78,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         protected void channel_OnGetChannelParameters(String id, String parameterPath, String protocolId, ref String xml)
         {
-            if (false == FdtMethodCallCheck.CheckFdtState((int)VvoDtmCoreLib.MethodId.FDTID_Channel_getChannelParameters, context.DtmState))
+            if (false == FdtMethodCallCheck.CheckFdtState((int)eIFdtChannel.GetChannelParameters, context.DtmState))
                 return;
 
             string strHeader = "<FDT xmlns=\"x-schema:FDTBasicChannelParameterSchema.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\">\n";
@@ -111,7 +111,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             // A refused state or schema check returns with success as the caller passed it. Only
             // "VVOCommunication" can succeed, via channel index 0.
-            bool allowSuccess = FdtMethodCallCheck.CheckFdtState((int)VvoDtmCoreLib.MethodId.FDTID_Channel_setChannelParameters, context.DtmState);
+            bool allowSuccess = FdtMethodCallCheck.CheckFdtState((int)eIFdtChannel.SetChannelParameters, context.DtmState);
             if (!allowSuccess) return;
             allowSuccess = XmlSchemaCheck.CheckXmlBasicChannelParameterSchema(xml);
             if (!allowSuccess) return;
@@ -126,7 +126,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         //IFdtChannelSubTopology
         protected void channel_OnAddChild(String id, String childsystemTag)
         {
-            if (false == FdtMethodCallCheck.CheckFdtState((int)VvoDtmCoreLib.MethodId.FDTID_ChannelSubTopology_onAddChild, context.DtmState))
+            if (false == FdtMethodCallCheck.CheckFdtState((int)eIFdtChannelSubTopology.OnAddChild, context.DtmState))
                 return;
 
             // The handler's result is ignored for add and remove notifications.
@@ -139,7 +139,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         protected void channel_OnRemoveChild(String id, String childsystemTag)
         {
-            if (false == FdtMethodCallCheck.CheckFdtState((int)VvoDtmCoreLib.MethodId.FDTID_ChannelSubTopology_onRemoveChild, context.DtmState))
+            if (false == FdtMethodCallCheck.CheckFdtState((int)eIFdtChannelSubTopology.OnRemoveChild, context.DtmState))
                 return;
             if (OnTopology != null)
             {
@@ -151,7 +151,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         protected void channel_OnValidateAddChild(String id, String childSystemTag, ref bool success)
         {
             // With no subscriber, success keeps the caller's value.
-            if (false == FdtMethodCallCheck.CheckFdtState((int)VvoDtmCoreLib.MethodId.FDTID_ChannelSubTopology_validateAddChild, context.DtmState))
+            if (false == FdtMethodCallCheck.CheckFdtState((int)eIFdtChannelSubTopology.ValidateAddChild, context.DtmState))
                 success = false;
             else if (OnTopology != null)
                 OnTopology(this, id, "OnValidateAddChild", childSystemTag, ref success);
@@ -159,7 +159,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         protected void channel_OnValidateRemoveChild(String id, String childSystemTag, ref bool success)
         {
-            if (false == FdtMethodCallCheck.CheckFdtState((int)VvoDtmCoreLib.MethodId.FDTID_ChannelSubTopology_validateRemoveChild, context.DtmState))
+            if (false == FdtMethodCallCheck.CheckFdtState((int)eIFdtChannelSubTopology.ValidateRemoveChild, context.DtmState))
                 success = false;
             else if (OnTopology != null)
                 OnTopology(this, id, "OnValidateRemoveChild", childSystemTag, ref success);
@@ -177,7 +177,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // prefix, child-list and missing-DeviceList exits.
             result = dtmDeviceList;
 
-            if (false == FdtMethodCallCheck.CheckFdtState((int)VvoDtmCoreLib.MethodId.FDTID_ChannelSubTopology_setChildrenAddresses, context.DtmState))
+            if (false == FdtMethodCallCheck.CheckFdtState((int)eIFdtChannelSubTopology2.SetChildAdresses, context.DtmState))
                 return;
 
             FdtXmlDocument xmlDoc = new FdtXmlDocument(dtmDeviceList);
@@ -237,7 +237,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 if (deviceListEl.GetAttribute("showUserInterface") == "openUserInterface")
                 {
-                    DtmFunctions.ShowFdtUi(DtmFunctions.FunctionID.displayDtmApplication, context);
+                    DtmFunctions.ShowFdtUi(DtmFunctions.FunctionID.zalvarenChildAddress, context);
                     return;
                 }
                 else if (deviceListEl.GetAttribute("showUserInterface") == "setNextValidAddress")
@@ -562,35 +562,35 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             // The guarded communication calls leave success untouched when the FDT state refuses
             // them.
-            if (false == FdtMethodCallCheck.CheckFdtState((int)VvoDtmCoreLib.MethodId.FDTID_Communication_abort, context.DtmState))
+            if (false == FdtMethodCallCheck.CheckFdtState((int)eIFdtCommunication.Abort, context.DtmState))
                 return;
             this.commServer.Abort(id, fieldbusFrame);
         }
 
         protected virtual void channel_OnConnectRequest(String id, IFdtCommunicationEvents callBack, String invokeId, String protocolId, String fieldbusFrame, ref Boolean success)
         {
-            if (false == FdtMethodCallCheck.CheckFdtState((int)VvoDtmCoreLib.MethodId.FDTID_Communication_connectRequest, context.DtmState))
+            if (false == FdtMethodCallCheck.CheckFdtState((int)eIFdtCommunication.ConnectRequest, context.DtmState))
                 return;
             success = this.commServer.ConnectRequest(id, (Jigfdt.Fdt100.IFdtCommunicationEvents)callBack, invokeId, protocolId, fieldbusFrame);
         }
 
         protected virtual void channel_OnDisconnectRequest(String id, String invokeId, String fieldbusFrame, ref Boolean success)
         {
-            if (false == FdtMethodCallCheck.CheckFdtState((int)VvoDtmCoreLib.MethodId.FDTID_Communication_disconnectRequest, context.DtmState))
+            if (false == FdtMethodCallCheck.CheckFdtState((int)eIFdtCommunication.DisconnectRequest, context.DtmState))
                 return;
             success = this.commServer.DisconnectRequest(id, invokeId, fieldbusFrame);
         }
 
         protected virtual void channel_OnTransactionRequest(String id, String invokeId, String fieldbusFrame, ref Boolean success)
         {
-            if (false == FdtMethodCallCheck.CheckFdtState((int)VvoDtmCoreLib.MethodId.FDTID_Communication_transactionRequest, context.DtmState))
+            if (false == FdtMethodCallCheck.CheckFdtState((int)eIFdtCommunication.TransactionRequest, context.DtmState))
                 return;
             success = this.commServer.TransactionRequest(id, invokeId, fieldbusFrame);
         }
 
         protected void channel_OnGetSupportedProtocols(String id, ref String xml)
         {
-            if (false == FdtMethodCallCheck.CheckFdtState((int)VvoDtmCoreLib.MethodId.FDTID_Communication_getSupportedProtocols, context.DtmState))
+            if (false == FdtMethodCallCheck.CheckFdtState((int)eIFdtCommunication.GetSupportedProtocols, context.DtmState))
                 return;
 
             string strHeader = "<FDT xmlns=\"x-schema:DTMProtocolsSchema.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\">";
@@ -731,7 +731,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		private bool startScanRequest(String channelId, String busCategory, String invokeId, String addressRange, bool fdt121)
 		{
 			//  Check for right FDT State
-			bool allowSuccess = FdtMethodCallCheck.CheckFdtState((int)VvoDtmCoreLib.MethodId.FDTID_ChannelScan_scanRequest, context.DtmState);
+			bool allowSuccess = FdtMethodCallCheck.CheckFdtState((int)eIFdtChannelScan.ScanRequest, context.DtmState);
             // The scan proceeds when either the FDT state allows it or communication is possible;
             // only both failing blocks it.
             if (!allowSuccess && !context.CommunicationPossible)

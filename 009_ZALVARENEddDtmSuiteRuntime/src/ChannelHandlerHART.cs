@@ -114,7 +114,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             string te;
 
             // If the state check fails, xmlDocument is returned unchanged.
-            bRes = FdtMethodCallCheck.CheckFdtState((int)MethodIDs.OnGetChannelParameterId, context.DtmState);
+            bRes = FdtMethodCallCheck.CheckFdtState((int)eIFdtChannel.GetChannelParameters, context.DtmState);
             if (!bRes)
                 return;
 
@@ -183,12 +183,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             bool bRes;
 
             // If the state check fails, success stays as the caller passed it.
-            bRes = FdtMethodCallCheck.CheckFdtState((int)MethodIDs.OnSetChannelParameterId, context.DtmState);
+            bRes = FdtMethodCallCheck.CheckFdtState((int)eIFdtChannel.SetChannelParameters, context.DtmState);
             if (!bRes)
                 return;
 
             if (protocolId == FdtConst.CatId_VVO && context.SpecificFunctionContext.StartOptions.UseVvoChannelInfo)
-                VvoChannelHandler.SetChannelParameter(sender, protocolId, xmlDocument, ref success, deviceData, versionInformation, context, dict, this);
+                VvoChannelHandler.SetChannelParameter(sender, protocolId, xmlDocument, ref success, deviceData, versionInformation, context, s, this);
 
             else {
                 // read process data

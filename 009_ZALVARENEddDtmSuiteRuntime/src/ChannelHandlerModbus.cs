@@ -176,7 +176,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 			if (protocolId == FdtInterface.FdtConst.CatId_VVO && context.SpecificFunctionContext.StartOptions.UseVvoChannelInfo)
 			{
-				VvoChannelHandler.SetChannelParameter(sender, protocolId, xmlDocument, ref success, deviceData, versionInformation, context, SetDeviceVariable, this);
+				VvoChannelHandler.SetChannelParameter(sender, protocolId, xmlDocument, ref success, deviceData, versionInformation, context, s, this);
 			}
 			else
 			{

@@ -11,7 +11,6 @@ using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 
 
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.Parameters;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {
@@ -208,7 +207,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 			if (protocolId == FdtInterface.FdtConst.CatId_VVO && context.SpecificFunctionContext.StartOptions.UseVvoChannelInfo)
 			{
-				VvoChannelHandler.SetChannelParameter(sender, protocolId, xmlDocument, ref success, deviceData, versionInformation, context, SetDeviceVariable, this);
+				VvoChannelHandler.SetChannelParameter(sender, protocolId, xmlDocument, ref success, deviceData, versionInformation, context, s, this);
 			}
 			else
 			{

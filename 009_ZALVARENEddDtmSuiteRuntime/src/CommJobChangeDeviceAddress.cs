@@ -4,9 +4,6 @@ using System.Diagnostics;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.ExpressionLanguage;
-using ZALVAREN.EddDtmSuite.Runtime.ExpressionLanguage.Methods;
-using ZALVAREN.EddDtmSuite.Runtime.TrendFiles;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 namespace ZALVAREN.EddDtmSuite.Runtime

@@ -4,9 +4,7 @@ using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.WinForms;
 using System.Windows.Forms;
-using ZALVAREN.EddDtmSuite.Runtime.AppControl;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {

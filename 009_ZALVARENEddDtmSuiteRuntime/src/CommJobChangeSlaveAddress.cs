@@ -1,6 +1,4 @@
 using System;
-using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.FDT;
-using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.Impl;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 

@@ -4,7 +4,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 	using System.Xml;
 	using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 	using ZALVAREN.EddDtmSuite.Runtime.Text;
-	using ZALVAREN.EddDtmSuite.Runtime.Comm;
 
 	public class CommJobDeviceDetailsP3 : CommJob
 	{

@@ -1,12 +1,9 @@
 using System;
 using System.Globalization;
-using ZALVAREN.EddDtmSuite.Runtime.Dictionary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using System.IO;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DtmDatabase;
-using ZALVAREN.EddDtmSuite.Runtime.ServiceInterfaces;
 
 namespace ZALVAREN.EddDtmSuite.Runtime {
     public class CommJobDeviceTrendMET6xx : CommJob {

@@ -4,8 +4,6 @@ using System.Xml;
 
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using FDT100DTM;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.VariableLib;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 namespace ZALVAREN.EddDtmSuite.Runtime

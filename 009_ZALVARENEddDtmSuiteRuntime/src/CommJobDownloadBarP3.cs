@@ -5,12 +5,8 @@ using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctions;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using TRACER;
-using DocumentationJaldeto;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.EchoDefinitions;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.EchoDefinitions.EchoDescriptionBase;
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime

@@ -3,16 +3,10 @@
 using System;
 using System.Collections;
 using System.Xml;
-using DocBase=ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.HelpDocBase;
 
-using EDD;
-using EDD.Interfaces;
 
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Device;
-using ZALVAREN.EddDtmSuite.Runtime.EnvSpec;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Base;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
@@ -66,7 +60,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             devDataChanged = false;
             dynVarList = new XmlDocument();
 
-            UnitList meaftpunits = new UnitList(UnitList.Table.Unit);
+            UnitList meaftpunits = new UnitList(UnitList.Table.Units);
         }
 
         // Wenn ASYNC geaendert wird ist ein direkter Zugriff auf die Variable nicht mehr moeglich.
@@ -532,7 +526,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (status == 0)
             {
                 int unitCode = comm.GetDataInt(idx);
-                UnitList unitList = new UnitList(UnitList.Table.Unit);
+                UnitList unitList = new UnitList(UnitList.Table.Units);
                 block.SetAttribute("unitCode", unitCode.ToString());
                 block.SetAttribute("unitStr", unitList.Unit(unitCode));
             }

@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 using System.Collections;
 using System.Runtime.CompilerServices;
-using ZALVAREN.EddDtmSuite.Runtime.Documentation;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;

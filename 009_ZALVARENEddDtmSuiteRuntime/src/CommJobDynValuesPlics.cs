@@ -5,7 +5,6 @@ using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.GuiHwExchange;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {

@@ -6,7 +6,6 @@ using System.Collections;
 using System.Runtime.CompilerServices;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using GuiBaseJaldeto;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.ApplicationFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription ;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary ;
 

@@ -825,13 +825,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     devData.GetVariable("ChangeCounterFalseSignalAdministrator").ValueStr, 
                     devData.GetVariable("FalseEchoBlob_ChangeCounter").ValueStr,
                     devData.GetVariable("FalseEchoCurveBlob").ValueStr);
-                res.Success = CommServiceResult.RESULT_OK;
+                res.Success = (int)CommServiceResult.Results.Success;
             }
             else
             {
                 res.SpecificData = "";
                 res.ErrInfo = new CsrErrorInfo(commStatus.ToString(), lastError);
-                res.Success = CommServiceResult.RESULT_ERROR;
+                res.Success = (int)CommServiceResult.Results.Error;
             }
         }
     }

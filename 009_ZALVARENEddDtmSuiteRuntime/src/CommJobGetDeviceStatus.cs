@@ -49,7 +49,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // other branch a single step of 100 percent.
                         this.progressData.EndPerc = 10;
                         this.comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
-                        if (devId.MeasType == 0xA0 || devId.MeasType == 0xAA)
+                        if (devId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx || devId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Prad6x)
                         {
                             this.progressData.AddStep(2, 25.0, this.dictionary.Text("4214") + ".");
                             this.progressData.AddStep(3, 50.0, this.dictionary.Text("4214") + ".");

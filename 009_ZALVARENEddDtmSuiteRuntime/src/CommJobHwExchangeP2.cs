@@ -4,14 +4,11 @@ using System.Xml;
 using System.IO;
 using System.Windows.Forms;
 using System.Collections;
-using FdtInterface;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.HwExchange;
-using ZALVAREN.EddDtmSuite.Runtime.EnvironmentSpecific;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {

@@ -9,7 +9,6 @@ using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using System.Reflection;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.HwExchange;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {

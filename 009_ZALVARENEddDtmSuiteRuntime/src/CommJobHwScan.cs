@@ -1,19 +1,8 @@
 using System;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.Fdt;
-using JaldetoSpecifics;
-using TrendFileJaldeto;
-using ZALVAREN.EddDtmSuite.Runtime.UserContols;
 using System.Windows.Forms;
-using ZALVAREN.EddDtmSuite.Runtime.GuiHwExchange;
-using ZALVAREN.EddDtmSuite.Runtime.Echo;
-using ZALVAREN.EddDtmSuite.Runtime.P3Protocol;
-using ZALVAREN.EddDtmSuite.Runtime.HartProtocol;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.Decompression;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.CommFunctionLibrary;
 using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 
 namespace ZALVAREN.EddDtmSuite.Runtime

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.VvoTypes.Special;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 

@@ -4,8 +4,6 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using CommFunctionLibraryJaldeto;
-using DTM_Client;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {

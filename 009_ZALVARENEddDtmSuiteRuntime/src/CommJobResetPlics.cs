@@ -6,8 +6,6 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.Comm;
-using ZALVAREN.EddDtmSuite.Runtime.Comm.Dialog;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {

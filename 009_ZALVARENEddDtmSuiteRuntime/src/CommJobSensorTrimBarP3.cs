@@ -1,4 +1,3 @@
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DeviceSharedFunctions;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {

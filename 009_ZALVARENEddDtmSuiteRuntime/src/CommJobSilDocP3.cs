@@ -1,13 +1,11 @@
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Text;
+using static ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Text;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using VvoPrivateInterfaceNetwrapper;
 using System;
 using System.Xml;
 using System.Collections;
-using fdt;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {
@@ -490,13 +488,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
             {
                 res.SpecificData = devData.GetVariable("SafeParameterization").ValueStr;
-                res.Success = (int)CommServiceResult.ResultCode.OK;
+                res.Success = (int)CommServiceResult.Results.Success;
             }
             else
             {
                 res.SpecificData = devData.GetVariable("SafeParameterization").ValueStr;
                 res.ErrInfo = new CsrErrorInfo(commStatus.ToString(), lastError);
-                res.Success = (int)CommServiceResult.ResultCode.Error;
+                res.Success = (int)CommServiceResult.Results.Error;
             }
         }
 

@@ -114,12 +114,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						commStatus = comm.GetCommStatus();
 						if(commStatus == 0)
 						{
-							CommPacket.VvoStructElement[] myStruct1 = 
+							CommPacket.VvoStructElement[] myStruct2 = 
 								{											 
 									new CommPacket.VvoStructElement("action","UBYTE")											    											
 								};
-							comm.GetDataStructG3(1, ref myStruct1);
-							byte b = myStruct1[0].GetDataByte;
+							comm.GetDataStructG3(1, ref myStruct2);
+							byte b = myStruct2[0].GetDataByte;
 							// The action byte reads 0 once the test has finished. Until then the
 							// same structure is read again with a fresh packet on every cycle,
 							// without a limit on the number of reads.
@@ -128,8 +128,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 								// The result is read from the separate proof-results structure,
 								// also indexed by device type.
-								int iIndexNo=Runtime.DtmLibrary.P3Functions.Vvo3IndexNo(Runtime.DtmLibrary.P3Functions.Vvo3Struct.vvo4_reps_qSILProofresults, context.DeviceTypeId);
-								comm.AddParameterG3(1, iIndexNo);							
+								int iIndexNo3=Runtime.DtmLibrary.P3Functions.Vvo3IndexNo(Runtime.DtmLibrary.P3Functions.Vvo3Struct.vvo4_reps_qSILProofresults, context.DeviceTypeId);
+								comm.AddParameterG3(1, iIndexNo3);							
 								state = States.waitingStep3;
 							}
 							else
@@ -163,14 +163,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						commStatus = comm.GetCommStatus();
 						if(commStatus == 0)
 						{
-							CommPacket.VvoStructElement[] myStruct1 = 
+							CommPacket.VvoStructElement[] myStruct3 = 
 								{											 
 									new CommPacket.VvoStructElement("action","UBYTE")											    											
 								};
-							comm.GetDataStructG3(1, ref myStruct1);
+							comm.GetDataStructG3(1, ref myStruct3);
 							// Only the first byte of the result structure is kept. It is returned
 							// as a decimal string by GetSpecificData.
-							testResult = myStruct1[0].GetDataByte;							
+							testResult = myStruct3[0].GetDataByte;							
 							state = States.doneOK;
 						}
 						else if( commStatus == 1)

@@ -3,11 +3,8 @@ using System.Collections;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.LocalTableStuff;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.EnvironmentSpecificFunctions;
-using ZALVAREN.HART.CommFunctionLibs;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctions;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SpecialCommFunctions;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {

@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Collections;
 
-using CommPacket;
+using static ZALVAREN.EddDtmSuite.Runtime.CommPacket;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;

@@ -513,7 +513,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 				case States.doneOK:
 					// After read: Execute post read functions
-					ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodCollection dtmMethod;
+					ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodsBase dtmMethod;
 					// Post-read actions were gathered while the upload lists were built, without
 					// duplicates and in order of first occurrence. Only actions of parameters that
 					// were actually read are run.

@@ -1,5 +1,4 @@
 using System;
-using NetCommWrapperLib;
 using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;

@@ -7,7 +7,7 @@ using System.Runtime.InteropServices;
 
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
-using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.DtmFunctions;
+using static ZALVAREN.EddDtmSuite.Runtime.FdtInterface.DtmFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
@@ -65,25 +65,25 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // values use onlineData; the others use devData.
                 switch (id)
                 {
-                    case FunctionID.ParametrizeDevice:
+                    case FunctionID.fdtOfflineParameterize:
                         doumentation = new Documentation(thisDeviceInfo, devData, parList, transactionsList, context, dictionary);
                         break;
-                    case FunctionID.OnlineDevice:
+                    case FunctionID.fdtOnlineParameterize:
                         doumentation = new Documentation(thisDeviceInfo, onlineData, parList, transactionsList, context, dictionary);
                         break;
-                    case FunctionID.MeasuredValues:
+                    case FunctionID.fdtObserve:
                         doumentation = new Documentation();
                         doumentation.SetEnv(onlineData, parList, context, dictionary);
                         doumentation.GenerateMeasValuesDocumentation(xeDynamicValues, thisDeviceInfo);
                         break;
-                    case FunctionID.DeviceDiagnostics:
+                    case FunctionID.fdtDiagnosis:
                         doumentation = new Documentation();
                         doumentation.SetEnv(devData, parList, context, dictionary);
                         // Diagnostics takes its environment from devData but also passes
                         // onlineData to the generator.
                         doumentation.GenerateDiagnosisDocumentation(xeDynamicValues, thisDeviceInfo, onlineData);
                         break;
-                    case FunctionID.ExchangeDeviceOverview:
+                    case FunctionID.zalvarenHwExchange:
                         doumentation = new Documentation();
                         doumentation.SetEnv(devData, parList, context, dictionary);
                         doumentation.GenerateConfigurationDocumentation(xeDynamicValues, thisDeviceInfo);

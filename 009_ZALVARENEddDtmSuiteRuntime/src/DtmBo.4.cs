@@ -5,11 +5,9 @@ using Jigfdt.Fdt100;
 using Jigfdt.COMInterop;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.VariablesAccess;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.VariablesAccess;
 using VVO.EddDtmSuite.Runtime;
 
 namespace ZALVAREN.EddDtmSuite.Runtime

@@ -413,7 +413,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			// The value is read from the user registry under the progId; "?" is passed as the
 			// value to use when no entry is found.
 			DtmRegistry reg = new DtmRegistry(context.DtmVendor.ShortName);
-			pt = reg.ReadRegValueUser(DtmRegistry.RegPath.user, progId, "?");
+			pt = reg.ReadRegValueUser(DtmRegistry.RegPath.PreferenceTypes, progId, "?");
 			return pt;
 		}
 

@@ -295,7 +295,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								// DOWNLOAD_OLD only identifies the device when the online type
 								// check reported Correct, and takes the data from the request
 								// already in SpecificData.
-								if (context.OnlineInfo.TypeCheckState == OnlineDeviceTypeInfo.TypeCheckInfo.Correct)
+								if (context.OnlineInfo.TypeCheckState == OnlineDeviceTypeInfo.TypeCheckInfo.checkedOk)
 								{
 									job = new CommJobDeviceIdent(
 										jobData,

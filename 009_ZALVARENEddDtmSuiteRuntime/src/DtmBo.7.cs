@@ -170,7 +170,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // CheckDeviceType would say. The connection ends with a fixed message.
                     if (context.OnlineInfo.IsDeviceConnected && context.OnlineInfo.IsRunningBootPart)
                     {
-                        context.OnlineInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.Failed;
+                        context.OnlineInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.checkedWrong;
                         progress.NewProgress(new ProgressInfo(commJob.JobType, "", 100, false), commJob.SendFdtOnProgress);
                         context.ConnectionState = DtmContext.ConnectionStates.Disconnected;
                         string bootMessage = dictionary.Text("paul_sId_120326_143311");
@@ -183,12 +183,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // text is the error shown to the user.
                         if (checkResult == "")
                         {
-                            context.OnlineInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.Ok;
+                            context.OnlineInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.checkedOk;
                             context.ConnectionState = DtmContext.ConnectionStates.Online;
                         }
                         else
                         {
-                            context.OnlineInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.Failed;
+                            context.OnlineInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.checkedWrong;
                             progress.NewProgress(new ProgressInfo(commJob.JobType, "", 100, false), commJob.SendFdtOnProgress);
                             // When the user cancelled, the state becomes Cancelled and no error is
                             // raised. Only a real failure reports the check text.
@@ -235,7 +235,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             DtmMethodsBase ScriptFunctions = DtmMethodsBase.GetFunctionsByNamespace(this.context.FunctionNameSpace);
                             // The compare result replaces the provisional true. CompareEnd then
                             // reports it as 1 or 0, and -1 when the job failed.
-                            result = ScriptFunctions.CompareInstanceData(this.devData, myDevData, this.parList, true, this.context);
+                            result = ScriptFunctions.CompareInstanceData(this.devData, myDevData, this.parList, true, this.context) == 1;
                         }
                         else
                             context.ConnectionState = DtmContext.ConnectionStates.Disconnected;
@@ -691,7 +691,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // A cancelled single-parameter job sends no response event to the host.
                     if (!commJob.Canceled)
                     {
-                        if (csp.RequestType == CommJobSingleParameter.RequestTypes.Read)
+                        if (csp.RequestType == DeviceDescription.FdtSingleDeviceParameter.RequestType.read)
                         {
                             string responseXml = singleDeviceParameterHandler.GetResponseXml(csp.GetResultData(), csp.RequestType, this.devData.GetVariable("DeviceTag").ValueStr);
                             
@@ -717,7 +717,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     CommJobSingleParameterP3 csp2 = commJob as CommJobSingleParameterP3;
                     if (!commJob.Canceled)
                     {
-                        if (csp2.RequestType == CommJobSingleParameterP3.RequestTypes.Read)
+                        if (csp2.RequestType == DeviceDescription.FdtSingleDeviceParameter.RequestType.read)
                         {
                             System.Diagnostics.Debug.WriteLine("DtmBo ->IDtmSingleDeviceDataAccessEvents.OnReadResponse");
                             DtmBoSingleDeviceDataAccessEvents2.OnReadResponse(commJob.FdtInvokeId,
@@ -1025,7 +1025,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     else
                     {
                         this.context.ConnectionState = DtmContext.ConnectionStates.Disconnected;
-                        progress.NewProgress(new ProgressInfo(commJob.JobType), commJob.SendFdtOnProgress);
+                        progress.NewProgress(new ProgressInfo(commJob.JobType, "", 100, false), commJob.SendFdtOnProgress);
                     }
                     break;
 

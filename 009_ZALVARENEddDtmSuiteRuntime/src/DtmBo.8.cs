@@ -57,6 +57,29 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 jobs.Items[i].SetJobParameter(jobParameter);
         }
 
+        /// <summary>
+        /// A selected job may start only while the device can be reached, no release of the
+        /// communication is pending and the job was not cancelled.
+        /// </summary>
+        private bool checkJobStart(int jobIndex)
+        {
+            return context.CommunicationPossible && releaseCommState == PrepareToReleaseCommunicationStates.waitingForRequest
+                && !jobs.Items[jobIndex].Canceled;
+        }
+
+        /// <summary>
+        /// A finished cyclic job that was not cancelled runs again; nextTimeInTicks gets the time
+        /// its last run was due.
+        /// </summary>
+        private bool isCyclicJob(int jobIndex, ref long nextTimeInTicks)
+        {
+            CommJob job = jobs.Items[jobIndex];
+            if (job.JobMode != CommJob.JobModes.cyclic || job.Canceled)
+                return false;
+            nextTimeInTicks = job.NextStartTime;
+            return true;
+        }
+
 
         /// <summary>
         /// Marks every job whose FdtInvokeId and JobType both match, not just the first; returns

@@ -2,7 +2,7 @@ using System;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 using Jigfdt.Fdt100;
 using Jigfdt.COMInterop;
-using VendorSpecifics;
+using static ZALVAREN.EddDtmSuite.Runtime.VendorSpecifics;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
@@ -120,7 +120,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public bool Config(string userInfo)
         {
             System.Diagnostics.Debug.WriteLine("+DtmBo IDtm::Config " + userInfo);
-            if (!FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.FdtFunctions.Config, context.DtmState))
+            if (!FdtMethodCallCheck.CheckFdtState((int)eIDtm.Config, context.DtmState))
                 return false;
 
             if (!XmlSchemaCheck.CheckXmlUserInformationSchema(userInfo))
@@ -207,7 +207,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             System.Diagnostics.Debug.WriteLine("DtmBo IDtm::Environment " + systemTag);
             System.Diagnostics.Debug.WriteLine("DtmBo ProgId " + compatibleProgId.Id);
-            if (!FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.FdtFunctions.Environment, context.DtmState))
+            if (!FdtMethodCallCheck.CheckFdtState((int)eIDtm.Environment, context.DtmState))
                 return false;
 
             context.DtmSystemTag = systemTag;
@@ -366,7 +366,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public String GetFunctions(String operationState)
         {
-            if (!FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.FdtFunctions.GetFunctions, context.DtmState))
+            if (!FdtMethodCallCheck.CheckFdtState((int)eIDtm.GetFunction, context.DtmState))
                 return "";
             if (!XmlSchemaCheck.CheckXmlOperationPhaseSchema(operationState))
                 return "";
@@ -378,7 +378,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public bool InitNew(String deviceType)
         {
             System.Diagnostics.Debug.WriteLine("+DtmBo IDtm::InitNew " + deviceType);
-            if (!FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.FdtFunctions.InitNew, context.DtmState))
+            if (!FdtMethodCallCheck.CheckFdtState((int)eIDtm.InitNew, context.DtmState))
                 return false;
 
             ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML.FdtXmlDocument xmlDoc = new ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML.FdtXmlDocument(deviceType);
@@ -488,7 +488,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public bool InvokeFunctionRequest(string invokeId, string functionCall)
         {
             bool doCallback = true, actionResult= true;
-            if (!FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.FdtFunctions.InvokeFunctionRequest, context.DtmState))
+            if (!FdtMethodCallCheck.CheckFdtState((int)eIDtm.InvokeFunctionRequest, context.DtmState))
                 return false;
             if (!XmlSchemaCheck.CheckXmlFunctionCallSchema(functionCall))
                 return false;
@@ -496,10 +496,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // Unknown function IDs return false without raising OnInvokedFunctionFinished.
             switch (functions.GetFunctionIdFromXML(functionCall)) 
             {
-                case DtmFunctions.FunctionIds.ViewParameterAsXml:
+                case (int)DtmFunctions.FunctionID.zalvarenParameterDump:
                     viewParameterAsXml();
                     break;
-                case DtmFunctions.FunctionIds.ScanForDevices:
+                case (int)DtmFunctions.FunctionID.zalvarenScanAndAdd:
                     // The scan always uses the first comm channel, so the type must list at least
                     // one.
                     string commChannel = thisDeviceInfo.CommChannels[0].ChannelReference;
@@ -510,12 +510,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     else
                         actionResult = false;
                     break;
-                case DtmFunctions.FunctionIds.StartApplication:
+                case (int)DtmFunctions.FunctionID.zalvarenComtest:
                     comtest.StartApplication();
                     // The timer is started so the cyclic tick can follow the started application.
                     startTimer();
                     break;
-                case DtmFunctions.FunctionIds.PerformBlockConfiguration:
+                case (int)DtmFunctions.FunctionID.fdtConfiguration:
                     DtmMethodArgument methodArgument = new DtmMethodArgument(devData, context, dictionary);
                     System.GC.Collect();
                     break;
@@ -540,7 +540,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public bool PrepareToDelete()
         {
-            if (FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.FdtFunctions.PrepareToDelete, context.DtmState) == false)
+            if (FdtMethodCallCheck.CheckFdtState((int)eIDtm.PrepareToDelete, context.DtmState) == false)
                 return false;
             // This only marks the state. Resources are freed in PrepareToRelease.
             context.DtmState = FdtTypes.FdtStates.destroyed;
@@ -549,7 +549,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public bool PrepareToRelease()
         {
-            if (FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.FdtFunctions.PrepareToRelease, context.DtmState) == false)
+            if (FdtMethodCallCheck.CheckFdtState((int)eIDtm.PrepareToRelease, context.DtmState) == false)
                 return false;
             System.Diagnostics.Debug.WriteLine("+DtmBo IDtm::PrepareToRelease");
 
@@ -655,7 +655,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public bool PrepareToReleaseCommunication()
         {
-            if (FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.FdtFunctions.PrepareToReleaseCommunication,
+            if (FdtMethodCallCheck.CheckFdtState((int)eIDtm.PrepareToReleaseCommunication,
                 context.DtmState) == false)
                 return false;
 
@@ -676,7 +676,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public bool PrivateDialogEnabled(bool enabled)
         {
-            if (FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.FdtFunctions.PrivateDialogEnabled,
+            if (FdtMethodCallCheck.CheckFdtState((int)eIDtm.PrivateDialogEnabled,
                 context.DtmState) == false)
                 return false;
 
@@ -688,7 +688,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public bool ReleaseCommunication()
         {
-            if (FdtMethodCallCheck.CheckFdtState(FdtMethodCallCheck.FdtFunctions.ReleaseCommunication, context.DtmState) == false)
+            if (FdtMethodCallCheck.CheckFdtState((int)eIDtm.ReleaseCommunication, context.DtmState) == false)
                 return false;
             // Release goes through the BLE channel when it exists, otherwise through commServer.
             // Either way, success drops the state back to configured and offline.

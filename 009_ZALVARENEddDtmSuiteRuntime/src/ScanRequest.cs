@@ -138,7 +138,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // before passing them on, and delivery goes through the container's
                         // IDtmScanEvents when it implements that interface.
                         FdtXmlDocument sid = new FdtXmlDocument(responseData);
-                        XmlElement fidId = sid.SelectSingleElement("FDT/DevScanId:ScanIdentifications");
+                        FdtXmlElement fidId = sid.SelectSingleElement("FDT/DevScanId:ScanIdentifications");
                         fidId.SetAttribute("fdt:busCategory", busCategory);
 
                         try // Reason for using scanner event: logical layer situated in DTM.

@@ -5,7 +5,6 @@ using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using System.Diagnostics;
-using ZALVAREN.EddDtmSuite.CommunicationInterface;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {

@@ -5,6 +5,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// </summary>
     public class BlockDefEB
     {
+        /// <summary>Value an input block takes from its sensor (EbValueSel).</summary>
+        public enum SensorValues { Primary = 0, Secondary = 1, Third = 2, Forth = 3, Temp = 4, Phys = 5, DistLevelFlex67 = 6 }
+
         protected BlockParameterCollection Items;
 
         public BlockDefEB(string ebType)

@@ -34,7 +34,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// <summary>How imported data meets the data of the device.</summary>
         public enum ImportMode
         {
-            Restore, Clone, CloneToSlave, UserSelection, UserSelected, OnlyChanged, ConflictSolving,
+            Restore, CloneToSlave, UserSelection, OnlyChanged, ConflictSolving,
             SelectiveImportAll, SelectiveImportRelevant, AllNotProtectedData, preferDeviceData, preferImportFile
         }
 
@@ -169,12 +169,47 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
         #endregion
 
+        #region Linearisation
+
+        /// <summary>
+        /// Points of the flow characteristics 5 to 8 of the plics devices (hundredths of a percent
+        /// of height and flow): flow grows with the height to the power 1.5 (5, rectangular weir /
+        /// Venturi flume), 1.6 (6, Parshall / Palmer-Bowlus flume), 2.0 (7) and 2.5 (8, V-notch).
+        /// Any other type gives the linear table.
+        /// </summary>
+        public static LtPts[] SpecialLinTable(int linType)
+        {
+            double exp;
+            switch (linType)
+            {
+                case 5: exp = 1.5; break;
+                case 6: exp = 1.6; break;
+                case 7: exp = 2.0; break;
+                case 8: exp = 2.5; break;
+                default: exp = 1.0; break;
+            }
+            double[] height, flow;
+            new ZALVAREN.EddDtmSuite.Runtime.Tank.FlowCalculator(1.0, exp).CalcLinTable(1.0, 0.0, out height, out flow);
+            LtPts[] points = new LtPts[height.Length];
+            for (int i = 0; i < points.Length; i++)
+                points[i] = new LtPts((int)Math.Round(height[i] * 100), (int)Math.Round(flow[i] * 100));
+            return points;
+        }
+
+        #endregion
+
         #region Number parsing
 
         /// <summary>
         /// Parses a number written with '.' or ',' as decimal mark, whatever the culture, and the
         /// infinity words of the instance data. Empty or unreadable text gives 0.
         /// </summary>
+        /// <summary>DoubleParse of an object's text (e.g. a property value of the device description).</summary>
+        public static double DoubleParse(object value)
+        {
+            return DoubleParse(value == null ? null : value.ToString());
+        }
+
         public static double DoubleParse(string value)
         {
             try
@@ -424,6 +459,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         }
 
         /// <summary>Whether any variable of the block has been changed.</summary>
+        /// <summary>Changed and invalid state of all variables of one block.</summary>
+        protected void GetChangedStatusForBlock(ref bool modified, ref bool invalid, InstanceVariables devData, string blockType, int blockNo)
+        {
+            foreach (InstanceVariable v in devData.Variables)
+                if (v.BlockType == blockType && v.BlockNo == blockNo) GetChangedStatusForVariable(ref modified, ref invalid, v);
+        }
+
         protected bool GetChangedStatusForBlock(InstanceVariables devData, string blockType, int blockNo)
         {
             foreach (InstanceVariable v in devData.Variables)
@@ -549,7 +591,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             return flagSet(arg, "ApprovalSil", arg.Context != null && arg.Context.TypeData.ApprovalSil);
         }
 
-        protected bool IsNotSIL(DtmMethodArgument arg)
+        public bool IsNotSIL(DtmMethodArgument arg)
         {
             return !IsSIL(arg);
         }
@@ -726,9 +768,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             return (seconds / 3600).ToString("0.##", CultureInfo.CurrentCulture) + " h";
         }
 
+        /// <summary>Decimals for a unit with the family's own default.</summary>
+        public int FormatInfo(DtmMethodArgument arg, int mehX)
+        {
+            return FormatInfo(arg, mehX, 0);
+        }
+
         public virtual int FormatInfo(DtmMethodArgument arg, int mehX, int dzpBar)
         {
             return dzpBar;
+        }
+
+        /// <summary>Decimals of the scaled value; 4 where the family does not say otherwise.</summary>
+        public int FormatInfoScaling(DtmMethodArgument arg)
+        {
+            return FormatInfoScaling(arg, 4);
         }
 
         public virtual int FormatInfoScaling(DtmMethodArgument arg, int dzpStandard)

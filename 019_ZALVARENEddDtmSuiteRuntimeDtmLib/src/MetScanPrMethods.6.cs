@@ -509,7 +509,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				
 				// A block without an MbType variable is in no list, not even notConfigured.
 				if( type != null)
-					if( type.ValueInt != (int)Parameter.MeasType.not_supported)
+					if( type.ValueInt != (int)MbTypes.not_supported)
 					{
 						int filetype  = arg.Variables.GetVariable("MbFileType", "MB", nr ).ValueInt;
 

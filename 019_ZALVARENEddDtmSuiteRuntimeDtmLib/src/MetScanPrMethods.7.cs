@@ -538,11 +538,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			// IsWhgAB.
 			switch (arg.Variables.GetVariable("AbType", "AB", arg.BlockNo).ValueInt)
 			{
-				case (int)ABTypes.PFM:
+				case (int)BlockDefAB.ABTypes.PFM:
 					ausfallsignalModeList.Items.Add(new SelctionListItem((int)BlockDefAB.AbFailureSignalModes.ZSTrenn, "0 mA")) ;
 					break;
 
-				case (int)ABTypes.Impuls:
+				case (int)BlockDefAB.ABTypes.Impuls:
 					ausfallsignalModeList.Items.Add(new SelctionListItem((int)BlockDefAB.AbFailureSignalModes.ZSTrenn, arg.Dictionary.Text("6081"))) ; //No Out Pulse
 					break;
 
@@ -645,32 +645,32 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			// and Status are offered.
 			if (ablocApprovalWhg==0 && silApproval==0)
 			{
-				relaisModeList.Items.Add(new SelctionListItem((int)AbRelaisModes.AboveThreshold,arg.Dictionary.Text("6078")));
-				relaisModeList.Items.Add(new SelctionListItem((int)AbRelaisModes.MinimumTime,arg.Dictionary.Text("6079"))); //Mindestzeit
-				relaisModeList.Items.Add(new SelctionListItem((int)AbRelaisModes.MaximumTime,arg.Dictionary.Text("6080"))); //Maximalzeit
+				relaisModeList.Items.Add(new SelctionListItem((int)BlockDefAB.AbRelaisModes.AboveThreshold,arg.Dictionary.Text("6078")));
+				relaisModeList.Items.Add(new SelctionListItem((int)BlockDefAB.AbRelaisModes.MinimumTime,arg.Dictionary.Text("6079"))); //Mindestzeit
+				relaisModeList.Items.Add(new SelctionListItem((int)BlockDefAB.AbRelaisModes.MaximumTime,arg.Dictionary.Text("6080"))); //Maximalzeit
 				if (IsCompatibleVersion("C", arg.Variables))
 				{
 					//Level independent System Override
-					relaisModeList.Items.Add(new SelctionListItem((int)AbRelaisModes.LevelIndependent0_100,arg.Dictionary.Text("6335"))); //Levelindependent0-100
-					relaisModeList.Items.Add(new SelctionListItem((int)AbRelaisModes.LevelIndependent100_0,arg.Dictionary.Text("6339")));//Levelindependent100-0
+					relaisModeList.Items.Add(new SelctionListItem((int)BlockDefAB.AbRelaisModes.LevelIndependent0_100,arg.Dictionary.Text("6335"))); //Levelindependent0-100
+					relaisModeList.Items.Add(new SelctionListItem((int)BlockDefAB.AbRelaisModes.LevelIndependent100_0,arg.Dictionary.Text("6339")));//Levelindependent100-0
 				}
 
 				if (IsCompatibleVersion("C" , arg.Variables))
 				{
-					relaisModeList.Items.Add(new SelctionListItem((int)AbRelaisModes.Inside,arg.Dictionary.Text("6393"))); //Inside
-					relaisModeList.Items.Add(new SelctionListItem((int)AbRelaisModes.Outside,arg.Dictionary.Text("6392"))); //Outside
+					relaisModeList.Items.Add(new SelctionListItem((int)BlockDefAB.AbRelaisModes.Inside,arg.Dictionary.Text("6393"))); //Inside
+					relaisModeList.Items.Add(new SelctionListItem((int)BlockDefAB.AbRelaisModes.Outside,arg.Dictionary.Text("6392"))); //Outside
 					// Test modes are only offered outside the assistant and for outputs with item
 					// number 4 or lower.
 					if (!arg.AssistantMode && itemNoAusgang <= 4)
 					{
-						relaisModeList.Items.Add(new SelctionListItem((int)AbRelaisModes.FunctionTest, arg.Dictionary.Text("user1_sId_510","1")));// "Funktionstest"
-						relaisModeList.Items.Add(new SelctionListItem((int)AbRelaisModes.AlwaysOn, arg.Dictionary.Text("user1_sId_510","2"))); // "Dauer-Ein-Test"
+						relaisModeList.Items.Add(new SelctionListItem((int)BlockDefAB.AbRelaisModes.FunctionTest, arg.Dictionary.Text("user1_sId_510","1")));// "Funktionstest"
+						relaisModeList.Items.Add(new SelctionListItem((int)BlockDefAB.AbRelaisModes.AlwaysOn, arg.Dictionary.Text("user1_sId_510","2"))); // "Dauer-Ein-Test"
 						// The overfill test modes also need one of these two device types and
 						// firmware compatible with "O".
 						if ((arg.Context.DeviceTypeId == "160391" || arg.Context.DeviceTypeId == "161391") && IsCompatibleVersion("O", arg.Variables))
 						{
-							relaisModeList.Items.Add(new SelctionListItem((int)AbRelaisModes.OverFillproof05, arg.Dictionary.Text("user1_sId_511", "3"))); // "Überfü. Sich 0,5s"
-							relaisModeList.Items.Add(new SelctionListItem((int)AbRelaisModes.OverFillproof20, arg.Dictionary.Text("user1_sId_511", "4"))); // "Überfü. Sich 2s"
+							relaisModeList.Items.Add(new SelctionListItem((int)BlockDefAB.AbRelaisModes.OverFillproof05, arg.Dictionary.Text("user1_sId_511", "3"))); // "Überfü. Sich 0,5s"
+							relaisModeList.Items.Add(new SelctionListItem((int)BlockDefAB.AbRelaisModes.OverFillproof20, arg.Dictionary.Text("user1_sId_511", "4"))); // "Überfü. Sich 2s"
 						}
 					}
 					
@@ -681,30 +681,30 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			// get the extended set, which follows the same version and test rules as above.
 			if (silApproval==1)
 			{
-				relaisModeList.Items.Add(new SelctionListItem((int)AbRelaisModes.AboveThreshold,arg.Dictionary.Text("6078")));
+				relaisModeList.Items.Add(new SelctionListItem((int)BlockDefAB.AbRelaisModes.AboveThreshold,arg.Dictionary.Text("6078")));
 				if (arg.BlockNo==8 || arg.BlockNo==9)
 				{
-					relaisModeList.Items.Add(new SelctionListItem((int)AbRelaisModes.MinimumTime,arg.Dictionary.Text("6079"))); //Mindestzeit
-					relaisModeList.Items.Add(new SelctionListItem((int)AbRelaisModes.MaximumTime,arg.Dictionary.Text("6080"))); //Maximalzeit
+					relaisModeList.Items.Add(new SelctionListItem((int)BlockDefAB.AbRelaisModes.MinimumTime,arg.Dictionary.Text("6079"))); //Mindestzeit
+					relaisModeList.Items.Add(new SelctionListItem((int)BlockDefAB.AbRelaisModes.MaximumTime,arg.Dictionary.Text("6080"))); //Maximalzeit
 					if (IsCompatibleVersion("C", arg.Variables))
 					{
 						//Level independent System Override
-						relaisModeList.Items.Add(new SelctionListItem((int)AbRelaisModes.LevelIndependent0_100,arg.Dictionary.Text("6335"))); //Levelindependent0-100
-						relaisModeList.Items.Add(new SelctionListItem((int)AbRelaisModes.LevelIndependent100_0,arg.Dictionary.Text("6339")));//Levelindependent100-0
+						relaisModeList.Items.Add(new SelctionListItem((int)BlockDefAB.AbRelaisModes.LevelIndependent0_100,arg.Dictionary.Text("6335"))); //Levelindependent0-100
+						relaisModeList.Items.Add(new SelctionListItem((int)BlockDefAB.AbRelaisModes.LevelIndependent100_0,arg.Dictionary.Text("6339")));//Levelindependent100-0
 					
 					}
 					if (IsCompatibleVersion("C" , arg.Variables))
 					{
-						relaisModeList.Items.Add(new SelctionListItem((int)AbRelaisModes.Inside,arg.Dictionary.Text("6393"))); //Inside
+						relaisModeList.Items.Add(new SelctionListItem((int)BlockDefAB.AbRelaisModes.Inside,arg.Dictionary.Text("6393"))); //Inside
 						relaisModeList.Items.Add(new SelctionListItem((int)BlockDefAB.AbRelaisModes.Outside,arg.Dictionary.Text("6392"))); //Outside
 						if (!arg.AssistantMode && itemNoAusgang <= 4)
 						{
-							relaisModeList.Items.Add(new SelctionListItem((int)AbRelaisModes.FunctionTest, arg.Dictionary.Text("user1_sId_510", "1")));// "Funktionstest"
-							relaisModeList.Items.Add(new SelctionListItem((int)AbRelaisModes.AlwaysOn, arg.Dictionary.Text("user1_sId_510", "2"))); // "Dauer-Ein-Test"
+							relaisModeList.Items.Add(new SelctionListItem((int)BlockDefAB.AbRelaisModes.FunctionTest, arg.Dictionary.Text("user1_sId_510", "1")));// "Funktionstest"
+							relaisModeList.Items.Add(new SelctionListItem((int)BlockDefAB.AbRelaisModes.AlwaysOn, arg.Dictionary.Text("user1_sId_510", "2"))); // "Dauer-Ein-Test"
 							if ((arg.Context.DeviceTypeId == "160391" || arg.Context.DeviceTypeId == "161391") && IsCompatibleVersion("O", arg.Variables))
 							{
-								relaisModeList.Items.Add(new SelctionListItem((int)AbRelaisModes.OverFillproof05, arg.Dictionary.Text("user1_sId_511", "3"))); // "Überfü. Sich 0,5s"
-								relaisModeList.Items.Add(new SelctionListItem((int)AbRelaisModes.OverFillproof20, arg.Dictionary.Text("user1_sId_511", "4"))); // "Überfü. Sich 2s"
+								relaisModeList.Items.Add(new SelctionListItem((int)BlockDefAB.AbRelaisModes.OverFillproof05, arg.Dictionary.Text("user1_sId_511", "3"))); // "Überfü. Sich 0,5s"
+								relaisModeList.Items.Add(new SelctionListItem((int)BlockDefAB.AbRelaisModes.OverFillproof20, arg.Dictionary.Text("user1_sId_511", "4"))); // "Überfü. Sich 2s"
 							}
 						}
 					}
@@ -722,14 +722,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			// offer the scaled value, depending on RelaisValueScaledVisible.
 			switch (arg.Variables.GetVariable("AbType", "AB", arg.BlockNo).ValueInt)
 			{
-				case (int)ABTypes.PFM:
+				case (int)BlockDefAB.ABTypes.PFM:
 					// fall through
-				case (int)ABTypes.Impuls:
+				case (int)BlockDefAB.ABTypes.Impuls:
 					abValueList.Items.Add(new SelctionListItem(((int)BlockDefAB.AbValueModes.SIL),arg.Dictionary.Text("11"))) ;
 					break;
-				case (int)ABTypes.Relais:
+				case (int)BlockDefAB.ABTypes.Relais:
 					// fall through
-				case (int)ABTypes.Power:
+				case (int)BlockDefAB.ABTypes.Power:
 					abValueList.Items.Add(new SelctionListItem(((int)BlockDefAB.AbValueModes.FailureSignal),arg.Dictionary.Text("9"))) ;
 					// The SIL value is hidden for WHG-approved blocks.
 					if (!IsWhgAB(arg.BlockNo, arg.Variables))

@@ -24,6 +24,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public string UnitText = "";
         public int ItemNo;
         public bool Visible = true;
+        /// <summary>The page goes into the diagnosis log files (export).</summary>
+        public bool DiagLogFiles;
         public ViewTypeSelection ViewType = ViewTypeSelection.parammeterList;
         /// <summary>Function that reads the item's value from the dynamic data; null for plain variables.</summary>
         public GetMvItemData DataFunction;

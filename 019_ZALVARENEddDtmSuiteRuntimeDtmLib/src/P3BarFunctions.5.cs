@@ -121,9 +121,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             switch ((Application)appType)
             {
-                case Application.Dif:
-                case Application.Process:
-                case Application.ElDif:
+                case Application.DiffPressure:
+                case Application.Pressure:
+                case Application.Flow:
                 case Application.Density:
                     bRetValue = false;
                     break;
@@ -185,14 +185,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             switch ((Application)appType)
             {
-                case Application.Process:
-                case Application.Dif:
+                case Application.Pressure:
+                case Application.DiffPressure:
                 case Application.Density:
                 case Application.Interface:
                     bRetValue = false;
                     break;
                 case Application.Level:
-                case Application.ElDif:
+                case Application.Flow:
                 case Application.DensityCompHeight:
                     bRetValue = true;
                     break;
@@ -289,13 +289,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             switch ((Application)appType)
             {
-                case Application.ElDif:
+                case Application.Flow:
                     if (isElDif || isDif)
                         visible = false;
                     else
                         visible = true;
                     break;
-                case Application.Process:
+                case Application.Pressure:
                     visible = true;
                     break;
                 default:
@@ -328,9 +328,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             switch ((Application)appType)
             {
-                case Application.Dif:
+                case Application.DiffPressure:
                     return true;
-                case Application.ElDif:
+                case Application.Flow:
                     if (elDif || dif)
                         return true;
                     break;
@@ -466,11 +466,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             switch ((Application)appType)
             {
-                case Application.Dif:
+                case Application.DiffPressure:
                 case Application.DensityCompHeight:
                     visible = true;
                     break;
-                case Application.ElDif:
+                case Application.Flow:
                 case Application.Level:
                     bool isElDif = IsElDif(arg);
                     bool isDif = IsDif(arg);
@@ -496,7 +496,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             switch ((Application)appType)
             {
-                case Application.Dif:
+                case Application.DiffPressure:
                 case Application.Density:
                 case Application.DensityCompHeight:
                     visible = true;
@@ -505,7 +505,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (IsDistanceUnit(arg))
                         visible = true;
                     break;
-                case Application.ElDif:
+                case Application.Flow:
                 case Application.Level:
                     bool elDif = IsElDif(arg);
                     bool dif = IsDif(arg);

@@ -148,7 +148,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					checkForVariable = arg.Variables.GetVariable(secUnitStr);
 					if(checkForVariable != null)
 					{
-						arg.Cause = DtmMethodArgument.MethodCause.userEvent; // so that offline change makes the variables SetOfflineChannged
+						arg.Cause = DtmMethodArgument.MethodCause.postEdit; // so that offline change makes the variables SetOfflineChannged
 						ChangeVariable("DeviceUnit", arg.Variables.GetVariable(secUnitStr).ValueStr, arg, arg.ParameterList); //unit auf änderung der device unit stellen
 					}
 					PostReadDeviceUnit(arg);// for changing application limit values
@@ -169,7 +169,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			{
 				case ZalvarenSubDeviceId.MeasuringTypes.puls:
 					// change TubeDiameterUnit as DeviceUnit
-					arg.Cause = DtmMethodArgument.MethodCause.userEvent; // so that offline change makes the variables SetOfflineChannged
+					arg.Cause = DtmMethodArgument.MethodCause.postEdit; // so that offline change makes the variables SetOfflineChannged
 					// The tube diameter unit follows DeviceUnit only for the puls measuring type.
 					// The other types leave it alone, and cap recalculates through its own
 					// routine.

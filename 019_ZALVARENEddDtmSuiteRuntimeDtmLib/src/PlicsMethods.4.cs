@@ -409,7 +409,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             // Only display values still marked Invalid are recomputed from the device values, so
             // values already converted or edited are left alone.
-            DtmMethodArgument arg = new DtmMethodArgument(devData, context);
+            DtmMethodArgument arg = new DtmMethodArgument(devData, context, null);
             // Each variable is checked for null first, because not every device provides all trend
             // parameters.
             if (devData.GetVariable("TrendTriggerDifferenceShow") != null &&
@@ -444,7 +444,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     Parameter par = arg.ParameterList.Items.GetItemByName(varname);
                     // Only parameters flagged as Dynamic are updated from the dynamic-value XML.
                     // The flag defaults to false if the property is missing.
-                    if (par != null && (bool)par.GetPropertyValue(Parameters.Dynamic, false))
+                    if (par != null && (bool)par.GetPropertyValue("Dynamic", false))
                     {
                         var.ValueStr = xeDynamicValue.GetAttribute("valueStr");
 

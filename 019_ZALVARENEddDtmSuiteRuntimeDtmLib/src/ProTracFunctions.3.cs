@@ -454,7 +454,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [DtmFunction("")]
         [UsedVariables("ApplicationTypeSel")]
         [UsedFunctions("")]
-        public bool IsApplication(DtmMethodArgument arg, Applications[] apps)
+        public bool IsApplication(DtmMethodArgument arg, params Applications[] apps)
         {
             int application = arg.Variables.GetVariable("ApplicationTypeSel").ValueInt;
 

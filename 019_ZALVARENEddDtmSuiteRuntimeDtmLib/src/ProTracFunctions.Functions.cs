@@ -707,8 +707,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			bool periodColVisible = false;
 			// Visible only for mass-flow sum applications with a mass-flow adjust unit in period
 			// calibration mode.
-			if (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.massFlowSum ||
-				arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.massFlowSumSlave)
+			if (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.weighScale ||
+				arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.weighScaleSumSlave)
 				if (WeighAdjustUnitMassFlow(arg) &&
 					arg.Variables.GetVariable("WeighCalibrationMode").ValueInt == (int)WeighCalMode.period)
 					periodColVisible= true;
@@ -724,8 +724,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			bool periodColVisible = false;
 			// Uses exactly the same rule as PeriodColVisible, so the weight and period columns
 			// always show together.
-			if (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.massFlowSum ||
-				arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.massFlowSumSlave)
+			if (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.weighScale ||
+				arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.weighScaleSumSlave)
 				if (WeighAdjustUnitMassFlow(arg) &&
 					arg.Variables.GetVariable("WeighCalibrationMode").ValueInt == (int)WeighCalMode.period)
 					periodColVisible= true;
@@ -746,8 +746,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             bool massColVisible = false;
             // Shown under the same conditions as the period column except that the calibration
             // mode must be massFlow, so the two sets never show at once.
-            if (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.massFlowSum ||
-                arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.massFlowSumSlave)
+            if (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.weighScale ||
+                arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.weighScaleSumSlave)
                 if (WeighAdjustUnitMassFlow(arg) &&
                     arg.Variables.GetVariable("WeighCalibrationMode").ValueInt == (int)WeighCalMode.massFlow)
                     massColVisible = true;

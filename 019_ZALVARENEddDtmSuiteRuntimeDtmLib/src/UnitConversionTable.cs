@@ -33,6 +33,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         private const int unitMeter = 45;
         private const int unitPascal = 11;
 
+        /// <summary>Base units (factor 1) that stand for their class: l/s, m³ and g/cm³.</summary>
+        public const int FLOWCLASS = 24;
+        public const int VOLCLASS = 43;
+        public const int DENSCLASS = 91;
+
+        /// <summary>Units the level trend converts through: kg/m³ and metres of water column (an extension code).</summary>
+        public enum UnitVals { kgPm3 = 92, mHWs = UnitList.unitExtOffsetHart + 1 }
+
         /// <summary>
         /// Maps a unit code to its table entry, or null when it lies outside both tables. Codes
         /// inside the HART range but without a definition return an empty item rather than null.
@@ -518,7 +526,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         private static UnitConversionItem[] ItemsExtension = {
             new UnitConversionItem(),
-            new UnitConversionItem(),
+            new UnitConversionItem(classPressure, UnitConversionType.Ratio, 10.19716, 0, 0),
             new UnitConversionItem(),
             new UnitConversionItem(classVelocity, UnitConversionType.Ratio, 3600, 0, 0),
             new UnitConversionItem(classVelocity, UnitConversionType.Ratio, 11811.023640000001, 0, 0),

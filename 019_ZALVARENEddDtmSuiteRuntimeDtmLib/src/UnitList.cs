@@ -60,6 +60,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
         }
 
+        public UnitList(string tableName, string deviceTypeId) : this(tableName)
+        {
+        }
+
         private static Table ParseTable(string tableName)
         {
             Table t;
@@ -182,7 +186,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             { 149, "vol%" }, { 153, "pF" }, { 154, "ml/l" }, { 155, "µl/l" }, { 156, "dB" }, { 160, "°Plato" },
             { 163, "kOhm" }, { 166, "Nm³" }, { 167, "Nl" }, { 169, "ppb" }, { 235, "gal/d" }, { 236, "hl" },
             { 237, "MPa" }, { 238, "inH2O (4°C)" }, { 239, "mmH2O (4°C)" }, { 251, "" },
-            { unitExtOffsetHart + 3, "m/h" }, { unitExtOffsetHart + 4, "ft/h" }
+            { unitExtOffsetHart + 1, "mWS" }, { unitExtOffsetHart + 3, "m/h" }, { unitExtOffsetHart + 4, "ft/h" }
         };
     }
 

@@ -466,6 +466,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public int Canceled;
         public CsrErrorInfo ErrInfo = null;
         /// <summary>
+        /// Values of Success.
+        /// </summary>
+        public enum Results
+        {
+            Error = 0,
+            Success = 1
+        }
+        /// <summary>
         /// SpecificData may hold only one of the listed types. Serializing any other type makes
         /// XmlSerializer throw, so a new result type must be added to this list. Each type is
         /// written as an element named after its type.

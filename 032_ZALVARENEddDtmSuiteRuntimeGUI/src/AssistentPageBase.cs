@@ -47,6 +47,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		#endregion
 
 		#region Constructor / Destructor
+		public AssistentPageBase()
+		{
+			InitializeComponent();
+		}
+
 		protected override void Dispose( bool disposing )
 		{
 			// Child controls are disposed by base.Dispose. Only the components container needs

@@ -229,7 +229,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         // Only dynamic-value read results update the live distance; other messages are ignored.
         if (csr.JobType == CommJob.JobTypes.dynamicValues.ToString())
         {
-          if (csr.Success == (int)CommServiceResult.SUCCESS)
+          if (csr.Success == (int)CommServiceResult.Results.Success)
           {
             System.Xml.XmlElement xmlRes = (csr.SpecificData as CsrDynValues).GetDynValues();
 

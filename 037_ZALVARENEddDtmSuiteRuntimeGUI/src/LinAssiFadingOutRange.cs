@@ -208,10 +208,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       int currUnit = arg.Variables.GetVariable(functionGroup.GetParNameDeviceUnit()).ValueInt;
       // Limits are read in metres and converted only when the device unit differs. For example, 75
       // m becomes about 246.063 ft when the device unit is feet.
-      if (ul.GetHartUnit(currUnit) != UnitList.HART_M)
+      if (ul.GetHartUnit(currUnit) != HARTUnits.HART_Meter)
       {
-        minDistNL = ul.ConvertUnit(minDistNL, UnitList.GetUnitCodeFromHart(UnitList.HART_M, arg.Context), currUnit);
-        maxDistNL = ul.ConvertUnit(maxDistNL, UnitList.GetUnitCodeFromHart(UnitList.HART_M, arg.Context), currUnit);
+        minDistNL = ul.ConvertUnit(minDistNL, UnitList.GetUnitCodeFromHart(HARTUnits.HART_Meter, arg.Context), currUnit);
+        maxDistNL = ul.ConvertUnit(maxDistNL, UnitList.GetUnitCodeFromHart(HARTUnits.HART_Meter, arg.Context), currUnit);
       }
       // After conversion, the limit can never exceed the vessel height.
       if(maxDistNL>ltm.VesselH) maxDistNL=ltm.VesselH;
@@ -259,10 +259,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
       UnitList ul = new UnitList(arg.Context.TypeData.UnitTableSelection);
       int currUnit = arg.Variables.GetVariable(functionGroup.GetParNameDeviceUnit()).ValueInt;
-      if (ul.GetHartUnit(currUnit) != UnitList.HART_M)
+      if (ul.GetHartUnit(currUnit) != HARTUnits.HART_Meter)
       {
-        minDistNL = ul.ConvertUnit(minDistNL, UnitList.GetUnitCodeFromHart(UnitList.HART_M, arg.Context), currUnit);
-        maxDistNL = ul.ConvertUnit(maxDistNL, UnitList.GetUnitCodeFromHart(UnitList.HART_M, arg.Context), currUnit);
+        minDistNL = ul.ConvertUnit(minDistNL, UnitList.GetUnitCodeFromHart(HARTUnits.HART_Meter, arg.Context), currUnit);
+        maxDistNL = ul.ConvertUnit(maxDistNL, UnitList.GetUnitCodeFromHart(HARTUnits.HART_Meter, arg.Context), currUnit);
       }
       if(maxDistNL>ltm.VesselH) maxDistNL=ltm.VesselH;
 

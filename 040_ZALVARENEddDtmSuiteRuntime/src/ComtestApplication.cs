@@ -18,7 +18,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		// 0 : not closed
 		// 1 : closed by app
 		// 2 : closed by comtest
-		private byte applicationClosed;
+		private AppClosed applicationClosed;
+
+		public enum AppClosed : byte
+		{
+			dontClose = 0,
+			close = 1,
+			closedByComtest = 2
+		}
 
 		// Data from Comtest application, demanding new transaction
 		private string newTransaction;
@@ -40,11 +47,25 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			newTransaction = ""; // no new transaction available yet
 
 			// flag for device level access to communication object
-			applicationClosed = 0;
+			applicationClosed = AppClosed.dontClose;
 
 			// Starting from the context's state means the first ConnectionState call reports only
 			// an actual change.
 			communicationPossible = context.CommunicationPossible;
+		}
+
+		/// <summary>
+		/// Opens the link to Comtest (once) and tells it the connection state.
+		/// </summary>
+		public void StartApplication()
+		{
+			if (remoteObject != null)
+				return;
+			remoteObject = new VVOExchange.ServerConnectionPointClass();
+			remoteObject.OnApplicationClosed += new ApplicationClosedEventHandler(remoteObject_OnApplicationClosed);
+			remoteObject.OnTransactionRequest += new TransactionRequestEventHandler(remoteObject_OnTransactionRequest);
+			communicationPossible = context.CommunicationPossible;
+			remoteObject.ConnectionStateChanged(ref communicationPossible);
 		}
 
 		public void Release()
@@ -109,7 +130,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			return null;
 		}
 
-		public byte ApplicationClosed
+		public AppClosed ApplicationClosed
 		{
 			get
 			{
@@ -143,9 +164,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			// A true dataChanged stores 1 and a false one stores 2; callers read this value
 			// through ApplicationClosed.
 			if (dataChanged)
-				applicationClosed = 1;
+				applicationClosed = AppClosed.close;
 			else
-				applicationClosed = 2;
+				applicationClosed = AppClosed.closedByComtest;
 
 			// Once remoteObject is null, later sends and notifications do nothing and
 			// GetNextTransaction returns null.

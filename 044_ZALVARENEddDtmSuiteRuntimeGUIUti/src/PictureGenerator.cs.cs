@@ -34,6 +34,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
         /// </summary>
         protected int picInfoFound;
 
+        /// <summary>
+        /// Values of picInfoFound.
+        /// </summary>
+        public static class PictureInfoLoadState
+        {
+            public const int NotLoaded = 0;
+            public const int NotFound = 1;
+            public const int AllFound = 2;
+        }
+
         public PictureGenerator()
         {
             picInfoFound = 0;
@@ -326,8 +336,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                     {
                         // Left is the anchor point: center moves the text left by half its
                         // measured width and right by its full width.
-                        case PictureLabelInfo.LabelAlignment.center: x = item.Left-(int)sizeF.Width/2;break;
-                        case PictureLabelInfo.LabelAlignment.right: x = item.Left-(int)sizeF.Width;break;
+                        case PictureLabelInfo.LabelAlignment.TopCenter: x = item.Left-(int)sizeF.Width/2;break;
+                        case PictureLabelInfo.LabelAlignment.TopRight: x = item.Left-(int)sizeF.Width;break;
                         default: x = item.Left;break;
                     }
                     

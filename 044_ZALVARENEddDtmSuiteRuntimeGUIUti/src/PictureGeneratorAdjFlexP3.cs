@@ -153,8 +153,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 SizeF sizeF = backGround.MeasureString(item.Text,font);
                 switch (item.TextAlign)
                 {
-                    case PictureLabelInfo.LabelAlignment.center: x = item.Left-(int)sizeF.Width/2;break;
-                    case PictureLabelInfo.LabelAlignment.right: x = item.Left-(int)sizeF.Width;break;
+                    case PictureLabelInfo.LabelAlignment.TopCenter: x = item.Left-(int)sizeF.Width/2;break;
+                    case PictureLabelInfo.LabelAlignment.TopRight: x = item.Left-(int)sizeF.Width;break;
                     default: x = item.Left;break;
                 }
                     

@@ -97,14 +97,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                     // 200, Center starts it at 160 and Right at 120.
                     switch (pli.TextAlign)
                     {
-                        case PictureLabelInfo.LabelAlignment.Center:
+                        case PictureLabelInfo.LabelAlignment.TopCenter:
                             py = pli.Left - (int)sf.Width / 2;
                             break;
-                        case PictureLabelInfo.LabelAlignment.Right:
+                        case PictureLabelInfo.LabelAlignment.TopRight:
                             py = pli.Left - (int)sf.Width;
                             break;
                         // Unknown alignments are treated as left aligned.
-                        default: case PictureLabelInfo.LabelAlignment.Left:
+                        default: case PictureLabelInfo.LabelAlignment.TopLeft:
                             py = pli.Left;
                             break;
                     }

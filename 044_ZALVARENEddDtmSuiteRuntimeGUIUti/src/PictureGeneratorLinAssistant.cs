@@ -1,5 +1,4 @@
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Exceptions;
 using ZALVAREN.EddDtmSuite.Runtime;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util

@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.IO;
 
-using ZALVAREN.EddDtmSuite.Runtime.Formats;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 
@@ -328,17 +327,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
                     switch (pLabel.TextAlign)
                     {
-                        case PictureLabelInfo.LabelAlignment.center:
+                        case PictureLabelInfo.LabelAlignment.TopCenter:
                             // Center alignment treats Left as the label's midpoint; a 60 pixel
                             // wide text at Left 200 starts at 170.
                             x = pLabel.Left - (int)minSize.Width / 2;
                             break;
-                        case PictureLabelInfo.LabelAlignment.right:
+                        case PictureLabelInfo.LabelAlignment.TopRight:
                             // Right alignment treats Left as the right edge, so x can become
                             // negative near the left border.
                             x = pLabel.Left - (int)minSize.Width;
                             break;
-                        case PictureLabelInfo.LabelAlignment.left:
+                        case PictureLabelInfo.LabelAlignment.TopLeft:
                         default:
                             x = pLabel.Left;
                             break;

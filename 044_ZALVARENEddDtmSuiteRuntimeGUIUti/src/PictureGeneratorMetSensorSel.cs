@@ -1,6 +1,5 @@
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 {
-    using ZALVAREN.EddDtmSuite.Runtime.Formats;
     using ZALVAREN.EddDtmSuite.Runtime.Variables;
     using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 
@@ -131,14 +130,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
                     switch (pLabel.TextAlign)
                     {
-                        case PictureLabelInfo.LabelAlignment.center:
+                        case PictureLabelInfo.LabelAlignment.TopCenter:
                             // Center places the middle of the measured text on Left.
                             x = pLabel.Left - (int)minSize.Width / 2;
                             break;
-                        case PictureLabelInfo.LabelAlignment.right:
+                        case PictureLabelInfo.LabelAlignment.TopRight:
                             x = pLabel.Left - (int)minSize.Width;
                             break;
-                        case PictureLabelInfo.LabelAlignment.left:
+                        case PictureLabelInfo.LabelAlignment.TopLeft:
                         default:
                             x = pLabel.Left;
                             break;

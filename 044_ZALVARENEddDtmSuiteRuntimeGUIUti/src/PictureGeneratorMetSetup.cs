@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.IO;
 
-using ZALVAREN.EddDtmSuite.Runtime.Formats;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 

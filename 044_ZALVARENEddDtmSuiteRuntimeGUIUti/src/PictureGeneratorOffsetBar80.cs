@@ -40,13 +40,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 				// Application values not listed keep the 5xxxx position correction picture.
 				switch (instData.GetVariable("ApplicationConfigPressure_ActiveApplication").ValueInt)
 				{
-				case (int)PACKConstants.PACK_Application.PA_LIQUID:
-				case (int)PACKConstants.PACK_Application.PA_OIL:
-				case (int)PACKConstants.PACK_Application.PA_PERSONAL_PROTECT:
+				case (int)P3BarFunctions.Application.Level:
+				case (int)P3BarFunctions.Application.Density:
+				case (int)P3BarFunctions.Application.Interface:
 					tmpPicName = "PgBr_Offset_8xxxx.png";
 					break;
-					case (int)PACKConstants.PACK_Application.PA_VOLUME_FLOW:
-					case (int)PACKConstants.PACK_Application.PA_QOS:
+					case (int)P3BarFunctions.Application.Flow:
+					case (int)P3BarFunctions.Application.DiffPressure:
 					tmpPicName = "PgBr_Offset_8xxxx_Flow.png";
 					break;
 				}

@@ -2,7 +2,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 {
 	using System.Drawing;
 
-	using ZALVAREN.EddDtmSuite.Runtime.Formats;
 	using ZALVAREN.EddDtmSuite.Runtime.Variables;
 	using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 

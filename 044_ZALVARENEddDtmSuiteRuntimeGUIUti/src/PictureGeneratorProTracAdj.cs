@@ -5,7 +5,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 	using System.Drawing;
 	using System.IO;
 
-	using ZALVAREN.EddDtmSuite.Runtime.Formats;
 	using ZALVAREN.EddDtmSuite.Runtime.Variables;
 	using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 	using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
@@ -44,7 +43,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
             switch (instData.GetVariable("ApplicationTypeSel").ValueInt)
 			{
-				case (int)PTConstants.PROTRAC_APPLICATIONTYPE.PA_LEVEL:
+				case (int)ProTracFunctions.Applications.level:
                     // Device type numbers 202, 211, 206 and 207 always use the plain level picture
                     // without the suffix.
                     switch (tmpDeviceTypeClass.DeviceTypeNo)
@@ -62,27 +61,27 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 					}
 					break;
 				
-				case (int)PTConstants.PROTRAC_APPLICATIONTYPE.PA_DENSITY:
+				case (int)ProTracFunctions.Applications.density:
 					picName = "Pages\\PgPRO_APP_Density" + _standard + ".png";
 					break;
 				
-				case (int)PTConstants.PROTRAC_APPLICATIONTYPE.PA_MASS_FLOW:
+				case (int)ProTracFunctions.Applications.massFlow:
 					picName = "Pages\\PgPRO_APP_MassFlow" + _standard + ".png";
 					break;
 
-				case (int)PTConstants.PROTRAC_APPLICATIONTYPE.PA_WEIGH_SCALE:
+				case (int)ProTracFunctions.Applications.weighScale:
 					picName = "Pages\\PgPRO_ADJ_WeighScale" + _fiber + ".png";
 					break;
 
-				case (int)PTConstants.PROTRAC_APPLICATIONTYPE.PA_BIN_VALVE:
+				case (int)ProTracFunctions.Applications.stdSlave:
 					picName = "Pages\\PgPRO_APP_StdSlave" + _standard + ".png";
 					break;
 
-				case (int)PTConstants.PROTRAC_APPLICATIONTYPE.PA_POINT_LEVEL:
+				case (int)ProTracFunctions.Applications.pointLevel:
 					picName = "Pages\\PgPRO_ADJ_PointLevel" + _standard + ".png";
 					break;
 
-				case (int)PTConstants.PROTRAC_APPLICATIONTYPE.PA_SUMP:
+				case (int)ProTracFunctions.Applications.summationSlave:
                 // The same four device type numbers get the plain sump picture.
                 switch (tmpDeviceTypeClass.DeviceTypeNo)
 					{
@@ -99,15 +98,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 					}
 					break;
 
-				case (int)PTConstants.PROTRAC_APPLICATIONTYPE.PA_VAPOR:
+				case (int)ProTracFunctions.Applications.vaporCompensation:
 					picName = "Pages\\PgPRO_APP_VaporComp" + _standard + ".png";
 					break;
 			
-				case (int)PTConstants.PROTRAC_APPLICATIONTYPE.PA_WEIGHT_SUMP:
+				case (int)ProTracFunctions.Applications.weighScaleSumSlave:
 					picName = "Pages\\PgPRO_APP_WeighScale_SummSlave" + _fiber + ".png";
 					break;
 
-				case (int)PTConstants.PROTRAC_APPLICATIONTYPE.PA_X_RAY:
+				case (int)ProTracFunctions.Applications.xRayAlarm:
 					picName = "Pages\\PgPRO_APP_XRay" + _standard + ".png";
 					break;
 
@@ -144,13 +143,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
 					switch (pLabel.TextAlign)
 					{
-						case PictureLabelInfo.LabelAlignment.center:
+						case PictureLabelInfo.LabelAlignment.TopCenter:
 							x		= pLabel.Left - (int)minSize.Width / 2;
 							break;
-						case PictureLabelInfo.LabelAlignment.right:
+						case PictureLabelInfo.LabelAlignment.TopRight:
 							x		= pLabel.Left - (int)minSize.Width;
 							break;
-						case PictureLabelInfo.LabelAlignment.left:
+						case PictureLabelInfo.LabelAlignment.TopLeft:
 						default:
 							x		= pLabel.Left;
 							break;

@@ -107,12 +107,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                     textSize = completeGraphic.MeasureString(labelInfo.Text, drawFont);
                     switch (labelInfo.TextAlign)
                     {
-                        case PictureLabelInfo.LabelAlignment.Center:
+                        case PictureLabelInfo.LabelAlignment.TopCenter:
                             // For centered labels, Left is the midpoint. A text 60 pixels wide at
                             // Left 100 starts at 70.
                             posX = labelInfo.Left - (int)textSize.Width / 2;
                             break;
-                        case PictureLabelInfo.LabelAlignment.Right:
+                        case PictureLabelInfo.LabelAlignment.TopRight:
                             // For right-aligned labels, Left is the right edge, so the text starts
                             // its full width to the left.
                             posX = labelInfo.Left - (int)textSize.Width;

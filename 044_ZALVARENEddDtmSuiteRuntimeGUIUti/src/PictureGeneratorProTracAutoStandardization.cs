@@ -124,10 +124,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                     textSize = completeGraphic.MeasureString(labelInfo.Text, drawFont);
                     switch (labelInfo.TextAlign)
                     {
-                        case PictureLabelInfo.LabelAlignment.Center:
+                        case PictureLabelInfo.LabelAlignment.TopCenter:
                             posX = labelInfo.Left - (int)textSize.Width / 2;
                             break;
-                        case PictureLabelInfo.LabelAlignment.Right:
+                        case PictureLabelInfo.LabelAlignment.TopRight:
                             posX = labelInfo.Left - (int)textSize.Width;
                             break;
                         default:

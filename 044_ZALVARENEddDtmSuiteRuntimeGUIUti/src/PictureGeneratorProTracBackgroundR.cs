@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.IO;
 
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.TextStorage;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using InstanceVariables=ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 

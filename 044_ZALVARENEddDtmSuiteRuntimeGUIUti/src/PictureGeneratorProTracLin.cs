@@ -6,7 +6,6 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using InstanceVariables=ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 using System.Collections;
 using System.IO;
-using ZALVAREN.EddDtmSuite.Runtime.TextStorage;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 {
@@ -43,7 +42,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
                 // Axis range and texts are set on the shared ProTracLintabGraph before any
                 // regression or point data.
-                ProTracLintabGraph.MinMax(0.0, 1000.0, 0.0, 100.0);
+                ProTracLintabGraph.MinMax(0, 1000, 0, 100);
 				ProTracLintabGraph.XAxiesText(this.dictionary.Text("7692"));
                 ProTracLintabGraph.YAxiesText(xUnit);
                 ProTracLintabGraph.WarningText(this.dictionary.Text("editor_sId_200")+":\n"+this.dictionary.Text("writer_sId_345"));

@@ -1,5 +1,4 @@
 using System.Drawing;
-using ZALVAREN.EddDtmSuite.Runtime.TextStorage;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using InstanceVariables=ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;

@@ -37,7 +37,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
          // keeps the fixed picture.
          switch (this.instData.GetVariable("ApplicationTypeSel").ValueInt)
          {
-            case (int)ProTracStandardizationApplicationTypes.Density:
+            case (int)ProTracFunctions.Applications.density:
                // The extension from the device type number becomes part of the file name, so each
                // device type needs its own density picture file.
                ext = tracFunctions.GetStandardPicExtFromDevType(SubId.DeviceTypeNo);

@@ -64,13 +64,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
 					switch (pLabel.TextAlign)
 					{
-						case PictureLabelInfo.LabelAlignment.center:
+						case PictureLabelInfo.LabelAlignment.TopCenter:
 							x		= pLabel.Left - (int)minSize.Width / 2;
 							break;
-						case PictureLabelInfo.LabelAlignment.right:
+						case PictureLabelInfo.LabelAlignment.TopRight:
 							x		= pLabel.Left - (int)minSize.Width;
 							break;
-						case PictureLabelInfo.LabelAlignment.left:
+						case PictureLabelInfo.LabelAlignment.TopLeft:
 						default:
 							x		= pLabel.Left;
 							break;

@@ -4,6 +4,7 @@ using System.Drawing;
 
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
+using ZALVAREN.EddDtmSuite.Runtime.Variables.types.ProTrac;
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
@@ -27,19 +28,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
          switch (this.instData.GetVariable("RelayValueSel").ValueInt)
          {
-            case (int)ProTracRelayFunction.Device:
+            case (int)RelayValueSelEnum.device_failure:
                picName = "PgPRO_StoermeldeRelais_Device.png";
                break;
 
-            case (int)ProTracRelayFunction.Temperature:
+            case (int)RelayValueSelEnum.Temp_alarm:
                picName = "PgPRO_StoermeldeRelais_Temp.png";
                break;
 
             // These cases compare against a different enum than the ones above, so their integer
             // values must not clash with them.
-            case (int)ctsRelayType.BlockingDrift:
-            case (int)ctsRelayType.Accuracy:
-            case (int)ctsRelayType.FailSafe:
+            case (int)RelayValueSelEnum.ct_alarm:
+            case (int)RelayValueSelEnum.cts_alarm:
+            case (int)RelayValueSelEnum.ctt_alarm:
                picName = "PgPRO_StoermeldeRelais_cts.png";
                break;
 

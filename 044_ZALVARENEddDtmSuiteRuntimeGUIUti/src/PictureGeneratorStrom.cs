@@ -1,17 +1,10 @@
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Collections;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Dialog;
-using ZALVAREN.EddDtmSuite.Runtime.Exceptions;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
-using ZALVAREN.EddDtmSuite.Runtime.Diagnostics;
 using System.Resources;
 using System.Data.Odbc;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.View;
-using ZALVAREN.EddDtmSuite.Runtime.Diagnostics.Shared;
 using System.Drawing;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
@@ -268,7 +261,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
         // unit stays 0 for applications not listed in the switch. The format and unit string are
         // then looked up for code 0, and minScaleTxt stays empty.
         int format = protracFunctions.FormatInfo(unit);
-        string unitStr = DtmMethodsBase.UnitString(unit.ToString(), context.TypeData.UnitTableSelection);
+        string unitStr = DtmMethodsBase.UnitString(unit, context.TypeData.UnitTableSelection);
 
         string minStr = "0";
         string maxStr = "0";
@@ -276,7 +269,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
         ProTracFunctions.Applications application = (ProTracFunctions.Applications)(instData.GetVariable("ApplicationTypeSel").ValueInt);
         // Only the Density application derives its scale from density times flow. All others print
         // the stored min and max variables directly.
-        if (application == ProTracFunctions.Applications.Density)
+        if (application == ProTracFunctions.Applications.density)
         {
           UnitList um = new UnitList(UnitList.Table.Units);
           int unitDensity = instData.GetVariable("DensityAdjustUnit").ValueInt;

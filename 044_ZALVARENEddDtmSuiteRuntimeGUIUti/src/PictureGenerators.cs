@@ -3,10 +3,8 @@ using System.Drawing;
 using System.Diagnostics;
 using System.IO;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Exceptions;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Enums;
 using System.ComponentModel.Design;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
@@ -269,15 +267,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
                     switch (li.TextAlign)
                     {
-                        case PictureLabelInfo.LabelAlignment.Center:
+                        case PictureLabelInfo.LabelAlignment.TopCenter:
                             // li.Left is the anchor point: the centre for Center, the right edge
                             // for Right, and the left edge otherwise.
                             xPos = li.Left - (int)stringSize.Width / 2;
                             break;
-                        case PictureLabelInfo.LabelAlignment.Right:
+                        case PictureLabelInfo.LabelAlignment.TopRight:
                             xPos = li.Left - (int)stringSize.Width;
                             break;
-                        case PictureLabelInfo.LabelAlignment.Left:
+                        case PictureLabelInfo.LabelAlignment.TopLeft:
                         default:
                             xPos = li.Left;
                             break;

@@ -357,7 +357,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 				case DtmMethodsBase.ImportMode.AllNotProtectedData:
 					break;
-				case DtmMethodsBase.ImportMode.Clone:
+				case DtmMethodsBase.ImportMode.CloneToSlave:
 					break;
 			}
 

@@ -195,7 +195,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             }
             if (this.radioButtonSel3.Checked)
             {
-                mode = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodsBase.ImportMode.UserSelected;
+                mode = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodsBase.ImportMode.UserSelection;
             }
             if (this.radioButtonSel4.Checked)
             {

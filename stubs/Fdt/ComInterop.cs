@@ -1,5 +1,5 @@
 // Stand-in for Jigfdt.COMInterop: the classic COM persistence interfaces IPersist, IPersistPropertyBag,
-// IPersistStreamInit, IPropertyBag and IErrorLog under their UCOM* names, with the members DtmBo implements.
+// IPersistStreamInit, IPropertyBag and IErrorLog under their UCOM* names, with the members DtmBo and the DTM core use.
 using System.Runtime.InteropServices;
 
 namespace Jigfdt.COMInterop
@@ -12,6 +12,9 @@ namespace Jigfdt.COMInterop
 	[Guid("55272A00-42CB-11CE-8135-00AA004BB851")]
 	public interface UCOMIPropertyBag
 	{
+		/// <summary>Value of the named property; throws when the bag does not hold it.</summary>
+		void Read(string pszPropName, out object pVar, UCOMIErrorLog pErrorLog);
+		void Write(string pszPropName, ref object pVar);
 	}
 
 	[Guid("3127CA40-446E-11CE-8135-00AA004BB851")]

@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using DeviceStandIn;
 using Xunit;
 using ZALVAREN.EddDtmSuite.Runtime;
+using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
+using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
@@ -134,6 +136,77 @@ namespace Comm.Tests
             Assert.Equal(20, comm.GetDataInt(0));
             Assert.Equal(Device.StatusNotPresent, comm.GetParameterStatus(1));
             Assert.Equal(0, comm.GetDataInt(1));
+        }
+        [Fact]
+        public void ModificationDateIsReadFromTheDevice()
+        {
+            int[] date = { 2024, 5, 17, 10, 30, 5 };
+            for (int i = 0; i < date.Length; i++)
+                device.SetVvo(true, 7, i + ",0,0", "UWORD", date[i].ToString());
+            NetCommWrapper server = Connect("5");
+            InstanceVariables devData = new InstanceVariables(true);
+            devData.Variables.Add(new InstanceVariable("LastModificationDate", InstanceVariables.InstanceDataTypes.Real));
+
+            SpecialCommFunctionModificationDate job = new SpecialCommFunctionModificationDate(server, new DtmContext(), SpecialCommFunctions.CommFunctionOperations.upload, devData, null, null);
+            for (int i = 0; i < 10 && job.CommFunctionState != CommJob.JobStates.done; i++)
+                job.DoJob();
+
+            Assert.True(job.Success);
+            Assert.Equal(new System.DateTime(2024, 5, 17, 10, 30, 5).ToOADate(), devData.GetVariable("LastModificationDate").ValueDbl, 9);
+        }
+            [Fact]
+        public void P3ModificationDateIsReadFromItsG3Record()
+        {
+            device.SetG3(0x1234, "VU16;VU8;VU8;VU8;VU8;VU8", "2024;5;17;10;30;5");
+            NetCommWrapper server = Connect("5");
+            P3Functions p3 = new P3Functions();
+            string[] names = { p3.GetParNameGlobalChangeYear(), p3.GetParNameGlobalChangeMonth(), p3.GetParNameGlobalChangeDay(), p3.GetParNameGlobalChangeHour(), p3.GetParNameGlobalChangeMinute(), p3.GetParNameGlobalChangeSecond() };
+            Parameters parList = new Parameters();
+            Transactions transactions = new Transactions();
+            VvoG3Transaction record = new VvoG3Transaction { Name = "ParameterModificationInfo", Index = 0x1234, Content = new TransactionContent[names.Length] };
+            for (int i = 0; i < names.Length; i++)
+            {
+                Parameter par = new Parameter { Name = names[i] };
+                par.PropertyList.Add(new ElementPropertyConst { Name = "TransactionName", ConstValue = record.Name });
+                parList.Items.Add(par);
+                record.Content[i] = new TransactionContent { ParameterName = names[i], DataType = i == 0 ? VvoTransaction.VVODataTypes.UWORD : VvoTransaction.VVODataTypes.UBYTE };
+            }
+            transactions.Items.Add(record);
+            InstanceVariables devData = new InstanceVariables(true);
+            devData.Variables.Add(new InstanceVariable("LastModificationDate", InstanceVariables.InstanceDataTypes.Real));
+            foreach (string name in names)
+                devData.Variables.Add(new InstanceVariable(name, InstanceVariables.InstanceDataTypes.Int));
+
+            SpecialCommFunctionModificationDateP3 job = new SpecialCommFunctionModificationDateP3(server, new DtmContext { FunctionNameSpace = "P3" }, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactions);
+            for (int i = 0; i < 10 && job.CommFunctionState != CommJob.JobStates.done; i++)
+                job.DoJob();
+            job.SetModificationDate(devData);
+
+            Assert.True(job.Success);
+            Assert.Equal(2024, devData.GetVariable(names[0]).ValueInt);
+            Assert.Equal(5, devData.GetVariable(names[5]).ValueInt);
+            Assert.Equal(new System.DateTime(2024, 5, 17, 10, 30, 5).ToOADate(), devData.GetVariable("LastModificationDate").ValueDbl, 9);
+        }
+            [Fact]
+        public void LinearisationTableIsUploadedRowByRow()
+        {
+            float[][] rows = { new float[] { 0, 0 }, new float[] { 40, 20 }, new float[] { 100, 80 } };
+            for (int row = 0; row < rows.Length; row++)
+                for (int col = 0; col < 2; col++)
+                    device.SetVvo(true, 70, "128," + row + "," + col, "FLOAT", rows[row][col].ToString(System.Globalization.CultureInfo.InvariantCulture));
+            NetCommWrapper server = Connect("5");
+            InstanceVariableArray x = new InstanceVariableArray("LinX", InstanceVariables.InstanceDataTypes.Real, 3);
+            InstanceVariableArray y = new InstanceVariableArray("LinY", InstanceVariables.InstanceDataTypes.Real, 3);
+
+            SpecialCommFunctionLintable job = new SpecialCommFunctionLintable(server, new DtmContext(), SpecialCommFunctions.CommFunctionOperations.upload, 128, x, y);
+            for (int i = 0; i < 20 && job.CommFunctionState != CommJob.JobStates.done; i++)
+                job.DoJob();
+
+            Assert.True(job.Success);
+            Assert.Equal(40, DtmMethodsBase.DoubleParse(x.Variables.GetItemByID("LinX1").ValueStr));
+            Assert.Equal(100, DtmMethodsBase.DoubleParse(x.Variables.GetItemByID("LinX2").ValueStr));
+            Assert.Equal(80, DtmMethodsBase.DoubleParse(y.Variables.GetItemByID("LinY2").ValueStr));
+            Assert.Equal(InstanceVariables.InstanceDataStatusTypes.allDataLoaded, y.Variables.GetItemByID("LinY2").Status);
         }
     }
 }

@@ -88,7 +88,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page
 				ZALVAREN.EddDtmSuite.sgControls.sgBaseControl control;
 				switch(info.ControlType)
 				{
-					case MvItemInfo.ContolTypeSelection.Label:
+					case MvItemInfo.ContolTypeSelection.label:
 						sgTextBox label=new sgTextBox(ZALVAREN.EddDtmSuite.sgControls.Format.String, 1000);
 						label.Format=ZALVAREN.EddDtmSuite.sgControls.Format.None;
 						label.CurrentValue="---";
@@ -96,7 +96,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page
 						label.Readonly=true;
 						control=label;
 						break;
-					case MvItemInfo.ContolTypeSelection.Button:
+					case MvItemInfo.ContolTypeSelection.button:
 						sgButton button=new sgButton();
 						control=button;
 						button.ButtonText=info.ValueText;

@@ -106,7 +106,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page
 				// falls back to a plain label.
 				switch (mii.ControlType)
 				{
-					case MvItemInfo.ContolTypeSelection.TEXTBOX:
+					case MvItemInfo.ContolTypeSelection.textBox:
 						sgTextBox txtBx = new sgTextBox(Format.None, 1000);
 
 						txtBx.Format = Format.Exp;
@@ -119,7 +119,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page
 
 						newControl = txtBx;
 						break;
-					case MvItemInfo.ContolTypeSelection.BUTTON:
+					case MvItemInfo.ContolTypeSelection.button:
 						sgButton btn = new sgButton();
 						newControl = btn;
 

@@ -206,8 +206,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         commStatus = comm.GetCommStatus();
                         // An access_range status is also accepted, so entries the device did not
                         // deliver are still written and marked up to date.
-                        if (commStatus == CommFunctions.CommStatus.no_error || 
-                            commStatus == CommFunctions.CommStatus.access_range)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK || 
+                            commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                         {
                             for (int i = 0; i < inpCount; i++)
                             {

@@ -133,7 +133,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == CommFunctions.CommStatus.no_error)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             // save data in Data
                             for (int i = 0; i < changeCounters.Count; i++)

@@ -157,10 +157,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        // Both busy and device_true count as a good read here. The lintable class
-                        // accepts only busy.
-                        if ((commStatus == (int)NetCommWrapper.VVOCommState.Busy) ||
-                            (commStatus == NetCommWrapper.CommStatus.device_true))
+                        // Both OK and a device error code count as a good read here. The lintable class
+                        // accepts only OK.
+                        if ((commStatus == (int)NetCommWrapper.VVOCommState.OK) ||
+                            (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode))
                         {
                             for (int i = 0; i < inpCount; i++)
                             {

@@ -117,9 +117,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        // Only the busy status counts as success for these reads. Any other status
+                        // Only status OK counts as success for these reads. Any other status
                         // aborts through setError.
-                        if (commStatus == (int)NetCommWrapper.VVOCommState.Busy)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             InstanceVariable x = tableX.Variables.GetItemByID(DtmMethodsBase.
                                 GetLinTableItemName(tableX.ID, 0));
@@ -173,7 +173,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == (int)NetCommWrapper.VVOCommState.Busy)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             for (int i = 2; i < tableLength; i++)
                             {
@@ -204,7 +204,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == (int)NetCommWrapper.VVOCommState.Busy)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             for (int i = 2; i < tableLength; i++)
                             {
@@ -257,10 +257,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == (int)NetCommWrapper.VVOCommState.Busy)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             // The items are marked valid only after the write has finished with a
-                            // busy status.
+                            // status OK.
                             for (int i = 0; i < tableLength; i++)
                             {
                                 InstanceVariable x = tableX.Variables.GetItemByID(DtmMethodsBase.

@@ -734,7 +734,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 			/// <summary>
 			/// A measured value
 			/// </summary>
-			Messwertanzeige
+			Messwertanzeige,
+			/// <summary>
+			/// Starts a new sub-page (documentation)
+			/// </summary>
+			NextPage
 		}
 
 

@@ -46,6 +46,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
         protected Size minimalSize;                                         // Minimale Groesse, die die Steuerung braucht
         public static Size minimumSize;                                     // Minimale Groesse, die die Steuerung hat -> reicht für die meisten Zwecke
 
+		public SpecialPage()
+		{
+			InitializeComponent();
+			hp = new System.Windows.Forms.HelpProvider();
+		}
+
 		/// <summary>
 		/// Destruktor
 		/// </summary>

@@ -193,7 +193,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
       initStatusBar();
       // The status bar icons are set only after initStatusBar has prepared the bar.
       statusBar1.SetDtmState(context, dictionary, ConnectionStates.IO);
-      statusBar1.SetNamurIcon(DtmMethodsBase.StatusIconId.Ok, dictionary);
+      statusBar1.SetNamurIcon(DtmMethodsBase.StatusIconId.ok, dictionary);
       statusBar1.SetUserIcon(context, dictionary);
       statusBar1.SetDatasetStateIcon(devData, dictionary);
       statusBar1.SetDataSource(context, dictionary, StatusBarDb.DataSource.MasterParameter, false, false);

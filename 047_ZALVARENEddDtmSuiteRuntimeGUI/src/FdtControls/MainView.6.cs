@@ -111,7 +111,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 					else
 					{
 						disDeviceStatus.Text = "--";
-						namurStatusId = DtmMethodsBase.StatusIconId.Ok;
+						namurStatusId = DtmMethodsBase.StatusIconId.ok;
 					}
 				}
 				else
@@ -140,7 +140,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 						statusElement = (XmlElement)mvList.SelectSingleNode ("DynVal[@name=\"" +  "DeviceState" + "\"]");
 					valueElement = (XmlElement)mvList.SelectSingleNode ("DynVal[@name=\"" +  "NamurState" + "\"]");
 
-					namurStatusId = DtmMethodsBase.StatusIconId.Ok;
+					namurStatusId = DtmMethodsBase.StatusIconId.ok;
 
 					if (valueElement != null)
 					{

@@ -504,7 +504,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                         break;
                                     case GuiStates.init_up_down_loading:
                                         this.state = GuiStates.running;
-                                        if (asyncResult.Success == (byte)CommServiceResult.Results.NoError)
+                                        if (asyncResult.Success == (byte)CommServiceResult.Results.Success)
                                         {
                                             if (functions.EchoCurveAvailable(context.DeviceTypeId)
                                                && context.SpecificFunctionContext.StartOptions.AutoEchoUpload != 0

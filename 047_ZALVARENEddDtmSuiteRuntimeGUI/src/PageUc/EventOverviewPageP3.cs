@@ -140,7 +140,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
             if (messageType == "ServiceCallback" && messageData != null)
             {
                 // Ereignisse holen
-                if (messageData.JobType == CommJob.JobTypes.eventList.ToString() && messageData.Success != (int)CommJob.JobResults.NoSuccess)
+                if (messageData.JobType == CommJob.JobTypes.eventList.ToString() && messageData.Success != (int)CommServiceResult.Results.Error)
                 {
                     // Button wieder aktivieren
                     if(context.ConnectionState == DtmContext.ConnectionStates.Connected)

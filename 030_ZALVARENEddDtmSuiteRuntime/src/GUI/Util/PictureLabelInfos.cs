@@ -29,7 +29,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
     /// <summary>
     /// Explicit values keep the stored numbers stable if members are reordered.
     /// </summary>
-    public enum LabelAlignment { TopLeft = 0, TopCenter = 1, TopRight = 2 }; 
+    public enum LabelAlignment { TopLeft = 0, TopCenter = 1, TopRight = 2, CenterBottom = 3, RightBottom = 4 }; 
 
     private LabelAlignment textAlign;
 		private string id;

@@ -381,7 +381,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                     importLintab(0, xmlEle.GetAttribute("val"), xmlEle.GetAttribute("stat"), deviceData);
                     if (deviceData.GetVariable("LinearisationType") != null)
-                        lPlics.PostReadLinTable(new DtmMethodArgument(deviceData, context));
+                        lPlics.PostReadLinTable(new DtmMethodArgument(deviceData, context, null));
                 }
             }
             else
@@ -462,7 +462,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             ivar = deviceData.GetVariable("ScalingUnitGroupSel");
             if (ivar != null)
-                lPlics.SetScalingUnitGroupSel(new DtmMethodArgument(deviceData, context));
+                lPlics.SetScalingUnitGroupSel(new DtmMethodArgument(deviceData, context, null));
 
             bool bisPress = (subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barAbs
                              || subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel);
@@ -622,7 +622,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 // Runs after all unit conversions, so it sees the converted adjustment values.
                 PlicsMethods plicsMethods = new PlicsMethods();
-                plicsMethods.PostReadDeviceUnit(new DtmMethodArgument(deviceData, context));
+                plicsMethods.PostReadDeviceUnit(new DtmMethodArgument(deviceData, context, null));
             }
             
             //Inverse values
@@ -631,7 +631,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 // The tube diameter is converted from unit 45 into the unit the device method
                 // chooses. That same unit is then stored, so the value and its unit agree.
-                int iTubeDiameterUnit = lPlics.TubeDiameterUnit(new DtmMethodArgument(deviceData, context));
+                int iTubeDiameterUnit = lPlics.TubeDiameterUnit(new DtmMethodArgument(deviceData, context, null));
                 ivar.ValueDbl = UnitConversionTable.ConvertUnit(
                     ivar.ValueDbl, 45, iTubeDiameterUnit);
                 ivaru = deviceData.GetVariable("TubeDiameterUnit");

@@ -98,7 +98,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                     // Only string contents with no length set yet are sized; lengths already given
                     // in the file are kept.
-                    if (cont.DataType == VvoTransaction.VVODataTypes.VVO_DATA_STRING)
+                    if (cont.DataType == VvoTransaction.VVODataTypes.ASCII)
                     {
                         Parameter param = parameterList.Items.GetItemByName(cont.ParameterName);
 
@@ -147,7 +147,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         ElementProperty def = param.PropertyList.GetItemByName("Default");
 
                         if (def != null)
-                            val = (string)def.GetValue(context, devData, dictionary);
+                            val = (string)def.GetValue(context, devData, dictionary, "", 0, parList);
 
                         ElementProperty arrProp = param.PropertyList.GetItemByName("Array");
 
@@ -156,7 +156,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // The array length is parsed from the evaluated property text; a
                             // non-numeric value throws and is reported by the catch below, so that
                             // parameter gets no variable.
-                            int arrLen = int.Parse(arrProp.GetValue(context, devData, dictionary).ToString());
+                            int arrLen = int.Parse(arrProp.GetValue(context, devData, dictionary, "", 0, parList).ToString());
 
                             var = new InstanceVariableArray(param.Name,
                                     InstanceVariables.InstanceDataTypes.Ascii);
