@@ -281,7 +281,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 							devData.GetVariable("Level_AdjustmentData_MaxPhysicalValue").ValueDbl, 
 							devData.GetVariable("Level_AdjustmentData_MinPercentValue").ValueDbl, 
 							devData.GetVariable("Level_AdjustmentData_MaxPercentValue").ValueDbl, 
-							out adjDist0, out adjDist100);
+							ref adjDist0, ref adjDist100);
                         ltm.AdjDist0 = (float)adjDist0;
                         ltm.AdjDist100 = (float)adjDist100;
 

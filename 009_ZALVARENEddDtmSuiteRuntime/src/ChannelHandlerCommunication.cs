@@ -49,6 +49,48 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
         }
 
+        /// <summary>
+        /// Creates one communication channel per configured channel, in configuration order, and
+        /// adds it to the DTM's channels.
+        /// </summary>
+        public void CreateCommunicationChannels(ChannelCollection channels, VVO.EddDtmSuite.Runtime.IDtmBo boCallback)
+        {
+            this.channels = channels;
+            for (int i = 0; i < typeInfo.CommChannels.Length; i++)
+            {
+                FdtCommunicationChannel c = new FdtCommunicationChannel(typeInfo.CommChannels[i].ChannelReference, context.DtmSystemTag, i, boCallback);
+                c.OnGetChannelParameters += delegate(FdtChannel sender, string protocolId, ref string xml) { channel_OnGetChannelParameters(sender.ChannelId, "", protocolId, ref xml); };
+                c.OnSetChannelParameters += delegate(FdtChannel sender, string protocolId, string xml, ref bool success) { channel_OnSetChannelParameters(sender.ChannelId, "", protocolId, xml, ref success); };
+                c.OnAbort += channel_OnAbort;
+                c.OnConnectRequest += channel_OnConnectRequest;
+                c.OnDisconnectRequest += channel_OnDisconnectRequest;
+                c.OnTransactionRequest += channel_OnTransactionRequest;
+                c.OnGetSupportedProtocols += channel_OnGetSupportedProtocols;
+                if (commServer != null)
+                    commServer.InitScan(c.channel);
+                channels.Add(c);
+            }
+        }
+
+        /// <summary>
+        /// Ends a running scan and releases the communication channels.
+        /// </summary>
+        public void Release()
+        {
+            activeScanRequest = null;
+            if (channels == null)
+                return;
+            foreach (FdtChannel channel in channels)
+            {
+                if (channel is FdtCommunicationChannel)
+                {
+                    ((FdtCommunicationChannel)channel).channel = null;
+                    channel.Release();
+                }
+            }
+            channels.RemoveAll(c => c is FdtCommunicationChannel);
+        }
+
         public override void CreateFdtChannels(ChannelCollection channels, VVO.EddDtmSuite.Runtime.IDtmBo boCallback)
         {
         }

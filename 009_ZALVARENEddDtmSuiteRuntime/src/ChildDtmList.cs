@@ -76,7 +76,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     sensorNode.SetAttribute("subDeviceType", newChildDtmSensor.SubDevId);
                     sensorNode.SetAttribute("name", newChildDtmSensor.Name);
                     //MetScanPr add sensortyp
-                    IDtmMethods dtmMethods = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
+                    DtmMethodsBase dtmMethods = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
                     MetScanPrMethods metScanPrMethod = dtmMethods as MetScanPrMethods;
                     // The sensortyp attribute is added only when the function namespace resolves
                     // to the MetScanPr method set.

@@ -118,7 +118,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             commStatus = comm.GetCommStatus();
 
                             switch (commStatus) {
-                                case (int)CommStatus.Ok:
+                                case (int)NetCommWrapper.VVOCommState.OK:
                                     switch (busType) {
                                         case "PB_DPV1":
                                             // Parameter 1 holds the slave address and parameter 2
@@ -152,7 +152,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     break;
 
                                 // communication error
-                                case (int)CommStatus.CommError:
+                                case (int)NetCommWrapper.VVOCommState.VVOErrorCode:
                                     lastError = dictionary.Text("104");
                                     state = States.doneError;
                                     break;
@@ -227,7 +227,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             commStatus = comm.GetCommStatus();
 
                             switch (commStatus) {
-                                case (int)CommStatus.Ok:
+                                case (int)NetCommWrapper.VVOCommState.OK:
                                     ZALVAREN.EddDtmSuite.Runtime.CommPacket.VvoStructElement[] udtparameterizationState = new CommPacket.VvoStructElement[1];
                                     udtparameterizationState[0] = new CommPacket.VvoStructElement("ParameterizationState_State", "UBYTE");
                                     comm.GetDataStructG3(1, ref udtparameterizationState);
@@ -252,7 +252,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     break;
 
                                 // communication error
-                                case (int)CommStatus.CommError:
+                                case (int)NetCommWrapper.VVOCommState.VVOErrorCode:
                                     lastError = dictionary.Text("104");
                                     state = States.doneError;
                                     break;
@@ -337,7 +337,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
                         if (comm.PollAsync()) {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == (int)CommStatus.Ok) {
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK) {
                                 ZALVAREN.EddDtmSuite.Runtime.CommPacket.VvoStructElement[] udtDeviceAddressWritablePbData = new ZALVAREN.EddDtmSuite.Runtime.CommPacket.VvoStructElement[1];
                                 udtDeviceAddressWritablePbData[0] = new ZALVAREN.EddDtmSuite.Runtime.CommPacket.VvoStructElement("PA_PB_DeviceAddressWritability_Data", "UBYTE");
                                 comm.GetDataStructG3(1, ref udtDeviceAddressWritablePbData);
@@ -377,7 +377,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
                         if (comm.PollAsync()) {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == (int)CommStatus.Ok) {
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK) {
                                 // TargetAddress must hold the new address before SetAddress
                                 // receives devData, so the reconnect targets the device at its new
                                 // address.
@@ -426,7 +426,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
                         if (comm.PollAsync()) {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == (int)CommStatus.Ok) {
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK) {
                                 devData.GetVariable("TargetAddress").ValueStr = address;
                                 commServer.SetAddress(devData);
                                 commServer.Reconnect();
@@ -455,10 +455,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
                         if (comm.PollAsync()) {
                             commStatus = comm.GetCommStatus();
-                            // This relies on the numeric order of CommStatus. Ok and CommError,
-                            // and any value at or below CommError, count as reachable. Reordering
+                            // This relies on the numeric order of VVOCommState. OK and VVOErrorCode,
+                            // and any value at or below VVOErrorCode, count as reachable. Reordering
                             // that enum changes which replies fail here.
-                            if (commStatus <= (int)CommStatus.CommError) {
+                            if (commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode) {
                                 // PROFIBUS rereads writability after the change, so the stored
                                 // data and the result carry the value reported at the new address.
                                 if (busType == "PB_DPV1")
@@ -483,7 +483,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
                         if (comm.PollAsync()) {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == (int)CommStatus.Ok) {
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK) {
                                 ZALVAREN.EddDtmSuite.Runtime.CommPacket.VvoStructElement[] udtDeviceAddressWritablePbData = new ZALVAREN.EddDtmSuite.Runtime.CommPacket.VvoStructElement[1];
                                 udtDeviceAddressWritablePbData[0] = new ZALVAREN.EddDtmSuite.Runtime.CommPacket.VvoStructElement("PA_PB_DeviceAddressWritability_Data", "UBYTE");
                                 comm.GetDataStructG3(1, ref udtDeviceAddressWritablePbData);

@@ -84,6 +84,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
         #endregion
         #endregion
 
+        public CommJobDeviceTrendMET6xx(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, DtmContext context, Parameters parList, Transactions transactionsList, ZALVAREN.EddDtmSuite.Runtime.Text.TextProvider dictionary)
+            : base(initData, commServer, dictionary)
+        {
+            this.initData = initData;
+            this.devData = devData;
+            this.context = context;
+            this.parList = parList;
+            this.transactionsList = transactionsList;
+        }
+
         protected override void doJob() {
             // A release request ends the job as failed at the next poll, whatever state it is in.
             if (releaseRequest) {

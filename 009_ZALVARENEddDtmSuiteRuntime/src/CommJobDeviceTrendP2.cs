@@ -82,6 +82,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// methods return false while a packet is still being built or polled, so the same state
         /// runs again on the next call.
         /// </summary>
+        public CommJobDeviceTrendP2(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, DtmContext context, Parameters parList, Transactions transactionsList, ZALVAREN.EddDtmSuite.Runtime.Text.TextProvider dictionary)
+            : base(initData, commServer, dictionary)
+        {
+            this.initData = initData;
+            this.devData = devData;
+            this.context = context;
+            this.parList = parList;
+            this.transactionsList = transactionsList;
+        }
+
         protected override void doJob()
         {
             // A release request ends the job at once as a failure, whatever step is in progress.

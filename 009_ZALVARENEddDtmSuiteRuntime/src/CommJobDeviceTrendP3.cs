@@ -87,8 +87,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 		TimeoutCheck timeout;
 
-		public CommJobDeviceTrendP3()
+		public CommJobDeviceTrendP3(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, DtmContext context, Parameters parList, Transactions transactionsList, ZALVAREN.EddDtmSuite.Runtime.Text.TextProvider dictionary)
+			: base(initData, commServer, dictionary)
 		{
+			this.initData = initData;
+			this.devData = devData;
+			this.context = context;
+			this.parList = parList;
+			this.transactionsList = transactionsList;
 		}
 
 		protected override void doJob()

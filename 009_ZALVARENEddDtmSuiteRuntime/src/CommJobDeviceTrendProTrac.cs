@@ -88,19 +88,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		/// <summary>
 		/// Constructor. Calls constructor of base class
 		/// </summary>
-		/// <param name="argDtmServer">Ref. to CommServices</param>
-		/// <param name="commandId">Command identifier</param>
 		/// <param name="initData">Job init data</param>
 		/// <param name="context">ref. to DtmContext</param>
-		public CommJobDeviceTrendProTrac( ref CommServices argDtmServer, int commandId, JobRequestData initData,
-			DtmContext context, Parameters parameterList, Transactions transactionsList,
-			InstanceVariables deviceData ) : base( ref argDtmServer, commandId, initData )
+		public CommJobDeviceTrendProTrac(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, DtmContext context, Parameters parList, Transactions transactionsList, ZALVAREN.EddDtmSuite.Runtime.Text.TextProvider dictionary)
+			: base(initData, commServer, dictionary)
 		{
-			this.context = context;
-			parList = parameterList;
-			this.transactionsList = transactionsList;
-			devData = deviceData;
 			this.initData = initData;
+			this.devData = devData;
+			this.context = context;
+			this.parList = parList;
+			this.transactionsList = transactionsList;
 		}
 
 		/// <summary>

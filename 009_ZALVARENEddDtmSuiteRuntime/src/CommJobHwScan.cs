@@ -123,7 +123,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 bool error = true;
                                 commStatus = comm.GetCommStatus();
 
-                                if (commStatus == NetCommWrapper.commStatusOK)
+                                if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                                 {
                                     // The reply to the first request chooses the protocol. The
                                     // value "65535" selects the P3 path. The values "20" and "0"
@@ -170,7 +170,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 }
                                 else
                                 {
-                                    if (comm.GetCommStatus() == NetCommWrapper.commStatusDEVICECOMMERROR)
+                                    if (comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                                     {
                                         // The job reports the status of parameter 1 rather than
                                         // the overall status. commStatus is overwritten with it,
@@ -194,7 +194,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             if (comm.PollAsync())
                             {
                                 commStatus = comm.GetCommStatus();
-                                if (commStatus == NetCommWrapper.commStatusOK)
+                                if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                                 {
                                     deviceTypeNo = comm.GetDataString(3);
                                     measType = comm.GetDataString(4);
@@ -258,7 +258,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 }
                                 else
                                 {
-                                    if (comm.GetCommStatus() == NetCommWrapper.commStatusDEVICECOMMERROR)
+                                    if (comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                                     {
                                         lastError = "E" + comm.GetParameterStatus(1).ToString();
                                         jobDone = true;
@@ -285,8 +285,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 // A device-communication error is accepted here when parameter 3
                                 // or 4 carries status 132. In that case the result is still used
                                 // and the missing values are filled in from the fallbacks below.
-                                if ((commStatus == NetCommWrapper.commStatusOK) ||
-                                    ((commStatus == NetCommWrapper.commStatusDEVICECOMMERROR) && ((comm.GetParameterStatus(3) == 132 || comm.GetParameterStatus(4) == 132))))
+                                if ((commStatus == (int)NetCommWrapper.VVOCommState.OK) ||
+                                    ((commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode) && ((comm.GetParameterStatus(3) == 132 || comm.GetParameterStatus(4) == 132))))
                                 {
                                     // Parameter 1 is read whichever of the two accepted statuses
                                     // arrived. Only parameters 3 and 4 get a separate status check
@@ -297,7 +297,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     // This is rebuilt from the fields stored in step 2, so it
                                     // matches the ID used to choose parameter 1 of this request.
                                     var deviceId = new ZalvarenSubDeviceId(deviceTypeNo, busType, measType);
-                                    if (comm.GetParameterStatus(3) == NetCommWrapper.commStatusOK)
+                                    if (comm.GetParameterStatus(3) == (int)NetCommWrapper.VVOCommState.OK)
                                     {
                                         this.vvoIdent.DeviceTypeID = comm.GetDataString(3);
                                         // Uppercase hex with no padding. For example, 226 becomes
@@ -372,7 +372,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     // chosen by bus type. If none of the three bus checks matches,
                                     // the field keeps its earlier value, which is 0 on a fresh
                                     // job.
-                                    if (comm.GetParameterStatus(4) == NetCommWrapper.commStatusOK)
+                                    if (comm.GetParameterStatus(4) == (int)NetCommWrapper.VVOCommState.OK)
                                         fieldBusManufacturerId = comm.GetDataInt(4);
                                     else
                                     {
@@ -527,7 +527,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     // handling below runs only when the status was not 0.
                                     break;
                                 }
-                                if (this.comm.GetCommStatus() == NetCommWrapper.commStatusDEVICECOMMERROR)
+                                if (this.comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                                 {
                                     this.lastError = "E" + this.comm.GetParameterStatus(1).ToString();
                                     this.Success = false;
@@ -553,7 +553,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == NetCommWrapper.commStatusOK)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 var dataStruct = new CommPacket.VvoStructElement[] {
                                         new CommPacket.VvoStructElement("address", "UBYTE"),
@@ -568,7 +568,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             }
                             else
                             {
-                                if (comm.GetCommStatus() == NetCommWrapper.commStatusDEVICECOMMERROR)
+                                if (comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                                 {
                                     this.lastError = "E" + comm.GetParameterStatus(1).ToString();
                                     Success = false;
@@ -590,7 +590,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == NetCommWrapper.commStatusOK)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 var dataStruct = new CommPacket.VvoStructElement[] {
                                         new CommPacket.VvoStructElement("Reserved", "UBYTE"),
@@ -641,7 +641,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             }
                             else
                             {
-                                if (comm.GetCommStatus() == NetCommWrapper.commStatusDEVICECOMMERROR)
+                                if (comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                                 {
                                     this.lastError = "E" + comm.GetParameterStatus(1).ToString();
                                     Success = false;
@@ -680,7 +680,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 // device-communication-error, and any code below them, are all
                                 // treated as a reply worth decoding. Only codes above the device
                                 // error take the failure branch.
-                                if (commStatus <= NetCommWrapper.commStatusDEVICECOMMERROR)
+                                if (commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                                 {
                                     var data = commHart.GetDataArray();
                                     // Indexing below reads up to data[11], so any reply shorter

@@ -165,7 +165,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if (comm.PollAsync())
 					{
 						commStatus = comm.GetCommStatus();
-						if (commStatus == (int)ComStatus.ecomSuccess)
+						if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 							state = States.initAction;
 						else
 						{
@@ -189,7 +189,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if (comm.PollAsync())
 					{
 						commStatus = comm.GetCommStatus();
-						if (commStatus == (int)ComStatus.ecomSuccess)
+						if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 						{
 							// A value of 4 means the device has not finished the action yet. Any
 							// other value is the new lock state code.
@@ -257,7 +257,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if (comm.PollAsync())
 					{
 						commStatus = comm.GetCommStatus();
-						if (commStatus == (int)ComStatus.ecomSuccess)
+						if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 						{
 							verificationStringConstant = comm.GetDataString(1);
 							state = States.setLanguage;
@@ -289,7 +289,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if (comm.PollAsync())
 					{
 						commStatus = comm.GetCommStatus();
-						if (commStatus == (int)ComStatus.ecomSuccess)
+						if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 						{
 							comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 							// One packet reads both the safety entry count (slot 1) and the device
@@ -311,7 +311,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if (comm.PollAsync())
 					{
 						commStatus = comm.GetCommStatus();
-						if (commStatus == (int)ComStatus.ecomSuccess)
+						if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 						{
 							// An empty reply is taken as zero entries. Any other non-numeric reply
 							// makes Int32.Parse throw.
@@ -372,7 +372,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if (comm.PollAsync())
 					{
 						commStatus = comm.GetCommStatus();
-						if (commStatus == (int)ComStatus.ecomSuccess)
+						if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 						{
 							// Slots are read back in the order they were added: entry i uses slots
 							// 3*(i-1) to 3*(i-1)+2.
@@ -411,7 +411,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if (comm.PollAsync())
 					{
 						commStatus = comm.GetCommStatus();
-						if (commStatus == (int)ComStatus.ecomSuccess)
+						if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 						{
 							nonSilTextCount = comm.GetDataInt(1);
 							nonSilName = new ArrayList();
@@ -469,7 +469,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if (comm.PollAsync())
 					{
 						commStatus = comm.GetCommStatus();
-						if (commStatus == (int)ComStatus.ecomSuccess)
+						if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 						{
 							j = 0;
 							for (int i = 1; i <= nonSilTextCount; i++)
@@ -506,7 +506,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if (comm.PollAsync())
 					{
 						commStatus = comm.GetCommStatus();
-						if (commStatus == (int)ComStatus.ecomSuccess)
+						if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 						{
 							MetScanPrMethods fctMet = new MetScanPrMethods();
 							// The state reported to the caller comes from this fresh read, not
@@ -571,7 +571,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if (comm.PollAsync())
 					{
 						commStatus = comm.GetCommStatus();
-						if (commStatus == (int)ComStatus.ecomSuccess)
+						if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 						{
 							actionSuccessful = true;
 							// After the verification-failed flag is written, the lock state is
@@ -620,7 +620,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			csrLock.Action = action;
 			// The outcome depends on the status of the last packet that finished. On failure, only
 			// the action, the error text and the status code are returned.
-			if (commStatus == (int)ComStatus.ecomSuccess)
+			if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 			{
 				csrLock.Success = actionSuccessful;
 				csrLock.State = silState;

@@ -77,7 +77,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
           if (comm.PollAsync())
           {
             commStatus = comm.GetCommStatus();
-            if (commStatus == CommPacket.COMM_STAT__OK)
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
               state = States.initActionFinished;
             else
               state = States.doneError;
@@ -97,7 +97,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
           if (comm.PollAsync())
           {
             commStatus = comm.GetCommStatus();
-            if (commStatus == CommPacket.COMM_STAT__OK)
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
             {
               // Reuses the data variable declared in the notStarted case; a C# switch shares one
               // scope across its cases.

@@ -90,7 +90,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                     commStatus = comm.GetCommStatus();
 
-                    if (commStatus == CommPacket.NetCommOk)
+                    if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                     {
                         if (isStruct)
                         {
@@ -111,7 +111,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     else
                     {
-                        if (comm.GetCommStatus() == CommPacket.NetCommParameterError)
+                        if (comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                         {
                             // The error text is "E" followed by the parameter status for parameter
                             // errors, or by the communication status otherwise.
@@ -156,14 +156,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             // Parameter errors report the device parameter status as the error code; all other
             // failures report the communication status.
-            if (commStatus == CommPacket.NetCommOk)
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
             {
                 CsrSingleParameterUpload spu = new CsrSingleParameterUpload();
                 spu.Data = data;
                 spu.Status = parameterStatus.ToString();
                 res.SpecificData = spu;
             }
-            else  if (commStatus == CommPacket.NetCommParameterError)
+            else  if (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                 res.ErrInfo = new CsrErrorInfo(parameterStatus.ToString(), lastError);
             else
                 res.ErrInfo = new CsrErrorInfo(commStatus.ToString(), lastError);
@@ -274,7 +274,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                     commStatus = comm.GetCommStatus();
 
-                    if (commStatus == CommPacket.NetCommOk)
+                    if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                     {
                         parameterStatus = comm.GetParameterStatus(1);
                         Success = true;
@@ -284,7 +284,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     else
                     {
 
-                        if (comm.GetCommStatus() == CommPacket.NetCommParameterError)
+                        if (comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                         {
                             parameterStatus = comm.GetParameterStatus(1);
                             lastError = "E" + comm.GetParameterStatus(1).ToString();
@@ -325,7 +325,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <param name="res">CommServiceResult object</param>
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            if (commStatus == CommPacket.NetCommOk)
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
             {
                 // A write result reuses the upload result type and returns the content that was
                 // written.
@@ -334,7 +334,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 spu.Status = parameterStatus.ToString();
                 res.SpecificData = spu;
             }
-            else if (commStatus == CommPacket.NetCommParameterError)
+            else if (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                 res.ErrInfo = new CsrErrorInfo(parameterStatus.ToString(), lastError);
             else
                 res.ErrInfo = new CsrErrorInfo(commStatus.ToString(), lastError);
@@ -431,7 +431,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 if (comm.PollAsync())
                 {
                     commStatus = comm.GetCommStatus();
-                    if (commStatus == CommPacket.NetCommOk)
+                    if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                     {
                         // Reply bytes are also kept after a write, so the device response to a
                         // download is returned too.
@@ -442,7 +442,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                     else
                     {
-                        if (comm.GetCommStatus() == CommPacket.NetCommParameterError)
+                        if (comm.GetCommStatus() == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                         {
                             lastError = "E" + comm.GetParameterStatus(1).ToString();
                             Success = false;
@@ -493,14 +493,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // errorMsg is always present, empty unless a plain communication error replaces it
             // below.
             xDoc.DocumentElement.SetAttribute("errorMsg", "");
-            if (commStatus == CommPacket.NetCommOk)
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
             {
                 if (respData != null)
                     xDoc.DocumentElement.SetAttribute("responseData", ByteArray.BytesToHex(respData));
                 else
                     xDoc.DocumentElement.SetAttribute("responseData", "");
             }
-            else if (commStatus == CommPacket.NetCommParameterError)
+            else if (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
             {
                 res.ErrInfo = new CsrErrorInfo(parameterStatus.ToString(), lastError);
                 xDoc.DocumentElement.SetAttribute("parameterStatus", parameterStatus.ToString());

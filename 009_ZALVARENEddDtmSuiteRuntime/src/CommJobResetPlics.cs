@@ -201,7 +201,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == CommPacket.CommSuccess)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             if (resetType == ((int)ZalvarenSubDeviceId.JobActionIds.ResetT6x).ToString())
                             {
@@ -249,7 +249,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         progress = progressData.GetProgressInfo((int)state, 1.0, jobType);
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == CommPacket.CommSuccess)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             // The device clears the action item to 0 when the reset is done; any
                             // other value re-issues the upload, so this loops with no timeout
@@ -319,7 +319,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == CommPacket.CommSuccess)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                             comm.AddParameter(1, (int)ParListAddresses.ActionItemExAT, true, IndexBytes(string.Format("{0},{1},{2}", resetType, blockNo, blockSel)));
@@ -342,7 +342,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         progress = progressData.GetProgressInfo((int)state, 1.0, jobType);
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == CommPacket.CommSuccess)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             // Polled until 0, like waitingStep2; the timeout set above is never
                             // checked in this state.
@@ -386,7 +386,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == CommPacket.CommSuccess)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             state = States.reload;
                         else
                         {
@@ -403,7 +403,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == CommPacket.CommSuccess)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             // The property-selection value returns to 0 when the device has
                             // finished; until then it is re-read.
@@ -517,7 +517,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == CommPacket.CommSuccess)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             state = States.reload;
                         else
                         {
@@ -535,7 +535,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == CommPacket.CommSuccess)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             state = States.doneOK;
                         else
                             state = States.doneError;
@@ -547,7 +547,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == CommPacket.CommSuccess)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             // Value 0 on the multidrop reset item means the offset reset finished;
                             // the follow-up write to index 9 then starts the step that
@@ -580,7 +580,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == CommPacket.CommSuccess)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             waitTime = DateTime.Now.AddSeconds(60.0);
                             state = States.waitingT6xAutoKonfigCheck3;
@@ -599,7 +599,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (commHart.PollAsync())
                     {
                         commStatus = commHart.GetCommStatus();
-                        if (commStatus == CommPacket.CommSuccess) // Success
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK) // Success
                             state = States.doneOK;
                         else
                             state = States.doneError;
@@ -636,7 +636,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            if (commStatus == CommPacket.CommSuccess)
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                 res.SpecificData = "ok";
             else
                 res.ErrInfo = new CsrErrorInfo(commStatus.ToString(), lastError);

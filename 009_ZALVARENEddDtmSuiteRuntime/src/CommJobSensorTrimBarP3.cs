@@ -89,7 +89,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
           if (comm.PollAsync())
           {
             commStatus = comm.GetCommStatus();
-            if (commStatus == CommPacket.COMM_STAT__OK)
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
             {
               comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
               switch (action)
@@ -139,7 +139,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
           if (comm.PollAsync())
           {
             commStatus = comm.GetCommStatus();
-            if (commStatus == CommPacket.COMM_STAT__OK)
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
             {
               // A value of 0 means the device has finished; any other value reads the same
               // parameter again, with no retry limit.

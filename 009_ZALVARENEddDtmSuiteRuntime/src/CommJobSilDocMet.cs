@@ -115,7 +115,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if(comm.PollAsync())
 					{
 						commStatus = comm.GetCommStatus();
-						if(commStatus == CommPacket.COMM_STAT__OK)
+						if(commStatus == (int)NetCommWrapper.VVOCommState.OK)
 						{
 							comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 							comm.AddParameter(1, 4296, true, CommJob.IndexBytes("2"));
@@ -135,7 +135,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if(comm.PollAsync())
 					{
 						commStatus = comm.GetCommStatus();
-						if(commStatus == CommPacket.COMM_STAT__OK)
+						if(commStatus == (int)NetCommWrapper.VVOCommState.OK)
 						{
 							verificationTextCount = comm.GetDataInt(1);
 						    verificationSnr = comm.GetDataString(2);
@@ -183,7 +183,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if(comm.PollAsync())
 					{
 						commStatus = comm.GetCommStatus();
-						if(commStatus == CommPacket.COMM_STAT__OK)
+						if(commStatus == (int)NetCommWrapper.VVOCommState.OK)
 						{
 						  position = 0;
 

@@ -23,7 +23,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		private int devStat;
 		private InstanceVariables devData;
 
-		public CommJobSingleParameterDis82(DtmCommService.JobRequestData initData, NetCommWrapper commServer, TextProvider dictionary, Transactions transactionsList, Parameters parameterList, DtmContext context, InstanceVariables devData, FdtSingleDeviceParameter singleDeviceParameterHandler)
+		public CommJobSingleParameterDis82(JobRequestData initData, NetCommWrapper commServer, TextProvider dictionary, Transactions transactionsList, Parameters parameterList, DtmContext context, InstanceVariables devData, FdtSingleDeviceParameter singleDeviceParameterHandler)
 			: base(initData, commServer, dictionary, transactionsList, parameterList, context, singleDeviceParameterHandler)
 		{
 			specialFunctionId = "";

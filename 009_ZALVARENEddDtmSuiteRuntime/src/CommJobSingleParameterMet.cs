@@ -24,7 +24,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		private int devStat;
 		private ByteArray ba;
 
-		public CommJobSingleParameterMet(DtmCommService.JobRequestData initData, NetCommWrapper commServer, TextProvider dictionary, Transactions transactionsList, Parameters parameterList, DtmContext context, FdtSingleDeviceParameter singleDeviceParameterHandler)
+		public CommJobSingleParameterMet(JobRequestData initData, NetCommWrapper commServer, TextProvider dictionary, Transactions transactionsList, Parameters parameterList, DtmContext context, FdtSingleDeviceParameter singleDeviceParameterHandler)
 			: base(initData, commServer, dictionary, transactionsList, parameterList, context, singleDeviceParameterHandler)
 		{
 			specialFunctionId = "";

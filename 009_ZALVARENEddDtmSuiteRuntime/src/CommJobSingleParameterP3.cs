@@ -98,7 +98,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		#endregion
 		
 		#region public_methods
-		public CommJobSingleParameterP3(DtmCommService.JobRequestData initData, NetCommWrapper commServer, TextProvider dictionary, Transactions transactionsList, Parameters parameterList, DtmContext context, FdtSingleDeviceParameter singleDeviceParameterHandler)
+		public CommJobSingleParameterP3(JobRequestData initData, NetCommWrapper commServer, TextProvider dictionary, Transactions transactionsList, Parameters parameterList, DtmContext context, FdtSingleDeviceParameter singleDeviceParameterHandler)
 			: base(initData, commServer, dictionary)
 		{
 			this.singleDeviceParameterHandler = singleDeviceParameterHandler;
@@ -445,7 +445,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			return itemListFromRequest;
 		}
 
-		public override void GetSpecificData(ref DtmCommService.CommServiceResult res)
+		public override void GetSpecificData(ref CommServiceResult res)
 		{
 		}
 

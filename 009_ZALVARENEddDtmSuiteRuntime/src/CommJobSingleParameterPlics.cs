@@ -90,7 +90,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // must hold an item named "$DeviceState".
                         DtmItemListItem resultItem = getItemFromList(specialFunctionId, itemList);
 
-                        if (commStatus == CommPacket.NetCommOk)
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
                             //Gets Dtm Methods Functions
                             DtmMethodsBase dtmMethodsFunctions = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);

@@ -131,13 +131,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == CommPacket.NetCommOk)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                 comm.AddParameterG3(1, "SensorSystemConfig", transactionsList, 1);
                                 state = States.waitingStep2;
                             }
-                            else if (commStatus == CommPacket.NetCommParameterError)
+                            else if (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                             {
                                 // A parameter error reports the device's parameter status code,
                                 // for example "E5".
@@ -157,7 +157,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == CommPacket.NetCommOk)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 CommPacket.VvoStructElement[] data;
                                 data = comm.ReadDataStructG3(1);
@@ -184,7 +184,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                                 }
                             }
-                            else if (commStatus == CommPacket.NetCommParameterError)
+                            else if (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                             {
                                 lastError = dictionary.Text("usr1_sId_130725_101346") + ": E" + comm.GetParameterStatus(1).ToString();
                                 state = States.doneError;
@@ -264,7 +264,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             // commStatus is still 0 when the job never contacted the device (non-PacmI2C path), so
             // the result then depends on how NetCommOk is defined.
-            if (commStatus == CommPacket.NetCommOk)
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                 res.SpecificData = activationState.ToString();
             else
                 res.ErrInfo = new CsrErrorInfo(commStatus.ToString(), lastError);

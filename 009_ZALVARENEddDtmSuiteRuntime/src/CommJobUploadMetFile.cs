@@ -88,7 +88,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == CommPacket.NetCommOk)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                                 state = States.loadNext;
                             else
                             {
@@ -115,7 +115,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus != CommPacket.NetCommOk)
+                            if (commStatus != (int)NetCommWrapper.VVOCommState.OK)
                                 state = States.doneError;
                             else
                             {
@@ -166,7 +166,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public override void GetSpecificData(ref CommServiceResult res)
         {
             // On failure the partly read text is dropped and only the error is returned.
-            if (commStatus == CommPacket.NetCommOk)
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                 res.SpecificData = fileText;
             else
                 res.ErrInfo = new CsrErrorInfo(commStatus.ToString(), lastError);

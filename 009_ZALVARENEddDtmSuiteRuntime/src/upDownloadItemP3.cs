@@ -238,7 +238,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             DtmMethodsBase methodLib = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
             DtmMethodArgument ma = new DtmMethodArgument(devData, context, dictionary);
-            ma.Cause = DtmMethodArgument.MethodCause.Upload;
+            ma.Cause = DtmMethodArgument.MethodCause.MethodTransactions;
             // subindex 0 requests the whole transaction and a positive value requests one element.
             // Null means nothing is usable, and no variable is touched.
             data = comm.GetDataStructG3ForTransaction(commIndex, ta, vvoParameterVersion, (int)subindex);

@@ -169,6 +169,97 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
         #endregion
 
+        #region Service files and add-on electronics
+
+        /// <summary>Checks a service file (ServiceDTM): it must parse; otherwise it is emptied.</summary>
+        public virtual void CheckServiceDtmDeviceDetails(ref string downloadXml)
+        {
+            try
+            {
+                XmlDocument doc = new XmlDocument();
+                doc.XmlResolver = null;
+                doc.LoadXml(downloadXml);
+            }
+            catch (XmlException)
+            {
+                downloadXml = "";
+            }
+        }
+
+        /// <summary>The device carries an additional electronics (DeviceConfig_AdditionalElectronicsType not 0).</summary>
+        public virtual bool AddElectronicsVisible(DtmMethodArgument arg)
+        {
+            InstanceVariable type = arg.Variables.GetVariable("DeviceConfig_AdditionalElectronicsType");
+            return type != null && type.ValueInt != 0;
+        }
+
+        #endregion
+
+        #region Selection lists
+
+        /// <summary>No (0) / yes (1).</summary>
+        public SelectionList YesNoList(DtmMethodArgument arg)
+        {
+            SelectionList list = new SelectionList();
+            list.Items.Add(new SelctionListItem("0", arg.Dictionary.Text("2245")));
+            list.Items.Add(new SelctionListItem("1", arg.Dictionary.Text("6312")));
+            return list;
+        }
+
+        #endregion
+
+        #region Trend conditions
+
+        /// <summary>Comparison of a trigger condition: 0 is "less than", anything else "greater than".</summary>
+        public virtual string TriggerCondition(int iCondition)
+        {
+            return iCondition == 0 ? "<" : ">";
+        }
+
+        /// <summary>Text of a trend start/stop condition, e.g. "&gt; 2.50 m"; "not enabled" (text 6312) when it is off.</summary>
+        public string TriggerCondition_Value_Unit(DtmMethodArgument arg, string enabledVariable, string conditionVariable, string valueVariable, string unit, int decimals)
+        {
+            return TriggerCondition_Value_Unit(arg, enabledVariable, conditionVariable, valueVariable, unit, null, 0, decimals);
+        }
+
+        /// <summary>As above for the variables of one block (blockType null: plain variables).</summary>
+        public string TriggerCondition_Value_Unit(DtmMethodArgument arg, string enabledVariable, string conditionVariable, string valueVariable,
+            string unit, string blockType, int blockNo, int decimals)
+        {
+            InstanceVariable enabled = blockType == null ? arg.Variables.GetVariable(enabledVariable) : arg.Variables.GetVariable(enabledVariable, blockType, blockNo);
+            if (enabled == null || enabled.ValueInt == 0) return arg.Dictionary.Text("6312");
+            InstanceVariable condition = blockType == null ? arg.Variables.GetVariable(conditionVariable) : arg.Variables.GetVariable(conditionVariable, blockType, blockNo);
+            InstanceVariable value = blockType == null ? arg.Variables.GetVariable(valueVariable) : arg.Variables.GetVariable(valueVariable, blockType, blockNo);
+            return TriggerCondition(condition == null ? 0 : condition.ValueInt) + " "
+                + (value == null ? "" : GetFormatedValue(value.ValueDbl, decimals)) + (string.IsNullOrEmpty(unit) ? "" : " " + unit);
+        }
+
+        #endregion
+
+        #region Service files (P2)
+
+        /// <summary>
+        /// Keeps the one device node of a ServiceDTM file whose measuring principle fits (where
+        /// the node names one); false when none fits.
+        /// </summary>
+        public bool SelectServiceDtmDeviceNode(string measTypeId, XmlDocument doc, XmlNamespaceManager nsManager, int deviceVersion, DtmContext context, TextProvider dictionary)
+        {
+            XmlNodeList devices = doc.SelectNodes("//*[local-name()='Device']");
+            XmlElement chosen = null;
+            foreach (XmlElement device in devices)
+            {
+                if (device.HasAttribute("messprinzip") && measTypeId != null && device.GetAttribute("messprinzip") != measTypeId) continue;
+                chosen = device;
+                break;
+            }
+            if (chosen == null) return false;
+            foreach (XmlElement device in devices)
+                if (device != chosen && device.ParentNode != null) device.ParentNode.RemoveChild(device);
+            return true;
+        }
+
+        #endregion
+
         #region Linearisation
 
         /// <summary>

@@ -10,7 +10,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
     /// <summary>
     /// One entry of a device's event memory: a status event or a parameter change, with its
     /// running number and time (seconds since 1970, UTC). ReadFromByteArray reads the device
-    /// record (numbers big-endian as all VVO data); Write/Read keep it in the event history XML.
+    /// record (numbers little-endian, as the record count before them); Write/Read keep it in the event history XML.
     /// </summary>
     public abstract class EventHistoryItem
     {
@@ -43,7 +43,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
         {
             value = 0;
             if (data == null || pos + len > data.Length) return false;
-            value = (uint)ByteArray.BytesToLongVVO2(data, pos, len, false);
+            for (int i = len - 1; i >= 0; i--) value = (value << 8) | data[pos + i];
             pos += len;
             return true;
         }

@@ -134,6 +134,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 ? ((BlockDefFB.SensorTypes)type.ValueInt).ToString() : type.ValueStr;
         }
 
+        /// <summary>The device reports data of its SIM card: a PLICSMOBILE, or a device with a GSM modem set.</summary>
+        public bool SimCardInfoAvailable(DtmMethodArgument arg)
+        {
+            InstanceVariable modem = arg.Variables.GetVariable("SmsModem");
+            return IsPlicsMobile(arg) || (modem != null && modem.ValueInt != (int)CM44_Methods.SmsModems.unused);
+        }
+
+        /// <summary>The device keeps a time format (12/24 h) that is written with the time.</summary>
+        public bool TimeFormatAvailable(DtmMethodArgument arg)
+        {
+            return arg.Variables.GetVariable("TimeFormat") != null;
+        }
+
         /// <summary>The device has relays whose switching time it counts.</summary>
         protected bool RelaisOnTimeAvailable(DtmMethodArgument arg)
         {

@@ -258,13 +258,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         }
 
         /// <summary>
-        /// The water level radar WL 61: a Puls code whose device number is the product number 61
-        /// (as "21063" is son 63), e.g. "11061".
+        /// The water level radar WL 61, a P3 Puls device (P3 device numbers are above 150, see
+        /// ZalvarenSubDeviceId.Plattform): Puls code with device number 161, e.g. "11161".
         /// </summary>
         public bool IsWL61(string deviceTypeId)
         {
             ZalvarenSubDeviceId id = new ZalvarenSubDeviceId(deviceTypeId ?? "");
-            return (deviceTypeId ?? "").Trim().Length == 5 && IsPuls(id) && id.DeviceTypeNo == "61";
+            return (deviceTypeId ?? "").Trim().Length == 5 && IsPuls(id) && id.DeviceTypeNo == "161";
         }
 
         #endregion
@@ -406,6 +406,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             return "PhysicalValue_Value";
         }
 
+        /// <summary>Parameter name of the status of the measured physical value.</summary>
+        public virtual string GetParNameMWPhysicalValueStatus(DtmMethodArgument arg)
+        {
+            string value = GetParNameMWPhysicalValue(arg);
+            return value.EndsWith("_Value") ? value.Substring(0, value.Length - "_Value".Length) + "_Status" : value + "_Status";
+        }
+
+        /// <summary>Settings that change the device's configuration need a device that is not locked.</summary>
+        public bool LockEnabled(DtmMethodArgument arg)
+        {
+            return arg.Context.DeviceUnLocked;
+        }
+
         /// <summary>
         /// After the second sensor was switched on or off: an application the device no longer
         /// offers (DeviceApplicationList) falls back to the first one offered.
@@ -428,6 +441,283 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             foreach (SelctionListItem item in list.Items)
                 if (item.NumValue == v.ValueInt) return;
             ChangeVariable(name, list.Items[0].Name, arg, arg.ParameterList);
+        }
+
+        #endregion
+
+        #region Order texts, service files and identification
+
+        /// <summary>Rows of the order text tables (name and value).</summary>
+        public int MaxOrderTextRows
+        {
+            get { return 20; }
+        }
+
+        /// <summary>Characters of one OrderText record; a longer row goes on in the next record.</summary>
+        private const int orderTextChars = 18;
+
+        private static XmlElement serviceDtm3Device(XmlDocument doc)
+        {
+            return doc.SelectSingleNode("ServiceDTM3/Devices/Device") as XmlElement;
+        }
+
+        /// <summary>Removes all order text records of the device in a ServiceDTM3 file.</summary>
+        public void DeleteOrderText(XmlDocument doc)
+        {
+            XmlElement device = serviceDtm3Device(doc);
+            if (device == null) return;
+            foreach (XmlNode n in device.SelectNodes("OrderText")) device.RemoveChild(n);
+        }
+
+        /// <summary>
+        /// Adds one order text record: name rows ("PartialNameOrderText") go to the V96 table,
+        /// value rows to the V97 table, numbered by row.
+        /// </summary>
+        public void AddOrderText(XmlDocument doc, string id, int number, string text, ZalvarenSubDeviceId.MeasuringTypes measType)
+        {
+            XmlElement device = serviceDtm3Device(doc);
+            if (device == null) return;
+            XmlElement xe = doc.CreateElement("OrderText");
+            xe.SetAttribute("id", id);
+            xe.SetAttribute("index", Vvo3IndexNo(id == "PartialNameOrderText" ? Vvo3Struct.V96 : Vvo3Struct.V97, measType).ToString());
+            xe.SetAttribute("number", number.ToString());
+            xe.SetAttribute("value", text ?? "");
+            device.AppendChild(xe);
+        }
+
+        /// <summary>Adds the reset of the order text pointer (Text structure) that must precede the records.</summary>
+        public void AddOrderTextPointer(XmlDocument doc, ZalvarenSubDeviceId.MeasuringTypes measType)
+        {
+            XmlElement device = serviceDtm3Device(doc);
+            if (device == null) return;
+            XmlElement xe = doc.CreateElement("Parameter");
+            xe.SetAttribute("id", "OrderTextPointer");
+            xe.SetAttribute("index", Vvo3IndexNo(Vvo3Struct.Text, measType).ToString());
+            xe.SetAttribute("subIndex", "256");
+            xe.SetAttribute("dataType", "UBYTE");
+            xe.SetAttribute("value", "0");
+            device.AppendChild(xe);
+        }
+
+        /// <summary>
+        /// Adds both order text tables row by row; a row is cut into records of 18 characters and
+        /// ends with a shorter (possibly empty) record, as the order text reader expects.
+        /// </summary>
+        public void AddOrderTextTable(XmlDocument doc, string[] names, string[] values, ZalvarenSubDeviceId.MeasuringTypes measType)
+        {
+            addOrderTextRows(doc, "PartialNameOrderText", names, measType);
+            addOrderTextRows(doc, "PartialValueOrderText", values, measType);
+        }
+
+        private void addOrderTextRows(XmlDocument doc, string id, string[] rows, ZalvarenSubDeviceId.MeasuringTypes measType)
+        {
+            for (int row = 0; row < rows.Length; row++)
+            {
+                string text = rows[row] ?? "";
+                int pos = 0;
+                for (; text.Length - pos >= orderTextChars; pos += orderTextChars)
+                    AddOrderText(doc, id, row, text.Substring(pos, orderTextChars), measType);
+                AddOrderText(doc, id, row, text.Substring(pos), measType);
+            }
+        }
+
+        /// <summary>
+        /// Keeps the one device node of a ServiceDTM3 file that fits the connected device: its
+        /// measuring principle, fieldbus type and (for Flex) electronics variant, where the node
+        /// names them. False when no node fits.
+        /// </summary>
+        public bool SelectServiceDtm3DeviceNode(string measTypeId, int busType, int electronicsVariant, bool isFlex,
+            XmlDocument doc, int firmwareVersion, DtmContext context, ZALVAREN.EddDtmSuite.Runtime.Text.TextProvider dictionary)
+        {
+            XmlNode devices = doc.SelectSingleNode("ServiceDTM3/Devices");
+            if (devices == null) return false;
+            XmlElement chosen = null;
+            foreach (XmlElement device in devices.SelectNodes("Device"))
+            {
+                if (device.HasAttribute("messprinzip") && measTypeId != null && device.GetAttribute("messprinzip") != measTypeId) continue;
+                if (device.HasAttribute("fieldbusType") && IntParse(device.GetAttribute("fieldbusType")) != busType) continue;
+                if (isFlex && device.HasAttribute("electronicsVariant") && IntParse(device.GetAttribute("electronicsVariant")) != electronicsVariant) continue;
+                chosen = device;
+                break;
+            }
+            if (chosen == null) return false;
+            foreach (XmlNode n in devices.SelectNodes("Device"))
+                if (n != chosen) devices.RemoveChild(n);
+            return true;
+        }
+
+        /// <summary>Checks a ServiceDTM3 file: it must parse and hold a device node; otherwise it is emptied.</summary>
+        public override void CheckServiceDtmDeviceDetails(ref string downloadXml)
+        {
+            try
+            {
+                XmlDocument doc = new XmlDocument();
+                doc.XmlResolver = null;
+                doc.LoadXml(downloadXml);
+                if (serviceDtm3Device(doc) == null) downloadXml = "";
+            }
+            catch (XmlException)
+            {
+                downloadXml = "";
+            }
+        }
+
+        /// <summary>Name of an electronics variant as the service files write it.</summary>
+        public static string ElectronicsVariantName(int electronicsVariant)
+        {
+            return electronicsVariant.ToString();
+        }
+
+        /// <summary>
+        /// Sub device type id of a device that reports none: measuring principle and bus type
+        /// with the fieldbus device type as device number.
+        /// </summary>
+        public string GetSubDeviceTypeForBusId(int fieldBusManufacturerId, int fieldBusDeviceType, string busType, string measType, DtmContext context)
+        {
+            return new ZalvarenSubDeviceId((fieldBusDeviceType % 1000).ToString(), busType, measType).SubId;
+        }
+
+        /// <summary>
+        /// Version of the VVO3 parameter set: the highest n of xml\Parameter_&lt;id&gt;_&lt;n&gt;.xml
+        /// that the firmware's major version reaches, else 1.
+        /// </summary>
+        public int GetVvo3ParameterVersion(int firmwareVersion, string subDeviceTypeId, int silDevice, string dtmPath)
+        {
+            int major = new DeviceVersionInfo(firmwareVersion, true).Major;
+            int best = 1;
+            string dir = System.IO.Path.Combine(dtmPath ?? "", "xml");
+            if (!System.IO.Directory.Exists(dir)) return best;
+            foreach (string file in System.IO.Directory.GetFiles(dir, "Parameter_" + subDeviceTypeId + "_*.xml"))
+            {
+                int n;
+                string tail = System.IO.Path.GetFileNameWithoutExtension(file).Substring(("Parameter_" + subDeviceTypeId + "_").Length);
+                if (int.TryParse(tail, out n) && n > best && n <= major) best = n;
+            }
+            return best;
+        }
+
+        #endregion
+
+        #region Event list, scaling and formatting helpers
+
+        /// <summary>Label of a parameter in the event list: its text from the event list labels, else index and subindex.</summary>
+        public string GetEventListParameterLabel(DtmMethodArgument arg, int index, int subIndex, ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Transactions transactionsList, EventListLabels labelsList)
+        {
+            string label = string.Format("Index:{0} Subindex:{1}", index, subIndex);
+            EventListParameterLabel evLabel = labelsList == null ? null : labelsList.GetVVO3Item(index, subIndex);
+            if (evLabel != null)
+            {
+                if (!string.IsNullOrEmpty(evLabel.LabelId)) label = arg.Dictionary.Text(evLabel.LabelId, evLabel.LabelReplaceText);
+                else if (!string.IsNullOrEmpty(evLabel.Label)) label = evLabel.Label;
+            }
+            return label;
+        }
+
+        /// <summary>Value of a parameter change in the event list: with its unit, or as the text of its selection list.</summary>
+        public string GetEventListParameterValue(DtmMethodArgument arg, EventHistoryParameterItem parEvent, ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Transactions transactionsList,
+            EventListLabels labelsList, SelectionLists enumLists, UnitList ul)
+        {
+            string value = parEvent.Value;
+            if (parEvent.UnitCode != 0 && parEvent.UnitCode != 251 && ul != null)
+                return value + " " + ul.Unit(parEvent.UnitCode);
+            EventListParameterLabel evLabel = labelsList == null ? null : labelsList.GetVVO3Item(parEvent.Index, parEvent.SubIndex);
+            if (evLabel != null && enumLists != null && !string.IsNullOrEmpty(evLabel.SelectionListVVO3))
+            {
+                SelectionList sel = enumLists.Items["vvo3." + evLabel.SelectionListVVO3];
+                string text = sel == null ? "" : sel.GetLabelById(IntParse(value), arg.Dictionary);
+                if (!string.IsNullOrEmpty(text)) value = text;
+            }
+            return value;
+        }
+
+        /// <summary>Float values of the parameter changes get the decimals of their unit.</summary>
+        public virtual void EventListParameterValueCorrections(DtmMethodArgument arg, EventHistory evh, ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Transactions transactionsList)
+        {
+            for (int i = 0; i < evh.Count; i++)
+            {
+                EventHistoryParameterItem item = evh[i] as EventHistoryParameterItem;
+                if (item == null || item.TypeId != (int)VvoTransaction.VVODataTypes.FLOAT) continue;
+                double d;
+                try { d = DoubleParseWithException(item.Value); }
+                catch (FormatException) { continue; }
+                item.Value = GetFormatedValue(d, FormatInfo(arg, item.UnitCode, 3));
+            }
+        }
+
+        /// <summary>FOUNDATION fieldbus output status byte to VVO status (same layout as PROFIBUS PA).</summary>
+        public string FfOutStatusToVvoStatus(string ffStatus)
+        {
+            return PaOutStatusToVvoStatus(ffStatus);
+        }
+
+        /// <summary>"1" when the bit of the PA function block alarm summary is set, else "0".</summary>
+        public string GetFbAlmValue(DtmMethodArgument arg, string variableName, int bit)
+        {
+            InstanceVariable v = arg.Variables.GetVariable(variableName);
+            return v != null && ((v.ValueInt >> bit) & 1) == 1 ? "1" : "0";
+        }
+
+        public double GetFormatedValueDbl(double value, int decimals)
+        {
+            return Math.Round(value, Math.Max(0, Math.Min(15, decimals)));
+        }
+
+        /// <summary>
+        /// The comma separated parameters that the device description knows and the instance data
+        /// hold; with onlyNotLoaded only those not read from the device yet.
+        /// </summary>
+        public string ParameterListForPage(string parameters, InstanceVariables vars, Parameters parList, bool onlyNotLoaded)
+        {
+            System.Collections.Generic.List<string> result = new System.Collections.Generic.List<string>();
+            foreach (string name in (parameters ?? "").Split(','))
+            {
+                string n = name.Trim();
+                InstanceVariable v = vars.GetVariable(n);
+                if (n == "" || v == null || parList.Items.GetItemByName(n) == null) continue;
+                if (onlyNotLoaded && v.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded) continue;
+                result.Add(n);
+            }
+            return string.Join(",", result.ToArray());
+        }
+
+        /// <summary>Unit group of the level scaling from its unit (the last group holding it wins); not marked for writing.</summary>
+        public bool SetScalingUnitGroupSel_Level(DtmMethodArgument arg)
+        {
+            InstanceVariable unit = arg.Variables.GetVariable(GetParNameScalingUnit(arg));
+            InstanceVariable group = arg.Variables.GetVariable("UnitGroup_ScalingUnitGroup");
+            if (unit == null || group == null) return false;
+            int found = 0;
+            for (int i = 0; i < 10; i++)
+                foreach (SelctionListItem item in ScalingUnitsList(arg, i).Items)
+                    if (item.NumValue == unit.ValueInt) found = i;
+            group.ValueInt = found;
+            group.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+            group.Modified = 0;
+            return true;
+        }
+
+        /// <summary>Decimal places of the scaled value: 0 to 4.</summary>
+        public SelectionList SkalierungFormat()
+        {
+            SelectionList list = new SelectionList();
+            list.Items.Add(new SelctionListItem(0, "#"));
+            for (int i = 1; i <= 4; i++)
+                list.Items.Add(new SelctionListItem(i, "#." + new string('#', i)));
+            return list;
+        }
+
+        /// <summary>
+        /// Text of a trend start or stop condition, e.g. "Level &gt; 2.5 m"; "not enabled" (text
+        /// 6312) when the trigger is off.
+        /// </summary>
+        public string TriggerCondition_ParameterName_Value_Unit(DtmMethodArgument arg, string parTrigger, string parCondition, string parValue, string unit, string valueName)
+        {
+            InstanceVariable trigger = arg.Variables.GetVariable(parTrigger);
+            if (trigger == null || trigger.ValueInt == 0) return arg.Dictionary.Text("6312");
+            InstanceVariable condition = arg.Variables.GetVariable(parCondition);
+            InstanceVariable value = arg.Variables.GetVariable(parValue);
+            return valueName + " " + TriggerCondition(condition == null ? 0 : condition.ValueInt) + " "
+                + (value == null ? "" : value.ValueStr) + (string.IsNullOrEmpty(unit) ? "" : " " + unit);
         }
 
         #endregion
@@ -704,10 +994,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             return "EchoStorage_StartTriggerCondition";
         }
 
-        public virtual string TriggerCondition(int iCondition)
-        {
-            return "";
-        }
 
         public virtual string GetParNameEchoStorageStopTriggerCondition()
         {
@@ -784,9 +1070,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             return "ChangeCounterFB3_Data";
         }
 
+        /// <summary>Names of the recorded values whose bits are set, in list order, comma separated.</summary>
         public virtual string GetTrendRecordedValuesNames(int selection, bool linebreaks, DtmMethodArgument arg)
         {
-            return "";
+            string names = "";
+            foreach (SelctionListItem item in TrendRecordedValuesList(arg).Items)
+            {
+                if ((item.NumValue & selection) == 0) continue;
+                if (names != "") names += linebreaks ? ",\n" : ", ";
+                names += item.Label;
+            }
+            return names;
         }
 
         public virtual string GetParNamePAFB1ChannelData()
@@ -801,12 +1095,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
         public virtual void SetEchoStorageTriggerUnitCode(DtmMethodArgument arg)
         {
-            
+            InstanceVariable v = arg.Variables.GetVariable("EchoStorage_TriggerUnit");
+            if (v != null) v.ValueInt = TrendTriggerUnitCodeForEchoStorage(arg);
         }
 
         public virtual void SetTrendTriggerUnitCode(DtmMethodArgument arg)
         {
-            
+            InstanceVariable v = arg.Variables.GetVariable("TrendTriggerUnit");
+            if (v != null) v.ValueInt = TrendTriggerUnitCode(arg);
         }
 
         public virtual string GetParNamePAFB1PVscaleLoScale()
@@ -814,14 +1110,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             return "PA_FB1_PVscale_LoScale";
         }
 
+        /// <summary>Sample times of the echo curve storage in seconds.</summary>
         public virtual SelectionList TrendSampleTimeListForEchoStorage()
         {
-            return new SelectionList();
+            SelectionList list = new SelectionList();
+            foreach (int s in new int[] { 10, 30, 60, 180, 600, 3600, 21600, 43200 })
+                list.Items.Add(new SelctionListItem(s.ToString(), TrendRasterText(s)));
+            return list;
         }
 
+        /// <summary>Sample times of the trend in milliseconds.</summary>
         public virtual SelectionList TrendSampleTimeList(DtmMethodArgument arg)
         {
-            return new SelectionList();
+            SelectionList list = new SelectionList();
+            foreach (int s in new int[] { 1, 10, 30, 60, 180, 600, 900, 3600, 21600, 43200 })
+                list.Items.Add(new SelctionListItem((s * 1000).ToString(), TrendRasterText(s)));
+            return list;
         }
 
         public virtual SelectionList TrendTriggeredValueList(DtmMethodArgument arg)
@@ -839,9 +1143,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             return new SelectionList();
         }
 
+        /// <summary>A SIL relevant device takes a download only when its SIL state equals ApprovalSil.</summary>
         public virtual bool CheckSilDownload(DtmMethodArgument arg)
         {
-            return false;
+            InstanceVariable sil = arg.Variables.GetVariable("ApprovalSil");
+            return !CheckSilVersion(arg) || sil == null || arg.Context.OnlineInfo.SilDevice == sil.ValueInt;
         }
 
         public virtual string GetParNamePAFB1LinType()

@@ -96,5 +96,68 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				v.SetOfflineChanged();
 			}
 		}
+		/// <summary>
+		/// Values the device trend can record (TrendValueSel): the measured value, percent,
+		/// linearised percent, scaled value, the current on HART devices and the flow on
+		/// differential pressure devices.
+		/// </summary>
+		[DtmFunction("Messwertauswahl für den Gerätetrend")]
+		[UsedFunctions("IsHart")]
+		public SelectionList GTrendMesswertAuswahl(DtmMethodArgument arg)
+		{
+			SelectionList list = new SelectionList();
+			list.Items.Add(new SelctionListItem("0", "8", arg.Dictionary));
+			list.Items.Add(new SelctionListItem("1", "9", arg.Dictionary));
+			list.Items.Add(new SelctionListItem("2", "11", arg.Dictionary));
+			list.Items.Add(new SelctionListItem("3", "10", arg.Dictionary));
+			if (IsHart(arg))
+				list.Items.Add(new SelctionListItem("4", "3502", arg.Dictionary));
+			if (new ZalvarenSubDeviceId(arg.Context.DeviceTypeId).MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif)
+				list.Items.Add(new SelctionListItem("17", "57", arg.Dictionary));
+			return list;
+		}
+
+		/// <summary>Sample intervals of the device trend in seconds (TrendSamplerateSel).</summary>
+		public SelectionList GTrendZeitrasterAuswahl(InstanceVariables variables)
+		{
+			SelectionList list = new SelectionList();
+			foreach (int seconds in new int[] { 1, 10, 30, 60, 180, 600, 900, 3600 })
+				list.Items.Add(new SelctionListItem(seconds, TrendRasterText(seconds)));
+			return list;
+		}
+
+		/// <summary>Unit of a trend value selection: the device unit, percent, the scaling unit, mA or the flow unit.</summary>
+		[UsedVariables("DeviceUnit,ScalingUnitSel,FlowUnit")]
+		public int GetUnitForMeasValueType(DtmMethodArgument arg, int selection)
+		{
+			InstanceVariable v;
+			switch (selection)
+			{
+				case 1:
+				case 2: return UnitList.GetUnitCodeFromHart(57, arg.Context);
+				case 3: v = arg.Variables.GetVariable("ScalingUnitSel"); break;
+				case 4: return UnitList.GetUnitCodeFromHart(39, arg.Context);
+				case 17: v = arg.Variables.GetVariable("FlowUnit"); break;
+				default: v = arg.Variables.GetVariable("DeviceUnit"); break;
+			}
+			return v == null ? 0 : v.ValueInt;
+		}
+
+		/// <summary>
+		/// Capacitive probes: the offset (Offset) that makes the live capacitance (SensorValue)
+		/// show the wanted value OffsetDeviceVal, both in the device unit; online only.
+		/// </summary>
+		[UsedVariables("DeviceUnit,OffsetDeviceVal,Offset")]
+		public static bool CapactitanceOffsetCalculation(DtmContext context, InstanceVariables deviceData, System.Xml.XmlElement dynInfo)
+		{
+			if (context.ConnectionState != DtmContext.ConnectionStates.Online) return false;
+			System.Xml.XmlElement sensorValue = (System.Xml.XmlElement)dynInfo.SelectSingleNode("DynVal[@name=\"SensorValue\"]");
+			if (sensorValue == null || sensorValue.GetAttribute("status") != "3") return false;
+			int deviceUnit = deviceData.GetVariable("DeviceUnit").ValueInt;
+			double live = UnitConversionTable.ConvertUnit(DoubleParse(sensorValue.GetAttribute("valueStr")), IntParse(sensorValue.GetAttribute("unitCode")), deviceUnit);
+			deviceData.GetVariable("Offset").ValueDbl = deviceData.GetVariable("OffsetDeviceVal").ValueDbl - live;
+			deviceData.GetVariable("Offset").SetOfflineChanged();
+			return true;
+		}
 	}
 }

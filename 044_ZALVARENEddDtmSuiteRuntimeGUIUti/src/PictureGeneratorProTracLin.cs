@@ -60,9 +60,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
                 switch(app)
                 {
-                    case ProTracFunctions.Applications.Level: // level
-
-                    case ProTracFunctions.Applications.Interface: // interface
+                    case ProTracFunctions.Applications.level: // level
 
                         x=instData.GetVariable("LevelCalibrationPointX") as InstanceVariableArray;
                         y=instData.GetVariable("LevelCalibrationPointY") as InstanceVariableArray;
@@ -71,9 +69,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                         points=instData.GetVariable("LevelCalibrationPoints").ValueInt;
                         break;
                     
-                    case ProTracFunctions.Applications.Weighing: //  weighing
+                    case ProTracFunctions.Applications.weighScale: //  weighing
 
-                    case ProTracFunctions.Applications.MassFlow_Weighing: //  weighing
+                    case ProTracFunctions.Applications.massFlow: //  weighing
 
                         // The weighing regression also needs the zero count rate, which is set
                         // further down in this case.
@@ -183,7 +181,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 // Absorption coefficient and thickness apply only to non-level applications. A
                 // user-adjusted coefficient wins over the source-type default (2 selects Co-60,
                 // otherwise Cs-137).
-                if (app!=ProTracFunctions.Applications.Level && app!=ProTracFunctions.Applications.Interface)
+                if (app!=ProTracFunctions.Applications.level)
                 {
                     try
                     {

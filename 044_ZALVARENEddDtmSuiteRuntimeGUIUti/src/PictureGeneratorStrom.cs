@@ -205,31 +205,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
         switch ((ProTracFunctions.Applications)(instData.GetVariable("ApplicationTypeSel").ValueInt))
         {
-          case ProTracFunctions.Applications.Level:
-          case ProTracFunctions.Applications.SurfItf:
+          case ProTracFunctions.Applications.level:
             minScaleTxt = "LevelAdjustOutMin";
             maxScaleTxt = "LevelAdjustOutMax";
             unit = instData.GetVariable("LevelAdjustUnit").ValueInt;
             break;
-          case ProTracFunctions.Applications.Interface:
-          case ProTracFunctions.Applications.IntMod:
-            minScaleTxt = "DensityAdjustOutMin";
-            maxScaleTxt = "DensityAdjustOutMax";
-            unit = instData.GetVariable("DensityAdjustUnit").ValueInt;
-            break;
-          case ProTracFunctions.Applications.Weight:
-          case ProTracFunctions.Applications.Flow:
+          case ProTracFunctions.Applications.weighScale:
+          case ProTracFunctions.Applications.massFlow:
             minScaleTxt = "WeighAdjustOutMin";
             maxScaleTxt = "WeighAdjustOutMax";
             unit = instData.GetVariable("WeighAdjustUnit").ValueInt;
             break;
-          case ProTracFunctions.Applications.Density:
+          case ProTracFunctions.Applications.density:
             minScaleTxt = "DensityAdjustOutMin";
             maxScaleTxt = "DensityAdjustOutMax";
             unit = instData.GetVariable("PvUnit").ValueInt;
             break;
-          case ProTracFunctions.Applications.PntLevCntRate:
-          case ProTracFunctions.Applications.PntLevSnsWave:
+          case ProTracFunctions.Applications.pointLevel:
             // minScaleTxt takes the ...Max name and maxScaleTxt the ...Min name, and the
             // derivation below depends on this pairing. Swapping them changes which variable is
             // overwritten.
@@ -249,7 +241,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             }
             unit = 240;
             break;
-          case ProTracFunctions.Applications.XRay:
+          case ProTracFunctions.Applications.xRayAlarm:
             minScaleTxt = "XRayAdjustCountRateMin";
             maxScaleTxt = "XRayAdjustCountRateMax";
             unit = 240;

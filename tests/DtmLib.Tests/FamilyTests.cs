@@ -36,7 +36,7 @@ namespace DtmLib.Tests
             Assert.Equal(ZalvarenSubDeviceId.BusTypes.pb, flex.BusType);
             Assert.Equal(ZalvarenSubDeviceId.MeasuringTypes.fmcw, new ZalvarenSubDeviceId("11169").MeasType);
             Assert.Equal("PS", new ZalvarenSubDeviceId("11063").TypePictureNameKey);
-            Assert.Equal("PSWL", new ZalvarenSubDeviceId("11061").TypePictureNameKey);
+            Assert.Equal("PSWL", new ZalvarenSubDeviceId("11161").TypePictureNameKey);
         }
 
         [Fact]
@@ -45,7 +45,7 @@ namespace DtmLib.Tests
             Assert.True(P3Functions.IsBar("81180"));
             Assert.True(P3Functions.IsFmcw("14169"));
             Assert.False(P3Functions.IsPuls("14169"));
-            Assert.False(new P3Functions().IsWL61("31061"));
+            Assert.False(new P3Functions().IsWL61("31161"));
             Assert.Equal(23, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.struct_23_EventStorage, "11063"));
             Assert.Equal(P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.DeviceData, ZalvarenSubDeviceId.MeasuringTypes.flex),
                          P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.DeviceData, "41063"));
@@ -120,7 +120,7 @@ namespace DtmLib.Tests
         [Fact]
         public void EventHistoryReadsDeviceRecordsAndKeepsThemAsXml()
         {
-            byte[] record = { 0, 0, 0, 7, 0, 0, 0, 60, 1, 2, 1, 0, 42, 0, 3 };
+            byte[] record = { 7, 0, 0, 0, 60, 0, 0, 0, 1, 2, 1, 42, 0, 3, 0 };
             int pos = 0;
             EventHistoryStatusItem status = new EventHistoryStatusItem();
             Assert.True(status.ReadFromByteArray(record, ref pos));
@@ -137,6 +137,29 @@ namespace DtmLib.Tests
             Assert.Equal(200, back.LastUpdate);
             Assert.Equal(7u, back[0].EventId);
             Assert.False(back.Deserialize("<broken"));
+        }
+        [Fact]
+        public void OrderTextRowsAreCutIntoRecordsOf18Characters()
+        {
+            System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+            doc.LoadXml("<ServiceDTM3><Devices><Device/></Devices></ServiceDTM3>");
+            new P3Functions().AddOrderTextTable(doc, new[] { "ABCDEFGHIJKLMNOPQRST", "123456789012345678" }, new string[0],
+                ZalvarenSubDeviceId.MeasuringTypes.puls);
+            System.Xml.XmlNodeList records = doc.SelectNodes("//OrderText");
+            Assert.Equal(4, records.Count);
+            Assert.Equal("ST", ((System.Xml.XmlElement)records[1]).GetAttribute("value"));
+            Assert.Equal("", ((System.Xml.XmlElement)records[3]).GetAttribute("value"));
+            Assert.Equal("96", ((System.Xml.XmlElement)records[0]).GetAttribute("index"));
+        }
+
+        [Fact]
+        public void TrendConditionTextIsOffUnlessEnabled()
+        {
+            DtmMethodArgument a = arg("11063", data("On", "0", "Cond", "1", "Value", "2.5"));
+            DtmMethodsBase f = new DtmMethodsBase();
+            Assert.Equal(a.Dictionary.Text("6312"), f.TriggerCondition_Value_Unit(a, "On", "Cond", "Value", "m", 2));
+            a.Variables.GetVariable("On").ValueInt = 1;
+            Assert.Equal("> " + 2.5.ToString("F2") + " m", f.TriggerCondition_Value_Unit(a, "On", "Cond", "Value", "m", 2));
         }
     }
 }

@@ -286,7 +286,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 			FLOAT,
 			ASCII,
 			BYTEARRAY,
-			STRUCT
+			STRUCT,
+			IpOctet
 			};
 		#endregion
 

@@ -10,7 +10,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
     /// aktkurveCol, where 1 marks an echo region. X values are handled in thousandths of the axis
     /// unit.
     /// </summary>
-    public class Curve
+    public partial class Curve
     {
         private EchoKurveData cdata;
         private EchodatenType edata;
