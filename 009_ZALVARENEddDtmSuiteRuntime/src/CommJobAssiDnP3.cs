@@ -57,8 +57,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     
                     this.progressData.StartPerc = 0;
                     this.progressData.EndPerc = 100;
-                    this.progressData.AddStep(States.waitingStep1, 40.0, dictionary.Text("staff_sId_120215_140947"));
-                    this.progressData.AddStep(States.waitingStep2, 80.0, dictionary.Text("staff_sId_120215_140947"));
+                    this.progressData.AddStep((int)States.waitingStep1, 40.0, dictionary.Text("staff_sId_120215_140947"));
+                    this.progressData.AddStep((int)States.waitingStep2, 80.0, dictionary.Text("staff_sId_120215_140947"));
                     // Only assiMode "ERCalculate" starts the work; any other value leaves the
                     // state at notStarted, so each later call repeats this setup.
                     this.assiMode = iniDoc.DocumentElement.GetAttribute("assiMode");

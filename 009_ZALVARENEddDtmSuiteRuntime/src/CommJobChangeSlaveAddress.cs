@@ -171,7 +171,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             if (commStatus <= 1)
                             {
                                 bool evaluationError = false;
-                                if (comm.GetParameterStatus(1) == (int)NetCommWrapper.DataSections.NORMAL)
+                                if (comm.GetParameterStatus(1) == (int)NetCommWrapper.VVOCommState.OK)
                                 {
                                     switch (comm.GetDataInt(1))
                                     {
@@ -180,7 +180,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         // leaves it unknown.
                                         case 0:
                                         case 20:
-                                            if (comm.GetParameterStatus(2) == (int)NetCommWrapper.DataSections.NORMAL)
+                                            if (comm.GetParameterStatus(2) == (int)NetCommWrapper.VVOCommState.OK)
                                             {
                                                 if (comm.GetDataInt(2) < 256)
                                                     parameters.PlattformType = "P2";
@@ -194,7 +194,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         // parameter 5, and both bus and platform are set together.
                                         // An unknown bus byte clears both.
                                         case (int)EXC_Type.FIELDBUS_TYPE:
-                                            if (comm.GetParameterStatus(5) == (int)NetCommWrapper.DataSections.NORMAL)
+                                            if (comm.GetParameterStatus(5) == (int)NetCommWrapper.VVOCommState.OK)
                                             {
                                                 CommPacket.VvoStructElement[] elements = new CommPacket.VvoStructElement[1];
                                                 elements[0] = new CommPacket.VvoStructElement("FieldbusType_Data", "UBYTE");
@@ -223,7 +223,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     // leaves it empty.
                                     if (parameters.PlattformType == "P1" || parameters.PlattformType == "P2")
                                     {
-                                        if (comm.GetParameterStatus(3) == (int)NetCommWrapper.DataSections.NORMAL)
+                                        if (comm.GetParameterStatus(3) == (int)NetCommWrapper.VVOCommState.OK)
                                         {
                                             switch (comm.GetDataInt(3))
                                             {
@@ -236,7 +236,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                                     // protocol. If parameter 4 has no normal status,
                                                     // HART is kept.
                                                     parameters.BusTypeSensor = "HART";
-                                                    if (comm.GetParameterStatus(4) == (int)NetCommWrapper.DataSections.NORMAL)
+                                                    if (comm.GetParameterStatus(4) == (int)NetCommWrapper.VVOCommState.OK)
                                                     {
                                                         if (comm.GetDataInt(4) != (int)DATT_TransformationProtocol.HART7)
                                                             parameters.BusTypeSensor = "";

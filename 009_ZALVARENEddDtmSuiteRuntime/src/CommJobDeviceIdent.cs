@@ -414,10 +414,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     this.comm.AddParameter(1, (ushort)P2GenericVariables.HartOnOff, true, CommJob.IndexBytes("1,1"));
                   }
 
-                  if (deviceId.BusType == ZalvarenSubDeviceId.BusTypes.Pa)
+                  if (deviceId.BusType == ZalvarenSubDeviceId.BusTypes.pb)
                     this.comm.AddParameter(1, (ushort)P2GenericVariables.HartOnOff, true, CommJob.IndexBytes("2,1"));
 
-                  if (deviceId.BusType == ZalvarenSubDeviceId.BusTypes.Ff)
+                  if (deviceId.BusType == ZalvarenSubDeviceId.BusTypes.ff)
                     this.comm.AddParameter(1, (ushort)P2GenericVariables.HartOnOff, true, CommJob.IndexBytes("5,1"));
 
                   // Get field bus address
@@ -520,10 +520,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (deviceId.IsHartDevice())
                       this.fieldBusManufacturerId = (int)ZalvarenSubDeviceId.FieldBusManufId.Hart;
 
-                    if (deviceId.BusType == ZalvarenSubDeviceId.BusTypes.Pa)
+                    if (deviceId.BusType == ZalvarenSubDeviceId.BusTypes.pb)
                       this.fieldBusManufacturerId = (int)ZalvarenSubDeviceId.FieldBusManufId.Hart;
 
-                    if (deviceId.BusType == ZalvarenSubDeviceId.BusTypes.Ff)
+                    if (deviceId.BusType == ZalvarenSubDeviceId.BusTypes.ff)
                       this.fieldBusManufacturerId = (int)ZalvarenSubDeviceId.FieldBusManufId.FfGS;
                   }
 
@@ -899,7 +899,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
               ZalvarenSubDeviceId subDevId = new ZalvarenSubDeviceId(subDeviceTypeId);
               // Only FF devices read the simulation lock. For all others simulationLocked stays
               // false.
-              if (subDevId.BusType == ZalvarenSubDeviceId.BusTypes.Ff)
+              if (subDevId.BusType == ZalvarenSubDeviceId.BusTypes.ff)
               {
                 this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 this.comm.AddParameterG3(1, (ushort)P3Parameters.BlockFlags_RB);
@@ -923,7 +923,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 if (simuLockStatus == (int)NetCommWrapper.VVOCommState.OK)
                 {
                     ZalvarenSubDeviceId simuDevId = new ZalvarenSubDeviceId(subDeviceTypeId);
-                    if (simuDevId.BusType == ZalvarenSubDeviceId.BusTypes.Ff)
+                    if (simuDevId.BusType == ZalvarenSubDeviceId.BusTypes.ff)
                     {
                       // ask the simulation lock state
                       CommPacket.VvoStructElement[] input = new CommPacket.VvoStructElement[1];
@@ -1316,7 +1316,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         res.SubDeviceType = subDeviceTypeId;
 
-        res.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.DeviceIdentified;
+        res.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.typeUnknown;
 
         res.FirmwareVersion = firmwareVersion;
         res.FirmwareVersionBoot = this.firmwareVersionBoot;
@@ -1350,7 +1350,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
           res.P3MeasurementPrinciple = int.Parse(this.measType);
       }
       else
-        res.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.NoDevice;
+        res.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.typeUnknown;
 
       return res;
     }

@@ -663,7 +663,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				}
 
 				int columnCount = rawData[0];
-				long announcedValueCount = ByteArray.BytesToLongVVO2( rawData, 1, 4);
+				long announcedValueCount = ByteArray.BytesToLongVVO2( rawData, 1, 4, false);
 				if( announcedValueCount < 0 || (int)announcedValueCount < 0)
 				{
 					context.OnError( "Invalid Data");
@@ -712,7 +712,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								offset = ( 7) + recordedValue * recordSize;
 
 								columnInfos[recordedValue].NameId = lo.TrendRecordedValuesTextId( trendValue, lo2);
-								columnInfos[recordedValue].Unit = ByteArray.BytesToLongVVO2( rawData, offset, 2).ToString();
+								columnInfos[recordedValue].Unit = ByteArray.BytesToLongVVO2( rawData, offset, 2, false).ToString();
 								columnInfos[recordedValue].UnitString = unitList.Unit( DtmMethodsBase.IntParse( columnInfos[recordedValue].Unit));
 								columnInfos[recordedValue].Min = ByteArray.BytesToFloatVVO2( rawData, offset + 2);
 								columnInfos[recordedValue].Max = ByteArray.BytesToFloatVVO2( rawData, offset + 6);
@@ -786,7 +786,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							lastTimeStamp = timeStamp;
 
 							byte instruction = rawData[offset + 6 + pressureRange];
-							int option = (int)ByteArray.BytesToLongVVO2( rawData, ( offset) + 7 + pressureRange, 2);
+							int option = (int)ByteArray.BytesToLongVVO2( rawData, ( offset) + 7 + pressureRange, 2, false);
 
 							if( dataSetVersion == 3)
 								pressureValues[i] = 0;

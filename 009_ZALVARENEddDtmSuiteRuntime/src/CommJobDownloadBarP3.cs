@@ -445,7 +445,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
           // Only Profibus devices have a bus address to change; other bus types go straight to the
           // read-back.
-          if (zalvarenId.BusType == ZalvarenSubDeviceId.BusTypes.profibus)
+          if (zalvarenId.BusType == ZalvarenSubDeviceId.BusTypes.pb)
           {
             P3Functions dtmFunctions = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 
@@ -600,14 +600,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         case States.doneOk:
           // doneOk always reports 100 percent and success, even after an ERROR1 partial write or a
           // failed slave or address step; those failures only show in the error log.
-          progress = new ProgressInfo(jobType, "", 100);
+          progress = new ProgressInfo(jobType, "", 100, false);
           Success = true;
           jobDone = true;
           break;
 
         //---------------------------------------------------------------------------------
         case States.doneError:
-          progress = new ProgressInfo(jobType, "", 100);
+          progress = new ProgressInfo(jobType, "", 100, false);
           Success = false;
           jobDone = true;
           break;

@@ -80,8 +80,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     progressData.StartPerc = 10;
                     // The weights are 5+5+30+20+30 = 90 percent on top of the 10 percent start
                     // value, so a full run reaches 100.
-                    progressData.AddStep((int)States.changeCounters, 5, dictionary.Text("author_sId_69"));
-                    progressData.AddStep((int)States.changeCounterBaseData, 5, dictionary.Text("author_sId_69"));
+                    progressData.AddStep((int)States.notStarted, 5, dictionary.Text("author_sId_69"));
+                    progressData.AddStep((int)States.waitBaseData, 5, dictionary.Text("author_sId_69"));
                     progressData.AddStep((int)States.standardParameter, 30, dictionary.Text("author_sId_69"));
                     progressData.AddStep((int)States.downloadDisplayedValueSel, 20, dictionary.Text("author_sId_69"));
                     progressData.AddStep((int)States.modificationDate, 30, dictionary.Text("103"));
@@ -145,18 +145,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if(commStatus == CommStatusJaldeto.CommStatus.CommResSucc ||
-                            commStatus == CommStatusJaldeto.CommStatus.CommResPartSucc ) // supress error messages
+                        if(commStatus == (int)NetCommWrapper.VVOCommState.OK ||
+                            commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode ) // supress error messages
                         {
                             // On a partial success each failed parameter is logged, and the job
                             // still goes on to the next step.
-                            if (commStatus == CommStatusJaldeto.CommStatus.CommResPartSucc)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                             {
                                 for (int i = 0; i < items.Count; i++)
                                 {
                                     // check the status of every parameter
                                     upDownloadItem item = (upDownloadItem)items[i];
-                                    if (comm.GetParameterStatus(item.CommIndex) != (int)CommWrapper.CommWrapper.CommStatus.CommResSucc)
+                                    if (comm.GetParameterStatus(item.CommIndex) != (int)NetCommWrapper.VVOCommState.OK)
                                     {
                                         string errorText = item.GetErrorInfo(comm, parList, context, devData, dictionary, transactionsList);
                                         // An empty error text means the item has nothing to
@@ -235,13 +235,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // The slot is passed as 18 + i, so display 1 to 4 go to 18 to 21;
                             // parameter 149 carries the selection and 35 and 36 carry the
                             // assignment and unit derived from it.
-                            comm.AddParameter(commIndex, 149, true, 1, 18 + i, 3);
+                            comm.AddParameter(commIndex, 149, true, new int[] { 1, 18 + i, 3 });
                             comm.SetData(commIndex++, selectionValue);
 
-                            comm.AddParameter(commIndex, 35, true, 1, 18 + i, 3);
+                            comm.AddParameter(commIndex, 35, true, new int[] { 1, 18 + i, 3 });
                             comm.SetData(commIndex++, assignment);
 
-                            comm.AddParameter(commIndex, 36, true, 1, 18 + i, 3);
+                            comm.AddParameter(commIndex, 36, true, new int[] { 1, 18 + i, 3 });
                             comm.SetData(commIndex++, unit);
                         }
 
@@ -258,11 +258,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         commStatus = comm.GetCommStatus();
                         // A partial success is logged only as one summary line, because
                         // per-parameter states are not checked for this packet.
-                        if (commStatus == CommStatusJaldeto.CommStatus.CommResSucc ||
-                            commStatus == CommStatusJaldeto.CommStatus.CommResPartSucc ) // supress error messages
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK ||
+                            commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode ) // supress error messages
                         {
                             state = States.uploadHartMasterMode;
-                            if (commStatus == CommStatusJaldeto.CommStatus.CommResPartSucc)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                                 errorLogger.Add("Display Value Selection");
                         }
                         else
@@ -284,7 +284,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         // The master mode shares parameter 42 with other bits, so it is read first
                         // and only bit 1 (value 2) is changed before it is written back.
-                        comm.AddParameter(1, 42, true, 1, 0, 0);
+                        comm.AddParameter(1, 42, true, new int[] { 1, 0, 0 });
 
                         state = States.waitUploadHartMasterMode;
                     }
@@ -299,10 +299,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if (commStatus == CommStatusJaldeto.CommStatus.CommResSucc ||
-                            commStatus == CommStatusJaldeto.CommStatus.CommResPartSucc ) // supress error messages
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK ||
+                            commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode ) // supress error messages
                         {
-                            if (commStatus == CommStatusJaldeto.CommStatus.CommResPartSucc)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                             {
                                 // When the read is only partly good, the write is skipped so that
                                 // the other bits of the stored value are never overwritten with
@@ -321,7 +321,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     challengeValue &= ~2;
 
                                 comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
-                                comm.AddParameter(1, 42, true, 1, 0, 0);
+                                comm.AddParameter(1, 42, true, new int[] { 1, 0, 0 });
                                 comm.SetData(1, challengeValue);
 
                                 state = States.waitDownloadHartMasterMode;
@@ -341,7 +341,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         // commStatus still holds the status of the read packet, because it is not
                         // set again from this packet.
-                        if (commStatus != CommStatusJaldeto.CommStatus.CommResSucc)
+                        if (commStatus != (int)NetCommWrapper.VVOCommState.OK)
                             errorLogger.Add("Writing HART Master Mode");
 
                         // A failed write of the master mode is logged but does not stop the job,
@@ -428,7 +428,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             // Only a full success of the last packet that was checked returns the device name; a
             // partial success is reported as an error carrying lastError.
-            if (commStatus == CommStatusJaldeto.CommStatus.CommResSucc)
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
             {
                 CsrUpDownload specificData = new CsrUpDownload();
                 specificData.DeviceName = deviceName;

@@ -66,8 +66,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case States.notStarted:
                     progressData.StartPerc = 10;
-                    progressData.AddStep((int)States.changeCounters, 5, dictionary.Text("author_sId_69"));
-                    progressData.AddStep((int)States.changeCounterBaseData, 5, dictionary.Text("author_sId_69"));
+                    progressData.AddStep((int)States.notStarted, 5, dictionary.Text("author_sId_69"));
+                    progressData.AddStep((int)States.waitBaseData, 5, dictionary.Text("author_sId_69"));
                     progressData.AddStep((int)States.standardParameter, 30, dictionary.Text("author_sId_69"));
                     // The weights sum to 50 percent after the 10 percent start, and the reload
                     // adds no step, so progress jumps to 100 only in doneOk.
@@ -130,18 +130,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (comm.PollAsync())
                     {
                         commStatus = comm.GetCommStatus();
-                        if(commStatus == CommStatusJaldeto.CommStatus.CommResSucc ||
-                            commStatus == CommStatusJaldeto.CommStatus.CommResPartSucc ) // supress error messages
+                        if(commStatus == (int)NetCommWrapper.VVOCommState.OK ||
+                            commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode ) // supress error messages
                         {
                             // A partial success only adds the failed parameters to the log and
                             // does not stop the job.
-                            if (commStatus == CommStatusJaldeto.CommStatus.CommResPartSucc)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                             {
                                 for (int i = 0; i < items.Count; i++)
                                 {
                                     // check the status of every parameter
                                     upDownloadItem item = (upDownloadItem)items[i];
-                                    if (comm.GetParameterStatus(item.CommIndex) != (int)CommWrapper.CommWrapper.CommStatus.CommResSucc)
+                                    if (comm.GetParameterStatus(item.CommIndex) != (int)NetCommWrapper.VVOCommState.OK)
                                     {
                                         string errorText = item.GetErrorInfo(comm, parList, context, devData, dictionary, transactionsList);
                                         if (errorText != "")
@@ -236,7 +236,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             // A partial success of the last packet is reported through ErrInfo and not through
             // SpecificData.
-            if (commStatus == CommStatusJaldeto.CommStatus.CommResSucc)
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
             {
                 CsrUpDownload specificData = new CsrUpDownload();
                 specificData.DeviceName = deviceName;

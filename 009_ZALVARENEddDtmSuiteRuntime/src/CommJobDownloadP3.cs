@@ -516,7 +516,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // every other write because the device may answer under the new address
                         // afterwards.
                         ZalvarenSubDeviceId zalvarenDeviceId = new ZalvarenSubDeviceId(context.DeviceTypeId);
-                        if (zalvarenDeviceId.BusType == ZalvarenSubDeviceId.BusTypes.pbDPv1)
+                        if (zalvarenDeviceId.BusType == ZalvarenSubDeviceId.BusTypes.pb)
                         {
                             functions = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
                             // download the small change Address job

@@ -710,19 +710,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 case "HartPvState":
                 case "CommStatistics1":
-                    variable.SetAttribute("enabled", disFunc.IsHartVariableUsed(arg, DisFunctions.DisplayValueSelection.pv) ? "1" : "0");
+                    variable.SetAttribute("enabled", disFunc.IsHartVariableUsed(arg, DisFunctions.DisplayValueSelection.PV) ? "1" : "0");
                     break;
                 case "HartSvState":
                 case "CommStatistics2":
-                    variable.SetAttribute("enabled", disFunc.IsHartVariableUsed(arg, DisFunctions.DisplayValueSelection.sv) ? "1" : "0");
+                    variable.SetAttribute("enabled", disFunc.IsHartVariableUsed(arg, DisFunctions.DisplayValueSelection.SV) ? "1" : "0");
                     break;
                 case "HartTvState":
                 case "CommStatistics3":
-                    variable.SetAttribute("enabled", disFunc.IsHartVariableUsed(arg, DisFunctions.DisplayValueSelection.tv) ? "1" : "0");
+                    variable.SetAttribute("enabled", disFunc.IsHartVariableUsed(arg, DisFunctions.DisplayValueSelection.TV) ? "1" : "0");
                     break;
                 case "HartQvState":
                 case "CommStatistics4":
-                    variable.SetAttribute("enabled", disFunc.IsHartVariableUsed(arg, DisFunctions.DisplayValueSelection.qv) ? "1" : "0");
+                    variable.SetAttribute("enabled", disFunc.IsHartVariableUsed(arg, DisFunctions.DisplayValueSelection.QV) ? "1" : "0");
                     break;
                 case "DisplayedValue1":
                 case "DisplayedValue1Unit":

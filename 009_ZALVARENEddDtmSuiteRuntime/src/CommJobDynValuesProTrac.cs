@@ -258,9 +258,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             this.commStatus = this.comm.GetCommStatus();
-                            // A partial result (csrIPART) is accepted. Each item then takes over
+                            // A partial result (VVOErrorCode) is accepted. Each item then takes over
                             // whatever the packet returned for it.
-                            if ((this.commStatus == GuiBase.csrIDONE) || (this.commStatus == GuiBase.csrIPART))
+                            if ((this.commStatus == (int)NetCommWrapper.VVOCommState.OK) || (this.commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode))
                             {
                                 for (int i = 0; i < this.items.Count; i++)
                                 {
@@ -340,7 +340,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (this.commHart.PollAsync())
                         {
                             this.commStatus = this.commHart.GetCommStatus();
-                            if ((this.commStatus == GuiBase.csrIDONE) || (this.commStatus == GuiBase.csrIPART))
+                            if ((this.commStatus == (int)NetCommWrapper.VVOCommState.OK) || (this.commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode))
                             {
                                 this.dynVars.Variables.Add(new InstanceVariable("HartDeviceState", InstanceVariables.InstanceDataTypes.Ascii));
                                 InstanceVariable v = this.dynVars.GetVariable("HartDeviceState");
@@ -432,7 +432,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         }
 
         /// <summary>
-        /// Builds the DynValues XML for the UI. With commStatus at or below csrIPART every value is
+        /// Builds the DynValues XML for the UI. With commStatus at or below VVOErrorCode every value is
         /// reported. Otherwise every entry is marked unavailable with status 128 and commError="1".
         /// </summary>
         public override void GetSpecificData(ref CommServiceResult res)
@@ -448,7 +448,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // one snapshot from the next.
             dynVals.DocumentElement.SetAttribute("time", DateTime.Now.Ticks.ToString());
 
-            if (this.commStatus <= GuiBase.csrIPART)
+            if (this.commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode)
             {
                 // This becomes the root simulation attribute. It turns "1" as soon as any variable
                 // reports an active simulation.
@@ -807,7 +807,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 if (comm.PollAsync())
                 {
                     this.commStatus = this.comm.GetCommStatus();
-                    if ((this.commStatus == GuiBase.csrIDONE))
+                    if ((this.commStatus == (int)NetCommWrapper.VVOCommState.OK))
                     {
                         if (comm.GetDataInt(1) == 0)  //COMM_ActionDone                 _DONE                       0xECA1
                         {
@@ -865,7 +865,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 if (comm.PollAsync())
                 {
                     this.commStatus = this.comm.GetCommStatus();
-                    if ((this.commStatus == GuiBase.csrIDONE))
+                    if ((this.commStatus == (int)NetCommWrapper.VVOCommState.OK))
                     {
 
                         XmlElement newVar = (XmlElement)dynVarList.SelectSingleNode("DynValues/SB_001/SystemTime");
@@ -1002,7 +1002,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 if (comm.PollAsync())
                 {
                     this.commStatus = this.comm.GetCommStatus();
-                    if (this.commStatus <= GuiBase.csrIPART)
+                    if (this.commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                     {
                         XmlElement newVar = null;
                         ZalvarenSubDeviceId.BusTypes powerSupply = (ZalvarenSubDeviceId.BusTypes)this.devData.GetVariable("PowerSupply").ValueInt;
@@ -1283,7 +1283,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 if (comm.PollAsync())
                 {
                     this.commStatus = this.comm.GetCommStatus();
-                    if (this.commStatus > GuiBase.csrIPART) SetErrorStat();
+                    if (this.commStatus > (int)NetCommWrapper.VVOCommState.VVOErrorCode) SetErrorStat();
                     return true;
                 }
                 else
@@ -1431,7 +1431,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 if (comm.PollAsync())
                 {
                     this.commStatus = this.comm.GetCommStatus();
-                    if (this.commStatus > GuiBase.csrIPART) SetErrorStat();
+                    if (this.commStatus > (int)NetCommWrapper.VVOCommState.VVOErrorCode) SetErrorStat();
                     return true;
                 }
                 else

@@ -431,7 +431,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			int pos = 0;
 			int anzahlKurven = data[pos++];
 			byte HartStatusByte = data[pos++];
-			int HartUnitCode = (int)ByteArray.BytesToLongVVO2(data, pos, 2);
+			int HartUnitCode = (int)ByteArray.BytesToLongVVO2(data, pos, 2, false);
 			pos += 2;
 			UnitList unit = new UnitList( context.TypeData.UnitTableSelection );
 			HartUnitCode = unit.GetHartUnit(HartUnitCode);
@@ -443,7 +443,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				// may be at most 16.
 				if (pos > data.Length - 4)
 					return false;
-				this.currentComparisonCurveDate = (uint)ByteArray.BytesToLongVVO2(data, pos, 4); pos += 4;
+				this.currentComparisonCurveDate = (uint)ByteArray.BytesToLongVVO2(data, pos, 4, false); pos += 4;
 				ResponseDataReaderPuls readerPuls = new ResponseDataReaderPuls();
 				// Read is called three times so that one reader can collect the curve, echo list
 				// and additional data blocks, whichever order they arrive in. Each call advances
@@ -459,7 +459,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				if (readerPuls.PullUpFilteredCurve != null)
 				{
-					CurveDataP3 curveData = new CurveDataP3( CurveDataP3.CurveTypesP3.GS );
+					CurveDataP3 curveData = new CurveDataP3( CurveDataP3.CurveTypesP3.echo );
 					curveData.Version = "3";
 					// Device lengths are in the sensor's HART unit and are converted to the SI
 					// length unit for display. The same conversion is applied to every length
@@ -483,8 +483,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					curveData.BereichseingrenzungStart = -curveData.XOffset;
 					curveData.BereichseingrenzungEnd = endIndex;
 
-					es[curveCnt].Items[(int)EchoShot.EchoShotItems.CurveData] = new EchoShotItem(EchoShot.EchoShotItems.CurveData, curveData.Serialize());
-					es[curveCnt].Items[(int)EchoShot.EchoShotItems.EchoShotTemp] = new EchoShotItem(EchoShot.EchoShotItems.EchoShotTemp, endIndex.ToString());
+					es[curveCnt].Items[(int)EchoShot.EchoShotItems.EchoCurveP3] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveP3, curveData.Serialize());
+					es[curveCnt].Items[(int)EchoShot.EchoShotItems.MB_Ende] = new EchoShotItem(EchoShot.EchoShotItems.MB_Ende, endIndex.ToString());
 				}
 				if (readerPuls.EchoList != null)
 				{
@@ -529,24 +529,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					addInfo.VesselHeight = UnitConversionTable.ConvertUnit((double)readerPuls.AddCurveData.VesselHeight, HartUnitCode, (int)UnitList.HartInSIConstants.Length);
 					addInfo.AddRange = UnitConversionTable.ConvertUnit((double)readerPuls.AddCurveData.AddRange, HartUnitCode, (int)UnitList.HartInSIConstants.Length);
 
-					es[curveCnt].Items[(int)EchoShot.EchoShotItems.AddCurveData] = new EchoShotItem(EchoShot.EchoShotItems.AddCurveData, addInfo.Serialize());
+					es[curveCnt].Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurve] = new EchoShotItem(EchoShot.EchoShotItems.AdditionalInformationEchoCurve, addInfo.Serialize());
 
-					es[curveCnt].Items[(int)EchoShot.EchoShotItems.DistanceValue] = new EchoShotItem(EchoShot.EchoShotItems.DistanceValue, addInfo.Distance.ToString());
+					es[curveCnt].Items[(int)EchoShot.EchoShotItems.Distanz] = new EchoShotItem(EchoShot.EchoShotItems.Distanz, addInfo.Distance.ToString());
 					// Distance status 0 and 1 are both passed on as "0". Any other value is passed
 					// through unchanged.
 					if ((addInfo.DistanceStatus == 0) || (addInfo.DistanceStatus == 1))
-						es[curveCnt].Items[(int)EchoShot.EchoShotItems.DistanceStatus] = new EchoShotItem(EchoShot.EchoShotItems.DistanceStatus, "0");
+						es[curveCnt].Items[(int)EchoShot.EchoShotItems.Dist_Status] = new EchoShotItem(EchoShot.EchoShotItems.Dist_Status, "0");
 					else
-						es[curveCnt].Items[(int)EchoShot.EchoShotItems.DistanceStatus] = new EchoShotItem(EchoShot.EchoShotItems.DistanceStatus, addInfo.DistanceStatus.ToString());
+						es[curveCnt].Items[(int)EchoShot.EchoShotItems.Dist_Status] = new EchoShotItem(EchoShot.EchoShotItems.Dist_Status, addInfo.DistanceStatus.ToString());
 
 					// Only level echo status 0 marks the echo as valid.
 					if (addInfo.LevelEchoStatus == 0)
-						es[curveCnt].Items[(int)EchoShot.EchoShotItems.EchoValid] = new EchoShotItem(EchoShot.EchoShotItems.EchoValid, "1");
+						es[curveCnt].Items[(int)EchoShot.EchoShotItems.Echo_vermessen] = new EchoShotItem(EchoShot.EchoShotItems.Echo_vermessen, "1");
 					else
-						es[curveCnt].Items[(int)EchoShot.EchoShotItems.EchoValid] = new EchoShotItem(EchoShot.EchoShotItems.EchoValid, "0");
+						es[curveCnt].Items[(int)EchoShot.EchoShotItems.Echo_vermessen] = new EchoShotItem(EchoShot.EchoShotItems.Echo_vermessen, "0");
 
-					es[curveCnt].Items[(int)EchoShot.EchoShotItems.EchoId] = new EchoShotItem(EchoShot.EchoShotItems.EchoId, addInfo.LevelEchoId.ToString());
-					es[curveCnt].Items[(int)EchoShot.EchoShotItems.VesselHeight] = new EchoShotItem(EchoShot.EchoShotItems.VesselHeight, addInfo.VesselHeight.ToString());
+					es[curveCnt].Items[(int)EchoShot.EchoShotItems.Echos_vermessen_id] = new EchoShotItem(EchoShot.EchoShotItems.Echos_vermessen_id, addInfo.LevelEchoId.ToString());
+					es[curveCnt].Items[(int)EchoShot.EchoShotItems.VesselHeight_MeasureEnd] = new EchoShotItem(EchoShot.EchoShotItems.VesselHeight_MeasureEnd, addInfo.VesselHeight.ToString());
 				}
 				// For a comparison curve, the decoded result is also written into the instance
 				// variables. With more than one curve, each pass overwrites the last, so only the
@@ -558,7 +558,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						// Stored format is "date#curve###". Without curve data, the form
 						// "date####" keeps the field count.
 						string tmpStr = es[curveCnt].DateValue.ToString() + "#";
-						CurveDataP3 dat = (CurveDataP3)es[curveCnt].GetItemData((int)EchoShot.EchoShotItems.CurveData);
+						CurveDataP3 dat = (CurveDataP3)es[curveCnt].GetItemData((int)EchoShot.EchoShotItems.EchoCurveP3);
 						if (dat != null) 
 							tmpStr += dat.Serialize();
 						tmpStr += "#";
@@ -581,9 +581,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					}
 					if (devData.Variables["ComparisonEchoCurveAddData"] != null)
 					{
-						if (es[curveCnt].Items[(int)EchoShot.EchoShotItems.AddCurveData] != null)
+						if (es[curveCnt].Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurve] != null)
 						{
-							devData.Variables["ComparisonEchoCurveAddData"].ValueStr = es[curveCnt].Items[(int)EchoShot.EchoShotItems.AddCurveData].SerializedData;
+							devData.Variables["ComparisonEchoCurveAddData"].ValueStr = es[curveCnt].Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurve].SerializedData;
 							devData.Variables["ComparisonEchoCurveAddData"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 						}
 					}
@@ -602,8 +602,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			return true;
 		}
 		/// <summary>
-		/// Flex variant of the same byte layout. The curve goes into CurveDataFlex and
-		/// AddCurveDataFlex, and interface values are kept separately from total level values.
+		/// Flex variant of the same byte layout. The curve goes into EchoCurveP3 and
+		/// AdditionalInformationEchoCurveFlexP3, and interface values are kept separately from total level values.
 		/// </summary>
 		private bool evalDataFlex()
 		{
@@ -613,7 +613,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			int pos = 0;
 			int anzahlKurven = data[pos++];
 			byte HartStatusByte = data[pos++];
-			int HartUnitCode = (int)ByteArray.BytesToLongVVO2(data, pos, 2);
+			int HartUnitCode = (int)ByteArray.BytesToLongVVO2(data, pos, 2, false);
 			pos += 2;
 			UnitList unit = new UnitList( context.TypeData.UnitTableSelection );
 			HartUnitCode = unit.GetHartUnit(HartUnitCode);
@@ -623,7 +623,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			{
 				if (pos > data.Length - 4)
 					return false;
-				this.currentComparisonCurveDate = (uint)ByteArray.BytesToLongVVO2(data, pos, 4); pos += 4;
+				this.currentComparisonCurveDate = (uint)ByteArray.BytesToLongVVO2(data, pos, 4, false); pos += 4;
 				ResponseDataReaderFlex readerFlex = new ResponseDataReaderFlex();
 				readerFlex.Read(data, true, ref pos);
 				readerFlex.Read(data, true, ref pos);
@@ -636,7 +636,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				// needs their length.
 				if ((readerFlex.RawEchoCurve != null) && (readerFlex.RawEchoCurve.Uncompressed != null))
 				{
-					CurveDataP3 curveData = new CurveDataP3( CurveDataP3.CurveTypesP3.GS );
+					CurveDataP3 curveData = new CurveDataP3( CurveDataP3.CurveTypesP3.echo );
 					curveData.Version = "3";
 					tmp = UnitConversionTable.ConvertUnit((double)readerFlex.RawEchoCurve.XScale, HartUnitCode, (int)UnitList.HartInSIConstants.Length);
 					curveData.XScale = tmp;
@@ -654,8 +654,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					curveData.BereichseingrenzungStart = -curveData.XOffset;
 					curveData.BereichseingrenzungEnd = endIndex;
 
-					es[curveCnt].Items[(int)EchoShot.EchoShotItems.CurveDataFlex] = new EchoShotItem(EchoShot.EchoShotItems.CurveDataFlex, curveData.Serialize());
-					es[curveCnt].Items[(int)EchoShot.EchoShotItems.EchoShotTemp] = new EchoShotItem(EchoShot.EchoShotItems.EchoShotTemp, endIndex.ToString());
+					es[curveCnt].Items[(int)EchoShot.EchoShotItems.EchoCurveP3] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveP3, curveData.Serialize());
+					es[curveCnt].Items[(int)EchoShot.EchoShotItems.MB_Ende] = new EchoShotItem(EchoShot.EchoShotItems.MB_Ende, endIndex.ToString());
 				}
 				if (readerFlex.EchoList != null)
 				{
@@ -709,44 +709,44 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					addInfo.TrennschichtAktiv = readerFlex.AddCurveData.TrennschichtAktiv;
 					addInfo.EndeWirksameStoersignalausblendung = UnitConversionTable.ConvertUnit(readerFlex.AddCurveData.EndeWirksameStoersignalausblendung, HartUnitCode, (int)UnitList.HartInSIConstants.Length);
 
-					es[curveCnt].Items[(int)EchoShot.EchoShotItems.AddCurveDataFlex] = new EchoShotItem(EchoShot.EchoShotItems.AddCurveDataFlex, addInfo.Serialize());
+					es[curveCnt].Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3] = new EchoShotItem(EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3, addInfo.Serialize());
 
-					es[curveCnt].Items[(int)EchoShot.EchoShotItems.DistanceValue] = new EchoShotItem(EchoShot.EchoShotItems.DistanceValue, addInfo.MesswertGesamtfuellstand.ToString());
+					es[curveCnt].Items[(int)EchoShot.EchoShotItems.Distanz] = new EchoShotItem(EchoShot.EchoShotItems.Distanz, addInfo.MesswertGesamtfuellstand.ToString());
 					if ((addInfo.MesswertstatusGesamtfuellstand == 0) || (addInfo.MesswertstatusGesamtfuellstand == 1))
-						es[curveCnt].Items[(int)EchoShot.EchoShotItems.DistanceStatus] = new EchoShotItem(EchoShot.EchoShotItems.DistanceStatus, "0");
+						es[curveCnt].Items[(int)EchoShot.EchoShotItems.Dist_Status] = new EchoShotItem(EchoShot.EchoShotItems.Dist_Status, "0");
 					else
-						es[curveCnt].Items[(int)EchoShot.EchoShotItems.DistanceStatus] = new EchoShotItem(EchoShot.EchoShotItems.DistanceStatus, addInfo.MesswertstatusGesamtfuellstand.ToString());
+						es[curveCnt].Items[(int)EchoShot.EchoShotItems.Dist_Status] = new EchoShotItem(EchoShot.EchoShotItems.Dist_Status, addInfo.MesswertstatusGesamtfuellstand.ToString());
 
 					// For flex, echo status 0 and 3 both count as a valid echo.
 					if ((addInfo.EchoStatusGesamtfuellstand == 0) || (addInfo.EchoStatusGesamtfuellstand == 3))
-						es[curveCnt].Items[(int)EchoShot.EchoShotItems.EchoValid] = new EchoShotItem(EchoShot.EchoShotItems.EchoValid, "1");
+						es[curveCnt].Items[(int)EchoShot.EchoShotItems.Echo_vermessen] = new EchoShotItem(EchoShot.EchoShotItems.Echo_vermessen, "1");
 					else
-						es[curveCnt].Items[(int)EchoShot.EchoShotItems.EchoValid] = new EchoShotItem(EchoShot.EchoShotItems.EchoValid, "0");
+						es[curveCnt].Items[(int)EchoShot.EchoShotItems.Echo_vermessen] = new EchoShotItem(EchoShot.EchoShotItems.Echo_vermessen, "0");
 
-					es[curveCnt].Items[(int)EchoShot.EchoShotItems.EchoId] = new EchoShotItem(EchoShot.EchoShotItems.EchoId, addInfo.EchoIDGesamtfuellstand.ToString());
+					es[curveCnt].Items[(int)EchoShot.EchoShotItems.Echos_vermessen_id] = new EchoShotItem(EchoShot.EchoShotItems.Echos_vermessen_id, addInfo.EchoIDGesamtfuellstand.ToString());
 					// Interface (Ts) status values follow the same mapping as the total level
 					// values above.
 					if ((addInfo.MesswertstatusTrennschicht == 0) || (addInfo.MesswertstatusTrennschicht == 1))
-						es[curveCnt].Items[(int)EchoShot.EchoShotItems.DistanceStatusTs] = new EchoShotItem(EchoShot.EchoShotItems.DistanceStatusTs, "0");
+						es[curveCnt].Items[(int)EchoShot.EchoShotItems.Dist_Status_2] = new EchoShotItem(EchoShot.EchoShotItems.Dist_Status_2, "0");
 					else
-						es[curveCnt].Items[(int)EchoShot.EchoShotItems.DistanceStatusTs] = new EchoShotItem(EchoShot.EchoShotItems.DistanceStatusTs, addInfo.MesswertstatusTrennschicht.ToString());
+						es[curveCnt].Items[(int)EchoShot.EchoShotItems.Dist_Status_2] = new EchoShotItem(EchoShot.EchoShotItems.Dist_Status_2, addInfo.MesswertstatusTrennschicht.ToString());
 
 					if ((addInfo.EchoStatusTrennschicht == 0) || (addInfo.EchoStatusTrennschicht == 3))
-						es[curveCnt].Items[(int)EchoShot.EchoShotItems.EchoValidTs] = new EchoShotItem(EchoShot.EchoShotItems.EchoValidTs, "1");
+						es[curveCnt].Items[(int)EchoShot.EchoShotItems.Echo_vermessen_2] = new EchoShotItem(EchoShot.EchoShotItems.Echo_vermessen_2, "1");
 					else
-						es[curveCnt].Items[(int)EchoShot.EchoShotItems.EchoValidTs] = new EchoShotItem(EchoShot.EchoShotItems.EchoValidTs, "0");
+						es[curveCnt].Items[(int)EchoShot.EchoShotItems.Echo_vermessen_2] = new EchoShotItem(EchoShot.EchoShotItems.Echo_vermessen_2, "0");
 
-					es[curveCnt].Items[(int)EchoShot.EchoShotItems.EchoIdTs] = new EchoShotItem(EchoShot.EchoShotItems.EchoIdTs, addInfo.EchoIDTrennschicht.ToString());
+					es[curveCnt].Items[(int)EchoShot.EchoShotItems.Echos_vermessen_2_id] = new EchoShotItem(EchoShot.EchoShotItems.Echos_vermessen_2_id, addInfo.EchoIDTrennschicht.ToString());
 					// Flex vessel height is the probe length plus the safety distance at the probe
 					// end. For example, 2.0 + 0.1 gives 2.1.
-					es[curveCnt].Items[(int)EchoShot.EchoShotItems.VesselHeight] = new EchoShotItem(EchoShot.EchoShotItems.VesselHeight, (addInfo.SondenLaenge + addInfo.SicherheitAmSondenende).ToString());
+					es[curveCnt].Items[(int)EchoShot.EchoShotItems.VesselHeight_MeasureEnd] = new EchoShotItem(EchoShot.EchoShotItems.VesselHeight_MeasureEnd, (addInfo.SondenLaenge + addInfo.SicherheitAmSondenende).ToString());
 				}
 				if (storageSel == StorageSelection.comparisonCurve)
 				{
 					if (devData.Variables["ComparisonEchoCurve"] != null)
 					{
 						string tmpStr = es[curveCnt].DateValue.ToString() + "#";
-						CurveDataP3 dat = (CurveDataP3)es[curveCnt].GetItemData((int)EchoShot.EchoShotItems.CurveDataFlex);
+						CurveDataP3 dat = (CurveDataP3)es[curveCnt].GetItemData((int)EchoShot.EchoShotItems.EchoCurveP3);
 						if (dat != null) 
 							tmpStr += dat.Serialize();
 						tmpStr += "#";
@@ -768,9 +768,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					}
 					if (devData.Variables["ComparisonEchoCurveAddData"] != null)
 					{
-						if (es[curveCnt].Items[(int)EchoShot.EchoShotItems.AddCurveDataFlex] != null)
+						if (es[curveCnt].Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3] != null)
 						{
-							devData.Variables["ComparisonEchoCurveAddData"].ValueStr = es[curveCnt].Items[(int)EchoShot.EchoShotItems.AddCurveDataFlex].SerializedData;
+							devData.Variables["ComparisonEchoCurveAddData"].ValueStr = es[curveCnt].Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3].SerializedData;
 							devData.Variables["ComparisonEchoCurveAddData"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 						}
 					}
@@ -798,7 +798,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			int pos = 0;
 			int anzahlKurven = data[pos++];
 			byte HartStatusByte = data[pos++];
-			int HartUnitCode = (int)ByteArray.BytesToLongVVO2(data, pos, 2);
+			int HartUnitCode = (int)ByteArray.BytesToLongVVO2(data, pos, 2, false);
 			pos += 2;
 			UnitList unit = new UnitList( context.TypeData.UnitTableSelection );
 			HartUnitCode = unit.GetHartUnit(HartUnitCode);
@@ -808,7 +808,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			{
 				if (pos > data.Length - 4)
 					return false;
-				this.currentComparisonCurveDate = (uint)ByteArray.BytesToLongVVO2(data, pos, 4); pos += 4;
+				this.currentComparisonCurveDate = (uint)ByteArray.BytesToLongVVO2(data, pos, 4, false); pos += 4;
 				ResponseDataReaderFmcw readerFmcw = new ResponseDataReaderFmcw();
 				readerFmcw.Read(data, true, ref pos);
 				readerFmcw.Read(data, true, ref pos);
@@ -819,7 +819,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				if (readerFmcw.PullUpFilteredCurve != null)
 				{
-					CurveDataP3 curveData = new CurveDataP3( CurveDataP3.CurveTypesP3.GS );
+					CurveDataP3 curveData = new CurveDataP3( CurveDataP3.CurveTypesP3.echo );
 					curveData.Version = "3";
 					tmp = UnitConversionTable.ConvertUnit((double)readerFmcw.PullUpFilteredCurve.XScale, HartUnitCode, (int)UnitList.HartInSIConstants.Length);
 					curveData.XScale = tmp;
@@ -835,8 +835,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					curveData.BereichseingrenzungStart = -curveData.XOffset;
 					curveData.BereichseingrenzungEnd = endIndex;
 
-					es[curveCnt].Items[(int)EchoShot.EchoShotItems.CurveData] = new EchoShotItem(EchoShot.EchoShotItems.CurveData, curveData.Serialize());
-					es[curveCnt].Items[(int)EchoShot.EchoShotItems.EchoShotTemp] = new EchoShotItem(EchoShot.EchoShotItems.EchoShotTemp, endIndex.ToString());
+					es[curveCnt].Items[(int)EchoShot.EchoShotItems.EchoCurveP3] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveP3, curveData.Serialize());
+					es[curveCnt].Items[(int)EchoShot.EchoShotItems.MB_Ende] = new EchoShotItem(EchoShot.EchoShotItems.MB_Ende, endIndex.ToString());
 				}
 				if (readerFmcw.EchoList != null)
 				{
@@ -881,28 +881,28 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					addInfo.VesselHeight = UnitConversionTable.ConvertUnit((double)readerFmcw.AddCurveData.VesselHeight, HartUnitCode, (int)UnitList.HartInSIConstants.Length);
 					addInfo.AddRange = UnitConversionTable.ConvertUnit((double)readerFmcw.AddCurveData.AddRange, HartUnitCode, (int)UnitList.HartInSIConstants.Length);
 
-					es[curveCnt].Items[(int)EchoShot.EchoShotItems.AddCurveData] = new EchoShotItem(EchoShot.EchoShotItems.AddCurveData, addInfo.Serialize());
+					es[curveCnt].Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurve] = new EchoShotItem(EchoShot.EchoShotItems.AdditionalInformationEchoCurve, addInfo.Serialize());
 
-					es[curveCnt].Items[(int)EchoShot.EchoShotItems.DistanceValue] = new EchoShotItem(EchoShot.EchoShotItems.DistanceValue, addInfo.Distance.ToString());
+					es[curveCnt].Items[(int)EchoShot.EchoShotItems.Distanz] = new EchoShotItem(EchoShot.EchoShotItems.Distanz, addInfo.Distance.ToString());
 					if ((addInfo.DistanceStatus == 0) || (addInfo.DistanceStatus == 1))
-						es[curveCnt].Items[(int)EchoShot.EchoShotItems.DistanceStatus] = new EchoShotItem(EchoShot.EchoShotItems.DistanceStatus, "0");
+						es[curveCnt].Items[(int)EchoShot.EchoShotItems.Dist_Status] = new EchoShotItem(EchoShot.EchoShotItems.Dist_Status, "0");
 					else
-						es[curveCnt].Items[(int)EchoShot.EchoShotItems.DistanceStatus] = new EchoShotItem(EchoShot.EchoShotItems.DistanceStatus, addInfo.DistanceStatus.ToString());
+						es[curveCnt].Items[(int)EchoShot.EchoShotItems.Dist_Status] = new EchoShotItem(EchoShot.EchoShotItems.Dist_Status, addInfo.DistanceStatus.ToString());
 
 					if (addInfo.LevelEchoStatus == 0)
-						es[curveCnt].Items[(int)EchoShot.EchoShotItems.EchoValid] = new EchoShotItem(EchoShot.EchoShotItems.EchoValid, "1");
+						es[curveCnt].Items[(int)EchoShot.EchoShotItems.Echo_vermessen] = new EchoShotItem(EchoShot.EchoShotItems.Echo_vermessen, "1");
 					else
-						es[curveCnt].Items[(int)EchoShot.EchoShotItems.EchoValid] = new EchoShotItem(EchoShot.EchoShotItems.EchoValid, "0");
+						es[curveCnt].Items[(int)EchoShot.EchoShotItems.Echo_vermessen] = new EchoShotItem(EchoShot.EchoShotItems.Echo_vermessen, "0");
 
-					es[curveCnt].Items[(int)EchoShot.EchoShotItems.EchoId] = new EchoShotItem(EchoShot.EchoShotItems.EchoId, addInfo.LevelEchoId.ToString());
-					es[curveCnt].Items[(int)EchoShot.EchoShotItems.VesselHeight] = new EchoShotItem(EchoShot.EchoShotItems.VesselHeight, addInfo.VesselHeight.ToString());
+					es[curveCnt].Items[(int)EchoShot.EchoShotItems.Echos_vermessen_id] = new EchoShotItem(EchoShot.EchoShotItems.Echos_vermessen_id, addInfo.LevelEchoId.ToString());
+					es[curveCnt].Items[(int)EchoShot.EchoShotItems.VesselHeight_MeasureEnd] = new EchoShotItem(EchoShot.EchoShotItems.VesselHeight_MeasureEnd, addInfo.VesselHeight.ToString());
 				}
 				if (storageSel == StorageSelection.comparisonCurve)
 				{
 					if (devData.Variables["ComparisonEchoCurve"] != null)
 					{
 						string tmpStr = es[curveCnt].DateValue.ToString() + "#";
-						CurveDataP3 dat = (CurveDataP3)es[curveCnt].GetItemData((int)EchoShot.EchoShotItems.CurveData);
+						CurveDataP3 dat = (CurveDataP3)es[curveCnt].GetItemData((int)EchoShot.EchoShotItems.EchoCurveP3);
 						if (dat != null) 
 							tmpStr += dat.Serialize();
 						tmpStr += "#";
@@ -924,9 +924,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					}
 					if (devData.Variables["ComparisonEchoCurveAddData"] != null)
 					{
-						if (es[curveCnt].Items[(int)EchoShot.EchoShotItems.AddCurveData] != null)
+						if (es[curveCnt].Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurve] != null)
 						{
-							devData.Variables["ComparisonEchoCurveAddData"].ValueStr = es[curveCnt].Items[(int)EchoShot.EchoShotItems.AddCurveData].SerializedData;
+							devData.Variables["ComparisonEchoCurveAddData"].ValueStr = es[curveCnt].Items[(int)EchoShot.EchoShotItems.AdditionalInformationEchoCurve].SerializedData;
 							devData.Variables["ComparisonEchoCurveAddData"].Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
 						}
 					}
@@ -972,14 +972,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				// data bytes per packet.
 				this.packetSize = (ushort)(commServer.MaxDataLenResp - 10);		
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
-				comm.AddParameterG3((byte)NetCommWrapper.Param.PARAM1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_StoreCurveRequest, context.DeviceTypeId));
+				comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_StoreCurveRequest, context.DeviceTypeId));
 
 				CommPacket.VvoStructElement[] vvoStructElement = new CommPacket.VvoStructElement[1];
 				if (storageSel == StorageSelection.storedCurves)
 					vvoStructElement[0] = new CommPacket.VvoStructElement("selection", "UBYTE", 1);
 				else
 					vvoStructElement[0] = new CommPacket.VvoStructElement("selection", "UBYTE", 0);
-				comm.SetDataStructG3((byte)NetCommWrapper.Param.PARAM1, ref vvoStructElement);
+				comm.SetDataStructG3(1, ref vvoStructElement);
 				this.StateInitialized = true;
                 loop = true;
 				return false;
@@ -1012,7 +1012,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			if(!this.StateInitialized)
 			{
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
-				comm.AddParameterG3((byte)NetCommWrapper.Param.PARAM1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_StoreCurveResponse, context.DeviceTypeId));
+				comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_StoreCurveResponse, context.DeviceTypeId));
 				this.StateInitialized = true;
                 loop = true;
 				return false;
@@ -1028,7 +1028,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						vvoStructElement[0] = new CommPacket.VvoStructElement("busy", "UBYTE");
 						vvoStructElement[1] = new CommPacket.VvoStructElement("type", "UBYTE");
 						vvoStructElement[2] = new CommPacket.VvoStructElement("error", "UBYTE");
-						comm.GetDataStructG3((byte)NetCommWrapper.Param.PARAM1, ref vvoStructElement);
+						comm.GetDataStructG3(1, ref vvoStructElement);
 						// busy not 0 means the store is still running. Resetting StateInitialized
 						// issues another READ of the response on the next call. The error byte is
 						// only looked at once busy is 0.
@@ -1077,7 +1077,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				if(storageSel == StorageSelection.storedCurves)
 				{
-					comm.AddParameterG3((byte)NetCommWrapper.Param.PARAM1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_LoadStoredEchoCurveRequest_Date, context.DeviceTypeId));
+					comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_LoadStoredEchoCurveRequest_Date, context.DeviceTypeId));
 					CommPacket.VvoStructElement[] vvoStructElement = new CommPacket.VvoStructElement[5];
 					vvoStructElement[0] = new CommPacket.VvoStructElement("StartTime_s","ULONG",0);
 					// For stored curves, the load selects by time window. A start of 0 and a stop
@@ -1086,16 +1086,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					vvoStructElement[2] = new CommPacket.VvoStructElement("PacketSize","UWORD",this.packetSize);
 					vvoStructElement[3] = new CommPacket.VvoStructElement("Gui_Id","UWORD",this.gui_Id);
 					vvoStructElement[4] = new CommPacket.VvoStructElement("Timeout","UBYTE",timeout);
-					comm.SetDataStructG3((byte)NetCommWrapper.Param.PARAM1,ref vvoStructElement);
+					comm.SetDataStructG3(1,ref vvoStructElement);
 				}
 				else
 				{
-					comm.AddParameterG3((byte)NetCommWrapper.Param.PARAM1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_LoadEchoCurveRequest, context.DeviceTypeId));
+					comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_LoadEchoCurveRequest, context.DeviceTypeId));
 					CommPacket.VvoStructElement[] vvoStructElement = new CommPacket.VvoStructElement[3];
 					vvoStructElement[0] = new CommPacket.VvoStructElement("PacketSize","UWORD",this.packetSize);
 					vvoStructElement[1] = new CommPacket.VvoStructElement("Gui_Id","UWORD",this.gui_Id);
 					vvoStructElement[2] = new CommPacket.VvoStructElement("Timeout","UBYTE",timeout);
-					comm.SetDataStructG3((byte)NetCommWrapper.Param.PARAM1,ref vvoStructElement);
+					comm.SetDataStructG3(1,ref vvoStructElement);
 				}
 				this.StateInitialized = true;
                 loop = true;
@@ -1127,7 +1127,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			{
 				// Reads the load response repeatedly until its status leaves 0.
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
-				comm.AddParameterG3((byte)NetCommWrapper.Param.PARAM1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_LoadEchoCurveResponse, context.DeviceTypeId));
+				comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_LoadEchoCurveResponse, context.DeviceTypeId));
 				this.StateInitialized = true;
                 loop = true;
 				return false;
@@ -1142,7 +1142,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						CommPacket.VvoStructElement [] vvoStructElement = new CommPacket.VvoStructElement[2];
 						vvoStructElement[0] = new CommPacket.VvoStructElement("GUI_Id","UWORD");
 						vvoStructElement[1] = new CommPacket.VvoStructElement("Status","UBYTE");
-						comm.GetDataStructG3((byte)NetCommWrapper.Param.PARAM1, ref vvoStructElement);
+						comm.GetDataStructG3(1, ref vvoStructElement);
 						// Status 0 means the device is still preparing, so the response is read
 						// again. Status 2 means no curve is available: for a comparison curve this
 						// clears the stored copy and ends OK, while for stored curves it is an
@@ -1186,7 +1186,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				// Reads how many packets the device has prepared for this session and restarts
 				// counting at packet 0.
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
-				comm.AddParameterG3((byte)NetCommWrapper.Param.PARAM1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_GetPacketCountResponse, context.DeviceTypeId));
+				comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_GetPacketCountResponse, context.DeviceTypeId));
 				this.StateInitialized = true;
                 loop = true;
 				return false;
@@ -1200,7 +1200,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					{
 						CommPacket.VvoStructElement [] vvoStructElement = new CommPacket.VvoStructElement[1];
 						vvoStructElement[0] = new CommPacket.VvoStructElement("PacketCount","ULONG");
-						comm.GetDataStructG3((byte)NetCommWrapper.Param.PARAM1, ref vvoStructElement);
+						comm.GetDataStructG3(1, ref vvoStructElement);
 						this.packetCount = vvoStructElement[0].GetDataUInt32;
 						this.packetNo = 0;
 						loop = true;
@@ -1229,7 +1229,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				if (this.packetCount > 0)
 				{
 					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
-					comm.AddParameterG3((byte)NetCommWrapper.Param.PARAM1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_ReadPacketData, context.DeviceTypeId));
+					comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_ReadPacketData, context.DeviceTypeId));
 					this.StateInitialized = true;
                     loop = true;
 				}
@@ -1256,7 +1256,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						vvoStructElement[0] = new CommPacket.VvoStructElement("PacketNumber", "ULONG");
 						vvoStructElement[1] = new CommPacket.VvoStructElement("Data", "BYTEARRAY");
 
-						comm.GetDataStructG3((byte)NetCommWrapper.Param.PARAM1, ref vvoStructElement);
+						comm.GetDataStructG3(1, ref vvoStructElement);
 						uint packeteNummer = vvoStructElement[0].GetDataUInt32;
 						byte[] data = vvoStructElement[1].Data as byte[];
 
@@ -1326,12 +1326,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			if(!this.StateInitialized)
 			{
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
-				comm.AddParameterG3((byte)NetCommWrapper.Param.PARAM1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_SetPacketPointer, context.DeviceTypeId));
+				comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_SetPacketPointer, context.DeviceTypeId));
 				CommPacket.VvoStructElement[] vvoStructElement = new CommPacket.VvoStructElement[2];
 				vvoStructElement[0] = new CommPacket.VvoStructElement("Gui_Id","UWORD",this.gui_Id);
 				vvoStructElement[1] = new CommPacket.VvoStructElement("packetNo","ULONG",this.packetNo);
 
-				comm.SetDataStructG3((byte)NetCommWrapper.Param.PARAM1,ref vvoStructElement);
+				comm.SetDataStructG3(1,ref vvoStructElement);
 				this.StateInitialized = true;
                 loop = true;
 				return false;
@@ -1359,10 +1359,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			if(!this.StateInitialized)
 			{
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
-				comm.AddParameterG3((byte)NetCommWrapper.Param.PARAM1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_TransmissionFinished, context.DeviceTypeId));
+				comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_TransmissionFinished, context.DeviceTypeId));
 				CommPacket.VvoStructElement[] vvoStructElement = new CommPacket.VvoStructElement[1];
 				vvoStructElement[0] = new CommPacket.VvoStructElement("Gui_Id","UWORD",gui_Id);
-				comm.SetDataStructG3((byte)NetCommWrapper.Param.PARAM1,ref vvoStructElement);
+				comm.SetDataStructG3(1,ref vvoStructElement);
 				this.StateInitialized = true;
                 loop = true;
 				return false;
@@ -1390,11 +1390,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 				if (actionSel == ActionSelection.stopRecording)
 				{
-					comm.AddParameterG3((byte)NetCommWrapper.Param.PARAM1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_StopRecordingMemory, context.DeviceTypeId));
+					comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_StopRecordingMemory, context.DeviceTypeId));
 
 					CommPacket.VvoStructElement[] vvoStructElement = new CommPacket.VvoStructElement[1];
 					vvoStructElement[0] = new CommPacket.VvoStructElement("enable", "UBYTE", 0);
-					comm.SetDataStructG3((byte)NetCommWrapper.Param.PARAM1,ref vvoStructElement);
+					comm.SetDataStructG3(1,ref vvoStructElement);
 				}
 				else
 				{
@@ -1402,7 +1402,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// string for the value.
 					XmlElement curveStorage = (XmlElement)dom.SelectSingleNode("EchoCurveStorage/Download");
 
-					comm.AddParameterG3((byte)NetCommWrapper.Param.PARAM1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_SetRecordingMode, context.DeviceTypeId));
+					comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_SetRecordingMode, context.DeviceTypeId));
 					P3Functions p = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 					string recordModeStr = p.GetParNameEchoStorageRecordMode();
 					string sampleTimeStr = p.GetParNameEchoStorageSampleTimes();
@@ -1423,8 +1423,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					vvoStructElement[3] = new CommPacket.VvoStructElement("ValueDifference", "FLOAT", curveStorage.GetAttribute(valueDifferenceStr));
 					vvoStructElement[4] = new CommPacket.VvoStructElement("EventTrigger", "UBYTE", curveStorage.GetAttribute(eventTriggerStr));
 					vvoStructElement[5] = new CommPacket.VvoStructElement("StopMemoryFull", "UBYTE", curveStorage.GetAttribute(stopMemoryFullStr));
-					comm.SetDataStructG3((byte)NetCommWrapper.Param.PARAM1,ref vvoStructElement);
-					comm.AddParameterG3((byte)NetCommWrapper.Param.PARAM2, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_SetTriggerParameter, context.DeviceTypeId));
+					comm.SetDataStructG3(1,ref vvoStructElement);
+					comm.AddParameterG3(2, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_SetTriggerParameter, context.DeviceTypeId));
 					vvoStructElement = new CommPacket.VvoStructElement[6];
 					vvoStructElement[0] = new CommPacket.VvoStructElement("StartTrigger", "UBYTE", curveStorage.GetAttribute(startTriggerStr));
 					vvoStructElement[1] = new CommPacket.VvoStructElement("StopTrigger", "UBYTE", curveStorage.GetAttribute(stopTriggerStr));
@@ -1432,12 +1432,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					vvoStructElement[3] = new CommPacket.VvoStructElement("StopTriggerCondition", "UBYTE", curveStorage.GetAttribute(stopTriggerConditionStr));
 					vvoStructElement[4] = new CommPacket.VvoStructElement("StartTriggerValue", "FLOAT", curveStorage.GetAttribute(startTriggerValueStr));
 					vvoStructElement[5] = new CommPacket.VvoStructElement("StopTriggerValue", "FLOAT", curveStorage.GetAttribute(stopTriggerValueStr));
-					comm.SetDataStructG3((byte)NetCommWrapper.Param.PARAM2,ref vvoStructElement);
-					comm.AddParameterG3((byte)NetCommWrapper.Param.PARAM3, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_StopRecordingMemory, context.DeviceTypeId));
+					comm.SetDataStructG3(2,ref vvoStructElement);
+					comm.AddParameterG3(3, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.VVO3_PARA_StopRecordingMemory, context.DeviceTypeId));
 
 					vvoStructElement = new CommPacket.VvoStructElement[1];
 					vvoStructElement[0] = new CommPacket.VvoStructElement("enable", "UBYTE", 1);
-					comm.SetDataStructG3((byte)NetCommWrapper.Param.PARAM3,ref vvoStructElement);
+					comm.SetDataStructG3(3,ref vvoStructElement);
 				}
 				this.StateInitialized = true;
                 loop = true;

@@ -278,8 +278,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						if (comm.PollAsync())
 						{
 							commStatus = comm.GetCommStatus();
-							if(commStatus == (int)CommPacket.ResponseCodes.RC_GOOD ||
-								commStatus == (int)CommPacket.ResponseCodes.RC_GOOD_UPDATE_EVENT)
+							if(commStatus == (int)NetCommWrapper.VVOCommState.OK ||
+								commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
 							{
 								for(int i = 0; i < items.Count; i++)
 								{
@@ -543,7 +543,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			P3Functions pp3 = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 			// Data is returned only if the last packet's status was RC_GOOD. Any failure yields
 			// error info instead.
-			if (commStatus == (int)CommPacket.ResponseCodes.RC_GOOD && evh != null)
+			if (commStatus == (int)NetCommWrapper.VVOCommState.OK && evh != null)
 				res.SpecificData = evh.Serialize();
 			else
 				res.ErrInfo		= new CsrErrorInfo(commStatus.ToString(), lastError);
@@ -577,7 +577,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				if (comm.PollAsync())
 				{
 					commStatus = comm.GetCommStatus();
-					if (commStatus == (int)CommPacket.ResponseCodes.RC_GOOD)
+					if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 					{
 						CommPacket.VvoStructElement[] data = new CommPacket.VvoStructElement[]
 							{
@@ -675,7 +675,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				if (comm.PollAsync())
 				{
 					commStatus = comm.GetCommStatus();
-					if (commStatus == (int)CommPacket.ResponseCodes.RC_GOOD)
+					if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 					{
 						loop = true;
 						return true;
@@ -705,7 +705,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				if (comm.PollAsync())
 				{
 					commStatus = comm.GetCommStatus();
-					if (commStatus == (int)CommPacket.ResponseCodes.RC_GOOD)
+					if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 					{
 						CommPacket.VvoStructElement[] values = 
 							{
@@ -754,7 +754,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				if (comm.PollAsync())
 				{
 					commStatus = comm.GetCommStatus();
-					if (commStatus == (int)CommPacket.ResponseCodes.RC_GOOD)
+					if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 					{
 						CommPacket.VvoStructElement[] values = 
 							{
@@ -805,7 +805,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// 0.27.
 					progress = progressData.GetProgressInfo((int)state + progressStepOffset, packetNo / (packetCount + 1d), jobType);
 					commStatus = comm.GetCommStatus();
-					if (commStatus == (int)CommPacket.ResponseCodes.RC_GOOD)
+					if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
 					{
 						CommPacket.VvoStructElement[] values = 
 							{

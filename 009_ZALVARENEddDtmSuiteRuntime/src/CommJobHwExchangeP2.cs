@@ -657,14 +657,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 ZalvarenSubDeviceId serviceDtmSubDeviceID = new ZalvarenSubDeviceId(deviceInfo.SubDeviceType);
                 ZalvarenSubDeviceId currentSubDeviceID = new ZalvarenSubDeviceId(context.DeviceTypeId);
 
-                deviceInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.wrongTypeNoError;
+                deviceInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.checkedWrong;
                 if ((serviceDtmSubDeviceID.BusType == currentSubDeviceID.BusType)
                 || (serviceDtmSubDeviceID.IsHartDevice() == currentSubDeviceID.IsHartDevice()))
                 {
                     if ((serviceDtmSubDeviceID.MeasType == currentSubDeviceID.MeasType)
                        || (currentSubDeviceID.MeasType == ZalvarenSubDeviceId.MeasuringTypes.undefined))
                     {
-                        deviceInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.ok;
+                        deviceInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.checkedOk;
                     }
                 }
                 csrHw.TypeInfo = deviceInfo;

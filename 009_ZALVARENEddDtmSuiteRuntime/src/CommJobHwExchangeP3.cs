@@ -561,12 +561,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 ZalvarenSubDeviceId subType = new ZalvarenSubDeviceId( deviceInfo.SubDeviceType);
                 ZalvarenSubDeviceId dtmType = new ZalvarenSubDeviceId( context.DeviceTypeId);
 
-                deviceInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.not_equal;
+                deviceInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.checkedWrong;
                 // Types match when bus type or HART kind agree and the measuring type agrees or
                 // the driver type holds the placeholder.
                 if( subType.BusType == dtmType.BusType || subType.IsHartDevice() == dtmType.IsHartDevice())
                     if( subType.MeasType == dtmType.MeasType || dtmType.MeasType == ZalvarenSubDeviceId.MeasuringTypes.undefined)
-                    deviceInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.equal;
+                    deviceInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.checkedOk;
                 
                 hwExchangeRes.TypeInfo = deviceInfo;
                 hwExchangeRes.DeviceIdent = deviceIdent;

@@ -102,7 +102,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             // Progress uses the numeric state values as step keys, so the States
                             // enum order must stay in line with these keys.
-                            progressData.EndPerc = 10.0;
+                            progressData.EndPerc = 10;
                             progressData.AddStep((int)States.waitingStepPlics1, 50.0, dictionary.Text("4214") + ".");
                             progressData.AddStep((int)States.waitingStepPlics2, 50.0, dictionary.Text("4214") + "..");
 
@@ -245,9 +245,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     // was never requested.
                                     if (deviceId.IsHartDevice())
                                         comm.AddParameter(1, 44, true, IndexBytes("1,1"));
-                                    if (deviceId.BusType == ZalvarenSubDeviceId.BusTypes.Siemens)
+                                    if (deviceId.BusType == ZalvarenSubDeviceId.BusTypes.pb)
                                         comm.AddParameter(1, 44, true, IndexBytes("2,1"));
-                                    if (deviceId.BusType == ZalvarenSubDeviceId.BusTypes.Profibus)
+                                    if (deviceId.BusType == ZalvarenSubDeviceId.BusTypes.ff)
                                         comm.AddParameter(1, 44, true, IndexBytes("5,1"));
 
                                     comm.AddParameter(3, 159, true, IndexBytes("2,0,0"));
@@ -378,9 +378,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     {
                                         if (deviceId.IsHartDevice())
                                             fieldBusManufacturerId = 0x62;  // ZALVAREN
-                                        if (deviceId.BusType == ZalvarenSubDeviceId.BusTypes.Siemens)
+                                        if (deviceId.BusType == ZalvarenSubDeviceId.BusTypes.pb)
                                             fieldBusManufacturerId = 0x62;  // ZALVAREN
-                                        if (deviceId.BusType == ZalvarenSubDeviceId.BusTypes.Profibus)
+                                        if (deviceId.BusType == ZalvarenSubDeviceId.BusTypes.ff)
                                             fieldBusManufacturerId = 0x0056474B;  // ZALVAREN
                                     }
                                     this.vvoIdent.ManufacturerIdentificationCode = fieldBusManufacturerId;

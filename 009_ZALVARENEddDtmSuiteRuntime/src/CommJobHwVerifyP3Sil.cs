@@ -189,12 +189,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					CommPacket.VvoStructElement[] data2=new CommPacket.VvoStructElement[2];
 					// The request always asks for the electronic swap parameter selection. The
 					// other selection values are never sent by this job.
-					data2[0]=new CommPacket.VvoStructElement("Selection",VvoTransaction.VVODataTypes.UByte.ToString(), (object)(int)EnumVerificationSelection.ElectronicSwapParameters);
+					data2[0]=new CommPacket.VvoStructElement("Selection",VvoTransaction.VVODataTypes.UBYTE.ToString(), (object)(int)EnumVerificationSelection.ElectronicSwapParameters);
 
 					// Locale 1031 switches the device text language to code 49. Every other locale
 					// keeps 44.
 					if (dictionary.CurrentLanguage.LocaleId==1031) this.lan=49;
-					data2[1]=new CommPacket.VvoStructElement("VerificationLanguage",VvoTransaction.VVODataTypes.UByte.ToString(), (object)this.lan); 
+					data2[1]=new CommPacket.VvoStructElement("VerificationLanguage",VvoTransaction.VVODataTypes.UBYTE.ToString(), (object)this.lan); 
 					this.comm.SetDataStructG3(1,ref data2);
 					state=States.waitRequest;
 					break;//job is postponed

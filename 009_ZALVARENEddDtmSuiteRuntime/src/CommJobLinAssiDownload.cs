@@ -89,7 +89,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						// Level_Scaling. In each case slot 3 is used for the curve.
 						switch (vsd.BusType)
 						{
-							case ZalvarenSubDeviceId.BusTypes.PA:
+							case ZalvarenSubDeviceId.BusTypes.pb:
 								this.comm.AddParameterG3(2,"PA_FB1_OutScale", transactionsList, 1, synchronizeData.GetVariable("PA_FB1_OutScale_HiScale").ValueStr, synchronizeData.GetVariable("PA_FB1_OutScale_LoScale").ValueStr, synchronizeData.GetVariable("PA_FB1_OutScale_UnitCode").ValueStr, synchronizeData.GetVariable("PA_FB1_OutScale_DecPoint").ValueStr);
 								break;
 							case ZalvarenSubDeviceId.BusTypes.FDT:

@@ -95,7 +95,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
 
                                 // LevelMaster Profibus PA
-                                case ZalvarenSubDeviceId.BusTypes.PA:
+                                case ZalvarenSubDeviceId.BusTypes.pb:
                                     // Profibus PA devices take the function block output scale,
                                     // passed as hi before lo.
                                     comm.AddParameterG3(2, "PA_FB1_OutScale", transactionsList, 1, synchronizeData.GetVariable("PA_FB1_OutScale_HiScale").ValueStr,
@@ -177,13 +177,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         case States.doneError:
                             // Both end states report 100 percent so the progress display completes
                             // whatever the outcome.
-                            progress = new ProgressInfo(jobType, "", 100);
+                            progress = new ProgressInfo(jobType, "", 100, false);
                             Success = false;
                             jobDone = true;
                             break;
 
                         case States.doneOK:
-                            progress = new ProgressInfo(jobType, "", 100);
+                            progress = new ProgressInfo(jobType, "", 100, false);
                             Success = true;
                             jobDone = true;
                             break;

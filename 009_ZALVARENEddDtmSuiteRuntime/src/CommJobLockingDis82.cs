@@ -225,7 +225,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     //Done with error
                     //---------------
                     case States.doneError:
-                        progress = new ProgressInfo(jobType, "", 100);
+                        progress = new ProgressInfo(jobType, "", 100, false);
                         Success = false;
                         jobDone = true;
                         break;
@@ -234,7 +234,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     //Done
                     //---------------
                     case States.doneOK:
-                        progress = new ProgressInfo(jobType, "", 100);
+                        progress = new ProgressInfo(jobType, "", 100, false);
                         Success = true;
                         jobDone = true;
                         break;

@@ -589,14 +589,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				/*************************************************************/
 				case States.doneError:
 					// Progress is forced to 100 so the display finishes even on failure.
-					progress = new ProgressInfo(jobType, "", 100.0, false);
+					progress = new ProgressInfo(jobType, "", 100, false);
 					Success = false;
 					jobDone = true;
 					break;
 
 				/*************************************************************/
 				case States.doneOK:
-					progress = new ProgressInfo(jobType, "", 100.0, false);
+					progress = new ProgressInfo(jobType, "", 100, false);
 					Success = true;
 					jobDone = true;
 					break;

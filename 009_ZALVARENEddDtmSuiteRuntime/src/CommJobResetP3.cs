@@ -100,25 +100,25 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // This is a separate local from the field vvo3Index; the read targets
                         // index 60000, not the index given in the request data.
                         int vvo3index = 60000;
-                        comm.AddParameterG3((Int32)NetCommWrapper.CommParameter.Vvo, vvo3index);
+                        comm.AddParameterG3(1, vvo3index);
                         state = States.waitingHartFlagStep1;
                     }
                     else if (vvo3Index == P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.MeteringReset, context.DeviceTypeId))
                     {
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
-                        comm.AddParameterG3((Int32)NetCommWrapper.CommParameter.Vvo, this.vvo3Index);
+                        comm.AddParameterG3(1, this.vvo3Index);
                         CommPacket.VvoStructElement[] ve = new CommPacket.VvoStructElement[1];
                         ve[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", 1);
-                        comm.SetDataStructG3((Int32)NetCommWrapper.CommParameter.VvoData, ref ve);
+                        comm.SetDataStructG3(1, ref ve);
                         state = States.waitingStep1;
                     }
                     else
                     {
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
-                        comm.AddParameterG3((Int32)NetCommWrapper.CommParameter.Vvo, this.vvo3Index);
+                        comm.AddParameterG3(1, this.vvo3Index);
                         CommPacket.VvoStructElement[] ve = new CommPacket.VvoStructElement[1];
                         ve[0] = new CommPacket.VvoStructElement("cmd", "UBYTE", this.resetValue);
-                        comm.SetDataStructG3((Int32)NetCommWrapper.CommParameter.VvoData, ref ve);
+                        comm.SetDataStructG3(1, ref ve);
                         state = States.waitingStep1;
                     }
                     break;
@@ -138,7 +138,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             if (vvo3Index == P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.AssetManagement, context.DeviceTypeId))
                             {
                                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
-                                comm.AddParameterG3((Int32)NetCommWrapper.CommParameter.Vvo, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.OperatingHours, ZalvarenSubDeviceId.MeasuringTypes.puls));
+                                comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.OperatingHours, ZalvarenSubDeviceId.MeasuringTypes.puls));
 
                                 state = States.waitingFalseSignal;
                                 break;
@@ -146,7 +146,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             else
                             {
                                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
-                                comm.AddParameterG3((Int32)NetCommWrapper.CommParameter.Vvo, this.vvo3Index);
+                                comm.AddParameterG3(1, this.vvo3Index);
                             }
                             // Skipped for asset management, where the break above leaves the state
                             // at waitingFalseSignal.
@@ -165,7 +165,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             CommPacket.VvoStructElement[] ve = new CommPacket.VvoStructElement[1];
                             ve[0] = new CommPacket.VvoStructElement("cmd", "UBYTE");
-                            comm.GetDataStructG3((Int32)NetCommWrapper.CommParameter.VvoData, ref ve);
+                            comm.GetDataStructG3(1, ref ve);
                             // The device clears the cmd byte when the reset is finished. Any
                             // nonzero value sends another read of the same index, so this state
                             // keeps polling with no retry limit until the byte reads 0 or a read
@@ -180,7 +180,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             else
                             {
                                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
-                                comm.AddParameterG3((Int32)NetCommWrapper.CommParameter.Vvo, this.vvo3Index);
+                                comm.AddParameterG3(1, this.vvo3Index);
                             }
                         }
                         else state = States.doneError;
@@ -197,14 +197,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             ve[0] = new CommPacket.VvoStructElement("busy", "UBYTE");
                             ve[1] = new CommPacket.VvoStructElement("cmd", "UBYTE");
                             ve[2] = new CommPacket.VvoStructElement("err", "UBYTE");
-                            comm.GetDataStructG3((Int32)NetCommWrapper.CommParameter.VvoData, ref ve);
+                            comm.GetDataStructG3(1, ref ve);
                             // Only the busy byte is checked; cmd and err are read but not
                             // evaluated.
                             if (ve[0].GetDataByte == 0) state = States.reload;
                             else
                             {
                                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
-                                comm.AddParameterG3((Int32)NetCommWrapper.CommParameter.Vvo, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.OperatingHours, ZalvarenSubDeviceId.MeasuringTypes.puls));
+                                comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.OperatingHours, ZalvarenSubDeviceId.MeasuringTypes.puls));
                             }
                         }
                         else state = States.doneError;
@@ -308,7 +308,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             ve[15] = new CommPacket.VvoStructElement("ExtendedManufacturerId", "UWORD");
                             ve[16] = new CommPacket.VvoStructElement("PrivateLabelDistributorCode", "UWORD");
                             ve[17] = new CommPacket.VvoStructElement("DeviceProfile", "UBYTE");
-                            comm.GetDataStructG3((Int32)NetCommWrapper.CommParameter.VvoData, ref ve);
+                            comm.GetDataStructG3(1, ref ve);
                             ConfigChangeCounter = ve[13].GetDataUInt16;
                             state = States.ResetHartFlag;
                         }
@@ -320,10 +320,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // afterwards.
                 case States.ResetHartFlag:
                     comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
-                    comm.AddParameterG3((Int32)NetCommWrapper.CommParameter.Vvo, vvo3Index);
+                    comm.AddParameterG3(1, vvo3Index);
                     CommPacket.VvoStructElement[] ve2 = new CommPacket.VvoStructElement[1];
                     ve2[0] = new CommPacket.VvoStructElement("ConfigurationChangeCounter", "UWORD", ConfigChangeCounter);
-                    comm.SetDataStructG3((Int32)NetCommWrapper.CommParameter.VvoData, ref ve2);
+                    comm.SetDataStructG3(1, ref ve2);
                     state = States.waitingResetHartFlag;
                     break;
                 case States.waitingResetHartFlag:

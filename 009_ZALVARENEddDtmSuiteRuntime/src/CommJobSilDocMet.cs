@@ -111,7 +111,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					state = States.waitSetLanguage;
 					break;
 				case States.waitSetLanguage:
-					progress = progressData.GetProgressInfo((int)state, comm.GetProgress());
+					progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
 					if(comm.PollAsync())
 					{
 						commStatus = comm.GetCommStatus();
@@ -179,7 +179,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					state = States.waitLoadText;
 					break;
 				case States.waitLoadText:
-					progress = progressData.GetProgressInfo((int)state, comm.GetProgress());
+					progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), jobType);
 					if(comm.PollAsync())
 					{
 						commStatus = comm.GetCommStatus();
@@ -255,7 +255,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					}
 					break;
                 case States.doneOk:
-                    progress = new ProgressInfo(jobType, "", 100);
+                    progress = new ProgressInfo(jobType, "", 100, false);
                     Success = true;
                     jobDone = true;
                     break;

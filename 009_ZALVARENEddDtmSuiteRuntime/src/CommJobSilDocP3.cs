@@ -86,10 +86,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             // The text language is chosen once here; the same locale check decides the device
             // language in the request state.
-            if (dictionary.CurrentLanguage.LocaleId == (int)LocaleBase.enLocaleID.enLIDGerman)
-                lan = enLanguage.German;
+            if (dictionary.CurrentLanguage.LocaleId == (int)TextProvider.LanguageID.DE)
+                lan = enLanguage.DE;
             else
-                lan = enLanguage.English;
+                lan = enLanguage.EN;
         }
 
         /// <summary>
@@ -145,7 +145,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     DeviceDescription.VvoTransaction.VVODataTypes.UBYTE.ToString(), (byte)EnumVerificationSelection.AllNonSilParameter);
                             // The device language follows the current dictionary locale: German
                             // for the German locale, English for all others.
-                            if (dictionary.CurrentLanguage.LocaleId == (int)LocaleBase.enLocaleID.enLIDGerman)
+                            if (dictionary.CurrentLanguage.LocaleId == (int)TextProvider.LanguageID.DE)
                                 data[1] = new CommPacket.VvoStructElement("VerificationLanguage",
                                     DeviceDescription.VvoTransaction.VVODataTypes.UBYTE.ToString(), (byte)(enVVOLanguageCode2.VVO_GERMAN));
                             else

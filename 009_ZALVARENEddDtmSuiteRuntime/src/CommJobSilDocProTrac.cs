@@ -230,10 +230,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							Runtime.DtmLibrary.SelectionList silParameterList = t.SilParameterList(DMA);
 
 							DeviceDescription.VerifyTexte text = ((DtmLibrary.ProTracFunctions)t).GetSilText(DMA);
-							DeviceDescription.Text.enLanguage lang = DeviceDescription.Text.enLanguage.english;
+							DeviceDescription.Text.enLanguage lang = DeviceDescription.Text.enLanguage.EN;
 							// The descriptive texts follow the context language, while the device
 							// texts follow the language sent in setLanguage. The two can differ.
-							if (context.LanguageId == "1031") lang = DeviceDescription.Text.enLanguage.german;
+							if (context.LanguageId == "1031") lang = DeviceDescription.Text.enLanguage.DE;
 
 							// The reply slots are read in request order. Text x uses slots 3(x-1),
 							// 3(x-1)+1 and 3(x-1)+2, which hold the name, the value and the
@@ -441,8 +441,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							Runtime.DtmLibrary.SelectionList silParameterList = t.SilParameterList(DMA);
 
 							DeviceDescription.VerifyTexte text1 = ((DtmLibrary.ProTracFunctions)t).GetSilText(DMA);
-							DeviceDescription.Text.enLanguage lang = DeviceDescription.Text.enLanguage.english;
-							if (context.LanguageId == "1031") lang = DeviceDescription.Text.enLanguage.german;
+							DeviceDescription.Text.enLanguage lang = DeviceDescription.Text.enLanguage.EN;
+							if (context.LanguageId == "1031") lang = DeviceDescription.Text.enLanguage.DE;
 
 							for(int x=1; x <= nonSilTextCount; x++)
 							{

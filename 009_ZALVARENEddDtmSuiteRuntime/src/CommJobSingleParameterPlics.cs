@@ -100,7 +100,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                             // The raw state string is mapped to a status icon index first, then
                             // converted to the status value reported to the caller.
-                            int stateInfo = dtmMethodsFunctions.GetNamurStatusIconIndex(methodArgument, comm.GetDataString(1));
+                            DtmMethodsBase.StatusIconId stateInfo = dtmMethodsFunctions.GetNamurStatusIconIndex(methodArgument, comm.GetDataString(1));
                             resultItem.Value = dtmMethodsFunctions.GetDiagnoseStatusForPactware(stateInfo);
                         }
                         else

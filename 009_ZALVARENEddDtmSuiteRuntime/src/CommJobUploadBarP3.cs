@@ -176,9 +176,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (this.comm.PollAsync() == true)
             {
                this.commStatus = this.comm.GetCommStatus();
-               // comObjectNA counts as success so that parameters the device does not provide do
+               // VVOErrorCode counts as success so that parameters the device does not provide do
                // not fail the whole upload; each item applies its own part of the reply.
-               if (this.commStatus == (UInt32)Comm.CommStatus.comOk || this.commStatus == (UInt32)Comm.CommStatus.comObjectNA)
+               if (this.commStatus == (uint)NetCommWrapper.VVOCommState.OK || this.commStatus == (uint)NetCommWrapper.VVOCommState.VVOErrorCode)
                {
                   for (int i = 0; i < this.items.Count; i++)
                   {
@@ -342,7 +342,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       {
          // Details are returned only when the last comm status was comOk; otherwise the status and
          // lastError are reported as error info.
-         if (this.commStatus == (uint)Comm.CommStatus.comOk)
+         if (this.commStatus == (uint)NetCommWrapper.VVOCommState.OK)
          {
             CsrUpDownload csr = new CsrUpDownload();
             csr.DeviceName = this.deviceName;

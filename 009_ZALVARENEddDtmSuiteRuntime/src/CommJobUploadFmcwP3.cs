@@ -178,7 +178,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if ( comm.PollAsync() )
                     {
                         commStatus = comm.GetCommStatus();
-                        if ( commStatus == (int)CommJob.DorrarenCommResults.RespOk )
+                        if ( commStatus == (int)NetCommWrapper.VVOCommState.OK )
                         {
                             VvoStructElement[] list = {new VvoStructElement("unitPhys", "UWORD"),
                                                        new VvoStructElement("unitTemp", "UWORD")};
@@ -240,8 +240,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // TypeOrFlagNotValid is accepted like RespOk, so a device that rejects
                         // some indices still has the returned values applied and the upload
                         // continues instead of failing.
-                        if ( commStatus == (int)CommJob.DorrarenCommResults.RespOk ||
-                             commStatus == (int)CommJob.DorrarenCommResults.TypeOrFlagNotValid )
+                        if ( commStatus == (int)NetCommWrapper.VVOCommState.OK ||
+                             commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode )
                         {
                             for ( int i = 0; i < items.Count; i++ )
                             {
@@ -477,7 +477,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
                 // Success is judged by the last packet status alone, so a job whose final step
                 // used no packet reports that earlier status.
-                if (commStatus == (int)CommJob.DorrarenCommResults.RespOk)
+                if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                 {
                 CsrUpDownload csrData = new CsrUpDownload();
                 csrData.DeviceName = deviceName;

@@ -146,7 +146,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), this.jobType);
                         if (comm.PollAsync()) {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == CommPacket.PacketResult.NO_ERROR) {
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK) {
                                 CommPacket.VvoStructElement[] elements = new CommPacket.VvoStructElement[2] {
                       new CommPacket.VvoStructElement("unitPhys", "UWORD"),
                       new CommPacket.VvoStructElement("unitTemp", "UWORD")
@@ -200,9 +200,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         progress = progressData.GetProgressInfo((int)state, comm.GetProgress(), this.jobType);
                         if (comm.PollAsync()) {
                             commStatus = comm.GetCommStatus();
-                            // PACKET_LENGTH is accepted as success, the same as NO_ERROR.
+                            // VVOErrorCode (partial reply) is accepted as success, the same as OK.
                             // GetSpecificData applies the same limit.
-                            if (commStatus == CommPacket.PacketResult.NO_ERROR || commStatus == CommPacket.PacketResult.PACKET_LENGTH) {
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK || commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode) {
                                 for (int i = 0; i < items.Count; i++) {
                                     upDownloadItemP3 item = items[i] as upDownloadItemP3;
 
@@ -440,9 +440,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            // This depends on the PacketResult ordering: values up to PACKET_LENGTH count as
+            // This depends on the VVOCommState ordering: values up to VVOErrorCode count as
             // success and return the serialized data, and any larger value returns error info.
-            if (commStatus <= CommPacket.PacketResult.PACKET_LENGTH)
+            if (commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode)
             {
                 CsrPageUpload data = new CsrPageUpload();
                 data.ParameterXml = devData.Serialize();

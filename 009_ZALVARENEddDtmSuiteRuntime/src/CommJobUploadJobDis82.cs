@@ -337,7 +337,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						if (index is VvoIndexRef)
 							indices[i] = (index as VvoIndexRef).GetData( var, devData );
 						else if (index is VvoIndexEnum)
-							if ((index as VvoIndexEnum).IndexType == VvoIndexEnum.IndexEnumType.block)
+							if ((index as VvoIndexEnum).IndexType == VvoIndexEnum.IndexEnumType.blockNo)
 								indices[i] = blockNo + 1;
 							else
 								indices[i] = blockNo;

@@ -217,7 +217,7 @@ public class CommJobUploadP2 : CommJob
 					indexValues = new int[3];
 
 					//for FF only
-					if( subId.BusType == ZalvarenSubDeviceId.BusTypes.Fieldbus )
+					if( subId.BusType == ZalvarenSubDeviceId.BusTypes.ff )
 					{
 						// SecondaryValue1Unit
 						par = (Parameter) parList.Items.GetItemByName( "FfSecondaryValue1Unit" );
@@ -243,7 +243,7 @@ public class CommJobUploadP2 : CommJob
 					}
 
 
-					if( subId.BusType == ZalvarenSubDeviceId.BusTypes.ProfiBus )
+					if( subId.BusType == ZalvarenSubDeviceId.BusTypes.pb )
 					{
 						// SecondaryValue1Unit
 						par1 = (Parameter) parList.Items.GetItemByName( "PaSecondaryValue1Unit" );

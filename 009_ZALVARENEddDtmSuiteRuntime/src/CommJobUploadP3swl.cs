@@ -186,7 +186,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            if (commStatus == (int)CommPacket.ReturnCodes.RetCodeOK)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 CommPacket.VvoStructElement[] temp = new CommPacket.VvoStructElement[2];
                                 temp[0] = new CommPacket.VvoStructElement("unitPhys", "UWORD");
@@ -249,7 +249,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // RetCodeProperty is accepted along with OK, so a partial property
                             // error still stores the values that were read. GetSpecificData treats
                             // codes up to RetCodeProperty the same way.
-                            if (commStatus == (int)CommPacket.ReturnCodes.RetCodeOK || commStatus == (int)CommPacket.ReturnCodes.RetCodeProperty)
+                            if (commStatus == (int)NetCommWrapper.VVOCommState.OK || commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                             {
                                 for (int i = 0; i < items.Count; i++)
                                 {
@@ -485,7 +485,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             // Return codes up to RetCodeProperty count as success and return the serialized
             // instance data. Higher codes return the code and the last error instead.
-            if (commStatus <= (int)CommPacket.ReturnCodes.RetCodeProperty)
+            if (commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode)
             {
                 CsrPageUpload param = new CsrPageUpload();
                 param.ParameterXml = devData.Serialize();

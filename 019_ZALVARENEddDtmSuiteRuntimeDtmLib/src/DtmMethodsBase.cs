@@ -210,6 +210,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
         #region Trend conditions
 
+        /// <summary>Voltage offset of a flex sensor's volt curves; families without one give "0".</summary>
+        public virtual string FlexVoltageOffset(DtmMethodArgument arg)
+        {
+            return "0";
+        }
+
         /// <summary>Comparison of a trigger condition: 0 is "less than", anything else "greater than".</summary>
         public virtual string TriggerCondition(int iCondition)
         {
@@ -220,6 +226,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public string TriggerCondition_Value_Unit(DtmMethodArgument arg, string enabledVariable, string conditionVariable, string valueVariable, string unit, int decimals)
         {
             return TriggerCondition_Value_Unit(arg, enabledVariable, conditionVariable, valueVariable, unit, null, 0, decimals);
+        }
+
+        /// <summary>
+        /// Text of a trend start or stop condition, e.g. "Level &gt; 2.5 m"; "not enabled" (text
+        /// 6312) when the trigger is off.
+        /// </summary>
+        public string TriggerCondition_ParameterName_Value_Unit(DtmMethodArgument arg, string parTrigger, string parCondition, string parValue, string unit, string valueName)
+        {
+            InstanceVariable trigger = arg.Variables.GetVariable(parTrigger);
+            if (trigger == null || trigger.ValueInt == 0) return arg.Dictionary.Text("6312");
+            InstanceVariable condition = arg.Variables.GetVariable(parCondition);
+            InstanceVariable value = arg.Variables.GetVariable(parValue);
+            return valueName + " " + TriggerCondition(condition == null ? 0 : condition.ValueInt) + " "
+                + (value == null ? "" : value.ValueStr) + (string.IsNullOrEmpty(unit) ? "" : " " + unit);
         }
 
         /// <summary>As above for the variables of one block (blockType null: plain variables).</summary>

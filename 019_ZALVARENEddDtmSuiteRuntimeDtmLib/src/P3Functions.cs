@@ -706,20 +706,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             return list;
         }
 
-        /// <summary>
-        /// Text of a trend start or stop condition, e.g. "Level &gt; 2.5 m"; "not enabled" (text
-        /// 6312) when the trigger is off.
-        /// </summary>
-        public string TriggerCondition_ParameterName_Value_Unit(DtmMethodArgument arg, string parTrigger, string parCondition, string parValue, string unit, string valueName)
-        {
-            InstanceVariable trigger = arg.Variables.GetVariable(parTrigger);
-            if (trigger == null || trigger.ValueInt == 0) return arg.Dictionary.Text("6312");
-            InstanceVariable condition = arg.Variables.GetVariable(parCondition);
-            InstanceVariable value = arg.Variables.GetVariable(parValue);
-            return valueName + " " + TriggerCondition(condition == null ? 0 : condition.ValueInt) + " "
-                + (value == null ? "" : value.ValueStr) + (string.IsNullOrEmpty(unit) ? "" : " " + unit);
-        }
-
         #endregion
 
         #region P3 hooks

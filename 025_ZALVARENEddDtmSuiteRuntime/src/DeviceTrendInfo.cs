@@ -212,10 +212,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				if(subDeviceId.IsHartDevice() || subDeviceId.IsSVersion()){
 					name = GetCurvesNameHart(SubDeviceType);
 				}else
-					if(subDeviceId.BusType == ZalvarenSubDeviceId.BusTypes.Hart_PB){
+					if(subDeviceId.BusType == ZalvarenSubDeviceId.BusTypes.pb){
 						name = GetCurvesNamePb(SubDeviceType);
 					}else
-						if(subDeviceId.BusType == ZalvarenSubDeviceId.BusTypes.Hart_FF){
+						if(subDeviceId.BusType == ZalvarenSubDeviceId.BusTypes.ff){
 							name = GetCurvesNameFf(SubDeviceType);
 						}
 

@@ -75,7 +75,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		private VvoCommWrapper.cWrapperClass commServer = null;
 
 		/// <summary>
-		/// Never read in the shown code.
+		/// Release forces a garbage collection when set.
 		/// </summary>
 		private bool bGarbageCollectorOnRelease = false;
 		private bool bOptimizedRelease = false;
@@ -215,6 +215,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		public bool ReleaseCommunication()
 		{
 			return commServer.ReleaseCommunication();
+		}
+
+		/// <summary>
+		/// Gives up the communication server: its events are detached and the object dropped, so
+		/// no late event reaches a released DTM.
+		/// </summary>
+		public void Release()
+		{
+			if (commServer == null)
+				return;
+			commServer.OnScanResponse -= new __cWrapper_OnScanResponseEventHandler(commServer_OnScanResponse);
+			commServer.OnlineStateReached -= new __cWrapper_OnlineStateReachedEventHandler(commServer_OnlineStateReached);
+			commServer.OfflineStateReached -= new __cWrapper_OfflineStateReachedEventHandler(commServer_OfflineStateReached);
+			commServer.OnPasswordChanged -= new __cWrapper_OnPasswordChangedEventHandler(commServer_OnPasswordChanged);
+			commServer = null;
+			if (bGarbageCollectorOnRelease)
+				GC.Collect();
 		}
 
 		/// <summary>

@@ -253,8 +253,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
             // The DPI is raised by the same factor as the pixel size so the image keeps its
             // physical size when shown or printed.
-            float newDPIX = gfxBitmap.HorizontalResolution * resolutionMultipicator;
-            float newDPIY = gfxBitmap.VerticalResolution * resolutionMultipicator;
+            // A new bitmap reports 0 dpi under Mono; 96 is the Windows default.
+            float newDPIX = (gfxBitmap.HorizontalResolution > 0 ? gfxBitmap.HorizontalResolution : 96f) * resolutionMultipicator;
+            float newDPIY = (gfxBitmap.VerticalResolution > 0 ? gfxBitmap.VerticalResolution : 96f) * resolutionMultipicator;
             gfxBitmap.SetResolution(newDPIX, newDPIY);
 
             return gfxBitmap;

@@ -805,8 +805,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util {
 			}
 			// Raising the DPI by the same factor keeps the printed size unchanged while adding
 			// pixels.
-			float f1 = bmap.HorizontalResolution * resolutionMultipicator;
-			float f2 = bmap.VerticalResolution * resolutionMultipicator;
+			// A new bitmap reports 0 dpi under Mono; 96 is the Windows default.
+			float f1 = (bmap.HorizontalResolution > 0 ? bmap.HorizontalResolution : 96f) * resolutionMultipicator;
+			float f2 = (bmap.VerticalResolution > 0 ? bmap.VerticalResolution : 96f) * resolutionMultipicator;
 			bmap.SetResolution(f1, f2);
 			return bmap;
 		}

@@ -350,8 +350,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 			//
 			// Set new High Resoultion
 			//
-			float xRes = bmp.HorizontalResolution*resolutionMultipicator;
-			float yRes = bmp.VerticalResolution*resolutionMultipicator;
+			// A new bitmap reports 0 dpi under Mono; 96 is the Windows default.
+			float xRes = (bmp.HorizontalResolution > 0 ? bmp.HorizontalResolution : 96f) * resolutionMultipicator;
+			float yRes = (bmp.VerticalResolution > 0 ? bmp.VerticalResolution : 96f) * resolutionMultipicator;
 			bmp.SetResolution(xRes, yRes);
 			return bmp;
 		}

@@ -13,7 +13,7 @@ public class DocumentationTests
 
     static Parameters LoadParameters()
     {
-        using (var reader = new StreamReader(Path.Combine(DataDir, "xml", "Parameters_T1.xml")))
+        using (var reader = new StreamReader(Path.Combine(DataDir, "xml", "Parameters_10061.xml")))
             return (Parameters)new XmlSerializer(typeof(Parameters)).Deserialize(reader);
     }
 

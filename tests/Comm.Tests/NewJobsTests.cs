@@ -1,0 +1,129 @@
+using System.Globalization;
+using System.Xml;
+using DeviceStandIn;
+using Xunit;
+using ZALVAREN.EddDtmSuite.Runtime;
+using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
+using ZALVAREN.EddDtmSuite.Runtime.Text;
+using ZALVAREN.EddDtmSuite.Runtime.Variables;
+
+namespace Comm.Tests
+{
+    /// <summary>Communication jobs written for the factory of DtmBo, run against the device stand-in.</summary>
+    public class NewJobsTests
+    {
+        private readonly DeviceBus bus = new DeviceBus();
+        private readonly Device device = new Device { Address = "5" };
+
+        public NewJobsTests()
+        {
+            bus.Devices.Add(device);
+        }
+
+        private NetCommWrapper Connect()
+        {
+            InstanceVariables devData = new InstanceVariables(true);
+            devData.Variables.Add(new InstanceVariable("TargetAddress", InstanceVariables.InstanceDataTypes.Ascii) { ValueStr = "5" });
+            NetCommWrapper server = new NetCommWrapper(new DtmContext(), "EN", devData, "", new TextProvider(""));
+            Assert.True(server.SetCommunication(bus));
+            return server;
+        }
+
+        private static CommServiceResult Run(CommJob job)
+        {
+            for (int i = 0; i < 200 && job.JobState != CommJob.JobStates.done; i++)
+                job.DoJob();
+            Assert.Equal(CommJob.JobStates.done, job.JobState);
+            CommServiceResult res = new CommServiceResult();
+            job.GetSpecificData(ref res);
+            return res;
+        }
+
+        private static JobRequestData Request(CommJob.JobTypes type, string specificData)
+        {
+            return new JobRequestData { JobType = type, SpecificData = specificData };
+        }
+
+        private static float Float(string text)
+        {
+            return float.Parse(text, CultureInfo.InvariantCulture);
+        }
+
+        private CommJobOffsetP3 OffsetP3(float electronicOffset)
+        {
+            device.SetG3(156, "VFLT32", "0.1");
+            device.SetG3(157, "VFLT32", electronicOffset.ToString(CultureInfo.InvariantCulture));
+            device.SetG3(130, "VFLT32;VU16;VU8", "4.8;45;0");
+            device.SetG3(137, "VFLT32", "0.05");
+            return new CommJobOffsetP3(Request(CommJob.JobTypes.offsetCorrection, "<OffsetCorrection mode=\"start\" newOffset=\"5\"/>"),
+                Connect(), new InstanceVariables(true), new DtmContext(), new TextProvider(""));
+        }
+
+        [Fact]
+        public void OffsetP3MakesTheMeasuredDistanceTheEnteredOne()
+        {
+            CommJobOffsetP3 job = OffsetP3(-1f);
+            CommServiceResult res = Run(job);
+
+            Assert.True(job.Success);
+            // entered 5 - measured 4.8 + old offset 0.1 + user offset 0.05
+            Assert.Equal(0.35f, Float(device.GetG3(156)), 4);
+            Assert.Equal(0f, Float(device.GetG3(137)));
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml((string)res.SpecificData);
+            Assert.Equal(0.1f, Float(doc.DocumentElement.GetAttribute("oldOffset")), 4);
+            Assert.Equal(0.05f, Float(doc.DocumentElement.GetAttribute("userOffset")), 4);
+        }
+
+        [Fact]
+        public void OffsetP3KeepsTheSumWithTheElectronicsOffsetAtZero()
+        {
+            CommJobOffsetP3 job = OffsetP3(-0.2f);
+            Run(job);
+
+            Assert.True(job.Success);
+            Assert.Equal(0.2f, Float(device.GetG3(156)), 4);
+        }
+
+        [Fact]
+        public void DeviceDetailsJoinTheTextPiecesOfEachRow()
+        {
+            device.SetVvo(true, 116, "0,0,0", "ASCII[16]", "Process connecti");
+            device.SetVvo(true, 116, "0,0,1", "ASCII[16]", "on");
+            device.SetVvo(true, 116, "0,0,2", "ASCII[16]", "");
+            device.SetVvo(true, 116, "0,0,3", "ASCII[16]", "ignored");
+            device.SetVvo(true, 116, "0,1,0", "ASCII[16]", "G1 1/2");
+            CommJobDeviceDetails job = new CommJobDeviceDetails(Request(CommJob.JobTypes.deviceDetails, ""), Connect(), new TextProvider(""), "1", new DtmContext());
+            CommServiceResult res = Run(job);
+
+            Assert.True(job.Success);
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml((string)res.SpecificData);
+            Assert.Equal("Process connection", doc.DocumentElement.GetAttribute("ColA0"));
+            Assert.Equal("G1 1/2", doc.DocumentElement.GetAttribute("ColB0"));
+        }
+
+        [Fact]
+        public void ErrorListReadsTheEventMemoryPacketByPacket()
+        {
+            device.SetG3(21, "VU32;VU16;VU16;VU8", "0;0;0;0");
+            device.SetG3(22, "VU16;VU8", "0;1");
+            device.SetG3(18, "VU32", "1");
+            // count 1, entries follow, event 5 at 1000 s: NAMUR 2, device 1, came, code 258, service 7
+            device.SetG3(20, "VU32;BYTEARRAY[18]", "0;010001" + "05000000" + "E8030000" + "020101" + "0201" + "0700");
+            device.SetG3(24, "VU16", "0");
+            CommJobErrorListProTrac job = new CommJobErrorListProTrac(Request(CommJob.JobTypes.errorList, ""), Connect(),
+                new InstanceVariables(true), new Parameters(), new Transactions(), new DtmContext(), new TextProvider(""));
+            CommServiceResult res = Run(job);
+
+            Assert.True(job.Success);
+            EventHistory evh = new EventHistory();
+            Assert.True(evh.Deserialize((string)res.SpecificData));
+            Assert.Equal(1, evh.Count);
+            EventHistoryStatusItem item = Assert.IsType<EventHistoryStatusItem>(evh[0]);
+            Assert.Equal(5u, item.EventId);
+            Assert.Equal((ushort)258, item.EventZalvarenCode);
+            Assert.Equal((ushort)7, item.EventZalvarenService);
+        }
+    }
+}
