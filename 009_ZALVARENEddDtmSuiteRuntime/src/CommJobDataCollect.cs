@@ -55,6 +55,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		private string period;
 		private DateTime started;
 		private DateTime timeOut;
+		private bool speedRead;
 
 		public CommJobDataCollect(JobRequestData initData, NetCommWrapper commServer, InstanceVariables devData, Parameters parList,
 			Transactions transactionsList, TextProvider dictionary, string subAdr, DtmContext context)
@@ -78,6 +79,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			if (jobParameterXml == null || jobParameterXml == "") return;
 			XmlDocument doc = new XmlDocument();
 			doc.LoadXml(jobParameterXml);
+			// DtmBo hands the data to every queued job; only DataCollect elements are meant here.
+			if (doc.DocumentElement.Name != "DataCollect") return;
 			if (doc.DocumentElement.GetAttribute("Action") == "Cancel") cancelRequest = true;
 			if (doc.DocumentElement.GetAttribute("StartMeasurenment") == "1") startRequest = true;
 			if (doc.DocumentElement.GetAttribute("StopMeasurenment") == "1") stopRequest = true;
@@ -214,7 +217,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					comm = newPacket(NetCommWrapper.Command.upload);
 					comm.AddParameter(1, 176, true, IndexBytes("11,16,240"));
 					comm.AddParameter(2, 179, true, IndexBytes("20,0"));
-					addSpeed(3);
+					speedRead = addSpeed(3);
 					state = States.waitReadResult;
 					break;
 
@@ -233,7 +236,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						XmlElement result = xmlDoc.DocumentElement;
 						result.SetAttribute("CollectedCounts", comm.GetDataFloat(1).ToString());
 						result.SetAttribute("Period", dynamicMode ? period : comm.GetDataInt(2).ToString());
-						if (comm.GetParameterStatus(3) == 0)
+						if (speedRead && comm.GetParameterStatus(3) == 0)
 							result.SetAttribute("Speed", comm.GetDataFloat(3).ToString());
 						state = States.doneOK;
 					}
@@ -271,11 +274,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		}
 
 		/// <summary>Process speed (ProcessSpeed) through its transaction, if described.</summary>
-		private void addSpeed(int key)
+		private bool addSpeed(int key)
 		{
 			Parameter par = parList.Items.GetItemByName("ProcessSpeed");
 			VvoTransaction tx = par == null ? null : transactionsList.Items.GetItemByName(par.TransactionName) as VvoTransaction;
-			if (tx == null) return;
+			if (tx == null) return false;
 			int[] index = new int[tx.IndexList.Length];
 			for (int i = 0; i < index.Length; i++)
 			{
@@ -283,6 +286,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				index[i] = ind is VvoIndexRef ? (ind as VvoIndexRef).GetData(null, devData) : ind is VvoIndexConst ? (ind as VvoIndexConst).IndexValue : 0;
 			}
 			comm.AddParameter(key, tx.Number, tx.Escape == 1, index);
+			return true;
 		}
 
 		public override void GetSpecificData(ref CommServiceResult res)

@@ -118,7 +118,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			{
 				int idx = col * PiecesPerText + piece + 1;
 				if (comm.GetParameterStatus(idx) != 0) break;
-				string part = comm.GetDataString(idx).TrimEnd('\0', ' ');
+				string part = comm.GetDataString(idx).TrimEnd('\0');
 				if (part == "") break;
 				text += part;
 			}

@@ -17,8 +17,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 	///   the result is an EchoShot (XML) and the curve variables EchoCurve, EchoData,
 	///   FalseSignalSuppression and EchoCurveAddData of the data;
 	/// - FalseSignalUpload also reads the false signal list (FalseSignal) through its transaction;
-	/// - FalseSignal creates or extends the false signal suppression as the HwExchange sequence
-	///   does (FalseSignalCmdCreateExtend, then FalseSignalAction until it is no longer busy);
+	/// - FalseSignal (without a download flag) creates or extends the false signal suppression as
+	///   the HwExchange sequence does (FalseSignalCmdCreateExtend, then FalseSignalAction until it
+	///   is no longer busy);
 	/// - FalseSignalDownload / FalseEchosDownload write FalseSignal and FalseSignalSuppression
 	///   through their transactions, and read them back when ReloadFalseSignalAfterDownload is set.
 	/// </summary>
@@ -137,6 +138,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			}
 		}
 
+		private States afterDownload()
+		{
+			if (request.ReloadFalseSignalAfterDownload)
+				return States.falseSignalList;
+			return curveUpload ? States.loadRequest : States.doneOK;
+		}
+
 		protected override void doJob()
 		{
 			if (releaseRequest)
@@ -154,10 +162,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					progressData.AddStep((int)States.waitReadData, 90, dictionary.Text("5400"));
 					shot = new EchoShot();
 					shot.DateValue = DateTime.Now.ToOADate();
-					if (request.FalseSignal)
-						state = States.createReadUnit;
-					else if (request.FalseSignalDownload || request.FalseEchosDownload)
+					// A download request may carry FalseSignal as well; then it names the data to
+					// write, not a create command.
+					if (request.FalseSignalDownload || request.FalseEchosDownload)
 						state = States.download;
+					else if (request.FalseSignal)
+						state = States.createReadUnit;
 					else if (curveUpload)
 						state = States.loadRequest;
 					else
@@ -232,18 +242,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				// false signal download
 				case States.download:
+					// Only changed values (not marked as loaded) are written.
 					sendVariables(NetCommWrapper.Command.download, "FalseSignal", "FalseSignalSuppression");
-					state = States.waitDownload;
+					state = items.Count > 0 ? States.waitDownload : afterDownload();
 					break;
 
 				case States.waitDownload:
 					if (answered())
 					{
 						items = null;
-						if (request.ReloadFalseSignalAfterDownload)
-							state = States.falseSignalList;
-						else
-							state = curveUpload ? States.loadRequest : States.doneOK;
+						state = afterDownload();
 					}
 					break;
 

@@ -43,7 +43,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// <summary>PbValueSel of the relay volume.</summary>
         protected enum pbValueSel { relaisVolume = 2 }
 
-        /// <summary>FbLinearisationSel: 0 linear, from 128 on the user tables (VEGASON the first of them).</summary>
+        /// <summary>FbLinearisationSel: 0 linear, from 128 on the user tables.</summary>
         protected enum fbLinearisationSel { Linear = 0, VEGASON = 128 }
 
         /// <summary>MbType of the measured-value blocks (0: not configured).</summary>

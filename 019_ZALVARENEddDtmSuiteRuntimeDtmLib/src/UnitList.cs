@@ -71,13 +71,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             return Table.HART;
         }
 
-        /// <summary>Label of the unit with the given number of this table.</summary>
+        /// <summary>Label of the unit with the given number of this table; "" for an unknown number (callers then use the Unit text).</summary>
         public string Unit(int unitNo)
         {
             string label;
             if (userDefined.TryGetValue(unitNo, out label)) return label;
             if (hartLabels.TryGetValue(GetHartUnit(unitNo), out label)) return label;
-            return unitNo.ToString();
+            return "";
         }
 
         /// <summary>Number of the unit with the given label in this table, -1 if there is none.</summary>

@@ -27,10 +27,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             USB = 240,
             // Kinds that no device code parses to; callers test them by name.
             temperature = 200,
-            VL = 201,   // VEGALOG
-            VM = 202,   // VEGAMIP
-            VT = 203,   // VEGATOR
-            VV = 204    // VEGAVIB
+            VL = 201,
+            VM = 202,
+            VT = 203,
+            VV = 204
         }
 
 

@@ -118,7 +118,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
         /// </summary>
         protected virtual System.Drawing.Bitmap getPicture(string selectedItem)
         {
-            string pictureFile = Path.Combine(pictPath, pictureName);
+            string pictureFile = Path.Combine(pictPath, pictureName).Replace('\\', Path.DirectorySeparatorChar);
             Bitmap backPic;
             try {
                 backPic = new Bitmap (pictureFile);
@@ -236,7 +236,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             Bitmap backPic;
             try
             {
-                backPic = new Bitmap(picFile);
+                backPic = new Bitmap(picFile.Replace('\\', Path.DirectorySeparatorChar));
             }
             catch
             {
@@ -262,7 +262,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
         /// </summary>
         protected virtual int loadPicInfo(string picname)
         {
-            string xmlFile = Path.ChangeExtension(Path.Combine(pictPath,picname),".xml");
+            string xmlFile = Path.ChangeExtension(Path.Combine(pictPath,picname),".xml").Replace('\\', Path.DirectorySeparatorChar);
             if (File.Exists(xmlFile) == true)
             {
                 picInfos = ReadFromXml(xmlFile);

@@ -83,7 +83,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 			this.pictureFilename	= filenname;
 			try
 			{
-				pic = new Bitmap(System.IO.Path.Combine(pictPath, @"pages\" + filenname));
+				pic = new Bitmap(System.IO.Path.Combine(pictPath, "pages", filenname));
 			}
 			catch (Exception e)
 			{

@@ -35,7 +35,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 			Bitmap picSettings;
 			try
 			{
-				picSettings = new Bitmap(Path.Combine(pictPath, "pages\\" + pictureName));
+				picSettings = new Bitmap(Path.Combine(pictPath, "pages", pictureName));
 			}
 			catch(Exception e)
 			{

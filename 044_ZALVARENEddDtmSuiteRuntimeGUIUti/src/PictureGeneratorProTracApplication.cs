@@ -387,7 +387,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             {
                 // The image is returned at its file size without scaling to the standard size, and
                 // no labels are drawn onto it.
-                picture = new Bitmap(System.IO.Path.Combine(pictPath, "pages\\" + picName));
+                picture = new Bitmap(System.IO.Path.Combine(pictPath, "pages", picName));
             }
             catch (System.Exception e)
             {

@@ -84,7 +84,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
          this.pictureFilename = picName;
          try
          {
-            imgClone = new Bitmap(Path.Combine(this.pictPath ,@"pages\" + picName));
+            imgClone = new Bitmap(Path.Combine(this.pictPath, "pages", picName));
          }
          catch (Exception e)
          {

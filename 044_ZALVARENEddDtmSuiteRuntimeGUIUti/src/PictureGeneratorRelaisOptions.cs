@@ -77,7 +77,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
          try
          {
-            imgClone = new Bitmap(Path.Combine(this.pictPath , @"pages\" + picName));
+            imgClone = new Bitmap(Path.Combine(this.pictPath, "pages", picName));
          }
          catch (Exception e)
          {

@@ -50,7 +50,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
          Bitmap imgClone;
          try
          {
-            imgClone = new Bitmap(Path.Combine(this.pictPath ,@"pages\" + picName));
+            imgClone = new Bitmap(Path.Combine(this.pictPath, "pages", picName));
          }
          catch (Exception e)
          {

@@ -175,7 +175,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             {
                 // Unlike LoadPictureFile, the file is opened directly and the bitmap is returned
                 // at its own size, not scaled to the standard size.
-                imageCanvas = new Bitmap(Path.Combine(pictPath, @"pages\" + pictureName));
+                imageCanvas = new Bitmap(Path.Combine(pictPath, "pages", pictureName));
             }
             catch (Exception e)
             {
@@ -338,7 +338,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             Bitmap imageCanvas;
             try
             {
-                imageCanvas = new Bitmap(Path.Combine(pictPath, @"pages\" + pictureName));
+                imageCanvas = new Bitmap(Path.Combine(pictPath, "pages", pictureName));
             }
             catch (Exception e)
             {
@@ -396,7 +396,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             }
             try
             {
-                imageCanvas = new Bitmap(Path.Combine(pictPath, @"pages\" + pictureName));
+                imageCanvas = new Bitmap(Path.Combine(pictPath, "pages", pictureName));
             }
             catch (Exception e)
             {

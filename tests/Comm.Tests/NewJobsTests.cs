@@ -4,6 +4,7 @@ using DeviceStandIn;
 using Xunit;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
+using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
@@ -124,6 +125,101 @@ namespace Comm.Tests
             Assert.Equal(5u, item.EventId);
             Assert.Equal((ushort)258, item.EventZalvarenCode);
             Assert.Equal((ushort)7, item.EventZalvarenService);
+        }
+        [Fact]
+        public void DcMeasurementWritesTheRequestValuesAndReadsThemBack()
+        {
+            device.SetVvo(true, 200, "3", "FLOAT", "0");
+            Parameters parList = new Parameters();
+            Parameter par = new Parameter { Name = "DcLevel" };
+            par.PropertyList.Add(new ElementPropertyConst { Name = "TransactionName", ConstValue = "DcLevel" });
+            parList.Items.Add(par);
+            Transactions transactions = new Transactions();
+            transactions.Items.Add(new VvoTransaction
+            {
+                Name = "DcLevel", Number = 200, Escape = 1, IndexList = new VvoIndex[] { new VvoIndexConst { IndexValue = 3 } },
+                Content = new TransactionContent[] { new TransactionContent { ParameterName = "DcLevel", DataType = VvoTransaction.VVODataTypes.FLOAT } }
+            });
+            InstanceVariables onlineData = new InstanceVariables(true);
+            onlineData.Variables.Add(new InstanceVariable("DcLevel", InstanceVariables.InstanceDataTypes.Real));
+            CommJobDcMeasPlics job = new CommJobDcMeasPlics(Request(CommJob.JobTypes.dcMeasurement, "<DcMeasurement DcLevel=\"2.5\" DcI2=\"0\"/>"),
+                Connect(), onlineData, parList, transactions, new DtmContext { FunctionNameSpace = "plics" }, new TextProvider(""));
+            Run(job);
+
+            Assert.True(job.Success);
+            Assert.Equal(2.5f, Float(device.GetVvo(true, 200, "3")));
+            Assert.Equal(2.5, job.GetVariables().GetVariable("DcLevel").ValueDbl, 4);
+        }
+        [Fact]
+        public void EchoP3CreatesTheFalseSignalSuppressionUpToTheDistance()
+        {
+            device.SetG3(131, "VU16;VU16", "44;32");
+            device.SetG3(1019, "VU8;VFLT32", "0;0");
+            device.SetG3(1018, "VU8;VU8;VU8", "0;1;0");
+            RequestEchoCurvesP3 request = new RequestEchoCurvesP3 { FalseSignal = true, FalseSignalAction = 1, FalseSignalFunctionDistance = 3.048, UnitCode = 45 };
+            CommJobEchoP3 job = new CommJobEchoP3(Request(CommJob.JobTypes.falseSignal, request.SerializeXml()), Connect(),
+                new InstanceVariables(true), new DtmContext(), new Parameters(), new Transactions(), new TextProvider(""));
+            Run(job);
+
+            Assert.True(job.Success);
+            // command 1, 3.048 m in the device's length unit (44 = ft)
+            Assert.Equal("1", device.GetG3(1019).Split(';')[0]);
+            Assert.Equal(10f, Float(device.GetG3(1019).Split(';')[1]), 3);
+        }
+        [Fact]
+        public void EqualCheckReadsTheDeviceAndComparesItWithTheData()
+        {
+            device.SetVvo(true, 300, "1", "ASCII[8]", "Tank 2");
+            Parameters parList = new Parameters();
+            Parameter par = new Parameter { Name = "DeviceTag" };
+            par.PropertyList.Add(new ElementPropertyConst { Name = "TransactionName", ConstValue = "DeviceTag" });
+            parList.Items.Add(par);
+            Transactions transactions = new Transactions();
+            transactions.Items.Add(new VvoTransaction
+            {
+                Name = "DeviceTag", Number = 300, Escape = 1, IndexList = new VvoIndex[] { new VvoIndexConst { IndexValue = 1 } },
+                Content = new TransactionContent[] { new TransactionContent { ParameterName = "DeviceTag", DataType = VvoTransaction.VVODataTypes.ASCII } }
+            });
+            InstanceVariables devData = new InstanceVariables(true);
+            devData.Variables.Add(new InstanceVariable("DeviceTag", InstanceVariables.InstanceDataTypes.Ascii) { ValueStr = "Tank 1" });
+            CommJobEqualCheck job = new CommJobEqualCheck(Request(CommJob.JobTypes.equalCheck, ""), Connect(), devData, parList, transactions,
+                new DtmContext { FunctionNameSpace = "Modbus" }, new TextProvider(""));
+            CommServiceResult res = Run(job);
+
+            Assert.True(job.Success);
+            Assert.Equal("Tank 2", job.GetVariables().GetVariable("DeviceTag").ValueStr);
+            Assert.Equal("Tank 1", devData.GetVariable("DeviceTag").ValueStr);
+            Assert.Equal("0", ((CsrEqualCheck)res.SpecificData).EqualData);
+        }
+        [Fact]
+        public void DynamicDataCollectRunsFromStartToStop()
+        {
+            device.SetVvo(true, 180, "7,32", "UBYTE", "0");
+            device.SetVvo(true, 180, "4,32", "UBYTE", "0");
+            device.SetVvo(true, 179, "20,0", "UWORD", "0");
+            device.SetVvo(true, 178, "34,16", "UWORD", "0");
+            device.SetVvo(true, 176, "11,16,240", "FLOAT", "1234.5");
+            CommJobDataCollect job = new CommJobDataCollect(Request(CommJob.JobTypes.dataCollect, "<DataCollect PageName=\"CalibrationGetCountsDynamic\"/>"),
+                Connect(), new InstanceVariables(true), new Parameters(), new Transactions(), new TextProvider(""), "", new DtmContext());
+            for (int i = 0; i < 5; i++)
+                job.DoJob();
+            Assert.Equal("0", device.GetVvo(true, 180, "7,32"));
+
+            job.SetJobParameter("<DataCollect StartMeasurenment=\"1\"/>");
+            for (int i = 0; i < 10; i++)
+                job.DoJob();
+            Assert.Equal("1", device.GetVvo(true, 180, "7,32"));
+            Assert.NotEqual(CommJob.JobStates.done, job.JobState);
+
+            job.SetJobParameter("<DataCollect StopMeasurenment=\"1\"/>");
+            CommServiceResult res = Run(job);
+
+            Assert.True(job.Success);
+            Assert.Equal("1", device.GetVvo(true, 180, "4,32"));
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml((string)res.SpecificData);
+            Assert.Equal(1234.5f, Float(doc.DocumentElement.GetAttribute("CollectedCounts")));
+            Assert.Equal("CalibrationGetCountsDynamic", doc.DocumentElement.GetAttribute("PageName"));
         }
     }
 }

@@ -39,8 +39,18 @@ public class DocumentationJobsTests
                 v.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                 Data.Variables.Add(v);
             }
+            Data.Variables.Add(Array("LinTabX", "0", "50", "100"));
+            Data.Variables.Add(Array("LinTabY", "0", "30", "100"));
             Dictionary.LoadTextStorage(1033);
             Context = new DtmContext { DtmPath = DataDir, DeviceTypeId = deviceTypeId, ViewerPath = viewerPath };
+        }
+
+        static InstanceVariableArray Array(string id, params string[] values)
+        {
+            var array = new InstanceVariableArray(id, InstanceVariables.InstanceDataTypes.Ascii, values.Length);
+            for (int i = 0; i < values.Length; i++)
+                array.Variables[i].ValueStr = values[i];
+            return array;
         }
 
         public Documentation Offline() => new Documentation(Info, Data, Parameters, new Transactions(), Context, Dictionary);
@@ -74,9 +84,23 @@ public class DocumentationJobsTests
         Assert.Equal("Offline parameterization", doc.DocumentElement.GetAttribute("title"));
         string setup = Group(doc, "Setup").OuterXml;
         Assert.Contains("Tank 1", setup);
-        Assert.Contains(0.5.ToString("F3"), setup);
+        Assert.Contains(0.5.ToString("F3") + " m", setup);   // no unit code: the Unit text
         Assert.Contains("****", setup);          // password format masks the value
         Assert.DoesNotContain("1234", setup);
+    }
+
+    [Fact]
+    public void LinearisationPageListsTheTableOfTheSelectedDtmCurve()
+    {
+        var env = new Env("10061", "Tank 1");
+        XmlElement lin = Group(Xml(env.Offline().GetDocumentation(Call(1))), "Linearisation");
+        Assert.DoesNotContain(" | ", lin.OuterXml);         // no DTM curve selected (below 128): no table
+
+        var selected = new InstanceVariable("LinearisationTypeSel", InstanceVariables.InstanceDataTypes.Ascii) { ValueStr = "128" };
+        env.Data.Variables.Add(selected);
+        lin = Group(Xml(env.Offline().GetDocumentation(Call(1))), "Linearisation");
+        Assert.Contains("2 | 50.0 | 30.0", lin.OuterXml);
+        Assert.NotNull(SpecialPages.images.GetItemByName("LinearizationCurve"));
     }
 
     [Fact]
@@ -172,13 +196,13 @@ public class DocumentationJobsTests
     }
 
     [Fact]
-    public void PdfPrintAsksTheViewerToSaveToThePath()
+    public void PdfPrintHasTheViewerWriteThePdf()
     {
-        string viewer = RecordingViewer();
-        Assert.True(new Env("10061", "Tank 1", viewer).Offline().StartViewerAndSaveDocument("/tmp/out \"x\".pdf"));
-        string[] args = WaitForArgs(viewer);
+        // The viewer path is the test folder, which holds the built ViewAndPrint.exe.
+        string pdf = Path.Combine(Path.GetTempPath(), "documentation-tests-" + Guid.NewGuid().ToString("N") + ".pdf");
+        Assert.True(new Env("10061", "Tank 1", AppDomain.CurrentDomain.BaseDirectory).Offline().StartViewerAndSaveDocument(pdf));
 
-        Assert.Equal(new[] { "/save", "/tmp/out x.pdf" }, new[] { args[1], args[2] });
-        Assert.True(File.Exists(args[0]));
+        for (int i = 0; i < 300 && !(File.Exists(pdf) && new FileInfo(pdf).Length > 0); i++) System.Threading.Thread.Sleep(100);
+        Assert.StartsWith("%PDF", File.ReadAllText(pdf).Substring(0, 4));
     }
 }
