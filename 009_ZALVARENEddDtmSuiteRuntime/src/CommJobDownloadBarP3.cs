@@ -154,7 +154,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             if (changeCounterLoader.Success == true)
             {
-              changeCounters = changeCounterLoader.ChangeCounterList as ChangeCounters;
+              changeCounters = changeCounterLoader.ChangeCounterList as ChangeCounterArrayList;
 
               // Every counter starts by expecting no change; the standard parameter step adds one
               // for each group that really changes.
@@ -559,7 +559,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
               changeCounterLoader.SetModificationDate(devData);
               CommJobUploadP3swl.SetStateForUnknownParameter(devData, parList,
-                ((SpecialCommFunctionChangeCounterP3)changeCounterLoader).ChangeCounterList as ChangeCounters);
+                ((SpecialCommFunctionChangeCounterP3)changeCounterLoader).ChangeCounterList as ChangeCounterArrayList);
             }
 
             state = States.doneOk;

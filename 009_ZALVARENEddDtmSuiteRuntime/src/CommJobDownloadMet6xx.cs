@@ -171,7 +171,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // For this measurement type only the third file step is counted for progress;
                     // the state flow itself still passes through the table and the first two
                     // files.
-                    if (zalvarenSubDeviceId.MeasType == DtmVersionInfo.Type.ZalvarenFlow45)
+                    if (zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.ZalvarenFlow45)
                     {
                         progressData.AddStep((int)CommJobDownloadMet6xx.States.waitFile3, 10, dictionary.Text("7326"));
                     }

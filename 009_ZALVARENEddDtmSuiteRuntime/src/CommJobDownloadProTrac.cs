@@ -338,13 +338,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// always performed, with no change check, and its parameter names are added to
 					// changedParameterList so the reload reads them back.
 					case States.inputXRay:
-						inputs = new SpecialCommFunctionInputsProTrac(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, ProTracFunctions.Applications.XRay, devData, parList, transactionsList);
+						inputs = new SpecialCommFunctionInputsProTrac(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, ProTracFunctions.Applications.xrfPlus, devData, parList, transactionsList);
 						state = States.waitingInputXRay;
 						this.changedParameterList.Add("InpXRayAddr");
 						break;
 
 					case States.inputAutoStandardize:
-						inputs = new SpecialCommFunctionInputsProTrac(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, ProTracFunctions.Applications.AutoStandardization, devData, parList, transactionsList);
+						inputs = new SpecialCommFunctionInputsProTrac(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, ProTracFunctions.Applications.AutoStandardize_Mode_1, devData, parList, transactionsList);
 						state = States.waitingInputAutoStandardize;
 						this.changedParameterList.Add("InpAutostandardizeAddr");
 						this.changedParameterList.Add("InpAutostandardizeVal");
@@ -352,7 +352,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						break;
 
 					case States.inputSummation:
-						inputs = new SpecialCommFunctionInputsProTrac(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, ProTracFunctions.Applications.Summation, devData, parList, transactionsList);
+						inputs = new SpecialCommFunctionInputsProTrac(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, ProTracFunctions.Applications.dualLevelPlusSummation, devData, parList, transactionsList);
 						state = States.waitingInputSummation;
 						this.changedParameterList.Add("InpSummationAddr");
 						break;

@@ -463,7 +463,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                     double dval;
                     dval = dynVars.GetVariable(dynVar.Attributes.GetNamedItem("name").Value).ValueDbl;
-                    xmlItem.SetAttribute("valueStrFm", plicsMethods.GetStatusId(argument, dval.ToString()));
+                    xmlItem.SetAttribute("valueStrFm", plicsMethods.GetStatusId(argument, dval.ToString(), ""));
                     }
                   else if ((tmp.ParameterStatus == 0 || tmp.ParameterStatus == 29 ||
                         (dynVar.Attributes.GetNamedItem("name").Value == "Current" && tmp.ParameterStatus < 128)) )
@@ -694,9 +694,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 switch (busType)     // determine Power Supply and select simulation mode accordingly
                     {           
-                    case ZalvarenSubDeviceId.BusTypes.devTypeHART:
-                    case ZalvarenSubDeviceId.BusTypes.devTypeProfibusPA:
-                    case ZalvarenSubDeviceId.BusTypes.devTypeFoundationFieldbus:
+                    case ZalvarenSubDeviceId.BusTypes.hart2L2:
+                    case ZalvarenSubDeviceId.BusTypes.pb:
+                    case ZalvarenSubDeviceId.BusTypes.ff:
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         // The parameter numbers added here are the same indices used in the
                         // evaluation below. An entry added here must be read at the same number
@@ -780,9 +780,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     switch (busType)
                         {
-                        case ZalvarenSubDeviceId.BusTypes.devTypeHART:
-                        case ZalvarenSubDeviceId.BusTypes.devTypeProfibusPA:
-                        case ZalvarenSubDeviceId.BusTypes.devTypeFoundationFieldbus:
+                        case ZalvarenSubDeviceId.BusTypes.hart2L2:
+                        case ZalvarenSubDeviceId.BusTypes.pb:
+                        case ZalvarenSubDeviceId.BusTypes.ff:
                             switch (measType)
                             {
                                 case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
@@ -1056,9 +1056,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 switch (busType)
                 {
                     
-                    case ZalvarenSubDeviceId.BusTypes.devTypeHART:
-                    case ZalvarenSubDeviceId.BusTypes.devTypeProfibusPA:
-                    case ZalvarenSubDeviceId.BusTypes.devTypeFoundationFieldbus:
+                    case ZalvarenSubDeviceId.BusTypes.hart2L2:
+                    case ZalvarenSubDeviceId.BusTypes.pb:
+                    case ZalvarenSubDeviceId.BusTypes.ff:
                         // The slots are consumed in order, and the optional entries advance wert
                         // only when present. Example: at HART address 0 on a tank device of type
                         // "67", slots 0 to 4 go to numbers 1 to 5.
@@ -1263,9 +1263,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         double val = Double.Parse(simuVal.GetAttribute("value"));
                         switch (busType)
                               {
-                              case ZalvarenSubDeviceId.BusTypes.devTypeHART:
-                              case ZalvarenSubDeviceId.BusTypes.devTypeProfibusPA:
-                              case ZalvarenSubDeviceId.BusTypes.devTypeFoundationFieldbus:
+                              case ZalvarenSubDeviceId.BusTypes.hart2L2:
+                              case ZalvarenSubDeviceId.BusTypes.pb:
+                              case ZalvarenSubDeviceId.BusTypes.ff:
                                     {
                                     switch (simuVal.GetAttribute("name"))
                                         {

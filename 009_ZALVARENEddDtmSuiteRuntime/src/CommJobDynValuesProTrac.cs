@@ -969,8 +969,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 switch (powerSupply)
                 {
-                    case ZalvarenSubDeviceId.BusTypes.btFourWire: //24/230V
-                    case ZalvarenSubDeviceId.BusTypes.btTwoWire:  //BT_24V
+                    case ZalvarenSubDeviceId.BusTypes.hart4L: //24/230V
+                    case ZalvarenSubDeviceId.BusTypes.hart2L2:  //BT_24V
                     case ZalvarenSubDeviceId.BusTypes.btCoaxial:  //BT_24V
                         comm.AddParameter(i, 180, true, IndexBytes("31,32"));
                         //COMM_SimulationInfo_CurrentSimulationActive
@@ -979,7 +979,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     // For PA/DP the channel simulation state comes from the channel structs, not
                     // from a flag.
-                    case ZalvarenSubDeviceId.BusTypes.btPaDP:
+                    case ZalvarenSubDeviceId.BusTypes.pb:
                         //COMM_DapView_Value_Channel_1    _INT8           _CH1            0x00 71     33                3(4)
                         comm.AddParameter(i, 113, true, IndexBytes("1"));
                         i++;
@@ -1041,14 +1041,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                         switch (powerSupply)
                         {
-                            case ZalvarenSubDeviceId.BusTypes.btFourWire: //24/230V
-                            case ZalvarenSubDeviceId.BusTypes.btTwoWire:  //BT_24V
+                            case ZalvarenSubDeviceId.BusTypes.hart4L: //24/230V
+                            case ZalvarenSubDeviceId.BusTypes.hart2L2:  //BT_24V
                             case ZalvarenSubDeviceId.BusTypes.btCoaxial:  //BT_24V
                                 newVar = (XmlElement)dynVarSimuList.SelectSingleNode("DynValuesSimu//DynVar[@name=\"Current\"]");
                                 newVar.SetAttribute("simulation", comm.GetDataString(i));
                                 break;
 
-                            case ZalvarenSubDeviceId.BusTypes.btPaDP:
+                            case ZalvarenSubDeviceId.BusTypes.pb:
                                 newVar = (XmlElement)dynVarSimuList.SelectSingleNode("DynValuesSimu//DynVar[@name=\"PaFb1ChannelVal\"]");
                                 // Struct field 2 holds the enabled state, the same field that
                                 // CommSimulation writes.
@@ -1216,8 +1216,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     switch (powerSupply)
                     {
-                        case ZalvarenSubDeviceId.BusTypes.btFourWire: //24/230V
-                        case ZalvarenSubDeviceId.BusTypes.btTwoWire:  //BT_24V
+                        case ZalvarenSubDeviceId.BusTypes.hart4L: //24/230V
+                        case ZalvarenSubDeviceId.BusTypes.hart2L2:  //BT_24V
                         case ZalvarenSubDeviceId.BusTypes.btCoaxial:  //BT_24V
 
                             if (simu.GetAttribute("name") == "Current")
@@ -1230,7 +1230,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             }
                             break;
 
-                        case ZalvarenSubDeviceId.BusTypes.btPaDP:
+                        case ZalvarenSubDeviceId.BusTypes.pb:
                             // The same fixed format value is written to each PA/DP channel struct,
                             // in field 0.
                             string formatInfo = "72";
@@ -1371,8 +1371,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                             switch (powerSupply)
                             {
-                                case ZalvarenSubDeviceId.BusTypes.btFourWire: //24/230V
-                                case ZalvarenSubDeviceId.BusTypes.btTwoWire:  //BT_24V
+                                case ZalvarenSubDeviceId.BusTypes.hart4L: //24/230V
+                                case ZalvarenSubDeviceId.BusTypes.hart2L2:  //BT_24V
                                 case ZalvarenSubDeviceId.BusTypes.btCoaxial:  //BT_24V
 
                                     if (simu.GetAttribute("name") == "Current")
@@ -1384,7 +1384,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     }
                                     break;
 
-                                case ZalvarenSubDeviceId.BusTypes.btPaDP:
+                                case ZalvarenSubDeviceId.BusTypes.pb:
                                     string formatInfo = "72";
 
                                     if (simu.GetAttribute("name") == "PaFb1ChannelVal")

@@ -92,7 +92,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							case ZalvarenSubDeviceId.BusTypes.pb:
 								this.comm.AddParameterG3(2,"PA_FB1_OutScale", transactionsList, 1, synchronizeData.GetVariable("PA_FB1_OutScale_HiScale").ValueStr, synchronizeData.GetVariable("PA_FB1_OutScale_LoScale").ValueStr, synchronizeData.GetVariable("PA_FB1_OutScale_UnitCode").ValueStr, synchronizeData.GetVariable("PA_FB1_OutScale_DecPoint").ValueStr);
 								break;
-							case ZalvarenSubDeviceId.BusTypes.FDT:
+							case ZalvarenSubDeviceId.BusTypes.ff:
 								break;
 							default:
 								this.comm.AddParameterG3(2,"Level_Scaling", transactionsList, 1, synchronizeData.GetVariable("Level_Scaling_MinScaledValue").ValueStr, synchronizeData.GetVariable("Level_Scaling_MaxScaledValue").ValueStr, synchronizeData.GetVariable("Level_Scaling_ScalingUnit").ValueStr, synchronizeData.GetVariable("Level_Scaling_DecimalPlacesDisplay").ValueStr);

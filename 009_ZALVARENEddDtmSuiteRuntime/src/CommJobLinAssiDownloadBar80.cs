@@ -104,7 +104,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     break;
 
                                 // LevelMaster HART
-                                case ZalvarenSubDeviceId.BusTypes.HART:
+                                case ZalvarenSubDeviceId.BusTypes.hart2L2:
                                     // HART devices get no transaction 2, so the packet holds only
                                     // transactions 1 and 3.
                                     break;

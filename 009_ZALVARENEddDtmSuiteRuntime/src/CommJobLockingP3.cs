@@ -130,8 +130,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						
 					if (action == SilFunctions.Actions.LockUnlock)
 					{
-						if (context.OnlineInfo.LockState == DtmContext.DeviceLockStates.Unlocked) action = SilFunctions.Actions.Lock;
-                        else action = SilFunctions.Actions.Unlock;
+						if (context.OnlineInfo.LockState == DtmContext.DeviceLockStates.Unlocked) action = SilFunctions.Actions.@lock;
+                        else action = SilFunctions.Actions.unlock;
 					}
 					saudTypeId = new ZalvarenSubDeviceId(context.DeviceTypeId);
 					subDeviceTypeId = saudTypeId.SubId;
@@ -144,8 +144,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						state = States.waitWritePin;
 						comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 						comm.AddParameterG3(1, "Pin", transactionsList, 1, pin);
-						if (action == SilFunctions.Actions.UnLockPin) action = SilFunctions.Actions.Verify;
-						if (action == SilFunctions.Actions.LockPin) action = SilFunctions.Actions.PinLock;
+						if (action == SilFunctions.Actions.UnLockPin) action = SilFunctions.Actions.verification;
+						if (action == SilFunctions.Actions.LockPin) action = SilFunctions.Actions.writePinAndlockNotSil;
 					}
 					else state = States.lockUnlock;
 					break;
@@ -175,8 +175,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 					comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.SilAction, subDeviceTypeId));
 					dataArray = new CommPacket.VvoStructElement[2];
-					dataArray[0] = new CommPacket.VvoStructElement("action", VvoTransaction.VVODataTypes.DSUINT.ToString(), (int)action);
-					dataArray[1] = new CommPacket.VvoStructElement("pin", VvoTransaction.VVODataTypes.DUINT.ToString(), pin);
+					dataArray[0] = new CommPacket.VvoStructElement("action", VvoTransaction.VVODataTypes.UWORD.ToString(), (int)action);
+					dataArray[1] = new CommPacket.VvoStructElement("pin", VvoTransaction.VVODataTypes.ULONG.ToString(), pin);
 					comm.SetDataStructG3(1, ref dataArray);
 					state = States.waitLockUnlock;
 					break;
@@ -234,7 +234,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 actionSuccessful = true;
                                 // Only verify actions go on to collect verification data; all
                                 // other actions go directly to reading the lock state.
-                                if (action == SilFunctions.Actions.Verify || action == SilFunctions.Actions.UnLockPin)
+                                if (action == SilFunctions.Actions.verification || action == SilFunctions.Actions.UnLockPin)
 								{
 									state = States.loadStringConstant;
 								}
@@ -333,9 +333,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					comm.AddParameterG3(1, P3Functions.Vvo3IndexNo(P3Functions.Vvo3Struct.Verification, subDeviceTypeId));
 					dataArray = new CommPacket.VvoStructElement[2];
 					if (uploadParamType == "SIL")
-						dataArray[0] = new CommPacket.VvoStructElement("Selection", VvoTransaction.VVODataTypes.DSUINT.ToString(), (int)EnumVerificationSelection.ChangedSilParameter);
+						dataArray[0] = new CommPacket.VvoStructElement("Selection", VvoTransaction.VVODataTypes.UWORD.ToString(), (int)EnumVerificationSelection.ChangedSilParameter);
 					else
-						dataArray[0] = new CommPacket.VvoStructElement("Selection", VvoTransaction.VVODataTypes.DSUINT.ToString(), (int)EnumVerificationSelection.ChangedNonSilParameter);
+						dataArray[0] = new CommPacket.VvoStructElement("Selection", VvoTransaction.VVODataTypes.UWORD.ToString(), (int)EnumVerificationSelection.ChangedNonSilParameter);
 
 					// Locale 0x407 selects 49 as the verification language code; every other
 					// locale keeps the default of 44. Because lan is a field, a value of 49
@@ -343,7 +343,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if (dictionary.CurrentLanguage.LocaleId == 0x00000407)
 						lan = 49;
 
-					dataArray[1] = new CommPacket.VvoStructElement("VerificationLanguage", VvoTransaction.VVODataTypes.DSUINT.ToString(), lan);
+					dataArray[1] = new CommPacket.VvoStructElement("VerificationLanguage", VvoTransaction.VVODataTypes.UWORD.ToString(), lan);
 
 					comm.SetDataStructG3(1, ref dataArray);
 					state = States.waitRequest;
@@ -606,7 +606,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 							// Only Activate and Deactivate trigger a full parameter upload
 							// afterwards, which matches VariablesChanged.
-							if (action == SilFunctions.Actions.Activate || action == SilFunctions.Actions.Deactivate)
+							if (action == SilFunctions.Actions.activateSIL || action == SilFunctions.Actions.deactivateSIL)
 							{
 								state = States.reload;
 							}
@@ -711,7 +711,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 				// Verification arrays are filled only for verify actions. A list stays null if its
 				// pass never ran, and the matching output arrays are then left unset.
-				if (action == SilFunctions.Actions.Verify || action == SilFunctions.Actions.UnLockPin)
+				if (action == SilFunctions.Actions.verification || action == SilFunctions.Actions.UnLockPin)
 				{
 					if (verificationName != null)
 					{
@@ -755,7 +755,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		/// <summary>
 		/// Only these two actions reload the parameters, so only they signal changed variables.
 		/// </summary>
-		public override bool VariablesChanged { get => (action == SilFunctions.Actions.Activate || action == SilFunctions.Actions.Deactivate); }
+		public override bool VariablesChanged { get => (action == SilFunctions.Actions.activateSIL || action == SilFunctions.Actions.deactivateSIL); }
 
 		/// <summary>
 		/// Retrieves the variables produced by the job

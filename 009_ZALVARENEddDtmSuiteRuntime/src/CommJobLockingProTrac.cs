@@ -120,7 +120,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							progressData.AddStep((int)States.checkAction, 40.0, dictionary.Text("anon_sId_586"));
 							break;
 						case DtmContext.DeviceLockStates.lockedQualified:
-							if (action == SilFunctions.Actions.VerificationFailed)
+							if (action == SilFunctions.Actions.verificationFailed)
 								progressData.AddStep((int)States.waitingVerifyFail, 40.0, dictionary.Text("anon_sId_588"));
 							else
 								progressData.AddStep((int)States.checkAction, 40.0, dictionary.Text("anon_sId_587"));
@@ -128,7 +128,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					}
 					// A verification-failed request skips the PIN write and goes straight to
 					// writing parameter 211.
-					if (action == SilFunctions.Actions.VerificationFailed)
+					if (action == SilFunctions.Actions.verificationFailed)
 						state = States.verifyFail;
 					else
 						state = States.checkPin;
@@ -632,7 +632,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				res.Success = 1;
 				// Name and value arrays are filled only for a verification check. For other
 				// actions they stay unset.
-				if (action == SilFunctions.Actions.VerificationCheck)
+				if (action == SilFunctions.Actions.verification)
 				{
 					if (verificationName != null && verificationValue != null)
 					{

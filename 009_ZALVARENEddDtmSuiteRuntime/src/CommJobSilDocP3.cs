@@ -354,7 +354,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (uploadParamType == "SIL")
                         {
 
-                        verificationLanguage = da.ApplicationInformation.DisplayLanguageName;
+                        verificationLanguage = da.Context.LanguageId;
                         verificationDeviceType = devData.GetVariable("DeviceName").ValueStr;
                         verificationAddress = context.DtmVendor.Address.Replace("&", "&&");
                         verificationTag = devData.GetVariable("DeviceTag").ValueStr;

@@ -1138,6 +1138,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             Ethernet = 12
         }
 
+        /// <summary>
+        /// In SIL mode the SIL CPU holds relays 3 and 4 (AB 10 and 11, see ChangeSil); their
+        /// parameters go through the SIL parameter path, not the block download.
+        /// </summary>
+        public bool IsSilCpuParameter(string blockType, int blockNo, bool isSil)
+        {
+            return isSil && blockType == "AB" && (blockNo == 10 || blockNo == 11);
+        }
+
         public enum SilParameters
         {
             AusgangsbetriebsartRel3 = 1,

@@ -29,7 +29,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             xRayAlarm,
             stdSlave,
             vaporCompensation,
-            weighScaleSumSlave
+            weighScaleSumSlave,
+            // Input applications whose input address a download writes.
+            xrfPlus,
+            AutoStandardize_Mode_1,
+            dualLevelPlusSummation
         }
 
         public enum ProtracDeviceClass

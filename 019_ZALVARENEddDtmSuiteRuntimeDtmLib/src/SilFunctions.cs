@@ -21,6 +21,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			unlockSil = 8,
 			writePinAndlockNotSil = 9,
 			writePinAndLockAndVerify = 10,
+			// Requests that the locking jobs translate or answer with device data.
+			@lock = 11,
+			LockPin = 12,
+			UnLockPin = 13,
+			LockUnlock = 14,
+			LockNow = 15,
+			QualifyNow = 16,
+			ExitVerifyMode = 17,
+			setParameters = 18,
+			setParametersSil = 19,
+			setParametersMET = 20,
+			GetLockState = 21,
+			GetOperatingState = 22,
+			activateSdSingleParameterAccess = 23,
+			SilUiShow = 24,
 			unlock = 1000
 		};
 

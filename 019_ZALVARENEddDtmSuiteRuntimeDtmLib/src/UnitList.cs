@@ -67,6 +67,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         private static Table ParseTable(string tableName)
         {
             Table t;
+            // DtmBo.Config selects the PROFIBUS table as "PB".
+            if (tableName != null && tableName.Trim().Equals("PB", StringComparison.OrdinalIgnoreCase)) return Table.PB_FF;
             if (tableName != null && Enum.TryParse(tableName.Trim(), true, out t)) return t;
             return Table.HART;
         }

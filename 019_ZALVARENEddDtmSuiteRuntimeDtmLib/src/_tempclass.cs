@@ -30,7 +30,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             VL = 201,
             VM = 202,
             VT = 203,
-            VV = 204
+            VV = 204,
+            ZalvarenFlow45 = 205
         }
 
 
@@ -43,7 +44,33 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             hart2L2 = 3,
             vbus = 4,
             pb = 5,
-            ff = 6
+            ff = 6,
+            // Power supply kinds read from the PowerSupply variable.
+            devTypeFixed5 = 7,
+            devTypeFixed24 = 8,
+            btCoaxial = 9,
+            btCanOpen = 10,
+            D_054_PTP = 11,
+            D_Lin = 12
+        }
+
+        /// <summary>Field bus manufacturer ids reported when the device gives none.</summary>
+        public enum FieldBusManufId
+        {
+            Hart = 0x62,
+            FfGS = 0x0056474B
+        }
+
+        /// <summary>Reset action ids of the reset request XML (id attribute).</summary>
+        public enum JobActionIds
+        {
+            ResetOffset = 4,
+            ResetOffetAdjAll = 18,
+            ResetTotalizerSingle = 21,
+            ResetPtbHardware = 23,
+            ResetT6x = 1000,
+            ResetVaporCompFactor = 1500,
+            ResetTotalizer = 2000
         }
 
         private string deviceTypeNo;

@@ -688,7 +688,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             checkOldAddrOccupied,
             checkNewAddrFree,
             changeAddress,
-            error
+            error,
+            // states of the address change control while it waits for a job reply
+            idle,
+            busyChannelChange,
+            busyReadAddress,
+            busyGetCurrentMode,
+            busyCheckNewAddrFree,
+            busyAddrChange,
+            // requests the job starts from
+            webConfirmation,
+            webIdentify,
+            webConfirmAutoReadCT,
+            webConfirmCheckFree,
+            webApply
         }
         [XmlAttribute]
         public GuiStates GuiState;

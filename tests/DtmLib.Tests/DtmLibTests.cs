@@ -24,6 +24,9 @@ namespace DtmLib.Tests
         {
             DtmMethodsBase f = DtmMethodsBase.GetFunctionsByNamespace("Ble");
             Assert.IsType<BleFunctions>(f);
+            Assert.IsType<P3PulsFlexFunctions>(DtmMethodsBase.GetFunctionsByNamespace("P3"));      // namespaces of the type table
+            Assert.IsType<PlicsMethods>(DtmMethodsBase.GetFunctionsByNamespace("plics"));
+            Assert.IsType<MetScanPrMethods>(DtmMethodsBase.GetFunctionsByNamespace("met"));
             Assert.Equal("compactMsValDisplayOnline", f.GetCompactMvDisplayName(new DtmContext()));
             Assert.Same(f, DtmMethodsBase.GetFunctionsByNamespace("ble"));
             Assert.Equal(typeof(DtmMethodsBase), DtmMethodsBase.GetFunctionsByNamespace("NoSuchFamily").GetType());

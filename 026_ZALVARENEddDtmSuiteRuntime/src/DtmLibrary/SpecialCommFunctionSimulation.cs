@@ -70,9 +70,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // job re-runs this step on every call and never advances.
                     switch (busType)
                     {
-                        case ZalvarenSubDeviceId.BusTypes.D_031_A4:
-                        case ZalvarenSubDeviceId.BusTypes.D_031_TOF:
-                        case ZalvarenSubDeviceId.BusTypes.D_0314_B:
+                        case ZalvarenSubDeviceId.BusTypes.hart4L:
+                        case ZalvarenSubDeviceId.BusTypes.hart2L1:
+                        case ZalvarenSubDeviceId.BusTypes.hart2L2:
                             comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                             comm.AddParameter(1, 75, true, CommJob.IndexBytes("0,1,2"));
                             comm.AddParameter(2, 75, true, CommJob.IndexBytes("1,1,2"));
@@ -157,9 +157,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 							double d = double.Parse(elem.GetAttribute("value"));
 							switch (busType)
 							{
-							    case ZalvarenSubDeviceId.BusTypes.D_031_A4:
-								case ZalvarenSubDeviceId.BusTypes.D_031_TOF:
-								case ZalvarenSubDeviceId.BusTypes.D_0314_B:
+							    case ZalvarenSubDeviceId.BusTypes.hart4L:
+								case ZalvarenSubDeviceId.BusTypes.hart2L1:
+								case ZalvarenSubDeviceId.BusTypes.hart2L2:
 									switch (elem.GetAttribute ("id"))
 									{
 										case "0":   // Temp V1

@@ -75,6 +75,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		}
 
 		/// <summary>
+		/// sets a logical bit (same numbering as GetBit; indexes past the end are ignored)
+		/// </summary>
+		public void SetBit(int idx, bool value)
+		{
+			int loop = idx/8;
+			int bit = idx%8;
+			if(loop<this.bytes.Length)
+			{
+				if(value)
+					this.bytes[loop] |= (byte)(1<<bit);
+				else
+					this.bytes[loop] &= (byte)~(1<<bit);
+			}
+		}
+
+		/// <summary>
 		/// getter/setter bytes as string in hex 
 		/// </summary>
 		public string StringValue

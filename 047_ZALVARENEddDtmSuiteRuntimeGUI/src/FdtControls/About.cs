@@ -6,7 +6,7 @@ using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 {
-	public class About : ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControlSimpleSg
+	public class About : ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls.FdtControlSimpleSg
 	{
 		private System.Windows.Forms.Label lblHeader1;
 		private System.Windows.Forms.Label lblAddress;

@@ -1,6 +1,5 @@
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 {
-    using CommFunctionLibrary;
     using System;
     using System.ComponentModel;
     using System.Diagnostics;
@@ -13,13 +12,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
     using ZALVAREN.EddDtmSuite.Runtime;
     using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
     using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-    using ZALVAREN.EddDtmSuite.Runtime.External;
     using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
     using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
-    using ZALVAREN.EddDtmSuite.Runtime.Logger;
     using ZALVAREN.EddDtmSuite.sgControls;
-    using ZALVAREN.EddDtmSuite.Runtime.UserRights;
-    using ZALVAREN.CommFunctionLibrary;
 
     public class FdtControlChangeDeviceAddress : ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls.FdtControlSimpleSg
     {

@@ -2,15 +2,10 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using ZALVAREN.EddDtmSuite.Runtime.DocuLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Help;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.ImageGenerator;
-using ZALVAREN.EddDtmSuite.Runtime.PictureGenerator;
 
-using ZALVAREN.EddDtmSuite.ExceptionCatcher;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 {

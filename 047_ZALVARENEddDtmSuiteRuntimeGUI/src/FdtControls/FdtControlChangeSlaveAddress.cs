@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.sgControls;
-using ZALVAREN.EddDtmSuite.HartCommFunktionLib;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 {

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.IO;
 using System.Xml;
-using ZALVAREN.EddDtmSuite.Application.JaldetoSpecifics;
 using ZALVAREN.EddDtmSuite.Runtime;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls

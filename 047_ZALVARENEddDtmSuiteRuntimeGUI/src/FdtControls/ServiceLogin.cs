@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.Framework.VendorSpecific;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 {

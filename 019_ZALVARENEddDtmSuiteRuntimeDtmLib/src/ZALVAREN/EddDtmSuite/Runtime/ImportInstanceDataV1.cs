@@ -779,14 +779,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         private XmlDocument loadConversion(DtmContext context)
         {
             // A trailing "3" is dropped from the family name, so "ABC3" and "ABC" both load
-            // XML/Conversion_ABC.xml from the DTM path.
+            // xml/Conversion_ABC.xml from the DTM path.
             string sFamily = context.DtmFamily;
             if (sFamily.EndsWith("3"))
                 sFamily = sFamily.Remove(sFamily.Length - 1, 1);
             var xConverter = new XmlDocument();
             try
             {
-                xConverter.Load(System.IO.Path.Combine(context.DtmPath, Path.Combine("XML", "Conversion_" + sFamily + ".xml")));
+                xConverter.Load(System.IO.Path.Combine(context.DtmPath, Path.Combine("xml", "Conversion_" + sFamily + ".xml")));
             }
             catch (Exception le)
             {

@@ -3,7 +3,6 @@
 using System;
 using System.IO;
 using System.Windows.Forms;
-using C1.Win.C1FlexGrid;
 
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
