@@ -53,23 +53,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         }
 
         /// <summary>
-        /// The vendor's service login. The setup of a service installation stores the SHA-256 hash
-        /// (hex) of the service password in the install key (see Installation) as "ServicePassword";
-        /// without that entry no password is accepted.
+        /// The vendor's service login. The service password is not part of this code, so no
+        /// entry passes the check.
         /// </summary>
         public static class Service
         {
             public static bool CheckServicePw(string pw)
             {
-                string stored;
-                using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\" + Installation.Vendor + @"\" + Installation.Vendor + "DTM2"))
-                    stored = key == null ? null : key.GetValue("ServicePassword") as string;
-                if (string.IsNullOrEmpty(stored) || string.IsNullOrEmpty(pw)) return false;
-                using (System.Security.Cryptography.SHA256 sha = System.Security.Cryptography.SHA256.Create())
-                {
-                    byte[] hash = sha.ComputeHash(System.Text.Encoding.UTF8.GetBytes(pw));
-                    return string.Equals(System.BitConverter.ToString(hash).Replace("-", ""), stored.Trim(), System.StringComparison.OrdinalIgnoreCase);
-                }
+                return false;
             }
         }
 

@@ -221,5 +221,21 @@ namespace Comm.Tests
             Assert.Equal(1234.5f, Float(doc.DocumentElement.GetAttribute("CollectedCounts")));
             Assert.Equal("CalibrationGetCountsDynamic", doc.DocumentElement.GetAttribute("PageName"));
         }
+        [Fact]
+        public void EventTestMetWaitsUntilTheDeviceClearsTheActionItem()
+        {
+            device.SetVvo(true, (int)ParListAddresses.ActionItem, "12,3,1", "UBYTE", "0");
+            CommJobEventTestMet job = new CommJobEventTestMet(Request(CommJob.JobTypes.eventTestMet, "<EventTest id=\"12\" blockNr=\"3\" blockSel=\"1\"/>"),
+                Connect(), new DtmContext(), new InstanceVariables(true), new Parameters(), new Transactions(), new TextProvider(""));
+            for (int i = 0; i < 10; i++)
+                job.DoJob();
+            Assert.Equal("1", device.GetVvo(true, (int)ParListAddresses.ActionItem, "12,3,1"));
+            Assert.NotEqual(CommJob.JobStates.done, job.JobState);
+
+            // the device has run the test
+            device.SetVvo(true, (int)ParListAddresses.ActionItem, "12,3,1", "UBYTE", "0");
+            Run(job);
+            Assert.True(job.Success);
+        }
     }
 }

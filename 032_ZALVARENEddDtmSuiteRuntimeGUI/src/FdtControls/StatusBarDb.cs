@@ -102,7 +102,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 			/// <summary>Device</summary>
 			device,
 			/// <summary>Synchronized</summary>
-			synchronized
+			synchronized,
+			/// <summary>No data set shown (controls without parameter data)</summary>
+			None
 		}	
 		#endregion
 

@@ -24,6 +24,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 		protected System.Windows.Forms.Button btLicence;
 		private System.ComponentModel.Container components = null;
 
+		public About()
+		{
+			InitializeComponent();
+		}
+
 		protected override void Dispose( bool disposing )
 		{
 			if( disposing )
@@ -321,7 +326,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 				setInfo();
 				initStatusBar();
 
-				statusBar1.SetDtmState(context, dictionary, FdtControlBase.ConnectionStates.Online);
+				statusBar1.SetDtmState(context, dictionary, FdtControlBase.ConnectionStates.ok);
 				statusBar1.SetNamurIcon(DtmMethodsBase.StatusIconId.Default, dictionary);
         statusBar1.SetUserIcon(context, dictionary);
 				statusBar1.SetDatasetStateIcon(devData, dictionary);

@@ -82,6 +82,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             error = 2
         }
 
+        public FdtControlChangeDeviceAddress()
+        {
+            InitializeComponent();
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing && (this.components != null))
@@ -392,11 +397,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             initStatusBar();
 
             // set border icons
-            statusBar1.SetDtmState(context, dictionary, FdtControlBase.ConnectionStates.Online);
+            statusBar1.SetDtmState(context, dictionary, FdtControlBase.ConnectionStates.ok);
             statusBar1.SetNamurIcon(DtmMethodsBase.StatusIconId.ok, dictionary);
             statusBar1.SetUserIcon(context, dictionary);
             statusBar1.SetDatasetStateIcon(devData, dictionary);
-            statusBar1.SetDataSource(context, dictionary, StatusBarDb.DataSource.Device, false, false);
+            statusBar1.SetDataSource(context, dictionary, StatusBarDb.DataSource.device, false, false);
 
             buttonClose.Text = dictionary.Text("13");
             // Unique owner id for this control instance; serviceCallback matches result.OwnerId
@@ -991,7 +996,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
         protected override void executionContextChanged(DtmContext oldContext)
         {
-            statusBar1.SetDtmState(context, dictionary, FdtControlBase.ConnectionStates.Offline);
+            statusBar1.SetDtmState(context, dictionary, FdtControlBase.ConnectionStates.unknown);
 
             if (context.LanguageId != oldContext.LanguageId)
             {
@@ -1025,8 +1030,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             {
                 // Fill list elements now since translation is available
                 this.sgListLoopCurrentMode.Clear();
-                this.sgListLoopCurrentMode.Add(0L, dictionary.Text("userA_sId_120419_142113" /* off */));
-                this.sgListLoopCurrentMode.Add(1L, dictionary.Text("userA_sId_120419_142134" /* on */));
+                this.sgListLoopCurrentMode.Add(0, dictionary.Text("userA_sId_120419_142113" /* off */));
+                this.sgListLoopCurrentMode.Add(1, dictionary.Text("userA_sId_120419_142134" /* on */));
             }
         }
 

@@ -187,11 +187,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
       // Init der Buttons und Icons an der Statusleiste.
       initStatusBar();
       // The status bar icons are set only after initStatusBar has prepared the bar.
-      statusBar1.SetDtmState(context, dictionary, ConnectionStates.IO);
+      statusBar1.SetDtmState(context, dictionary, ConnectionStates.ok);
       statusBar1.SetNamurIcon(DtmMethodsBase.StatusIconId.ok, dictionary);
       statusBar1.SetUserIcon(context, dictionary);
       statusBar1.SetDatasetStateIcon(devData, dictionary);
-      statusBar1.SetDataSource(context, dictionary, StatusBarDb.DataSource.MasterParameter, false, false);
+      statusBar1.SetDataSource(context, dictionary, StatusBarDb.DataSource.None, false, false);
 
       //Schließen
       buttonClose.Text = dictionary.Text("13");

@@ -226,11 +226,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             base.initDevData();
             base.setInfo();
             this.initStatusBar();
-            statusBar1.SetDtmState(context, dictionary, ConnectionStates.offlineWithParameterData);
+            statusBar1.SetDtmState(context, dictionary, ConnectionStates.unknown);
             statusBar1.SetNamurIcon(DtmMethodsBase.StatusIconId.offlineWithParameter, dictionary);
             statusBar1.SetUserIcon(context, dictionary);
             statusBar1.SetDatasetStateIcon(devData, dictionary);
-            statusBar1.SetDataSource(context, dictionary, StatusBarDb.DataSource.noConnection, false, false);
+            statusBar1.SetDataSource(context, dictionary, StatusBarDb.DataSource.None, false, false);
 
             this.buttonClose.Text = dictionary.Text("13");
 
@@ -932,7 +932,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
         /// <param name="oldContext">The context object before the change.</param>
         protected override void executionContextChanged(DtmContext oldContext)
         {
-            this.statusBar1.SetDtmState(context, dictionary, ConnectionStates.online);
+            this.statusBar1.SetDtmState(context, dictionary, ConnectionStates.ok);
 
             // Texts are rebuilt only when the language really changed; the list entries stay as
             // they are so the current selection is kept.

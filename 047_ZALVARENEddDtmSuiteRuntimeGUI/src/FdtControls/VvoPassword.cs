@@ -41,6 +41,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 		private System.Windows.Forms.Button cmdOK;
 		private System.ComponentModel.Container components;
 
+		public VvoPassword()
+		{
+			InitializeComponent();
+		}
+
 		protected override void Dispose( bool disposing )
 		{
 			if( disposing )
@@ -285,6 +290,41 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
 		}
 
+		/// <summary>
+		/// Loads the data set and header, then reads the password state of the device; the
+		/// result arrives in serviceCallback while the state is connecting.
+		/// </summary>
+		protected override bool addFdtAxInit()
+		{
+			initDevData();
+			setInfo();
+			initStatusBar();
+			this.statusBar1.SetDtmState(this.context,this.dictionary,FdtControlBase.ConnectionStates.ok);
+			this.statusBar1.SetUserIcon(this.context,this.dictionary);
+			this.sgSavePw.CurrentValue = this.devData.GetVariable("PasswordSave") != null && this.devData.GetVariable("PasswordSave").ValueInt == 1;
+
+			JobRequestData jrd = new JobRequestData();
+			jrd.BlockingGui = true;
+			jrd.GuiId = fdtInvokeId;
+			jrd.HideProgress = true;
+			jrd.JobType = ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.vvoPassword;
+			jrd.OwnerId = "passwordGUI";
+			jrd.SendFdtOnProgress = false;
+			jrd.SpecificData = "<req mode=\"upload\"/>";
+			if (this.sendMessageToBoString("NewCommJob",jrd.Serialize()) == "1")
+			{
+				this.state = VvoPassword.States.connecting;
+				this.showCommunication(this.dictionary.Text("2188"));
+			}
+			else
+			{
+				this.context.OnError(this.dictionary.Text("editor_sId_2"));
+				this.panelParameter.Enabled = false;
+				this.state = VvoPassword.States.error;
+			}
+			return true;
+		}
+
 		protected override int addFdtAxPrepareToRelease()
 		{
 			return 1;
@@ -491,7 +531,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
 		protected override void executionContextChanged(DtmContext oldContext)
 		{
-			this.statusBar1.SetDtmState(this.context,this.dictionary,FdtControlBase.ConnectionStates.online);
+			this.statusBar1.SetDtmState(this.context,this.dictionary,FdtControlBase.ConnectionStates.ok);
 		}
 
 		private void cmdCancel_Click(object sender, System.EventArgs e)
