@@ -426,9 +426,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     // Non-numeric text in either calibration field means they were never written:
                     // rewind and use "0".
-                    if ((this.min_abgleich != "0" && DtmMethodsBase.DoubleParse(this.min_abgleich) == 0) ||
+                    if ((this.min_abgleich != "0" && this.min_abgleich != "" && DtmMethodsBase.DoubleParse(this.min_abgleich) == 0) ||
 
-                        (this.max_abgleich != "0" && DtmMethodsBase.DoubleParse(this.max_abgleich) == 0))
+                        (this.max_abgleich != "0" && this.max_abgleich != "" && DtmMethodsBase.DoubleParse(this.max_abgleich) == 0))
                     {
 
                         br.BaseStream.Seek(pos, SeekOrigin.Begin);

@@ -851,8 +851,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 if (trendData.MenuEntry.alTypeNr.Count > 0)
                     strHeaderLine += " typ_nr=\"" + trendData.MenuEntry.alTypeNr[i - 1].ToString() + "\"";
 
-                if (trendData.MenuEntry.alUserVisibility.Count > 0)
-                    strHeaderLine += " user_visibility=\"" + trendData.MenuEntry.alUserVisibility[i - 1].ToString() + "\"";
+                // Required from 0.97 on; visible when the menu holds no visibility (older file).
+                strHeaderLine += " user_visibility=\"" + (trendData.MenuEntry.alUserVisibility.Count > 0 ? trendData.MenuEntry.alUserVisibility[i - 1] : true).ToString() + "\"";
 
                 // Group headers stay open for their children. All other entries are self-closed.
                 if (trendData.MenuEntry.alTypeNr.Count > 0)     // nur spezieller Fall für defekte Datei

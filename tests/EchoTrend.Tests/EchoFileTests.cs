@@ -1,0 +1,106 @@
+using System;
+using System.IO;
+using Xunit;
+using ZALVAREN.EddDtmSuite.Runtime;
+
+namespace EchoTrend.Tests
+{
+    public class EchoFileTests
+    {
+        static string newFolder()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "echotrend_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        [Fact]
+        public void EchoShotsWrittenToEchoFileAreReadBack()
+        {
+            string dir = newFolder();
+            try
+            {
+                EchoFileV2 file = new EchoFileV2();
+                file.Filepath = dir;
+                file.Filename = "echo";
+                file.Version = EchoFileBase.CurrentFileVersionP2;
+                file.SensorInfo.SerialNumber = "12345678";
+                file.SensorInfo.Min_abgleich = "0.5";
+                file.SensorInfo.Max_abgleich = "10";
+                file.FileInfo.Comment = "filling";
+                Assert.True(file.Create());
+                for (int i = 0; i < 2; i++)
+                {
+                    EchoKurveData curve = new EchoKurveData(EchoKurveData.CurveTypes.echokurve);
+                    curve.CurveData = new short[] { 1, (short)(2 + i), 3 };
+                    EchoShot shot = new EchoShot();
+                    shot.DateValue = 45000 + i;
+                    shot.Items[(int)EchoShot.EchoShotItems.Echokurve] = new EchoShotItem(EchoShot.EchoShotItems.Echokurve) { Data = curve };
+                    shot.Items[(int)EchoShot.EchoShotItems.Distanz] = new EchoShotItem(EchoShot.EchoShotItems.Distanz) { Data = 3.25 + i };
+                    Assert.True(file.AddShot(shot));
+                }
+                file.Close();
+
+                EchoFileV2 read = new EchoFileV2();
+                read.Filepath = dir;
+                read.Filename = "echo";
+                Assert.True(read.Open());
+                Assert.Equal(2, read.Length);
+                Assert.Equal("12345678", read.SensorInfo.SerialNumber);
+                Assert.Equal("filling", read.FileInfo.Comment);
+                EchoShot back = read.GetEchoShotFromIndex(1);
+                read.Close();
+                Assert.Equal(45001, back.DateValue);
+                Assert.Equal(new short[] { 1, 3, 3 }, ((EchoKurveData)back.GetItemData((int)EchoShot.EchoShotItems.Echokurve)).CurveData);
+                Assert.Equal(4.25, (double)back.GetItemData((int)EchoShot.EchoShotItems.Distanz));
+            }
+            finally { Directory.Delete(dir, true); }
+        }
+
+        [Fact]
+        public void EchoFileWithoutCalibrationIsReadBack()
+        {
+            string dir = newFolder();
+            try
+            {
+                EchoFileV2 file = new EchoFileV2();
+                file.Filepath = dir;
+                file.Filename = "echo";
+                file.Version = EchoFileBase.CurrentFileVersionP2;
+                file.SensorInfo.SerialNumber = "12345678";
+                file.SensorInfo.DtmVersion = "1.2.3";
+                Assert.True(file.Create());
+                file.Close();
+
+                EchoFileV2 read = new EchoFileV2();
+                read.Filepath = dir;
+                read.Filename = "echo";
+                Assert.True(read.Open());
+                read.Close();
+                Assert.Equal("", read.SensorInfo.Min_abgleich);
+                Assert.Equal("1.2.3", read.SensorInfo.DtmVersion);
+            }
+            finally { Directory.Delete(dir, true); }
+        }
+
+        [Fact]
+        public void EchoFileOfNewerVersionIsRefused()
+        {
+            string dir = newFolder();
+            try
+            {
+                using (BinaryWriter w = new BinaryWriter(File.Create(Path.Combine(dir, "echo" + EchoFileBase.EchoCurveP2Ext))))
+                {
+                    w.Write((short)(EchoFileBase.CurrentFileVersionP2 + 1));
+                    w.Write(0);
+                }
+                EchoFileV2 file = new EchoFileV2();
+                file.Filepath = dir;
+                file.Filename = "echo";
+                Assert.False(file.Open());
+                Assert.Contains("echo", file.LastError);
+            }
+            finally { Directory.Delete(dir, true); }
+        }
+    }
+}
