@@ -109,7 +109,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // The three mode checks are independent ifs; a mode matching none of them leaves the
             // state at notStarted, so the job builds nothing and is entered again on the next
             // call.
-            if (jobData.Mode == CsrSimCard.Modes.getStatus)
+            if (jobData.Mode == CsrSimCard.Modes.readTry)
             {
             comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
             // Status read: slot 1 gets the remaining tries from parameter 137, and slot 2 gets the
