@@ -523,6 +523,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 new DtmMethodArgument(arg.Variables, arg.Context, arg.Dictionary, blockNo, parList), parList);
         }
 
+        /// <summary>
+        /// As above; a value the input field marks as not legal is still stored, without
+        /// validation or PostEditAction, and the variable is marked invalid (returns false).
+        /// </summary>
+        public bool ChangeVariable(string name, string blockType, int blockNo, string newValue, DtmMethodArgument arg, Parameters parList, bool legalValue)
+        {
+            if (legalValue) return ChangeVariable(name, blockType, blockNo, newValue, arg, parList);
+            InstanceVariable variable = arg.Variables.GetVariable(name, blockType, blockNo);
+            if (variable == null) return false;
+            variable.ValueStr = newValue;
+            variable.SetOfflineChanged();
+            variable.Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
+            return false;
+        }
+
         private bool changeVariable(InstanceVariable variable, string name, string newValue, DtmMethodArgument arg, Parameters parList)
         {
             if (variable == null) return false;

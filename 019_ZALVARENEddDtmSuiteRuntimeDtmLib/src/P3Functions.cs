@@ -680,6 +680,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             return string.Join(",", result.ToArray());
         }
 
+        /// <summary>
+        /// Same for a page of the page definition: its elements' and used variables' names; "" for
+        /// an unknown page.
+        /// </summary>
+        public string ParameterListForPage(string pageName, Pages pages, InstanceVariables vars, Parameters parList, bool onlyNotLoaded)
+        {
+            Page page = pages == null ? null : pages.getPageByName(pageName);
+            if (page == null) return "";
+            System.Collections.Generic.List<string> names = new System.Collections.Generic.List<string>();
+            for (int i = 0; i < page.PageElements.Count; i++)
+                if (!names.Contains(page.PageElements[i].ID)) names.Add(page.PageElements[i].ID);
+            if (page.UsedVariables != null)
+                for (int i = 0; i < page.UsedVariables.Count; i++)
+                    if (!names.Contains(page.UsedVariables[i].Name)) names.Add(page.UsedVariables[i].Name);
+            return ParameterListForPage(string.Join(",", names.ToArray()), vars, parList, onlyNotLoaded);
+        }
+
         /// <summary>Unit group of the level scaling from its unit (the last group holding it wins); not marked for writing.</summary>
         public bool SetScalingUnitGroupSel_Level(DtmMethodArgument arg)
         {

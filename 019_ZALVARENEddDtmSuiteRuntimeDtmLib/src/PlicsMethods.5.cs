@@ -159,5 +159,32 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			deviceData.GetVariable("Offset").SetOfflineChanged();
 			return true;
 		}
+
+		/// <summary>
+		/// Request of the false signal action (generic page button "FalseSignalAction"): the selected
+		/// action with its range; the actions to a distance (1, 2) run from 0 to the distance.
+		/// </summary>
+		[DtmFunction("xml-String für die Action-Function: FalseSignalAction aufbauen")]
+		[UsedVariables("FalseSignalFunctionSel,FalseSignalFunctionRangeFrom,FalseSignalFunctionRangeTo,FalseSignalFunctionDistance")]
+		public string FalseSignalActionStr(InstanceVariables devData)
+		{
+			RequestEchoCurves request = new RequestEchoCurves();
+			request.FalseSignal = true;
+			request.FalseSignalMode = devData.GetVariable("FalseSignalFunctionSel").ValueInt;
+			if (request.FalseSignalMode == 1 || request.FalseSignalMode == 2)
+				request.FalseSignalEnd = devData.GetVariable("FalseSignalFunctionDistance").ValueDbl;
+			else
+			{
+				request.FalseSignalStart = devData.GetVariable("FalseSignalFunctionRangeFrom").ValueDbl;
+				request.FalseSignalEnd = devData.GetVariable("FalseSignalFunctionRangeTo").ValueDbl;
+			}
+			return request.SerializeXml();
+		}
+
+		/// <summary>Yes/no question before the false signal action is sent to the device.</summary>
+		public string FalseSignalQuestionText(InstanceVariables devData, ZALVAREN.EddDtmSuite.Runtime.Text.TextProvider dictionary)
+		{
+			return dictionary.Text("180");
+		}
 	}
 }

@@ -846,7 +846,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             readTry,
             login,
-            writePin
+            writePin,
+            resetPin
         };
 
         [XmlAttribute]

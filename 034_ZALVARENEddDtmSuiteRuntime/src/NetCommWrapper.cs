@@ -66,6 +66,32 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 		}
 
+		/// <summary>
+		/// Job error codes reported beyond the communication states
+		/// </summary>
+		public enum vvoErrCodes
+		{
+			P3_DEVICE_DATA_INVALID = 7
+		}
+
+		/// <summary>
+		/// Parameter status codes of a VVO device (GetParameterStatus)
+		/// </summary>
+		public static class Status
+		{
+			/// <summary>parameter or index not present</summary>
+			public const int ps_Er_InvIndex = 0x84;
+		}
+
+		/// <summary>
+		/// HART response codes
+		/// </summary>
+		public enum HartComStatus
+		{
+			/// <summary>device is in write protect mode</summary>
+			ProgLock = 7
+		}
+
 		#endregion
 
 		#region Members
@@ -532,4 +558,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		}
 	}
 	#endregion
+	/// <summary>
+	/// Parameter status codes of a device that is busy or did not answer in time; a request
+	/// with one of them may be repeated.
+	/// </summary>
+	public enum NetCommCodes
+	{
+		DEVICE_BUSY = 0x89,
+		SERVER_TIMEOUT = 0x8A
+	}
 }
