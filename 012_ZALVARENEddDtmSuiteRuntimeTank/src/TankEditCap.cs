@@ -2,10 +2,8 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using ZALVAREN.EddDtmSuite.DtmContextJaldeto;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using System.Diagnostics;
-using TextStorageJaldeto;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 {

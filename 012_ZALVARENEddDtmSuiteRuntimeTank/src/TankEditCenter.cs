@@ -4,9 +4,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Diagnostics;
 using ZALVAREN.EddDtmSuite.sgControls;
-using ZALVAREN.EddDtmSuite.DtmContextJaldeto;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using TextStorageJaldeto;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 {

@@ -846,13 +846,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
     /// <param name="sender"></param>
     /// <param name="e"></param>
     private void menuInsBox_Click(object sender, System.EventArgs e)
-    {((TankEditSeg)editPage).EditAction(TankEditSeg.EditActions.add, TankSegment.TankSegmentType.Box);}
+    {((TankEditSeg)editPage).EditAction(TankEditSeg.EditActions.add, TankSegment.TankSegmentType.box);}
     private void menuInsCone_Click(object sender, System.EventArgs e)
-    {((TankEditSeg)editPage).EditAction(TankEditSeg.EditActions.add, TankSegment.TankSegmentType.Cone);}
+    {((TankEditSeg)editPage).EditAction(TankEditSeg.EditActions.add, TankSegment.TankSegmentType.cone);}
     private void menuInsCyl_Click(object sender, System.EventArgs e)
-    {((TankEditSeg)editPage).EditAction(TankEditSeg.EditActions.add, TankSegment.TankSegmentType.Cylinder);}
+    {((TankEditSeg)editPage).EditAction(TankEditSeg.EditActions.add, TankSegment.TankSegmentType.cylinder);}
     private void menuInsPyr_Click(object sender, System.EventArgs e)
-    {((TankEditSeg)editPage).EditAction(TankEditSeg.EditActions.add, TankSegment.TankSegmentType.Pyramid);}
+    {((TankEditSeg)editPage).EditAction(TankEditSeg.EditActions.add, TankSegment.TankSegmentType.pyramid);}
 			
 			
     /// <summary>
@@ -1011,13 +1011,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
                 if (isSegSquare)
                 {
                   newSeg = new TankSegmentBox();
-                  newSeg.SetProperty(TankSegment.Properties.DiatD, (DtmLibrary.DtmMethodsBase.DoubleParse(def.GetIniValue("TypU","U_DB"+i.ToString("00")))*iUnitFactor).ToString());
-                  newSeg.SetProperty(TankSegment.Properties.DiatDZ, (DtmLibrary.DtmMethodsBase.DoubleParse(def.GetIniValue("TypU","U_DBZ"+i.ToString("00")))*iUnitFactor).ToString());
+                  newSeg.SetProperty(TankSegment.Properties.BottomWidth, (DtmLibrary.DtmMethodsBase.DoubleParse(def.GetIniValue("TypU","U_DB"+i.ToString("00")))*iUnitFactor).ToString());
+                  newSeg.SetProperty(TankSegment.Properties.BottomDepth, (DtmLibrary.DtmMethodsBase.DoubleParse(def.GetIniValue("TypU","U_DBZ"+i.ToString("00")))*iUnitFactor).ToString());
                 }
                 else
                 {
                   newSeg = new TankSegmentCylinder();
-                  newSeg.SetProperty(TankSegment.Properties.DiatD, (DtmLibrary.DtmMethodsBase.DoubleParse(def.GetIniValue("TypU","U_DB"+i.ToString("00")))*iUnitFactor).ToString());
+                  newSeg.SetProperty(TankSegment.Properties.BottomWidth, (DtmLibrary.DtmMethodsBase.DoubleParse(def.GetIniValue("TypU","U_DB"+i.ToString("00")))*iUnitFactor).ToString());
                 }
                 break;
               
@@ -1028,16 +1028,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
                 if (isSegSquare)
                 {
                   newSeg = new TankSegmentPyramid();
-                  newSeg.SetProperty(TankSegment.Properties.DiatD, (DtmLibrary.DtmMethodsBase.DoubleParse(def.GetIniValue("TypU","U_DB"+i.ToString("00")))*iUnitFactor).ToString());
-                  newSeg.SetProperty(TankSegment.Properties.DiatT, (DtmLibrary.DtmMethodsBase.DoubleParse(def.GetIniValue("TypU","U_DT"+i.ToString("00")))*iUnitFactor).ToString());
-                  newSeg.SetProperty(TankSegment.Properties.DiatDZ, (DtmLibrary.DtmMethodsBase.DoubleParse(def.GetIniValue("TypU","U_DBZ"+i.ToString("00")))*iUnitFactor).ToString());
-                  newSeg.SetProperty(TankSegment.Properties.DiatTZ, (DtmLibrary.DtmMethodsBase.DoubleParse(def.GetIniValue("TypU","U_DTZ"+i.ToString("00")))*iUnitFactor).ToString());
+                  newSeg.SetProperty(TankSegment.Properties.BottomWidth, (DtmLibrary.DtmMethodsBase.DoubleParse(def.GetIniValue("TypU","U_DB"+i.ToString("00")))*iUnitFactor).ToString());
+                  newSeg.SetProperty(TankSegment.Properties.TopWidth, (DtmLibrary.DtmMethodsBase.DoubleParse(def.GetIniValue("TypU","U_DT"+i.ToString("00")))*iUnitFactor).ToString());
+                  newSeg.SetProperty(TankSegment.Properties.BottomDepth, (DtmLibrary.DtmMethodsBase.DoubleParse(def.GetIniValue("TypU","U_DBZ"+i.ToString("00")))*iUnitFactor).ToString());
+                  newSeg.SetProperty(TankSegment.Properties.TopDepth, (DtmLibrary.DtmMethodsBase.DoubleParse(def.GetIniValue("TypU","U_DTZ"+i.ToString("00")))*iUnitFactor).ToString());
                 }
                 else
                 {
                   newSeg = new TankSegmentCone();
-                  newSeg.SetProperty(TankSegment.Properties.DiatD, (DtmLibrary.DtmMethodsBase.DoubleParse(def.GetIniValue("TypU","U_DB"+i.ToString("00")))*iUnitFactor).ToString());
-                  newSeg.SetProperty(TankSegment.Properties.DiatT, (DtmLibrary.DtmMethodsBase.DoubleParse(def.GetIniValue("TypU","U_DT"+i.ToString("00")))*iUnitFactor).ToString());
+                  newSeg.SetProperty(TankSegment.Properties.BottomWidth, (DtmLibrary.DtmMethodsBase.DoubleParse(def.GetIniValue("TypU","U_DB"+i.ToString("00")))*iUnitFactor).ToString());
+                  newSeg.SetProperty(TankSegment.Properties.TopWidth, (DtmLibrary.DtmMethodsBase.DoubleParse(def.GetIniValue("TypU","U_DT"+i.ToString("00")))*iUnitFactor).ToString());
                 }
                 break;
             }

@@ -116,19 +116,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 			{
 				switch(this.table.GetItem(this.table.SelectedIndex).Shape)
 				{
-					case Runtime.Tank.TankSegment.TankSegmentType.Box:
+					case Runtime.Tank.TankSegment.TankSegmentType.box:
 						picName="segBox.png";
 						break;
-					case Runtime.Tank.TankSegment.TankSegmentType.Cone:
+					case Runtime.Tank.TankSegment.TankSegmentType.cone:
 						if ((this.table.GetItem(this.table.SelectedIndex) as TankSegmentCone).DiameterBottom > (this.table.GetItem(this.table.SelectedIndex) as TankSegmentCone).DiameterTop)
 							picName="segCone.png";
 						else
 							picName="segCone2.png";
 						break;
-					case Runtime.Tank.TankSegment.TankSegmentType.Cylinder:
+					case Runtime.Tank.TankSegment.TankSegmentType.cylinder:
 						picName = "segCyl.png";
 						break;
-					case Runtime.Tank.TankSegment.TankSegmentType.Pyramid:
+					case Runtime.Tank.TankSegment.TankSegmentType.pyramid:
 						if ((this.table.GetItem(this.table.SelectedIndex) as TankSegmentPyramid).XWidthBottom > (this.table.GetItem(this.table.SelectedIndex) as TankSegmentPyramid).XWidthTop)
 							picName="segPyr.png";
 						else
@@ -157,7 +157,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 		public void EditAction(EditActions action)
 		{
 			// With no type given, the add action inserts a box.
-			this.EditAction(action, TankSegment.TankSegmentType.Box);
+			this.EditAction(action, TankSegment.TankSegmentType.box);
 		}
 
 
@@ -176,16 +176,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 					TankSegment tankIns = new TankSegmentBox();
 					switch (type)
 					{
-						case TankSegment.TankSegmentType.Box:
+						case TankSegment.TankSegmentType.box:
 							tankIns = new TankSegmentBox();
 							break;
-						case TankSegment.TankSegmentType.Cylinder:
+						case TankSegment.TankSegmentType.cylinder:
 							tankIns = new TankSegmentCylinder();
 							break;
-						case TankSegment.TankSegmentType.Cone:
+						case TankSegment.TankSegmentType.cone:
 							tankIns = new TankSegmentCone();
 							break;
-						case TankSegment.TankSegmentType.Pyramid:
+						case TankSegment.TankSegmentType.pyramid:
 							tankIns = new TankSegmentPyramid();
 							break;
 					}

@@ -9,7 +9,6 @@ using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 using dtmUtils = ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using sgControl = ZALVAREN.EddDtmSuite.sgControls;
-using DictionaryMethods = ZALVAREN.EddDtmSuite.Runtime.GUI.Util.DictionaryMethods;
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI

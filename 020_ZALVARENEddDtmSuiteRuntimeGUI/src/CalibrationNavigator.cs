@@ -26,7 +26,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 
 		public CalibrationNavigator (DtmMethodArgument assiData, string assistentType) : base (assiData, assistentType) {
 			// This assistant never requests a download on its own.
-			downloadRequest = DownloadRequestMode.None;
+			downloadRequest = DownloadRequestMode.no;
 		}
 
 		protected override AssiStep getFirstStep(object assiData) {

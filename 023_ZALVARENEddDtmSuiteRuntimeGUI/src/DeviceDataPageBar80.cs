@@ -66,7 +66,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             // Only Profibus devices show the address fields. For all other bus types both stay
             // hidden, and updateControls leaves them alone.
-            if (bt == ZalvarenSubDeviceId.BusTypes.Profibus)
+            if (bt == ZalvarenSubDeviceId.BusTypes.pb)
             {
                 sgTextBoxDevAddress.Label = arg.Dictionary.Text("2236");
                 sgTextBoxDevAddress.Initialize("PA_PB_DeviceAddress_Data", arg);
@@ -105,7 +105,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 // This is a comma-separated list of variable IDs. The Profibus address variables
                 // are added only when those fields are shown.
                 string varIds = "DeviceUnit,DeviceName,Serialnumber,DeviceTag,SensorSystemConfig_IsSlaveActive,Pin,DeviceConfig_AdditionalElectronicsType";
-                if (bt == ZalvarenSubDeviceId.BusTypes.Profibus)
+                if (bt == ZalvarenSubDeviceId.BusTypes.pb)
                     varIds += ",PA_PB_DeviceAddress_Data,PA_PB_DeviceAddressWritability_Data";
 
                 onAction("UploadNonSync", varIds, ref respData);
@@ -217,7 +217,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             ZalvarenSubDeviceId vsdi = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
             ZalvarenSubDeviceId.BusTypes bt = vsdi.BusType;
 
-            if (bt == ZalvarenSubDeviceId.BusTypes.Profibus)
+            if (bt == ZalvarenSubDeviceId.BusTypes.pb)
             {
                 sgTextBoxDevAddress.UpdateValue();
                 sgAddressConfig.UpdateValue();

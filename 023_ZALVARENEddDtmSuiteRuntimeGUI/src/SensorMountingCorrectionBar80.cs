@@ -5,13 +5,11 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-using ZALVAREN.EddDtmSuite.Runtime.Utilities;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.sgControls;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.BasicClasses;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {

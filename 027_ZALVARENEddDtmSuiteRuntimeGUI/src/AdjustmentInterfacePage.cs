@@ -7,10 +7,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
     using System.Windows.Forms;
     using System.Xml;
     using ZALVAREN.EddDtmSuite.Runtime;
-    using ZALVAREN.EddDtmSuite.Runtime.CommandFunctions;
     using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
     using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
-    using ZALVAREN.EddDtmSuite.Runtime.Util;
     using ZALVAREN.EddDtmSuite.Runtime.Variables;
     using ZALVAREN.EddDtmSuite.sgControls;
 

@@ -483,7 +483,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
       switch (sDevice.BusType)
       {
-        case ZalvarenSubDeviceId.BusTypes.ProfibusPA:
+        case ZalvarenSubDeviceId.BusTypes.pb:
           // If any of the three selections is not AsRead, the application was edited since the
           // last read. The channel assignment and both 0..100 scales are then rebuilt from scratch
           // for the current application.
@@ -568,7 +568,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
           }
           break;
         // Nothing is remapped for this bus type, and downloadRequired stays as the edits left it.
-        case ZalvarenSubDeviceId.BusTypes.Foundation:
+        case ZalvarenSubDeviceId.BusTypes.ff:
           break;
         default:
           // Same rule as the PA branch, expressed through the PV/SV device variable codes and the

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Collections.Generic;
-using ZALVAREN.EddDtmSuite.Runtime.CommFunctionLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
@@ -466,7 +465,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 			ZalvarenSubDeviceId subDeviceId = new ZalvarenSubDeviceId(this.arg.Context.DeviceTypeId);
 			ZalvarenSubDeviceId.BusTypes busType = subDeviceId.BusType;
-			if (busType == ZalvarenSubDeviceId.BusTypes.ProfibusPA)
+			if (busType == ZalvarenSubDeviceId.BusTypes.pb)
 			{
 				this.sgTextBoxDevAddress.Label = arg.Dictionary.Text("2236");
 				this.sgTextBoxDevAddress.Initialize("PA_PB_DeviceAddress_Data", this.arg);
@@ -514,7 +513,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				string tmpList = "DeviceUnit,DeviceName,Serialnumber,DeviceTag,ProbeFlex_Length";
 				tmpList += ",Pin";
 				// The address variables exist only for the Profibus PA bus type.
-				if (busType == ZalvarenSubDeviceId.BusTypes.ProfibusPA)
+				if (busType == ZalvarenSubDeviceId.BusTypes.pb)
 					tmpList += ",PA_PB_DeviceAddress_Data,PA_PB_DeviceAddressWritability_Data";
 
 				onAction("UploadNonSync", tmpList, ref retString);
@@ -651,7 +650,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			this.sgTextBoxNewSL.UpdateValue();
 			ZalvarenSubDeviceId subDeviceId = new ZalvarenSubDeviceId(this.arg.Context.DeviceTypeId);
 			ZalvarenSubDeviceId.BusTypes busType = subDeviceId.BusType;
-			if (busType == ZalvarenSubDeviceId.BusTypes.ProfibusPA)
+			if (busType == ZalvarenSubDeviceId.BusTypes.pb)
 			{
 				this.sgTextBoxDevAddress.UpdateValue();
 				this.sgAddressConfig.UpdateValue();

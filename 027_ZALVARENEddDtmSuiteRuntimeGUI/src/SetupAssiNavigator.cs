@@ -1,19 +1,8 @@
 using System.Windows.Forms;
-using ZALVAREN.EddDtmSuite.Runtime.GuiComponents;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Device.Parameter;
-using ZALVAREN.EddDtmSuite.Runtime.Device;
-using ZALVAREN.EddDtmSuite.Runtime.NetFrameworkSupport;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.Documentation;
-using ZALVAREN.EddDtmSuite.Runtime.Device.CommunicationHandling;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
-using ZALVAREN.EddDtmSuite.Runtime.Documentation.HtmlHelper;
-using ZALVAREN.EddDtmSuite.Runtime.Device.Dtm;
-using ZALVAREN.EddDtmSuite.Runtime.IO.DtmFiles.XmlDtmSerialization.Deserialization;
 using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.Serialization.Interface;
-using ZALVAREN.EddDtmSuite.Runtime.Device.Parameter.Attributes;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
@@ -62,7 +51,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       context = deviceDtmMethodArgument.Context;
       this.DtmSubDevTypeId = deviceDtmMethodArgument.Context.DeviceTypeId;
       this.DeviceSubDevTypeId = "";
-      this.downloadRequest = DownloadRequestMode.ignore;
+      this.downloadRequest = DownloadRequestMode.no;
 
       // The backup is taken only when both the device name and the serial number have been written
       // to the device. Otherwise DevDataBackup stays empty.
@@ -154,9 +143,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
          // A bus type not listed here leaves nextStep null.
          switch (busType)
           {
-            case ZalvarenSubDeviceId.BusTypes.Custody:
-            case ZalvarenSubDeviceId.BusTypes.Hart:
-            case ZalvarenSubDeviceId.BusTypes.Modbus:
+            case ZalvarenSubDeviceId.BusTypes.hart4L:
+            case ZalvarenSubDeviceId.BusTypes.hart2L1:
+            case ZalvarenSubDeviceId.BusTypes.hart2L2:
               // The order here, output2 then falseSignal then additional, must match the steps
               // counted in maxStep, or the progress text will not end on the total.
               if (p3.CurrentOutput2Visible(dev))
@@ -172,11 +161,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
               }
               break;
 
-            case ZalvarenSubDeviceId.BusTypes.Profibus:
+            case ZalvarenSubDeviceId.BusTypes.pb:
               nextStep = new AssiStep("outputPA", base.CurrentStep.No + 1, "");
               break;
 
-            case ZalvarenSubDeviceId.BusTypes.Foundation:
+            case ZalvarenSubDeviceId.BusTypes.ff:
               if (p3.StoersignalausblendungActionP3Visible(dev))
                 nextStep = new AssiStep("falseSignal", base.CurrentStep.No + 1, "");
               else

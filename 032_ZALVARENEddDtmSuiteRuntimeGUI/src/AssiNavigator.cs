@@ -214,6 +214,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			dataValid=true;
 		}
 
+		// Step without its own control name
+		public AssiStep(string name, int no) : this(name, no, "")
+		{
+		}
+
 		// Assistentenseiten aus der Page-Liste holen
 		public AssiStep(string name, int no, Page pg)
 		{

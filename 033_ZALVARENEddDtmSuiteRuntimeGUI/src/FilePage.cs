@@ -5,11 +5,11 @@ using System.Windows.Forms;
 using System.Xml;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.CsrHwExchange;
+using static ZALVAREN.EddDtmSuite.Runtime.CsrHwExchange;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
-	public class FilePage : ZALVAREN.EddDtmSuite.Runtime.AssistentPageBase
+	public class FilePage : ZALVAREN.EddDtmSuite.Runtime.GUI.AssistentPageBase
 	{
 		internal static int marginLeft = 30;
 		private System.Windows.Forms.Label label1;
@@ -232,7 +232,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             // Download mode uses data already held by the navigator and checks it at once, so the
             // open button is hidden.
-            if (((HwExNavigator)navigator).Mode == HwExNavigator.Modes.download)
+            if (((HwExNavigator)navigator).Mode == HwExNavigator.Modes.internet)
             {
                 if (((HwExNavigator)navigator).IsDeviceLabelVisible())
                 {

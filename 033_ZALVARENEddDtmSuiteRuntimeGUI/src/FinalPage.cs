@@ -2,7 +2,7 @@ using ZALVAREN.EddDtmSuite.Runtime;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
-	public class FinalPage : ZALVAREN.EddDtmSuite.Runtime.AssistentPageBase
+	public class FinalPage : ZALVAREN.EddDtmSuite.Runtime.GUI.AssistentPageBase
 	{
         internal static int marginLeft = 30;
 		private System.Windows.Forms.Label label1;

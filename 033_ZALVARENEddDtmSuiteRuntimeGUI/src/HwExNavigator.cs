@@ -121,7 +121,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             this.context = Arg.Context;
             this.DtmSubDevTypeId = Arg.Context.DeviceTypeId;
             this.DeviceSubDevTypeId = "";
-            this.downloadRequest = DownloadRequestMode.none;
+            this.downloadRequest = DownloadRequestMode.no;
             // The backup is only taken when both DeviceName and Serialnumber are valid. Otherwise
             // DevDataBackup stays "".
             if (Arg.Variables.GetVariable("DeviceName").Status == InstanceDataStatusTypes.allDataLoaded && Arg.Variables.GetVariable("Serialnumber").Status == InstanceDataStatusTypes.allDataLoaded)
@@ -498,7 +498,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             foreach (FdtXmlElement xItem in p2doc.SelectSingleElement("x:ServiceDTM").SelectElements("x:Devices/x:Device"))
             {
                 //P2 uses a DTM version like "1.0.0", P3 works with the composite (MMmppBB)
-                DeviceVersionInfo version = DeviceVersionInfo.FromString(xItem.GetAttribute("version")); //P2
+                string[] vp = xItem.GetAttribute("version").Split('.');
+                DeviceVersionInfo version = new DeviceVersionInfo(byte.Parse(vp[0]), byte.Parse(vp[1]), byte.Parse(vp[2])); //P2
                 // Uses >= so that, among devices with equal composite versions, the later one in
                 // the P2 file wins. Because refVersion starts at 0.0.0, the first device whose
                 // composite is at least zero is always taken, and each later one replaces it if it

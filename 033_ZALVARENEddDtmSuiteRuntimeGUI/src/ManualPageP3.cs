@@ -7,12 +7,11 @@ using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
-using ZALVAREN.EddDtmSuite.Runtime.CsrHwExchange;
-using ZalvarenCommonFunctions;
+using static ZALVAREN.EddDtmSuite.Runtime.CsrHwExchange;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
-	public class ManualPageP3 : BaseClasses.AssistentPageBase
+	public class ManualPageP3 : ZALVAREN.EddDtmSuite.Runtime.GUI.AssistentPageBase
 	{
 		private ZALVAREN.EddDtmSuite.sgControls.sgTextBox sgSnr;
 		private	XmlDocument	domOld;

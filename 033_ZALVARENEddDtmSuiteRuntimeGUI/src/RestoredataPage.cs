@@ -4,7 +4,6 @@ using System.Threading;
 using System.Windows.Forms;
 
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.DD;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;

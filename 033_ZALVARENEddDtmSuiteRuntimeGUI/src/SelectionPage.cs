@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.DD;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 

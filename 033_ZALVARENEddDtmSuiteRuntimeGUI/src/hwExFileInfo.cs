@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.CsrHwExchange;
+using static ZALVAREN.EddDtmSuite.Runtime.CsrHwExchange;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
@@ -159,15 +159,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // A PA/FF file marked as HART is always a bus mismatch.
             case 1: BusOk = false; break;
             case 2:
-            case 3: BusOk = (mySubId.BusType == ZalvarenSubDeviceId.BusTypes.PA || mySubId.BusType == ZalvarenSubDeviceId.BusTypes.FF); break;
+            case 3: BusOk = (mySubId.BusType == ZalvarenSubDeviceId.BusTypes.pb || mySubId.BusType == ZalvarenSubDeviceId.BusTypes.ff); break;
           }
           break;
         default:
           switch (BusTypeNo)
           {
             case 1: BusOk = mySubId.IsHartDevice(); break;
-            case 2: BusOk = (mySubId.BusType == ZalvarenSubDeviceId.BusTypes.PA); break;
-            case 3: BusOk = (mySubId.BusType == ZalvarenSubDeviceId.BusTypes.FF); break;
+            case 2: BusOk = (mySubId.BusType == ZalvarenSubDeviceId.BusTypes.pb); break;
+            case 3: BusOk = (mySubId.BusType == ZalvarenSubDeviceId.BusTypes.ff); break;
           }
           break;
       }

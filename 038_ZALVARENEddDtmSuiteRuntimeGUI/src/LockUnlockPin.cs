@@ -4,11 +4,8 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using ZALVAREN.EddDtmSuite.DeviceDescription;
-using ZALVAREN.EddDtmSuite.DeviceFunctions;
-using ZALVAREN.EddDtmSuite.EnvironmentSpecificFunctions;
+using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 
-using ZALVAREN.EddDtmSuite.sgBaseObjects;
 
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 

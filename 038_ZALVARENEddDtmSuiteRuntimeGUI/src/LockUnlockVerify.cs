@@ -5,9 +5,7 @@ using System.Drawing;
 
 using System.Windows.Forms;
 
-using ZALVAREN.EddDtmSuite.BuiltIn;
 using ZALVAREN.EddDtmSuite.sgControls;
-using ZALVAREN.EddDtmSuite.Runtime.EddLanguageSupport.Dictionaries;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {

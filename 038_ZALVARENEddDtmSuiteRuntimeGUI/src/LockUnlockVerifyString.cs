@@ -8,7 +8,6 @@ using System.ComponentModel;
 using ZALVAREN.EddDtmSuite.sgControls;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
-using ZALVAREN.EddDtmSuite.Runtime.Ex;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 #endregion
