@@ -28,6 +28,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         private DynValuesMetList dynValueMetList;
         private int buildCnt;
 
+        /// <summary>Device data edits the job hands to the DTM (DtmBo subscribes when it creates the job).</summary>
+        internal event EditVariableEventDelegate OnEditVariable;
+
         public CommJobDynValuesMetV2(JobRequestData initData, NetCommWrapper commServer,
             InstanceVariables devData, Parameters parList, Transactions transactionsList, DtmContext context, TextProvider dictionary)
             : base(initData, commServer, dictionary)

@@ -114,6 +114,121 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 			return gp;
 		}
 
+		/// <summary>
+		/// Draws the tank outline (segments or body with its end caps) into a bitmap of the maximum
+		/// size. The part named by highlight ("top", "bottom", "center", a segment name, or
+		/// "adjustment" for the band between the adjustment heights) is filled with the highlight
+		/// colour.
+		/// </summary>
+		public Bitmap GetBitmap(string highlight)
+		{
+			Bitmap bmp = new Bitmap(Math.Max(maxWidth, 1), Math.Max(maxHeight, 1));
+			int margin = 4;
+			double w = tank.WTotal, ht = tank.HTotal;
+			scale = (w > 0 && ht > 0) ? Math.Min((maxWidth - 2*margin) / w, (maxHeight - 2*margin) / ht) : 0;
+			if (hiResolution)
+				scale *= 4;
+			// Each part is built in pixels around x = 0 with the tank floor at y = 0, growing up (-y).
+			System.Collections.Generic.List<GraphicsPath> parts = new System.Collections.Generic.List<GraphicsPath>();
+			System.Collections.Generic.List<string> names = new System.Collections.Generic.List<string>();
+			int hb = 0, ht2 = 0;
+			if (tank is TankDefinitionSt)
+			{
+				TankDefinitionSt st = (TankDefinitionSt)tank;
+				GraphicsPath bottom = getCap(st.bottom, ref hb), top = getCap(st.top, ref ht2);
+				int d = (int)(st.InnerDia*scale), hc = (int)(st.CentralHeight*scale);
+				bottom.Transform(new Matrix(1, 0, 0, 1, 0, -hb));
+				top.Transform(new Matrix(1, 0, 0, -1, 0, -hb - hc));
+				GraphicsPath center = new GraphicsPath();
+				center.AddRectangle(new Rectangle(-d/2, -hb - hc, d, hc));
+				parts.AddRange(new GraphicsPath[] { bottom, center, top });
+				names.AddRange(new string[] { "bottom", "center", "top" });
+			}
+			else if (tank is TankDefinitionLy)
+			{
+				TankDefinitionLy ly = (TankDefinitionLy)tank;
+				GraphicsPath bottom = getCap(ly.bottom, ref hb), top = getCap(ly.top, ref ht2);
+				int d = (int)(ly.InnerDia*scale), hc = (int)(ly.CentralHeight*scale);
+				// The caps are turned to point left (bottom) and right (top) of the lying body.
+				bottom.Transform(new Matrix(0, 1, -1, 0, -hc/2, -d/2));
+				top.Transform(new Matrix(0, 1, 1, 0, hc/2, -d/2));
+				GraphicsPath center = new GraphicsPath();
+				center.AddRectangle(new Rectangle(-hc/2, -d, hc, d));
+				parts.AddRange(new GraphicsPath[] { bottom, center, top });
+				names.AddRange(new string[] { "bottom", "center", "top" });
+				Matrix tilt = new Matrix();
+				tilt.RotateAt((float)-ly.Angle, new PointF(0, -d/2));
+				foreach (GraphicsPath gp in parts)
+					gp.Transform(tilt);
+			}
+			else if (tank is TankDefinitionSphere)
+			{
+				int d = (int)(((TankDefinitionSphere)tank).InnerDia*scale);
+				GraphicsPath center = new GraphicsPath();
+				center.AddEllipse(-d/2, -d, d, d);
+				parts.Add(center);
+				names.Add("center");
+			}
+			else if (tank is TankDefinitionSegment)
+			{
+				foreach (TankSegment seg in ((TankDefinitionSegment)tank).Items)
+				{
+					double xb = 0, yb = 0, xt = 0, yt = 0;
+					seg.GetBottomDimensions(ref xb, ref yb);
+					seg.GetTopDimensions(ref xt, ref yt);
+					float y0 = (float)(-seg.Habs*scale), y1 = (float)(-(seg.Habs + seg.Height)*scale);
+					GraphicsPath gp = new GraphicsPath();
+					gp.AddPolygon(new PointF[] { new PointF((float)(-xb*scale/2), y0), new PointF((float)(xb*scale/2), y0),
+						new PointF((float)(xt*scale/2), y1), new PointF((float)(-xt*scale/2), y1) });
+					parts.Add(gp);
+					names.Add(seg.Name);
+				}
+			}
+			// Fit the outline into the bitmap (a tilted tank may need to shrink) and centre it.
+			RectangleF bounds = RectangleF.Empty;
+			foreach (GraphicsPath gp in parts)
+				bounds = bounds.IsEmpty ? gp.GetBounds() : RectangleF.Union(bounds, gp.GetBounds());
+			float f = 1;
+			if (bounds.Width > 0 && bounds.Height > 0)
+				f = Math.Min((maxWidth - 2*margin) / bounds.Width, (maxHeight - 2*margin) / bounds.Height);
+			Matrix fit = new Matrix();
+			fit.Translate(maxWidth/2f, maxHeight/2f);
+			fit.Scale(f, f);
+			fit.Translate(-(bounds.Left + bounds.Width/2), -(bounds.Top + bounds.Height/2));
+			foreach (GraphicsPath gp in parts)
+				gp.Transform(fit);
+			using (Graphics g = Graphics.FromImage(bmp))
+			using (Brush hl = new SolidBrush(highlightColor))
+			{
+				g.Clear(Color.White);
+				if (hiResolution)
+					g.SmoothingMode = SmoothingMode.AntiAlias;
+				float floor = maxHeight/2f + bounds.Height*f/2, px = (float)(scale*f);
+				for (int i = 0; i < parts.Count; i++)
+					if (highlight != null && highlight == names[i])
+						g.FillPath(hl, parts[i]);
+				if (highlight == "adjustment")
+				{
+					// The band between the adjustment heights, clipped to the tank outline.
+					float y0 = floor - (float)(tank.AbglHe_0*px), y100 = floor - (float)((tank.HTotal - tank.AbglHe_100)*px);
+					using (Region inside = new Region(RectangleF.Empty))
+					{
+						foreach (GraphicsPath gp in parts)
+							inside.Union(gp);
+						inside.Intersect(new RectangleF(0, y100, maxWidth, y0 - y100));
+						g.FillRegion(hl, inside);
+					}
+					g.DrawLine(Pens.Red, 0, y0, maxWidth, y0);
+					g.DrawLine(Pens.Red, 0, y100, maxWidth, y100);
+					if (text100Percent != "")
+						g.DrawString(text100Percent, SystemFonts.DefaultFont, Brushes.Black, 0, y100 - SystemFonts.DefaultFont.Height);
+				}
+				foreach (GraphicsPath gp in parts)
+					g.DrawPath(Pens.Black, gp);
+			}
+			return bmp;
+		}
+
 
 	}
 }

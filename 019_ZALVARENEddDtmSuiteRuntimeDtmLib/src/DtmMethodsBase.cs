@@ -1064,6 +1064,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             return "";
         }
 
+        /// <summary>
+        /// Text id of the lock assistant header for the lock action chosen from the device lock state.
+        /// </summary>
+        public virtual string LockHeaderTextIdAction(DtmMethodArgument arg, SilFunctions.Actions action)
+        {
+            // the lock/unlock text of the locking job
+            return "dev_sId_121204_093513";
+        }
+
         public virtual string ZalvarenStateValueFunction(DtmMethodArgument arg)
         {
             return "";

@@ -571,7 +571,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             Density = 3,
             Interface = 4,
             Flow = 5,
-            DensityCompHeight = 6
+            DensityCompHeight = 6,
+            BuInterfaceWithBasicAndStaticPressure = 7
         }  
     }
 

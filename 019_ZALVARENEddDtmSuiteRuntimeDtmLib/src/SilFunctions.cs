@@ -36,6 +36,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			GetOperatingState = 22,
 			activateSdSingleParameterAccess = 23,
 			SilUiShow = 24,
+			// Lock assistant: PIN mask to lock, PIN check only to unlock, temporary unlock.
+			maskShow = 25,
+			onlyCheck = 26,
+			UnlockTemporarily = 27,
 			unlock = 1000
 		};
 

@@ -591,7 +591,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         {
             string xmlresult = "";
             arg.Variables.GetVariable("Pin").ValueStr = pin;
-            DtmLibrary.SilFunctions.Actions action = DtmLibrary.SilFunctions.Actions.StandardLockActivate;
+            DtmLibrary.SilFunctions.Actions action = DtmLibrary.SilFunctions.Actions.lockNotSil;
             base.onAction("LockUnlock", DtmLibrary.SilFunctions.GetLockActionXml(action, arg.Variables.GetVariable("Pin").ValueStr), ref xmlresult);
             if (xmlresult != "1")
                 arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("kai_sId_120522_135008"));
@@ -612,7 +612,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         {
           bool addData = true;
 
-          ZALVAREN.EddDtmSuite.Runtime.CurveDataP3 cd = (ZALVAREN.EddDtmSuite.Runtime.CurveDataP3)es.GetItemData((int)ZALVAREN.EddDtmSuite.Runtime.EchoItemTypes.FalseSignalSuppressionCurveP3);
+          ZALVAREN.EddDtmSuite.Runtime.CurveDataP3 cd = (ZALVAREN.EddDtmSuite.Runtime.CurveDataP3)es.GetItemData((int)ZALVAREN.EddDtmSuite.Runtime.EchoShot.EchoShotItems.FalseSignalCurveP3);
           if (cd != null && this.arg.Variables.Variables["FalseSignalSuppression"] != null)
             this.arg.Variables.Variables["FalseSignalSuppression"].ValueStr = cd.Serialize();
         
@@ -625,7 +625,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if(isFlex)
             {
               addData=false;
-              cd = (ZALVAREN.EddDtmSuite.Runtime.CurveDataP3)es.GetItemData((int)ZALVAREN.EddDtmSuite.Runtime.EchoItemTypes.MeasurementCurveP3EnvelopeFlex);
+              cd = (ZALVAREN.EddDtmSuite.Runtime.CurveDataP3)es.GetItemData((int)ZALVAREN.EddDtmSuite.Runtime.EchoShot.EchoShotItems.RawCurveP3Volt);
               if (cd != null)
               {
                   curveStr += cd.Serialize("3");
@@ -633,24 +633,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
               }
               curveStr += "#";
 
-              cd = (ZALVAREN.EddDtmSuite.Runtime.CurveDataP3)es.GetItemData((int)ZALVAREN.EddDtmSuite.Runtime.EchoItemTypes.MeasurementCurveP3CompositeFlex);
+              cd = (ZALVAREN.EddDtmSuite.Runtime.CurveDataP3)es.GetItemData((int)ZALVAREN.EddDtmSuite.Runtime.EchoShot.EchoShotItems.DetectionCurveDataFlexP3);
               if (cd != null)
                   curveStr += cd.Serialize("3");
               curveStr += "#";
             }
             else
             {
-              cd = (ZALVAREN.EddDtmSuite.Runtime.CurveDataP3)es.GetItemData((int)ZALVAREN.EddDtmSuite.Runtime.EchoItemTypes.MeasurementCurveP3Envelope);
+              cd = (ZALVAREN.EddDtmSuite.Runtime.CurveDataP3)es.GetItemData((int)ZALVAREN.EddDtmSuite.Runtime.EchoShot.EchoShotItems.EchoCurveP3);
               if (cd != null)
                   curveStr += cd.Serialize("3");
               curveStr += "#";
 
-              cd = (ZALVAREN.EddDtmSuite.Runtime.CurveDataP3)es.GetItemData((int)ZALVAREN.EddDtmSuite.Runtime.EchoItemTypes.MeasurementCurveP3Composite);
+              cd = (ZALVAREN.EddDtmSuite.Runtime.CurveDataP3)es.GetItemData((int)ZALVAREN.EddDtmSuite.Runtime.EchoShot.EchoShotItems.DetectionCurveP3);
               if (cd != null)
                   curveStr += cd.Serialize("3");
               curveStr += "#";
 
-              cd = (ZALVAREN.EddDtmSuite.Runtime.CurveDataP3)es.GetItemData((int)ZALVAREN.EddDtmSuite.Runtime.EchoItemTypes.MeasurementCurveP3Echo);
+              cd = (ZALVAREN.EddDtmSuite.Runtime.CurveDataP3)es.GetItemData((int)ZALVAREN.EddDtmSuite.Runtime.EchoShot.EchoShotItems.RawCurveP3);
               if (cd != null)
                   curveStr += cd.Serialize("3");
               curveStr += "#";
@@ -668,18 +668,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
           if(addData)
           {
             if (this.arg.Variables.Variables["EchoCurvePercent"] != null)
-              this.arg.Variables.Variables["EchoCurvePercent"].ValueDbl = DtmMethodsBase.DoubleParse(es.GetItemData((int)ZALVAREN.EddDtmSuite.Runtime.EchoItemTypes.DetectionCurveP3TransducerSpeed).ToString());
+              this.arg.Variables.Variables["EchoCurvePercent"].ValueDbl = DtmMethodsBase.DoubleParse(es.GetItemData((int)ZALVAREN.EddDtmSuite.Runtime.EchoShot.EchoShotItems.Percent).ToString());
 
             if(this.arg.Variables.Variables["EchoData"] != null)
             {
               string dataStr = es.DateValue.ToString() + "#";
 
-              ZALVAREN.EddDtmSuite.Runtime.EchosDataP3 des = (ZALVAREN.EddDtmSuite.Runtime.EchosDataP3)es.GetItemData((int)ZALVAREN.EddDtmSuite.Runtime.EchoItemTypes.EchoListP3);
+              ZALVAREN.EddDtmSuite.Runtime.EchosDataP3 des = (ZALVAREN.EddDtmSuite.Runtime.EchosDataP3)es.GetItemData((int)ZALVAREN.EddDtmSuite.Runtime.EchoShot.EchoShotItems.EchosP3);
               if (des != null)
                 dataStr += des.Serialize();
               dataStr += "#";
   
-              ZALVAREN.EddDtmSuite.Runtime.FalseSignalsDataP3 dfsd = (ZALVAREN.EddDtmSuite.Runtime.FalseSignalsDataP3)es.GetItemData((int)ZALVAREN.EddDtmSuite.Runtime.EchoItemTypes.FalseSignalMarkerListP3);
+              ZALVAREN.EddDtmSuite.Runtime.FalseSignalsDataP3 dfsd = (ZALVAREN.EddDtmSuite.Runtime.FalseSignalsDataP3)es.GetItemData((int)ZALVAREN.EddDtmSuite.Runtime.EchoShot.EchoShotItems.FalseSignalsP3);
               if (dfsd != null)
                 dataStr += dfsd.Serialize();
               dataStr += "#";
@@ -692,7 +692,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
               if(isFlex)
               {
-                ZALVAREN.EddDtmSuite.Runtime.AdditionalInformationEchoCurveP3Flex aid = (ZALVAREN.EddDtmSuite.Runtime.AdditionalInformationEchoCurveP3Flex)es.GetItemData((int)ZALVAREN.EddDtmSuite.Runtime.EchoItemTypes.AdditionalInformationEchoCurveP3Flex);
+                ZALVAREN.EddDtmSuite.Runtime.AdditionalInformationEchoCurveP3Flex aid = (ZALVAREN.EddDtmSuite.Runtime.AdditionalInformationEchoCurveP3Flex)es.GetItemData((int)ZALVAREN.EddDtmSuite.Runtime.EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3);
                 if (aid != null)
                 {
                   string dataStr = aid.Serialize();
@@ -703,7 +703,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
               }
               else
               {
-                ZALVAREN.EddDtmSuite.Runtime.AdditionalInformationEchoCurveP3 aid = (ZALVAREN.EddDtmSuite.Runtime.AdditionalInformationEchoCurveP3)es.GetItemData((int)ZALVAREN.EddDtmSuite.Runtime.EchoItemTypes.AdditionalInformationEchoCurveP3);
+                ZALVAREN.EddDtmSuite.Runtime.AdditionalInformationEchoCurveP3 aid = (ZALVAREN.EddDtmSuite.Runtime.AdditionalInformationEchoCurveP3)es.GetItemData((int)ZALVAREN.EddDtmSuite.Runtime.EchoShot.EchoShotItems.AdditionalInformationEchoCurve);
                 if (aid != null)
                 {
                   string dataStr = aid.Serialize();

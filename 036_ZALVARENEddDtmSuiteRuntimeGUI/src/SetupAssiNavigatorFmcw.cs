@@ -95,7 +95,7 @@ public class SetupAssiNavigatorFmcw : AssiNavigator
       DtmSubDevTypeId = dma.Context.DeviceTypeId;
       DeviceSubDevTypeId = "";
 
-      downloadRequest = DownloadRequestMode.none;
+      downloadRequest = DownloadRequestMode.no;
 
       // The backup is only serialized when both device name and serial number read with status OK;
       // otherwise DevDataBackup stays empty.
@@ -110,7 +110,7 @@ public class SetupAssiNavigatorFmcw : AssiNavigator
       // the PROFIBUS PA bus type adds the outputPA page, giving 5, which must match the path
       // getNextStep builds.
       maxStep = 4;
-      if( bus == ZalvarenSubDeviceId.BusTypes.ProfibusPa )
+      if( bus == ZalvarenSubDeviceId.BusTypes.pb )
         maxStep++;
     }
 
@@ -161,20 +161,20 @@ public class SetupAssiNavigatorFmcw : AssiNavigator
           // adjustment.
           switch( bus )
           {
-            case ZalvarenSubDeviceId.BusTypes.Hart420:
-            case ZalvarenSubDeviceId.BusTypes.Hart420HP:
-            case ZalvarenSubDeviceId.BusTypes.SIL:
+            case ZalvarenSubDeviceId.BusTypes.hart4L:
+            case ZalvarenSubDeviceId.BusTypes.hart2L1:
+            case ZalvarenSubDeviceId.BusTypes.hart2L2:
               // HART and SIL devices have no bus-output page, so additional follows adjustment
               // directly and is marked as the last step.
               step = new AssiStep( "additional", base.CurrentStep.No + 1, "" );
               step.LastStep = true;
               break;
-            case ZalvarenSubDeviceId.BusTypes.ProfibusPa:
+            case ZalvarenSubDeviceId.BusTypes.pb:
               // Only PROFIBUS PA passes through outputPA; it is not the last step because
               // additional still follows.
               step = new AssiStep( "outputPA", base.CurrentStep.No + 1, "" );
               break;
-            case ZalvarenSubDeviceId.BusTypes.FoundationField:
+            case ZalvarenSubDeviceId.BusTypes.ff:
               step = new AssiStep( "additional", base.CurrentStep.No + 1, "" );
               step.LastStep = true;
               break;

@@ -1,8 +1,6 @@
-using ZALVAREN.EddDtmSuite.Runtime.Assistent;
 
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.P3;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
@@ -26,7 +24,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             else
                 labelId = "devA_sId_239";
 
-            downloadRequest = DownloadRequestMode.Undefined;
+            downloadRequest = DownloadRequestMode.no;
         }
 
         protected override AssiStep getFirstStep(object assiData)

@@ -1,9 +1,6 @@
-using ZALVAREN.EddDtmSuite.Runtime.Assistent;
 
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.P3;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Compound;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
@@ -29,7 +26,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // Starts at "0" so the property never returns null before a page sets it.
             userInputDistance = "0";
 
-            downloadRequest = DownloadRequestMode.Undefined;
+            downloadRequest = DownloadRequestMode.no;
         }
 
         protected override AssiStep getFirstStep(object assiData)

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.P3;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {

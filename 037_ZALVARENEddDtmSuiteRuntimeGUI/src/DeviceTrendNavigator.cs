@@ -1,8 +1,6 @@
-using ZALVAREN.EddDtmSuite.Runtime.Assistent;
 
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.P3;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {

@@ -184,7 +184,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			{
 				DtmMethodsBase B = new DtmMethodsBase ();
 				DtmMethodArgument newArg = new DtmMethodArgument (this.arg.Variables,  this.arg.Context, this.arg.Dictionary, 0, this.arg.ParameterList);
-				newArg.Cause = DtmMethodArgument.MethodCause.dmMethodCauseVariableChange;
+				newArg.Cause = DtmMethodArgument.MethodCause.postEdit;
 				// Routed through ChangeVariable as a variable change so the typed text is
 				// converted like a user edit; its result is the page result.
 				result = B.ChangeVariable("TrendTriggerDifferenceShow", this.textDifference.Text, newArg, this.arg.ParameterList);			

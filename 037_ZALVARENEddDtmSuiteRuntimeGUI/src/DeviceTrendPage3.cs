@@ -4,9 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
-using ZALVAREN.EddDtmSuite.Runtime.Proxy;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.Utilities;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {

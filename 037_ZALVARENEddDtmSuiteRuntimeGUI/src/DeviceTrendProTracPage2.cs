@@ -4,29 +4,8 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 #region nur für RETURN in OK
-using ecs;
 #endregion
-using ecs.general;
-using ecs.general.Text;
-using ecs.scp;
-using ecs.scp.AML;
-using ecs.scp.AppPlugin;
-using ecs.scp.Domain;
-using ecs.scp.Graphics;
-using ecs.sl1;
-using ecs.sl1.communication;
-using ecs.sl1.Configuration;
-using ecs.sl1.EddSupport;
-using ecs.sl1.interphaseP3;
-using ecs.sl1.interphaseP3.gui;
-using ecs.sl1.interphaseP3.ProgressInfo;
-using ecs.sl1.interphaseP3.ubfWrapper;
-using ecs.sl1.parser;
-using ecs.sl1.scd;
-using ecs.windowsService.Configuration;
-using ZALVAREN.EddDtmSuite.Runtime.DocumentationLib;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.GraphicContent;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI

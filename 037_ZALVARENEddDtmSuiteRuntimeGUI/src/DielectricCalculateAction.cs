@@ -257,6 +257,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
          return "1";
       }
 
+      // Shows the dielectric calculation picture, as the P3 page does.
+      private void showInfo()
+      {
+         pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorDielectricCalcFlexP3");
+         pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
+         pictureArea.Image = (Image)pictGen.GetPicture("");
+      }
+
       #endregion
 	}
 }

@@ -10,8 +10,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 	using ZALVAREN.EddDtmSuite.Runtime;
     using ZALVAREN.EddDtmSuite.sgControls;
     using ZALVAREN.EddDtmSuite.Runtime.Variables;
-    using ZALVAREN.EddDtmSuite.sgControls.ArrowCheckList;
-    using ZALVAREN.EddDtmSuite.Runtime.Context;
 
     /// <summary> 
     /// Summary description for DielectricCalculateResultP3.

@@ -1,7 +1,6 @@
 using System;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.SpecificFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI

@@ -1,13 +1,8 @@
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using ZALVAREN.DevCom.Basic;
-using ZALVAREN.P3CtrlLib;
-using ZALVAREN.EddDtmSuite.Framework;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.PactWare;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Util;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.Controls;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;

@@ -6,10 +6,8 @@ using System.Resources;
 using System.ComponentModel;
 
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.EnvironmentSpecific;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.sgControls;
-using ZALVAREN.EddDtmSuite.TankDefinition.Interpreter;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI 
 {

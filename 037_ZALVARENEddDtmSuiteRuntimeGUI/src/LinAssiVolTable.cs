@@ -460,7 +460,7 @@ public class LinAssiVolTable : AssistentPageBase
         {
             CommServiceResult rc = messageData as CommServiceResult;
 
-            if (rc.JobType == Convert.ToString((int)CommJob.JobTypes.dynamicValues))
+            if (rc.JobType == CommJob.JobTypes.dynamicValues.ToString())
             {
                 // While the measured-height box is editable the read result is not applied, and
                 // "0" is returned instead of "1".
@@ -495,7 +495,7 @@ public class LinAssiVolTable : AssistentPageBase
             }
 
             // A finished write hides the progress view that StartDownload showed.
-            if (rc.JobType == Convert.ToString((int)CommJob.JobTypes.linearizationAssiDownload))
+            if (rc.JobType == CommJob.JobTypes.linearizationAssiDownload.ToString())
                 this.hideCommunication();
         }
         return "1";

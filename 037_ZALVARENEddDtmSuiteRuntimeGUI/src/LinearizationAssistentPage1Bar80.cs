@@ -2,17 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Landezo;
-using Landezo.Common;
-using Landezo.Functions;
-using Landezo.Hart;
-using Landezo.Hart.Fdt;
-using Landezo.Hart.Commands;
-using Landezo.Hart.CommandExecution;
-using Landezo.Hart.Tableclasses;
-using Common;
-using Common.Hart;
-using Common.Fdt;
 using ZALVAREN.EddDtmSuite.sgControls;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI

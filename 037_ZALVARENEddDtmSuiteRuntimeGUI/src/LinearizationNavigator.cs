@@ -1,6 +1,5 @@
 using System;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVARENController.Classes.GuiDllInterface;
 
 using System.Windows.Forms;
 
@@ -32,7 +31,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       DtmMethodArgument arg = assiData as DtmMethodArgument;
 
       labelId            = "3911";
-      downloadRequest    = DownloadRequestMode.Grouped;
+      downloadRequest    = DownloadRequestMode.yes;
 
       Ltm                = new LinTabManager();
       LinearizationMode  = (int)LinTableMode.TankCalculation;

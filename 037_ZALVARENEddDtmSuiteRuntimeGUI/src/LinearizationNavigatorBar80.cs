@@ -1,8 +1,6 @@
 using System;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVARENController.Classes.GuiDllInterface;
 
-using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.BarControl1;
 
 using System.Windows.Forms;
 
@@ -31,7 +29,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       DtmMethodArgument arg = assiData as DtmMethodArgument;
 
       labelId            = "3911";
-      downloadRequest    = DownloadRequestMode.Grouped;
+      downloadRequest    = DownloadRequestMode.yes;
 
       Ltm                = new LinTabManagerBar();
       LinearizationMode  = LinTableMode.TankCalculation;

@@ -25,7 +25,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       picturePanelHeight = 200;
       labelId            = "editorA_sId_415";
       userInputDistance  = "0";
-      downloadRequest    = DownloadRequestMode.None;
+      downloadRequest    = DownloadRequestMode.no;
     }
 
     protected override AssiStep getFirstStep(object assiData)

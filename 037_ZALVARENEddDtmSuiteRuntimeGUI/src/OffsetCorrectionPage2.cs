@@ -281,8 +281,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         // report it as their secondary value 2.
                         switch (bustype)
                         {
-                            case ZalvarenSubDeviceId.BusTypes.Pa: xmlI = (System.Xml.XmlElement)dynVals.SelectSingleNode("DynVal[@name=\"PaSecVal2\"]"); break;
-                            case ZalvarenSubDeviceId.BusTypes.Ff: xmlI = (System.Xml.XmlElement)dynVals.SelectSingleNode("DynVal[@name=\"FfSecVal2\"]"); break;
+                            case ZalvarenSubDeviceId.BusTypes.pb: xmlI = (System.Xml.XmlElement)dynVals.SelectSingleNode("DynVal[@name=\"PaSecVal2\"]"); break;
+                            case ZalvarenSubDeviceId.BusTypes.ff: xmlI = (System.Xml.XmlElement)dynVals.SelectSingleNode("DynVal[@name=\"FfSecVal2\"]"); break;
                             default: xmlI = (System.Xml.XmlElement)dynVals.SelectSingleNode("DynVal[@name=\"Distance\"]"); break;
                         }
 

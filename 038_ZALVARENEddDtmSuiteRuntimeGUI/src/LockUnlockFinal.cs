@@ -147,7 +147,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 {
                     // A job can succeed at the communication level and still report a refused lock
                     // in its specific data, so both flags are checked.
-                    if (csr.Success == CommServices.CommServiceTrue)
+                    if (csr.Success == (int)CommServiceResult.Results.Success)
                     {
                         // Assumes the specific data of a successful locking job is a CsrLocking;
                         // any other type makes csrLocking null and the next line throws.
@@ -196,7 +196,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			}
 			else
 			{
-				base.onAction("LockUnlock",SilFunctions.GetLockActionXml(SilFunctions.Actions.check,"0"),ref ret);
+				base.onAction("LockUnlock",SilFunctions.GetLockActionXml(SilFunctions.Actions.verification,"0"),ref ret);
 			    if (ret != "1")
 			    {
                     arg.Context.SpecificFunctionContext.FdtExclamationBox(this.arg.Dictionary.Text("4218"));
@@ -211,7 +211,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             int maxWidth = SpecialPage.EmbeddedControlWidth(this.Width);
             // Summary labels line up with the second tab position of the embedded control width,
             // shifted by the common left margin.
-            int relPos = sgControls.sgBaseControl.GetTabPositions(maxWidth)[1] + SpecialPage.FieldsMarginLeft;
+            int relPos = sgControls.sgBaseControl.GetTabPositions(maxWidth, 24)[1] + SpecialPage.FieldsMarginLeft;
             this.sgLabelInfo.Left = SpecialPage.FieldsMarginLeft;
             this.sgLabelInfo.Width = maxWidth;
             this.labelSummery1.Left = relPos;
@@ -228,9 +228,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (info == "cancel")
             {
                 if (step.Name == "stepUnlockInfo") return false;
-                // Cancelling during verification sends noCheck so the device leaves its verify
+                // Cancelling during verification sends verificationFailed so the device leaves its verify
                 // state.
-                base.onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.noCheck, "0"), ref ret);
+                base.onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.verificationFailed, "0"), ref ret);
                 return false;
             }
             return false;

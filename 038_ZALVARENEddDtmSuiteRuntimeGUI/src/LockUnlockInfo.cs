@@ -151,10 +151,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		{
 			string ret = "";
 			// Every step shown here except stepVerifyFunctionLater ends the verification with
-			// noCheck; stepVerifyFunctionLater leaves the device in its verify state for a later
+			// verificationFailed; stepVerifyFunctionLater leaves the device in its verify state for a later
 			// function check.
 			if (step.Name != "stepVerifyFunctionLater")
-				base.onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.noCheck, "0"), ref ret);
+				base.onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.verificationFailed, "0"), ref ret);
 			return false;
 
 		}
@@ -162,7 +162,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         private void LockUnlockInfo_Resize(object sender, System.EventArgs e)
         {
             int maxWidth = SpecialPage.EmbeddedControlWidth(this.Width);
-            int relPos = sgControls.sgBaseControl.GetTabPositions(maxWidth)[1] + SpecialPage.FieldsMarginLeft;
+            int relPos = sgControls.sgBaseControl.GetTabPositions(maxWidth, 24)[1] + SpecialPage.FieldsMarginLeft;
             this.sgLabelFailure.Left = SpecialPage.FieldsMarginLeft;
             this.sgLabelFailure.Width = maxWidth;
             lblNote.Left = relPos;
@@ -173,7 +173,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             string ret = "";
             if (info == "cancel")
             {
-                base.onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.noCheck, "0"), ref ret);
+                base.onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.verificationFailed, "0"), ref ret);
                 return false;
             }
             else if (info == "back")

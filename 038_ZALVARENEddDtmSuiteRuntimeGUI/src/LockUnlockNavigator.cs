@@ -25,7 +25,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			inputPin = "";
             // Lock states not listed in the switch leave action at its default and lockedForVerify
             // false.
-            downloadRequest = DownloadRequestMode.firstPage;
+            downloadRequest = DownloadRequestMode.no;
 			switch (assiData.Context.OnlineInfo.LockState)
 			{
 				case DtmContext.DeviceLockStates.Unlocked :
@@ -110,9 +110,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 							if (this.assistentType == AssiTypes.StartUnlockAssistent)
 							{
 								step = new AssiStep(Parameter.Steps.General.stepUnlockInfo,CurrentStep.No + 1);
-								// Unlocking from the verify state skips verification; noCheck
+								// Unlocking from the verify state skips verification; verificationFailed
 								// makes the final page send the cancel-style command.
-								action = SilFunctions.Actions.noCheck;
+								action = SilFunctions.Actions.verificationFailed;
 								step.LastStep = true;
 							}
 							else
@@ -125,15 +125,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 					break;
 				case Parameter.Steps.LockUnlock.stepVerifyString :
-					// action is set to noCheck while a verify page is cancelled or fails, so each
+					// action is set to verificationFailed while a verify page is cancelled or fails, so each
 					// verify step then branches to its matching error page as the last step.
-					if (action == SilFunctions.Actions.noCheck) 
+					if (action == SilFunctions.Actions.verificationFailed) 
 					{
 						step = new AssiStep(Parameter.Steps.LockUnlock.stepVerifyStringError,CurrentStep.No + 1);
 						step.LastStep = true;
 					}
 					else
-						if (arg.Context.Plattform == DeviceInstance.Platforms.P3)
+						if (arg.Context.Plattform == "P3")
 						step = new AssiStep(Parameter.Steps.LockUnlock.stepVerifySnr,CurrentStep.No + 1);
 					else
 						step = new AssiStep(Parameter.Steps.LockUnlock.stepVerify,CurrentStep.No + 1);
@@ -141,7 +141,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				case Parameter.Steps.LockUnlock.stepVerifyStringError :
 					break;
 				case Parameter.Steps.LockUnlock.stepVerifySnr :
-					if (action == SilFunctions.Actions.noCheck) 
+					if (action == SilFunctions.Actions.verificationFailed) 
 					{
 						step = new AssiStep(Parameter.Steps.LockUnlock.stepVerifySnrError,CurrentStep.No + 1);
 						step.LastStep = true;
@@ -170,7 +170,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 						step.LastStep = true;
 					}
 					else
-						if (action == SilFunctions.Actions.noCheck) 
+						if (action == SilFunctions.Actions.verificationFailed) 
 					{
 						step = new AssiStep(Parameter.Steps.LockUnlock.stepVerifyFunctionError,CurrentStep.No + 1);
 						step.LastStep = true;
@@ -180,7 +180,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					break;
 				
 				case Parameter.Steps.LockUnlock.stepVerify :
-					if (action == SilFunctions.Actions.noCheck)
+					if (action == SilFunctions.Actions.verificationFailed)
 					{
 						step = new AssiStep(Parameter.Steps.LockUnlock.stepVerifyError,CurrentStep.No + 1);
 						step.LastStep = true;

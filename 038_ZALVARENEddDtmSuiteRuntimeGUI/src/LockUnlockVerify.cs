@@ -422,7 +422,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // Leaving "Nein" checked switches the navigator's action to unlocking; "Ja" keeps
             // whatever action the navigator already holds.
             if (radioNo.Checked)
-                (navigator as LockUnlockNavigator).SilAction = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SilFunctions.Actions.UnlockSil;
+                (navigator as LockUnlockNavigator).SilAction = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SilFunctions.Actions.unlockSil;
 
             // Returns false for both choices; the actual command is sent by other code.
             return false;
@@ -474,7 +474,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                 onAction("LockUnlock",
                     ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SilFunctions.GetLockActionXml(
-                        ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SilFunctions.Actions.UnlockSil, "0"),
+                        ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SilFunctions.Actions.unlockSil, "0"),
                     ref dataLine);
                 // Any other info value does nothing and also returns false.
                 return false;

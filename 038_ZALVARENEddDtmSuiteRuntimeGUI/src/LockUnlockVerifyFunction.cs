@@ -182,7 +182,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if (radioNo.Checked)
             {
                 //Einstellen, daß beim Schließen das Lock-Device mit Lock=Unlock.Request gesendet wird
-                ((LockUnlockNavigator)navigator).SilAction = SilFunctions.Actions.Unlock_Request;
+                ((LockUnlockNavigator)navigator).SilAction = SilFunctions.Actions.verificationFailed;
                 ((LockUnlockNavigator)navigator).LockedForVerify = false;
             }
             else if (radioLater.Checked)
@@ -220,10 +220,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 if((navigator as LockUnlockNavigator).LockedForVerify!=true)
                 {
-                    Context.SpecificFunctionContext.FdtExclamationBox(Context.Dict.Text("author1_sId_590"));
+                    arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("author1_sId_590"));
                     // The warning box is shown before the unlock request is sent. The reply comes
                     // back through CallbackMessage.
-                    onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.Unlock_Request, "0"), ref ret);
+                    onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.verificationFailed, "0"), ref ret);
                 }
             }
             
@@ -250,7 +250,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         // A failed lock reply finishes the action as unsuccessful before the
                         // warning is shown.
                         onAsyncActionFinished(false);
-                        Context.SpecificFunctionContext.FdtExclamationBox(Context.Dict.Text("author2_sId_248"));
+                        arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("author2_sId_248"));
                     }
                 }
             }

@@ -210,12 +210,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         {
                             // Here the warning is shown before the action is finished as failed,
                             // the reverse of the order on the function test page.
-                            Context.SpecificFunctionContext.FdtExclamationBox(Context.Dict.Text("author2_sId_248"));
+                            arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("author2_sId_248"));
                             onAsyncActionFinished(false);
                         }
                     }
                     else
-                        Context.SpecificFunctionContext.FdtExclamationBox(Context.Dict.Text("104"));
+                        arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("104"));
                 }
             }
 
@@ -228,7 +228,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // were.
             if (radioNo.Checked)
                 //Einstellen, daß beim Schließen das Lock-Device mit Lock=Unlock.Request gesendet wird
-                ((LockUnlockNavigator)navigator).SilAction = SilFunctions.Actions.Unlock_Request;
+                ((LockUnlockNavigator)navigator).SilAction = SilFunctions.Actions.verificationFailed;
 
 
             return false;
@@ -258,8 +258,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 // cancelling here also leaves the device locked.
                 if ((navigator as LockUnlockNavigator).LockedForVerify != true)
                 {
-                    Context.SpecificFunctionContext.FdtExclamationBox(Context.Dict.Text("author1_sId_590"));
-                    onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.Unlock_Request, "0"), ref ret);
+                    arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("author1_sId_590"));
+                    onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.verificationFailed, "0"), ref ret);
                 }
             }
 

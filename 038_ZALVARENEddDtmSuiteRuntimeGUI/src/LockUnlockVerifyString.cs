@@ -270,7 +270,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       // confirms with "Yes". Returning false lets the navigator continue without waiting for an
       // asynchronous result.
       if (radioNo.Checked)
-        (navigator as LockUnlockNavigator).SilAction = SilFunctions.Actions.Unlock;
+        (navigator as LockUnlockNavigator).SilAction = SilFunctions.Actions.verificationFailed;
       return false;
     }
     #endregion
@@ -312,13 +312,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         if (!(navigator as LockUnlockNavigator).LockedForVerify)
         {
           arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("author2_sId_590"));
-          onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.Unlock, "0"), ref result);
+          onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.verificationFailed, "0"), ref result);
         }
         return false;
       }
       else if (info == "back")
       {
-        onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.Unlock, "0"), ref result);
+        onAction("LockUnlock", SilFunctions.GetLockActionXml(SilFunctions.Actions.verificationFailed, "0"), ref result);
       }
       // A "1" from onAction counts as success. Anything else, including the empty initial value,
       // reports a failure and returns false.

@@ -366,5 +366,31 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 		{
 			NotImportable, Importable, Conditional
 		}
+
+		/// <summary>
+		/// Step names of the assistants; each value is its own name, as the pages compare step names.
+		/// </summary>
+		public static class Steps
+		{
+			public static class General
+			{
+				public const string stepPin = "stepPin";
+				public const string stepUnlockInfo = "stepUnlockInfo";
+			}
+
+			public static class LockUnlock
+			{
+				public const string stepVerifyString = "stepVerifyString";
+				public const string stepVerifyStringError = "stepVerifyStringError";
+				public const string stepVerifySnr = "stepVerifySnr";
+				public const string stepVerifySnrError = "stepVerifySnrError";
+				public const string stepVerifyFunction = "stepVerifyFunction";
+				public const string stepVerifyFunctionError = "stepVerifyFunctionError";
+				public const string stepVerifyFunctionLater = "stepVerifyFunctionLater";
+				public const string stepVerify = "stepVerify";
+				public const string stepVerifyError = "stepVerifyError";
+				public const string stepVerifyFinal = "stepVerifyFinal";
+			}
+		}
 	}
 }
