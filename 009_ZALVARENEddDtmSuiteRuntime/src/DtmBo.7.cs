@@ -71,7 +71,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         context.ConnectedViaFieldbus = DtmContext.FieldbusProtocols.Hart;
                         parentDtmInfoXml = FdtInterface.ParentDtm.GetInfoXml(context);
                         XmlDocument parentInfo = new XmlDocument();
-                        parentInfo.LoadXml(parentDtmInfoXml);
+                        if (parentDtmInfoXml != "") parentInfo.LoadXml(parentDtmInfoXml);   // no parent DTM: no parent info
                         if (parentInfo.DocumentElement != null)
                         {
                             if (context.Plattform == "P3")

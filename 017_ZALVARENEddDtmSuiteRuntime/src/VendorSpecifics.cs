@@ -17,6 +17,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             public const string DTMTrendFileExtension = ".dtr";
             public const string DeviceTrendFileExtension = ".dvt";
             public const string DeviceTrendP3FileExtension = ".dvt3";
+            /// <summary>Event list files; the first is the one written.</summary>
+            public static readonly string[] EventListFileExtensions = { ".evl" };
         }
 
         /// <summary>

@@ -141,7 +141,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// Calls the public method of this function object named in the device description. It
         /// gets the method argument if it takes one; a missing method gives defaultReturn.
         /// </summary>
-        public object InvokeFunction(string name, object dtmMethodArgument, object defaultReturn)
+        public object InvokeFunction(string name, object dtmMethodArgument, object defaultReturn = null)
         {
             if (string.IsNullOrEmpty(name)) return defaultReturn;
             // The most derived class first, so a family's method wins over one it hides.
@@ -240,6 +240,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             InstanceVariable value = arg.Variables.GetVariable(parValue);
             return valueName + " " + TriggerCondition(condition == null ? 0 : condition.ValueInt) + " "
                 + (value == null ? "" : value.ValueStr) + (string.IsNullOrEmpty(unit) ? "" : " " + unit);
+        }
+
+        /// <summary>As above with the value formatted to the given decimals.</summary>
+        public string TriggerCondition_ParameterName_Value_Unit(DtmMethodArgument arg, string parTrigger, string parCondition, string parValue, string unit, string valueName, int decimals)
+        {
+            InstanceVariable trigger = arg.Variables.GetVariable(parTrigger);
+            if (trigger == null || trigger.ValueInt == 0) return arg.Dictionary.Text("6312");
+            return valueName + " " + TriggerCondition_Value_Unit(arg, parTrigger, parCondition, parValue, unit, decimals);
+        }
+
+        /// <summary>Text of a trend condition from the values a trend file holds: enabled flag, condition, value text and unit.</summary>
+        public string TriggerCondition_Value_Unit(DtmMethodArgument arg, int enabled, int condition, string value, string unit)
+        {
+            if (enabled == 0) return arg.Dictionary.Text("6312");
+            return TriggerCondition(condition) + " " + value + (string.IsNullOrEmpty(unit) ? "" : " " + unit);
         }
 
         /// <summary>As above for the variables of one block (blockType null: plain variables).</summary>
@@ -884,6 +899,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             if (decimals < 0) decimals = 0;
             return value.ToString("F" + decimals.ToString(), CultureInfo.CurrentCulture);
+        }
+
+        /// <summary>A value given as text with the given decimals; text that is no number is returned as it is.</summary>
+        public string GetFormatedValueDbl(string value, int decimals)
+        {
+            double d;
+            return double.TryParse(value, NumberStyles.Float, CultureInfo.CurrentCulture, out d) ? GetFormatedValue(d, decimals) : value;
         }
 
         /// <summary>Sample interval as text: seconds below a minute, minutes below an hour, else hours.</summary>

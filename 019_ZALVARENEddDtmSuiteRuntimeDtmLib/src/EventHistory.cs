@@ -250,10 +250,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
             return root.OuterXml;
         }
 
-        /// <summary>Writes the XML form to a file.</summary>
-        public void Serialize(string fileName)
+        /// <summary>Writes the XML form to a file; false (with LastError) when it cannot be written.</summary>
+        public bool Serialize(string fileName)
         {
-            File.WriteAllText(fileName, Serialize());
+            try
+            {
+                File.WriteAllText(fileName, Serialize());
+                return true;
+            }
+            catch (Exception ex)
+            {
+                LastError = ex.Message;
+                return false;
+            }
         }
 
         /// <summary>Reads the XML form; false (with LastError) for empty or unreadable text.</summary>

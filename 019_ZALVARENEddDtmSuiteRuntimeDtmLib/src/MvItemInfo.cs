@@ -53,6 +53,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public ContolTypeSelection ControlType = ContolTypeSelection.Text;
         public int BlockNo;
         public string BlockType = "";
+        /// <summary>Picture of the item's page, relative to the install folder.</summary>
+        public string PictureFile = "";
 
         public MvItemInfo()
         {

@@ -850,6 +850,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       return itemsList;
     }
 
+    /// <summary>Sample times of the device trend in milliseconds (TrendBaseRecordSettings_SampleTime_ms).</summary>
+    public SelectionList TrendSampleTimeList(DtmMethodArgument arg)
+    {
+      SelectionList list = new SelectionList();
+      foreach (int s in new int[] { 1, 2, 10, 30, 60, 180, 600, 900, 3600 })
+        list.Items.Add(new SelctionListItem(s * 1000, TrendRasterText(s)));
+      return list;
+    }
+
     /// <summary>
     /// Prüft ob ein Wert in einer Bitmaske enthalten ist
     /// </summary>

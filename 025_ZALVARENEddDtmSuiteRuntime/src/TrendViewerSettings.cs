@@ -6,5 +6,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 	/// </summary>
 	public class TrendViewerSettings
 	{
+		/// <summary> Curves shown on the left and the right axis; -100 until the viewer chose them </summary>
+		public int Curve1Nr = -100;
+		public int Curve2Nr = -100;
 	}
 }

@@ -140,25 +140,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls
 
 		public void RefreshText()
 		{
-			string s = "";
-			// create the total text
-			foreach(object o in this.sections)
-				s += o.ToString();
+			// Each section is appended at the end with its own tabs and font (Mono's RichTextBox
+			// fails on range selections over several lines of an already set text).
+			this.rtb.Text = "";
 
-			// Assigning Text drops earlier formatting, so fonts and tabs are applied afterwards,
-			// section by section.
-			this.rtb.Text = s; // set text
-
-			// assign sections properties
-			// don't try to understand the magic here, just leave it be !!!
-			int i = 0;
 			for (int j = 0; j < this.sections.Count; j++)
 			{
 				RtSection rts = this.sections[j] as RtSection;
-				// Selection starts are running sums of section lengths, so they line up only
-				// because the text was built from the sections in this same order.
-				this.rtb.Select(i, rts.Text.Length);
-				i += rts.Text.Length;
+				this.rtb.Select(this.rtb.TextLength, 0);
 				this.rtb.SelectionTabs = rts.Tabs;
 				// Every section keeps the box's font family; only size and bold vary.
 				string fname = rtb.Font.Name;
@@ -166,6 +155,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls
 					this.rtb.SelectionFont = new Font(fname, rts.FontSize, FontStyle.Bold);
 				else
 					this.rtb.SelectionFont = new Font(fname, rts.FontSize, FontStyle.Regular);
+				this.rtb.SelectedText = rts.Text;
 			}
 			this.rtb.Refresh();
 		}

@@ -99,8 +99,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			this.unitStart = new System.Windows.Forms.Label();
 			this.textStop = new System.Windows.Forms.TextBox();
 			this.textStart = new System.Windows.Forms.TextBox();
-			this.comboStop = new ecs.sl1.EddSupport.ComboBoxEx();
-			this.comboStart = new ecs.sl1.EddSupport.ComboBoxEx();
+			this.comboStop = new ComboBoxEx();
+			this.comboStart = new ComboBoxEx();
 			this.checkStopFull = new System.Windows.Forms.CheckBox();
 			this.checkStop = new System.Windows.Forms.CheckBox();
 			this.checkStart = new System.Windows.Forms.CheckBox();

@@ -225,6 +225,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		#endregion
 
 
+		/// <summary>
+		/// Shows the adjustment distances of the navigator's table: A at 100 %, B at 0 %.
+		/// </summary>
+		protected override bool initPage()
+		{
+			ltm = ((LinearizationNavigator)navigator).Ltm;
+			sgTextBoxDistanzA.CurrentValue = ltm.AdjDist100.ToString();
+			sgTextBoxDistanzB.CurrentValue = ltm.AdjDist0.ToString();
+			showInfo();
+			return true;
+		}
+
 		public override bool ValidatePage()
 		{
 			// The 0% box holds the empty-tank distance and the 100% box the full-tank distance;

@@ -190,6 +190,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
       }
 
+    /// <summary>
+    /// Shows the 0 % (empty) distance of the navigator's table.
+    /// </summary>
+    protected override bool initPage()
+    {
+      ltm = ((LinearizationNavigator)navigator).Ltm;
+      sgTextBoxDistanzB.CurrentValue = ltm.AdjDist0.ToString();
+      showInfo();
+      return true;
+    }
+
       public override bool ValidatePage()
     {
       if( ((LinearizationNavigator) navigator ).LinearizationMode == 0 )

@@ -170,6 +170,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
     #endregion
 
     /// <summary>
+    /// Shows the fading out ranges of the navigator's table: H1 below the vessel top, H2 above
+    /// the bottom.
+    /// </summary>
+    protected override bool initPage()
+    {
+      ltm = ((LinearizationNavigator)navigator).Ltm;
+      sgTextBoxDistanzA.CurrentValue = (ltm.VesselH - ltm.Adj100Height).ToString();
+      sgTextBoxDistanzB.CurrentValue = ltm.Adj0Height.ToString();
+      showInfo();
+      return true;
+    }
+
+    /// <summary>
     /// Daten von der Seite in Ziel übergeben.
     /// </summary>
     public override bool ValidatePage()

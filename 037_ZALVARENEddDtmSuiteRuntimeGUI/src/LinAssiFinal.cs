@@ -133,6 +133,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		#endregion
 
 		/// <summary>
+		/// Shows the summary of the navigator's table.
+		/// </summary>
+		protected override bool initPage()
+		{
+			ltm = ((LinearizationNavigator)navigator).Ltm;
+			func = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
+			showLinSettings();
+			return true;
+		}
+
+		/// <summary>
 		/// Übernimmt die im Assistenten gesammelten Daten in die Gerätevariablen.
 		/// </summary>
 		public override bool ValidatePage()

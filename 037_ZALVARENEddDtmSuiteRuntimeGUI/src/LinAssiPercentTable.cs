@@ -287,6 +287,31 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		}
 		#endregion
 
+		#region initPage
+		/// <summary>
+		/// Binds the table of the navigator's linearisation to the grid and shows it.
+		/// </summary>
+		protected override bool initPage()
+		{
+			ltm = ((LinearizationNavigator)navigator).Ltm;
+			LinearizationMode = (int)((LinearizationNavigator)navigator).LinearizationMode;
+			P3Functions f = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
+			UnitList ul = new UnitList(arg.Context.TypeData.UnitTableSelection);
+			lengthUnit = ul.Unit(arg.Variables.GetVariable(f.GetParNameDeviceUnit()).ValueInt);
+			volumeUnit = ul.Unit(arg.Variables.GetVariable(f.GetParNameScalingUnit(arg)).ValueInt);
+			lengthFmt = "0." + "".PadRight(f.FormatInfoDeviceUnit(arg), '0');
+			volumeFmt = "0." + "".PadRight(ltm.ScalingFormat, '0');
+			m_dgts = LinAssiTableGrid.Bind(dataGrid1, viewSettings, lengthFmt, volumeFmt,
+				new DataRowChangeEventHandler(dtDataTable_RowChanged), new DataRowChangeEventHandler(dtDataTable_RowDeleting));
+			DataTable tt = dataGrid1.DataTableSource;
+			tt.Columns["X"].Caption = arg.Dictionary.Text("2003") + " [" + lengthUnit + "]";
+			tt.Columns["Y"].Caption = arg.Dictionary.Text("2610") + " [" + volumeUnit + "]";
+			tt.Columns["Scaled"].Caption = arg.Dictionary.Text("10") + " [" + volumeUnit + "]";
+			ShowTable(null);
+			return true;
+		}
+		#endregion
+
 		#region PageOutHandler method...
 		public override bool ValidatePage()
 		{
@@ -396,7 +421,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				bNoRefresh = true;
 				ptIdx = 0;
 				LinTable.Matching match = ltm.ScaledTable.FindXPt(x, out ptIdx);
-				if (match == LinTable.Matching.Exact)
+				if (match == LinTable.Matching.AtXPt)
 				{
 					float perc = ltm.PercentTable.Pts[ptIdx].X;
 					row[colDist] = ltm.GetDisplayedDistance(perc);
@@ -415,7 +440,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					ptIdx = 0;
 					x = DtmMethodsBase.FloatParse(ro[colVsX].ToString());
 					match = ltm.ScaledTable.FindXPt(x, out ptIdx);
-					if (match == LinTable.Matching.Exact)
+					if (match == LinTable.Matching.AtXPt)
 					{
 						float perc = ltm.PercentTable.Pts[ptIdx].X;
 						ro[colDist] = ltm.GetDisplayedDistance(perc);
@@ -439,7 +464,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			int ptIdx = 0;
 			float x = DtmMethodsBase.FloatParse(e.Row[colVsX].ToString());
 			LinTable.Matching match = ltm.ScaledTable.FindXPt(x, out ptIdx);
-			if (match == LinTable.Matching.Exact)
+			if (match == LinTable.Matching.AtXPt)
 			{
 				ltm.DeleteTablePoint(ptIdx);
 

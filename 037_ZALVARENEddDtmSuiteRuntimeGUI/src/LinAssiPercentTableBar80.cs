@@ -2,7 +2,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 	using System;
 	using System.Data;
 	using System.Windows.Forms;
-	using arg = ZALVAREN.EddDtmSuite.Runtime.GUI.PublicArgumentBase;
 	using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 
 	/// <summary>
@@ -447,7 +446,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 					bNoRefresh = true;
 					i = 0;
 					LinTable.Matching XFound = ltm.ScaledTable.FindXPt(fScaledX, out i);
-					if (XFound == LinTable.Matching.X)
+					if (XFound == LinTable.Matching.AtXPt)
 					{
 						float fH = ltm.PercentTable.Pts[i].X;
 						dr[colFh] = ltm.GetDisplayedHeight(fH);
@@ -464,7 +463,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 						XFound = ltm.ScaledTable.FindXPt(fScaledX, out i);
 						// Rows whose X is no longer found in the scaled table keep their old
 						// values and Id.
-						if (XFound == LinTable.Matching.X)
+						if (XFound == LinTable.Matching.AtXPt)
 						{
 							float fH = ltm.PercentTable.Pts[i].X;
 							dr_[colFh] = ltm.GetDisplayedHeight(fH);
@@ -490,7 +489,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 				// The point is found by its X value rather than by Id, so deleting works even when
 				// the row's Id is out of date.
 				LinTable.Matching XFound = ltm.ScaledTable.FindXPt(fScaledX, out ltmindex);
-				if (XFound == LinTable.Matching.X)
+				if (XFound == LinTable.Matching.AtXPt)
 				{
 
 					ltm.DeleteTablePoint(ltmindex);

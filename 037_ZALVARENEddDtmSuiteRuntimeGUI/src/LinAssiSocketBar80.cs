@@ -182,7 +182,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				ltm.ChangeSocketHeight(h);
 			}
 
-			if(((LinearizationNavigatorBar80)navigator).LinearizationMode == LinearizationNavigatorBar80.LinTableMode.IdealValuesCalculation)
+			if(((LinearizationNavigatorBar80)navigator).LinearizationMode == LinearizationNavigatorBar80.LinTableMode.OfflineTable)
 			{
 				//read socket height
 				float h = DtmMethodsBase.FloatParse(sgTextBoxHeight.CurrentValue);

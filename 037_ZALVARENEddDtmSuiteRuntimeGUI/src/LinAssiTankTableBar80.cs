@@ -432,7 +432,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     // Only a row whose height exactly matches a table point gets its values and Id
                     // updated. Rows with no match keep their old values.
                     LinTable.Matching bFound = ltm.ScaledTable.FindXPt(x, out findId);
-                    if(bFound == LinTable.Matching.Equal)
+                    if(bFound == LinTable.Matching.AtXPt)
                     {
                         float h = ltm.PercentTable.Pts[findId].X;
                         dr[colFh] = ltm.GetDisplayedHeight(h);
@@ -451,7 +451,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         findId = 0;
                         x = DtmMethodsBase.FloatParse(dr2[colVsX].ToString());
                         bFound = ltm.ScaledTable.FindXPt(x, out findId);
-                        if(bFound == LinTable.Matching.Equal)
+                        if(bFound == LinTable.Matching.AtXPt)
                         {
                             float h = ltm.PercentTable.Pts[findId].X;
                             dr2[colFh] = ltm.GetDisplayedHeight(h);
@@ -479,7 +479,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             int id = 0;
             float x = DtmMethodsBase.FloatParse(e.Row[colVsX].ToString());
             LinTable.Matching bFound = ltm.ScaledTable.FindXPt(x, out id);
-            if(bFound == LinTable.Matching.Equal)
+            if(bFound == LinTable.Matching.AtXPt)
             {
                 ltm.DeleteTablePoint(id);
             }

@@ -142,6 +142,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		#endregion
 
 		/// <summary>
+		/// Offers to start a new table or to go on with the navigator's one.
+		/// </summary>
+		protected override bool initPage()
+		{
+			ltm = ((LinearizationNavigator) navigator).Ltm;
+			rbEmpty.Checked = ((LinearizationNavigator) navigator).StartWithNewTable || ltm.ScaledTable.Pts.Count < 2;
+			rbExisting.Checked = !rbEmpty.Checked;
+			return true;
+		}
+
+		/// <summary>
 		/// The navigator must be a LinearizationNavigator or the cast throws. The empty-table
 		/// option is checked by default, so without user action a new table is requested.
 		/// </summary>

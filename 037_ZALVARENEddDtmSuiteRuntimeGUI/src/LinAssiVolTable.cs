@@ -448,6 +448,35 @@ public class LinAssiVolTable : AssistentPageBase
 
 	#endregion
 	#region Methoden
+	/// <summary>
+	/// Binds the table of the navigator's linearisation to the grid and shows it; a point is taken
+	/// at the measured height unless the manual height is chosen.
+	/// </summary>
+	protected override bool initPage()
+	{
+		ltm = ((LinearizationNavigator)navigator).Ltm;
+		LinearizationMode = (int)((LinearizationNavigator)navigator).LinearizationMode;
+		P3Functions f = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
+		UnitList ul = new UnitList(arg.Context.TypeData.UnitTableSelection);
+		lengthUnit = ul.Unit(arg.Variables.GetVariable(f.GetParNameDeviceUnit()).ValueInt);
+		volumeUnit = ul.Unit(arg.Variables.GetVariable(f.GetParNameScalingUnit(arg)).ValueInt);
+		lengthFmt = "0." + "".PadRight(f.FormatInfoDeviceUnit(arg), '0');
+		volumeFmt = "0." + "".PadRight(ltm.ScalingFormat, '0');
+		m_dgts = LinAssiTableGrid.Bind(dataGrid1, viewSettings, lengthFmt, volumeFmt,
+			new DataRowChangeEventHandler(dtDataTable_RowChanged), new DataRowChangeEventHandler(dtDataTable_RowDeleting));
+		DataTable tt = dataGrid1.DataTableSource;
+		tt.Columns["X"].Caption = arg.Dictionary.Text("2003") + " [" + lengthUnit + "]";
+		tt.Columns["Y"].Caption = arg.Dictionary.Text("2610") + " [" + volumeUnit + "]";
+		tt.Columns["Scaled"].Caption = arg.Dictionary.Text("10") + " [" + volumeUnit + "]";
+		sgTextBoxNewVolume.CurrentUnit = volumeUnit;
+		sgTextBoxManualHeight.CurrentUnit = lengthUnit;
+		sgTextActualHeight.CurrentUnit = lengthUnit;
+		radioButtonActualValue.Checked = arg.Context.CommunicationPossible;
+		radioButtonManualValue.Checked = !arg.Context.CommunicationPossible;
+		ShowTable();
+		return true;
+	}
+
 	public override bool ValidatePage()
 	{
 		return true;
@@ -711,7 +740,7 @@ public class LinAssiVolTable : AssistentPageBase
                 // looked up again by its height rather than trusted.
                 LinTable.Matching found = ltm.ScaledTable.FindXPt(valueX, out pos);
 
-                if (found == LinTable.Matching.Match)
+                if (found == LinTable.Matching.AtXPt)
                 {
                     float xPt = ltm.PercentTable.Pts[pos].X;
 
@@ -732,7 +761,7 @@ public class LinAssiVolTable : AssistentPageBase
 					valueX = DtmMethodsBase.FloatParse(dr[colVsX].ToString());
                     found = ltm.ScaledTable.FindXPt(valueX, out pos);
 
-					if (found == LinTable.Matching.Match)
+					if (found == LinTable.Matching.AtXPt)
 					{
                         float xPt = ltm.PercentTable.Pts[pos].X;
                         dr[colDist] = ltm.GetDisplayedDistance(xPt);
@@ -765,7 +794,7 @@ public class LinAssiVolTable : AssistentPageBase
 
 		LinTable.Matching found = ltm.ScaledTable.FindXPt(val, out iPos);
 
-		if (found == LinTable.Matching.Match)
+		if (found == LinTable.Matching.AtXPt)
         {
 			ltm.DeleteTablePoint(iPos);
 
@@ -835,7 +864,7 @@ public class LinAssiVolTable : AssistentPageBase
 
         // An existing point at this height only gets its volume replaced, so no duplicate heights
         // arise.
-        if (found == LinTable.Matching.Match)
+        if (found == LinTable.Matching.AtXPt)
             ltm.ChangeScaledTablePointVolume(actualVolume, pos);
             else
         {

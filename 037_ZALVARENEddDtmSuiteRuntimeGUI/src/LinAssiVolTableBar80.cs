@@ -602,7 +602,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				
 					index = 0;
 					LinTable.Matching m = ltm.ScaledTable.FindXPt(fH, out index);
-					if (m == LinTable.Matching.OnCurve)
+					if (m == LinTable.Matching.AtXPt)
 					{
 						float fPc = ltm.PercentTable.Pts[index].X;
 						row[colFh] = ltm.GetDisplayedHeight(fPc); 
@@ -626,7 +626,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 						index = 0;
 						fH = DtmMethodsBase.FloatParse(rowLoop[colVsX].ToString()) + ltm.SocketH;
 						m = ltm.ScaledTable.FindXPt(fH, out index);
-						if (m == LinTable.Matching.OnCurve)
+						if (m == LinTable.Matching.AtXPt)
 						{
 							float fPc = ltm.PercentTable.Pts[index].X;
 							rowLoop[colFh] = ltm.GetDisplayedHeight(fPc); 
@@ -654,7 +654,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			float fH = DtmMethodsBase.FloatParse(e.Row[colVsX].ToString()) + ltm.SocketH;
 	
 			LinTable.Matching m = ltm.ScaledTable.FindXPt(fH, out index);
-			if (m == LinTable.Matching.OnCurve)
+			if (m == LinTable.Matching.AtXPt)
 			{
 				ltm.DeleteTablePoint(index); 
 				// After deleting the top point, the max adjustment can lie above the vessel
@@ -732,7 +732,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			LinTable.Matching m = ltm.ScaledTable.FindXPt(fHeight, out index);
 			// An existing point at exactly this height only gets its volume replaced, so the point
 			// count does not grow.
-			if (m == LinTable.Matching.OnCurve)
+			if (m == LinTable.Matching.AtXPt)
 			{
 				ltm.ChangeScaledTablePointVolume(fVolume, index);
 			}
@@ -952,7 +952,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 							float fValue = DtmMethodsBase.FloatParse(xeVal.GetAttribute("valueStrFm"));
 							int nFmtInfoIndex = fn.FormatInfoDeviceUnit(arg);
 
-							sgTextActualHeight.CurrentValue = fValue.ToString(arg.Scaling.GetFmt(nFmtInfoIndex));
+							sgTextActualHeight.CurrentValue = fn.GetFormatedValue(fValue, nFmtInfoIndex);
 							sgTextActualHeight.CurrentUnit = xeVal.GetAttribute("unitStr");
 						}
 						else

@@ -1,16 +1,15 @@
-using System.Collections.Generic;
-
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
     /// <summary>
-    /// Linearisation table of a distance measuring device. Table X is the filling height in
-    /// percent of the vessel height, Y the linearised (volume) percent. The adjustment is given
-    /// as the distances from the sensor at 0 % and 100 %; the sensor sits SocketH above the
-    /// vessel top.
+    /// Linearisation table of a distance measuring device. PercentTable: X is the filling height
+    /// in percent of the vessel height, Y the volume in percent of the full volume. ScaledTable
+    /// holds the same points as filling height and volume. The adjustment is given as the
+    /// distances from the sensor at 0 % and 100 %; the sensor sits SocketH above the vessel top.
     /// </summary>
     public class LinTabManager
     {
-        private readonly SortedList<float, float> percentPoints = new SortedList<float, float>();
+        public LinTable PercentTable = new LinTable();
+        public LinTable ScaledTable = new LinTable();
 
         public float VesselH = 100f;
         public float SocketH;
@@ -18,6 +17,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         public float AdjDist100;
         public float Scale0;
         public float Scale100 = 100f;
+        public int ScalingUnit;
+        public int ScalingFormat;
 
         /// <summary>Distance from the sensor to the vessel bottom.</summary>
         public float MaxDistance
@@ -25,13 +26,97 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             get { return SocketH + VesselH; }
         }
 
-        /// <summary>
-        /// Sets point index of the table; points are kept ordered by height, so the index only
-        /// names the caller's row.
-        /// </summary>
+        /// <summary>Filling heights of the 0 % and 100 % adjustment.</summary>
+        public float Adj0Height
+        {
+            get { return MaxDistance - AdjDist0; }
+        }
+
+        public float Adj100Height
+        {
+            get { return MaxDistance - AdjDist100; }
+        }
+
         public void InitPercentTablePoint(float x, float y, int index)
         {
-            percentPoints[x] = y;
+            PercentTable.Set(x, y);
+        }
+
+        /// <summary>
+        /// New table for a vessel whose bottom lies maxDistance from the sensor: from the bottom
+        /// (0, 0) to the vessel top, with no volume (and scale) yet.
+        /// </summary>
+        public void CreateNewTable(float maxDistance)
+        {
+            VesselH = maxDistance - SocketH;
+            Scale0 = Scale100 = 0f;
+            ScaledTable.Pts.Clear();
+            ScaledTable.Set(0f, 0f);
+            ScaledTable.Set(VesselH, 0f);
+            RecalcPercentTable();
+        }
+
+        /// <summary>
+        /// Moves the vessel bottom to maxDistance from the sensor and the adjustment to the
+        /// given filling heights. False when the adjustment does not lie inside the vessel.
+        /// </summary>
+        public bool ChangeHeight(float maxDistance, float adj0Height, float adj100Height)
+        {
+            VesselH = maxDistance - SocketH;
+            AdjDist0 = maxDistance - adj0Height;
+            AdjDist100 = maxDistance - adj100Height;
+            RecalcPercentTable();
+            return adj0Height >= 0f && adj0Height < adj100Height && adj100Height <= VesselH;
+        }
+
+        /// <summary>Adds the point (height, volume), or sets the volume at that height.</summary>
+        public bool AddScaledTablePoint(float x, float y)
+        {
+            int index;
+            if (ScaledTable.FindXPt(x, out index) == LinTable.Matching.AtXPt && ScaledTable.Pts[index].Y == y)
+                return false;
+            ScaledTable.Set(x, y);
+            RecalcPercentTable();
+            return true;
+        }
+
+        public void ChangeScaledTablePointVolume(float y, int index)
+        {
+            ScaledTable.Pts[index].Y = y;
+            RecalcPercentTable();
+        }
+
+        public void ChangeScaledTablePointHeight(float x, int index)
+        {
+            float y = ScaledTable.Pts[index].Y;
+            ScaledTable.Pts.RemoveAt(index);
+            ScaledTable.Set(x, y);
+            RecalcPercentTable();
+        }
+
+        public void DeleteTablePoint(int index)
+        {
+            ScaledTable.Pts.RemoveAt(index);
+            RecalcPercentTable();
+        }
+
+        /// <summary>
+        /// ScaledTable from PercentTable: heights from the vessel height, volumes from the scale,
+        /// which spans the volume between the two adjustment heights.
+        /// </summary>
+        public void CalculateToScaledTank()
+        {
+            float used = GetUsedVolumePercent();
+            float full = used == 0f ? Scale100 : (Scale100 - Scale0) * 100f / used;
+            ScaledTable.Pts.Clear();
+            foreach (LinTable.LinPoint p in PercentTable.Pts)
+                ScaledTable.Pts.Add(new LinTable.LinPoint(GetDisplayedHeight(p.X), p.Y / 100f * full));
+        }
+
+        /// <summary>Volume percent between the 0 % and the 100 % adjustment.</summary>
+        public float GetUsedVolumePercent()
+        {
+            return Volume(HeightPercentAtDistance(AdjDist100)) - Volume(HeightPercentAtDistance(AdjDist0));
         }
 
         public float GetDisplayedHeight(float percentX)
@@ -70,27 +155,48 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             return VesselH == 0f ? 0f : (MaxDistance - distance) / VesselH * 100f;
         }
 
-        /// <summary>
-        /// Volume percent at a height percent, linear between the table points and linear
-        /// (x = y) without points; outside the table the end segments are extended.
-        /// </summary>
+        /// <summary>Volume percent at a height percent; linear (x = y) without points.</summary>
         internal float Volume(float percentX)
         {
-            return Interpolate(percentPoints, percentX);
+            return PercentTable.GetY(percentX);
         }
 
-        internal static float Interpolate(SortedList<float, float> points, float x)
+        /// <summary>
+        /// PercentTable from ScaledTable (heights over the vessel height, volumes over the largest
+        /// volume; linear while there is no volume); the scale follows the volumes at the
+        /// adjustment heights.
+        /// </summary>
+        private void RecalcPercentTable()
         {
-            if (points.Count == 0)
-                return x;
-            if (points.Count == 1)
-                return points.Values[0];
-            int i = 1;
-            while (i < points.Count - 1 && points.Keys[i] < x)
-                i++;
-            float x0 = points.Keys[i - 1], x1 = points.Keys[i];
-            float y0 = points.Values[i - 1], y1 = points.Values[i];
-            return x1 == x0 ? y0 : y0 + (y1 - y0) * (x - x0) / (x1 - x0);
+            LinTabMath.ToPercent(ScaledTable, PercentTable, VesselH);
+            if (LinTabMath.MaxVolume(ScaledTable) > 0f)
+            {
+                Scale0 = ScaledTable.GetY(Adj0Height);
+                Scale100 = ScaledTable.GetY(Adj100Height);
+            }
+        }
+    }
+
+    /// <summary>Conversion shared by LinTabManager and LinTabManagerBar.</summary>
+    internal static class LinTabMath
+    {
+        internal static float MaxVolume(LinTable scaled)
+        {
+            float max = 0f;
+            foreach (LinTable.LinPoint p in scaled.Pts)
+                max = System.Math.Max(max, p.Y);
+            return max;
+        }
+
+        internal static void ToPercent(LinTable scaled, LinTable percent, float vesselH)
+        {
+            float vMax = MaxVolume(scaled);
+            percent.Pts.Clear();
+            foreach (LinTable.LinPoint p in scaled.Pts)
+            {
+                float x = vesselH == 0f ? 0f : p.X / vesselH * 100f;
+                percent.Pts.Add(new LinTable.LinPoint(x, vMax > 0f ? p.Y / vMax * 100f : x));
+            }
         }
     }
 }

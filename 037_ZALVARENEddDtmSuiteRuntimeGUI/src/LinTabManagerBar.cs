@@ -1,16 +1,15 @@
-using System.Collections.Generic;
-using System.Drawing;
-
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
     /// <summary>
-    /// Linearisation table of a pressure (Bar) device. Table X is the filling height in percent
-    /// of the vessel height, Y the linearised (volume) percent. The sensor sits SocketH above the
-    /// vessel bottom; the adjustment is given as the heights above the sensor at 0 % and 100 %.
+    /// Linearisation table of a pressure (Bar) device. PercentTable: X is the filling height in
+    /// percent of the vessel height, Y the volume in percent of the full volume; ScaledTable holds
+    /// the same points as filling height and volume. The sensor sits SocketH above the vessel
+    /// bottom; the adjustment is given as the heights above the sensor at 0 % and 100 %.
     /// </summary>
     public class LinTabManagerBar
     {
-        private readonly SortedList<float, float> percentPoints = new SortedList<float, float>();
+        public LinTable PercentTable = new LinTable();
+        public LinTable ScaledTable = new LinTable();
 
         public float VesselH = 100f;
         public float SocketH;
@@ -20,9 +19,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         public float Scale100 = 100f;
         public int ScalingUnit;
         public int ScalingFormat;
-
-        /// <summary>Height to scaled value, one point per table point (CalculateToScaledTank).</summary>
-        public List<PointF> ScaledPoints = new List<PointF>();
 
         public float Adj0FromVesselBottom
         {
@@ -36,17 +32,86 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
         public void InitPercentTablePoint(float x, float y, int index)
         {
-            percentPoints[x] = y;
+            PercentTable.Set(x, y);
+        }
+
+        /// <summary>New table from the bottom (0, 0) to the height h, with no volume (and scale) yet.</summary>
+        public void CreateNewTable(float h)
+        {
+            Scale0 = Scale100 = 0f;
+            ScaledTable.Pts.Clear();
+            ScaledTable.Set(0f, 0f);
+            ScaledTable.Set(h, 0f);
+            RecalcPercentTable();
         }
 
         /// <summary>
-        /// Fills ScaledPoints with the filling height and the scaled value of every table point.
+        /// Sets the adjustment to the given heights above the vessel bottom. False when they do
+        /// not lie inside the vessel.
+        /// </summary>
+        public bool ChangeAdjHeight(float adj0FromBottom, float adj100FromBottom)
+        {
+            AdjHeight0 = adj0FromBottom - SocketH;
+            AdjHeight100 = adj100FromBottom - SocketH;
+            RecalcPercentTable();
+            return adj0FromBottom >= 0f && adj0FromBottom < adj100FromBottom && adj100FromBottom <= VesselH;
+        }
+
+        /// <summary>Moves the sensor; the adjustment keeps its heights above the vessel bottom.</summary>
+        public void ChangeSocketHeight(float h)
+        {
+            AdjHeight0 -= h - SocketH;
+            AdjHeight100 -= h - SocketH;
+            SocketH = h;
+        }
+
+        public bool AddScaledTablePoint(float x, float y)
+        {
+            int index;
+            if (ScaledTable.FindXPt(x, out index) == LinTable.Matching.AtXPt && ScaledTable.Pts[index].Y == y)
+                return false;
+            ScaledTable.Set(x, y);
+            RecalcPercentTable();
+            return true;
+        }
+
+        public void ChangeScaledTablePointVolume(float y, int index)
+        {
+            ScaledTable.Pts[index].Y = y;
+            RecalcPercentTable();
+        }
+
+        public void ChangeScaledTablePointHeight(float x, int index)
+        {
+            float y = ScaledTable.Pts[index].Y;
+            ScaledTable.Pts.RemoveAt(index);
+            ScaledTable.Set(x, y);
+            RecalcPercentTable();
+        }
+
+        public void DeleteTablePoint(int index)
+        {
+            ScaledTable.Pts.RemoveAt(index);
+            RecalcPercentTable();
+        }
+
+        /// <summary>
+        /// ScaledTable from PercentTable: heights from the vessel height, volumes from the scale,
+        /// which spans the volume between the two adjustment heights.
         /// </summary>
         public void CalculateToScaledTank()
         {
-            ScaledPoints.Clear();
-            foreach (float x in percentPoints.Keys)
-                ScaledPoints.Add(new PointF(GetDisplayedHeight(x), GetDisplayedScaled(x)));
+            float used = GetUsedVolumePercent();
+            float full = used == 0f ? Scale100 : (Scale100 - Scale0) * 100f / used;
+            ScaledTable.Pts.Clear();
+            foreach (LinTable.LinPoint p in PercentTable.Pts)
+                ScaledTable.Pts.Add(new LinTable.LinPoint(GetDisplayedHeight(p.X), p.Y / 100f * full));
+        }
+
+        /// <summary>Volume percent between the 0 % and the 100 % adjustment.</summary>
+        public float GetUsedVolumePercent()
+        {
+            return Volume(HeightPercent(Adj100FromVesselBottom)) - Volume(HeightPercent(Adj0FromVesselBottom));
         }
 
         public float GetDisplayedHeight(float percentX)
@@ -81,7 +146,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
         private float Volume(float percentX)
         {
-            return LinTabManager.Interpolate(percentPoints, percentX);
+            return PercentTable.GetY(percentX);
+        }
+
+        private void RecalcPercentTable()
+        {
+            LinTabMath.ToPercent(ScaledTable, PercentTable, VesselH);
+            if (LinTabMath.MaxVolume(ScaledTable) > 0f)
+            {
+                Scale0 = ScaledTable.GetY(Adj0FromVesselBottom);
+                Scale100 = ScaledTable.GetY(Adj100FromVesselBottom);
+            }
         }
     }
 }

@@ -288,6 +288,44 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 		}
 		#endregion
+		#region initPage
+		/// <summary>
+		/// Puts the tank editor page of the current step into the edit panel: the tank selection,
+		/// the centre part or sphere, an end cap, the segments, and on the "table" step the
+		/// linearisation table calculated from the tank.
+		/// </summary>
+		protected override bool initPage()
+		{
+			navigator = (LinearizationNavigator)base.navigator;
+			tankFileExtension = "tank";
+			if (navigator.CurrentStep.Name == "table")
+			{
+				CalculateCurveFromTankData();
+				LinAssiTankCalculateTable table = new LinAssiTankCalculateTable();
+				table.SetEnvironment(arg, navigator, viewSettings);
+				editPage = table;
+			}
+			else
+				switch (navigator.CurrentStep.Control)
+				{
+					case "TankEditCenter":	editPage = new TankEditCenter(); break;
+					case "TankEditCap":		editPage = new TankEditCap(); break;
+					case "TankEditSegment":	editPage = new TankEditSeg(); break;
+					default:				editPage = new TankEditSelection(); break;
+				}
+			SetToolbar();
+			pageControl = (Control)editPage;
+			pageControl.Dock = DockStyle.Fill;
+			panelEdit.Controls.Add(pageControl);
+			editPage.OnChanged += new TankEditBase.OnChangedEventHandler(editPage_OnChanged);
+			editPage.OnAction += new TankEditBase.OnActionEventHandler(editPage_OnAction);
+			editPage.OnValidation += new TankEditBase.OnValidationEventHandler(editPage_OnValidation);
+			editPage.Initialize(navigator.tank, navigator.CurrentStep, Path.Combine(arg.Context.DtmPath, "bitmaps\\tankedit\\"), arg.Dictionary);
+			labelHeader.Text = editPage.Label;
+			OnTankChanged(this);
+			return true;
+		}
+		#endregion
 		#region Validate Page
 		/// <summary>
 		/// Gütigkeit der eingegebenen Daten prüfen.
@@ -558,13 +596,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			switch (e.Button.Tag.ToString())
 			{
 				case "segDelete" :
-					(editPage as TankEditSeg).EditAction( TankEditSeg.EditActions.DELETE );
+					(editPage as TankEditSeg).EditAction( TankEditSeg.EditActions.delete );
 					break;
 				case "segUp" :
-					(editPage as TankEditSeg).EditAction( TankEditSeg.EditActions.UP );
+					(editPage as TankEditSeg).EditAction( TankEditSeg.EditActions.moveUp );
 					break;
 				case "segDown" :
-					(editPage as TankEditSeg).EditAction( TankEditSeg.EditActions.DOWN );
+					(editPage as TankEditSeg).EditAction( TankEditSeg.EditActions.moveDown );
 					break;
 				case "openFile" :
 					menFileOpen_Click(sender, e);
@@ -577,22 +615,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 		private void menuInsBox_Click(object sender, System.EventArgs e)
 		{
-			(editPage as TankEditSeg).EditAction( TankEditSeg.EditActions.INSERT, TankSegment.TankSegmentType.BOX );
+			(editPage as TankEditSeg).EditAction( TankEditSeg.EditActions.add, TankSegment.TankSegmentType.box );
 		}
 
 		private void menuInsCone_Click(object sender, System.EventArgs e)
 		{
-			(editPage as TankEditSeg).EditAction( TankEditSeg.EditActions.INSERT, TankSegment.TankSegmentType.CONE );
+			(editPage as TankEditSeg).EditAction( TankEditSeg.EditActions.add, TankSegment.TankSegmentType.cone );
 		}
 
 		private void menuInsCyl_Click(object sender, System.EventArgs e)
 		{
-			(editPage as TankEditSeg).EditAction( TankEditSeg.EditActions.INSERT, TankSegment.TankSegmentType.CYLINDER );
+			(editPage as TankEditSeg).EditAction( TankEditSeg.EditActions.add, TankSegment.TankSegmentType.cylinder );
 		}
 
 		private void menuInsPyr_Click(object sender, System.EventArgs e)
 		{
-			(editPage as TankEditSeg).EditAction( TankEditSeg.EditActions.INSERT, TankSegment.TankSegmentType.PYRAMID);
+			(editPage as TankEditSeg).EditAction( TankEditSeg.EditActions.add, TankSegment.TankSegmentType.pyramid);
 		}
 
 		private void saveFile_FileOk(object sender, System.ComponentModel.CancelEventArgs e)
@@ -696,15 +734,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 								if (bTankEndSym)
 								{
 									seg = new TankSegmentBox();
-									seg.SetProperty(TankSegment.Properties.DIA, 
+									seg.SetProperty(TankSegment.Properties.BottomWidth, 
 										(DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DB" + i.ToString("00"))) * iUnitFactor).ToString());
-									seg.SetProperty(TankSegment.Properties.DIA_Z, 
+									seg.SetProperty(TankSegment.Properties.BottomDepth, 
 										(DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DBZ" + i.ToString("00"))) * iUnitFactor).ToString());
 								}
 								else
 								{
 									seg = new TankSegmentCylinder();
-									seg.SetProperty(TankSegment.Properties.DIA, 
+									seg.SetProperty(TankSegment.Properties.BottomWidth, 
 										(DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DB" + i.ToString("00"))) * iUnitFactor).ToString());
 								}
 								break;
@@ -714,26 +752,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 								if (bTankEndSym)
 								{
 									seg = new TankSegmentPyramid();
-									seg.SetProperty(TankSegment.Properties.DIA, 
+									seg.SetProperty(TankSegment.Properties.BottomWidth, 
 										(DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DB" + i.ToString("00"))) * iUnitFactor).ToString());
-									seg.SetProperty(TankSegment.Properties.DIA_TOP, 
+									seg.SetProperty(TankSegment.Properties.TopWidth, 
 										(DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DT" + i.ToString("00"))) * iUnitFactor).ToString());
-									seg.SetProperty(TankSegment.Properties.DIA_Z, 
+									seg.SetProperty(TankSegment.Properties.BottomDepth, 
 										(DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DBZ" + i.ToString("00"))) * iUnitFactor).ToString());
-									seg.SetProperty(TankSegment.Properties.DIA_TOP_Z, 
+									seg.SetProperty(TankSegment.Properties.TopDepth, 
 										(DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DTZ" + i.ToString("00"))) * iUnitFactor).ToString());
 								}
 								else
 								{
 									seg = new TankSegmentCone();
-									seg.SetProperty(TankSegment.Properties.DIA, 
+									seg.SetProperty(TankSegment.Properties.BottomWidth, 
 										(DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DB" + i.ToString("00"))) * iUnitFactor).ToString());
-									seg.SetProperty(TankSegment.Properties.DIA_TOP, 
+									seg.SetProperty(TankSegment.Properties.TopWidth, 
 										(DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DT" + i.ToString("00"))) * iUnitFactor).ToString());
 								}
 								break;
 						}
-						seg.SetProperty(TankSegment.Properties.HEIGHT, 
+						seg.SetProperty(TankSegment.Properties.Height, 
 							(DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_H" + i.ToString("00"))) * iUnitFactor).ToString());
 						us.Items.Add(seg);
 					}

@@ -495,19 +495,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
         }
 
         private void menuInsBox_Click(object sender, EventArgs e) {
-            (this.editPage as TankEditSeg).EditAction(TankEditSeg.EditActions.Insert, TankSegment.TankSegmentType.Box);
+            (this.editPage as TankEditSeg).EditAction(TankEditSeg.EditActions.add, TankSegment.TankSegmentType.box);
         }
 
         private void menuInsCone_Click(object sender, EventArgs e) {
-            (this.editPage as TankEditSeg).EditAction(TankEditSeg.EditActions.Insert, TankSegment.TankSegmentType.Cone);
+            (this.editPage as TankEditSeg).EditAction(TankEditSeg.EditActions.add, TankSegment.TankSegmentType.cone);
         }
 
         private void menuInsCyl_Click(object sender, EventArgs e) {
-            (this.editPage as TankEditSeg).EditAction(TankEditSeg.EditActions.Insert, TankSegment.TankSegmentType.Cylinder);
+            (this.editPage as TankEditSeg).EditAction(TankEditSeg.EditActions.add, TankSegment.TankSegmentType.cylinder);
         }
 
         private void menuInsPyr_Click(object sender, EventArgs e) {
-            (this.editPage as TankEditSeg).EditAction(TankEditSeg.EditActions.Insert, TankSegment.TankSegmentType.Pyramid);
+            (this.editPage as TankEditSeg).EditAction(TankEditSeg.EditActions.add, TankSegment.TankSegmentType.pyramid);
         }
 
         private void saveConfig(string filename) {
@@ -570,13 +570,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
             if ((e.Button.Tag != null) && ((tag = e.Button.Tag.ToString()) != null)) {
                 switch (tag) {
                     case "segDelete":
-                        (this.editPage as TankEditSeg).EditAction(TankEditSeg.EditActions.Delete);
+                        (this.editPage as TankEditSeg).EditAction(TankEditSeg.EditActions.delete);
                         break;
                     case "segUp":
-                        (this.editPage as TankEditSeg).EditAction(TankEditSeg.EditActions.MoveUp);
+                        (this.editPage as TankEditSeg).EditAction(TankEditSeg.EditActions.moveUp);
                         break;
                     case "segDown":
-                        (this.editPage as TankEditSeg).EditAction(TankEditSeg.EditActions.MoveDown);
+                        (this.editPage as TankEditSeg).EditAction(TankEditSeg.EditActions.moveDown);
                         break;
                     case "openFile":
                         this.menFileOpen_Click(sender, e);

@@ -1,5 +1,5 @@
 // Stands in for ComponentOne's C1FlexGrid (C1.Win.C1FlexGrid): only the members the hardware
-// exchange pages use, over a DataGridView. Row 0 is the caption row, addressed [row, col].
+// exchange and event list pages use, over a DataGridView. Row 0 is the caption row, addressed [row, col].
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -9,6 +9,8 @@ namespace C1.Win.C1FlexGrid
 {
 	public enum DrawModeEnum { Normal, OwnerDraw }
 	public enum TextAlignEnum { LeftCenter, CenterCenter, RightCenter }
+	public enum AllowSortingEnum { None, SingleColumn, MultiColumn }
+	public enum SortFlags { None = 0, Ascending = 1, Descending = 2 }
 
 	public class RowColEventArgs : EventArgs
 	{
@@ -71,6 +73,10 @@ namespace C1.Win.C1FlexGrid
 		private readonly DataGridViewColumn col;
 		internal Column(DataGridViewColumn col) { this.col = col; }
 		public int Width { get => col.Width; set => col.Width = value; }
+		public bool AllowSorting { get => col.SortMode != DataGridViewColumnSortMode.NotSortable; set => col.SortMode = value ? DataGridViewColumnSortMode.Programmatic : DataGridViewColumnSortMode.NotSortable; }
+		/// <summary>Values assigned to the column's cells are converted to this type where they can be.</summary>
+		public Type DataType { get => col.ValueType; set => col.ValueType = value; }
+		public string Format { get => col.DefaultCellStyle.Format; set => col.DefaultCellStyle.Format = value; }
 		public TextAlignEnum TextAlign
 		{
 			get => col.DefaultCellStyle.Alignment == DataGridViewContentAlignment.MiddleRight ? TextAlignEnum.RightCenter : col.DefaultCellStyle.Alignment == DataGridViewContentAlignment.MiddleCenter ? TextAlignEnum.CenterCenter : TextAlignEnum.LeftCenter;
@@ -101,10 +107,21 @@ namespace C1.Win.C1FlexGrid
 		public Column this[int index] => new Column(grid.Columns[index]);
 	}
 
+	public class Row
+	{
+		private readonly DataGridViewRow row;
+		internal Row(DataGridViewRow row) { this.row = row; }
+		public int Height { get => row.Height; set => row.Height = value; }
+	}
+
 	public class RowCollection
 	{
 		private readonly C1FlexGrid grid;
 		internal RowCollection(C1FlexGrid grid) { this.grid = grid; }
+		/// <summary>Fixed rows (the captions) stay on top when the grid is sorted.</summary>
+		public int Fixed { get; set; }
+		public Row this[int index] => new Row(grid.GridRows[index]);
+		public Row Add() { Count = Count + 1; return this[Count - 1]; }
 		public int DefaultSize { get => grid.RowTemplate.Height; set => grid.RowTemplate.Height = value; }
 		public int Count
 		{
@@ -153,7 +170,44 @@ namespace C1.Win.C1FlexGrid
 		public new object this[int row, int col]
 		{
 			get => base.Rows[row].Cells[col].Value;
-			set => base.Rows[row].Cells[col].Value = value;
+			set => base.Rows[row].Cells[col].Value = convert(value, Columns[col].ValueType);
+		}
+
+		public AllowSortingEnum AllowSorting { get; set; }
+		public bool AllowEditing { get => !ReadOnly; set => ReadOnly = !value; }
+		private bool redraw = true;
+		public bool Redraw { get => redraw; set { redraw = value; if (value) Invalidate(); } }
+		public new Util.BaseControls.BorderStyleEnum BorderStyle
+		{
+			get => (Util.BaseControls.BorderStyleEnum)base.BorderStyle;
+			set => base.BorderStyle = value == Util.BaseControls.BorderStyleEnum.Fixed3D ? System.Windows.Forms.BorderStyle.Fixed3D : value == Util.BaseControls.BorderStyleEnum.None ? System.Windows.Forms.BorderStyle.None : System.Windows.Forms.BorderStyle.FixedSingle;
+		}
+
+		/// <summary>The image is drawn at the left of the cell, before its text.</summary>
+		public void SetCellImage(int row, int col, Image image) => base.Rows[row].Cells[col].Tag = image;
+
+		/// <summary>Sorts the rows below the fixed rows by the values of one column.</summary>
+		public void Sort(SortFlags order, int col)
+		{
+			List<DataGridViewRow> rows = new List<DataGridViewRow>();
+			for (int i = Rows.Fixed; i < base.Rows.Count; i++) rows.Add(base.Rows[i]);
+			rows.Sort((a, b) => compare(a.Cells[col].Value, b.Cells[col].Value) * (order == SortFlags.Descending ? -1 : 1));
+			foreach (DataGridViewRow r in rows) base.Rows.Remove(r);
+			base.Rows.AddRange(rows.ToArray());
+		}
+
+		private static int compare(object a, object b)
+		{
+			if (a == null || b == null) return a == null ? (b == null ? 0 : -1) : 1;
+			if (a.GetType() == b.GetType() && a is IComparable c) return c.CompareTo(b);
+			return string.Compare(a.ToString(), b.ToString(), StringComparison.CurrentCulture);
+		}
+
+		private static object convert(object value, Type type)
+		{
+			if (!(value is string s) || type == null || type == typeof(string) || type == typeof(object)) return value;
+			try { return Convert.ChangeType(s, type, System.Globalization.CultureInfo.CurrentCulture); }
+			catch (Exception) { return value; }
 		}
 
 		public CellRange GetCellRange(int r1, int c1, int r2, int c2) => new CellRange(this, r1, c1, r2, c2);
@@ -167,6 +221,13 @@ namespace C1.Win.C1FlexGrid
 		// Owner draw: the page may hand an image to show at the cell's right edge.
 		private void OnCellPaintingOwnerDraw(object sender, DataGridViewCellPaintingEventArgs e)
 		{
+			if (e.RowIndex >= 0 && e.ColumnIndex >= 0 && base.Rows[e.RowIndex].Cells[e.ColumnIndex].Tag is Image cellImage)
+			{
+				e.Paint(e.CellBounds, DataGridViewPaintParts.All);
+				e.Graphics.DrawImage(cellImage, e.CellBounds.Left + 2, e.CellBounds.Top + (e.CellBounds.Height - cellImage.Height) / 2);
+				e.Handled = true;
+				return;
+			}
 			if (DrawMode != DrawModeEnum.OwnerDraw || OwnerDrawCell == null || e.RowIndex < 0 || e.ColumnIndex < 0) return;
 			OwnerDrawCellEventArgs a = new OwnerDrawCellEventArgs(e.RowIndex, e.ColumnIndex);
 			OwnerDrawCell(this, a);
@@ -176,4 +237,9 @@ namespace C1.Win.C1FlexGrid
 			e.Handled = true;
 		}
 	}
+}
+
+namespace C1.Win.C1FlexGrid.Util.BaseControls
+{
+	public enum BorderStyleEnum { None, FixedSingle, Fixed3D, Light3D, XpThemes }
 }

@@ -1,13 +1,52 @@
 // Stand-in for the vendor's FDT framework assembly that the frame setup installs: GenericControl (base of
-// the COM-visible GUI shells), FdtChannel (a process channel handed to the frame as IFdtChannel, whose
+// the COM-visible GUI shells, creates the control of a function), FdtChannel (a process channel handed to the frame as IFdtChannel, whose
 // parameter calls are raised as events) and ChannelCollection.
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Xml;
 using System.Windows.Forms;
 using Jigfdt.Fdt100;
 
-/// <summary>Base user control of the COM-visible DTM GUI shells.</summary>
-public class GenericControl : UserControl
+/// <summary>
+/// Base user control of the COM-visible DTM GUI shells: the wrapper a .NET frame creates for a function.
+/// Init looks the function id up in the DTM's xml\Settings.xml (FunctionId Id, ProgId = class, Assembly),
+/// creates that control inside itself and hands Init on to it.
+/// </summary>
+public class GenericControl : UserControl, IDtmActiveXControl
 {
+	private IDtmActiveXControl inner;
+
+	/// <summary>The control created for the function, or null before Init.</summary>
+	public Control InnerControl { get { return inner as Control; } }
+
+	public bool Init(string invokeId, string functionCall, IDtm dtm)
+	{
+		XmlDocument call = new XmlDocument();
+		call.LoadXml(functionCall);
+		XmlElement function = (XmlElement)call.GetElementsByTagName("FDTFunctionCall")[0];
+		string id = function.GetAttribute("functionId", "x-schema:DTMFunctionsSchema.xml");
+		// The wrapper is installed beside the DTM assembly; the settings lie in its xml folder.
+		string folder = Path.GetDirectoryName(new Uri(dtm.GetType().Assembly.CodeBase).LocalPath);
+		XmlDocument settings = new XmlDocument();
+		settings.Load(Path.Combine(Path.Combine(folder, "xml"), "Settings.xml"));
+		XmlElement entry = settings.SelectSingleNode("Settings/FunctionIds/FunctionId[@Id='" + id + "']") as XmlElement;
+		if (entry == null || entry.GetAttribute("ProgId") == "")
+			return false;
+		Type type = Assembly.Load(entry.GetAttribute("Assembly")).GetType(entry.GetAttribute("ProgId"), true);
+		inner = (IDtmActiveXControl)Activator.CreateInstance(type);
+		Control control = (Control)inner;
+		control.Dock = DockStyle.Fill;
+		Controls.Add(control);
+		Size = control.Size;
+		return inner.Init(invokeId, functionCall, dtm);
+	}
+
+	public bool PrepareToRelease()
+	{
+		return inner == null || inner.PrepareToRelease();
+	}
 }
 
 /// <summary>A DTM channel; the frame talks to it through <see cref="vbChannel"/>.</summary>

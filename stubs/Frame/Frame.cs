@@ -1,19 +1,22 @@
 // Stand-in for an FDT 1.2.1 frame application: it creates a DTM by its ProgId (no COM: the class whose
 // ProgId attribute or full name fits), is the DTM's container (schema path, data set locks, save
 // requests, events, dialogs, user interface requests, topology, audit trail) and drives the start sequence:
-// persistence InitNew/Load, Environment2, InitNew, Config, SetLanguage.
+// persistence InitNew/Load, Environment2, InitNew, Config, SetLanguage. It hands a DTM the communication
+// of its parent channel (SetCommunication) and runs online requests, pumping the DTM's job timer.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
+using System.Threading;
+using System.Windows.Forms;
 using Jigfdt.COMInterop;
 using Jigfdt.Fdt100;
 
 namespace FrameStandIn
 {
-	public class Frame : IFdtContainer, IDtmEvents, IFdtDialog, IFdtActiveX, IFdtTopology, IDtmAuditTrailEvents
+	public class Frame : IFdtContainer, IDtmEvents, IFdtDialog, IFdtActiveX, IFdtTopology, IDtmAuditTrailEvents, IDtmScanEvents
 	{
 		public const string FrameInfo = "<FDT xmlns=\"x-schema:FDTFrameInfoSchema.xml\" xmlns:fdtvers=\"x-schema:FDTVersionSchema.xml\"><FrameVersion><fdtvers:FDTVersion major=\"1\" minor=\"2\" release=\"1\"/></FrameVersion></FDT>";
 
@@ -110,6 +113,49 @@ namespace FrameStandIn
 			Dtms[systemTag] = dtm;
 		}
 
+		/// <summary>Hands the DTM the communication of the parent channel it sits below, as the frame does
+		/// once the DTM is placed below a communication channel (here: a device stand-in's bus).</summary>
+		public bool Connect(IDtm dtm, IFdtCommunication communication)
+		{
+			Events.Add("SetCommunication");
+			return dtm.SetCommunication(communication);
+		}
+
+		/// <summary>Uploads the whole device into the DTM's instance data and waits for OnUploadFinished.</summary>
+		public bool Upload(IDtm dtm, int timeoutMs = 120000)
+		{
+			string invokeId = NewInvokeId();
+			return ((IDtmOnlineParameter)dtm).UploadRequest(invokeId, "") && Finished("OnUploadFinished " + invokeId, timeoutMs);
+		}
+
+		/// <summary>Downloads the DTM's instance data into the device and waits for OnDownloadFinished.</summary>
+		public bool Download(IDtm dtm, int timeoutMs = 120000)
+		{
+			string invokeId = NewInvokeId();
+			return ((IDtmOnlineParameter)dtm).DownloadRequest(invokeId, "") && Finished("OnDownloadFinished " + invokeId, timeoutMs);
+		}
+
+		/// <summary>Runs the message loop (the DTM's job timer) until the event "prefix True|False" comes
+		/// or the time is up; true when it came with True.</summary>
+		public bool Finished(string prefix, int timeoutMs)
+		{
+			return WaitFor(() => Events.Exists(e => e.StartsWith(prefix + " ")), timeoutMs) && Events.Contains(prefix + " True");
+		}
+
+		/// <summary>Runs the message loop until the condition holds or the time is up.</summary>
+		public static bool WaitFor(Func<bool> condition, int timeoutMs)
+		{
+			DateTime end = DateTime.Now.AddMilliseconds(timeoutMs);
+			while (!condition())
+			{
+				if (DateTime.Now > end)
+					return false;
+				Application.DoEvents();
+				Thread.Sleep(5);
+			}
+			return true;
+		}
+
 		public string NewInvokeId()
 		{
 			return "frame" + nextInvokeId++;
@@ -192,6 +238,7 @@ namespace FrameStandIn
 		public void OnPrint(string systemTag, string functionCall) { Events.Add("OnPrint " + systemTag); }
 		public void OnProgress(string systemTag, string title, short percent, bool show) { Events.Add("OnProgress " + systemTag + " " + title + " " + percent + " " + show); }
 		public void OnScanResponse(string invokeId, string response) { Events.Add("OnScanResponse " + invokeId + " " + response); }
+		public void OnScanHardwareResponse(string invokeId, string response) { Events.Add("OnScanHardwareResponse " + invokeId + " " + response); }
 		public void OnUploadFinished(string invokeId, bool success) { Events.Add("OnUploadFinished " + invokeId + " " + success); }
 		#endregion
 

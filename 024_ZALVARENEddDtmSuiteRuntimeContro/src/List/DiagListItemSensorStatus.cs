@@ -11,6 +11,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.List
 	/// </summary>
 	public class DiagListItemSensorStatus : ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.List.ExListItemBase
 	{
+		/// <summary>Symbol values; without communication the icon is hidden (0).</summary>
+		public enum SymbolTypes { NOCOMM = 0 }
+
 		private ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.TruncLabel labelName;
 		private System.Windows.Forms.PictureBox statusIcon;
 		private System.Windows.Forms.Label labelError;

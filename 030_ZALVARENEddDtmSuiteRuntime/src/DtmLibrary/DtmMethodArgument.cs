@@ -13,7 +13,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// <summary>
         /// The reason for starting the method (postEdit, postLoad)
         /// </summary>
-        public enum MethodCause { undefined, postEdit, postLoad, MethodTransactions };
+        public enum MethodCause { undefined, postEdit, postLoad, MethodTransactions, ONLINE, OnlineMenu, OFFLINE, OTHERS };
   
         /// <summary>
         /// Every field may stay null depending on the constructor used; methods must check before

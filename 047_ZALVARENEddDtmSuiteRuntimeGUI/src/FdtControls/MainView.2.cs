@@ -658,7 +658,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                     // An already open assistant is reused rather than replaced, so a second start
                     // request does not create a second instance.
                     if (assistent == null)
-                        assistent = new ZALVAREN.EddDtmSuite.Runtime.GUI.AssistentTankEdit();
+                        assistent = new ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls.AssistentTankEdit();
                     break;
                 }
                 case "StartDeviceTrendAssistent":
@@ -895,7 +895,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             
             this.panelParameter.Refresh();
 
-            if (downloadRequest != AssiNavigator.DownloadRequestMode.notRequested )
+            if (downloadRequest != AssiNavigator.DownloadRequestMode.no )
             {
                 // Download is offered only if the assistant changed data, the device is online,
                 // and the merged data set differs from the device. Otherwise the request mode is
@@ -904,7 +904,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 {
                     // withOfflineDataAsk asks the user first. Any other requested mode downloads
                     // straight away through the same path as the Apply button.
-                    if (downloadRequest == AssiNavigator.DownloadRequestMode.withOfflineDataAsk)
+                    if (downloadRequest == AssiNavigator.DownloadRequestMode.withQuestion)
                     {
                         string text = dictionary.Text("Jdoe_sId_120516_081854");
                         System.Windows.Forms.DialogResult ret = this.context.SpecificFunctionContext.FdtQuestionBox(text, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxDefaultButton.Button1);

@@ -6,15 +6,8 @@ using System.Drawing;
 using Jigfdt.Fdt100;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Modbus;
 
-using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.DtmFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.CommunicationNetworks;
-using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.CommunicationNetworks.FdtConfiguration;
-using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.CommunicationNetworks.FdtCommunication;
-using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.DtmFunctions.Alarms;
-using CommonSetup;
-using ZALVAREN.Common.TankDefinitionJaldeto;
+using static ZALVAREN.EddDtmSuite.Runtime.FdtInterface.DtmFunctions;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 {
@@ -324,35 +317,35 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             if (func.IsModbus(args))
                 switch (funcId)
                 {
-                    case FunctionID.Diagnosis:
+                    case FunctionID.fdtDiagnosis:
                         return "DiagnoseModbus";
-                    case FunctionID.MeasuredValues:
+                    case FunctionID.fdtObserve:
                         return "MeasValuesModbus";
                 }
             if (DtmLibrary.DtmMethodsBase.IsDis82(context.DeviceTypeId))
                 switch (funcId)
                 {
-                    case FunctionID.Configuration:
+                    case FunctionID.fdtConfiguration:
                         return "ConfigurationDis";
-                    case FunctionID.Diagnosis:
+                    case FunctionID.fdtDiagnosis:
                         return "DiagnosisDis";
-                    case FunctionID.MeasuredValues:
+                    case FunctionID.fdtObserve:
                         return "MeasurementValuesDis";
                 }
             if (func.IsMET(args) || func.IsPradC(args))
                 switch (funcId)
                 {
-                    case FunctionID.OnlineParameterize:
+                    case FunctionID.fdtOnlineParameterize:
                         break;
-                    case FunctionID.OfflineParameterize:
+                    case FunctionID.fdtOfflineParameterize:
                         break;
-                    case FunctionID.Configuration:
+                    case FunctionID.fdtConfiguration:
                         return "ConfigurationMet";
-                    case FunctionID.Diagnosis:
+                    case FunctionID.fdtDiagnosis:
                         return "DiagnoseMetScanPrPage";
-                    case FunctionID.MeasuredValues:
+                    case FunctionID.fdtObserve:
                         return "MeasValuesMet";
-                    case FunctionID.FirmwareUpdate:
+                    case FunctionID.zalvarenDeviceUpdate:
                         return "FirmwareUpdate";
                 }
             // A PLICS mobile device always returns here, even for functions not listed. The
@@ -360,9 +353,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             if (func.IsPlicsMobile(args))
                 switch (funcId)
                 {
-                    case FunctionID.Diagnosis:
+                    case FunctionID.fdtDiagnosis:
                         return "DiagnoseMetScanPrPage";
-                    case FunctionID.FirmwareUpdate:
+                    case FunctionID.zalvarenDeviceUpdate:
                         return "FirmwareUpdate";
                     default:
                         return "Grundeinstellung";
@@ -370,51 +363,51 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             if (func.IsPradRT(args))
                 switch (funcId)
                 {
-                    case FunctionID.OnlineParameterize:
+                    case FunctionID.fdtOnlineParameterize:
                         break;
-                    case FunctionID.OfflineParameterize:
+                    case FunctionID.fdtOfflineParameterize:
                         break;
-                    case FunctionID.Configuration:
+                    case FunctionID.fdtConfiguration:
                         // This returns an explicit empty name, so Configuration never reaches the
                         // P3 or P2 checks for this family.
                         return "";
-                    case FunctionID.Diagnosis:
+                    case FunctionID.fdtDiagnosis:
                         return "DiagnoseMetScanPrPage";
-                    case FunctionID.MeasuredValues:
+                    case FunctionID.fdtObserve:
                         return "MeasValuesMet";
-                    case FunctionID.FirmwareUpdate:
+                    case FunctionID.zalvarenDeviceUpdate:
                         return "FirmwareUpdate";
                 }
             if (args.Context.Plattform == "P3")
                 switch (funcId)
                 {
-                    case FunctionID.OnlineParameterize:
+                    case FunctionID.fdtOnlineParameterize:
                         break;
-                    case FunctionID.OfflineParameterize:
+                    case FunctionID.fdtOfflineParameterize:
                         break;
-                    case FunctionID.Configuration:
+                    case FunctionID.fdtConfiguration:
                         return "Configuration";
-                    case FunctionID.Diagnosis:
+                    case FunctionID.fdtDiagnosis:
                         return "DiagnoseSensorP3";
-                    case FunctionID.MeasuredValues:
+                    case FunctionID.fdtObserve:
                         return "MesswerteP3";
-                    case FunctionID.FirmwareUpdate:
+                    case FunctionID.zalvarenDeviceUpdate:
                         return "FirmwareUpdate";
                 }
             if (args.Context.Plattform == "P2")
                 switch (funcId)
                 {
-                    case FunctionID.OnlineParameterize:
+                    case FunctionID.fdtOnlineParameterize:
                         break;
-                    case FunctionID.OfflineParameterize:
+                    case FunctionID.fdtOfflineParameterize:
                         break;
-                    case FunctionID.Configuration:
+                    case FunctionID.fdtConfiguration:
                         return "Configuration";
-                    case FunctionID.Diagnosis:
+                    case FunctionID.fdtDiagnosis:
                         return "DiagnoseSensor";
-                    case FunctionID.MeasuredValues:
+                    case FunctionID.fdtObserve:
                         return "Messwerte";
-                    case FunctionID.FirmwareUpdate:
+                    case FunctionID.zalvarenDeviceUpdate:
                         return "FirmwareUpdate";
                 }
             return "";

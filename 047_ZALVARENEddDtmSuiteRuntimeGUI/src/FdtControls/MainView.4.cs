@@ -12,8 +12,6 @@ using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.View;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.ViewSubControl;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
@@ -45,7 +43,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls {
             removePage( );
 
             Debug.WriteLine( "showPage:" + pageInfo.PageName );
-            pageControl = GetPageControl( pageInfo.PageName );
+            pageControl = (Control)GetPageControl( pageInfo.PageName );
             if ( pageControl == null ) { _ff.Unfreeze( true ); return; }
 
             // We store a reference to the user control in the variable 'pageControl':
@@ -190,7 +188,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls {
                 String hL = p.Name + ".html";
                 // With automatic help mode the keyword is empty instead of the page name with
                 // ".html".
-                if ( p.OnlineHelpMode == Page.HelpMode.Automatic ) { hL = ""; }
+                if ( p.OnlineHelpMode == Page.HelpMode.GlobalHelp ) { hL = ""; }
                 hp.SetHelpKeyword( treeView1, hL );
                 if ( pageControl != null ) hp.SetHelpKeyword( pageControl, hL );
                 if ( echoPageControl != null ) hp.SetHelpKeyword( echoPageControl, hL );
@@ -417,7 +415,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls {
                 case 9:
                 case 12:
                     statusBar1.SetDataSource( context, dictionary,
-                        context.SynchronizedModeActive ? StatusBarDb.DataSource.DataSourceThreePlus : StatusBarDb.DataSource.DataSourceDevice,
+                        context.SynchronizedModeActive ? StatusBarDb.DataSource.synchronized : StatusBarDb.DataSource.device,
                         (!context.FdtLock) || lockedByDuplicateGui,
                         !context.DeviceUnLocked );
                     mvDisplay.Visible = mvDisplayVisible;
@@ -426,7 +424,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls {
                     break;
                 case 1:
                 case 5:
-                    statusBar1.SetDataSource( context, dictionary, StatusBarDb.DataSource.DataSourceDtm,
+                    statusBar1.SetDataSource( context, dictionary, StatusBarDb.DataSource.database,
                         (!context.FdtLock) || lockedByDuplicateGui,
                         !context.DeviceUnLocked );
                     mvDisplay.Visible = mvDisplayVisible;
@@ -446,7 +444,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls {
                 case FdtTypes.FdtStates.going_online:
                     if ( fdtAppId == 12 ) {
                         if ( state == GuiStates.running || state == GuiStates.equalCheck ) {
-                            mvDisplay.Online = ( connectionState != ConnectionStates.nocommunication );
+                            mvDisplay.Online = ( connectionState != ConnectionStates.commError );
                         }
                     }
                     else {

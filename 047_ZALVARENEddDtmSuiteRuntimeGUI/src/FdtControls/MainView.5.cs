@@ -6,13 +6,10 @@ using System.Drawing;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
-using ZALVAREN.EddDtmSuite.Runtime.CommFunctionLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Functions;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
-using ZALVAREN.EddDtmSuite.Runtime.TankDefinition;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
@@ -21,7 +18,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
     /// UserControl "MainView" of the UCD_ZccConfigurationView.
     /// Is the interface between the FDT-Frame-Application and the BlackBox.
     /// </summary>
-    public partial class MainView : ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControlBase, ZALVAREN.EddDtmSuite.Runtime.GUI.IHostInterface
+    public partial class MainView : ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls.FdtControlBase, ZALVAREN.EddDtmSuite.Runtime.GUI.IHostInterface
     {
         // Menue Toolbar /////////////////////////////////////////////////////
 
@@ -54,21 +51,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
             DtmMethodsBase dev = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
             // In Port and Live, the echo and trend items keep their designer visibility.
-            if (fdtAppId != (int)FdtAppId.Port && fdtAppId != (int)FdtAppId.Live)
+            if (fdtAppId != (int)DtmFunctions.FunctionID.fdtIdentify && fdtAppId != (int)DtmFunctions.FunctionID.upload)
                 menuItemViewEcho.Visible = dev.EchoCurveAvailable(context.DeviceTypeId);
 
             if (context.Plattform == "P3" || context.DeviceTypeId == "160820" || vsdId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                 menuItemViewDtmTrend.Text = dictionary.Text("mira_sId_132");
             else
                 menuItemViewDtmTrend.Text = dictionary.Text("mira_sId_131");
-            if (fdtAppId != (int)FdtAppId.Port && fdtAppId != (int)FdtAppId.Live)
+            if (fdtAppId != (int)DtmFunctions.FunctionID.fdtIdentify && fdtAppId != (int)DtmFunctions.FunctionID.upload)
                 menuItemViewDtmTrend.Visible = dev.DtmTrendAvailable(context.DeviceTypeId);
 
             menuItemLoadAll.Text = dictionary.Text("tessa_sId_244");
 
             // The service recording panel appears only in Frame when the device is online,
             // connected and supports recording.
-            if (dev.ServiceRecordingAvailable(context.DeviceTypeId) && fdtAppId == (int)FdtAppId.Frame && context.DtmState == FdtTypes.FdtStates.online)
+            if (dev.ServiceRecordingAvailable(context.DeviceTypeId) && fdtAppId == (int)DtmFunctions.FunctionID.fdtOnlineParameterize && context.DtmState == FdtTypes.FdtStates.online)
                 panelServiceRecording.Visible = true;
             else
                 menuItemSepServiceRec.Visible = false;
@@ -107,7 +104,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                             if (devData.GetVariable("ApprovalSil").ValueStr == "0" || (context.Plattform == "P3" && vsdId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel))
                                 lockCACMenu = context.FdtUser == FdtTypes.FdtUsers.PlanningEngineer || context.FdtUser == FdtTypes.FdtUsers.Maintenance;
                         }
-                        else if (vsdId.BusType == ZalvarenSubDeviceId.BusTypes.profibusDp)
+                        else if (vsdId.BusType == ZalvarenSubDeviceId.BusTypes.pb)
                             lockCACMenu = context.FdtUser == FdtTypes.FdtUsers.PlanningEngineer || context.FdtUser == FdtTypes.FdtUsers.Maintenance;
                         break;
 
@@ -125,7 +122,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                             else if (devData.GetVariable("ApprovalSil").ValueStr == "0")
                                 lockCACMenu = context.FdtUser == FdtTypes.FdtUsers.PlanningEngineer || context.FdtUser == FdtTypes.FdtUsers.Maintenance;
                         }
-                        else if (vsdId.BusType == ZalvarenSubDeviceId.BusTypes.profibusDp)
+                        else if (vsdId.BusType == ZalvarenSubDeviceId.BusTypes.pb)
                             lockCACMenu = context.FdtUser == FdtTypes.FdtUsers.PlanningEngineer || context.FdtUser == FdtTypes.FdtUsers.Maintenance;
                         break;
 
@@ -155,7 +152,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
             // Load-all needs a DTM admin, possible communication and the Frame application.
             if (context.DtmUser >= DtmContext.DtmUsers.ServiceAndEngineeringTools &&
-                context.CommunicationPossible && fdtAppId == (int)FdtAppId.Frame)
+                context.CommunicationPossible && fdtAppId == (int)DtmFunctions.FunctionID.fdtOnlineParameterize)
             {
                 menuItemLoadAll.Visible = true;
                 menuItemSepLoadAll.Visible = true;
@@ -167,14 +164,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             }
             // In Derive and Frame, outside synchronized mode, the upload button and its separator
             // follow CommunicationPossible. Other cases keep their current visibility.
-            if (fdtAppId == (int)FdtAppId.Derive && !context.SynchronizedModeActive)
+            if (fdtAppId == (int)DtmFunctions.FunctionID.fdtOfflineParameterize && !context.SynchronizedModeActive)
             {
                 toolBar1.Buttons[toolBar1.Buttons.IndexOf(toolBarButtonUploadSep)].Visible
                     = context.CommunicationPossible;
                 toolBar1.Buttons[toolBar1.Buttons.IndexOf(toolBarButtonUpload)].Visible
                     = context.CommunicationPossible;
             }
-            if (fdtAppId == (int)FdtAppId.Frame && !context.SynchronizedModeActive)
+            if (fdtAppId == (int)DtmFunctions.FunctionID.fdtOnlineParameterize && !context.SynchronizedModeActive)
             {
                 toolBar1.Buttons[toolBar1.Buttons.IndexOf(toolBarButtonUploadSep)].Visible
                     = context.CommunicationPossible;
@@ -211,7 +208,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                     context.DeviceTypeId == "31181" || context.DeviceTypeId == "51181" ||
                     context.DeviceTypeId == "81181")
                 {
-                    if (fdtAppId == (int)FdtAppId.Frame || fdtAppId == (int)FdtAppId.Derive)
+                    if (fdtAppId == (int)DtmFunctions.FunctionID.fdtOnlineParameterize || fdtAppId == (int)DtmFunctions.FunctionID.fdtOfflineParameterize)
                     {
                         toolBarButtonPrint.Visible = false;
                         toolBarButtonPrintMet.Visible = true;
@@ -259,7 +256,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             else
             {
                 DtmMethodsBase dev = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
-                if (dev.ServiceRecordingAvailable(context.DeviceTypeId) && fdtAppId == (int)FdtAppId.Frame &&
+                if (dev.ServiceRecordingAvailable(context.DeviceTypeId) && fdtAppId == (int)DtmFunctions.FunctionID.fdtOnlineParameterize &&
                     context.DtmState == FdtTypes.FdtStates.online)
                 {
                     // While recording, only End and Pause are enabled. Otherwise only Start is
@@ -431,16 +428,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
             switch (fdtAppId)
             {
-                case (int)FdtAppId.Port:
-                case (int)FdtAppId.Live:
-                case (int)FdtAppId.PortPlus:
+                case (int)DtmFunctions.FunctionID.fdtIdentify:
+                case (int)DtmFunctions.FunctionID.upload:
+                case (int)DtmFunctions.FunctionID.fdtCalibration:
                     // Port, Live and PortPlus clear "locked" once the online type check reports
                     // Ok.
-                    if (context.OnlineInfo.TypeCheckState == OnlineDeviceTypeInfo.TypeCheckInfo.Ok)
+                    if (context.OnlineInfo.TypeCheckState == OnlineDeviceTypeInfo.TypeCheckInfo.checkedOk)
                         locked = false;
                     break;
 
-                case (int)FdtAppId.Frame:
+                case (int)DtmFunctions.FunctionID.fdtOnlineParameterize:
                     // In Frame the buttons follow DeviceUnLocked. The check at 431 can still
                     // disable them afterwards.
                     if (context.DeviceUnLocked)
@@ -459,16 +456,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                     }
                     break;
 
-                case (int)FdtAppId.Derive:
-                case (int)FdtAppId.Standard:
+                case (int)DtmFunctions.FunctionID.fdtOfflineParameterize:
+                case (int)DtmFunctions.FunctionID.trend:
                     cmdOK.Enabled = true;
                     cmdApply.Enabled = true;
                     break;
 
-                case (int)FdtAppId.Changed:
+                case (int)DtmFunctions.FunctionID.fdtOfflineCompare:
                     break;
 
-                case (int)FdtAppId.DevicetypeChecked:
+                case (int)DtmFunctions.FunctionID.fdtOnlineCompare:
                     break;
 
                 default:
@@ -693,7 +690,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
         /// <returns>0=cancelled, 1=can close, 2=closing after the download has finished.</returns>
         private int onlinePreCloseCheck(bool forceSave)
         {
-            SpecificFunctions spFunctions = context.SpecificFunctionContext;
+            EnvironmentSpecificContext spFunctions = context.SpecificFunctionContext;
             DialogResult dlgResult = DialogResult.Yes;
 
             if (forceSave)
@@ -804,7 +801,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                     sendDeviceDataToBo(true);
                     // A device write is offered only when communication is possible, the type
                     // check is not Ok and synchronized mode is off.
-                    if (context.CommunicationPossible && context.OnlineInfo.TypeCheckState != OnlineDeviceTypeInfo.TypeCheckInfo.Ok &&
+                    if (context.CommunicationPossible && context.OnlineInfo.TypeCheckState != OnlineDeviceTypeInfo.TypeCheckInfo.checkedOk &&
                         !(context.SynchronizedModeActive))
                     {
 

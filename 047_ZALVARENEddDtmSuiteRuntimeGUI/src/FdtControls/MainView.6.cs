@@ -16,12 +16,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 	using ZALVAREN.EddDtmSuite.Runtime.Variables;
 	using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 	using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
-	using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.PathConstants;
 	using ZALVAREN.EddDtmSuite.Runtime.GUI;
-	using ZALVAREN.EddDtmSuite.Runtime.GUI.Resources;
-	using ZALVAREN.EddDtmSuite.Runtime.GUI.Device;
 	using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
-	using ZALVAREN.EddDtmSuite.Runtime.GUI.IfGui;
 	using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 	#endregion
@@ -274,7 +270,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 			Process multiviewerProcess = new Process();
 			try
 			{
-				multiviewerProcess.StartInfo.Arguments =	"\"" + System.IO.Path.Combine(s,exportFileName + VendorSpecifics.FileExtensions.TrendFileExtensions[0])
+				multiviewerProcess.StartInfo.Arguments =	"\"" + System.IO.Path.Combine(s,exportFileName + VendorSpecifics.FileExtensions.DTMTrendFileExtension)
 															+ "\" \"" + System.IO.Path.Combine(s,exportFileName + VendorSpecifics.FileExtensions.EventListFileExtensions[0])
 															+ "\" \"" + System.IO.Path.Combine(s,exportFileName + VendorSpecifics.FileExtensions.EchoP3FileExtension)
 															+ "\"";

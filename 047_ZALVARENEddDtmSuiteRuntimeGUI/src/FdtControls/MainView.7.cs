@@ -8,17 +8,12 @@ using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using static ZALVAREN.EddDtmSuite.Runtime.CommJob;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using EDDSubTypes;
 using System.Xml.Serialization;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Communication.Interface;
-using ZALVAREN.EddDtmSuite.Runtime.Communication.Public;
-using ZALVAREN.EddDtmSuite.Runtime.CommunicationLayer.CommunicationModules.Public;
-using ZALVAREN.EddDtmSuite.Runtime.PractideDiagnosis;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 {
-    public partial class MainView : ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControlBase, IHostInterface
+    public partial class MainView : ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls.FdtControlBase, IHostInterface
     {
     
 /// <summary>
@@ -217,11 +212,11 @@ private bool initialize()
 
     // Identification, upload, trend and calibration hide the navigation tree and open a fixed
     // start page. Only offline and online keep the tree.
-    if (this.fdtAppId == (int)FdtInterface.DtmFunctions.FunctionID.identification)
+    if (this.fdtAppId == (int)FdtInterface.DtmFunctions.FunctionID.fdtIdentify)
     {
         this.panelLeft.Visible = false;
         this.showNavigationArea = false;
-        this.showPage(this.GetStartPageName(this.context, DtmFunctions.FunctionID.identification));
+        this.showPage(this.GetStartPageName(this.context, DtmFunctions.FunctionID.fdtIdentify));
         this.cmdCancel.Text = dictionary.Text("13");
         // Cancel moves into Apply's position because Apply and OK are hidden, which leaves a
         // single close button.
@@ -309,11 +304,11 @@ private bool initialize()
         this.menuItemChangeAddress.Visible = false;
     }
 
-    else if (this.fdtAppId == (int)FdtInterface.DtmFunctions.FunctionID.guiCalibAdjust)
+    else if (this.fdtAppId == (int)FdtInterface.DtmFunctions.FunctionID.fdtCalibration)
     {
         this.panelLeft.Visible = false;
         this.showNavigationArea = false;
-        this.showPage(this.GetStartPageName(this.context, DtmFunctions.FunctionID.guiCalibAdjust));
+        this.showPage(this.GetStartPageName(this.context, DtmFunctions.FunctionID.fdtCalibration));
         this.cmdCancel.Text = dictionary.Text("13");
         this.cmdCancel.Left = this.cmdApply.Left;
         this.cmdApply.Visible = false;
@@ -329,7 +324,7 @@ private bool initialize()
 
         // A function id other than offline or online gets neither a start page nor a state change
         // in this block.
-        if (this.fdtAppId == (int)FdtInterface.DtmFunctions.FunctionID.offline)
+        if (this.fdtAppId == (int)FdtInterface.DtmFunctions.FunctionID.fdtOfflineParameterize)
         {
             showNavigationArea = true;
 
@@ -361,7 +356,7 @@ private bool initialize()
                 this.context.SpecificFunctionContext.FdtInfoBox(dictionary.Text("Jdoe_sId_120601_095336"));
         }
 
-        else if (this.fdtAppId == (int)FdtInterface.DtmFunctions.FunctionID.online)
+        else if (this.fdtAppId == (int)FdtInterface.DtmFunctions.FunctionID.fdtOnlineParameterize)
         {
             // the online state
             this.showNavigationArea = true;
@@ -442,13 +437,13 @@ private bool initialize()
         	// upload and calibration keep the default of 1 but do not close the echo managers.
         	switch (this.fdtAppId)
             {
-                case (int)DtmFunctions.FunctionID.identification:
+                case (int)DtmFunctions.FunctionID.fdtIdentify:
                     break;
 
                 case (int)DtmFunctions.FunctionID.upload:
                     break;
 
-                case (int)DtmFunctions.FunctionID.online:
+                case (int)DtmFunctions.FunctionID.fdtOnlineParameterize:
                     // Result 0 leaves the echo managers open and reports the close as refused.
                     // Results 1 and 2 close every existing echo manager first.
                     switch (this.onlinePreCloseCheck(false))
@@ -471,7 +466,7 @@ private bool initialize()
                     }
                     break;
 
-                case (int)DtmFunctions.FunctionID.offline:
+                case (int)DtmFunctions.FunctionID.fdtOfflineParameterize:
                 case (int)DtmFunctions.FunctionID.trend:
                     if (this.echoManager != null) this.echoManager.Close();
                     if (this.echoManagerStorage != null) this.echoManagerStorage.Close();
@@ -481,7 +476,7 @@ private bool initialize()
                     release = this.offlinePreCloseCheck(false);
                     break;
 
-                case (int)DtmFunctions.FunctionID.guiCalibAdjust:
+                case (int)DtmFunctions.FunctionID.fdtCalibration:
                     break;
             }
 
@@ -595,8 +590,8 @@ private bool initialize()
         switch (this.fdtAppId)
         {
             case (int)DtmFunctions.FunctionID.upload:
-            case (int)DtmFunctions.FunctionID.identification:
-            case (int)DtmFunctions.FunctionID.online:
+            case (int)DtmFunctions.FunctionID.fdtIdentify:
+            case (int)DtmFunctions.FunctionID.fdtOnlineParameterize:
                 this.instanceData = data;
 
                 // In the online-type functions only an offline-changed DeviceTag and an
@@ -635,7 +630,7 @@ private bool initialize()
                 }
                 break;
 
-            case (int)DtmFunctions.FunctionID.offline:
+            case (int)DtmFunctions.FunctionID.fdtOfflineParameterize:
             case (int)DtmFunctions.FunctionID.trend:
 
                 // Offline and trend merge the whole incoming data set and mark it online-changed.
@@ -658,7 +653,7 @@ private bool initialize()
 
                 break;
 
-            case (int)DtmFunctions.FunctionID.guiCalibAdjust:
+            case (int)DtmFunctions.FunctionID.fdtCalibration:
                 break;
         }
     }
@@ -668,8 +663,8 @@ private bool initialize()
         switch (this.fdtAppId)
         {
             case (int)DtmFunctions.FunctionID.upload:
-            case (int)DtmFunctions.FunctionID.identification:
-            case (int)DtmFunctions.FunctionID.online:
+            case (int)DtmFunctions.FunctionID.fdtIdentify:
+            case (int)DtmFunctions.FunctionID.fdtOnlineParameterize:
 
                 // merge the incomming device parameters
                 this.devData.Merge(data);
@@ -714,11 +709,11 @@ private bool initialize()
                 break;
 
             // Online data is ignored in the offline, trend and calibration functions.
-            case (int)DtmFunctions.FunctionID.offline:
+            case (int)DtmFunctions.FunctionID.fdtOfflineParameterize:
             case (int)DtmFunctions.FunctionID.trend:
                 break;
 
-            case (int)DtmFunctions.FunctionID.guiCalibAdjust:
+            case (int)DtmFunctions.FunctionID.fdtCalibration:
                 break;
         }
     }

@@ -4,25 +4,18 @@ using System.Drawing;
 using System.Drawing.Text;
 using System.Windows.Forms;
 using System.Xml;
-using Zalvaren.Control;
 
-using DockedDialog;
 
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.ParameterPages;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Pages;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics;
 using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Specific;
 
 using System.IO;
-using ZALVAREN.EddDtmSuite.Runtime.ProductData;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Structures;
 #endregion
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
@@ -193,10 +186,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                        || asyncResult.JobType == CommJob.JobTypes.uploadGui.ToString()
                        || asyncResult.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString()
                        || asyncResult.JobType == CommJob.JobTypes.downloadGui.ToString())
-                        connectionState = ConnectionStates.Offline;
+                        connectionState = ConnectionStates.commError;
                 }
                 else
-                    connectionState = ConnectionStates.Online;
+                    connectionState = ConnectionStates.ok;
 
                 // What runs depends on fdtAppId. The values 7 and 8 do nothing, 5 returns at once,
                 // 1 has a reduced handler, and 6, 9 and the expert id share the full handler.
@@ -221,7 +214,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                     {
                                         if (asyncResult.Success != (byte)CommServiceResult.Results.Error)
                                         {
-                                            if (context.OnlineInfo.TypeCheckState == OnlineDeviceTypeInfo.TypeCheckInfo.CorrectOnline
+                                            if (context.OnlineInfo.TypeCheckState == OnlineDeviceTypeInfo.TypeCheckInfo.checkedOk
                                                || context.OnlineInfo.IsSpareElectronics)
                                             {
                                                 if (context.OnlineInfo.IsSpareElectronics)
@@ -229,7 +222,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                                     // Spare electronics are treated as the correct type
                                                     // from here on, and the user is told once through
                                                     // OnError.
-                                                    context.OnlineInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.CorrectOnline;
+                                                    context.OnlineInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.checkedOk;
                                                     context.SpecificFunctionContext.OnError(dictionary.Text("devA_sId_354"));
                                                 }
                                                 this.state = GuiStates.running;
@@ -642,7 +635,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                 // even when offline, so it never starts on a later callback.
                                 if (guiStartInfo.IndexOf("StartServiceRecording") >= 0)
                                 {
-                                    if (connectionState == ConnectionStates.Online)
+                                    if (connectionState == ConnectionStates.ok)
                                     {
                                         // Automatic echo upload is switched on before the
                                         // recording starts, so echo curves are captured during the

@@ -7,32 +7,9 @@ using System.Resources;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls;
 using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
-using EDDControls;
-using ZALVAREN.VvoLib.AppInterface.Data.Context;
-using ZALVAREN.VvoLib.AppInterface.Data.Types;
-using ZALVAREN.VvoLib.IO.Read;
-using ZALVAREN.VvoLib.IO.Write;
-using ZALVAREN.VvoLib.AppInterface.GUI.EDDControls;
-using ZALVAREN.VvoLib.AppInterface.GUI.Wizard;
-using ZALVAREN.VvoLib.AppInterface.Communication;
-using ZALVAREN.VvoLib.AppInterface.Serialization;
-using ZALVAREN.VvoLib.AppInterface.Logger;
-using ZALVAREN.VvoLib.AppInterface.Lib;
-using ZALVAREN.VvoLib.AppInterface;
-using ZALVAREN.VvoLib.AppInterface.Data.Machine;
-using ZALVAREN.VvoLib.GUI;
-using ZALVAREN.VvoLib.AppInterface.GUI;
-using ZALVAREN.VvoLib.AppInterface.Data;
-using ZALVAREN.VvoLib.AppInterface.Communication.Service;
-using ZALVAREN.VvoLib.AppInterface.Serialization.Data;
-using ZALVAREN.VvoLib.AppInterface.GUI.Events;
-using ZALVAREN.VvoLib.AppInterface.CommunicationException;
-using ZALVAREN.VvoLib.AppInterface.IO.Read;
-
-using Jaldeto = Vendor.JaldetoSpecifics.UserControls.QinSpecific;
 
 
-using DeviceManager;
+
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 {

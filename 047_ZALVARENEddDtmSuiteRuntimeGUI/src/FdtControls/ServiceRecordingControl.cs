@@ -1,9 +1,7 @@
 using System;
 using System.Windows.Forms;
-using ZALVAREN.EddDtmSuite.Extensions;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Pages;
 using System.ComponentModel;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls

@@ -2,23 +2,10 @@ using System;
 using System.Collections;
 using System.Windows.Forms;
 
-using ZALVAREN.EddDtmSuite.Runtime.CommFunctionLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDefinition;
 using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
-using ZALVAREN.EddDtmSuite.Runtime.Echo.FileHandling;
-using ZALVAREN.EddDtmSuite.Runtime.EnvironmentSpecificFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.UiFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.Interfaces;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.XmlSupport;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions.Configuration.Assembling;
-using ZALVAREN.EddDtmSuite.Runtime.Controls.DockedDialog;
-using ZALVAREN.EddDtmSuite.Runtime.TankDefinition;
-using ZALVAREN.EddDtmSuite.Runtime.Scalefunctions;
-using ZALVAREN.EddDtmSuite.Runtime.EnvironmentSpecificFunctions.PingInfo;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Sgf;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics;
 
 using ZalvarenSubDeviceId=ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.ZalvarenSubDeviceId;

@@ -4,15 +4,12 @@ using System.Windows.Forms;
 using System.IO;
 using System.Xml;
 
-using FDT100;
 using ZALVAREN.EddDtmSuite.Runtime;
 using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DtmCommFunctionLibrary;
 using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions.DeviceFunctionHandling;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 

@@ -8,14 +8,8 @@ using System.Data;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
-using ZALVAREN.EddDtmSuite.Runtime.UI;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.FDTClasses;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.FunctionBlocks;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 using ZALVAREN.EddDtmSuite.sgControls;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.DtmClasses;
-using ZALVAREN.EddDtmSuite.Runtime.Documents;
-using ZALVAREN.EddDtmSuite.Xml;
 
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation;
 using System.IO;

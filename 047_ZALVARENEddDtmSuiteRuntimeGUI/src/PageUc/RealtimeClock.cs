@@ -451,7 +451,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 			DtmMethodArgument dma = new DtmMethodArgument(webVVvar, context, dictionary);
 			ByteArray mbActiv = new ByteArray(dma.Variables.GetVariable("MbList").ValueStr);
 
-			int[] configMbs = MetScanPrMethods.ConfiguredMbList(dma, MetScanPrMethods.MbSearchFilter.Master);
+			int[] configMbs = MetScanPrMethods.ConfiguredMbList(dma, MetScanPrMethods.MbSearchFilter.webVV);
 			// The MbList bit index is zero-based, while the configured numbers start at 1.
 			for (int x = 0; x < configMbs.Length; x++)
 				if (mbActiv.GetBit(configMbs[x] - 1)) return true;

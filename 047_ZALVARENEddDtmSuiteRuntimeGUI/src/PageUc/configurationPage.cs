@@ -7,13 +7,8 @@ using System.Resources;
 
 
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.ScriptLanguage;
-using ZALVAREN.EddDtmSuite.Logging;
 
-using EDDI = ZALVAREN.EddDtmSuite.EngineeringDataInterface;
-using DeviceTypeIDClass = ZALVAREN.EddDtmSuite.Runtime.DeviceTypeIDClass;
 
-using ZALVAREN.EddDtmSuite.Runtime.VVO;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
@@ -456,7 +451,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 			if (this.panelRevision.Visible == true && this.checkForever.Checked == true)
 			{
 				DtmRegistry registry = new DtmRegistry(context.DtmVendor.ShortName);
-				registry.WriteRegValueUser(DtmRegistry.RegPath.DTM, context.DtmProgId, plattformStr);
+				registry.WriteRegValueUser(DtmRegistry.RegPath.PreferenceTypes, context.DtmProgId, plattformStr);
 			}
 
 			// The second output is written on apply only while its border panel is visible, and
@@ -477,7 +472,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 			InstanceVariable approvalWhg = devData.GetVariable("ApprovalWhg");
 			DtmMethodsBase functions = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 			DtmMethodArgument arg = new DtmMethodArgument(this.devData, this.context, this.dictionary);
-			arg.Cause = DtmMethodArgument.MethodCause.OLINE;
+			arg.Cause = DtmMethodArgument.MethodCause.ONLINE;
 			// Nothing is written when the variable is missing or the check box is hidden or
 			// disabled, which covers a page that has no data set.
 			if (approvalWhg != null
@@ -504,7 +499,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 			InstanceVariable device_CurrentOutput_Method = devData.GetVariable("DeviceConfig_AdditionalElectronicsType");
 			DtmMethodsBase functions = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 			DtmMethodArgument arg = new DtmMethodArgument(this.devData, this.context, this.dictionary);
-			arg.Cause = DtmMethodArgument.MethodCause.OLINE;
+			arg.Cause = DtmMethodArgument.MethodCause.ONLINE;
 			if ( device_CurrentOutput_Method != null				
 				&& this.checkCurrentOutput2.Enabled == true
 				&& this.checkCurrentOutput2.Visible == true

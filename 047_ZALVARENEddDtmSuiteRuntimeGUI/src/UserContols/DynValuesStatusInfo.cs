@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 
-namespace UserContols
+namespace ZALVAREN.EddDtmSuite.Runtime.GUI.UserContols
 {
 	/// <summary>
 	/// Status bar showing the refresh mode and the time of the last update.

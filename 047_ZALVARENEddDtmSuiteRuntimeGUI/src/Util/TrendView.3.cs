@@ -4,7 +4,6 @@ using System.Windows.Forms;
 
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Interface;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 {

@@ -8,6 +8,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 {
 	public  class EchoCurveViewer
 	{
+		// The axes every drawing uses; the view range as SetData sets it without sensor info.
+		public EchoCurveViewer()
+		{
+			xax = new XAxis();
+			yax = new YAxis();
+			yvoltax = new YVoltAxis();
+			actualRange = new ViewRange(rangeStart, rangeEnd, 0, 120);
+		}
+
 		#region Member Variables
 
 		/// <summary>Die Fläche, auf die geschrieben werden soll.</summary>

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation;
-using ZALVAREN.EddDtmSuite.Runtime.CommunicationFunctions.HartCom;
 using ZALVAREN.EddDtmSuite.Runtime;
 
 
@@ -41,6 +40,30 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 		/// Release uses it to decide whether to stop the request.
 		/// </summary>
 		private bool loadEchoData;
+
+		public ComparisonCurvePageP3()
+		{
+			InitializeComponent();
+		}
+
+		/// <summary>The P3 curve view in comparison mode, set up with the page's context.</summary>
+		protected override bool AddInitialisation()
+		{
+			curve = new CurveViewP3();
+			curve.Context = context;
+			curve.Dictionary = dictionary;
+			curve.AddInit();
+			curve.Mode(CurveViewEvents.CurveViewMode.DTM_Comparison);
+			curve.Dock = System.Windows.Forms.DockStyle.Fill;
+			curve.SelectedEchoDataIdNo += new CurveViewEvents.SelectedEchoDataIdNoEvent(curve_SelectedEchoDataIdNo);
+			curve.PrintDocument += new CurveViewEvents.PrintDocumentEvent(curve_PrintDocument);
+			curve.GetSensorInfo += new CurveViewEvents.GetSensorInfoEvent(curve_GetSensorInfo);
+			curve.SetSettingsToManager += new CurveViewEvents.SetSettingsToManagerEvent(curve_SetSettingsToManager);
+			curve.ShowEchoTable += new CurveViewEvents.ShowEchoTableEvent(curve_ShowEchoTable);
+			panelCurve.Controls.Add(curve);
+			echoDataPage1.InitPage(context, paramList, pg, host, devData, viewSettings, blockNo, dictionary);
+			return true;
+		}
 
 		protected override void Dispose( bool disposing )
 		{
@@ -176,25 +199,25 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 						if(P3Functions.IsPuls(context.DeviceTypeId))
 						{
 							eShot.DateValue = (double)DtmMethodsBase.DoubleParse(erg[0]);
-							eShot.Items[21] = new EchoShotItem(EchoShot.EchoShotItems.HuellKurveP3, erg[1]);
+							eShot.Items[21] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveP3, erg[1]);
 							// The range end and start are taken from the curve just stored, so the
 							// slot-21 item must be set before these two lines.
-							eShot.Items[8] = new EchoShotItem(EchoShot.EchoShotItems.MeBereIntersPunktP3, ((CurveDataP3)eShot.GetItemData(EchoShot.EchoShotItems.HuellKurveP3)).BereichseingrenzungEnd.ToString());
-							eShot.MB_Start = ((CurveDataP3)eShot.GetItemData(EchoShot.EchoShotItems.HuellKurveP3)).BereichseingrenzungStart;
+							eShot.Items[8] = new EchoShotItem(EchoShot.EchoShotItems.MB_Ende, ((CurveDataP3)eShot.GetItemData((int)EchoShot.EchoShotItems.EchoCurveP3)).BereichseingrenzungEnd.ToString());
+							eShot.MB_Start = ((CurveDataP3)eShot.GetItemData((int)EchoShot.EchoShotItems.EchoCurveP3)).BereichseingrenzungStart;
 						}
 						if(P3Functions.IsFlex(context.DeviceTypeId))
 						{
 							eShot.DateValue = (double)DtmMethodsBase.DoubleParse(erg[0]);
-							eShot.Items[32] = new EchoShotItem(EchoShot.EchoShotItems.HuellKurveP3Flex, erg[1]);
-							eShot.Items[8] = new EchoShotItem(EchoShot.EchoShotItems.MeBereIntersPunktP3, ((CurveDataP3)eShot.GetItemData(EchoShot.EchoShotItems.HuellKurveP3Flex)).BereichseingrenzungEnd.ToString());
-							eShot.MB_Start = ((CurveDataP3)eShot.GetItemData(EchoShot.EchoShotItems.HuellKurveP3Flex)).BereichseingrenzungStart;
+							eShot.Items[32] = new EchoShotItem(EchoShot.EchoShotItems.RawCurveP3Volt, erg[1]);
+							eShot.Items[8] = new EchoShotItem(EchoShot.EchoShotItems.MB_Ende, ((CurveDataP3)eShot.GetItemData((int)EchoShot.EchoShotItems.RawCurveP3Volt)).BereichseingrenzungEnd.ToString());
+							eShot.MB_Start = ((CurveDataP3)eShot.GetItemData((int)EchoShot.EchoShotItems.RawCurveP3Volt)).BereichseingrenzungStart;
 						}
 						if(P3Functions.IsFmcw(context.DeviceTypeId))
 						{
 							eShot.DateValue = (double)DtmMethodsBase.DoubleParse(erg[0]);
-							eShot.Items[21] = new EchoShotItem(EchoShot.EchoShotItems.HuellKurveP3, erg[1]);
-							eShot.Items[8] = new EchoShotItem(EchoShot.EchoShotItems.MeBereIntersPunktP3, ((CurveDataP3)eShot.GetItemData(EchoShot.EchoShotItems.HuellKurveP3)).BereichseingrenzungEnd.ToString());
-							eShot.MB_Start = ((CurveDataP3)eShot.GetItemData(EchoShot.EchoShotItems.HuellKurveP3)).BereichseingrenzungStart;
+							eShot.Items[21] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveP3, erg[1]);
+							eShot.Items[8] = new EchoShotItem(EchoShot.EchoShotItems.MB_Ende, ((CurveDataP3)eShot.GetItemData((int)EchoShot.EchoShotItems.EchoCurveP3)).BereichseingrenzungEnd.ToString());
+							eShot.MB_Start = ((CurveDataP3)eShot.GetItemData((int)EchoShot.EchoShotItems.EchoCurveP3)).BereichseingrenzungStart;
 						}
 					}
 				}
@@ -204,20 +227,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 					string [] erg = strDataKomb.Split('#');
 					// Only field 1 is used, but at least 3 fields are required.
 					if(erg.Length >= 3)
-						eShot.Items[23] = new EchoShotItem(EchoShot.EchoShotItems.ModeLines, erg[1]);
+						eShot.Items[23] = new EchoShotItem(EchoShot.EchoShotItems.EchosP3, erg[1]);
 				}
 				if(devData.Variables["ComparisonEchoCurveAddData"] != null)
 				{
 					string echoCurveAddData = devData.Variables["ComparisonEchoCurveAddData"].ValueStr;
 
 					if(P3Functions.IsFlex(context.DeviceTypeId))
-						eShot.Items[36] = new EchoShotItem(EchoShot.EchoShotItems.HuellKurveP3FlexAddData, echoCurveAddData);
+						eShot.Items[36] = new EchoShotItem(EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3, echoCurveAddData);
 
 					if(P3Functions.IsPuls(context.DeviceTypeId))
-						eShot.Items[27] = new EchoShotItem(EchoShot.EchoShotItems.HuellKurveP3PulsAddData, echoCurveAddData);
+						eShot.Items[27] = new EchoShotItem(EchoShot.EchoShotItems.AdditionalInformationEchoCurve, echoCurveAddData);
 					// FMCW devices reuse the pulse add-data item and slot.
 					if(P3Functions.IsFmcw(context.DeviceTypeId))
-						eShot.Items[27] = new EchoShotItem(EchoShot.EchoShotItems.HuellKurveP3PulsAddData, echoCurveAddData);
+						eShot.Items[27] = new EchoShotItem(EchoShot.EchoShotItems.AdditionalInformationEchoCurve, echoCurveAddData);
 				}
 			}
 			catch
@@ -382,11 +405,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 			esi = new EchoSensorInfo();
 			esi.DeviceName = this.devData.GetVariable("DeviceName").ValueStr; ;
 			esi.DeviceTypeNo = this.devData.GetVariable("SubDeviceType").ValueStr;
-			esi.DtmVersion = EchoManager.GetFormatedDtmVersion(context.DtmVersion);
+			esi.DtmVersion = TrendManagerBase.GetFormatedDtmVersion(context.DtmVersion);
 			esi.SerialNumber = devData.GetVariable("Serialnumber").ValueStr;
 			esi.Tag = this.devData.GetVariable("DeviceTag").ValueStr;
 
-			esi.Version = (uint)EchoFileBase.CurrentFileVersionP3;
+			esi.Version = EchoFileBase.CurrentFileVersionP3;
 
 			// Amplitude limits depend on the device type: Flex reports in mV with a ±2500 range,
 			// Puls with electronics variant 3 gets 150 dB and other Puls variants get 130 dB, and

@@ -4,11 +4,6 @@ using System.Windows.Forms;
 using C1.Win.C1FlexGrid;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.RetValStructures;
-using ZALVAREN.EddDtmSuite.ExList;
-using ZALVAREN.EddDtmSuite.Runtime.Doc.TrendFileObjects;
-using ZALVAREN.EddDtmSuite.PictureGenerator;
-using ZALVAREN.EddDtmSuite.Runtime.Environment;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 {
@@ -79,13 +74,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
     private void btOK_Click(object sender, EventArgs e)
     {
-      // The panel is hidden before the frame is reset, and the note is stored before ax is
+      // The panel is hidden before the frame is reset, and the note is stored before SetCommentEv is
       // invoked, so the callback receives the new text.
       panelNote.Visible = false;
       ResetFrameSize();
       note = richTextBoxNote.Text;
-      if (ax != null)
-        ax.Invoke(note);
+      if (SetCommentEv != null)
+        SetCommentEv.Invoke(note);
     }
 
     private void btCancel_Click(object sender, EventArgs e)

@@ -2,14 +2,10 @@ using System;
 using System.Drawing;
 using System.Drawing.Text;
 using System.Windows.Forms;
-using INTERNATIONALIZATION.GUI.Plics;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Controls;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls;
-using ZALVAREN.EddDtmSuite.Runtime.Manager;
-using ZALVAREN.EddDtmSuite.Runtime.Report;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 {
@@ -509,9 +505,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         int iX = iXPositionOfLastEcho;
                         ShowInfoOfPoint(iXPositionOfLastEcho, iYPositionOfInfo, iStep);
                     }
-                    else if (bb != null)
+                    else if (SelectedEchoDataIdNoEv != null)
                     {
-                        bb(iIdNrOfDataToShow);
+                        SelectedEchoDataIdNoEv(iIdNrOfDataToShow);
                     }
                     panelBitmapPaint();
                     // Focus returns to buttonKeyControls, because PreFilterMessage only handles
@@ -562,9 +558,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
         private void miLoadFromDevice_Click(object sender, System.EventArgs e)
         {
-            if (bd != null)
+            if (GetSavedCurvesFromDeviceEv != null)
             {
-                bd();
+                GetSavedCurvesFromDeviceEv();
             }
         }
 
@@ -595,9 +591,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             bBaselineCurveActive = !bBaselineCurveActive;
             miBaselineVolt.Checked = bBaselineCurveActive;
 
-            if (y != null)
+            if (BaselineCurveSelectedEv != null)
             {
-                y(bBaselineCurveActive);
+                BaselineCurveSelectedEv(bBaselineCurveActive);
             }
             getBitmap();
         }
@@ -607,9 +603,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             bDifferenceBaselineCurveActive = !bDifferenceBaselineCurveActive;
             miDifferenceBaselineVolt.Checked = bDifferenceBaselineCurveActive;
 
-            if (z != null)
+            if (DifferenceBaselineCurveSelectedEv != null)
             {
-                z(bDifferenceBaselineCurveActive);
+                DifferenceBaselineCurveSelectedEv(bDifferenceBaselineCurveActive);
             }
             getBitmap();
         }
@@ -619,9 +615,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             bRawCurveVoltActive = !bRawCurveVoltActive;
             miRawCurveVolt.Checked = bRawCurveVoltActive;
 
-            if (aa != null)
+            if (RawCurveVoltCurveSelectedEv != null)
             {
-                aa(bRawCurveVoltActive);
+                RawCurveVoltCurveSelectedEv(bRawCurveVoltActive);
             }
             getBitmap();
         }
@@ -631,9 +627,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             bDetectionCurveVoltActive = !bDetectionCurveVoltActive;
             miDetectionVolt.Checked = bDetectionCurveVoltActive;
 
-            if (ac != null)
+            if (DetectionVoltCurveSelectedEv != null)
             {
-                ac(bDetectionCurveVoltActive);
+                DetectionVoltCurveSelectedEv(bDetectionCurveVoltActive);
             }
             getBitmap();
         }

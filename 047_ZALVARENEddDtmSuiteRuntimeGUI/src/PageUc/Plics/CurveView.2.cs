@@ -14,52 +14,52 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics {
     /// handler twice changes that field twice.
     /// </summary>
     public event CurveViewEvents.EchodataActiveEvent EchodataActive {
-      add { av += value; }
-      remove { av -= value; }
+      add { EchodataActiveEv += value; }
+      remove { EchodataActiveEv -= value; }
     }
     public event CurveViewEvents.ExtendedRangeActiveEvent ExtendedRangeActive {
-      add { aw += value; }
-      remove { aw -= value; }
+      add { ExtendedRangeActiveEv += value; }
+      remove { ExtendedRangeActiveEv -= value; }
     }
     public event CurveViewEvents.SetCommentEvent SetComment {
-      add { ax += value; }
-      remove { ax -= value; }
+      add { SetCommentEv += value; }
+      remove { SetCommentEv -= value; }
     }
     public event CurveViewEvents.GetCommentEvent GetComment {
-      add { ay += value; }
-      remove { ay -= value; }
+      add { GetCommentEv += value; }
+      remove { GetCommentEv -= value; }
     }
     public event CurveViewEvents.NewFileLoadedEvent NewFileLoaded {
-      add { az += value; }
-      remove { az -= value; }
+      add { NewFileLoadedEv += value; }
+      remove { NewFileLoadedEv -= value; }
     }
     public event CurveViewEvents.FileIsTemporaryEvent FileIsTemporary {
-      add { ba += value; }
-      remove { ba -= value; }
+      add { FileIsTemporaryEv += value; }
+      remove { FileIsTemporaryEv -= value; }
     }
     public event CurveViewEvents.SelectedEchoDataIdNoEvent SelectedEchoDataIdNo {
-      add { bb += value; }
-      remove { bb -= value; }
+      add { SelectedEchoDataIdNoEv += value; }
+      remove { SelectedEchoDataIdNoEv -= value; }
     }
     public event CurveViewEvents.UnitChangedEvent UnitChanged {
-      add { bc += value; }
-      remove { bc -= value; }
+      add { UnitChangedEv += value; }
+      remove { UnitChangedEv -= value; }
     }
     public event CurveViewEvents.GetSavedCurvesFromDeviceEvent GetSavedCurvesFromDevice {
-      add { bd += value; }
-      remove { bd -= value; }
+      add { GetSavedCurvesFromDeviceEv += value; }
+      remove { GetSavedCurvesFromDeviceEv -= value; }
     }
     public event CurveViewEvents.GetIsEchocurveLoadedFromDeviceEvent GetIsEchocurveLoadedFromDevice {
-      add { be += value; }
-      remove { be -= value; }
+      add { GetIsEchocurveLoadedFromDeviceEv += value; }
+      remove { GetIsEchocurveLoadedFromDeviceEv -= value; }
     }
     public event CurveViewEvents.ShowEchoTableEvent ShowEchoTable {
-      add { bf += value; }
-      remove { bf -= value; }
+      add { ShowEchoTableEv += value; }
+      remove { ShowEchoTableEv -= value; }
     }
     public event CurveViewEvents.GetViewerSettingsEvent GetViewerSettings {
-      add { bg += value; }
-      remove { bg -= value; }
+      add { GetViewerSettingsEv += value; }
+      remove { GetViewerSettingsEv -= value; }
     }
 
     #endregion
@@ -68,7 +68,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics {
     /// Runs on both paths, explicit Dispose and finalizer alike, so the message filter and drawing
     /// buffers are released even when disposing is false.
     /// </summary>
-    protected void Dispose(bool disposing) {
+    protected override void Dispose(bool disposing) {
       // Removing the filter first stops Application from routing further messages to this panel
       // while its buffers are being freed.
       Application.RemoveMessageFilter(this);

@@ -4,18 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Text;
 using System.Windows.Forms;
-using DeviceDescriptionJaldeto;
-using DeviceFunctionsJaldeto;
-using EchoFileJaldeto;
-using RTReportBox.Boxables;
-using TextStorageJaldeto;
-using TextStorageJaldeto.Messages;
-using UserContolsJaldeto.Properties;
-using ProgressIndicator;
-using TrendFileJaldeto;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls;
-using DockedDialog;
-using TextStorage=TextStorageJaldeto.TextStorage;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 {

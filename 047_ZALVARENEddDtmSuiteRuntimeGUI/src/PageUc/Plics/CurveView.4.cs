@@ -4,10 +4,6 @@ using System.Windows.Forms;
 using System.IO;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
-using ZALVAREN.EddDtmSuite.Runtime.Comm;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.Smt70;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Definition;
-using ZALVAREN.EddDtmSuite.CommInterface;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
@@ -223,7 +219,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 					this.miEchoCurveLog.Visible = false;
 
 					//Separatormenue einstellen
-					if (es != null && v != null) v(false);
+					if (es != null && EchoCurveLogSelectedEv != null) EchoCurveLogSelectedEv(false);
 
 					//Extended menu
 					if ((esi.IsPuls()) && (this.eCurveViewMode != CurveViewEvents.CurveViewMode.MultiViewer))
@@ -318,7 +314,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 					this.miEchoCurveComparison.Visible = true;
 
 					//Separatormenue einstellen
-					if (es != null && v != null) v(false);
+					if (es != null && EchoCurveLogSelectedEv != null) EchoCurveLogSelectedEv(false);
 
 					//Testmode
 					if ((this.context.DtmUser == DtmContext.DtmUsers.ServiceAndEngineeringTools) || (this.context.DtmUser == DtmContext.DtmUsers.DtmLoginService)
@@ -343,7 +339,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 						this.bFocusAreaActive = false;
 						this.miSplitterFocus.Visible = false;
 
-						if (es != null && w != null) w(false);
+						if (es != null && RawCurveSelectedEv != null) RawCurveSelectedEv(false);
 					}
 
 					this.miRawCurveVolt.Visible = false;
@@ -498,11 +494,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 					this.miOptionsEchodata.Visible = false;
 					this.miOptionsHighres.Visible = false;
 
-					// Without a cesi callback a default EchoSensorInfo decides between the volt
+					// Without a GetSensorInfoEv callback a default EchoSensorInfo decides between the volt
 					// and the echo curve.
 					EchoSensorInfo esi = new EchoSensorInfo();
-					if (cesi != null)
-						esi = cesi();
+					if (GetSensorInfoEv != null)
+						esi = GetSensorInfoEv();
 
 					if (esi.IsFlexP3())
 					{

@@ -6,11 +6,9 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime;
 using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
-using ePhoenix_UserControl;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics;
-using EchotestData;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 {
@@ -90,10 +88,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         int iReplicaIndexVar = 0;
                         int iR = 0;
 
-                        if (GetSelectedIndexToPanel != null)
-                            iReplicaIndexVar = GetSelectedIndexToPanel() + 1;
-                        if (replikatNumGetter != null)
-                            iR = replikatNumGetter();
+                        if (GetCurrentIndexEv != null)
+                            iReplicaIndexVar = GetCurrentIndexEv() + 1;
+                        if (GetNumberOfShotsEv != null)
+                            iR = GetNumberOfShotsEv();
 
                         if (aicv != null)
                         {

@@ -7,11 +7,6 @@ using System.Drawing.Text;
 
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.CommFunctions;
-using ZALVAREN.EddDtmSuite.EnvironmentSpecificFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.LanguagesAndLocalizer;
-using ZALVAREN.EddDtmSuite.DataTypesEnums;
-using ZALVAREN.EddDtmSuite.FactoryGUI;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 {
@@ -169,7 +164,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                 iIdNrOfDataToShow = -1;
             }
             // The callback always receives the result, including -1 when nothing is selected.
-            if (Method_ShowInfoOfPoint != null) Method_ShowInfoOfPoint(iIdNrOfDataToShow);
+            if (SelectedEchoDataIdNoEv != null) SelectedEchoDataIdNoEv(iIdNrOfDataToShow);
         }
 
         // save all echo data, show value
@@ -219,7 +214,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     edtP3.EchoDatenP3 = (EchoDataElementP3[])AL.ToArray(typeof(EchoDataElementP3));
                 }
             }
-            if (Method_ShowInfoOfPoint != null) Method_ShowInfoOfPoint(iIdNrOfDataToShow);
+            if (SelectedEchoDataIdNoEv != null) SelectedEchoDataIdNoEv(iIdNrOfDataToShow);
         }
 
         private Bitmap DrawInfoOfPoint()
@@ -425,12 +420,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
         #region timerPlay
         private void timerPlay_Tick(object sender, System.EventArgs e)
         {
-            // The timer is stopped before stepping, so a slow Method_SelectNext can't be entered
+            // The timer is stopped before stepping, so a slow NextShotEv can't be entered
             // again by the next tick. Playback continues only while the callback returns true.
             // With no callback set, playback stops.
             timerPlay.Stop();
             bool bContinue = false;
-            if (Method_SelectNext != null) bContinue = Method_SelectNext();// calc and set next recorded curve
+            if (NextShotEv != null) bContinue = NextShotEv();// calc and set next recorded curve
             if (bContinue)
                 timerPlay.Start();
         }
@@ -445,7 +440,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
         #region navigation buttons
         private void btFirst_Click(System.Object myObject, System.EventArgs e)
         {
-            if (Method_SelectFirst != null) Method_SelectFirst();
+            if (FirstShotEv != null) FirstShotEv();
             // Focus goes to panelBitmap and then to buttonKeyControls, so keyboard input ends up
             // on buttonKeyControls after a button click. The same pattern follows each button
             // handler below.
@@ -454,19 +449,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
         }
         private void btPrev_Click(System.Object myObject, System.EventArgs e)
         {
-            if (Method_SelectPrev != null) Method_SelectPrev();
+            if (PreviousShotEv != null) PreviousShotEv();
             panelBitmap.Focus();
             buttonKeyControls.Focus();
         }
         private void btNext_Click(System.Object myObject, System.EventArgs e)
         {
-            if (Method_SelectNext != null) Method_SelectNext();
+            if (NextShotEv != null) NextShotEv();
             panelBitmap.Focus();
             buttonKeyControls.Focus();
         }
         private void btLast_Click(System.Object myObject, System.EventArgs e)
         {
-            if (Method_SelectLast != null) Method_SelectLast();
+            if (LastShotEv != null) LastShotEv();
             panelBitmap.Focus();
             buttonKeyControls.Focus();
         }
@@ -480,12 +475,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             {
                 // Only in offline replay does btPlay2 pass the current scaling and curve state to
                 // NewState, and only when all three getters are set.
-                if (Method_CurveViewGetVerticalScalingData != null &&
-                    Method_CurveViewGetHorizontalScalingData != null &&
-                    Method_CurveViewGetEchoCurveStatus != null)
-                    NewState(Method_CurveViewGetVerticalScalingData(),
-                      Method_CurveViewGetHorizontalScalingData(),
-                      Method_CurveViewGetEchoCurveStatus());
+                if (GetStateEv != null &&
+                    GetServiceRecordStateEv != null &&
+                    GetShotIsFromFileEv != null)
+                    NewState(GetStateEv(),
+                      GetServiceRecordStateEv(),
+                      GetShotIsFromFileEv());
             }
             // start timer
             timerPlay.Start();
@@ -514,24 +509,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                 panelProgress.Visible = false;
                 tbShotNr.Visible = true;
                 bRecordOn = false;
-                if (Method_CloseDtmSession != null) Method_CloseDtmSession();
+                if (StopRecordEv != null) StopRecordEv();
                 // bei ONLINE: letzten Shot update
                 int lastshot = 0;
                 // Selects the last recorded shot. With an empty record this gives index -1.
                 // Without the getter it falls back to index 0.
-                if (Method_GetRecordSize != null) lastshot = Method_GetRecordSize() - 1;
-                if (Method_SelectWithEchoDataNumber != null) Method_SelectWithEchoDataNumber(lastshot);
+                if (GetNumberOfShotsEv != null) lastshot = GetNumberOfShotsEv() - 1;
+                if (SetCurrentIndexEv != null) SetCurrentIndexEv(lastshot);
             }
             if (sender == btStop2)
             {
                 if (!bOnline)
                 {
-                    if (Method_CurveViewGetVerticalScalingData != null &&
-                      Method_CurveViewGetHorizontalScalingData != null &&
-                      Method_CurveViewGetEchoCurveStatus != null)
-                        NewState(Method_CurveViewGetVerticalScalingData(),
-                          Method_CurveViewGetHorizontalScalingData(),
-                          Method_CurveViewGetEchoCurveStatus());
+                    if (GetStateEv != null &&
+                      GetServiceRecordStateEv != null &&
+                      GetShotIsFromFileEv != null)
+                        NewState(GetStateEv(),
+                          GetServiceRecordStateEv(),
+                          GetShotIsFromFileEv());
                 }
             }
             panelBitmap.Focus();
@@ -539,12 +534,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
         }
         private void btRecord2_Click(object sender, System.EventArgs e)
         {
-            if (Method_CurveViewGetVerticalScalingData != null &&
-                Method_CurveViewGetHorizontalScalingData != null &&
-                Method_CurveViewGetEchoCurveStatus != null)
-                NewState(Method_CurveViewGetVerticalScalingData(),
-                    Method_CurveViewGetHorizontalScalingData(),
-                    Method_CurveViewGetEchoCurveStatus());
+            if (GetStateEv != null &&
+                GetServiceRecordStateEv != null &&
+                GetShotIsFromFileEv != null)
+                NewState(GetStateEv(),
+                    GetServiceRecordStateEv(),
+                    GetShotIsFromFileEv());
             // Recording starts only when online. Offline, only the scaling state is applied.
             if (bOnline)
             {
@@ -565,32 +560,32 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                 tbShotNr.Visible = false;
                 panelProgress.Visible = true;
                 bRecordOn = true;
-                if (Method_OpenDtmSession != null) Method_OpenDtmSession(bEchoCurveLogActive);
-                if (Method_EchoRequest != null) Method_EchoRequest(bEchoCurveActive);
-                if (Method_DetectRequest != null) Method_DetectRequest(bDetectionCurveActive);
-                if (Method_ErrorRequest != null) Method_ErrorRequest(bErrorCurveActive);
-                if (Method_RawCurveRequest != null) Method_RawCurveRequest(bRawCurveActive);
-                if (Method_EchodataRequest != null) Method_EchodataRequest(miOptionsEchodata.Checked);
-                if (Method_ExtendedRequest != null) Method_ExtendedRequest(miOptionsExtended.Checked);
-                if (Method_CurveResolution != null)
+                if (EchoCurveLogSelectedEv != null) EchoCurveLogSelectedEv(bEchoCurveLogActive);
+                if (EchoCurveSelectedEv != null) EchoCurveSelectedEv(bEchoCurveActive);
+                if (DetectionCurveSelectedEv != null) DetectionCurveSelectedEv(bDetectionCurveActive);
+                if (ErrorCurveSelectedEv != null) ErrorCurveSelectedEv(bErrorCurveActive);
+                if (RawCurveSelectedEv != null) RawCurveSelectedEv(bRawCurveActive);
+                if (EchodataActiveEv != null) EchodataActiveEv(miOptionsEchodata.Checked);
+                if (ExtendedRangeActiveEv != null) ExtendedRangeActiveEv(miOptionsExtended.Checked);
+                if (ResolutionChangedEv != null)
                 {
                     if (context.Plattform == "P2")
-                        Method_CurveResolution(miOptionsHighres.Checked ? (int)PI_PlicsCurveResolution.high : (int)PI_PlicsCurveResolution.low);
+                        ResolutionChangedEv(miOptionsHighres.Checked ? (int)PI_PlicsCurveResolution.high : (int)PI_PlicsCurveResolution.low);
                     if (context.Plattform == "P3")
-                        Method_CurveResolution(miOptionsHighres.Checked ? (int)PI_P3CurveResolution.P3HighRes : (int)PI_P3CurveResolution.P3MedRes);
+                        ResolutionChangedEv(miOptionsHighres.Checked ? (int)PI_P3CurveResolution.P3HighRes : (int)PI_P3CurveResolution.P3MedRes);
                 }
-                if (Method_BaseLineCurveRequest != null) Method_BaseLineCurveRequest(bBaselineCurveActive);
-                if (Method_DifferenceBaseLineCurveRequest != null) Method_DifferenceBaseLineCurveRequest(bDifferenceBaselineCurveActive);
-                if (Method_RawCurveVoltRequest != null) Method_RawCurveVoltRequest(bRawCurveVoltActive);
-                if (Method_DetectRequest != null) Method_DetectRequest(bDetectionCurveActive);
+                if (BaselineCurveSelectedEv != null) BaselineCurveSelectedEv(bBaselineCurveActive);
+                if (DifferenceBaselineCurveSelectedEv != null) DifferenceBaselineCurveSelectedEv(bDifferenceBaselineCurveActive);
+                if (RawCurveVoltCurveSelectedEv != null) RawCurveVoltCurveSelectedEv(bRawCurveVoltActive);
+                if (DetectionCurveSelectedEv != null) DetectionCurveSelectedEv(bDetectionCurveActive);
                 // Must come after the request calls above, because it overrides their settings for
                 // Bluetooth sensors.
-                if (Method_IsBluetoothSensor != null) Method_IsBluetoothSensor(); // ist in Prioliste nach oben gerutscht, überschreibt die Einstellungen von oben
+                if (StartRecordEv != null) StartRecordEv(); // ist in Prioliste nach oben gerutscht, überschreibt die Einstellungen von oben
                 // Anzahl aktueller Kurven
                 int shownr = 0; int anzahlRecord = 0;
                 // The record index is 0-based, while the displayed shot number starts at 1.
-                if (Method_GetRecordIndex != null) shownr = Method_GetRecordIndex() + 1;
-                if (Method_GetRecordSize != null) anzahlRecord = Method_GetRecordSize();
+                if (GetCurrentIndexEv != null) shownr = GetCurrentIndexEv() + 1;
+                if (GetNumberOfShotsEv != null) anzahlRecord = GetNumberOfShotsEv();
                 tbShotNr.Text = shownr.ToString() + " / " + anzahlRecord.ToString();
                 if (anzahlRecord > 0)
                 {
@@ -609,7 +604,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     trackBarSelectShotNr.Maximum = trackBarSelectShotNr.Minimum;
                     trackBarSelectShotNr.Value = trackBarSelectShotNr.Minimum;
                 }
-                if (Method_GetRecordFilename != null) FileName = Method_GetRecordFilename();
+                if (GetFileNameEv != null) FileName = GetFileNameEv();
                 // if no Records, clear display
                 if (anzahlRecord == 0)
                 {
@@ -865,7 +860,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             // the device request before redrawing and saving.
             bEchoCurveActive = !bEchoCurveActive;
             miEchoCurveAct.Checked = bEchoCurveActive;
-            if (Method_EchoRequest != null) Method_EchoRequest(bEchoCurveActive);
+            if (EchoCurveSelectedEv != null) EchoCurveSelectedEv(bEchoCurveActive);
             getBitmap(); SaveSettings("CurveAct");
         }
         #endregion

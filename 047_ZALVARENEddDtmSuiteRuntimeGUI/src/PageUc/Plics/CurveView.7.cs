@@ -19,7 +19,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             bDetectionCurveActive = !bDetectionCurveActive;
 
             miDetectionCurveAct.Checked = bDetectionCurveActive;
-            if (actSetDetectionCurve != null) actSetDetectionCurve(bDetectionCurveActive);
+            if (DetectionCurveSelectedEv != null) DetectionCurveSelectedEv(bDetectionCurveActive);
             getBitmap();
             SaveSettings("CurveAct");
         }
@@ -29,7 +29,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             bRawCurveActive = !bRawCurveActive;
 
             miRawCurveAct.Checked = bRawCurveActive;
-            if (actSetRawCurve != null) actSetRawCurve(bRawCurveActive);
+            if (RawCurveSelectedEv != null) RawCurveSelectedEv(bRawCurveActive);
             getBitmap();
             SaveSettings("CurveAct");
         }
@@ -39,7 +39,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             bErrorCurveActive = !bErrorCurveActive;
 
             miErrorCurveAct.Checked = bErrorCurveActive;
-            if (actSetErrorCurve != null) actSetErrorCurve(bErrorCurveActive);
+            if (ErrorCurveSelectedEv != null) ErrorCurveSelectedEv(bErrorCurveActive);
             getBitmap();
             SaveSettings("CurveAct");
         }
@@ -49,7 +49,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             bEchoCurveLogActive = !bEchoCurveLogActive;
 
             miEchoCurveLog.Checked = bEchoCurveLogActive;
-            if (actSetEchoCurveLog != null) actSetEchoCurveLog(bEchoCurveLogActive);
+            if (EchoCurveLogSelectedEv != null) EchoCurveLogSelectedEv(bEchoCurveLogActive);
             getBitmap();
             SaveSettings("CurveAct");
         }
@@ -59,7 +59,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             bEchoCurveComparisonActive = !bEchoCurveComparisonActive;
 
             miEchoCurveComparison.Checked = bEchoCurveComparisonActive;
-            if (actSetEchoCurveComparison != null) actSetEchoCurveComparison(bEchoCurveComparisonActive);
+            if (EchoCurveComparisonSelectedEv != null) EchoCurveComparisonSelectedEv(bEchoCurveComparisonActive);
             getBitmap();
             SaveSettings("CurveAct");
         }
@@ -69,7 +69,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             bOverfillActive = !bOverfillActive;
 
             miOverfill.Checked = bOverfillActive;
-            if (actSetOverfill != null) actSetOverfill(bOverfillActive);
+            if (OverfillSelectedEv != null) OverfillSelectedEv(bOverfillActive);
             // The overfill layer changes the drawn range, so positions are recalculated before
             // redrawing.
             bPosChanged = true;
@@ -117,7 +117,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         // it, and the entered text stays until the next shot update rewrites it.
                         int iShotNr = Int32.Parse(sSplit[0]);
                         // The user types a 1-based shot number; the callback takes it 0-based.
-                        if (actSetShotNr != null) actSetShotNr(iShotNr - 1);
+                        if (SetCurrentIndexEv != null) SetCurrentIndexEv(iShotNr - 1);
                     }
                     catch (Exception exc)
                     {
@@ -133,7 +133,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
         private void trackBarSelectShotNr_Scroll(object sender, EventArgs e)
         {
-            if (actSetShotNr != null) actSetShotNr(trackBarSelectShotNr.Value - 1);
+            if (SetCurrentIndexEv != null) SetCurrentIndexEv(trackBarSelectShotNr.Value - 1);
             tbShotNr.Refresh();
             lblDatum.Refresh();
         }
@@ -152,7 +152,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                 trackBarSelectShotNr.Value = e.X * (trackBarSelectShotNr.Maximum - trackBarSelectShotNr.Minimum + 1) / (trackBarSelectShotNr.Width) + trackBarSelectShotNr.Minimum; 
                 // The track bar is 1-based and the shot number passed on is 0-based, hence the
                 // minus one.
-                if (actSetShotNr != null) actSetShotNr(trackBarSelectShotNr.Value - 1);
+                if (SetCurrentIndexEv != null) SetCurrentIndexEv(trackBarSelectShotNr.Value - 1);
             }
         }
 
@@ -167,7 +167,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     int iv = e.X * (trackBarSelectShotNr.Maximum - trackBarSelectShotNr.Minimum + 1) / (trackBarSelectShotNr.Width) + trackBarSelectShotNr.Minimum;
                     if (iv != trackBarSelectShotNr.Value)
                     {
-                        if (actSetShotNr != null) actSetShotNr(trackBarSelectShotNr.Value - 1);
+                        if (SetCurrentIndexEv != null) SetCurrentIndexEv(trackBarSelectShotNr.Value - 1);
                     }
                 }
 
@@ -185,11 +185,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
         {
             if (context.Plattform == "P2")
             {
-                if (cbShowEcho != null) cbShowEcho(edt);
+                if (ShowEchoEv != null) ShowEchoEv(edt);
             }
             if (context.Plattform == "P3")
             {
-                if (cbShowEchoP3 != null) cbShowEchoP3(edtP3);
+                if (ShowEchoP3Ev != null) ShowEchoP3Ev(edtP3);
             }
         }
 
@@ -226,7 +226,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         ecv = new GUI.Util.EchoCurveViewer();
                         ecv.ShowUnit = iUnitId;
                         esSaved = null;
-                        if (cbGetSensorInfo != null) ecv.SetSensorInfo(cbGetSensorInfo());
+                        if (GetSensorInfoEv != null) ecv.SetSensorInfo(GetSensorInfoEv());
                         bPosChanged = true;
                         ecv.Plattform = context.Plattform;
                         ecv.Extended = miOptionsExtended.Checked;
@@ -245,8 +245,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     int iShotCount = 0;
                     // The callback returns a 0-based number; the display and the track bar use
                     // 1-based numbers.
-                    if (cbGetShotNr != null) iShotNr = cbGetShotNr() + 1;
-                    if (cbGetShotCount != null) iShotCount = cbGetShotCount();
+                    if (GetCurrentIndexEv != null) iShotNr = GetCurrentIndexEv() + 1;
+                    if (GetNumberOfShotsEv != null) iShotCount = GetNumberOfShotsEv();
 
                     // The x range is reset to the full picture either when the picture size was
                     // recalculated or when stepping to shot 1 from a display that still starts
@@ -372,8 +372,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             sf = gr.MeasureString(lblInfoDevTagVal.Text, lblInfoDevTagVal.Font);
             if (sf.Width > iPixelsWidthSpareSize) iPixelsToAdd = (int)(sf.Width - iPixelsWidthSpareSize);
 
-            if (cbIsSensorConnected != null)
-                if (cbIsSensorConnected())
+            if (GetIsEchocurveLoadedFromDeviceEv != null)
+                if (GetIsEchocurveLoadedFromDeviceEv())
                 {
                     lblHerkunft.Text = dictionary.Text("userB_sId_311");
                     // The panel height changes only when visibility actually flips, so repeated
@@ -461,9 +461,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         bOnline = true;
                         panelPlayStop.Visible = false;
                         panelPlayRecordStop.Visible = true;
-                        if (cbGetMode != null)
+                        if (GetModeEv != null)
                         {
-                            EchoManager.Modes emMode = cbGetMode();
+                            EchoManager.Modes emMode = GetModeEv();
                             // While the device records, navigation, file commands and the shot
                             // track bar are locked so the shown shot cannot be changed under the
                             // recording.
@@ -537,19 +537,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
         private void miFileOpen_Click(object sender, EventArgs e)
         {
-            if (cbGetOpenFileName != null)
+            if (OpenFileEv != null)
             {
                 // Hold is released and bNewFile set before asking for the file, so the next shot
                 // builds a new viewer for it.
                 cbHold.Checked = false;
                 bNewFile = true;
-                string sFile = cbGetOpenFileName();
+                string sFile = OpenFileEv();
                 // An empty name means the dialog was cancelled; the title and the save-as state
                 // stay unchanged.
                 if (sFile != "")
                 {
                     FileName = Path.GetFileName(sFile);
-                    if (actSetTextTop != null) actSetTextTop(FileName);
+                    if (NewFileLoadedEv != null) NewFileLoadedEv(FileName);
                     string sExt = EchoFileBase.EchoCurveExt;
                     // A file that already has the echo curve extension cannot be saved as; other
                     // file types can be converted by saving.
@@ -563,28 +563,28 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
         private void miFileSaveAs_Click(object sender, EventArgs e)
         {
-            if (cbGetFileNameForSave != null)
+            if (SaveFileEv != null)
             {
-                string sFile = cbGetFileNameForSave();
+                string sFile = SaveFileEv();
                 if (sFile != "")
                 {
                     FileName = Path.GetFileName(sFile);
-                    if (actSetTextTop != null) actSetTextTop(FileName);
+                    if (NewFileLoadedEv != null) NewFileLoadedEv(FileName);
                 }
             }
         }
 
         private void miFileNew_Click(object sender, EventArgs e)
         {
-            if (cbGetNewFileName != null)
+            if (NewFileEv != null)
             {
                 bPosChanged = true;
-                string sFileName = cbGetNewFileName();
+                string sFileName = NewFileEv();
                 if (sFileName != "")
                 {
-                    if (cbGetSensorInfo != null) ecv.SetSensorInfo(cbGetSensorInfo());
+                    if (GetSensorInfoEv != null) ecv.SetSensorInfo(GetSensorInfoEv());
                     FileName = Path.GetFileName(sFileName);
-                    if (actSetTextTop != null) actSetTextTop(FileName);
+                    if (NewFileLoadedEv != null) NewFileLoadedEv(FileName);
                     miFileSaveAs.Enabled = true;
                 }
             }
@@ -592,7 +592,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
         private void miFilePrint_Click(object sender, EventArgs e)
         {
-            if (es != null && actPrintCurves != null)
+            if (es != null && PrintDocumentEv != null)
             {
                 Bitmap bmp = BuildCurvesForPrinting();
                 // Empty tables are passed when there is no echo or interference data for the
@@ -672,9 +672,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
 
                 DeviceDocumentation.PrintDetails pd = new DeviceDocumentation.PrintDetails();
-                if (cbGetSensorInfo != null)
+                if (GetSensorInfoEv != null)
                 {
-                    EchoSensorInfo esi = cbGetSensorInfo();
+                    EchoSensorInfo esi = GetSensorInfoEv();
                     if (esi != null)
                     {
                         pd.SerialNr = esi.SerialNumber;
@@ -705,7 +705,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     }
                 }
 
-                actPrintCurves(bmp, es.DateStr, FileName, tbShotNr.Text, sEchos, sDamping, note, pd);
+                PrintDocumentEv(bmp, es.DateStr, FileName, tbShotNr.Text, sEchos, sDamping, note, pd);
             }
         }
 
@@ -717,7 +717,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             miSpeedSlow.Checked = true;
             miSpeedMedium.Checked = false;
             miSpeedFast.Checked = false;
-            if (actStreamSpeedToDevice != null) actStreamSpeedToDevice(1);
+            if (NewSpeedEv != null) NewSpeedEv(1);
         }
 
         private void miSpeedMedium_Click(object sender, EventArgs e)
@@ -726,7 +726,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             miSpeedSlow.Checked = false;
             miSpeedMedium.Checked = true;
             miSpeedFast.Checked = false;
-            if (actStreamSpeedToDevice != null) actStreamSpeedToDevice(2);
+            if (NewSpeedEv != null) NewSpeedEv(2);
         }
 
         private void miSpeedFast_Click(object sender, EventArgs e)
@@ -735,7 +735,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             miSpeedSlow.Checked = false;
             miSpeedMedium.Checked = false;
             miSpeedFast.Checked = true;
-            if (actStreamSpeedToDevice != null) actStreamSpeedToDevice(3);
+            if (NewSpeedEv != null) NewSpeedEv(3);
         }
 
         private void miOptionsHighres_Click(object sender, EventArgs e)
@@ -744,19 +744,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             // XOR with true toggles the check mark.
             miOptionsHighres.Checked ^= b;
 
-            if (actSetDetailLevelStreaming != null)
+            if (ResolutionChangedEv != null)
             {
                 // Standard = 4
                 // High Res = 1
 
                 if (context.Plattform == "P2")
-                    if (miOptionsHighres.Checked) actSetDetailLevelStreaming(1);
-                    else actSetDetailLevelStreaming(4);
+                    if (miOptionsHighres.Checked) ResolutionChangedEv(1);
+                    else ResolutionChangedEv(4);
 
                 // P3 uses other detail levels than P2: 0 for high resolution and 1 for standard.
                 if (context.Plattform == "P3")
-                    if (miOptionsHighres.Checked) actSetDetailLevelStreaming(0);
-                    else actSetDetailLevelStreaming(1);
+                    if (miOptionsHighres.Checked) ResolutionChangedEv(0);
+                    else ResolutionChangedEv(1);
             }
 
         }
@@ -767,7 +767,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             miOptionsEchodata.Checked ^= b;
             bEchoDataActive = miOptionsEchodata.Checked;
 
-            if (actSetEchodata != null) actSetEchodata(miOptionsEchodata.Checked);
+            if (EchodataActiveEv != null) EchodataActiveEv(miOptionsEchodata.Checked);
 
             getBitmap();
         }
@@ -777,7 +777,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             bool b = true;
             miOptionsExtended.Checked ^= b;
 
-            if (actSetDiagramTextSizeToLarge != null) actSetDiagramTextSizeToLarge(miOptionsExtended.Checked);
+            if (ExtendedRangeActiveEv != null) ExtendedRangeActiveEv(miOptionsExtended.Checked);
             // The picture size is forced to recalculate so the changed text size takes effect.
             SetPictureSize(true);
         }
@@ -794,7 +794,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             // The x scale changes with the unit, so the position labels must be rebuilt.
             bPosChanged = true;
             getBitmap();
-            if (actUnitChanged != null) actUnitChanged(iUnitId);
+            if (UnitChangedEv != null) UnitChangedEv(iUnitId);
         }
 
         private void miUnitFt_Click(object sender, EventArgs e)
@@ -806,7 +806,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             if (ecv != null) ecv.ShowUnit = iUnitId;
             bPosChanged = true;
             getBitmap();
-            if (actUnitChanged != null) actUnitChanged(iUnitId);
+            if (UnitChangedEv != null) UnitChangedEv(iUnitId);
         }
 
         private void miFileNote_Click(object sender, EventArgs e)
@@ -817,7 +817,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             panelNote.Focus();
             // The stored note is fetched each time the panel opens, so the editor shows the
             // current note rather than an earlier edit.
-            if (cbGetNote != null) note = cbGetNote();
+            if (GetCommentEv != null) note = GetCommentEv();
             richTextBoxNote.Text = note;
 
         }

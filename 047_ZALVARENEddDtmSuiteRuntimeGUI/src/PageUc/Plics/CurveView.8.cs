@@ -83,11 +83,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 			// A fresh EchoShot and EchoSensorInfo are used when no provider delegate is set, so
 			// the display is always rebuilt.
 			EchoShot e = new EchoShot();
-			if (al != null) e = al();
+			if (GetCurrentShotEv != null) e = GetCurrentShotEv();
 			SetEchoShot(e);
 
 			EchoSensorInfo s = new EchoSensorInfo();
-			if (aj != null) s = aj();
+			if (GetSensorInfoEv != null) s = GetSensorInfoEv();
 			SetDataFromSensorInfo(s, false);
 
 			// The zoom range is restored after SetEchoShot and SetDataFromSensorInfo, so the
@@ -106,10 +106,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 			calcBitmapSize();
 			getBitmap();
 
-			if (am != null) {
+			if (GetModeEv != null) {
 			// Recording locks all navigation and playback buttons and shows the progress panel in
 			// place of the shot number; uninitialized is handled like play.
-			switch (am()) {
+			switch (GetModeEv()) {
 			case ZALVAREN.EddDtmSuite.Runtime.EchoManager.Modes.record:
 			timerPlay.Stop();
 			btPlay2.Enabled = false;
@@ -138,8 +138,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 			}
 
 			// NewState runs only when all three delegates are set.
-			if ((an != null) && (ao != null) && (ap != null))
-				NewState(an(), ao(), ap());
+			if ((GetStateEv != null) && (GetServiceRecordStateEv != null) && (GetShotIsFromFileEv != null))
+				NewState(GetStateEv(), GetServiceRecordStateEv(), GetShotIsFromFileEv());
 		}
 
 		public void SaveSettings(string s) {
@@ -214,7 +214,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 				vs.ServiceMode = false;
 			}
 
-			if (ak != null) ak(vs);
+			if (SetSettingsToManagerEv != null) SetSettingsToManagerEv(vs);
 		}
 
 		public string FileName {
@@ -228,10 +228,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 			}
 			set {
 				lblFile.Text = sFilenameName + ": " + System.IO.Path.GetFileName(value);
-				if (ba != null) {
-				// The marker is added when the ba delegate returns true; the getter keeps it as
+				if (FileIsTemporaryEv != null) {
+				// The marker is added when the FileIsTemporaryEv delegate returns true; the getter keeps it as
 				// part of the name.
-				if (ba()) {
+				if (FileIsTemporaryEv()) {
 					lblFile.Text += " (" + dictionary.Text("axel_sId_118") + ")";
 				}
 				}
@@ -258,20 +258,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 		///<summary>display distance range begin in actual user distance unit</summary>
 		public double ShowDistanceBegin {
             // fStartXShow and fEndXShow are held in metres; iUnitId is the user unit.
-            get { return ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(fStartXShow, (int)DeviceFunctionsJaldeto.DfDeviceSettings.UnitDistanceId.m, iUnitId); }
+            get { return ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(fStartXShow, (int)DtmLibrary.UnitList.GenericHartUnits.Meter, iUnitId); }
 			// sets in actual user distance unit and converts to meter, which is the internal distance unit
 			set { 
-				fStartXShow = (float)DtmLibrary.UnitConversionTable.ConvertUnit(value, iUnitId, (int)DeviceFunctionsJaldeto.DfDeviceSettings.UnitDistanceId.m);
+				fStartXShow = (float)DtmLibrary.UnitConversionTable.ConvertUnit(value, iUnitId, (int)DtmLibrary.UnitList.GenericHartUnits.Meter);
 				calcBitmapSize();
 			}
 		}
 		///<summary>display distance range end in actual user distance unit</summary>
 		public double ShowDistanceEnd {
 			get { 
-                return ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(fEndXShow, (int)DeviceFunctionsJaldeto.DfDeviceSettings.UnitDistanceId.m, iUnitId);
+                return ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(fEndXShow, (int)DtmLibrary.UnitList.GenericHartUnits.Meter, iUnitId);
             }
 			set { 
-                fEndXShow = (float)ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(value, iUnitId, (int)ZALVAREN.EddDtmSuite.Runtime.DeviceFunctionsJaldeto.DfDeviceSettings.UnitDistanceId.m);
+                fEndXShow = (float)ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit(value, iUnitId, (int)DtmLibrary.UnitList.GenericHartUnits.Meter);
 				calcBitmapSize();
 			}			
 		}

@@ -1,9 +1,6 @@
 using System.Windows.Forms;
 using System.Drawing.Imaging;
-using DeviceFunctionsJaldeto;
-using EchoFileJaldeto;
 using C1.Win.C1FlexGrid;
-using GuiAssiSensorJaldeto;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 {
@@ -15,68 +12,68 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
         /// </summary>
         public event CurveViewEvents.ResolutionChangedEvent ResolutionChanged
         {
-            add { cu += value; }
-            remove { cu -= value; }
+            add { resolutionChanged += value; }
+            remove { resolutionChanged -= value; }
         }
         public event CurveViewEvents.EchodataActiveEvent EchodataActive
         {
-            add { cv += value; }
-            remove { cv -= value; }
+            add { echodataActive += value; }
+            remove { echodataActive -= value; }
         }
         public event CurveViewEvents.ExtendedRangeActiveEvent ExtendedRangeActive
         {
-            add { cw += value; }
-            remove { cw -= value; }
+            add { extendedRangeActive += value; }
+            remove { extendedRangeActive -= value; }
         }
         public event CurveViewEvents.SetCommentEvent SetComment
         {
-            add { cx += value; }
-            remove { cx -= value; }
+            add { setComment += value; }
+            remove { setComment -= value; }
         }
         public event CurveViewEvents.GetCommentEvent GetComment
         {
-            add { cy += value; }
-            remove { cy -= value; }
+            add { getComment += value; }
+            remove { getComment -= value; }
         }
         public event CurveViewEvents.NewFileLoadedEvent NewFileLoaded
         {
-            add { cz += value; }
-            remove { cz -= value; }
+            add { newFileLoaded += value; }
+            remove { newFileLoaded -= value; }
         }
         public event CurveViewEvents.FileIsTemporaryEvent FileIsTemporary
         {
-            add { da += value; }
-            remove { da -= value; }
+            add { fileIsTemporary += value; }
+            remove { fileIsTemporary -= value; }
         }
         public event CurveViewEvents.SelectedEchoDataIdNoEvent SelectedEchoDataIdNo
         {
-            add { db += value; }
-            remove { db -= value; }
+            add { selectedEchoDataIdNo += value; }
+            remove { selectedEchoDataIdNo -= value; }
         }
         public event CurveViewEvents.UnitChangedEvent UnitChanged
         {
-            add { dc += value; }
-            remove { dc -= value; }
+            add { unitChanged += value; }
+            remove { unitChanged -= value; }
         }
         public event CurveViewEvents.GetSavedCurvesFromDeviceEvent GetSavedCurvesFromDevice
         {
-            add { dd += value; }
-            remove { dd -= value; }
+            add { getSavedCurvesFromSensor += value; }
+            remove { getSavedCurvesFromSensor -= value; }
         }
         public event CurveViewEvents.GetIsEchocurveLoadedFromDeviceEvent GetIsEchocurveLoadedFromDevice
         {
-            add { de += value; }
-            remove { de -= value; }
+            add { isEchocurveLoadedFromSensor += value; }
+            remove { isEchocurveLoadedFromSensor -= value; }
         }
         public event CurveViewEvents.ShowEchoTableEvent ShowEchoTable
         {
-            add { df += value; }
-            remove { df -= value; }
+            add { showEchoTable += value; }
+            remove { showEchoTable -= value; }
         }
         public event CurveViewEvents.GetViewerSettingsEvent GetViewerSettings
         {
-            add { dg += value; }
-            remove { dg -= value; }
+            add { getViewerSettings += value; }
+            remove { getViewerSettings -= value; }
         }
 
         #region Methoden

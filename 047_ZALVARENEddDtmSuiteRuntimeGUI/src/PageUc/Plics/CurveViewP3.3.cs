@@ -10,11 +10,7 @@ using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
-using ZALVAREN.EddDtmSuite.TankUIExternLib;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Echoshot;
-using ZALVAREN.EddDtmSuite.BaseDD;
-using ZALVAREN.EddDtmSuite.TankDefinitionExternLib;
 
 #endregion
 
@@ -130,8 +126,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 					sdockCaption2 = dictionary.Text("3419");	//Darstellungsoptionen
 				}
 
-				this.dockedDialogCurveSelectAnchor.Init(sdockCaption1, Path.Combine(context.DtmPath, "icons\\performance.ico"));
-				this.dockedDialogCurveOptionsAnchor.Init(sdockCaption2, Path.Combine(context.DtmPath, "icons\\otheroptions.ico"));
+				this.dockedDialogCurveSelectAnchor.Init(sdockCaption1, Path.Combine(context.DtmPath, "icons", "performance.ico"));
+				this.dockedDialogCurveOptionsAnchor.Init(sdockCaption2, Path.Combine(context.DtmPath, "icons", "otheroptions.ico"));
 			}
 			#endregion
 
@@ -197,8 +193,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 					fEndYShow = fEndYPic;
 					bEchoCurveLogActive = false;
 					if(es != null)
-						if (bv != null)
-							bv(false);
+						if (echoCurveLogSelected != null)
+							echoCurveLogSelected(false);
 
 					// Rohwertkurve ggf. ausblenden gemäß FW-Änderungsantrag:  Rohwertkurve und Nutzechohistorie
 					// bei Puls/FMCW für Endanwender und Instandhalter nicht anzeigen lassen
@@ -212,8 +208,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 						bOverfillActive = false;
 						bFocusAreaActive = false;
 						if (es != null)
-							if (bw != null)
-								bw(false);
+							if (rawCurveSelected != null)
+								rawCurveSelected(false);
 					}
 
 					bRawCurveVoltActive = false;

@@ -4,22 +4,10 @@ using System.Drawing.Imaging;
 using System.Windows.Forms;
 using System.Diagnostics;
 
-using ZALVAREN.EchoCurveViewer;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.VvoPrivateInterfaces.GUIComponents;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Base;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Components.Base;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.UIBase.JaldetoImpl;
-using ZALVAREN.EddDtmSuite.Runtime.EnvironmentSpecificFunctions.JaldetoImpl;
 
-#if DTM
-using KroneDev = Jaldeto.DTM;
-#else
-using KroneDev = Jaldeto.DD;
-#endif
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics

@@ -152,7 +152,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 				iIdNrOfDataToShow = -1;
 			}
 
-			if (db != null) db.Invoke(iIdNrOfDataToShow);
+			if (selectedEchoDataIdNo != null) selectedEchoDataIdNo.Invoke(iIdNrOfDataToShow);
 		}
 		/// <summary>
 		/// Reloads the echo and false-signal data and sorts the echoes in the same way as above.
@@ -196,7 +196,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 					edtP3.EchoDatenP3 = (EchoDataElementP3[])al.ToArray(typeof(EchoDataElementP3));
 				}
 			}
-			if (db != null) db.Invoke(iIdNrOfDataToShow);
+			if (selectedEchoDataIdNo != null) selectedEchoDataIdNo.Invoke(iIdNrOfDataToShow);
 		}
 		/// <summary>
 		/// Renders a transparent overlay with a dashed marker at the selected echo and a label box
@@ -406,7 +406,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 			// stops at the end.
 			timerPlay.Stop();
 			bool bTmp = false;
-			if (bl != null) bTmp = bl.Invoke();
+			if (nextShot != null) bTmp = nextShot.Invoke();
 			if (bTmp) timerPlay.Start();
 		}
 		private void timerNoDblClick_Tick(object sender, System.EventArgs e)
@@ -417,7 +417,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
 		private void btFirst_Click(object sender, System.EventArgs e)
 		{
-			if (bj != null) bj.Invoke();
+			if (firstShot != null) firstShot.Invoke();
 			panelBitmap.Focus();
 			// Focus is moved back to the hidden key-handling button so that keyboard navigation
 			// keeps working after a button click.
@@ -425,19 +425,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 		}
 		private void btPrev_Click(object sender, System.EventArgs e)
 		{
-			if (bk != null) bk.Invoke();
+			if (previousShot != null) previousShot.Invoke();
 			panelBitmap.Focus();
 			buttonKeyControls.Focus();
 		}
 		private void btNext_Click(object sender, System.EventArgs e)
 		{
-			if (bl != null) bl.Invoke();
+			if (nextShot != null) nextShot.Invoke();
 			panelBitmap.Focus();
 			buttonKeyControls.Focus();
 		}
 		private void btLast_Click(object sender, System.EventArgs e)
 		{
-			if (bm != null) bm.Invoke();
+			if (lastShot != null) lastShot.Invoke();
 			panelBitmap.Focus();
 			buttonKeyControls.Focus();
 		}
@@ -465,12 +465,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 				tbShotNr.Visible = true;
 				bRecordOn = false;
 
-				if (bi != null) bi.Invoke();
+				if (stopRecord != null) stopRecord.Invoke();
 
 				//Shotnr wieder auf letztsen setzen
 				int iNmb = 0;
-				if (bp != null) iNmb = bp.Invoke() - 1; //MaxNumberOfElements-1
-				if (bn != null) bn.Invoke(iNmb);
+				if (getNumberOfShots != null) iNmb = getNumberOfShots.Invoke() - 1; //MaxNumberOfElements-1
+				if (setCurrentIndex != null) setCurrentIndex.Invoke(iNmb);
 			}
 
 			panelBitmap.Focus();
@@ -479,7 +479,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 		private void btRecord2_Click(object sender, System.EventArgs e)
 		{
 			// The state is refreshed first, because bOnline is read right after.
-			if (co != null && cp != null && cq != null) NewState(co.Invoke(), cp.Invoke(), cq.Invoke());
+			if (getState != null && getServiceRecordState != null && getShotIsFromFile != null) NewState(getState.Invoke(), getServiceRecordState.Invoke(), getShotIsFromFile.Invoke());
 			if (bOnline)
 			{
 				timerPlay.Stop();
@@ -494,29 +494,29 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 				panelProgress.Visible = true;
 				bRecordOn = true;
 
-				if (bv != null) bv.Invoke(bEchoCurveLogActive);
-				if (bq != null) bq.Invoke(bEchoCurveActive);
-				if (bs != null) bs.Invoke(bDetectionCurveActive);
-				if (bu != null) bu.Invoke(bErrorCurveActive);
-				if (bw != null) bw.Invoke(bRawCurveActive);
-				if (cv != null) cv.Invoke(bOptionsEchodataActive);
-				if (cw != null) cw.Invoke(bOptionsExtendedActive);
+				if (echoCurveLogSelected != null) echoCurveLogSelected.Invoke(bEchoCurveLogActive);
+				if (echoCurveSelected != null) echoCurveSelected.Invoke(bEchoCurveActive);
+				if (detectionCurveSelected != null) detectionCurveSelected.Invoke(bDetectionCurveActive);
+				if (errorCurveSelected != null) errorCurveSelected.Invoke(bErrorCurveActive);
+				if (rawCurveSelected != null) rawCurveSelected.Invoke(bRawCurveActive);
+				if (echodataActive != null) echodataActive.Invoke(bOptionsEchodataActive);
+				if (extendedRangeActive != null) extendedRangeActive.Invoke(bOptionsExtendedActive);
 				// On P3 the high-resolution option is passed inverted: 0 when it is on, 1 when it
 				// is off.
-				if ((cu != null) && (context.Plattform == "P3")) cu.Invoke(bOptionsHighresActive ? 0 : 1);
-				if (bx != null) bx.Invoke(bBaselineCurveActive);
-				if (bz != null) bz.Invoke(bDifferenceBaselineCurveActive);
-				if (ca != null) ca.Invoke(bRawCurveVoltActive);
-				if (bs != null) bs.Invoke(bDetectionCurveActive);
+				if ((resolutionChanged != null) && (context.Plattform == "P3")) resolutionChanged.Invoke(bOptionsHighresActive ? 0 : 1);
+				if (baselineCurveSelected != null) baselineCurveSelected.Invoke(bBaselineCurveActive);
+				if (differenceBaselineCurveSelected != null) differenceBaselineCurveSelected.Invoke(bDifferenceBaselineCurveActive);
+				if (rawCurveVoltCurveSelected != null) rawCurveVoltCurveSelected.Invoke(bRawCurveVoltActive);
+				if (detectionCurveSelected != null) detectionCurveSelected.Invoke(bDetectionCurveActive);
 
-				if (bh != null) bh.Invoke();
+				if (startRecord != null) startRecord.Invoke();
 
 				int iShNmbActual = 0;
 				int iShNmb = 0;
 				// bo returns a zero-based shot number, so one is added to show it as a one-based
 				// number.
-				if (bo != null) iShNmbActual = bo.Invoke() + 1; //ShotNumber
-				if (bp != null) iShNmb = bp.Invoke(); //MaxNumberOfElements
+				if (getCurrentIndex != null) iShNmbActual = getCurrentIndex.Invoke() + 1; //ShotNumber
+				if (getNumberOfShots != null) iShNmb = getNumberOfShots.Invoke(); //MaxNumberOfElements
 				tbShotNr.Text = iShNmbActual.ToString() + " / " + iShNmb.ToString();
 
 				// Maximum is never set below Minimum, and Value is kept inside the range, because
@@ -535,7 +535,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 					trackBarSelectShotNr.Maximum = trackBarSelectShotNr.Minimum;
 					trackBarSelectShotNr.Value = trackBarSelectShotNr.Minimum;
 				}
-				if (cr != null) FileName = cr.Invoke(); //Shots in file or details
+				if (getFileName != null) FileName = getFileName.Invoke(); //Shots in file or details
 
 				// With no stored shots an empty shot is shown, so the old curve does not stay
 				// visible.
@@ -747,7 +747,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 					try
 					{
 						int iNmb = Int32.Parse(sTmps[0]);
-						if (bn != null) bn.Invoke(iNmb - 1);
+						if (setCurrentIndex != null) setCurrentIndex.Invoke(iNmb - 1);
 					}
 					catch (Exception Ex)
 					{
@@ -761,7 +761,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 		}
 		private void trackBarSelectShotNr_Scroll(object sender, System.EventArgs e)
 		{
-			if (bn != null) bn.Invoke(trackBarSelectShotNr.Value - 1);
+			if (setCurrentIndex != null) setCurrentIndex.Invoke(trackBarSelectShotNr.Value - 1);
 
 			tbShotNr.Refresh();
 			lblDatum.Refresh();
@@ -779,7 +779,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 					e.X * (trackBarSelectShotNr.Maximum - trackBarSelectShotNr.Minimum + 1) / trackBarSelectShotNr.Width
 					+ trackBarSelectShotNr.Minimum;
 
-				if (bn != null) bn.Invoke(trackBarSelectShotNr.Value - 1);
+				if (setCurrentIndex != null) setCurrentIndex.Invoke(trackBarSelectShotNr.Value - 1);
 			}
 		}
 		private void trackBarSelectShotNr_MouseMove(System.Object sender, System.Windows.Forms.MouseEventArgs e)
@@ -795,7 +795,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 					// the current Value, not iTmp.
 					if (iTmp != trackBarSelectShotNr.Value)
 					{
-						if (bn != null) bn.Invoke(trackBarSelectShotNr.Value - 1);
+						if (setCurrentIndex != null) setCurrentIndex.Invoke(trackBarSelectShotNr.Value - 1);
 					}
 				}
 			}
@@ -806,8 +806,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 		}
 		private void ShowEchos()
 		{
-			if (cf != null)
-				cf.Invoke(edtP3);
+			if (showEchoP3 != null)
+				showEchoP3.Invoke(edtP3);
 		}
 	}
 }

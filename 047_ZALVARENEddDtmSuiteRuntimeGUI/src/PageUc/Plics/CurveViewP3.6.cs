@@ -3,8 +3,6 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Events;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using System.IO;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
@@ -64,9 +62,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         if (esSaved != null)
                             esSaved = null;
 
-                        if (this.getSensorInfoFunction != null)
+                        if (this.getSensorInfo != null)
                         {
-                            EchoSensorInfo _esi = this.getSensorInfoFunction ();
+                            EchoSensorInfo _esi = this.getSensorInfo ();
                             this.ecv.SetSensorInfo (_esi);
                             this.SetDataFromSensorInfo (_esi, true);
                         }
@@ -93,11 +91,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 					int iShotNr = 0;
 					int iShotMax = 0;
 
-					if (miGotoShotNrFunction != null)
-						iShotNr = miGotoShotNrFunction() + 1;
+					if (getCurrentIndex != null)
+						iShotNr = getCurrentIndex() + 1;
 
-					if (miGetShotMaxFunction != null)
-						iShotMax = miGetShotMaxFunction (); 
+					if (getNumberOfShots != null)
+						iShotMax = getNumberOfShots (); 
 
 					// The view is reset to the full picture when the first shot is shown while the
 					// box still reads "0 / ...", or when the picture size has just changed.
@@ -277,9 +275,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
 			/// - zusätzliche Erhöhung um den zu langen Herkunftsbestimmungsstring
 			/// im Feld (.DTMDataFileExtention == herkunft.3rg) steht
-			if (this.dfGetIfHerkunft3rg != null)
+			if (this.isEchocurveLoadedFromSensor != null)
 			{
-				if (this.dfGetIfHerkunft3rg() == true )
+				if (this.isEchocurveLoadedFromSensor() == true )
 				{
 					this.lblHerkunft.Text = this.dictionary.Text("jonas_sId_311") ;	// "Source Dataset_3rg: "
 					// The visibility check keeps the panel height from growing or shrinking twice
@@ -408,7 +406,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 		/// </summary>
 		private void miFileOpen_Click(object sender, System.EventArgs e)
 		{
-			if (openFileFunction != null)
+			if (openFile != null)
 			{
 				// Hold is released before a new file is opened so that no curve from the old file
 				// stays overlaid.
@@ -417,16 +415,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 				// The flag is set before the dialog so that the next SetEchoShot rebuilds the
 				// viewer for the new file.
 				bNewFile = true;
-				string sFilename = openFileFunction();
+				string sFilename = openFile();
 				// An empty name means the dialog was cancelled; the file name and the state are
 				// then left as they are.
 				if (sFilename != "")
 				{
 					this.FileName = Path.GetFileName(sFilename);
-					if (fileNameChangedFunction != null)
-						fileNameChangedFunction (FileName);
-					if (getStateFunction != null && getServiceStateFunction != null && getShotLoadedFromFileFunction != null)
-						NewState (getStateFunction(), getServiceStateFunction(), getShotLoadedFromFileFunction());
+					if (newFileLoaded != null)
+						newFileLoaded (FileName);
+					if (getState != null && getServiceRecordState != null && getShotIsFromFile != null)
+						NewState (getState(), getServiceRecordState(), getShotIsFromFile());
 				}
 			}
 		}
@@ -437,7 +435,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 		private void miFilePrint_Click(object sender, System.EventArgs e)
 		{
 			if (es != null &&
-				printFunction != null)
+				printDocument != null)
 			{
 				Bitmap bitmap4Print = BuildCurvesForPrinting ();
 
@@ -486,9 +484,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
 				EchoSensorInfo esi;
 				PrintDetails pdtls = new PrintDetails();
-				if (getSensorInfoFunction != null)
+				if (getSensorInfo != null)
 				{
-					esi = getSensorInfoFunction();
+					esi = getSensorInfo();
 					if (esi != null)
 					{
 						pdtls.SerialNr = esi.SerialNumber;
@@ -525,7 +523,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 					NS = this.tbShotNr.Text;
 				}
 					
-				printFunction (bitmap4Print, es.DateStr, FN, NS, sEchos, sFalseSignal, this.note, pdtls);
+				printDocument (bitmap4Print, es.DateStr, FN, NS, sEchos, sFalseSignal, this.note, pdtls);
 			}
 		}
 
@@ -546,8 +544,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 			bPosChanged = true;
 			this.getBitmap ();
 
-			if (this.unitChangedFunction != null )
-				this.unitChangedFunction(this.iUnitId);
+			if (this.unitChanged != null )
+				this.unitChanged(this.iUnitId);
 		}
 
 		/// <summary>
@@ -565,8 +563,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 			bPosChanged = true;
 			this.getBitmap ();
 
-			if (this.unitChangedFunction != null )
-				this.unitChangedFunction(this.iUnitId);
+			if (this.unitChanged != null )
+				this.unitChanged(this.iUnitId);
 		}
 
 		/// <summary>
@@ -715,13 +713,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
 				// When there is no callback, an empty shot and an empty sensor info are used.
 				EchoShot esAct = new EchoShot ();
-				if (this.getEchoShotFunction != null)
-					esAct = this.getEchoShotFunction();
+				if (this.getCurrentShot != null)
+					esAct = this.getCurrentShot();
 				this.SetEchoShot (esAct);
 				
 				EchoSensorInfo isiAct = new EchoSensorInfo ();
-				if (this.getSensorInfoFunction != null)
-					isiAct = this.getSensorInfoFunction ();
+				if (this.getSensorInfo != null)
+					isiAct = this.getSensorInfo ();
 				this.SetDataFromSensorInfo (isiAct, false);
 			}
 			/// die Kurvenkoordinaten
@@ -739,8 +737,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 			this.calcBitmapSize ();
 			this.getBitmap ();
 
-			if (this.getModeFunction != null)
-				switch (this.getModeFunction ())
+			if (this.getMode != null)
+				switch (this.getMode ())
 				{
 					case EchoManager.Modes.record:
 						// In record mode the play timer and the navigation buttons are disabled,
@@ -767,10 +765,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 						break;
 				}
 
-				if (this.getStateFunction != null && 
-					this.getServiceStateFunction != null && 
-					this.getShotLoadedFromFileFunction != null)
-					NewState (this.getStateFunction(), this.getServiceStateFunction(), this.getShotLoadedFromFileFunction());
+				if (this.getState != null && 
+					this.getServiceRecordState != null && 
+					this.getShotIsFromFile != null)
+					NewState (this.getState(), this.getServiceRecordState(), this.getShotIsFromFile());
 		}
 
 		
@@ -851,15 +849,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
 				vs.RadioButtonViewIndexLastChecked = vs.RadioButtonViewIndexChecked;
 			}
-			else if (this.getSettingsFunction != null)
+			else if (this.getViewerSettings != null)
 			{
-				ViewerSettings ptr = getSettingsFunction();
+				ViewerSettings ptr = getViewerSettings();
 				if (ptr != null)
 					vs.RadioButtonViewIndexLastChecked = ptr.RadioButtonViewIndexLastChecked;
 			}
 
-			if (saveSettingsFunction != null)
-				saveSettingsFunction (vs);
+			if (setSettingsToManager != null)
+				setSettingsToManager (vs);
 		}
 		
 		
@@ -886,8 +884,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 				// The text is stored as "prefix: name" and may carry a status suffix that the
 				// getter does not strip.
 				this.lblFileText = this.sFilenameName + ": " + Path.GetFileName(value);
-				if (this.fileStatusFunction != null)
-					if (this.fileStatusFunction() == true)
+				if (this.fileIsTemporary != null)
+					if (this.fileIsTemporary() == true)
 						this.lblFileText = this.lblFileText + " (" + this.dictionary.Text("jonas_sId_118") + ")";
 			}
 		}

@@ -5,9 +5,6 @@ using System.Drawing.Imaging;
 using System.Windows.Forms;
 
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Frm;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.General;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Resources;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 {
@@ -65,7 +62,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             panelNote.Visible = false;
             ResetFrameSize();
             note = richTextBoxNote.Text;
-            if (cx != null) cx(note);
+            if (setComment != null) setComment(note);
         }
 
         private void btCancel_Click(object sender, EventArgs e)
@@ -578,7 +575,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             bOptionsLegendeActive = true;
             bEchoDataTableVisible = context.SpecificFunctionContext.StartOptions.EchoDataTable;
             // df is told whether the echo data table should be visible.
-            if (df != null) df.Invoke(bEchoDataTableVisible);
+            if (showEchoTable != null) showEchoTable.Invoke(bEchoDataTableVisible);
             // When all curves are to be loaded, each curve is switched on only if the helper
             // reports it as visible for this device.
             if (context.SpecificFunctionContext.StartOptions.LoadallCurves)

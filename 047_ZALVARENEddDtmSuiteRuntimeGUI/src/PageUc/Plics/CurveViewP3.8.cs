@@ -1,4 +1,3 @@
-using Jaldeto.Graphics;
 using System;
 using System.Diagnostics;
 using System.Drawing;
@@ -9,18 +8,10 @@ using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.FdtUcFrameWork;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.CurveDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceAccess;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.Controls;
-using ZALVAREN.EddDtmSuite.Runtime.PlicsDeviceBasic;
-using ZALVAREN.EddDtmSuite.Runtime.PlicsDeviceBasic.Jobs;
-using ZALVAREN.EddDtmSuite.Runtime.StatusManager;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
-using FdtUc.DevWrapper;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 {
@@ -295,7 +286,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             // The File menu is shown only if at least one of its entries is visible.
             foreach (MenuItem mi in miFile.MenuItems) { if (mi.Visible) { miFile.Visible = true; break; } }
             btnNotizen.Visible = bWithData && bCanPrint && context != null && (eCurveViewMode == CurveViewEvents.CurveViewMode.DTM || eCurveViewMode == CurveViewEvents.CurveViewMode.MultiViewer)
-                && (helper.ServiceRecordState != EDeviceRecordState.Supports || helper.State == EchoManager.States.offline);
+                && (helper.ServiceRecordState != EchoManager.ServiceRecordStates.record || helper.State == EchoManager.States.offline);
             miTimeScroll.Enabled = bWithData;
             miFilePrint.Visible = bWithData && bCanPrint && bCanWrite;
             // Each separator follows the visibility of the group below it, so no dangling
@@ -384,7 +375,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                 {
                     ShowInfoOfPoint(iXPositionOfLastEcho, iYPositionOfInfo, iDirection);
                 }
-                else if (db != null) db(iIdNrOfDataToShow);
+                else if (selectedEchoDataIdNo != null) selectedEchoDataIdNo(iIdNrOfDataToShow);
 
                 panelBitmapPaint();
                 // Focus passes through the bitmap panel and ends on buttonKeyControls. The next
@@ -397,7 +388,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
         private void miLoadFromDevice_Click(object sender, EventArgs e)
         {
-            if (dd != null) dd();
+            if (getSavedCurvesFromSensor != null) getSavedCurvesFromSensor();
         }
 
         /// <summary>
@@ -529,32 +520,32 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                 {
                     case 0:	// "bBaselineCurveActive"
                         bBaselineCurveActive = check.Checked;
-                        if (bx != null) bx(bBaselineCurveActive);
+                        if (baselineCurveSelected != null) baselineCurveSelected(bBaselineCurveActive);
                         getBitmap();
                         break;
                     case 1:	// "bDifferenceBaselineCurveActive"
                         bDifferenceBaselineCurveActive = check.Checked;
-                        if (bz != null) bz(bDifferenceBaselineCurveActive);
+                        if (differenceBaselineCurveSelected != null) differenceBaselineCurveSelected(bDifferenceBaselineCurveActive);
                         getBitmap();
                         break;
                     case 2:	// "bRawCurveVoltActive"
                         bRawCurveVoltActive = check.Checked;
-                        if (ca != null) ca(bRawCurveVoltActive);
+                        if (rawCurveVoltCurveSelected != null) rawCurveVoltCurveSelected(bRawCurveVoltActive);
                         getBitmap();
                         break;
                     case 3:	// "bDetectionCurveVoltPosActive"
                         bDetectionCurveVoltPosActive = check.Checked;
-                        if (cc != null) cc(bDetectionCurveVoltPosActive);
+                        if (detectionVoltCurveSelected != null) detectionVoltCurveSelected(bDetectionCurveVoltPosActive);
                         getBitmap();
                         break;
                     case 4:	// "bDetectionCurveVoltNegActive"
                         bDetectionCurveVoltNegActive = check.Checked;
-                        if (cc != null) cc(bDetectionCurveVoltNegActive);
+                        if (detectionVoltCurveSelected != null) detectionVoltCurveSelected(bDetectionCurveVoltNegActive);
                         getBitmap();
                         break;
                     case 5:	// "bEchoCurveActive"
                         bEchoCurveActive = check.Checked;
-                        if (bq != null) bq(bEchoCurveActive);
+                        if (echoCurveSelected != null) echoCurveSelected(bEchoCurveActive);
                         getBitmap();
                         // Only these display choices are saved. Voltage curves, focus area and the
                         // options are not.
@@ -562,31 +553,31 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         break;
                     case 6:	// "bDetectionCurveActive"
                         bDetectionCurveActive = check.Checked;
-                        if (bs != null) bs(bDetectionCurveActive);
+                        if (detectionCurveSelected != null) detectionCurveSelected(bDetectionCurveActive);
                         getBitmap();
                         SaveSettings("CurveAct");
                         break;
                     case 7:	// "bRawCurveActive"
                         bRawCurveActive = check.Checked;
-                        if (bw != null) bw(bRawCurveActive);
+                        if (rawCurveSelected != null) rawCurveSelected(bRawCurveActive);
                         getBitmap();
                         SaveSettings("CurveAct");
                         break;
                     case 8:	// "bErrorCurveActive"
                         bErrorCurveActive = check.Checked;
-                        if (bu != null) bu(bErrorCurveActive);
+                        if (errorCurveSelected != null) errorCurveSelected(bErrorCurveActive);
                         getBitmap();
                         SaveSettings("CurveAct");
                         break;
                     case 9:	// "bEchoCurveComparisonActive"
                         bEchoCurveComparisonActive = check.Checked;
-                        if (cb != null) cb(bEchoCurveComparisonActive);
+                        if (echoCurveComparisonSelected != null) echoCurveComparisonSelected(bEchoCurveComparisonActive);
                         getBitmap();
                         SaveSettings("CurveAct");
                         break;
                     case 10:	// "bOverfillActive"
                         bOverfillActive = check.Checked;
-                        if (cd != null) cd(bOverfillActive);
+                        if (overfillSelected != null) overfillSelected(bOverfillActive);
                         // Overfill and focus area change the drawn positions, so the position data
                         // must be recalculated before the bitmap is built.
                         bPosChanged = true;
@@ -600,13 +591,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         break;
                     case 12:	// "bEchoCurveLogActive"
                         bEchoCurveLogActive = check.Checked;
-                        if (bv != null) bv(bEchoCurveLogActive);
+                        if (echoCurveLogSelected != null) echoCurveLogSelected(bEchoCurveLogActive);
                         getBitmap();
                         SaveSettings("CurveAct");
                         break;
                     case 13:    //bOptionsExtended
                         bOptionsExtendedActive = check.Checked;
-                        if (cw != null) cw(bOptionsExtendedActive);
+                        if (extendedRangeActive != null) extendedRangeActive(bOptionsExtendedActive);
                         // The extended option changes the x cap in SetPictureSize, so the picture
                         // size is recalculated instead of just redrawn.
                         SetPictureSize(true);
@@ -614,15 +605,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     case 14:    //bOptionsHighres
                         bOptionsHighresActive = check.Checked;
                         // cu gets 0 when high resolution is on and 1 when it is off.
-                        if (cu != null)
+                        if (resolutionChanged != null)
                             if (bOptionsHighresActive)
-                                cu(0);
+                                resolutionChanged(0);
                             else
-                                cu(1);
+                                resolutionChanged(1);
                         break;
                     case 15:
                         bEchoDataTableVisible = check.Checked;
-                        if (df != null) df(check.Checked);
+                        if (showEchoTable != null) showEchoTable(check.Checked);
                         break;
                     case 16:    //bOptionsLegende
                         {
@@ -704,7 +695,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             SetCurveOptCheckBox("bEchoDataTableVisible", bEchoDataTableVisible);
             // The data table visibility is passed on explicitly because the Click handler is not
             // raised.
-            if (df != null) df(bEchoDataTableVisible);
+            if (showEchoTable != null) showEchoTable(bEchoDataTableVisible);
             SetCurveSelCheckBox("bEchoCurveActive", bEchoCurveActive);
             SetCurveSelCheckBox("bDetectionCurveActive", bDetectionCurveActive);
             SetCurveSelCheckBox("bErrorCurveActive", bErrorCurveActive);

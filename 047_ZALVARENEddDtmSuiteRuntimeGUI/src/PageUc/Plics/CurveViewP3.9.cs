@@ -3,21 +3,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.IO;
-using FileCommonJaldeto.CurveFile;
-using FileCommonJaldeto;
-using GUIBaseJaldeto;
-using GuiBaseJaldeto;
-using SGControlsJaldeto;
-using TextStorageJaldeto;
-using EchoFileJaldeto;
-using CurveViewEvents = SGControlsJaldeto.CurveViewEvents;
-using TrendFileJaldeto;
-using PluginInterface;
-using DockedDialog;
-using EnvironmentSpecificFunctionsJaldeto;
-using TankDefinitionJaldeto;
-using JaldetoSpecifics;
-using RTReportBox;
+using CurveViewEvents = ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.CurveViewEvents;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 {
@@ -286,7 +272,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
             // The note is fetched again each time the panel opens, when a provider is set.
             // Otherwise the previous text is reused.
-            if (cy != null) note = cy.Invoke();
+            if (getComment != null) note = getComment.Invoke();
 
             // The shot number is the part of the shot field before '/'. If that part is not a
             // number, iShot stays 0 and no shot prefix is added.
@@ -366,15 +352,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
         private void miFileSaveAs_Click(object sender, EventArgs e)
         {
-            if (this.ci != null)
+            if (this.saveFile != null)
             {
-                string curveFileName = this.ci();
+                string curveFileName = this.saveFile();
                 // An empty name from the save callback means nothing was saved, so FileName is
                 // kept as it was. Only the file name part is stored and passed on.
                 if (curveFileName != "")
                 {
                     this.FileName = Path.GetFileName(curveFileName);
-                    if (this.cz != null) this.cz(this.FileName);
+                    if (this.newFileLoaded != null) this.newFileLoaded(this.FileName);
                 }
             }
         }

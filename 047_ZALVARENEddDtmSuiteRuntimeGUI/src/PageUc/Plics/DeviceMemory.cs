@@ -72,7 +72,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 				item.ErrorText = "";
 				item.MessageText = "";
 				item.Width = 100;
-				item.Symbol = (int)DiagListItemSensor.SymbolSource.Symbols.Undefined;
+				item.Symbol = (int)DiagListItemSensorStatus.SymbolTypes.NOCOMM;
 
 				// Every block gets a page, but only the three known names get table rows. A page
 				// for any other name stays without rows, and ServiceCallback never touches it.

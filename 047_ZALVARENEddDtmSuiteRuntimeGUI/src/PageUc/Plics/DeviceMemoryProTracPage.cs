@@ -69,7 +69,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                 item.ErrorText = "";
                 item.MessageText = "";
                 item.Width = 100;
-                item.Symbol = (int)DiagListItemSensor.SymbolSource.Symbols.Undefined;
+                item.Symbol = (int)DiagListItemSensorStatus.SymbolTypes.NOCOMM;
 
                 pageTable = new DiagPageTableSg();
                 this.exList1.AddPage(pageTable, this.mwList.Blocks[i].Name);

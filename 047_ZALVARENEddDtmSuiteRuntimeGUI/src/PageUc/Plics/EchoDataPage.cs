@@ -1,13 +1,9 @@
-using XmlFunctionLibraryJaldeto;
 using System;
 using System.Windows.Forms;
 using System.Drawing;
 using ZALVAREN.EddDtmSuite.Runtime;
-using DictionaryFunctionLibraryJaldeto;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using VvoBasicSettingFunctionLibraryJaldeto;
-using DeviceDescriptionFunctionLibraryJaldeto;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 {

@@ -4,22 +4,9 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Xml;
 
-using ZALVAREN.EddDtmSuite.Runtime.CommFunctionLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDefinition;
 using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
-using ZALVAREN.EddDtmSuite.Runtime.EnvironmentSpecificFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.Interfaces;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.EnvironmentSpecificFunctions.UiCommands;
-using ZALVAREN.EddDtmSuite.Runtime.EnvironmentSpecificFunctions.StringChecker;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.UiFunctions;
-using ZALVAREN.EddDtmSuite.Runtime.Logging;
-using ZALVAREN.EddDtmSuite.Runtime.Scalefunctions;
-using ZALVAREN.EddDtmSuite.Runtime.DocuViewing;
-using ZALVAREN.EddDtmSuite.Runtime.Rendering;
-using ZALVAREN.EddDtmSuite.Runtime.MeasLoopLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.CentralBlockFunctions;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 

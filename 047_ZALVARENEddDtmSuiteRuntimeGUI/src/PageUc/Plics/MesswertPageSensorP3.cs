@@ -17,7 +17,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 	/// <summary>
 	/// Zusammenfassung für MesswertPage.
 	/// </summary>
-	public class MesswertPageSensorP3 : ZALVAREN.EddDtmSuite.Runtime.GUI.SpecialPage
+	public class MesswertPageSensorP3 : ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.SpecialPage
 	{
 		#region Windows.Forms Controls
 		private ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.ExList exList1;

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
 
-using ZALVAREN.EddDtmSuite.Runtime.CommFunctionLibraryJaldeto;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
@@ -494,7 +493,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                 DtmMethodArgument dtmArg = new DtmMethodArgument(devData, context, dictionary, 0, null);
                 P3Functions p3Fct = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(this.context.FunctionNameSpace);
                 UnitList vvo3BaseUnitList = ((DtmMethodsBase)p3Fct).GetUnitList(dtmArg);
-                Parameters param = devData.GetVariable(assic);
+                ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariable param = devData.GetVariable(assic);
 
                 simuUnit = vvo3BaseUnitList.Unit(param.ValueInt);
             }

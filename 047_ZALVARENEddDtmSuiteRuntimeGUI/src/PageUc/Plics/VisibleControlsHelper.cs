@@ -1,6 +1,6 @@
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.EchoManager;
+using static ZALVAREN.EddDtmSuite.Runtime.EchoManager;
 using System.Drawing;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics

@@ -4,7 +4,6 @@ using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Xml;
-using ZALVAREN.EddDtmSuite.Runtime.Device;
 using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl;
 using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.List;
 using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page;

@@ -8,17 +8,11 @@ using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl;
 using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.List;
 using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page;
 using static ZALVAREN.EddDtmSuite.Runtime.CommJob;
-using ZALVAREN.EddDtmSuite.Runtime.CommServices;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Base;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics.Base;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.Type;
-using ZALVAREN.EddDtmSuite.Runtime.Util;
 
-using UserContols;
 
 #endregion
 

@@ -13,7 +13,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 {
-	public class stoersignalEditPage : ZALVAREN.EddDtmSuite.Runtime.GUI.specialPagePict
+	public class stoersignalEditPage : ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.specialPagePict
 	{
 		private System.Windows.Forms.Panel panel1;
 		private ZALVAREN.EddDtmSuite.Runtime.GUI.DataGridWithVertScrollBar dataGrid1;
@@ -237,6 +237,43 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
 		}
 		#endregion Vom Windows Form-Designer generierter Code
+
+		/// <summary>
+		/// Builds the table (start, end, amplitude and the hidden echo ID) and fills it with the
+		/// false signal curve of the dataset.
+		/// </summary>
+		protected override bool AddInitialisation()
+		{
+			SetHeader(dictionary.Text(pg.HeaderId), dictionary.Text(pg.HeaderInfoId));
+			initPicture(pg);
+
+			DataTable dt = new DataTable("FalseSignal");
+			foreach (string col in new string[] { "Start", "End", "Amp", "ID" })
+				dt.Columns.Add(col, typeof(double));
+			m_iColID = dt.Columns.IndexOf("ID");
+
+			m_dgts = new DataGridTableStyle();
+			m_dgts.MappingName = dt.TableName;
+			foreach (DataColumn col in dt.Columns)
+			{
+				DataGridTextBoxColumn tbc = new DataGridTextBoxColumn();
+				tbc.MappingName = col.ColumnName;
+				tbc.HeaderText = col.ColumnName;
+				tbc.NullText = "";
+				m_dgts.GridColumnStyles.Add(tbc);
+			}
+			m_dgts.GridColumnStyles[m_iColID].Width = 0;
+			dataGrid1.DataSource = dt;
+			dataGrid1.TableStyles.Add(m_dgts);
+
+			string data = devData.Variables["FalseSignal"].ValueStr;
+			if (context.Plattform == "P3")
+				falseSigP3 = FalseSignalsDataP3.DeSerialize(data);
+			else
+				se = EchodatenType.DeSerialize(data);
+			fillTab();
+			return true;
+		}
 
 		private void fillTab()
 		{

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 
 using C1.Win.C1FlexGrid;
 
-using CommFunctionLibrary;
 
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
@@ -491,6 +490,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					NewDynamicData(this);
 			}
 		}
+		/// <summary> Percent of the running device trend upload; 0 when none runs or it broke </summary>
+		public int Progress { get; set; }
+
 		/// <summary>
 		/// Gets the start date of TrendBlock
 		/// </summary>

@@ -4,7 +4,6 @@ using System.IO;
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.File;
 
 namespace ZALVAREN.EddDtmSuite.Runtime
 {

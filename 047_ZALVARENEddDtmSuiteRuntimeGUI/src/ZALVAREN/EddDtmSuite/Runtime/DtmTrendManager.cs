@@ -5,7 +5,6 @@ using System.Xml;
 using System.Diagnostics;
 using System.Windows.Forms;
 using System.ComponentModel;
-using TrendFileJaldeto;
 using DtmContext = ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using Variables = ZALVAREN.EddDtmSuite.Runtime.Variables;
 using Text = ZALVAREN.EddDtmSuite.Runtime.Text;
@@ -267,7 +266,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // Block layout: "MST…" blocks become a menu parent followed by one column per
                 // non-status item, and each "AB…" block becomes a single column. The flat layout
                 // in the else branch gives one column per non-status item.
-                if (mwList.Blocks != null)
+                if (mwList.Blocks != null && mwList.Blocks.Count > 0)
                 {
                     ArrayList alDoubleValues = new ArrayList();
                     ArrayList alFormats = new ArrayList();
@@ -955,7 +954,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 					    // Block layout: values are looked up per block node, with the status taken
 					    // from the block's status item.
-					    if (mwList.Blocks != null)
+					    if (mwList.Blocks != null && mwList.Blocks.Count > 0)
 					    {
 						    alDoubleValues = new ArrayList(trendData.alName.Count);
 
@@ -1180,7 +1179,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         if (status != "3") if (!(attribute2.FamilyName=="DISG1") || status == "128") ok = false;
                                         if (sName.ToLower().EndsWith("devicestate"))
 										    textId1 = (valueStr != "" ? valueStr : "");
-									    else if (sName.ToLower().EndsWith("vegastate"))
+									    else if (sName.ToLower().EndsWith("zalvarenstate"))
 										    textId1 = (valueStr != "" ? valueStr : "");
 									    else if (sName.ToLower().EndsWith("detailedstate"))
 										    textId3 = (valueStr != "" ? valueStr : "");

@@ -51,7 +51,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
             zalvarenChangeDeviceAddress = 28,
             zalvarenCommissioningAssistant = 29,
             zalvarenChildAddressNet = 30,
-            none = 31
+            none = 31,
+            // MainView views of their own that no frame function opens (upload only, trend only)
+            upload = 32,
+            trend = 33
         }
 
 

@@ -1,0 +1,24 @@
+namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
+{
+	/// <summary>Curve bits of CurveView for EchoCurveViewer.GetBitmap (the curve bits of eGraphParts).</summary>
+	public enum CPS
+	{
+		DETECT = 0x0100,
+		ERROR = 0x0200,
+		ECHO = 0x0400,
+		ECHOLOG = 0x0800,
+		RAW = 0x1000,
+		P3_DETECT = 0x2000,
+		P3_ECHO = 0x4000,
+		P3_ERROR = 0x8000,
+		P3_ECHOCOMP = 0x010000,
+		P3_OVERFILL = 0x020000,
+		P3_RAWCURVEVOLT = 0x0100000,
+		P3_BASELINECURVE = 0x0200000,
+		P3_DIFFERENCEBASELINECURVE = 0x0400000,
+		P3_DETECTCURVEVOLT = 0x0800000,
+		P3_DETECTREFERENCECURVEVOLT = 0x01000000,
+		ECHODATA = 0x02000000,
+		HOLD = 0x40000000
+	}
+}

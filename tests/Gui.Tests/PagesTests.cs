@@ -1,0 +1,132 @@
+using System.Collections.Generic;
+using System.Reflection;
+using Microsoft.Win32;
+using Xunit;
+using ZALVAREN.EddDtmSuite.Runtime;
+using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl;
+using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.List;
+using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
+using ZALVAREN.EddDtmSuite.Runtime.GUI;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics;
+using ZALVAREN.EddDtmSuite.Runtime.Text;
+using ZALVAREN.EddDtmSuite.Runtime.Variables;
+
+namespace Gui.Tests
+{
+    // The pages of functions 5 (configuration), 6 (diagnosis) and 9 (measured values) as the main
+    // view shows them: created by page name, initialised with the DTM's data, fed by the
+    // dynamic values the main view collects.
+    public class PagesTests
+    {
+        class Host : IHostInterface
+        {
+            public List<string> Actions = new List<string>();
+            public void OnParameterChanged(bool treeUpdateRequired) { }
+            public string DoActions(string actionType, string actionData) { Actions.Add(actionType + ":" + actionData); return "1"; }
+            public string DoActions(string actionType, string actionData, int blockNo) { return DoActions(actionType, actionData); }
+            public void OnMinimalSizeChanged() { }
+            public bool StartCommJob(JobRequestData rd) { return true; }
+            public InstanceVariables GetOnlineDeviceData() { return null; }
+            public bool AssistantMode() { return false; }
+            public int FdtAppId() { return 0; }
+        }
+
+        readonly Host host = new Host();
+        readonly DtmContext context = new DtmContext { DtmPath = new VendorSpecifics.Installation("").InstallPath, LanguageId = "1033" };
+        readonly InstanceVariables devData = new InstanceVariables(true);
+        readonly TextProvider dictionary;
+
+        public PagesTests()
+        {
+            dictionary = new TextProvider(System.IO.Path.Combine(context.DtmPath, "language"));
+            dictionary.LoadTextStorage(1033);
+        }
+
+        InstanceVariable Variable(string name, string value)
+        {
+            var v = new InstanceVariable(name, InstanceVariables.InstanceDataTypes.Ascii) { ValueStr = value, Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded };
+            devData.Variables.Add(v);
+            return v;
+        }
+
+        IPageInterface Open(IPageInterface page, string name)
+        {
+            Assert.True(page.InitPage(context, new Parameters(), new Page { Name = name }, host, devData, new ViewSettings(), 0, dictionary));
+            return page;
+        }
+
+        static CommServiceResult DynamicValues(string dynVals) => new CommServiceResult
+        {
+            JobType = CommJob.JobTypes.dynamicValues.ToString(),
+            Success = 1,
+            SpecificData = new CsrDynValues { XmlData = "<DynValues simulation=\"0\" commError=\"0\" time=\"" + System.DateTime.Now.Ticks + "\">" + dynVals + "</DynValues>" }
+        };
+
+        static T Field<T>(object o, string name) =>
+            (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+
+        [Fact]
+        public void MeasuredValuesPageShowsTheCyclicValuesTheManagerHolds()
+        {
+            context.FunctionNameSpace = "Modbus";
+            Variable("SubDeviceType", "10061");
+            IPageInterface page = Open(new MesswertPageSensor(), "Messwerte");
+
+            var dynValues = new DynamicValueManager("ui1");
+            dynValues.LastDynamicValues = DynamicValues("<DynVal name=\"PV\" valueStr=\"1.234\" valueStrFm=\"1.234\" unitStr=\"m\" status=\"0\"/>"
+                + "<DynVal name=\"SV\" valueStr=\"2\" valueStrFm=\"2.0\" unitStr=\"bar\" status=\"1\"/>");
+            page.ServiceCallback("ServiceCallback", dynValues.LastDynamicValues);
+
+            ExList list = Field<ExList>(page, "exList1");
+            var pv = (MesswertSensorListItem)list.GetListItem("PV");
+            Assert.Equal("1.234", pv.CurrentValue);
+            Assert.Equal("m", pv.Unit);
+            Assert.Equal("?", ((MesswertSensorListItem)list.GetListItem("SV")).CurrentValue);     // status 1: not valid
+            Assert.Equal("---", ((MesswertSensorListItem)list.GetListItem("TV")).CurrentValue);   // not delivered
+        }
+        [Fact]
+        public void DiagnosisPageShowsTheDeviceStateAndAsksForTheAdditionalDiagnosis()
+        {
+            context.FunctionNameSpace = "P3Bar";
+            context.DeviceTypeId = "40151";     // pressure, HART, P3
+            Variable("SubDeviceType", "40151");
+            Variable("ApplicationConfigPressure_ActiveApplication", "0");
+            Variable("SensorSystemConfig_IsSlaveActive", "0");
+            Variable("DeviceConfig_AdditionalElectronicsType", "0");
+            IPageInterface page = Open(new diagnosePageSensorP3(), "DiagnoseSensorP3");
+
+            page.ServiceCallback("ServiceCallback", DynamicValues("<DynVal name=\"ZalvarenState\" valueStr=\"0\" valueStrFm=\"S0\"/>"
+                + "<DynVal name=\"NamurState\" valueStr=\"0\"/><DynVal name=\"DetailedState\" valueStr=\"\"/>"));
+
+            var state = (DiagListItemSensorStatus)Field<ExList>(page, "exList1").GetListItem("ZalvarenState");
+            Assert.Equal("S0", state.ErrorText);
+            Assert.Contains("SetCommJobData:<AdditionalDiagnosisInfo enabled=\"1\"/>", host.Actions);
+        }
+
+        [Fact]
+        public void ConfigurationPageSwitchesThePlatformAndRemembersItForTheProgId()
+        {
+            context.TypeData.PlattformSupport = true;
+            context.Plattform = "P2";
+            context.DtmProgId = "PagesTests.Dtm";
+            Variable("DeviceName", "Sensor");
+            Variable("Serialnumber", "1");
+            Variable("FirmwareVersionConfig", "P2");
+            Variable("FirmwareVersion", "100");
+            IPageInterface page = Open(new configurationPage(), "Configuration");
+
+            Field<System.Windows.Forms.RadioButton>(page, "radioButton2").Checked = true;
+            Field<System.Windows.Forms.CheckBox>(page, "checkForever").Checked = true;
+            Assert.True(page.OnApply());
+
+            Assert.Contains("ChangeDeviceType:P3", host.Actions);
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\" + context.DtmVendor.ShortName + @"\" + context.DtmVendor.ShortName + @"DTM2\PreferenceTypes", true))
+            {
+                Assert.Equal("P3", key.GetValue("PagesTests.Dtm"));
+                key.DeleteValue("PagesTests.Dtm");
+            }
+        }
+    }
+}
