@@ -934,12 +934,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             break;
                         case "ASCII":
                             string str = string.Empty;
-                            // This loop reads from position 0 of the whole response, not from vi,
-                            // and stops at the first zero byte. An ASCII element therefore decodes
-                            // the leading bytes of the buffer wherever it sits in the layout.
+                            // This loop reads the element's own field (from vi, ArrayLen bytes, or
+                            // to the end when ArrayLen is 0) and stops at the first zero byte.
                             // Control bytes 1..31 are replaced by a space, and this rewrites the
                             // local copy arrData in place.
-                            for (int pos = 0; pos < arrData.Length; pos++)
+                            int end = data[i].ArrayLen > 0 ? Math.Min(vi + data[i].ArrayLen, arrData.Length) : arrData.Length;
+                            for (int pos = vi; pos < end; pos++)
                             {
                                 if (arrData[pos] == 0)
                                     break;

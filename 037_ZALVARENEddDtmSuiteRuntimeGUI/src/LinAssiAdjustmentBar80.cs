@@ -236,6 +236,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		#region ValidatePage
 
 		/// <summary>
+		/// Shows the adjustment heights of the navigator's table: A at 100 %, B at 0 %.
+		/// </summary>
+		protected override bool initPage()
+		{
+			ltm = ((LinearizationNavigatorBar80)navigator).Ltm;
+			sgTextBoxDistanzA.CurrentValue = ltm.AdjHeight100.ToString();
+			sgTextBoxDistanzB.CurrentValue = ltm.AdjHeight0.ToString();
+			showInfo();
+			return true;
+		}
+
+		/// <summary>
 		/// Confirms the page: box A is the distance at 100% (full), box B at 0% (empty). Example:
 		/// A=0.50, B=4.00 gives vessel height -3.50 and socket offset -4.00. float.Parse uses the
 		/// current culture and throws on empty or non-numeric text; the result is always true.

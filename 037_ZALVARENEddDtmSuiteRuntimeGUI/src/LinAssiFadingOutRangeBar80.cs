@@ -166,6 +166,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
     #endregion
 
     /// <summary>
+    /// Shows the fading out ranges of the navigator's table: H1 below the vessel top, H2 above the bottom.
+    /// </summary>
+    protected override bool initPage()
+    {
+    	ltm = ((LinearizationNavigatorBar80)navigator).Ltm;
+    	sgTextBoxDistanzA.CurrentValue = (ltm.VesselH - ltm.Adj100FromVesselBottom).ToString();
+    	sgTextBoxDistanzB.CurrentValue = ltm.Adj0FromVesselBottom.ToString();
+    	showInfo();
+    	return true;
+    }
+
+    /// <summary>
     /// Daten von der Seite in Ziel übergeben.
     /// </summary>
     public override bool ValidatePage()

@@ -126,6 +126,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         }
         #endregion
 
+        /// <summary>
+        /// Shows the summary of the navigator's table.
+        /// </summary>
+        protected override bool initPage()
+        {
+        	ltm = ((LinearizationNavigatorBar80)navigator).Ltm;
+        	func = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.P3BarFunctions)ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
+        	showLinSettings();
+        	return true;
+        }
+
         public override bool ValidatePage()
         {
             // This is the number of decimals for the device unit. It is used both for the values

@@ -188,6 +188,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         }
         #endregion
 
+        /// <summary>
+        /// Binds the physical unit, density unit and medium density to their device parameters.
+        /// </summary>
+        protected override bool initPage()
+        {
+        	sgDropdownListPhysicalUnit.Initialize("DeviceUnits_PhysicalValueUnit", arg);
+        	sgDropdownListDensityUnit.Initialize("DeviceUnits_DensityUnit", arg);
+        	sgTextBoxDensityMedium.Initialize("ConfigLevelMeasuring_DensityConfigValue", arg);
+        	UpdateControls();
+        	return true;
+        }
+
         public override bool ValidatePage()
 		{
             // Every confirmation builds a new table manager and hands it to the navigator, so

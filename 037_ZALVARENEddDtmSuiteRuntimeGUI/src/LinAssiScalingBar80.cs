@@ -247,6 +247,28 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		}
 		#endregion
 
+		/// <summary>
+		/// Fills the unit (volume units) and format lists and shows the scale of the navigator's table.
+		/// </summary>
+		protected override bool initPage()
+		{
+			ltm = ((LinearizationNavigatorBar80)navigator).Ltm;
+			func = (P3BarFunctions)DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
+			foreach (SelctionListItem l in func.ScalingUnitsList(arg, 2).Items)
+				sgScalingUnit.Add((int)l.NumValue, l.Label);
+			sgScalingUnit.CurrentValueId = ltm.ScalingUnit;
+			foreach (SelctionListItem l in func.SkalierungFormat().Items)
+				sgScalingFormat.Add((int)l.NumValue, l.Label);
+			sgScalingFormat.CurrentValueId = ltm.ScalingFormat;
+			string format = "0." + new string('0', ltm.ScalingFormat);
+			sgTextBoxScaleMax.CurrentValue = ltm.Scale100.ToString(format);
+			sgTextBoxScaleMin.CurrentValue = ltm.Scale0.ToString(format);
+			sgTextBoxScaleMax.CurrentUnit = sgScalingUnit.CurrentValue;
+			sgTextBoxScaleMin.CurrentUnit = sgScalingUnit.CurrentValue;
+			showInfo();
+			return true;
+		}
+
 		//========================================================================
 		//======= ValidatePage ===================================================
 		//========================================================================

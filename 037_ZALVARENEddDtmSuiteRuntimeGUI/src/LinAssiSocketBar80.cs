@@ -166,6 +166,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		}
 		#endregion
 				
+		/// <summary>
+		/// Shows the socket height of the navigator's table.
+		/// </summary>
+		protected override bool initPage()
+		{
+			ltm = ((LinearizationNavigatorBar80)navigator).Ltm;
+			sgTextBoxHeight.CurrentValue = ltm.SocketH.ToString();
+			showInfo();
+			return true;
+		}
+
 		//========================================================================
 		//======= ValidatePage ===================================================
 		//========================================================================

@@ -140,6 +140,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		#endregion
 
 		/// <summary>
+		/// Offers to start a new table or to go on with the navigator's one.
+		/// </summary>
+		protected override bool initPage()
+		{
+			ltm = ((LinearizationNavigatorBar80)navigator).Ltm;
+			rbEmpty.Checked = ((LinearizationNavigatorBar80)navigator).StartWithNewTable || ltm.ScaledTable.Pts.Count < 2;
+			rbExisting.Checked = !rbEmpty.Checked;
+			return true;
+		}
+
+		/// <summary>
 		/// The navigator must be a LinearizationNavigatorBar80 or the cast throws. The empty-table
 		/// option starts checked, so the default is a new table.
 		/// </summary>

@@ -230,6 +230,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		#endregion
 
 		/// <summary>
+		/// Checks the radio button of the navigator's current mode.
+		/// </summary>
+		protected override bool initPage()
+		{
+			ltm = ((LinearizationNavigatorBar80)navigator).Ltm;
+			LinearizationNavigatorBar80.LinTableMode mode = ((LinearizationNavigatorBar80)navigator).LinearizationMode;
+			radioButtonTankCalculation.Checked = mode == LinearizationNavigatorBar80.LinTableMode.TankCalculation;
+			radioButtonPeilTab.Checked = mode == LinearizationNavigatorBar80.LinTableMode.OfflineTable;
+			radioButtonPercent.Checked = mode == LinearizationNavigatorBar80.LinTableMode.PercentTable;
+			radioButtonOnline.Checked = mode == LinearizationNavigatorBar80.LinTableMode.OnlineTable;
+			return true;
+		}
+
+		/// <summary>
 		/// The navigator is cast to LinearizationNavigatorBar80, so this page only works inside
 		/// that navigator. With any other navigator the cast throws InvalidCastException.
 		/// </summary>

@@ -9,7 +9,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
     using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
     using ZALVAREN.EddDtmSuite.Runtime.Tank;
 
-    public class TankCalculationPageBar80 : AssistentPageBase {
+    public partial class TankCalculationPageBar80 : AssistentPageBase {
         private LinearizationNavigatorBar80 navigator;
         private string tankFileExtension;
         private string tankFile;

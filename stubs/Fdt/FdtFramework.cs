@@ -37,9 +37,9 @@ public class GenericControl : UserControl, IDtmActiveXControl
 		Type type = Assembly.Load(entry.GetAttribute("Assembly")).GetType(entry.GetAttribute("ProgId"), true);
 		inner = (IDtmActiveXControl)Activator.CreateInstance(type);
 		Control control = (Control)inner;
+		Size = control.Size;
 		control.Dock = DockStyle.Fill;
 		Controls.Add(control);
-		Size = control.Size;
 		return inner.Init(invokeId, functionCall, dtm);
 	}
 

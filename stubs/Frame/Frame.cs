@@ -16,7 +16,7 @@ using Jigfdt.Fdt100;
 
 namespace FrameStandIn
 {
-	public class Frame : IFdtContainer, IDtmEvents, IFdtDialog, IFdtActiveX, IFdtTopology, IDtmAuditTrailEvents, IDtmScanEvents
+	public class Frame : IFdtContainer, IDtmEvents, IFdtDialog, IFdtActiveX, IFdtTopology, IDtmAuditTrailEvents, IDtmScanEvents, IDtmSingleDeviceDataAccessEvents
 	{
 		public const string FrameInfo = "<FDT xmlns=\"x-schema:FDTFrameInfoSchema.xml\" xmlns:fdtvers=\"x-schema:FDTVersionSchema.xml\"><FrameVersion><fdtvers:FDTVersion major=\"1\" minor=\"2\" release=\"1\"/></FrameVersion></FDT>";
 
@@ -239,6 +239,10 @@ namespace FrameStandIn
 		public void OnProgress(string systemTag, string title, short percent, bool show) { Events.Add("OnProgress " + systemTag + " " + title + " " + percent + " " + show); }
 		public void OnScanResponse(string invokeId, string response) { Events.Add("OnScanResponse " + invokeId + " " + response); }
 		public void OnScanHardwareResponse(string invokeId, string response) { Events.Add("OnScanHardwareResponse " + invokeId + " " + response); }
+		public void OnDeviceItemListChanged(string systemTag) { Events.Add("OnDeviceItemListChanged " + systemTag); }
+		public void OnItemListResponse(string invokeId, string response) { Events.Add("OnItemListResponse " + invokeId + " " + response); }
+		public void OnReadResponse(string invokeId, string response) { Events.Add("OnReadResponse " + invokeId + " " + response); }
+		public void OnWriteResponse(string invokeId, string response) { Events.Add("OnWriteResponse " + invokeId + " " + response); }
 		public void OnUploadFinished(string invokeId, bool success) { Events.Add("OnUploadFinished " + invokeId + " " + success); }
 		#endregion
 

@@ -54,7 +54,7 @@ namespace FrameStandIn
 			}
 			catch (Exception e)
 			{
-				Console.Error.WriteLine(e.Message);
+				Console.Error.WriteLine((e.InnerException ?? e).ToString());
 				return 1;
 			}
 			finally

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using DeviceStandIn;
 using FrameStandIn;
@@ -23,6 +24,30 @@ namespace Core.Tests
             IDtm dtm = frame.StartNew(ProgId, "dtm1", "98", "10061", "10061", userLevel, 1033);
             Assert.True(frame.Connect(dtm, bus));
             return dtm;
+        }
+
+        // A user interface of the DTM: it starts jobs by private message and gets their results.
+        private class Gui : IDtmGui
+        {
+            public readonly List<string> Results = new List<string>();
+            public void CallbackMessageVoid(string messageType, string messageData) { if (messageType == "ServiceCallback") Results.Add(messageData); }
+            public string CallbackMessageString(string messageType, string messageData) { return ""; }
+        }
+
+        private static Gui StartJob(IDtm dtm, CommJob.JobTypes jobType, string specificData)
+        {
+            Gui gui = new Gui();
+            IDtmCore core = (IDtmCore)dtm;
+            Assert.True(core.RegisterGui("ui1", "1", gui, false));
+            JobRequestData job = new JobRequestData { GuiId = "ui1", JobType = jobType, SpecificData = specificData };
+            Assert.Equal("1", core.SendPrivateMessage("NewCommJob", job.Serialize()));
+            return gui;
+        }
+
+        private static string Result(Gui gui)
+        {
+            Assert.True(Frame.WaitFor(() => gui.Results.Count > 0, 30000));
+            return gui.Results[0];
         }
 
         private static DtmContext Context(IDtm dtm)
@@ -69,6 +94,38 @@ namespace Core.Tests
         }
 
         [Fact]
+        public void SingleParameterIsReadFromAndWrittenToTheDevice()
+        {
+            DeviceBus p3Bus = DeviceBus.Load(Path.Combine("TestData", "p3_10162.xml"));
+            IDtm dtm = frame.StartNew(ProgId, "dtm1", "98", "10162", "10162", "planningEngineer", 1033);
+            Assert.True(frame.Connect(dtm, p3Bus));
+            IDtmSingleDeviceDataAccess access = (IDtmSingleDeviceDataAccess)dtm;
+            const string ns = "xmlns=\"x-schema:DTMItemListSchema.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\"";
+
+            access.ReadRequest("rd1", "<FDT " + ns + "><DtmItemSelectionList><DtmItemSelection fdt:id=\"DeviceTag\"/></DtmItemSelectionList></FDT>");
+            Assert.True(Frame.WaitFor(() => frame.Events.Exists(e => e.StartsWith("OnReadResponse rd1")), 30000));
+            Assert.Contains("LT-300", frame.Events.Find(e => e.StartsWith("OnReadResponse rd1")));
+
+            access.WriteRequest("wr1", "<FDT " + ns + "><DtmItemList><DtmItem fdt:id=\"DeviceTag\"><fdt:Variant><fdt:StringData string=\"LT-301\"/></fdt:Variant></DtmItem></DtmItemList></FDT>");
+            Assert.True(Frame.WaitFor(() => frame.Events.Exists(e => e.StartsWith("OnWriteResponse wr1")), 30000));
+            Assert.Equal("LT-301;Level sensor 162", p3Bus.Devices[0].GetG3(1005));
+        }
+
+        [Fact]
+        public void P3UploadAndDownload()
+        {
+            DeviceBus p3Bus = DeviceBus.Load(Path.Combine("TestData", "p3_10162.xml"));
+            IDtm dtm = frame.StartNew(ProgId, "dtm1", "98", "10162", "10162", "planningEngineer", 1033);
+            Assert.True(frame.Connect(dtm, p3Bus));
+            Assert.True(frame.Upload(dtm), string.Join("\n", frame.Events));
+            IDtmParameter parameters = (IDtmParameter)dtm;
+            Assert.Contains("fdt:tag=\"LT-300\"", parameters.GetParameters(""));
+            Assert.True(parameters.SetParameters("", parameters.GetParameters("").Replace("fdt:tag=\"LT-300\"", "fdt:tag=\"LT-7\"")));
+            Assert.True(frame.Download(dtm), string.Join("\n", frame.Events));
+            Assert.Equal("LT-7;Level sensor 162", p3Bus.Devices[0].GetG3(1005));
+        }
+
+        [Fact]
         public void DeviceStatusAndCompareAskTheDevice()
         {
             IDtm dtm = Online();
@@ -90,6 +147,43 @@ namespace Core.Tests
             string response = frame.Events.Find(e => e.StartsWith("OnScanHardwareResponse scan1"));
             Assert.Contains("hartident:tag=\"LT-101\"", response);
             Assert.Contains("hartident:deviceID=\"12345\"", response);
+        }
+
+        [Fact]
+        public void ResetReachesTheDeviceAndTheDataIsReadAgain()
+        {
+            IDtm dtm = Online();
+            Device.SetVvo(true, 6, "0,0", "ASCII[8]", "LT-202");
+
+            Gui gui = StartJob(dtm, CommJob.JobTypes.reset, "<Reset id=\"4\" blockNr=\"0\" blockSel=\"0\"/>");
+            Assert.True(Frame.WaitFor(() => Device.GetVvo(true, 60, "4,0,0") == "1", 30000));   // action item set
+            Device.SetVvo(true, 60, "4,0,0", "UBYTE", "0");                                    // the device has reset
+
+            string result = Result(gui);
+            Assert.Contains("Success=\"1\"", result);
+            Assert.Contains("LT-202", ((IDtmCore)dtm).SendPrivateMessage("GetOnlineData", ""));
+        }
+
+        [Fact]
+        public void LockingWithPinReachesTheDevice()
+        {
+            DeviceBus p3Bus = DeviceBus.Load(Path.Combine("TestData", "p3_10162.xml"));
+            IDtm dtm = frame.StartNew(ProgId, "dtm1", "98", "10162", "10162", "planningEngineer", 1033);
+            Assert.True(frame.Connect(dtm, p3Bus));
+
+            string result = Result(StartJob(dtm, CommJob.JobTypes.lockingP3, "<Locking action=\"3\" pin=\"1234\"/>"));
+            Assert.Contains("Success=\"1\"", result);
+            Assert.Equal("3;1234", p3Bus.Devices[0].GetG3(1041));
+        }
+
+        [Fact]
+        public void NewDevicePasswordIsWrittenToTheDevice()
+        {
+            IDtm dtm = Online();
+
+            string result = Result(StartJob(dtm, CommJob.JobTypes.vvoPassword, "<Password mode=\"download\" newVvoPw=\"1234\" savePw=\"0\"/>"));
+            Assert.Contains("Success=\"1\"", result);
+            Assert.Equal("1234", Device.GetVvo(false, 161, "1"));
         }
 
         [Fact]

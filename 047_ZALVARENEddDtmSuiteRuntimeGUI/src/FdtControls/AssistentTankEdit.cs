@@ -5,12 +5,9 @@ using System.Windows.Forms;
 
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;
-using ZALVAREN.EddDtmSuite.Runtime.Units;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceStorage;
-using ZALVAREN.EddDtmSuite.Runtime.Control.SpecialVariables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 {

@@ -372,7 +372,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls {
             for ( int i = 0; i < dictionary.GetLanguageList( ).Count; i++ ) {
                 Language lng = dictionary.GetLanguageList( ).GetLanguage( i );
                 try {
-                    imageListLanguage.Images.Add( new System.Drawing.Icon( new System.Drawing.Icon( context.DtmPath + "\\Language\\FLG_" + lng.ShortName + ".ICO" ), 16, 16 ) );
+                    imageListLanguage.Images.Add( new System.Drawing.Icon( new System.Drawing.Icon( context.DtmPath + "\\language\\FLG_" + lng.ShortName + ".ICO" ), 16, 16 ) );
                 }
                 catch ( Exception ee ) {
                     context.SpecificFunctionContext.OnError( "Icon not found:" + ee.Message );

@@ -413,7 +413,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             {
                 if (pendingCommJob != null)
                     locked = false;
-                if (devData.ProvDataSetState == InstanceVariables.InstanceDataStatusTypes.validModified)
+                if (devData.ProvDataSetState == InstanceVariables.InstanceDataStatusTypes.invalidModified)
                     locked = false;
             }
             else

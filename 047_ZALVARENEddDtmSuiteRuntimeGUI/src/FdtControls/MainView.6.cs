@@ -325,9 +325,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 				imageListToolbar.Images.Add(new System.Drawing.Icon(new System.Drawing.Icon(context.DtmPath + "\\Icons\\FLGPORT.ICO"), 16, 16));
 				imageListToolbar.Images.Add(new System.Drawing.Icon(new System.Drawing.Icon(context.DtmPath + "\\Icons\\FLGChina.ICO"), 16, 16));
 				imageListToolbar.Images.Add(new System.Drawing.Icon(new System.Drawing.Icon(context.DtmPath + "\\Icons\\Camera.ICO"), 16, 16));
-				imageListToolbar.Images.Add(new Bitmap(context.DtmPath + "\\Icons\\StopHS.png"));
-				imageListToolbar.Images.Add(new Bitmap(context.DtmPath + "\\Icons\\PauseHS.png"));
-				imageListToolbar.Images.Add(new Bitmap(context.DtmPath + "\\Icons\\RecordText.png"));
+				imageListToolbar.Images.Add(new Bitmap(System.IO.Path.Combine(System.IO.Path.Combine(context.DtmPath, "Icons"), "StopHS.png")));
+				imageListToolbar.Images.Add(new Bitmap(System.IO.Path.Combine(System.IO.Path.Combine(context.DtmPath, "Icons"), "PauseHS.png")));
+				imageListToolbar.Images.Add(new Bitmap(System.IO.Path.Combine(System.IO.Path.Combine(context.DtmPath, "Icons"), "RecordText.png")));
 			}
 
 			catch (Exception e)

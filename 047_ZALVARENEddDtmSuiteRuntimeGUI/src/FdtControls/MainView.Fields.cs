@@ -126,8 +126,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 		#region state
 		private GuiStates state = GuiStates.identification;
 		private FdtControlBase.ConnectionStates connectionState = FdtControlBase.ConnectionStates.unknown;
-		private InstanceVariables devData;
-		private InstanceVariables instanceData;
+		private InstanceVariables devData = new InstanceVariables(true);
+		private InstanceVariables instanceData = new InstanceVariables(true);
 		private Parameters paramList;
 		private Transactions transactionsList;
 		private Pages pgs;

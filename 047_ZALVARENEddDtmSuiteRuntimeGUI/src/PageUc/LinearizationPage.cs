@@ -10,10 +10,8 @@ using System.Xml;
 
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Actions;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;
-using ZALVAREN.EddDtm.ApplicationInterfaceDefs;
 
 #endregion
 
@@ -393,7 +391,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                     }
 				}
 			}
-			base.showPicture(lin.SelectedIndex);
+			base.showPicture(lin is SimpleLinCurve ? ((SimpleLinCurve)lin).SelectedIndex : -1);
 		}
 
 		private void buttonRunAssistent_Click(object sender, System.EventArgs e)
@@ -522,12 +520,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 
                     switch (id.BusType)
                     {
-                        case ZalvarenSubDeviceId.BusTypes.HartOne:
-                        case ZalvarenSubDeviceId.BusTypes.HartTwo:
-                        case ZalvarenSubDeviceId.BusTypes.HartSt:
+                        case ZalvarenSubDeviceId.BusTypes.hart4L:
+                        case ZalvarenSubDeviceId.BusTypes.hart2L1:
+                        case ZalvarenSubDeviceId.BusTypes.hart2L2:
                             xmlPercent = (XmlElement)dynVals.SelectSingleNode("DynVal[@name=\"Percent\"]");
                             break;
-                        case ZalvarenSubDeviceId.BusTypes.Ff:
+                        case ZalvarenSubDeviceId.BusTypes.ff:
                             switch (id.MeasType)
                             {
                                 case ZalvarenSubDeviceId.MeasuringTypes.cap:
@@ -540,7 +538,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                                     break;
                             } 
                             break;
-                        case ZalvarenSubDeviceId.BusTypes.Pb:
+                        case ZalvarenSubDeviceId.BusTypes.pb:
                             switch (id.MeasType)
                             {
                                 case ZalvarenSubDeviceId.MeasuringTypes.cap:

@@ -314,6 +314,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		/// </summary>
 		private void newShot(EchoShot shot)
 		{
+			// The comparison curve stored in the P3 device (date#curve#..) goes with the live curve.
+			InstanceVariable comparison = isP3 && devData != null ? devData.GetVariable("ComparisonEchoCurve") : null;
+			string[] fields = comparison == null ? new string[0] : comparison.ValueStr.Split('#');
+			if (fields.Length >= 4 && fields[1] != "" && shot.Items[(int)EchoShot.EchoShotItems.EchoCurveComparisonP3] == null)
+				shot.Items[(int)EchoShot.EchoShotItems.EchoCurveComparisonP3] = new EchoShotItem(EchoShot.EchoShotItems.EchoCurveComparisonP3, fields[1]);
 			if (mode == Modes.record && file != null)
 			{
 				file.AddShot(shot);
