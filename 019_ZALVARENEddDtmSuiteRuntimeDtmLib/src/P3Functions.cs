@@ -1325,7 +1325,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
         public virtual SimulationItem[] SimulationValuesList(DtmMethodArgument arg)
         {
-            return null;
+            return new SimulationItem[0];   // the family offers no simulation values
         }
 
         public virtual string GetParNameMinPhysicalValue()

@@ -1,3 +1,6 @@
+using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
+using ZALVAREN.EddDtmSuite.Runtime.Variables;
+
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
     /// <summary>
@@ -40,6 +43,37 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         public void InitPercentTablePoint(float x, float y, int index)
         {
             PercentTable.Set(x, y);
+        }
+
+        /// <summary>
+        /// Takes the device's linearisation: adjustment (normalised to 0 % and 100 %), scaling,
+        /// vessel and the table points up to the first X of 100 (unused slots hold 100).
+        /// </summary>
+        public void LoadFromDevice(DtmMethodArgument arg)
+        {
+            P3Functions f = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
+            InstanceVariables v = arg.Variables;
+            double adj0 = 0, adj100 = 0;
+            new MetScanPrMethods().NormalizePhysAdjTo100Percent(v.GetVariable("Level_AdjustmentData_MinPhysicalValue").ValueDbl,
+                v.GetVariable("Level_AdjustmentData_MaxPhysicalValue").ValueDbl, v.GetVariable("Level_AdjustmentData_MinPercentValue").ValueDbl,
+                v.GetVariable("Level_AdjustmentData_MaxPercentValue").ValueDbl, ref adj0, ref adj100);
+            AdjDist0 = (float)adj0;
+            AdjDist100 = (float)adj100;
+            Scale0 = (float)v.GetVariable(f.GetParNameMinScale(arg)).ValueDbl;
+            Scale100 = (float)v.GetVariable(f.GetParNameMaxScale(arg)).ValueDbl;
+            ScalingUnit = v.GetVariable(f.GetParNameScalingUnit(arg)).ValueInt;
+            ScalingFormat = v.GetVariable(f.GetParNameScalingFormat(arg)).ValueInt;
+            SocketH = (float)v.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").ValueDbl;
+            VesselH = (float)v.GetVariable("LinarizationCurve_VesselHeight").ValueDbl;
+            InstanceVariableArray x = (InstanceVariableArray)v.GetVariable("LinTabX"), y = (InstanceVariableArray)v.GetVariable("LinTabY");
+            PercentTable.Pts.Clear();
+            for (int i = 0; i < x.Variables.Count; i++)
+            {
+                InitPercentTablePoint((float)x.Variables[i].ValueDbl, (float)y.Variables[i].ValueDbl, i);
+                if (x.Variables[i].ValueDbl >= 100)
+                    break;
+            }
+            CalculateToScaledTank();
         }
 
         /// <summary>

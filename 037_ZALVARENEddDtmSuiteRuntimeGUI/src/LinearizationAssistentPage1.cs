@@ -3,8 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.sgControls;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
@@ -239,31 +237,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		{
 			ltm = ((LinearizationNavigator) navigator).Ltm;
 			if (ltm.PercentTable.Pts.Count == 0)
-			{
-				P3Functions f = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
-				InstanceVariables v = arg.Variables;
-				double adj0 = 0, adj100 = 0;
-				new MetScanPrMethods().NormalizePhysAdjTo100Percent(v.GetVariable("Level_AdjustmentData_MinPhysicalValue").ValueDbl,
-					v.GetVariable("Level_AdjustmentData_MaxPhysicalValue").ValueDbl, v.GetVariable("Level_AdjustmentData_MinPercentValue").ValueDbl,
-					v.GetVariable("Level_AdjustmentData_MaxPercentValue").ValueDbl, ref adj0, ref adj100);
-				ltm.AdjDist0 = (float)adj0;
-				ltm.AdjDist100 = (float)adj100;
-				ltm.Scale0 = (float)v.GetVariable(f.GetParNameMinScale(arg)).ValueDbl;
-				ltm.Scale100 = (float)v.GetVariable(f.GetParNameMaxScale(arg)).ValueDbl;
-				ltm.ScalingUnit = v.GetVariable(f.GetParNameScalingUnit(arg)).ValueInt;
-				ltm.ScalingFormat = v.GetVariable(f.GetParNameScalingFormat(arg)).ValueInt;
-				ltm.SocketH = (float)v.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").ValueDbl;
-				ltm.VesselH = (float)v.GetVariable("LinarizationCurve_VesselHeight").ValueDbl;
-				InstanceVariableArray x = (InstanceVariableArray)v.GetVariable("LinTabX"), y = (InstanceVariableArray)v.GetVariable("LinTabY");
-				// Unused slots hold 100, so the points end at the first X of 100.
-				for (int i = 0; i < x.Variables.Count; i++)
-				{
-					ltm.InitPercentTablePoint((float)x.Variables[i].ValueDbl, (float)y.Variables[i].ValueDbl, i);
-					if (x.Variables[i].ValueDbl >= 100)
-						break;
-				}
-				ltm.CalculateToScaledTank();
-			}
+				ltm.LoadFromDevice(arg);
 			int mode = ((LinearizationNavigator) navigator).LinearizationMode;
 			radioButtonOffline.Checked = mode == 0;
 			radioButtonPeilTab.Checked = mode == 1;

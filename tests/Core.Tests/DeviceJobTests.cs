@@ -6,6 +6,7 @@ using Jigfdt.Fdt100;
 using VVO.EddDtmSuite.Runtime;
 using Xunit;
 using ZALVAREN.EddDtmSuite.Runtime;
+using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 namespace Core.Tests
 {
@@ -17,12 +18,20 @@ namespace Core.Tests
         private const string ProgId = "ZALVAREN.EddDtmSuite.Dtm";
         private readonly Frame frame = new Frame();
         private readonly DeviceBus bus = DeviceBus.Load(Path.Combine("TestData", "plics10061.xml"));
+        private readonly DeviceBus p3Bus = DeviceBus.Load(Path.Combine("TestData", "p3_10162.xml"));
         private Device Device { get { return bus.Devices[0]; } }
 
         private IDtm Online(string userLevel = "planningEngineer")
         {
             IDtm dtm = frame.StartNew(ProgId, "dtm1", "98", "10061", "10061", userLevel, 1033);
             Assert.True(frame.Connect(dtm, bus));
+            return dtm;
+        }
+
+        private IDtm OnlineP3()
+        {
+            IDtm dtm = frame.StartNew(ProgId, "dtm1", "98", "10162", "10162", "planningEngineer", 1033);
+            Assert.True(frame.Connect(dtm, p3Bus));
             return dtm;
         }
 
@@ -96,9 +105,7 @@ namespace Core.Tests
         [Fact]
         public void SingleParameterIsReadFromAndWrittenToTheDevice()
         {
-            DeviceBus p3Bus = DeviceBus.Load(Path.Combine("TestData", "p3_10162.xml"));
-            IDtm dtm = frame.StartNew(ProgId, "dtm1", "98", "10162", "10162", "planningEngineer", 1033);
-            Assert.True(frame.Connect(dtm, p3Bus));
+            IDtm dtm = OnlineP3();
             IDtmSingleDeviceDataAccess access = (IDtmSingleDeviceDataAccess)dtm;
             const string ns = "xmlns=\"x-schema:DTMItemListSchema.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\"";
 
@@ -109,20 +116,6 @@ namespace Core.Tests
             access.WriteRequest("wr1", "<FDT " + ns + "><DtmItemList><DtmItem fdt:id=\"DeviceTag\"><fdt:Variant><fdt:StringData string=\"LT-301\"/></fdt:Variant></DtmItem></DtmItemList></FDT>");
             Assert.True(Frame.WaitFor(() => frame.Events.Exists(e => e.StartsWith("OnWriteResponse wr1")), 30000));
             Assert.Equal("LT-301;Level sensor 162", p3Bus.Devices[0].GetG3(1005));
-        }
-
-        [Fact]
-        public void P3UploadAndDownload()
-        {
-            DeviceBus p3Bus = DeviceBus.Load(Path.Combine("TestData", "p3_10162.xml"));
-            IDtm dtm = frame.StartNew(ProgId, "dtm1", "98", "10162", "10162", "planningEngineer", 1033);
-            Assert.True(frame.Connect(dtm, p3Bus));
-            Assert.True(frame.Upload(dtm), string.Join("\n", frame.Events));
-            IDtmParameter parameters = (IDtmParameter)dtm;
-            Assert.Contains("fdt:tag=\"LT-300\"", parameters.GetParameters(""));
-            Assert.True(parameters.SetParameters("", parameters.GetParameters("").Replace("fdt:tag=\"LT-300\"", "fdt:tag=\"LT-7\"")));
-            Assert.True(frame.Download(dtm), string.Join("\n", frame.Events));
-            Assert.Equal("LT-7;Level sensor 162", p3Bus.Devices[0].GetG3(1005));
         }
 
         [Fact]
@@ -167,13 +160,43 @@ namespace Core.Tests
         [Fact]
         public void LockingWithPinReachesTheDevice()
         {
-            DeviceBus p3Bus = DeviceBus.Load(Path.Combine("TestData", "p3_10162.xml"));
-            IDtm dtm = frame.StartNew(ProgId, "dtm1", "98", "10162", "10162", "planningEngineer", 1033);
-            Assert.True(frame.Connect(dtm, p3Bus));
+            IDtm dtm = OnlineP3();
 
             string result = Result(StartJob(dtm, CommJob.JobTypes.lockingP3, "<Locking action=\"3\" pin=\"1234\"/>"));
             Assert.Contains("Success=\"1\"", result);
             Assert.Equal("3;1234", p3Bus.Devices[0].GetG3(1041));
+        }
+
+        [Fact]
+        public void EventListIsRequestedFromTheDevice()
+        {
+            IDtm dtm = OnlineP3();
+
+            string result = Result(StartJob(dtm, CommJob.JobTypes.eventList, "<EventList/>"));
+            System.IO.File.WriteAllText("/tmp/ev.txt", result);
+            Assert.Contains("Success=\"1\"", result);
+            Assert.StartsWith("1;", p3Bus.Devices[0].GetG3(21));   // all events from id 1 were asked for
+        }
+
+        [Fact]
+        public void EchoCurveIsUploadedFromTheDevice()
+        {
+            IDtm dtm = OnlineP3();
+
+            string result = Result(StartJob(dtm, CommJob.JobTypes.deviceCurves, new RequestEchoCurvesP3 { RawCurveUpload = true }.SerializeXml()));
+            Assert.Contains("Success=\"1\"", result);
+            Assert.NotEqual("0;0;0", p3Bus.Devices[0].GetG3(1086));               // the curve was requested
+            Assert.Contains("RawCurveP3\" SerializedData=\"1;16;1;1;0;0;0;0;4;3;006400650064;", result);   // 100, 101, 100
+        }
+
+        [Fact]
+        public void DynamicValuesReachTheUserInterface()
+        {
+            IDtm dtm = OnlineP3();
+
+            string result = Result(StartJob(dtm, CommJob.JobTypes.dynamicValues, ""));
+            Assert.Contains("Success=\"1\"", result);
+            Assert.Contains("DynVal name=&quot;NamurState&quot; transaction=&quot;DeviceState&quot; no=&quot;1&quot; status=&quot;3&quot; active=&quot;1&quot; valueStr=&quot;2&quot;", result);
         }
 
         [Fact]

@@ -330,6 +330,28 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 			updateStatusBar();
 		}
 
+		/// <summary>The DTM's context changed (language, connection, lock, user): texts, tree, page, toolbar and
+		/// status follow it.</summary>
+		protected override void executionContextChanged(DtmContext oldContext)
+		{
+			if (oldContext.LanguageId != context.LanguageId)
+			{
+				setTexte();
+				buildTree(false);
+				foreach (Control page in new Control[] { pageControl, echoPageControl, trendPageControl })
+					if (page != null)
+						((IPageInterface)page).OnLanguageChanged(dictionary);
+				if (assistent != null)
+					assistent.OnLanguageChanged(dictionary);
+			}
+			setToolbar();
+			setLockMode();
+			setInfo();
+			updateStatusBar();
+			updateEchoManagerState();
+			updateEchoManagerStorageState();
+		}
+
 		/// <summary>What the DTM asked this view to do when it was opened (e.g. start a service recording).</summary>
 		private void readStartInfo()
 		{

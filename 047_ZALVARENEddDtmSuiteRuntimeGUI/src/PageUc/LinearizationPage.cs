@@ -187,6 +187,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
         }
         #endregion
 
+		/// <summary>
+		/// Shows the device's table (the sensor table on "Sensorlinearisierung") in the editor.
+		/// </summary>
+		protected override bool AddInitialisation()
+		{
+			bool sensor = pg.Name == "Sensorlinearisierung";
+			InstanceVariableArray ivX = devData.GetVariable(sensor ? "SensLinTabX" : "LinTabX") as InstanceVariableArray;
+			InstanceVariableArray ivY = devData.GetVariable(sensor ? "SensLinTabY" : "LinTabY") as InstanceVariableArray;
+			SimpleLinCurve curve = new SimpleLinCurve();
+			curve.Xp = new double[ivX.Variables.Count];
+			curve.Yp = new double[ivX.Variables.Count];
+			for (int i = 0; i < ivX.Variables.Count; i++)
+			{
+				curve.Xp[i] = ivX.Variables[i].ValueDbl;
+				curve.Yp[i] = ivY.Variables[i].ValueDbl;
+			}
+			linTabEditor1.Initialize(curve, System.IO.Path.Combine(context.DtmPath, "bitmaps"), dictionary);
+			return true;
+		}
+
 		#region GUI Events
 		private void linTabEditor1_OnChanged(object sender)
 		{

@@ -7,7 +7,6 @@ using System.Resources;
 using System.Runtime.Remoting;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Functions;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
@@ -167,6 +166,25 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
         }
         #endregion
 
+        /// <summary>
+        /// Takes the device's linearisation into the table manager both editors show.
+        /// </summary>
+        protected override bool AddInitialisation()
+        {
+            DtmMethodArgument arg = new DtmMethodArgument(devData, context, dictionary, blockNo, paramList);
+            P3Functions f = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
+            ltm = new LinTabManagerBar();
+            ltm.LoadFromDevice(arg);
+            UnitList ul = new UnitList(context.TypeData.UnitTableSelection);
+            lengthUnit = ul.Unit(devData.GetVariable(f.GetParNameDeviceUnit()).ValueInt);
+            volumeUnit = ul.Unit(ltm.ScalingUnit);
+            lengthFmt = "0." + "".PadRight(f.FormatInfoDeviceUnit(arg), '0');
+            linTabEditor1.Initialize(ltm);
+            linTabEditor2.Initialize(ltm);
+            ShowEffectiveVolume();
+            return true;
+        }
+
         private void linTabEditor1_OnChanged(object sender)
         {
             // When changing is locked and a cell is selected, the user must confirm first. On
@@ -298,12 +316,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 
                     switch (subDevId.BusType)
                     {
-                        case ZalvarenSubDeviceId.BusTypes.BUSTYPE_BL:
-                        case ZalvarenSubDeviceId.BusTypes.BUSTYPE_CL:
-                        case ZalvarenSubDeviceId.BusTypes.BUSTYPE_LR:
+                        case ZalvarenSubDeviceId.BusTypes.hart4L:
+                        case ZalvarenSubDeviceId.BusTypes.hart2L1:
+                        case ZalvarenSubDeviceId.BusTypes.hart2L2:
                             dynVal = (XmlElement)dv.SelectSingleNode("DynVal[@name=\"Percent\"]");
                             break;
-                        case ZalvarenSubDeviceId.BusTypes.BUSTYPE_FF:
+                        case ZalvarenSubDeviceId.BusTypes.ff:
                             switch (subDevId.MeasType)
                             {
                                 case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
@@ -316,7 +334,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                                     break;
                             }
                             break;
-                        case ZalvarenSubDeviceId.BusTypes.BUSTYPE_PB:
+                        case ZalvarenSubDeviceId.BusTypes.pb:
                             switch (subDevId.MeasType)
                             {
                                 case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
@@ -330,7 +348,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                             }
                             break;
 
-                        case ZalvarenSubDeviceId.BusTypes.BUSTYPE_4YOU:
+                        case ZalvarenSubDeviceId.BusTypes.vbus:
                             switch (subDevId.MeasType)
                             {
                                 case ZalvarenSubDeviceId.MeasuringTypes.barRel:

@@ -4,13 +4,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.FunctionBlock;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.UserContols;
-using ZALVAREN.EddDtmSuite.Runtime.GuiBaseJaldeto;
-using ZALVAREN.EddDtmSuite.Runtime.Tortavik;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;
-using ZALVAREN.EddDtmSuite.Runtime.TextStorageJaldeto;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 
@@ -169,6 +164,25 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
         #endregion
         #endregion
 
+        /// <summary>
+        /// Takes the device's linearisation into the table manager both editors show.
+        /// </summary>
+        protected override bool AddInitialisation()
+        {
+            DtmMethodArgument arg = new DtmMethodArgument(devData, context, dictionary, blockNo, paramList);
+            P3Functions f = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
+            ltm = new LinTabManager();
+            ltm.LoadFromDevice(arg);
+            UnitList ul = new UnitList(context.TypeData.UnitTableSelection);
+            lengthUnit = ul.Unit(devData.GetVariable(f.GetParNameDeviceUnit()).ValueInt);
+            volumeUnit = ul.Unit(ltm.ScalingUnit);
+            lengthFmt = "0." + "".PadRight(f.FormatInfoDeviceUnit(arg), '0');
+            linTabEditor1.Initialize(ltm);
+            linTabEditor2.Initialize(ltm);
+            ShowEffectiveVolume();
+            return true;
+        }
+
         private void linTabEditor1_OnChanged(object sender)
         {
             // A locked editor asks for confirmation first. On Cancel, focus leaves the editor and
@@ -273,12 +287,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                     System.Xml.XmlElement xeDynVal = null;
                     switch (vsdId.BusType)
                     {
-                        case ZalvarenSubDeviceId.BusTypes.GenericHart5 :
-                        case ZalvarenSubDeviceId.BusTypes.FieldbusFoundation :
-                        case ZalvarenSubDeviceId.BusTypes.Profibus :
+                        case ZalvarenSubDeviceId.BusTypes.hart4L :
+                        case ZalvarenSubDeviceId.BusTypes.hart2L1 :
+                        case ZalvarenSubDeviceId.BusTypes.hart2L2 :
                             xeDynVal = (System.Xml.XmlElement)xeDynValues.SelectSingleNode("DynVal[@name=\"Percent\"]");
                             break;
-                        case ZalvarenSubDeviceId.BusTypes.SpecialTortavik :
+                        case ZalvarenSubDeviceId.BusTypes.ff :
                             // TWIN variants take the second value as percent, and all others the
                             // first.
                             switch (vsdId.MeasType)
@@ -293,7 +307,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                                     break;
                             }
                             break;
-                        case ZalvarenSubDeviceId.BusTypes.ST68 :
+                        case ZalvarenSubDeviceId.BusTypes.pb :
                             switch (vsdId.MeasType)
                             {
                                 case ZalvarenSubDeviceId.MeasuringTypes.puls:

@@ -113,9 +113,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 			{
 				startFlag = false;
 				DtmMethodArgument arg = new DtmMethodArgument(devData, context, dictionary, 0, paramList);
+				// The current output has a slot only at HART address 0, as the cyclic job counts them.
+				Variables.InstanceVariable hartAddress = devData.GetVariable("HartAddress");
 				foreach (string[] slot in slotNames)
 					foreach (string name in slot)
-						if (dynValues.SelectSingleNode("DynVal[@name=\"" + name + "\"]") != null)
+						if (dynValues.SelectSingleNode("DynVal[@name=\"" + name + "\"]") != null
+							&& (name != "Current" || hartAddress == null || hartAddress.ValueInt == 0))
 						{
 							sgMsgSimuList.Add(simuNames.Count, new MvItemInfo(name, arg).Label);
 							simuNames.Add(name);
