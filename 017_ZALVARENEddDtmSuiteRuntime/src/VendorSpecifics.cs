@@ -19,6 +19,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             public const string DeviceTrendP3FileExtension = ".dvt3";
             /// <summary>Event list files; the first is the one written.</summary>
             public static readonly string[] EventListFileExtensions = { ".evl" };
+            /// <summary>Data files the import accepts per platform; each extension goes with the device
+            /// type number at the same place, which ties the generations of one device together.</summary>
+            public static readonly string[] ImportP3FileExtensions = { ".dtm3" };
+            public static readonly string[] ImportP2FileExtensions = { ".dtm2" };
+            public static readonly string[] ImportP1FileExtensions = { ".dtm" };
+            public static readonly int[] ImportP3FileDeviceType = { 1 };
+            public static readonly int[] ImportP2FileDeviceType = { 1 };
+            public static readonly int[] ImportP1FileDeviceType = { 1 };
         }
 
         /// <summary>

@@ -1231,7 +1231,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// <summary>"" when the connected device fits the device type, else the error text.</summary>
         public virtual string CheckDeviceType(DtmMethodArgument arg, VvoDeviceTypeInfo thisDeviceInfo, string lastError)
         {
-            return "";
+            // No answer: the identification's error. Otherwise measuring type and device number must fit.
+            if (!arg.Context.OnlineInfo.IsDeviceConnected)
+                return lastError != "" ? lastError : arg.Dictionary.Text("104");
+            ZalvarenSubDeviceId device = new ZalvarenSubDeviceId(arg.Context.OnlineInfo.SubDeviceType);
+            ZalvarenSubDeviceId dtm = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
+            return device.MeasType == dtm.MeasType && device.DeviceTypeNo == dtm.DeviceTypeNo ? "" : arg.Dictionary.Text("3338");
         }
 
         public virtual DtmContext.DeviceLockStates MappingDeviceLockStatesToP3(int deviceLockState, int approvalSil)

@@ -7,23 +7,13 @@ using System.Drawing;
 using System.Windows.Forms;
 using ZALVAREN.EddDtmSuite;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Application;
-using ZALVAREN.EddDtmSuite.Runtime.Devices;
-using ZALVAREN.EddDtmSuite.Runtime.Diagnostic;
-using ZALVAREN.EddDtmSuite.Runtime.Documentation;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Language;
-using ZALVAREN.EddDtmSuite.Runtime.Logging;
-using ZALVAREN.EddDtmSuite.Runtime.UserInterface;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
-using ZALVAREN.EddDtmSuite.Runtime.Methods;
-using ZALVAREN.EddDtmSuite.Runtime.Trend;
 using System.ComponentModel;
 using System.Collections.Generic;
-using ZALVAREN.EddDtmSuite.Runtime.VariableRW;
 using ZALVAREN.EddDtmSuite.sgControls;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
@@ -199,6 +189,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             this.imageList1.ImageSize = new System.Drawing.Size(16, 16);
             this.imageList1.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList1.ImageStream")));
             this.imageList1.TransparentColor = System.Drawing.Color.Transparent;
+            // The state icons (none, warning, error) are missing art: blank placeholders.
+            while (this.imageList1.Images.Count < 3) this.imageList1.Images.Add(new System.Drawing.Bitmap(16, 16));
             // 
             // labelFile
             // 

@@ -75,13 +75,17 @@ namespace Core.Tests
         }
 
         [Fact]
-        public void IdentificationReportsTheConnectedDevice()
+        public void IdentificationReportsTheDeviceAndADeviceOfAnotherTypeAsSuch()
         {
             IDtm dtm = Online();
-
             Assert.True(frame.Upload(dtm));
             Assert.Equal("Level sensor 61", Context(dtm).OnlineInfo.DeviceName);
             Assert.Equal(OnlineDeviceTypeInfo.TypeCheckInfo.checkedOk, Context(dtm).OnlineInfo.TypeCheckState);
+
+            Device.SetVvo(true, 29, "0", "UBYTE", "62");   // now a device number 62
+            Assert.False(frame.Upload(dtm));
+            Assert.Equal(OnlineDeviceTypeInfo.TypeCheckInfo.checkedWrong, Context(dtm).OnlineInfo.TypeCheckState);
+            Assert.Contains(frame.Events, e => e.StartsWith("OnErrorMessage dtm1"));
         }
 
         [Fact]
@@ -173,9 +177,9 @@ namespace Core.Tests
             IDtm dtm = OnlineP3();
 
             string result = Result(StartJob(dtm, CommJob.JobTypes.eventList, "<EventList/>"));
-            System.IO.File.WriteAllText("/tmp/ev.txt", result);
             Assert.Contains("Success=\"1\"", result);
             Assert.StartsWith("1;", p3Bus.Devices[0].GetG3(21));   // all events from id 1 were asked for
+            Assert.Contains("deviceTag=\"LT-300\"", result);     // an empty event history of this device
         }
 
         [Fact]

@@ -35,6 +35,7 @@ namespace Gui.Tests
         [InlineData(20, "ServiceLogin")]
         [InlineData(21, "FdtControlChangeDtmAddress")]
         [InlineData(22, "FdtControlChangeSlaveAddress")]
+        [InlineData(24, "FdtControlCommTest")]
         [InlineData(28, "FdtControlChangeDeviceAddress")]
         public void FunctionOpensItsControl(int functionId, string control)
         {

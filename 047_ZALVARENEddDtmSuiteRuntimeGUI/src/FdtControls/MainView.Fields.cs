@@ -161,6 +161,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 		private string lastPageUpload = "";
 		private string guiStartInfo = "";
 		private string lastCommError = "";
+		private string exportFileName = "";
 		#endregion
 
 		public MainView()

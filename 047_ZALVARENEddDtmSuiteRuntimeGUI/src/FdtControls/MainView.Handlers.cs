@@ -238,9 +238,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 			saveFile.ShowDialog(this);
 		}
 
+		/// <summary>Online, the false echo curve is read from the device first, so that the file holds it;
+		/// the callback of that job writes the file (exportFile).</summary>
 		private void saveFile_FileOk(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			File.WriteAllText(saveFile.FileName, devData.Serialize());
+			exportFileName = saveFile.FileName;
+			if (context.CommunicationPossible && devData.GetVariable("FalseEchoCurveBlob") != null)
+				DoActions("FalseSignalCurveBlob", "");
+			else
+				exportFile();
 		}
 
 		/// <summary>Import: the import assistant reads a data file into the data set.</summary>
@@ -293,14 +299,28 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 			Help.ShowHelp(this, hp.HelpNamespace);
 		}
 
+		/// <summary>Device information on the vendor's home page.</summary>
 		private void menuItemWebDeviceInfo_Click(object sender, EventArgs e)
 		{
-			Help.ShowHelp(this, hp.HelpNamespace, HelpNavigator.TableOfContents);
+			openWebLink(context.DtmVendor.Homepage);
 		}
 
+		/// <summary>The vendor's software service page (VendorInfo MenuWebLink).</summary>
 		private void menuItemSoftwareService_Click(object sender, EventArgs e)
 		{
-			Help.ShowHelp(this, hp.HelpNamespace, HelpNavigator.Index);
+			openWebLink(context.DtmVendor.MenuWebLinkDe);
+		}
+
+		private void openWebLink(string link)
+		{
+			try
+			{
+				System.Diagnostics.Process.Start(link);
+			}
+			catch (Exception ex)
+			{
+				context.SpecificFunctionContext.OnError(link + ": " + ex.Message);
+			}
 		}
 		#endregion
 
@@ -317,14 +337,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 				((IPageInterface)pageControl).OnParameterChanged();
 		}
 
-		/// <summary>The device is not reachable: the view goes on with the offline data.</summary>
+		/// <summary>The view stops waiting for the device and goes on with the offline data; without
+		/// communication it says so.</summary>
 		private void switchToOfflineMode()
 		{
 			state = GuiStates.running;
-			connectionState = FdtControlBase.ConnectionStates.commError;
+			pendingCommJob = null;
 			mvDisplay.Online = false;
-			panelNoCommunication.Visible = true;
-			panelNoCommunication.BringToFront();
+			if (!context.CommunicationPossible)
+			{
+				panelNoCommunication.Visible = true;
+				panelNoCommunication.BringToFront();
+			}
 			showCommPanel(false);
 			setLockMode();
 			updateStatusBar();
@@ -465,8 +489,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 			rd.SpecificData = request;
 			rd.BlockingGui = false;
 			rd.HideProgress = true;
-			if (startCommJob(rd) && echoManager != null)
-				echoManager.State = EchoManager.States.onlineWaitingForAnswer;
+			startCommJob(rd);
 		}
 
 		private void cancelJob(CommJob.JobTypes type)
@@ -569,12 +592,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 			DtmFunctions.ExportRecordToDataViewer(context, dictionary, filepath, false);
 		}
 
-		/// <summary>Echo curves of a false signal blob read for export go to the data viewer.</summary>
+		/// <summary>Writes the data set to the data file chosen for the export.</summary>
 		private void exportFile()
 		{
-			string file = Path.Combine(Path.GetTempPath(), context.DeviceTypeId + VendorSpecifics.FileExtensions.EchoP3FileExtension);
-			File.WriteAllText(file, devData.GetVariable("FalseEchoCurveBlob").ValueStr);
-			DtmFunctions.ExportRecordToDataViewer(context, dictionary, file, true);
+			File.WriteAllText(exportFileName, devData.Serialize());
 		}
 		#endregion
 
@@ -594,18 +615,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 			setServiceRecordingToolbar();
 		}
 
-		/// <summary>Ends the service recording; P3 devices first close the record in the device (StopRequest).</summary>
+		/// <summary>Ends the service recording. On P3 devices the record closes with the answer to a last echo
+		/// curve request (StopRequest; the callback of that job calls ServiceRecordClosed).</summary>
 		private void StopServiceRecord()
 		{
-			if (echoManager != null)
-				echoManager.StopRecord();
 			dtmTrendManager.RecordOn = false;
-			if (context.Plattform == "P3" && context.CommunicationPossible)
+			if (context.Plattform == "P3" && context.CommunicationPossible && echoManager != null)
 			{
 				context.ServiceRecordState = DtmContext.ServiceRecordStates.StopRequest;
-				startEchoJob(CommJob.JobTypes.deviceCurves, "<StopRecord/>");
-				return;
+				if (echoManager.RequestEchoCurve())
+					return;
 			}
+			if (echoManager != null)
+				echoManager.StopRecord();
 			ServiceRecordClosed(null);
 		}
 
@@ -619,6 +641,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 		/// <summary>The record is closed: it is zipped, the panel goes; a pending close goes on.</summary>
 		private void ServiceRecordClosed(CommServiceResult result)
 		{
+			if (echoManager != null && context.ServiceRecordState == DtmContext.ServiceRecordStates.StopRequest)
+				echoManager.StopRecord();
 			sendMessageToBo("SetServiceRecord", "");
 			panelServiceRecording.Checked = false;
 			ZipServiceRecord();
