@@ -1,0 +1,96 @@
+using System.Windows.Forms;
+using FrameStandIn;
+using Jigfdt.Fdt100;
+using Xunit;
+
+namespace Gui.Tests
+{
+    // MainView, opened by the frame for its functions (Settings.xml names the wrapper, the wrapper the view).
+    public class MainViewTests
+    {
+        private readonly Frame frame = new Frame();
+        private IDtm dtm;
+
+        private Control open(int functionId)
+        {
+            frame.DialogAnswer = "<FDT xmlns=\"x-schema:FDTUserMessageSchema.xml\"><FDTUserMessage resultMessage=\"buttonOk\"/></FDT>";
+            dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", "10061", "10061", "planningEngineer", 1033);
+            return ((GenericControl)UserInterfaceHost.Open(dtm, functionId, frame.NewInvokeId())).InnerControl;
+        }
+
+        private static T find<T>(Control parent, string name) where T : Control
+        {
+            return (T)parent.Controls.Find(name, true)[0];
+        }
+
+        private static TextBox box(Control parent, string text)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                if (c is TextBox && c.Text == text) return (TextBox)c;
+                TextBox inner = box(c, text);
+                if (inner != null) return inner;
+            }
+            return null;
+        }
+
+        // Offline parameterisation: the tree of the navigation XML and its page with the data set's
+        // values. A value the field's format refuses is not applied; a legal one goes back to the DTM.
+        // (The tag field of the install data has no Format, so it takes the default, a number.)
+        [Fact]
+        public void OfflineParameterisationAppliesOnlyLegalValues()
+        {
+            Control view = open(1);
+            using (Form form = UserInterfaceHost.Window(view.Parent, "test"))
+            {
+                form.Show();
+                Application.DoEvents();
+                Assert.Equal("Identification", find<TreeView>(view, "treeView1").Nodes[0].Text);
+                TextBox tag = box(find<Panel>(view, "panelPage"), "Sensor");
+                Button apply = find<Button>(view, "cmdApply");
+
+                tag.Text = "LT-9";
+                apply.PerformClick();
+                Assert.Contains("fdt:tag=\"Sensor\"", ((IDtmParameter)dtm).GetParameters(""));
+
+                tag.Text = "12.5";
+                apply.PerformClick();
+                Assert.Contains("fdt:tag=\"12.5\"", ((IDtmParameter)dtm).GetParameters(""));
+            }
+        }
+
+        // Printing needs the DTM licence: unlicensed, the print buttons (image 4) stay hidden.
+        [Fact]
+        public void PrintIsHiddenWhileUnlicensed()
+        {
+            ToolBar toolBar = find<ToolBar>(open(1), "toolBar1");
+            foreach (ToolBarButton button in toolBar.Buttons)
+                Assert.False(button.Visible && button.ImageIndex == 4);
+        }
+
+        // The language menu lists the DTM's languages; picking one hands it to the DTM, which tells the frame
+        // that its functions (labels) changed.
+        [Fact]
+        public void LanguageMenuChangesTheDtmLanguage()
+        {
+            Control view = open(1);
+            ContextMenu languages = null;
+            foreach (ToolBarButton button in find<ToolBar>(view, "toolBar1").Buttons)
+                if (button.DropDownMenu != null && button.DropDownMenu.MenuItems.Count > 0 && button.DropDownMenu.MenuItems[0].Checked)
+                    languages = (ContextMenu)button.DropDownMenu;
+            int changes = frame.Events.FindAll(e => e == "OnFunctionChanged dtm1").Count;
+            languages.MenuItems[0].PerformClick();
+            Assert.Equal(changes + 1, frame.Events.FindAll(e => e == "OnFunctionChanged dtm1").Count);
+        }
+
+        [Theory]
+        [InlineData(5)]
+        [InlineData(6)]
+        [InlineData(9)]
+        [InlineData(15)]
+        public void FunctionOpensMainView(int functionId)
+        {
+            Assert.Equal("MainView", open(functionId).GetType().Name);
+        }
+    }
+}
