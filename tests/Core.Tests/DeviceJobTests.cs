@@ -107,6 +107,14 @@ namespace Core.Tests
         }
 
         [Fact]
+        public void DownloadP2Probe()
+        {
+            IDtm dtm = Online();
+            Assert.True(frame.Upload(dtm));
+            Assert.True(frame.Download(dtm), string.Join("\n", frame.Events));
+        }
+
+        [Fact]
         public void SingleParameterIsReadFromAndWrittenToTheDevice()
         {
             IDtm dtm = OnlineP3();

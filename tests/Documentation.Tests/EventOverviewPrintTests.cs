@@ -61,7 +61,8 @@ public class EventOverviewPrintTests
         devData.Variables.Add(Ascii("EventHistory", ""));
         devData.Variables.Add(Ascii("Serialnumber", "12345678"));
 
-        var page = new EventOverviewPageP3();
+        // The event overview as the main view creates it.
+        var page = (EventOverviewPageP3)ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls.MainView.GetPageControl("ErrorOverviewP3");
         page.InitPage(context, parameters, new Page { Name = "ErrorOverviewP3" }, new Host(), devData, new ViewSettings(), 0, dictionary);
         // A history read from the device meanwhile: one status event.
         var history = new EventHistory(1, 1, 0) { SerialNumber = "12345678", DeviceTag = "Tank 7" };

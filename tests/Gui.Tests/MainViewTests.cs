@@ -83,6 +83,19 @@ namespace Gui.Tests
             Assert.Equal(changes + 1, frame.Events.FindAll(e => e == "OnFunctionChanged dtm1").Count);
         }
 
+        // Import of a data file runs the import assistant: it slides in over the view.
+        [Fact]
+        public void ImportMenuOpensTheImportAssistant()
+        {
+            Control view = open(1);
+            Menu options = null;
+            foreach (ToolBarButton button in find<ToolBar>(view, "toolBar1").Buttons)
+                if (button.DropDownMenu != null && button.DropDownMenu.MenuItems.Count == 10)
+                    options = button.DropDownMenu;
+            options.MenuItems[3].PerformClick();
+            Assert.Equal("GenericAssistent", find<Panel>(view, "panelAssistent").Controls["Assistent"].GetType().Name);
+        }
+
         [Theory]
         [InlineData(5)]
         [InlineData(6)]

@@ -8,8 +8,6 @@ using ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.List;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
@@ -51,8 +49,10 @@ namespace Gui.Tests
             return v;
         }
 
-        IPageInterface Open(IPageInterface page, string name)
+        // The page as the main view creates it for a page name.
+        IPageInterface Open(string name)
         {
+            IPageInterface page = MainView.GetPageControl(name);
             Assert.True(page.InitPage(context, new Parameters(), new Page { Name = name }, host, devData, new ViewSettings(), 0, dictionary));
             return page;
         }
@@ -72,7 +72,7 @@ namespace Gui.Tests
         {
             context.FunctionNameSpace = "Modbus";
             Variable("SubDeviceType", "10061");
-            IPageInterface page = Open(new MesswertPageSensor(), "Messwerte");
+            IPageInterface page = Open("Messwerte");
 
             var dynValues = new DynamicValueManager("ui1");
             dynValues.LastDynamicValues = DynamicValues("<DynVal name=\"PV\" valueStr=\"1.234\" valueStrFm=\"1.234\" unitStr=\"m\" status=\"0\"/>"
@@ -95,7 +95,7 @@ namespace Gui.Tests
             Variable("ApplicationConfigPressure_ActiveApplication", "0");
             Variable("SensorSystemConfig_IsSlaveActive", "0");
             Variable("DeviceConfig_AdditionalElectronicsType", "0");
-            IPageInterface page = Open(new diagnosePageSensorP3(), "DiagnoseSensorP3");
+            IPageInterface page = Open("DiagnoseSensorP3");
 
             page.ServiceCallback("ServiceCallback", DynamicValues("<DynVal name=\"ZalvarenState\" valueStr=\"0\" valueStrFm=\"S0\"/>"
                 + "<DynVal name=\"NamurState\" valueStr=\"0\"/><DynVal name=\"DetailedState\" valueStr=\"\"/>"));
@@ -115,7 +115,7 @@ namespace Gui.Tests
             Variable("Serialnumber", "1");
             Variable("FirmwareVersionConfig", "P2");
             Variable("FirmwareVersion", "100");
-            IPageInterface page = Open(new configurationPage(), "Configuration");
+            IPageInterface page = Open("Configuration");
 
             Field<System.Windows.Forms.RadioButton>(page, "radioButton2").Checked = true;
             Field<System.Windows.Forms.CheckBox>(page, "checkForever").Checked = true;

@@ -130,11 +130,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 				iSplitterPositionBottom = panelExtra.Height;
 		}
 
-		/// <summary>The "not synchronized" note sits at the bottom right of the parameter area.</summary>
+		/// <summary>The "not synchronized" note sits at the right end of the toolbar (as in the designer).</summary>
 		private void panelNonSynchronizedPosition()
 		{
-			panelNonSynchronized.Left = Math.Max(0, Width - panelNonSynchronized.Width - 4);
-			panelNonSynchronized.Top = Math.Max(0, Height - statusBar1.Height - panelNonSynchronized.Height - 4);
+			panelNonSynchronized.Left = Math.Max(0, Width - panelNonSynchronized.Width - 6);
+			panelNonSynchronized.Top = toolBar1.Top + 8;
 			panelNonSynchronized.BringToFront();
 		}
 		#endregion
@@ -147,16 +147,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 			showPage((treeNodeInfo)e.Node.Tag);
 		}
 
+		/// <summary>A collapsed node shows the changes below it, an expanded one only its own.</summary>
 		private void treeView1_AfterExpand(object sender, TreeViewEventArgs e)
 		{
-			if (e.Node.ImageIndex >= 0 && e.Node.ImageIndex + 1 < imageListTree.Images.Count && viewSettings.ShowIconsInTree)
-				e.Node.SelectedImageIndex = e.Node.ImageIndex;
+			if (e.Node.Tag is treeNodeInfo)
+				setTreeNodeChangedIndication(e.Node);
 		}
 
 		private void treeView1_AfterCollapse(object sender, TreeViewEventArgs e)
 		{
-			if (treeView1.SelectedNode == null)
-				treeView1.SelectedNode = e.Node;
+			if (e.Node.Tag is treeNodeInfo)
+				setTreeNodeChangedIndication(e.Node);
 		}
 		#endregion
 
