@@ -1048,6 +1048,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             return "EchoStorage_ComparisonEchoCurveTime_s";
         }
 
+        /// <summary>
+        /// Change counters of the P3 device parts, as the FMCW family lists them; Profibus adds
+        /// the static revisions of its function blocks. The list ends with the comparison echo
+        /// curve time.
+        /// </summary>
+        [DtmFunction(""), UsedFunctions(""), UsedVariables("")]
+        public override string GetChangeCounterList(DtmMethodArgument arg)
+        {
+            string list = "ChangeCounterCustomerParameter,ChangeCounterFalseSignalAdministrator,ChangeCounterLinTable,ChangeCounterLabParameter,";
+            if (new ZalvarenSubDeviceId(arg.Context.DeviceTypeId).BusType == ZalvarenSubDeviceId.BusTypes.pb)
+                list += this.GetParNamePAFB1StRev() + "," + this.GetParNamePAFB2StRev() + "," + this.GetParNamePAFB3StRev() + ",";
+            return list + this.GetParNameEchoStorageComparisonEchoCurveTime_s();
+        }
+
         public virtual string GetParNamePAFB1StRev()
         {
             return "ChangeCounterFB1_Data";

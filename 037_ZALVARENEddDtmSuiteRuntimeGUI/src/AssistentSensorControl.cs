@@ -109,6 +109,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 						new DtmMethodArgument(deviceData, context, dictionary, blockNo, paramList),
 						assistentType);  
 					break;
+				case "StartCalibrationAssistent":
+				case "StartNullCalibrationAssistent":
+					navigator = new CalibrationNavigator(
+						new DtmMethodArgument(deviceData, context, dictionary, blockNo, paramList),
+						assistentType);
+					break;
             }
 			// If assistentType matches no case above, navigator keeps its prior value and may be
 			// null here; Initialize always receives block 0, not blockNo.
@@ -130,8 +136,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			{
 				case "StartDeviceTrendAssistent":
 				case "StartEchoCurveStorageAssistent":
-                // "StartCalibrationAssistent" has no case in addInitialization, so no navigator is
-                // created for it there, yet it still returns deviceData.
                 case "StartCalibrationAssistent":
 					return deviceData;
             }

@@ -1,10 +1,9 @@
 // Stand-in for the FDT frame application's user: starts one DTM from the command line.
 //   Frame.exe <ProgId> <manufacturerId> <deviceTypeId> <subDeviceType> [userLevel] [languageId] [--device <bus.xml>] [--function <id>]
 // runs the start sequence of a new instance and prints the DTM's function menu and parameters; with
-// --device the DTM goes online to the device stand-in's bus first; with --function it opens the user
-// interface of that function in a window instead. The window closes when the
+// --device the DTM is first connected to the device stand-in's bus and uploads the device; with --function
+// it opens the user interface of that function in a window instead. The window closes when the
 // DTM asks to close it, when the user closes it, or after FRAME_CLOSE_AFTER_MS milliseconds when that is set.
-// With --device <bus.xml> the DTM is first connected to the device stand-in's bus and uploads the device.
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -32,13 +31,6 @@ namespace FrameStandIn
 				busFile = args[option + 1];
 				args.RemoveRange(option, 2);
 			}
-			string device = null;
-			option = args.IndexOf("--device");
-			if (option >= 0 && option + 1 < args.Count)
-			{
-				device = args[option + 1];
-				args.RemoveRange(option, 2);
-			}
 			if (args.Count < 4)
 			{
 				Console.Error.WriteLine("Frame.exe <ProgId> <manufacturerId> <deviceTypeId> <subDeviceType> [userLevel] [languageId] [--device <bus.xml>] [--function <id>]");
@@ -48,8 +40,6 @@ namespace FrameStandIn
 			try
 			{
 				IDtm dtm = frame.StartNew(args[0], "dtm1", args[1], args[2], args[3], args.Count > 4 ? args[4] : "planningEngineer", args.Count > 5 ? int.Parse(args[5]) : 1033);
-				if (device != null && !frame.Connect(dtm, DeviceStandIn.DeviceBus.Load(device)))
-					throw new InvalidOperationException("The DTM refused SetCommunication");
 				if (busFile != null && !(frame.Connect(dtm, DeviceStandIn.DeviceBus.Load(busFile)) && frame.Upload(dtm)))
 					Console.Error.WriteLine("Upload from the device failed");
 				if (function > 0)
