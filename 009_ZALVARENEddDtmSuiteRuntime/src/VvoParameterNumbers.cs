@@ -4,10 +4,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
     // address by name. Numbers read elsewhere with literals (CommJobHwScan, CommJobChangeSlaveAddress,
     // CommJobModbusRegister) are taken from there; the device stand-in uses the same numbers.
 
-    /// <summary>Identification parameters every P2 device has (VVO2 numbers).</summary>
+    /// <summary>Identification parameters every P2 device has (VVO2 numbers). CommJobDeviceIdent keeps
+    /// the value read through DeviceName as the serial number and through DeviceType as the device
+    /// name, so these carry the numbers CommJobHwScan reads those from (41, 9).</summary>
     public enum P2GenericVariables
     {
-        DeviceName = 6,
+        DeviceName = 41,
         DeviceType = 9,
         Booting = 29,
         FirmwareVersionBoot = 30,

@@ -473,6 +473,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public static void PrepareForChangedSerialnumber(InstanceVariables devData, string serialNumber, DtmContext context)
         {
             InstanceVariable serial = devData.GetVariable("Serialnumber");
+            if (serial != null && serial.ValueStr == serialNumber) return;   // the same device: counters stay valid
             if (serial != null) serial.ValueStr = serialNumber;
             ResetChangeCounters(new DtmMethodArgument(devData, context, null));
         }

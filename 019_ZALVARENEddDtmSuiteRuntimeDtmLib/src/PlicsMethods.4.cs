@@ -477,6 +477,71 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             return StatusId + " (" + GetStatusText(arg, deviceState) + ")";
         }
 
+        /// <summary>Name of the dynamic value the sensor measures: distance, sensor value (pressure) or capacitance.</summary>
+        private static string sensorValueName(ZalvarenSubDeviceId.MeasuringTypes measType)
+        {
+            switch (measType)
+            {
+                case ZalvarenSubDeviceId.MeasuringTypes.barRel:
+                case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
+                case ZalvarenSubDeviceId.MeasuringTypes.barDif:
+                    return "SensorValue";
+                case ZalvarenSubDeviceId.MeasuringTypes.cap:
+                    return "Capacitance";
+                default:
+                    return "Distance";
+            }
+        }
+
+        [DtmFunction("Messwerte die im DTM-Messwertfenster angezeigt werden")]
+        [UsedFunctions("TempValueVisible,LevelValueVisible")]
+        [UsedVariables("SubDeviceType,DeviceUnit")]
+        public MvItemInfoList MeasValueWindowList(DtmMethodArgument arg)
+        {
+            // Names of the dynamic values the P2 cyclic job (CommJobDynValuesPlics) delivers.
+            ZalvarenSubDeviceId subDevId = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
+            MvItemInfoList list = new MvItemInfoList();
+            list.Items.Add(new MvItemInfo(sensorValueName(subDevId.MeasType), arg));
+            if (sensorValueName(subDevId.MeasType) == "SensorValue" && LevelValueVisible(arg.Variables))
+                list.Items.Add(new MvItemInfo("Level", arg));
+            list.Items.Add(new MvItemInfo("Percent", arg));
+            list.Items.Add(new MvItemInfo("LinPercent", arg));
+            if (subDevId.IsHartDevice())
+                list.Items.Add(new MvItemInfo("Current", arg));
+            if (TempValueVisible(arg.Variables))
+                list.Items.Add(new MvItemInfo("Temperature", arg));
+            return list;
+        }
+
+        [DtmFunction("Diagnosewerte die im DTM-Diagnosefenster angezeigt werden")]
+        [UsedFunctions("TempValueVisible")]
+        [UsedVariables("SubDeviceType")]
+        public MvItemInfoList DiagnosisWindowList(DtmMethodArgument arg)
+        {
+            // Item names are the ones diagnosePageSensor builds pages for.
+            ZalvarenSubDeviceId subDevId = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
+            MvItemInfoList list = new MvItemInfoList();
+            list.Items.Add(new MvItemInfo("DeviceState", arg.Dictionary.Text("3606")));
+            list.Items.Add(new MvItemInfo(sensorValueName(subDevId.MeasType), arg));
+            if (TempValueVisible(arg.Variables))
+                list.Items.Add(new MvItemInfo("Temperature", arg));
+            if (subDevId.IsHartDevice())
+                list.Items.Add(new MvItemInfo("Current", arg));
+            list.Items.Add(new MvItemInfo("PeakValues", arg));
+            return list;
+        }
+
+        [DtmFunction("Schleppzeiger die im DTM-Diagnosefenster angezeigt werden")]
+        [UsedFunctions("")]
+        [UsedVariables("")]
+        public MvItemInfoList DiagnosisWindowPeakValueList(DtmMethodArgument arg)
+        {
+            MvItemInfoList list = new MvItemInfoList();
+            list.Items.Add(new MvItemInfo("PeakMeasValMin", arg));
+            list.Items.Add(new MvItemInfo("PeakMeasValMax", arg));
+            return list;
+        }
+
         [DtmFunction("Status für Profibus-Ausgang 1 ermitteln")]
         [UsedFunctions("GetFbOutState")]
         [UsedVariables("PaOutState")]

@@ -33,6 +33,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
         private System.ComponentModel.Container components = null;
 
+        public AdditionalPageFmcw()
+        {
+            InitializeComponent();
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing)

@@ -7,6 +7,7 @@ using VVO.EddDtmSuite.Runtime;
 using Xunit;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
+using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace Core.Tests
 {
@@ -80,6 +81,7 @@ namespace Core.Tests
             IDtm dtm = Online();
             Assert.True(frame.Upload(dtm));
             Assert.Equal("Level sensor 61", Context(dtm).OnlineInfo.DeviceName);
+            Assert.Equal("12345678", Context(dtm).OnlineInfo.SerialNumber);
             Assert.Equal(OnlineDeviceTypeInfo.TypeCheckInfo.checkedOk, Context(dtm).OnlineInfo.TypeCheckState);
 
             Device.SetVvo(true, 29, "0", "UBYTE", "62");   // now a device number 62
@@ -106,12 +108,36 @@ namespace Core.Tests
             Assert.Contains(frame.Events, e => e.StartsWith("OnErrorMessage dtm1"));
         }
 
+        // Edits the tag in the DTM's data as a page does offline (SetOfflineData).
+        private static void EditTagOffline(IDtm dtm, string tag)
+        {
+            IDtmCore core = (IDtmCore)dtm;
+            InstanceVariables data = InstanceVariables.DeSerialize(core.SendPrivateMessage("GetOfflineData", ""));
+            data.GetVariable("DeviceTag").ValueStr = tag;
+            data.GetVariable("DeviceTag").SetOfflineChanged();
+            core.SendPrivateMessage("SetOfflineData", data.Serialize());
+        }
+
         [Fact]
-        public void DownloadP2Probe()
+        public void DownloadBringsAnOfflineEditedValueIntoTheDevice()
         {
             IDtm dtm = Online();
             Assert.True(frame.Upload(dtm));
-            Assert.True(frame.Download(dtm), string.Join("\n", frame.Events));
+            EditTagOffline(dtm, "LT-102");
+
+            Assert.True(frame.Download(dtm));
+            Assert.Equal("LT-102", Device.GetVvo(true, 6, "0,0"));
+        }
+
+        [Fact]
+        public void DownloadP3BringsAnOfflineEditedValueIntoTheDevice()
+        {
+            IDtm dtm = OnlineP3();
+            Assert.True(frame.Upload(dtm));
+            EditTagOffline(dtm, "LT-302");
+
+            Assert.True(frame.Download(dtm));
+            Assert.Equal("LT-302;Level sensor 162", p3Bus.Devices[0].GetG3(1005));
         }
 
         [Fact]

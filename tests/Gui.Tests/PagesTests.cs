@@ -86,6 +86,45 @@ namespace Gui.Tests
             Assert.Equal("?", ((MesswertSensorListItem)list.GetListItem("SV")).CurrentValue);     // status 1: not valid
             Assert.Equal("---", ((MesswertSensorListItem)list.GetListItem("TV")).CurrentValue);   // not delivered
         }
+        // Function 9 for a P2 level sensor: the plics family names the values the P2 cyclic job delivers.
+        [Fact]
+        public void MeasuredValuesPageShowsTheCyclicValuesOfAP2Sensor()
+        {
+            context.FunctionNameSpace = "plics";
+            context.DeviceTypeId = "10061";     // pulse radar, HART, P2
+            Variable("SubDeviceType", "10061");
+            IPageInterface page = Open("Messwerte");
+
+            page.ServiceCallback("ServiceCallback", DynamicValues("<DynVal name=\"Distance\" valueStr=\"1.5\" valueStrFm=\"1.500\" unitStr=\"m\" status=\"3\"/>"
+                + "<DynVal name=\"Current\" valueStr=\"12\" valueStrFm=\"12.000\" unitStr=\"mA\" status=\"3\"/>"));
+
+            ExList list = Field<ExList>(page, "exList1");
+            var distance = (MesswertSensorListItem)list.GetListItem("Distance");
+            Assert.Equal("1.500", distance.CurrentValue);
+            Assert.Equal("m", distance.Unit);
+            Assert.Equal("12.000", ((MesswertSensorListItem)list.GetListItem("Current")).CurrentValue);
+            Assert.Equal("---", ((MesswertSensorListItem)list.GetListItem("Percent")).CurrentValue);   // not delivered
+            Assert.Null(list.GetListItem("Temperature"));      // no temperature on a radar sensor
+        }
+
+        // Function 6 for a P2 level sensor: device state and sensor value from the cyclic values.
+        [Fact]
+        public void DiagnosisPageOfAP2SensorShowsTheDeviceStateAndTheSensorValue()
+        {
+            context.FunctionNameSpace = "plics";
+            context.DeviceTypeId = "10061";
+            Variable("SubDeviceType", "10061");
+            IPageInterface page = Open("DiagnoseSensor");
+
+            page.ServiceCallback("ServiceCallback", DynamicValues("<DynVal name=\"DeviceState\" valueStr=\"0\" valueStrFm=\"0\"/>"
+                + "<DynVal name=\"Distance\" valueStr=\"1.5\" valueStrFm=\"1.500\" unitStr=\"m\"/>"));
+
+            ExList list = Field<ExList>(page, "exList1");
+            Assert.Equal("OK", ((DiagListItemSensorStatus)list.GetListItem("DeviceState")).ErrorText);
+            Assert.Equal("1.500m", ((DiagListItemSensorStatus)list.GetListItem("Distance")).MessageText);
+            Assert.Equal("---", ((DiagListItemSensorStatus)list.GetListItem("Current")).MessageText);   // not delivered
+        }
+
         [Fact]
         public void DiagnosisPageShowsTheDeviceStateAndAsksForTheAdditionalDiagnosis()
         {

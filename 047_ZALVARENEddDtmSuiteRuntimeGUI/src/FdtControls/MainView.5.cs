@@ -432,8 +432,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 case (int)DtmFunctions.FunctionID.upload:
                 case (int)DtmFunctions.FunctionID.fdtCalibration:
                     // Port, Live and PortPlus clear "locked" once the online type check reports
-                    // Ok.
-                    if (context.OnlineInfo.TypeCheckState == OnlineDeviceTypeInfo.TypeCheckInfo.checkedOk)
+                    // a wrong type.
+                    if (context.OnlineInfo.TypeCheckState == OnlineDeviceTypeInfo.TypeCheckInfo.checkedWrong)
                         locked = false;
                     break;
 
@@ -800,8 +800,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                     devData.ResetModified();
                     sendDeviceDataToBo(true);
                     // A device write is offered only when communication is possible, the type
-                    // check is not Ok and synchronized mode is off.
-                    if (context.CommunicationPossible && context.OnlineInfo.TypeCheckState != OnlineDeviceTypeInfo.TypeCheckInfo.checkedOk &&
+                    // check found no wrong type and synchronized mode is off.
+                    if (context.CommunicationPossible && context.OnlineInfo.TypeCheckState != OnlineDeviceTypeInfo.TypeCheckInfo.checkedWrong &&
                         !(context.SynchronizedModeActive))
                     {
 

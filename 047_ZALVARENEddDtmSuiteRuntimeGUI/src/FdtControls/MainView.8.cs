@@ -34,6 +34,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             // and used for the equal check, echo curve availability, default dataset detection and
             // automatic upload decisions below.
             DtmMethodsBase functions = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
+            System.IO.File.AppendAllText("/tmp/fn_dbg.txt", messageType + " " + data + " state=" + state + " tc=" + context.OnlineInfo.TypeCheckState + "\n");
 
             if (messageType == "ServiceCallbackProgress")
             {
@@ -203,7 +204,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                         {
                             #region state==identification
                             // Identification only finishes on the TestCommunication result. A
-                            // correct online type or spare electronics goes straight to running
+                            // wrong online type or spare electronics goes straight to running
                             // and offline mode. Otherwise synchronized mode starts ConnectOnline
                             // and moves to equalCheck, and non-synchronized mode uploads only the
                             // parameters of the current page.
@@ -214,15 +215,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                     {
                                         if (asyncResult.Success != (byte)CommServiceResult.Results.Error)
                                         {
-                                            if (context.OnlineInfo.TypeCheckState == OnlineDeviceTypeInfo.TypeCheckInfo.checkedOk
+                                            if (context.OnlineInfo.TypeCheckState == OnlineDeviceTypeInfo.TypeCheckInfo.checkedWrong
                                                || context.OnlineInfo.IsSpareElectronics)
                                             {
                                                 if (context.OnlineInfo.IsSpareElectronics)
                                                 {
-                                                    // Spare electronics are treated as the correct type
+                                                    // Spare electronics are treated as a wrong type
                                                     // from here on, and the user is told once through
                                                     // OnError.
-                                                    context.OnlineInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.checkedOk;
+                                                    context.OnlineInfo.TypeCheckState = OnlineDeviceTypeInfo.TypeCheckInfo.checkedWrong;
                                                     context.SpecificFunctionContext.OnError(dictionary.Text("devA_sId_354"));
                                                 }
                                                 this.state = GuiStates.running;
