@@ -59,8 +59,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             for (int i = 0; i < typeInfo.CommChannels.Length; i++)
             {
                 FdtCommunicationChannel c = new FdtCommunicationChannel(typeInfo.CommChannels[i].ChannelReference, context.DtmSystemTag, i, boCallback);
-                c.OnGetChannelParameters += delegate(FdtChannel sender, string protocolId, ref string xml) { channel_OnGetChannelParameters(sender.ChannelId, "", protocolId, ref xml); };
-                c.OnSetChannelParameters += delegate(FdtChannel sender, string protocolId, string xml, ref bool success) { channel_OnSetChannelParameters(sender.ChannelId, "", protocolId, xml, ref success); };
+                // The frame gets c.channel (GetChannels) and calls the channel and scan interfaces on it.
+                c.channel.OnGetChannelParameters += delegate(string parameterPath, string protocolId, ref string xml) { channel_OnGetChannelParameters(c.ChannelId, parameterPath, protocolId, ref xml); };
+                c.channel.OnSetChannelParameters += delegate(string parameterPath, string protocolId, string xml, ref bool success) { channel_OnSetChannelParameters(c.ChannelId, parameterPath, protocolId, xml, ref success); };
+                c.channel.OnScanRequest += delegate(string invokeId, string request, ref bool success) { channel_OnScanRequest(c.ChannelId, invokeId, request, ref success); };
+                c.channel.OnScanCancel += delegate(string invokeId, ref bool success) { channel_OnScanCancel(c.ChannelId, invokeId, ref success); };
                 c.OnAbort += channel_OnAbort;
                 c.OnConnectRequest += channel_OnConnectRequest;
                 c.OnDisconnectRequest += channel_OnDisconnectRequest;

@@ -7,7 +7,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 	/// (editable) and the filling height; USE_SCALED_SF: filling height, scaled value and
 	/// linearised percent.
 	/// </summary>
-	public class LinTabEditorBar80 : LinTabEditorGrid
+	public class LinTabEditorBar80 : LinTabEditorGrid<LinTabManagerBar>
 	{
 		public enum UseTableAs
 		{
@@ -15,21 +15,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 			USE_SCALED_SF
 		}
 
-		private LinTabManagerBar ltm;
-
 		public UseTableAs ColumnSelection;
-
-		/// <summary>Shows the table of ltm.</summary>
-		public void Initialize(LinTabManagerBar ltm)
-		{
-			this.ltm = ltm;
-			RebuildData();
-		}
-
-		protected override int RowCount
-		{
-			get { return ltm == null ? 0 : ltm.PercentTable.Pts.Count; }
-		}
 
 		protected override bool Editable
 		{
@@ -42,20 +28,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 			if (ColumnSelection == UseTableAs.USE_SCALED_SF)
 				return new double[] { ltm.GetDisplayedHeight(p.X), ltm.GetDisplayedScaled(p.X), p.Y };
 			return new double[] { p.X, p.Y, ltm.GetDisplayedHeight(p.X) };
-		}
-
-		protected override void SetRow(int row, double col1, double col2)
-		{
-			if (row < RowCount)
-				ltm.PercentTable.Pts.RemoveAt(row);
-			ltm.InitPercentTablePoint((float)col1, (float)col2, row);
-			ltm.CalculateToScaledTank();
-		}
-
-		protected override void DeleteRow(int row)
-		{
-			ltm.PercentTable.Pts.RemoveAt(row);
-			ltm.CalculateToScaledTank();
 		}
 	}
 }

@@ -1,15 +1,17 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using ZALVAREN.EddDtmSuite.Runtime.GUI;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 {
 	/// <summary>
 	/// Grid of a linearisation table with three columns, shared by LinTabEditorFlex80 and
-	/// LinTabEditorBar80: the derived editor says what a row shows and what an edit changes.
-	/// Edits are taken only while ChangingEnabled, or after the OnChanged handler enabled them.
+	/// LinTabEditorBar80: the rows are the points of ltm's PercentTable, the derived editor says
+	/// what a row shows. Edits are taken only while ChangingEnabled, or after the OnChanged
+	/// handler enabled them.
 	/// </summary>
-	public abstract class LinTabEditorGrid : UserControl
+	public abstract class LinTabEditorGrid<T> : UserControl where T : LinTabManagerBase
 	{
 		public delegate void OnCurrentRowChangedEvent(int row);
 		public event OnCurrentRowChangedEvent OnCurrentRowChanged;
@@ -17,6 +19,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 
 		protected readonly DataGridView grid = new DataGridView();
 		private readonly Label lblDynamic = new Label();
+		protected T ltm;
 		private bool filling;
 		private string dynamicPercentValue = "";
 
@@ -86,14 +89,37 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 			}
 		}
 
-		/// <summary>Number of table rows and the three values of a row.</summary>
-		protected abstract int RowCount { get; }
+		/// <summary>Shows the table of ltm.</summary>
+		public void Initialize(T ltm)
+		{
+			this.ltm = ltm;
+			RebuildData();
+		}
+
+		/// <summary>The three values of a row.</summary>
 		protected abstract double[] GetRow(int row);
 		/// <summary>True when the rows can be edited (the first two columns).</summary>
 		protected abstract bool Editable { get; }
-		/// <summary>Sets the first two values of a row; row == RowCount adds a point.</summary>
-		protected abstract void SetRow(int row, double col1, double col2);
-		protected abstract void DeleteRow(int row);
+
+		private int RowCount
+		{
+			get { return ltm == null ? 0 : ltm.PercentTable.Pts.Count; }
+		}
+
+		/// <summary>Sets the height and linearised percent of a row; row == RowCount adds a point.</summary>
+		private void SetRow(int row, double col1, double col2)
+		{
+			if (row < RowCount)
+				ltm.PercentTable.Pts.RemoveAt(row);
+			ltm.InitPercentTablePoint((float)col1, (float)col2, row);
+			ltm.CalculateToScaledTank();
+		}
+
+		private void DeleteRow(int row)
+		{
+			ltm.PercentTable.Pts.RemoveAt(row);
+			ltm.CalculateToScaledTank();
+		}
 
 		/// <summary>Fills the grid anew from the table.</summary>
 		public void RebuildData()

@@ -48,6 +48,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             base.Dispose(disposing);
         }
 
+        public AdjustmentInterfacePage()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// The designer labels are replaced with dictionary texts in initPage. All controls are put
         /// at child index 0 in turn, so the last one set ends up at the front.

@@ -62,6 +62,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
     }
 
     #region Vom Komponenten-Designer generierter Code
+    public ApplicationPage()
+    {
+      InitializeComponent();
+    }
+
     /// <summary>
     /// Erforderliche Methode für die Designerunterstützung. 
     /// Der Inhalt der Methode darf nicht mit dem Code-Editor geändert werden.

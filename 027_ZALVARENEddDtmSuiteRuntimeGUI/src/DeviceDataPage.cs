@@ -59,6 +59,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		#endregion
 
 		#region Initialization
+		public DeviceDataPage()
+		{
+			InitializeComponent();
+		}
+
 		private void InitializeComponent()
 		{
 			this.components = new System.ComponentModel.Container();

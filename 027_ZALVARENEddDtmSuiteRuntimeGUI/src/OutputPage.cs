@@ -48,6 +48,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             base.Dispose(disposing);
         }
 
+        public OutputPage()
+        {
+            InitializeComponent();
+        }
+
         private void InitializeComponent()
         {
             ResourceManager manager = new ResourceManager(typeof(OutputPage));

@@ -35,6 +35,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			base.Dispose( disposing );
 		}
 
+		public InternetPage()
+		{
+			InitializeComponent();
+		}
+
 		private void InitializeComponent() {
             System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(InternetPage));
             this.label1 = new System.Windows.Forms.Label();

@@ -29,6 +29,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			base.Dispose( disposing );
 		}
 
+		public IntroPage()
+		{
+			InitializeComponent();
+		}
+
 		private void InitializeComponent()
 		{
             System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(IntroPage));

@@ -62,6 +62,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		}
 
 
+		public ManualPage()
+		{
+			InitializeComponent();
+		}
+
 		private void InitializeComponent()
 		{
 			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(ZALVAREN.EddDtmSuite.Runtime.GUI.ManualPage));

@@ -52,6 +52,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			base.Dispose( disposing );
 		}
 
+		public ManualPageP3()
+		{
+			InitializeComponent();
+		}
+
 		private void InitializeComponent()
 		{
 			this.sgSnr = new ZALVAREN.EddDtmSuite.sgControls.sgTextBox();

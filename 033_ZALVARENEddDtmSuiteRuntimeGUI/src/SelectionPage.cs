@@ -38,6 +38,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		}
 
 		#region Component Designer generated code
+		public SelectionPage()
+		{
+			InitializeComponent();
+		}
+
 		/// <summary>
 		/// Required method for Designer support - do not modify
 		/// the contents of this method with the code editor.

@@ -254,12 +254,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		{
 			ltm = ((LinearizationNavigatorBar80)navigator).Ltm;
 			func = (P3BarFunctions)DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
-			foreach (SelctionListItem l in func.ScalingUnitsList(arg, 2).Items)
-				sgScalingUnit.Add((int)l.NumValue, l.Label);
-			sgScalingUnit.CurrentValueId = ltm.ScalingUnit;
-			foreach (SelctionListItem l in func.SkalierungFormat().Items)
-				sgScalingFormat.Add((int)l.NumValue, l.Label);
-			sgScalingFormat.CurrentValueId = ltm.ScalingFormat;
+			LinAssiTableGrid.FillScaling(func, arg, ltm, sgScalingUnit, sgScalingFormat);
 			string format = "0." + new string('0', ltm.ScalingFormat);
 			sgTextBoxScaleMax.CurrentValue = ltm.Scale100.ToString(format);
 			sgTextBoxScaleMin.CurrentValue = ltm.Scale0.ToString(format);

@@ -356,23 +356,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			ltm = ((LinearizationNavigator)navigator).Ltm;
 			LinearizationMode = (int)((LinearizationNavigator)navigator).LinearizationMode;
 			func = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
-			UnitList ul = new UnitList(arg.Context.TypeData.UnitTableSelection);
-			lengthUnit = ul.Unit(arg.Variables.GetVariable(func.GetParNameDeviceUnit()).ValueInt);
-			volumeUnit = ul.Unit(arg.Variables.GetVariable(func.GetParNameScalingUnit(arg)).ValueInt);
-			lengthFmt = "0." + "".PadRight(func.FormatInfoDeviceUnit(arg), '0');
-			volumeFmt = "0." + "".PadRight(ltm.ScalingFormat, '0');
-			m_dgts = LinAssiTableGrid.Bind(dataGrid1, viewSettings, lengthFmt, volumeFmt,
+			m_dgts = LinAssiTableGrid.Bind(dataGrid1, viewSettings, arg, ltm, out lengthUnit, out volumeUnit, out lengthFmt, out volumeFmt,
 				new DataRowChangeEventHandler(dtDataTable_RowChanged), new DataRowChangeEventHandler(dtDataTable_RowDeleting));
-			DataTable tt = dataGrid1.DataTableSource;
-			tt.Columns["X"].Caption = arg.Dictionary.Text("2003") + " [" + lengthUnit + "]";
-			tt.Columns["Y"].Caption = arg.Dictionary.Text("2610") + " [" + volumeUnit + "]";
-			tt.Columns["Scaled"].Caption = arg.Dictionary.Text("10") + " [" + volumeUnit + "]";
-			foreach (SelctionListItem l in func.ScalingUnitsList(arg, 2).Items)
-				sgScalingUnit.Add((int)l.NumValue, l.Label);
-			sgScalingUnit.CurrentValueId = ltm.ScalingUnit;
-			foreach (SelctionListItem l in func.SkalierungFormat().Items)
-				sgScalingfmt.Add((int)l.NumValue, l.Label);
-			sgScalingfmt.CurrentValueId = ltm.ScalingFormat;
+			LinAssiTableGrid.FillScaling(func, arg, ltm, sgScalingUnit, sgScalingfmt);
 			ShowTable(null);
 			return true;
 		}

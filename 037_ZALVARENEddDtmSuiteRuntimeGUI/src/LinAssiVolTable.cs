@@ -456,18 +456,8 @@ public class LinAssiVolTable : AssistentPageBase
 	{
 		ltm = ((LinearizationNavigator)navigator).Ltm;
 		LinearizationMode = (int)((LinearizationNavigator)navigator).LinearizationMode;
-		P3Functions f = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
-		UnitList ul = new UnitList(arg.Context.TypeData.UnitTableSelection);
-		lengthUnit = ul.Unit(arg.Variables.GetVariable(f.GetParNameDeviceUnit()).ValueInt);
-		volumeUnit = ul.Unit(arg.Variables.GetVariable(f.GetParNameScalingUnit(arg)).ValueInt);
-		lengthFmt = "0." + "".PadRight(f.FormatInfoDeviceUnit(arg), '0');
-		volumeFmt = "0." + "".PadRight(ltm.ScalingFormat, '0');
-		m_dgts = LinAssiTableGrid.Bind(dataGrid1, viewSettings, lengthFmt, volumeFmt,
+		m_dgts = LinAssiTableGrid.Bind(dataGrid1, viewSettings, arg, ltm, out lengthUnit, out volumeUnit, out lengthFmt, out volumeFmt,
 			new DataRowChangeEventHandler(dtDataTable_RowChanged), new DataRowChangeEventHandler(dtDataTable_RowDeleting));
-		DataTable tt = dataGrid1.DataTableSource;
-		tt.Columns["X"].Caption = arg.Dictionary.Text("2003") + " [" + lengthUnit + "]";
-		tt.Columns["Y"].Caption = arg.Dictionary.Text("2610") + " [" + volumeUnit + "]";
-		tt.Columns["Scaled"].Caption = arg.Dictionary.Text("10") + " [" + volumeUnit + "]";
 		sgTextBoxNewVolume.CurrentUnit = volumeUnit;
 		sgTextBoxManualHeight.CurrentUnit = lengthUnit;
 		sgTextActualHeight.CurrentUnit = lengthUnit;

@@ -432,18 +432,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		{
 			ltm = ((LinearizationNavigatorBar80)navigator).Ltm;
 			LinearizationMode = ((LinearizationNavigatorBar80)navigator).LinearizationMode;
-			ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.P3Functions f = (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.P3Functions)ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
-			ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitList ul = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitList(arg.Context.TypeData.UnitTableSelection);
-			lengthUnit = ul.Unit(arg.Variables.GetVariable(f.GetParNameDeviceUnit()).ValueInt);
-			volumeUnit = ul.Unit(arg.Variables.GetVariable(f.GetParNameScalingUnit(arg)).ValueInt);
-			lengthFmt = "0." + "".PadRight(f.FormatInfoDeviceUnit(arg), '0');
-			volumeFmt = "0." + "".PadRight(ltm.ScalingFormat, '0');
-			m_dgts = LinAssiTableGrid.Bind(dataGrid1, viewSettings, lengthFmt, volumeFmt,
+			m_dgts = LinAssiTableGrid.Bind(dataGrid1, viewSettings, arg, ltm, out lengthUnit, out volumeUnit, out lengthFmt, out volumeFmt,
 				new DataRowChangeEventHandler(dtDataTable_RowChanged), new DataRowChangeEventHandler(dtDataTable_RowDeleting));
-			DataTable tt = dataGrid1.DataTableSource;
-			tt.Columns["X"].Caption = arg.Dictionary.Text("2003") + " [" + lengthUnit + "]";
-			tt.Columns["Y"].Caption = arg.Dictionary.Text("2610") + " [" + volumeUnit + "]";
-			tt.Columns["Scaled"].Caption = arg.Dictionary.Text("10") + " [" + volumeUnit + "]";
 			sgTextBoxNewVolume.CurrentUnit = volumeUnit;
 			sgTextBoxManualHeight.CurrentUnit = lengthUnit;
 			sgTextActualHeight.CurrentUnit = lengthUnit;

@@ -4,24 +4,13 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
     /// <summary>
-    /// Linearisation table of a distance measuring device. PercentTable: X is the filling height
-    /// in percent of the vessel height, Y the volume in percent of the full volume. ScaledTable
-    /// holds the same points as filling height and volume. The adjustment is given as the
+    /// Linearisation table of a distance measuring device. The adjustment is given as the
     /// distances from the sensor at 0 % and 100 %; the sensor sits SocketH above the vessel top.
     /// </summary>
-    public class LinTabManager
+    public class LinTabManager : LinTabManagerBase
     {
-        public LinTable PercentTable = new LinTable();
-        public LinTable ScaledTable = new LinTable();
-
-        public float VesselH = 100f;
-        public float SocketH;
         public float AdjDist0 = 100f;
         public float AdjDist100;
-        public float Scale0;
-        public float Scale100 = 100f;
-        public int ScalingUnit;
-        public int ScalingFormat;
 
         /// <summary>Distance from the sensor to the vessel bottom.</summary>
         public float MaxDistance
@@ -40,9 +29,95 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             get { return MaxDistance - AdjDist100; }
         }
 
+        protected override float Adj0AboveBottom
+        {
+            get { return Adj0Height; }
+        }
+
+        protected override float Adj100AboveBottom
+        {
+            get { return Adj100Height; }
+        }
+
+        protected override void SetAdjustment(float adj0, float adj100)
+        {
+            AdjDist0 = adj0;
+            AdjDist100 = adj100;
+        }
+
+        /// <summary>
+        /// New table for a vessel whose bottom lies maxDistance from the sensor: from the bottom
+        /// (0, 0) to the vessel top, with no volume (and scale) yet.
+        /// </summary>
+        public override void CreateNewTable(float maxDistance)
+        {
+            VesselH = maxDistance - SocketH;
+            base.CreateNewTable(VesselH);
+        }
+
+        /// <summary>
+        /// Moves the vessel bottom to maxDistance from the sensor and the adjustment to the
+        /// given filling heights. False when the adjustment does not lie inside the vessel.
+        /// </summary>
+        public bool ChangeHeight(float maxDistance, float adj0Height, float adj100Height)
+        {
+            VesselH = maxDistance - SocketH;
+            AdjDist0 = maxDistance - adj0Height;
+            AdjDist100 = maxDistance - adj100Height;
+            RecalcPercentTable();
+            return adj0Height >= 0f && adj0Height < adj100Height && adj100Height <= VesselH;
+        }
+
+        public float GetDisplayedDistance(float percentX)
+        {
+            return MaxDistance - GetDisplayedHeight(percentX);
+        }
+
+        /// <summary>Level in percent of the adjusted range.</summary>
+        public float GetDisplayedPercent(float percentX)
+        {
+            float span = AdjDist0 - AdjDist100;
+            return span == 0f ? 0f : (AdjDist0 - GetDisplayedDistance(percentX)) / span * 100f;
+        }
+    }
+
+    /// <summary>
+    /// What LinTabManager and LinTabManagerBar share. PercentTable: X is the filling height in
+    /// percent of the vessel height, Y the volume in percent of the full volume; ScaledTable holds
+    /// the same points as filling height and volume.
+    /// </summary>
+    public abstract class LinTabManagerBase
+    {
+        public LinTable PercentTable = new LinTable();
+        public LinTable ScaledTable = new LinTable();
+
+        public float VesselH = 100f;
+        public float SocketH;
+        public float Scale0;
+        public float Scale100 = 100f;
+        public int ScalingUnit;
+        public int ScalingFormat;
+
+        /// <summary>Filling heights (above the vessel bottom) of the 0 % and 100 % adjustment.</summary>
+        protected abstract float Adj0AboveBottom { get; }
+        protected abstract float Adj100AboveBottom { get; }
+
+        /// <summary>Takes the device's adjustment, normalised to 0 % and 100 %.</summary>
+        protected abstract void SetAdjustment(float adj0, float adj100);
+
         public void InitPercentTablePoint(float x, float y, int index)
         {
             PercentTable.Set(x, y);
+        }
+
+        /// <summary>Units of a table: the device's length unit and format, and the unit of scalingUnit.</summary>
+        public static void GetUnits(DtmMethodArgument arg, int scalingUnit, out string lengthUnit, out string volumeUnit, out string lengthFmt)
+        {
+            P3Functions f = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
+            UnitList ul = new UnitList(arg.Context.TypeData.UnitTableSelection);
+            lengthUnit = ul.Unit(arg.Variables.GetVariable(f.GetParNameDeviceUnit()).ValueInt);
+            volumeUnit = ul.Unit(scalingUnit);
+            lengthFmt = "0." + "".PadRight(f.FormatInfoDeviceUnit(arg), '0');
         }
 
         /// <summary>
@@ -54,11 +129,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             P3Functions f = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
             InstanceVariables v = arg.Variables;
             double adj0 = 0, adj100 = 0;
-            new MetScanPrMethods().NormalizePhysAdjTo100Percent(v.GetVariable("Level_AdjustmentData_MinPhysicalValue").ValueDbl,
-                v.GetVariable("Level_AdjustmentData_MaxPhysicalValue").ValueDbl, v.GetVariable("Level_AdjustmentData_MinPercentValue").ValueDbl,
-                v.GetVariable("Level_AdjustmentData_MaxPercentValue").ValueDbl, ref adj0, ref adj100);
-            AdjDist0 = (float)adj0;
-            AdjDist100 = (float)adj100;
+            new MetScanPrMethods().NormalizePhysAdjTo100Percent(v.GetVariable(f.GetParNameMinPhysicalValue()).ValueDbl,
+                v.GetVariable(f.GetParNameMaxPhysicalValue()).ValueDbl, v.GetVariable(f.GetParNameMinPercentValue()).ValueDbl,
+                v.GetVariable(f.GetParNameMaxPercentValue()).ValueDbl, ref adj0, ref adj100);
+            SetAdjustment((float)adj0, (float)adj100);
             Scale0 = (float)v.GetVariable(f.GetParNameMinScale(arg)).ValueDbl;
             Scale100 = (float)v.GetVariable(f.GetParNameMaxScale(arg)).ValueDbl;
             ScalingUnit = v.GetVariable(f.GetParNameScalingUnit(arg)).ValueInt;
@@ -76,31 +150,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             CalculateToScaledTank();
         }
 
-        /// <summary>
-        /// New table for a vessel whose bottom lies maxDistance from the sensor: from the bottom
-        /// (0, 0) to the vessel top, with no volume (and scale) yet.
-        /// </summary>
-        public void CreateNewTable(float maxDistance)
+        /// <summary>New table from the bottom (0, 0) to the height h, with no volume (and scale) yet.</summary>
+        public virtual void CreateNewTable(float h)
         {
-            VesselH = maxDistance - SocketH;
             Scale0 = Scale100 = 0f;
             ScaledTable.Pts.Clear();
             ScaledTable.Set(0f, 0f);
-            ScaledTable.Set(VesselH, 0f);
+            ScaledTable.Set(h, 0f);
             RecalcPercentTable();
-        }
-
-        /// <summary>
-        /// Moves the vessel bottom to maxDistance from the sensor and the adjustment to the
-        /// given filling heights. False when the adjustment does not lie inside the vessel.
-        /// </summary>
-        public bool ChangeHeight(float maxDistance, float adj0Height, float adj100Height)
-        {
-            VesselH = maxDistance - SocketH;
-            AdjDist0 = maxDistance - adj0Height;
-            AdjDist100 = maxDistance - adj100Height;
-            RecalcPercentTable();
-            return adj0Height >= 0f && adj0Height < adj100Height && adj100Height <= VesselH;
         }
 
         /// <summary>Adds the point (height, volume), or sets the volume at that height.</summary>
@@ -150,7 +207,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         /// <summary>Volume percent between the 0 % and the 100 % adjustment.</summary>
         public float GetUsedVolumePercent()
         {
-            return Volume(HeightPercentAtDistance(AdjDist100)) - Volume(HeightPercentAtDistance(AdjDist0));
+            return Volume(HeightPercent(Adj100AboveBottom)) - Volume(HeightPercent(Adj0AboveBottom));
         }
 
         public float GetDisplayedHeight(float percentX)
@@ -158,23 +215,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             return percentX / 100f * VesselH;
         }
 
-        public float GetDisplayedDistance(float percentX)
-        {
-            return MaxDistance - GetDisplayedHeight(percentX);
-        }
-
-        /// <summary>Level in percent of the adjusted range.</summary>
-        public float GetDisplayedPercent(float percentX)
-        {
-            float span = AdjDist0 - AdjDist100;
-            return span == 0f ? 0f : (AdjDist0 - GetDisplayedDistance(percentX)) / span * 100f;
-        }
-
         /// <summary>Volume in percent of the volume between the two adjustment heights.</summary>
         public float GetDisplayedLinPercent(float percentX)
         {
-            float v0 = Volume(HeightPercentAtDistance(AdjDist0));
-            float v100 = Volume(HeightPercentAtDistance(AdjDist100));
+            float v0 = Volume(HeightPercent(Adj0AboveBottom));
+            float v100 = Volume(HeightPercent(Adj100AboveBottom));
             return v100 == v0 ? 0f : (Volume(percentX) - v0) / (v100 - v0) * 100f;
         }
 
@@ -184,9 +229,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             return Scale0 + GetDisplayedLinPercent(percentX) / 100f * (Scale100 - Scale0);
         }
 
-        private float HeightPercentAtDistance(float distance)
+        private float HeightPercent(float height)
         {
-            return VesselH == 0f ? 0f : (MaxDistance - distance) / VesselH * 100f;
+            return VesselH == 0f ? 0f : height / VesselH * 100f;
         }
 
         /// <summary>Volume percent at a height percent; linear (x = y) without points.</summary>
@@ -200,36 +245,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         /// volume; linear while there is no volume); the scale follows the volumes at the
         /// adjustment heights.
         /// </summary>
-        private void RecalcPercentTable()
+        protected void RecalcPercentTable()
         {
-            LinTabMath.ToPercent(ScaledTable, PercentTable, VesselH);
-            if (LinTabMath.MaxVolume(ScaledTable) > 0f)
+            float vMax = 0f;
+            foreach (LinTable.LinPoint p in ScaledTable.Pts)
+                vMax = System.Math.Max(vMax, p.Y);
+            PercentTable.Pts.Clear();
+            foreach (LinTable.LinPoint p in ScaledTable.Pts)
             {
-                Scale0 = ScaledTable.GetY(Adj0Height);
-                Scale100 = ScaledTable.GetY(Adj100Height);
+                float x = HeightPercent(p.X);
+                PercentTable.Pts.Add(new LinTable.LinPoint(x, vMax > 0f ? p.Y / vMax * 100f : x));
             }
-        }
-    }
-
-    /// <summary>Conversion shared by LinTabManager and LinTabManagerBar.</summary>
-    internal static class LinTabMath
-    {
-        internal static float MaxVolume(LinTable scaled)
-        {
-            float max = 0f;
-            foreach (LinTable.LinPoint p in scaled.Pts)
-                max = System.Math.Max(max, p.Y);
-            return max;
-        }
-
-        internal static void ToPercent(LinTable scaled, LinTable percent, float vesselH)
-        {
-            float vMax = MaxVolume(scaled);
-            percent.Pts.Clear();
-            foreach (LinTable.LinPoint p in scaled.Pts)
+            if (vMax > 0f)
             {
-                float x = vesselH == 0f ? 0f : p.X / vesselH * 100f;
-                percent.Pts.Add(new LinTable.LinPoint(x, vMax > 0f ? p.Y / vMax * 100f : x));
+                Scale0 = ScaledTable.GetY(Adj0AboveBottom);
+                Scale100 = ScaledTable.GetY(Adj100AboveBottom);
             }
         }
     }

@@ -15,7 +15,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			{
 				case "StartSetupAssistent":
 				case "StartSetupAssistentProTrac":
-					navigator = new SetupAssiNavigator(arg, assistentType);
+					// FMCW and Bar80 devices have setup assistants of their own.
+					if (context.FunctionNameSpace == "P3FMCW")
+						navigator = new SetupAssiNavigatorFmcw(arg, assistentType);
+					else if (context.FunctionNameSpace == "P3Bar")
+						navigator = new SetupAssiNavigatorBar80(arg, assistentType);
+					else
+						navigator = new SetupAssiNavigator(arg, assistentType);
+					break;
+				case "StartHwExchangeAssistent":
+					navigator = new HwExNavigator(arg, assistentType);
 					break;
 				case "StartImportAssistent":
 					navigator = new ImportAssiNavigator(arg, assistentType);

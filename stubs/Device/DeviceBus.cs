@@ -3,7 +3,8 @@
 // It takes the communication wrapper stand-in's frames, picks the device by address (connect) or
 // sub address (request attribute subAddr) and answers through IFdtCommunicationEvents:
 //   <VvoConnect address=".." pw=".."/> -> <VvoConnectResponse status="0|4" childBus=".."/>
-//   <VvoScan range="1-15"/> -> <VvoScanResponse status="0"><Device address=".." [ident]/></VvoScanResponse>
+//   <VvoScan range="0;15"/> -> <VvoScanResponse status="0"><Device address=".." [ident]/></VvoScanResponse>
+//   (the devices the connected gateway finds on its bus: every other device in range)
 //   other requests go to Device.Answer; no device at the address answers status="4" (no response).
 using System;
 using System.Collections.Generic;
@@ -120,14 +121,14 @@ namespace DeviceStandIn
 			return new XElement("FDT", new XElement("SupportedProtocols", protocol)).ToString();
 		}
 
-		/// <summary>The devices whose address lies in range ("1-15", "1,3,5" or a mix).</summary>
+		/// <summary>The devices other than the connected one whose address lies in range ("start;end" parts joined by ',').</summary>
 		private XElement Scan(string range)
 		{
 			XElement response = new XElement("VvoScanResponse", new XAttribute("status", 0));
 			foreach (Device d in Devices)
 			{
 				int address;
-				if (!int.TryParse(d.Address, NumberStyles.Integer, CultureInfo.InvariantCulture, out address) || !InRange(address, range ?? ""))
+				if (d == connected || !int.TryParse(d.Address, NumberStyles.Integer, CultureInfo.InvariantCulture, out address) || !InRange(address, range ?? ""))
 					continue;
 				XElement found = new XElement("Device", new XAttribute("address", d.Address));
 				foreach (KeyValuePair<string, string> ident in d.Ident)
@@ -139,9 +140,9 @@ namespace DeviceStandIn
 
 		private static bool InRange(int address, string range)
 		{
-			foreach (string part in range.Split(new char[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries))
+			foreach (string part in range.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
 			{
-				string[] ends = part.Split('-');
+				string[] ends = part.Split(';');
 				int low = int.Parse(ends[0].Trim(), CultureInfo.InvariantCulture);
 				int high = ends.Length > 1 ? int.Parse(ends[1].Trim(), CultureInfo.InvariantCulture) : low;
 				if (address >= low && address <= high)

@@ -1,5 +1,5 @@
 // Stand-in for the FDT 1.2 channel interfaces of the Jigfdt.Fdt100 interop assembly (IFdtChannel,
-// IFdtChannelCollection) and for FDTFUNCTIONSLib.ChannelDictionaryForFdtClass, the FDT helper
+// IFdtChannelScan, IFdtChannelCollection) and for FDTFUNCTIONSLib.ChannelDictionaryForFdtClass, the FDT helper
 // library's keyed channel collection that a DTM hands to the frame from IDtmChannel.GetChannels.
 using System.Collections;
 using System.Collections.Generic;
@@ -11,6 +11,14 @@ namespace Jigfdt.Fdt100
 	{
 		string GetChannelParameters(string parameterPath, string protocolId);
 		bool SetChannelParameters(string parameterPath, string protocolId, string xmlDocument);
+	}
+
+	/// <summary>Bus scan of a communication channel; the result comes as IDtmScanEvents/IDtmEvents.OnScanResponse.</summary>
+	public interface IFdtChannelScan
+	{
+		bool CancelAction(string invokeId);
+		/// <param name="request">FDT 1.2.1 scan request (FDTScanRequestSchema), or "" for a scan of all addresses</param>
+		bool ScanRequest(string invokeId, string request);
 	}
 
 	/// <summary>The channels of a DTM, by key.</summary>

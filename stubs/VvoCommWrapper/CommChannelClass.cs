@@ -1,15 +1,55 @@
 // Stands in for CommChannelClass of the native COM communication wrapper VvoCommWrapper: the
 // communication channel of a gateway DTM, which scans the bus below through the DTM's cWrapperClass
-// and keeps the devices a scan result names as the channel's children.
+// and keeps the devices a scan result names as the channel's children. It is the channel object the
+// frame gets (IFdtChannel, IFdtChannelScan) and raises the frame's calls as events to the DTM.
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
+using Jigfdt.Fdt100;
 
 namespace VvoCommWrapper
 {
-	public class CommChannelClass
+	public delegate void __CommChannel_OnGetChannelParametersEventHandler(string parameterPath, string protocolId, ref string xml);
+	public delegate void __CommChannel_OnSetChannelParametersEventHandler(string parameterPath, string protocolId, string xml, ref bool success);
+	public delegate void __CommChannel_OnScanRequestEventHandler(string invokeId, string request, ref bool success);
+	public delegate void __CommChannel_OnScanCancelEventHandler(string invokeId, ref bool success);
+
+	public class CommChannelClass : IFdtChannel, IFdtChannelScan
 	{
 		private cWrapperClass server;
+
+		public event __CommChannel_OnGetChannelParametersEventHandler OnGetChannelParameters;
+		public event __CommChannel_OnSetChannelParametersEventHandler OnSetChannelParameters;
+		public event __CommChannel_OnScanRequestEventHandler OnScanRequest;
+		public event __CommChannel_OnScanCancelEventHandler OnScanCancel;
+
+		public string GetChannelParameters(string parameterPath, string protocolId)
+		{
+			string xml = "";
+			if (OnGetChannelParameters != null) OnGetChannelParameters(parameterPath, protocolId, ref xml);
+			return xml;
+		}
+
+		public bool SetChannelParameters(string parameterPath, string protocolId, string xmlDocument)
+		{
+			bool success = false;
+			if (OnSetChannelParameters != null) OnSetChannelParameters(parameterPath, protocolId, xmlDocument, ref success);
+			return success;
+		}
+
+		public bool ScanRequest(string invokeId, string request)
+		{
+			bool success = false;
+			if (OnScanRequest != null) OnScanRequest(invokeId, request, ref success);
+			return success;
+		}
+
+		public bool CancelAction(string invokeId)
+		{
+			bool success = false;
+			if (OnScanCancel != null) OnScanCancel(invokeId, ref success);
+			return success;
+		}
 
 		/// <summary>The devices found by scans, one ScanIdentification element each.</summary>
 		public readonly List<XElement> Children = new List<XElement>();
@@ -20,7 +60,7 @@ namespace VvoCommWrapper
 			this.server = server;
 		}
 
-		/// <summary>Scans the addresses in range ("1-15", "1,3,5"); the result comes as the server's OnScanResponse.</summary>
+		/// <summary>Scans the addresses in range ("0;15", "1;5,10;10"); the result comes as the server's OnScanResponse.</summary>
 		public void StartScan(string addressRange)
 		{
 			if (server == null)

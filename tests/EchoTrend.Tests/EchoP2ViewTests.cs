@@ -16,23 +16,10 @@ namespace EchoTrend.Tests
     /// <summary>The P2 echo curve view, the echo data table and the false signal page.</summary>
     public class EchoP2ViewTests
     {
-        private class Host : IHostInterface
-        {
-            public int Changed;
-            public void OnParameterChanged(bool treeUpdateRequired) { Changed++; }
-            public string DoActions(string actionType, string actionData) { return "0"; }
-            public string DoActions(string actionType, string actionData, int blockNo) { return "0"; }
-            public void OnMinimalSizeChanged() { }
-            public bool StartCommJob(JobRequestData rd) { return false; }
-            public InstanceVariables GetOnlineDeviceData() { return null; }
-            public bool AssistantMode() { return false; }
-            public int FdtAppId() { return 0; }
-        }
-
         private readonly DtmContext context = new DtmContext { Plattform = "P2" };
         private readonly TextProvider dictionary = new TextProvider(System.IO.Path.Combine(new VendorSpecifics.Installation("").InstallPath, "language"));
         private readonly InstanceVariables devData = new InstanceVariables(true);
-        private readonly Host host = new Host();
+        private readonly TestHost host = new TestHost { Result = "0" };
 
         public EchoP2ViewTests()
         {

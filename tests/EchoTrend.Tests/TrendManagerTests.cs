@@ -18,22 +18,8 @@ namespace EchoTrend.Tests
     /// <summary>DTM trend and device trend through their managers, the trend page and its view.</summary>
     public class TrendManagerTests
     {
-        private class Host : IHostInterface
-        {
-            public InstanceVariables Data;
-            public string Action = "", ActionData;
-            public void OnParameterChanged(bool treeUpdateRequired) { }
-            public string DoActions(string actionType, string actionData) { Action += actionType + ";"; ActionData = actionData; return "1"; }
-            public string DoActions(string actionType, string actionData, int blockNo) { return DoActions(actionType, actionData); }
-            public void OnMinimalSizeChanged() { }
-            public bool StartCommJob(JobRequestData rd) { return true; }
-            public InstanceVariables GetOnlineDeviceData() { return Data; }
-            public bool AssistantMode() { return false; }
-            public int FdtAppId() { return 12; }
-        }
-
         private readonly TextProvider dictionary = new TextProvider(Path.Combine(new VendorSpecifics.Installation("").InstallPath, "language"));
-        private readonly Host host = new Host();
+        private readonly TestHost host = new TestHost();
         private readonly string serial = "T" + Guid.NewGuid().ToString("N").Substring(0, 8);
 
         public TrendManagerTests()

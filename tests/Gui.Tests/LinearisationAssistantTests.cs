@@ -59,6 +59,43 @@ namespace Gui.Tests
             Find<Control>(root, name).Controls.OfType<TextBox>().Single().Text = text;
         }
 
+        // Goes from the first page through the tank calculation steps to the final page, with a
+        // standing cylinder (1 m, 2 m long, dished ends) and a fading out range of 0.2 m at the top.
+        static AssistentPageBase CalculateCylinder(AssiNavigator nav, System.Func<TankDefinitionBase> tank, DtmMethodArgument arg, Form host, string modeButton)
+        {
+            AssistentPageBase page = Page(nav, arg, host);
+            Find<RadioButton>(page, modeButton).Checked = true;
+            foreach (string step in new[] { "selection", "center", "top", "bottom", "table", "emptyDistance", "fadingOutRangeT", "final" })
+            {
+                Assert.True(page.ValidatePage());
+                nav.NextStep(arg);
+                Assert.Equal(step, nav.CurrentStep.Name);
+                if (step == "center")
+                {
+                    TankDefinitionSt st = (TankDefinitionSt)tank();
+                    st.Unit = "m";
+                    st.InnerDia = 1;
+                    st.CentralHeight = 2;
+                }
+                page = Page(nav, arg, host);
+                if (step == "fadingOutRangeT")
+                    Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(page, "sgTextBoxDistanzA").CurrentValue = "0.2";
+            }
+            return page;
+        }
+
+        // An offline table navigator standing at the table step for the given tank.
+        static LinearizationNavigator AtTableStep(DtmMethodArgument arg, TankDefinitionBase tank)
+        {
+            LinearizationNavigator nav = new LinearizationNavigator(arg, "StartLinearizationAssistent");
+            nav.Initialize(arg);
+            nav.LinearizationMode = (int)LinearizationNavigator.LinTableMode.OfflineTable;
+            nav.tank = tank;
+            while (nav.CurrentStep.Name != "table")
+                nav.NextStep(arg);
+            return nav;
+        }
+
         // Tank calculation mode: a standing cylinder (1 m, 2 m long, dished ends) is edited, its table
         // calculated, the empty distance and a fading out range of 0.2 m at the top set; the final
         // page writes the table and the adjustment into the data set and the assistant asks for
@@ -72,24 +109,7 @@ namespace Gui.Tests
             using (Form host = new Form { Width = 1000, Height = 800 })
             {
             host.Show();
-            AssistentPageBase page = Page(nav, arg, host);
-            Find<RadioButton>(page, "radioButtonOffline").Checked = true;
-            foreach (string step in new[] { "selection", "center", "top", "bottom", "table", "emptyDistance", "fadingOutRangeT", "final" })
-            {
-                Assert.True(page.ValidatePage());
-                nav.NextStep(arg);
-                Assert.Equal(step, nav.CurrentStep.Name);
-                if (step == "center")
-                {
-                    TankDefinitionSt st = (TankDefinitionSt)nav.tank;
-                    st.Unit = "m";
-                    st.InnerDia = 1;
-                    st.CentralHeight = 2;
-                }
-                page = Page(nav, arg, host);
-                if (step == "fadingOutRangeT")
-                    Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(page, "sgTextBoxDistanzA").CurrentValue = "0.2";
-            }
+            AssistentPageBase page = CalculateCylinder(nav, () => nav.tank, arg, host, "radioButtonOffline");
             Assert.True(nav.CurrentStep.LastStep);
             Assert.True(page.ValidatePage());
 
@@ -169,12 +189,7 @@ namespace Gui.Tests
                 foreach (TankDefinitionBase tank in new TankDefinitionBase[] { st, ly, sphere })
                 {
                     DtmMethodArgument arg = Arg();
-                    LinearizationNavigator nav = new LinearizationNavigator(arg, "StartLinearizationAssistent");
-                    nav.Initialize(arg);
-                    nav.LinearizationMode = (int)LinearizationNavigator.LinTableMode.OfflineTable;
-                    nav.tank = tank;
-                    while (nav.CurrentStep.Name != "table")
-                        nav.NextStep(arg);
+                    LinearizationNavigator nav = AtTableStep(arg, tank);
                     Page(nav, arg, host);
                     var pts = nav.Ltm.ScaledTable.Pts;
                     for (int i = 1; i < pts.Count; i++)
@@ -211,12 +226,7 @@ namespace Gui.Tests
 
             DtmMethodArgument arg = Arg();
             arg.Context.ViewerPath = viewer;
-            LinearizationNavigator nav = new LinearizationNavigator(arg, "StartLinearizationAssistent");
-            nav.Initialize(arg);
-            nav.LinearizationMode = (int)LinearizationNavigator.LinTableMode.OfflineTable;
-            nav.tank = new TankDefinitionSphere { Unit = "m", InnerDia = 2 };
-            while (nav.CurrentStep.Name != "table")
-                nav.NextStep(arg);
+            LinearizationNavigator nav = AtTableStep(arg, new TankDefinitionSphere { Unit = "m", InnerDia = 2 });
             using (Form host = new Form { Width = 1000, Height = 800 })
             {
                 host.Show();
@@ -259,24 +269,7 @@ namespace Gui.Tests
             using (Form host = new Form { Width = 1000, Height = 800 })
             {
                 host.Show();
-                AssistentPageBase page = Page(nav, arg, host);
-                Find<RadioButton>(page, "radioButtonTankCalculation").Checked = true;
-                foreach (string step in new[] { "selection", "center", "top", "bottom", "table", "emptyDistance", "fadingOutRangeT", "final" })
-                {
-                    Assert.True(page.ValidatePage());
-                    nav.NextStep(arg);
-                    Assert.Equal(step, nav.CurrentStep.Name);
-                    if (step == "center")
-                    {
-                        TankDefinitionSt st = (TankDefinitionSt)nav.tank;
-                        st.Unit = "m";
-                        st.InnerDia = 1;
-                        st.CentralHeight = 2;
-                    }
-                    page = Page(nav, arg, host);
-                    if (step == "fadingOutRangeT")
-                        Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(page, "sgTextBoxDistanzA").CurrentValue = "0.2";
-                }
+                AssistentPageBase page = CalculateCylinder(nav, () => nav.tank, arg, host, "radioButtonTankCalculation");
                 Assert.True(page.ValidatePage());
                 // The sensor sits 0.5 m above the bottom: 0 % at the bottom, 100 % 0.2 m below the top.
                 Assert.Equal(-0.5, arg.Variables.GetVariable(f.GetParNameMinPhysicalValue()).ValueDbl, 3);

@@ -96,11 +96,37 @@ namespace Gui.Tests
             Assert.Equal("GenericAssistent", find<Panel>(view, "panelAssistent").Controls["Assistent"].GetType().Name);
         }
 
+        // Online parameterisation against the device stand-in: identification, upload of the shown page
+        // (the device's tag), the page editable; Apply downloads a changed value (a number, as above) into the device.
+        [Fact]
+        public void OnlineParameterisationUploadsThePageAndDownloadsAChange()
+        {
+            DeviceStandIn.DeviceBus bus = DeviceStandIn.DeviceBus.Load(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData/p3_10162.xml"));
+            frame.DialogAnswer = "<FDT xmlns=\"x-schema:FDTUserMessageSchema.xml\"><FDTUserMessage resultMessage=\"buttonOk\"/></FDT>";
+            dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", "10162", "10162", "planningEngineer", 1033);
+            bus.Devices[0].SetG3(1003, "VU16;VU16", "45;32");   // DeviceConfig: the page upload reads the units from it
+            Assert.True(frame.Connect(dtm, bus));
+            Control view = ((GenericControl)UserInterfaceHost.Open(dtm, 12, frame.NewInvokeId())).InnerControl;
+            using (Form form = UserInterfaceHost.Window(view.Parent, "test"))
+            {
+                form.Show();
+                Panel page = find<Panel>(view, "panelPage");
+                Assert.True(Frame.WaitFor(() => box(page, "LT-300") != null, 30000), string.Join("\n", frame.Events));
+                TextBox tag = box(page, "LT-300");
+                Assert.True(tag.Enabled && page.Controls[0].Enabled && find<Button>(view, "cmdApply").Enabled);
+
+                tag.Text = "12.5";
+                find<Button>(view, "cmdApply").PerformClick();
+                Assert.True(Frame.WaitFor(() => bus.Devices[0].GetG3(1005).StartsWith("12.5;"), 30000), string.Join("\n", frame.Events));
+            }
+        }
+
         [Theory]
         [InlineData(5)]
         [InlineData(6)]
         [InlineData(9)]
         [InlineData(15)]
+        [InlineData(17)]
         public void FunctionOpensMainView(int functionId)
         {
             Assert.Equal("MainView", open(functionId).GetType().Name);

@@ -529,6 +529,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                         result = "1";
                     break;
                 }
+                case "HwExchange":
+                {
+                    // The restored data set of the old device goes into the new electronics.
+                    rd.JobType = context.Plattform == "P3" ? CommJob.JobTypes.hardwareExchangeP3 : CommJob.JobTypes.hardwareExchangeP2;
+                    rd.SpecificData = actionData;
+                    rd.HideProgress = false;
+                    rd.SendFdtOnProgress = false;
+                    if (startCommJob(rd) == false)
+                        result = "0";
+                    else
+                        result = "1";
+                    break;
+                }
                 case "assistantDownload":
                 {
                     rd.JobType = CommJob.JobTypes.assistantDownload;
@@ -686,6 +699,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 case "StartDielectricAssistent":
                 case "StartChangeAddressAssistent":
                 case "StartFalseSignalAssistentP3":
+                case "StartHwExchangeAssistent":
                 {
                     if (assistent == null)
                         assistent = new ZALVAREN.EddDtmSuite.Runtime.GUI.GenericAssistent();
@@ -939,6 +953,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             // The panel sizes are recalculated last, after the navigation area and splitter
             // visibility have been restored.
             this.resizeParameterPanel(); 
+            // A view opened for the assistant alone closes with it.
+            if (fdtAppId == (int)FdtInterface.DtmFunctions.FunctionID.zalvarenCommissioningAssistant || fdtAppId == (int)FdtInterface.DtmFunctions.FunctionID.zalvarenHwExchange)
+                prepareReadyToClose();
          }
         #endregion
     }

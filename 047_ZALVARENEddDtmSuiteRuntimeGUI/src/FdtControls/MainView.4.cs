@@ -347,7 +347,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls {
                     String onlineData = dtmCore.SendPrivateMessage( "GetOnlineData", "" );
                     InstanceVariables onlInstVar = InstanceVariables.DeSerialize( onlineData );
                     // For application ids 6 and 9 the device data is merged from online data, for
-                    // 1, 5, 12, 15 and 17 from offline data; any other id leaves devData
+                    // 1, 5, 12, 15, 17, 23 and 29 from offline data; any other id leaves devData
                     // unchanged.
                     devData.Merge( onlInstVar );
                     devData.ProvDataSetState = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
@@ -357,6 +357,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls {
                 case 12:
                 case 15:
                 case 17:
+                case 23:
+                case 29:
                     devData.Merge( instanceData );
                     devData.ProvDataSetState = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
                     break;

@@ -304,6 +304,15 @@ private bool initialize()
         this.menuItemChangeAddress.Visible = false;
     }
 
+    else if (this.fdtAppId == (int)DtmFunctions.FunctionID.zalvarenCommissioningAssistant || this.fdtAppId == (int)DtmFunctions.FunctionID.zalvarenHwExchange)
+    {
+        // Setup assistant and hardware exchange: the view holds only their assistant.
+        this.panelLeft.Visible = false;
+        this.showNavigationArea = false;
+        this.state = GuiStates.running;
+        this.startAssistent(this.fdtAppId == (int)DtmFunctions.FunctionID.zalvarenHwExchange ? "StartHwExchangeAssistent" : "StartSetupAssistent", 0);
+    }
+
     else if (this.fdtAppId == (int)FdtInterface.DtmFunctions.FunctionID.fdtCalibration)
     {
         this.panelLeft.Visible = false;

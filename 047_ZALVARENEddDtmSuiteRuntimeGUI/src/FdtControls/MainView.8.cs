@@ -34,7 +34,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             // and used for the equal check, echo curve availability, default dataset detection and
             // automatic upload decisions below.
             DtmMethodsBase functions = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
-            System.IO.File.AppendAllText("/tmp/fn_dbg.txt", messageType + " " + data + " state=" + state + " tc=" + context.OnlineInfo.TypeCheckState + "\n");
 
             if (messageType == "ServiceCallbackProgress")
             {
@@ -919,6 +918,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                         }
 
                     case 1:
+                    case 23:  // hardware exchange
+                    case 29:  // setup assistant
                         // The reduced handler finishes a pending close and returns to running
                         // after a full upload, a full download or a wear check. Any other result
                         // only reaches the assistant.

@@ -28,7 +28,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 		private bool applyPage()
 		{
 			IPageInterface page = pageControl as IPageInterface;
-			System.IO.File.AppendAllText("/tmp/fn_dbg.txt", "APPLY " + (page == null) + " state=" + state + " pending=" + (pendingCommJob != null) + "\n");
 			if (page != null && !page.OnApply())
 				return false;
 			if (fdtAppId == fdtApplicationId_EXPERT)

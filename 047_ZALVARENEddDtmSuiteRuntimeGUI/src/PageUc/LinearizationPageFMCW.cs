@@ -170,13 +170,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
         protected override bool AddInitialisation()
         {
             DtmMethodArgument arg = new DtmMethodArgument(devData, context, dictionary, blockNo, paramList);
-            P3Functions f = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
             ltm = new LinTabManager();
             ltm.LoadFromDevice(arg);
-            UnitList ul = new UnitList(context.TypeData.UnitTableSelection);
-            lengthUnit = ul.Unit(devData.GetVariable(f.GetParNameDeviceUnit()).ValueInt);
-            volumeUnit = ul.Unit(ltm.ScalingUnit);
-            lengthFmt = "0." + "".PadRight(f.FormatInfoDeviceUnit(arg), '0');
+            LinTabManagerBase.GetUnits(arg, ltm.ScalingUnit, out lengthUnit, out volumeUnit, out lengthFmt);
             linTabEditor1.Initialize(ltm);
             linTabEditor2.Initialize(ltm);
             ShowEffectiveVolume();

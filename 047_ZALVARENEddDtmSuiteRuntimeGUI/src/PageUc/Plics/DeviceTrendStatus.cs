@@ -15,6 +15,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 	{
 		protected RTBox rtBox1;
 		protected Button btAssistant;
+		/// <summary>The assistant the button starts.</summary>
+		protected string assistant = "StartDeviceTrendAssistent";
 
 		public DeviceTrendStatus()
 		{
@@ -60,7 +62,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 		private void btAssistant_Click(object sender, EventArgs e)
 		{
 			if (host != null)
-				host.DoActions("StartAssistent", "StartDeviceTrendAssistent");
+				host.DoActions("StartAssistent", assistant);
 		}
 	}
 }
