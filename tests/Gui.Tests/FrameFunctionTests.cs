@@ -71,5 +71,19 @@ namespace Gui.Tests
                 Assert.DoesNotContain(frame.Events, e => e.StartsWith("CloseActiveXControlRequest"));
             }
         }
+
+        // Hardware exchange (function 23): the view opened for it holds only the exchange assistant,
+        // which starts on its intro page.
+        [Fact]
+        public void HardwareExchangeOpensItsAssistant()
+        {
+            Control view = open(23);
+            using (Form form = show(view))
+            {
+                Control assistant = view.Controls.Find("panelAssistent", true)[0].Controls["Assistent"];
+                Assert.Equal("GenericAssistent", assistant.GetType().Name);
+                Assert.Equal("IntroPage", assistant.Controls.Find("page", true)[0].GetType().Name);
+            }
+        }
     }
 }

@@ -13,19 +13,6 @@ namespace Gui.Tests
 {
     public class LinearisationPageTests
     {
-        class Host : IHostInterface
-        {
-            public int Changes;
-            public void OnParameterChanged(bool treeUpdateRequired) { Changes++; }
-            public string DoActions(string actionType, string actionData) { return "1"; }
-            public string DoActions(string actionType, string actionData, int blockNo) { return "1"; }
-            public void OnMinimalSizeChanged() { }
-            public bool StartCommJob(JobRequestData rd) { return true; }
-            public InstanceVariables GetOnlineDeviceData() { return null; }
-            public bool AssistantMode() { return false; }
-            public int FdtAppId() { return 0; }
-        }
-
         // The FMCW table page shows the device's table (0/0, 50/30, 100/100); a linearised percent
         // typed into the first editor is written into LinTabY of the data set as changed.
         [Fact]
@@ -41,7 +28,7 @@ namespace Gui.Tests
             arg.Context.DtmPath = new VendorSpecifics.Installation("").InstallPath;
             var dictionary = new ZALVAREN.EddDtmSuite.Runtime.Text.TextProvider(System.IO.Path.Combine(arg.Context.DtmPath, "language"));
             dictionary.LoadTextStorage(1033);
-            Host host = new Host();
+            TestHost host = new TestHost();
             LinearizationPageFmcw page = new LinearizationPageFmcw();
             using (Form form = new Form())
             {

@@ -18,20 +18,7 @@ namespace Gui.Tests
     // dynamic values the main view collects.
     public class PagesTests
     {
-        class Host : IHostInterface
-        {
-            public List<string> Actions = new List<string>();
-            public void OnParameterChanged(bool treeUpdateRequired) { }
-            public string DoActions(string actionType, string actionData) { Actions.Add(actionType + ":" + actionData); return "1"; }
-            public string DoActions(string actionType, string actionData, int blockNo) { return DoActions(actionType, actionData); }
-            public void OnMinimalSizeChanged() { }
-            public bool StartCommJob(JobRequestData rd) { return true; }
-            public InstanceVariables GetOnlineDeviceData() { return null; }
-            public bool AssistantMode() { return false; }
-            public int FdtAppId() { return 0; }
-        }
-
-        readonly Host host = new Host();
+        readonly TestHost host = new TestHost();
         readonly DtmContext context = new DtmContext { DtmPath = new VendorSpecifics.Installation("").InstallPath, LanguageId = "1033" };
         readonly InstanceVariables devData = new InstanceVariables(true);
         readonly TextProvider dictionary;

@@ -1,0 +1,72 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using FrameStandIn;
+using Jigfdt.Fdt100;
+using Xunit;
+
+namespace Gui.Tests
+{
+	// The menu jobs of MainView, clicked as the options menu wires them, against the device stand-in.
+	public class MainViewMenuTests
+	{
+		private const string ok = "<FDT xmlns=\"x-schema:FDTUserMessageSchema.xml\"><FDTUserMessage resultMessage=\"buttonOk\"/></FDT>";
+		private readonly Frame frame = new Frame();
+		private readonly DeviceStandIn.DeviceBus bus = DeviceStandIn.DeviceBus.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData/p3_10162.xml"));
+		private IDtm dtm;
+
+		private IDtm start()
+		{
+			frame.DialogAnswer = ok;
+			dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", "10162", "10162", "planningEngineer", 1033);
+			bus.Devices[0].SetG3(1003, "VU16;VU16", "45;32");   // DeviceConfig: the page upload reads the units from it
+			return dtm;
+		}
+
+		// Function 12 online, shown until the device's tag is on the page.
+		private Control openOnline(out Form form)
+		{
+			Assert.True(frame.Connect(dtm, bus));
+			Control view = ((GenericControl)UserInterfaceHost.Open(dtm, 12, frame.NewInvokeId())).InnerControl;
+			form = UserInterfaceHost.Window(view.Parent, "test");
+			form.Show();
+			Assert.True(Frame.WaitFor(() => box(view, "LT-300") != null, 30000), string.Join("\n", frame.Events));
+			return view;
+		}
+
+		private static TextBox box(Control parent, string text)
+		{
+			foreach (Control c in parent.Controls)
+			{
+				if (c is TextBox && c.Text == text) return (TextBox)c;
+				TextBox inner = box(c, text);
+				if (inner != null) return inner;
+			}
+			return null;
+		}
+
+		// The options menu: service login, -, export, import, -, service recording, -, load all, -, change address.
+		private static Menu options(Control view)
+		{
+			foreach (ToolBarButton button in ((ToolBar)view.Controls.Find("toolBar1", true)[0]).Buttons)
+				if (button.DropDownMenu != null && button.DropDownMenu.MenuItems.Count == 10)
+					return button.DropDownMenu;
+			return null;
+		}
+
+		// Load all reads the whole data set from the device: a value changed in the device shows up.
+		[Fact]
+		public void LoadAllReadsTheDevicesValues()
+		{
+			start();
+			Form form;
+			Control view = openOnline(out form);
+			using (form)
+			{
+				bus.Devices[0].SetG3(1005, "VCHAR[32];VCHAR[32]", "LT-301;Level sensor 162");
+				options(view).MenuItems[7].PerformClick();
+				Assert.True(Frame.WaitFor(() => box(view, "LT-301") != null, 30000), string.Join("\n", frame.Events));
+			}
+		}
+	}
+}
