@@ -8,19 +8,24 @@ using Xunit;
 namespace Gui.Tests
 {
 	// The menu jobs of MainView, clicked as the options menu wires them, against the device stand-in.
-	public class MainViewMenuTests
+	public class MainViewMenuTests : IDisposable
 	{
 		private const string ok = "<FDT xmlns=\"x-schema:FDTUserMessageSchema.xml\"><FDTUserMessage resultMessage=\"buttonOk\"/></FDT>";
 		private readonly Frame frame = new Frame();
 		private readonly DeviceStandIn.DeviceBus bus = DeviceStandIn.DeviceBus.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData/p3_10162.xml"));
 		private IDtm dtm;
 
-		private IDtm start()
+		// ends the DTM's cyclic jobs, which would otherwise call into this test's closed view
+		public void Dispose()
+		{
+			if (dtm != null) dtm.PrepareToRelease();
+		}
+
+		private void start()
 		{
 			frame.DialogAnswer = ok;
 			dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", "10162", "10162", "planningEngineer", 1033);
 			bus.Devices[0].SetG3(1003, "VU16;VU16", "45;32");   // DeviceConfig: the page upload reads the units from it
-			return dtm;
 		}
 
 		// Function 12 online, shown until the device's tag is on the page.
@@ -66,7 +71,40 @@ namespace Gui.Tests
 				bus.Devices[0].SetG3(1005, "VCHAR[32];VCHAR[32]", "LT-301;Level sensor 162");
 				options(view).MenuItems[7].PerformClick();
 				Assert.True(Frame.WaitFor(() => box(view, "LT-301") != null, 30000), string.Join("\n", frame.Events));
+				Assert.Contains("fdt:tag=\"LT-301\"", ((IDtmParameter)dtm).GetParameters(""));
 			}
+		}
+
+		// Export writes the data set to the data file named in the save dialog; the import assistant's reader
+		// takes it back as a data set of this device type.
+		[Fact]
+		public void ExportWritesTheDataFile()
+		{
+			start();
+			string file = Path.Combine(Path.GetTempPath(), "menu_export.dtm2");
+			File.Delete(file);
+			Control view = ((GenericControl)UserInterfaceHost.Open(dtm, 1, frame.NewInvokeId())).InnerControl;
+			using (Form form = UserInterfaceHost.Window(view.Parent, "test"))
+			using (Timer timer = new Timer { Interval = 200 })
+			{
+				form.Show();
+				timer.Tick += (s, e) =>
+				{
+					foreach (Form f in Application.OpenForms)
+						if (f.Modal && f.Text == "Save As")
+						{
+							foreach (Control c in f.Controls) if (c is ComboBox && c.Text == "") c.Text = file;
+							foreach (Control c in f.Controls) if (c is Button && c.Text == "Save") ((Button)c).PerformClick();
+							return;
+						}
+				};
+				timer.Start();
+				options(view).MenuItems[2].PerformClick();
+			}
+			Assert.True(File.Exists(file));
+			var data = (ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables)ZALVAREN.EddDtmSuite.GenericSerialization.ReadObjectFromXml(file, typeof(ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables));
+			Assert.Equal("10162", data.GetVariable("SubDeviceType").ValueStr);
+			Assert.Contains("fdt:tag=\"" + data.GetVariable("DeviceTag").ValueStr + "\"", ((IDtmParameter)dtm).GetParameters(""));
 		}
 	}
 }

@@ -118,7 +118,9 @@ namespace Gui.Tests
                 tag.Text = "12.5";
                 find<Button>(view, "cmdApply").PerformClick();
                 Assert.True(Frame.WaitFor(() => bus.Devices[0].GetG3(1005).StartsWith("12.5;"), 30000), string.Join("\n", frame.Events));
+                form.Close();
             }
+            dtm.PrepareToRelease();   // ends the DTM's cyclic jobs
         }
 
         [Theory]
