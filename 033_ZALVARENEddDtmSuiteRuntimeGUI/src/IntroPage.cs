@@ -142,9 +142,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             label2.Text = arg.Dictionary.Text("user1_sId_362");
             label3.Text = arg.Dictionary.Text("user1_sId_363");
 
-            // Forward stays blocked until ValidatePage runs; this must come after the layout so
-            // the page is fully built while blocked.
-            navigator.BlockStepForward = true;
+            // The intro page waits for nothing: forward is free (a block left by a later page is released).
+            navigator.BlockStepForward = false;
 
 			return true;
 		}

@@ -70,7 +70,11 @@ namespace FrameStandIn
 			form.ClientSize = new System.Drawing.Size(Math.Max(control.Width, 300), Math.Max(control.Height, 200));
 			control.Dock = DockStyle.Fill;
 			form.Controls.Add(control);
-			form.FormClosing += delegate { ((IDtmActiveXControl)control).PrepareToRelease(); };
+			// closing or disposing the window releases the control once (it unregisters from the DTM)
+			bool released = false;
+			EventHandler release = delegate { if (!released) { released = true; ((IDtmActiveXControl)control).PrepareToRelease(); } };
+			form.FormClosing += delegate { release(null, EventArgs.Empty); };
+			form.Disposed += release;
 			return form;
 		}
 	}

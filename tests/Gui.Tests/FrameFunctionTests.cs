@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Forms;
 using FrameStandIn;
 using Jigfdt.Fdt100;
@@ -8,9 +9,15 @@ namespace Gui.Tests
 {
     // The user interfaces of the DTM opened the way the frame opens them: GetActiveXProgId/Guid
     // (xml\Settings.xml through DtmFunctions), the wrapper control, Init handed on to the control.
-    public class FrameFunctionTests
+    public class FrameFunctionTests : IDisposable
     {
         private readonly Frame frame = new Frame();
+
+        // ends the DTMs' cyclic jobs and timers, which would otherwise call into this test's closed views
+        public void Dispose()
+        {
+            foreach (IDtm started in frame.Dtms.Values) started.PrepareToRelease();
+        }
 
         private Control open(int functionId)
         {

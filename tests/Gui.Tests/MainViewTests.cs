@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Forms;
 using FrameStandIn;
 using Jigfdt.Fdt100;
@@ -6,9 +7,16 @@ using Xunit;
 namespace Gui.Tests
 {
     // MainView, opened by the frame for its functions (Settings.xml names the wrapper, the wrapper the view).
-    public class MainViewTests
+    public class MainViewTests : IDisposable
     {
         private readonly Frame frame = new Frame();
+
+        // ends the DTMs' cyclic jobs and timers, which would otherwise call into this test's closed views
+        public void Dispose()
+        {
+            foreach (IDtm started in frame.Dtms.Values) started.PrepareToRelease();
+        }
+
         private IDtm dtm;
 
         private Control open(int functionId)
@@ -120,7 +128,6 @@ namespace Gui.Tests
                 Assert.True(Frame.WaitFor(() => bus.Devices[0].GetG3(1005).StartsWith("12.5;"), 30000), string.Join("\n", frame.Events));
                 form.Close();
             }
-            dtm.PrepareToRelease();   // ends the DTM's cyclic jobs
         }
 
         [Theory]

@@ -1,0 +1,104 @@
+using System;
+using System.Windows.Forms;
+using FrameStandIn;
+using Jigfdt.Fdt100;
+using Xunit;
+using ZALVAREN.EddDtmSuite.Runtime.Variables;
+
+namespace Gui.Tests
+{
+	// The setup (function 29) and hardware exchange (function 23) assistants, opened as the frame opens them.
+	public class AssistantFunctionTests : IDisposable
+	{
+		private readonly Frame frame = new Frame();
+
+		// ends the DTMs' cyclic jobs and timers, which would otherwise call into this test's closed views
+		public void Dispose()
+		{
+			foreach (IDtm started in frame.Dtms.Values) started.PrepareToRelease();
+		}
+
+		private IDtm start()
+		{
+			// The user confirms every message of the DTM.
+			frame.DialogAnswer = "<FDT xmlns=\"x-schema:FDTUserMessageSchema.xml\"><FDTUserMessage resultMessage=\"buttonOk\"/></FDT>";
+			return frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", "10162", "10162", "planningEngineer", 1033);
+		}
+
+		private static Control assistant(Control view)
+		{
+			return view.Controls.Find("panelAssistent", true)[0].Controls["Assistent"];
+		}
+
+		private static string page(Control assistant)
+		{
+			return assistant.Controls.Find("page", true)[0].GetType().Name;
+		}
+
+		private static ComboBox combo(Control parent)
+		{
+			foreach (Control c in parent.Controls)
+			{
+				ComboBox box = c as ComboBox ?? combo(c);
+				if (box != null) return box;
+			}
+			return null;
+		}
+
+		// Forward, then wait while the page's download or upload runs.
+		private static void forward(Control assistant)
+		{
+			Button fwd = (Button)assistant.Controls.Find("cmdFwd", true)[0];
+			fwd.PerformClick();
+			Frame.WaitFor(() => fwd.Enabled, 30000);
+		}
+
+		// Setup assistant (function 29) offline: the pages in their order with the data set's values; the
+		// display language chosen on the last page lands in the view's data set, and the view closes with
+		// the assistant.
+		[Fact]
+		public void SetupAssistantStoresTheChosenLanguage()
+		{
+			Control view = ((GenericControl)UserInterfaceHost.Open(start(), 29, frame.NewInvokeId())).InnerControl;
+			using (Form form = UserInterfaceHost.Window(view.Parent, "test"))
+			{
+				form.Show();
+				Application.DoEvents();
+				Control assi = assistant(view);
+				string seen = "";
+				while (page(assi) != "AdditionalPage" && seen.Length < 200)
+				{
+					seen += page(assi) + " ";
+					forward(assi);
+				}
+				Assert.Equal("DeviceDataPage ApplicationPage AdjustmentInterfacePage FalseSignalPage ", seen);
+				ComboBox language = combo(assi.Controls.Find("page", true)[0]);
+				language.SelectedIndex = language.Items.Count - 1;
+				int chosen = ((ZALVAREN.EddDtmSuite.sgControls.sgDropdownList)language.Parent).CurrentValueId;
+				Assert.NotEqual(44, chosen);
+				forward(assi);
+				Assert.Contains(frame.Events, e => e.StartsWith("CloseActiveXControlRequest"));
+				// The view's data set, into which MainView merges the assistant's result.
+				InstanceVariables data = (InstanceVariables)view.GetType().GetField("devData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
+				Assert.Equal(chosen, data.GetVariable("Language").ValueInt);
+			}
+		}
+
+		// Hardware exchange (function 23): the intro page waits for nothing, forward leads to the choice
+		// of how the new electronics are initialised.
+		[Fact]
+		public void HardwareExchangeLeavesItsIntroPage()
+		{
+			Control view = ((GenericControl)UserInterfaceHost.Open(start(), 23, frame.NewInvokeId())).InnerControl;
+			using (Form form = UserInterfaceHost.Window(view.Parent, "test"))
+			{
+				form.Show();
+				Application.DoEvents();
+				Control assi = assistant(view);
+				Assert.Equal("IntroPage", page(assi));
+				forward(assi);
+				Assert.Equal("SelectionPage", page(assi));
+			}
+		}
+	}
+}
