@@ -38,7 +38,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
         /// <summary>Children of a HART child as "Sensors/offline/sensor" list; null when there are none.</summary>
         public XmlDocument SubChildDtmList { get { return subChildList; } }
 
-        public string Address { get { return attribute("busAddress"); } }
+        /// <summary>The child's bus address; a HART child reports it as slaveAddress.</summary>
+        public string Address { get { string address = attribute("busAddress"); return address != "" ? address : attribute("slaveAddress"); } }
         public string DeviceTag { get { return attribute("tag"); } }
         public string ManuId { get { return attribute("manufacturerId"); } }
         public string BusDevId { get { return attribute("deviceTypeId"); } }

@@ -44,10 +44,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             parameters = CsrChangeSlaveAddress.DeSerialize(initData.SpecificData.ToString());
             switch (parameters.GuiState)
             {
-                case CsrChangeSlaveAddress.GuiStates.webConfirmation:
+                case CsrChangeSlaveAddress.GuiStates.checkCommunicationPath:
                     jobState = States.ccSendCommCheckReq;
                     break;
-                case CsrChangeSlaveAddress.GuiStates.webIdentify:
+                case CsrChangeSlaveAddress.GuiStates.identifySlave:
                     switch (commServer.GetBusTypeChild())
                     {
                         case "I2C": jobState = States.idI2CSendIdentifyReq; break;
@@ -57,7 +57,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             break;
                     }
                     break;
-                case CsrChangeSlaveAddress.GuiStates.webConfirmAutoReadCT:
+                case CsrChangeSlaveAddress.GuiStates.checkOldAddrOccupied:
                     switch (commServer.GetBusTypeChild())
                     {
                         case "HART": jobState = States.coHARTSendCmd0Req; break;
@@ -67,7 +67,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             break;
                     }
                     break;
-                case CsrChangeSlaveAddress.GuiStates.webConfirmCheckFree:
+                case CsrChangeSlaveAddress.GuiStates.checkNewAddrFree:
                     switch (commServer.GetBusTypeChild())
                     {
                         case "HART": jobState = States.cfHARTSendCmd0Req; break;
@@ -77,7 +77,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             break;
                     }
                     break;
-                case CsrChangeSlaveAddress.GuiStates.webApply:
+                case CsrChangeSlaveAddress.GuiStates.changeAddress:
                     switch (commServer.GetBusTypeChild())
                     {
                         // confirmation has been sent

@@ -107,7 +107,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             SimulationSensorStaticPressureValueLimits = 1065,
             SimulationTemperature = 1066,
             SimulationTemperatureLimits = 1067,
-            StructLinTableP3 = 1068,
+            // the linearisation table takes one record per two points from here on (see SpecialCommFunctionLintableP3)
+            StructLinTableP3 = 1200,
             SupplementaryUnits = 1069,
             Text = 1070,
             Text2 = 1071,

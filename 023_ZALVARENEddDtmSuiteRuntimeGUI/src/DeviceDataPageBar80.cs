@@ -108,7 +108,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 if (bt == ZalvarenSubDeviceId.BusTypes.pb)
                     varIds += ",PA_PB_DeviceAddress_Data,PA_PB_DeviceAddressWritability_Data";
 
-                onAction("UploadNonSync", varIds, ref respData);
+                onAction("UploadPage", varIds, ref respData);
             }
 
             return true;

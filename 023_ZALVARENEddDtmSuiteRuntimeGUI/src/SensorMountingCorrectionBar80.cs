@@ -424,7 +424,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 // waiting, so the page opens before the values arrive.
                 parameterList = functions.ParameterListForPage(parameterList, this.arg.Variables, this.arg.ParameterList, true);
 
-                this.onAction("UploadNonSync", parameterList, ref result);
+                this.onAction("UploadPage", parameterList, ref result);
             }
 
             return true;            

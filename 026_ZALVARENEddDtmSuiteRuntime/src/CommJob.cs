@@ -688,20 +688,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             checkOldAddrOccupied,
             checkNewAddrFree,
             changeAddress,
-            error,
-            // states of the address change control while it waits for a job reply
-            idle,
-            busyChannelChange,
-            busyReadAddress,
-            busyGetCurrentMode,
-            busyCheckNewAddrFree,
-            busyAddrChange,
-            // requests the job starts from
-            webConfirmation,
-            webIdentify,
-            webConfirmAutoReadCT,
-            webConfirmCheckFree,
-            webApply
+            error
         }
         [XmlAttribute]
         public GuiStates GuiState;

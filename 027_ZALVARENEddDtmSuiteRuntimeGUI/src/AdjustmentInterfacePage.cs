@@ -468,7 +468,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 // The full name list is passed through ParameterListForPage before the upload, so
                 // only the names it returns are requested from the device.
                 str2 = functions2.ParameterListForPage(str2, base.arg.Variables, base.arg.ParameterList, true);
-                base.onAction("UploadNonSync", str2, ref strData);
+                base.onAction("UploadPage", str2, ref strData);
             }
             return true;
         }

@@ -825,7 +825,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         pars = funcBase.ParameterListForPage(pars, arg.Variables, arg.ParameterList, true);
 
         if (pars != "")
-          onAction("UploadNonSync", pars, ref ret);
+          onAction("UploadPage", pars, ref ret);
       }
       return true;
     }

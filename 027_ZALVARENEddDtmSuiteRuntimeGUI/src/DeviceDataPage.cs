@@ -521,7 +521,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				if (busType == ZalvarenSubDeviceId.BusTypes.pb)
 					tmpList += ",PA_PB_DeviceAddress_Data,PA_PB_DeviceAddressWritability_Data";
 
-				onAction("UploadNonSync", tmpList, ref retString);
+				onAction("UploadPage", tmpList, ref retString);
 			}
 			return true;
 		}

@@ -386,7 +386,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 string assis_msg = "";
                 string readVariables = "DeviceUnit,Level_PhysicalDistanceAndHeightValues_Value1,Level_PhysicalDistanceAndHeightValues_Status1,ProfileStatus_Length,ProfileStatus_Mode";
 
-                if (readVariables != "") this.onAction("UploadNonSync", readVariables, ref assis_msg);
+                if (readVariables != "") this.onAction("UploadPage", readVariables, ref assis_msg);
             }
 
 			return true;
@@ -464,7 +464,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         {
                             string assis_msg = "";
                             string readVariables = "Level_PhysicalDistanceAndHeightValues_Value1,Level_PhysicalDistanceAndHeightValues_Status1,ProfileStatus_Length,ProfileStatus_Mode";
-                            if (readVariables != "") this.onAction("UploadNonSync", readVariables, ref assis_msg);
+                            if (readVariables != "") this.onAction("UploadPage", readVariables, ref assis_msg);
                         }
                     }
                     else

@@ -404,7 +404,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 paramList = functionsByNamespace.ParameterListForPage(paramList, this.arg.Variables, this.arg.ParameterList, true);
                 if (paramList != "")
                 {
-                    base.onAction("UploadNonSync", paramList, ref result);
+                    base.onAction("UploadPage", paramList, ref result);
                 }
             }
             return true;

@@ -83,7 +83,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 string result = "";
                 string paramList = functions.ParameterListForPage(string.Join(",", textParameters) + (textParameters.Length > 0 && parameters.Length > 0 ? "," : "") + string.Join(",", parameters), this.arg.Variables, this.arg.ParameterList, true);
                 if (paramList != "")
-                    base.onAction("UploadNonSync", paramList, ref result);
+                    base.onAction("UploadPage", paramList, ref result);
             }
             return true;
         }

@@ -115,8 +115,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		//--------------------------------------------------------------------
         public override bool ValidatePage()
 		{
-            // Releases the forward block set in initPage, so the page can only be left through
-            // this validation.
+            // Releases the forward block set in initPage (the read has released it already).
             navigator.BlockStepForward = false;
 
             return true;
@@ -142,10 +141,38 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             label2.Text = arg.Dictionary.Text("user1_sId_362");
             label3.Text = arg.Dictionary.Text("user1_sId_363");
 
-            // The intro page waits for nothing: forward is free (a block left by a later page is released).
-            navigator.BlockStepForward = false;
+            // Forward stays blocked until the read of the new electronics has arrived (CallbackMessage).
+            navigator.BlockStepForward = true;
+            string started = "";
+            onAction("HwExchange", "read", ref started);
+            // Without communication the read cannot start (as the selection page says then).
+            if (started != "1")
+                arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("8031"));
 
 			return true;
+		}
+
+		/// <summary>
+		/// The read of the new electronics: its data set, identity and type go to the navigator for
+		/// the later pages, then forward is released.
+		/// </summary>
+		public override string CallbackMessage(string messageType, object messageData)
+		{
+			CommServiceResult res = messageData as CommServiceResult;
+			CsrHwExchange read = res == null ? null : res.SpecificData as CsrHwExchange;
+			if (read != null && res.Success == 1 && !read.Download)
+			{
+				HwExNavigator nav = (HwExNavigator)navigator;
+				nav.OnlineXmlData = read.XmlRead;
+				nav.IdentData = read.DeviceIdent;
+				nav.DeviceSubDevTypeId = read.TypeInfo.SubDeviceType;
+				nav.DeviceName = read.TypeInfo.DeviceName;
+				nav.DeviceVersion = read.TypeInfo.FirmwareVersion;
+				nav.MeasType = new ZalvarenSubDeviceId(read.TypeInfo.SubDeviceType).MeasType;
+				navigator.BlockStepForward = false;
+				onDataChanged();
+			}
+			return "1";
 		}
 
 	}

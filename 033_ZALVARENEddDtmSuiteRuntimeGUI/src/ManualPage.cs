@@ -65,6 +65,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		public ManualPage()
 		{
 			InitializeComponent();
+			// German texts unless initPage picks English; grid columns: name, old value, new value;
+			// order text rows as the exchange job reads them.
+			domOld = new FdtXmlDocument();
+			domNew = new FdtXmlDocument();
+			rowCombo = new ArrayList();
+			txtId = "textDE";
+			colValueOld = 1;
+			colValueNew = 2;
+			maxDetails = 20;
 		}
 
 		private void InitializeComponent()

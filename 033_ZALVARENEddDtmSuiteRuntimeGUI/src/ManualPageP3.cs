@@ -55,6 +55,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		public ManualPageP3()
 		{
 			InitializeComponent();
+			// German texts unless initPage picks English; grid columns: name, old value, new value.
+			domOld = new XmlDocument();
+			domNew = new XmlDocument();
+			rowCombo = new ArrayList();
+			txtId = "textDE";
+			colValueOld = 1;
+			colValueNew = 2;
 		}
 
 		private void InitializeComponent()

@@ -28,7 +28,16 @@ namespace DeviceStandIn
 		/// <summary>Modbus exception code of a register that is not present.</summary>
 		public const int ModbusIllegalDataAddress = 2;
 
-		private const int ReadCommand = 75, WriteCommand = 74, G3Number = 252;
+		private const int ReadCommand = 75, WriteCommand = 74, G3Number = 252, WritePollingAddress = 6;
+
+		/// <summary>Parameters whose write moves the device to the written bus address, with the parameter
+		/// that holds it: VVO2 44 index 1,0 (HART polling address); VVO3 HART command 6 (write polling
+		/// address and loop current mode), which command 7 reads back.</summary>
+		private static readonly Dictionary<string, string> addressParameters = new Dictionary<string, string>
+		{
+			{ VvoKey(true, 44, "1,0"), VvoKey(true, 44, "1,0") },
+			{ G3Key(6), G3Key(7) },
+		};
 
 		/// <summary>Bus address the device answers to.</summary>
 		public string Address = "";
@@ -152,6 +161,10 @@ namespace DeviceStandIn
 				else
 					key = VvoKey((string)p.Attribute("esc") == "1", nr, string.Join(",", idx));
 
+				string addressKey = null;
+				if (write && addressParameters.TryGetValue(key, out addressKey))
+					key = addressKey;
+
 				DeviceValue v;
 				int status = 0;
 				if (!values.TryGetValue(key, out v) || item >= v.ItemCount)
@@ -162,6 +175,8 @@ namespace DeviceStandIn
 					status = StatusInvalidData;
 				else
 				{
+					if (addressKey != null)
+						Address = v.ItemText(0);
 					answer.Add(new XAttribute("type", item < 0 ? v.Type : v.Type.Split(';')[item]));
 					answer.Add(new XAttribute("text", item < 0 ? v.Text : v.ItemText(item)));
 					answer.Add(new XAttribute("hex", Hex(item < 0 ? v.Bytes : v.ItemBytes(item))));
@@ -202,6 +217,12 @@ namespace DeviceStandIn
 			// A command with request data stores it and echoes it, as HART write commands do.
 			if (data.Length > 0 && hartData.ContainsKey(cmd))
 				hartData[cmd] = data;
+			// Command 6 (write polling address) moves the device to the written address.
+			if (cmd == WritePollingAddress && data.Length > 0)
+			{
+				hartData[cmd] = data;
+				Address = data[0].ToString(CultureInfo.InvariantCulture);
+			}
 			if (!hartData.TryGetValue(cmd, out data))
 			{
 				responseCode = HartCommandNotImplemented;

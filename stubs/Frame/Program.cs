@@ -71,7 +71,7 @@ namespace FrameStandIn
 			Control control = UserInterfaceHost.Open(dtm, function, invokeId);
 			GenericControl wrapper = control as GenericControl;
 			Console.WriteLine("Opened function " + function + ": " + (wrapper != null ? wrapper.InnerControl : control).GetType().FullName);
-			using (Form form = UserInterfaceHost.Window(control, "Function " + function))
+			using (Form form = UserInterfaceHost.Window(control, "Function " + function, frame, invokeId))
 			{
 				Timer timer = new Timer();
 				timer.Interval = 200;

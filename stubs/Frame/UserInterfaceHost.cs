@@ -62,8 +62,10 @@ namespace FrameStandIn
 			return control;
 		}
 
-		/// <summary>A window holding the control, sized to it.</summary>
-		public static Form Window(Control control, string title)
+		/// <summary>A window holding the control, sized to it. With the frame and the invoke id, closing waits
+		/// while the control delays its release (e.g. a download before closing) until the DTM reports it closed,
+		/// and a refused release keeps the window open.</summary>
+		public static Form Window(Control control, string title, Frame frame = null, string invokeId = null)
 		{
 			Form form = new Form();
 			form.Text = title;
@@ -73,7 +75,21 @@ namespace FrameStandIn
 			// closing or disposing the window releases the control once (it unregisters from the DTM)
 			bool released = false;
 			EventHandler release = delegate { if (!released) { released = true; ((IDtmActiveXControl)control).PrepareToRelease(); } };
-			form.FormClosing += delegate { release(null, EventArgs.Empty); };
+			form.FormClosing += delegate(object sender, FormClosingEventArgs e)
+			{
+				if (frame == null) { release(null, EventArgs.Empty); return; }
+				string closed = "OnApplicationClosed " + invokeId;
+				if (released) { e.Cancel = !frame.Events.Contains(closed); return; }
+				if (!((IDtmActiveXControl)control).PrepareToRelease()) { e.Cancel = true; return; }
+				released = true;
+				if (frame.Events.Contains(closed)) return;
+				e.Cancel = true;
+				form.Hide();
+				Timer wait = new Timer();
+				wait.Interval = 100;
+				wait.Tick += delegate { if (frame.Events.Contains(closed)) { wait.Dispose(); form.Close(); } };
+				wait.Start();
+			};
 			form.Disposed += release;
 			return form;
 		}

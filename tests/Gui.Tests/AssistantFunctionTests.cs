@@ -7,7 +7,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace Gui.Tests
 {
-	// The setup (function 29) and hardware exchange (function 23) assistants, opened as the frame opens them.
+	// The setup assistant (function 29), opened as the frame opens it (hardware exchange: HwExchangeAssistantTests).
 	public class AssistantFunctionTests : IDisposable
 	{
 		private readonly Frame frame = new Frame();
@@ -81,23 +81,6 @@ namespace Gui.Tests
 				// The view's data set, into which MainView merges the assistant's result.
 				InstanceVariables data = (InstanceVariables)view.GetType().GetField("devData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
 				Assert.Equal(chosen, data.GetVariable("Language").ValueInt);
-			}
-		}
-
-		// Hardware exchange (function 23): the intro page waits for nothing, forward leads to the choice
-		// of how the new electronics are initialised.
-		[Fact]
-		public void HardwareExchangeLeavesItsIntroPage()
-		{
-			Control view = ((GenericControl)UserInterfaceHost.Open(start(), 23, frame.NewInvokeId())).InnerControl;
-			using (Form form = UserInterfaceHost.Window(view.Parent, "test"))
-			{
-				form.Show();
-				Application.DoEvents();
-				Control assi = assistant(view);
-				Assert.Equal("IntroPage", page(assi));
-				forward(assi);
-				Assert.Equal("SelectionPage", page(assi));
 			}
 		}
 	}

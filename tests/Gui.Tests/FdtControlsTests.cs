@@ -256,7 +256,7 @@ namespace Gui.Tests
             frame.Context.ConnectionState = DtmContext.ConnectionStates.Online;
             FdtControlChangeSlaveAddress control = new FdtControlChangeSlaveAddress();
             Assert.True(control.Init("id1", call(22), frame));
-            Assert.Equal(CsrChangeSlaveAddress.GuiStates.busyChannelChange, CsrChangeSlaveAddress.DeSerialize(frame.Job.SpecificData).GuiState);
+            Assert.Equal(CsrChangeSlaveAddress.GuiStates.checkCommunicationPath, CsrChangeSlaveAddress.DeSerialize(frame.Job.SpecificData).GuiState);
 
             CommServiceResult result = new CommServiceResult();
             result.JobType = CommJob.JobTypes.changeSlaveAddress.ToString();

@@ -25,7 +25,6 @@ namespace Gui.Tests
 		{
 			frame.DialogAnswer = ok;
 			dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", "10162", "10162", "planningEngineer", 1033);
-			bus.Devices[0].SetG3(1003, "VU16;VU16", "45;32");   // DeviceConfig: the page upload reads the units from it
 		}
 
 		// Function 12 online, shown until the device's tag is on the page.

@@ -112,7 +112,6 @@ namespace Gui.Tests
             DeviceStandIn.DeviceBus bus = DeviceStandIn.DeviceBus.Load(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData/p3_10162.xml"));
             frame.DialogAnswer = "<FDT xmlns=\"x-schema:FDTUserMessageSchema.xml\"><FDTUserMessage resultMessage=\"buttonOk\"/></FDT>";
             dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", "10162", "10162", "planningEngineer", 1033);
-            bus.Devices[0].SetG3(1003, "VU16;VU16", "45;32");   // DeviceConfig: the page upload reads the units from it
             Assert.True(frame.Connect(dtm, bus));
             Control view = ((GenericControl)UserInterfaceHost.Open(dtm, 12, frame.NewInvokeId())).InnerControl;
             using (Form form = UserInterfaceHost.Window(view.Parent, "test"))

@@ -240,7 +240,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             setTexts(true);
 
             parameters = new CsrChangeSlaveAddress();
-            parameters.GuiState = CsrChangeSlaveAddress.GuiStates.idle;
+            parameters.GuiState = CsrChangeSlaveAddress.GuiStates.ready;
 
             bHartExtAddrWarningAlreadyShown = false;
             // This result decides whether the HART old-address lists offer 0..63 or only 0..15.
@@ -252,8 +252,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 sgButtonChangeAddress.Enabled = false;
 
                 // Until the channel change reply arrives, setCmdEnabledState keeps the parameter
-                // panel disabled because the state is neither idle nor error.
-                parameters.GuiState = CsrChangeSlaveAddress.GuiStates.busyChannelChange; // block all activities in this dtm
+                // panel disabled because the state is neither ready nor error.
+                parameters.GuiState = CsrChangeSlaveAddress.GuiStates.checkCommunicationPath; // block all activities in this dtm
 
                 JobRequestData jobRequestData = new JobRequestData();
                 jobRequestData.BlockingGui = true;
@@ -315,7 +315,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
         private void setCmdEnabledState()
         {
             // parameter editing is allowed if no conntection is active and no check mode is enabled
-            this.panelParameter.Enabled = this.parameters.GuiState == CsrChangeSlaveAddress.GuiStates.idle ||
+            this.panelParameter.Enabled = this.parameters.GuiState == CsrChangeSlaveAddress.GuiStates.ready ||
                 this.parameters.GuiState == CsrChangeSlaveAddress.GuiStates.error;
 
             // Index 1 of the loop current mode list stands for "on", as added in setTexts; this
@@ -369,7 +369,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
             // The GuiState set here is what serviceCallback matches the reply against, so it must
             // be set before the job is sent.
-            parameters.GuiState = CsrChangeSlaveAddress.GuiStates.busyAddrChange; // block all activities in this dtm
+            parameters.GuiState = CsrChangeSlaveAddress.GuiStates.changeAddress; // block all activities in this dtm
 
             JobRequestData jobRequestData = new JobRequestData();
             jobRequestData.BlockingGui = true;
@@ -413,8 +413,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 case "HART":
                     // Starting a new job is only valid when no other job is running; a busy state
                     // here would mean two replies could compete for the same GuiState check.
-                    System.Diagnostics.Debug.Assert(this.parameters.GuiState == CsrChangeSlaveAddress.GuiStates.idle || this.parameters.GuiState == CsrChangeSlaveAddress.GuiStates.error);
-                    parameters.GuiState = CsrChangeSlaveAddress.GuiStates.busyGetCurrentMode; // block all activities in this dtm
+                    System.Diagnostics.Debug.Assert(this.parameters.GuiState == CsrChangeSlaveAddress.GuiStates.ready || this.parameters.GuiState == CsrChangeSlaveAddress.GuiStates.error);
+                    parameters.GuiState = CsrChangeSlaveAddress.GuiStates.checkOldAddrOccupied; // block all activities in this dtm
 
                     JobRequestData jobRequestData = new JobRequestData();
                     jobRequestData.BlockingGui = true;
@@ -471,8 +471,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                             break;
 
                         case "HART":
-                            System.Diagnostics.Debug.Assert(this.parameters.GuiState == CsrChangeSlaveAddress.GuiStates.idle || this.parameters.GuiState == CsrChangeSlaveAddress.GuiStates.error);
-                            this.parameters.GuiState = CsrChangeSlaveAddress.GuiStates.busyCheckNewAddrFree; // block all activities in this dtm
+                            System.Diagnostics.Debug.Assert(this.parameters.GuiState == CsrChangeSlaveAddress.GuiStates.ready || this.parameters.GuiState == CsrChangeSlaveAddress.GuiStates.error);
+                            this.parameters.GuiState = CsrChangeSlaveAddress.GuiStates.checkNewAddrFree; // block all activities in this dtm
 
                             JobRequestData jobRequestData = new JobRequestData();
                             jobRequestData.BlockingGui = true;
@@ -576,7 +576,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
                 switch (parameters.GuiState)
                 {
-                    case CsrChangeSlaveAddress.GuiStates.busyChannelChange:
+                    case CsrChangeSlaveAddress.GuiStates.checkCommunicationPath:
                         // parameters.BusTypeSensor available during our life time
 
                         this.hideCommunication();
@@ -597,7 +597,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                 case "I2C":
                                     // skip reading the device type the sensor
                                     // start reading address and address writability
-                                    parameters.GuiState = CsrChangeSlaveAddress.GuiStates.busyReadAddress; // block all activities in this dtm
+                                    parameters.GuiState = CsrChangeSlaveAddress.GuiStates.identifySlave; // block all activities in this dtm
 
                                     JobRequestData jobRequestData = new JobRequestData();
                                     jobRequestData.BlockingGui = true;
@@ -634,7 +634,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                     // The new-address list stays empty until the old address is
                                     // chosen and the loop current mode has been read for it.
                                     this.sgNew.Enabled = false;
-                                    this.parameters.GuiState = CsrChangeSlaveAddress.GuiStates.idle; // allow all activities in this dtm
+                                    this.parameters.GuiState = CsrChangeSlaveAddress.GuiStates.ready; // allow all activities in this dtm
 
                                     break;
                                 default:
@@ -646,7 +646,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
                         break;
 
-                    case CsrChangeSlaveAddress.GuiStates.busyReadAddress:
+                    case CsrChangeSlaveAddress.GuiStates.identifySlave:
                         // variables that are available now
                         // parameters.BusTypeSensor
                         // parameters.DeviceType
@@ -673,7 +673,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                             this.sgOld.Enabled = true;
                             // always show the current bus address
 
-                            this.parameters.GuiState = CsrChangeSlaveAddress.GuiStates.idle; // allow all activities in this dtm
+                            this.parameters.GuiState = CsrChangeSlaveAddress.GuiStates.ready; // allow all activities in this dtm
 
                             string addressWritability = parameters.AddressWritability;
 
@@ -800,7 +800,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                         }
                         break;
 
-                    case CsrChangeSlaveAddress.GuiStates.busyGetCurrentMode:
+                    case CsrChangeSlaveAddress.GuiStates.checkOldAddrOccupied:
                         this.hideCommunication();
 
                         if (commServiceResult.Success == 0) // service failed
@@ -833,12 +833,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                             this.bLoopCurrentModeOld = this.parameters.LoopCurrentMode;
                             this.sgListLoopCurrentMode.CurrentValueId = this.bLoopCurrentModeOld ? 1 : 0;
 
-                            this.parameters.GuiState = CsrChangeSlaveAddress.GuiStates.idle; // allow all activities in this dtm
+                            this.parameters.GuiState = CsrChangeSlaveAddress.GuiStates.ready; // allow all activities in this dtm
                         }
 
                         break;
 
-                    case CsrChangeSlaveAddress.GuiStates.busyCheckNewAddrFree:
+                    case CsrChangeSlaveAddress.GuiStates.checkNewAddrFree:
                         this.hideCommunication();
 
                         if (commServiceResult.Success == 0) // service failed
@@ -852,12 +852,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                         else
                         {
                             this.bNewAddressOccupied = false;
-                            this.parameters.GuiState = CsrChangeSlaveAddress.GuiStates.idle; // allow all activities in this dtm
+                            this.parameters.GuiState = CsrChangeSlaveAddress.GuiStates.ready; // allow all activities in this dtm
                         }
 
                         break;
 
-                    case CsrChangeSlaveAddress.GuiStates.busyAddrChange:
+                    case CsrChangeSlaveAddress.GuiStates.changeAddress:
                         this.hideCommunication();
 
                         if (commServiceResult.Success == 0) // service failed
@@ -870,9 +870,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                     this.parameters.GuiState = CsrChangeSlaveAddress.GuiStates.error;
                                     break;
                                 case "HART":
-                                    // After a failed HART write the panel goes back to idle so the
+                                    // After a failed HART write the panel goes back to ready so the
                                     // user can retry; I2C goes to error instead.
-                                    this.parameters.GuiState = CsrChangeSlaveAddress.GuiStates.idle; // go to the normal state
+                                    this.parameters.GuiState = CsrChangeSlaveAddress.GuiStates.ready; // go to the normal state
                                     break;
                             }
                         }
@@ -911,11 +911,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                             string hartFixlocationMsg = dictionary.Text("author2_sId_120425_135009");
                             context.SpecificFunctionContext.FdtExclamationBox(hartFixlocationMsg);
 
-                            this.parameters.GuiState = CsrChangeSlaveAddress.GuiStates.idle; // allow all activities in this dtm
+                            this.parameters.GuiState = CsrChangeSlaveAddress.GuiStates.ready; // allow all activities in this dtm
                         }
 
                         break;
-                    case CsrChangeSlaveAddress.GuiStates.idle:
+                    case CsrChangeSlaveAddress.GuiStates.ready:
                     case CsrChangeSlaveAddress.GuiStates.error:
                         break;
                 }
