@@ -652,8 +652,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             variables.GetVariable("DeviceTypeId").ValueStr = context.OnlineInfo.FieldbusDeviceId;
             variables.GetVariable("DeviceTypeId").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             
-            variables.GetVariable("ManufacturerID").ValueStr = context.OnlineInfo.FieldbusMfrId;
-            variables.GetVariable("ManufacturerID").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
+            variables.GetVariable("ManufacturerId").ValueStr = context.OnlineInfo.FieldbusMfrId;
+            variables.GetVariable("ManufacturerId").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             
             variables.GetVariable("BusTypeId").ValueInt = context.OnlineInfo.P3BusTypeId;
             variables.GetVariable("BusTypeId").Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;

@@ -189,8 +189,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             this.imageList1.ImageSize = new System.Drawing.Size(16, 16);
             this.imageList1.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList1.ImageStream")));
             this.imageList1.TransparentColor = System.Drawing.Color.Transparent;
-            // The state icons (none, warning, error) are missing art: blank placeholders.
-            while (this.imageList1.Images.Count < 3) this.imageList1.Images.Add(new System.Drawing.Bitmap(16, 16));
             // 
             // labelFile
             // 

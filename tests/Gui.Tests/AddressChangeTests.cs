@@ -110,6 +110,22 @@ namespace Gui.Tests
             changeDeviceAddress(bus("p3_10162.xml"), "10162");
         }
 
+        // A P3 device in parameterisation (record 195 item 2 is 1) fails the address read: the dialog shows its error
+        // state image and tells the user.
+        [Fact]
+        public void ChangeDeviceAddressShowsTheErrorWhenTheP3DeviceIsInParameterisation()
+        {
+            DeviceBus devices = bus("p3_10162.xml");
+            devices.Devices[0].SetG3(195, "VU8;VU8", "0;1");
+            Control view = open(devices, "10162", 28);
+            using (Form form = UserInterfaceHost.Window(view.Parent, "test"))
+            {
+                form.Show();
+                Assert.True(dialogShown("anna_sId_212"), events);
+                Assert.Equal(16, find<PictureBox>(view, "pictureBoxState").Image.Width);
+            }
+        }
+
         // Function 22 on a gateway with HART slaves at 1 and 2 (HART 5 identities): the old address 1 picked, the
         // gateway reads the identity of the slave there; then a new address is picked.
         private Control changeSlaveAddress(DeviceBus devices, string address)

@@ -233,8 +233,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 				fileslist += ";." + context.ExportFileExtension;
 			}
 
-			ZipProcess.StartInfo.Arguments = fileslist;
-			ZipProcess.StartInfo.FileName = "CreateServiceZipFile.exe";
+			ZipProcess.StartInfo.Arguments = fileslist + "\"";
+			ZipProcess.StartInfo.FileName = System.IO.Path.Combine(binDir, "CreateServiceZipFile.exe");
 			ZipProcess.StartInfo.WorkingDirectory = binDir;
 
 			try

@@ -604,11 +604,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 		/// <summary>Starts the service recording: echo curves and DTM trend are written to the record file.</summary>
 		private void StartServiceRecord()
 		{
-			string file = Path.Combine(Path.GetTempPath(), "ServiceRecord_" + context.DeviceTypeId + "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss"));
+			string file = Path.Combine(context.SpecificFunctionContext.StartOptions.ServiceRecordPath, "ServiceRecord_" + context.DeviceTypeId + "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss"));
+			// the DTM's ContextChanged is refused during these calls, so the view's context follows here
+			context.ServiceRecordFileName = file;
+			context.ServiceRecordState = DtmContext.ServiceRecordStates.RecordActive;
 			sendMessageToBo("SetServiceRecordFile", file);
 			sendMessageToBo("SetServiceRecord", "True");
+			// echo curves and DTM trend are written as <file>.<extension>, the files ZipServiceRecord collects
 			if (echoManager != null)
-				echoManager.StartRecord();
+				echoManager.StartRecord(file);
+			dtmTrendManager.ServiceRecordActive = true;
+			dtmTrendManager.NewFile(file, true);
 			dtmTrendManager.RecordOn = true;
 			panelServiceRecording.Checked = true;
 			panelServiceRecording.Pause = false;
@@ -644,6 +650,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 		{
 			if (echoManager != null && context.ServiceRecordState == DtmContext.ServiceRecordStates.StopRequest)
 				echoManager.StopRecord();
+			context.ServiceRecordState = DtmContext.ServiceRecordStates.NoRecord;
+			dtmTrendManager.ServiceRecordActive = false;
 			sendMessageToBo("SetServiceRecord", "");
 			panelServiceRecording.Checked = false;
 			ZipServiceRecord();

@@ -341,11 +341,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			if (NewEchoData != null) NewEchoData(shot);
 		}
 
-		/// <summary>Starts writing the device's shots to a record file in the temp folder.</summary>
-		public void StartRecord()
+		/// <summary>Starts writing the device's shots to a record file in the temp folder, or to the
+		/// given file (path without extension, e.g. the service record's).</summary>
+		public void StartRecord(string recordFile = null)
 		{
 			if (file != null) file.Close();
-			file = newFile(Path.GetTempPath(), (recordName == "" ? "Echo" : recordName) + "_" + serial());
+			file = recordFile != null ? newFile(Path.GetDirectoryName(recordFile), Path.GetFileName(recordFile))
+				: newFile(Path.GetTempPath(), (recordName == "" ? "Echo" : recordName) + "_" + serial());
 			if (!file.Create())
 			{
 				file = null;
