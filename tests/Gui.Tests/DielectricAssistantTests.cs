@@ -1,0 +1,106 @@
+using System;
+using System.Reflection;
+using System.Windows.Forms;
+using FrameStandIn;
+using Jigfdt.Fdt100;
+using Xunit;
+
+namespace Gui.Tests
+{
+	// The dielectric constant assistant of the P3 type online, against the device stand-in.
+	public class DielectricAssistantTests : IDisposable
+	{
+		private readonly Frame frame = new Frame();
+
+		// ends the DTMs' cyclic jobs and timers, which would otherwise call into this test's closed views
+		public void Dispose()
+		{
+			foreach (IDtm started in frame.Dtms.Values) started.PrepareToRelease();
+		}
+
+		private static Control page(Control assistant)
+		{
+			return assistant.Controls.Find("page", true)[0];
+		}
+
+		// the first text box below parent (with this text, if given)
+		private static TextBox text(Control parent, string value = null)
+		{
+			foreach (Control c in parent.Controls)
+			{
+				TextBox box = c is TextBox && (value == null || c.Text == value) ? (TextBox)c : text(c, value);
+				if (box != null) return box;
+			}
+			return null;
+		}
+
+		private DeviceStandIn.Device device;
+		private Control view;
+
+		// 10162 online in function 12, then the assistant started as the page button does; the distance
+		// is entered on the action page and sent on forward; returns the assistant.
+		private Control startAndSendDistance(out Form form)
+		{
+			DeviceStandIn.DeviceBus bus = DeviceStandIn.DeviceBus.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData/p3_10162.xml"));
+			device = bus.Devices[0];
+			frame.DialogAnswer = "<FDT xmlns=\"x-schema:FDTUserMessageSchema.xml\"><FDTUserMessage resultMessage=\"buttonOk\"/></FDT>";
+			IDtm dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", "10162", "10162", "planningEngineer", 1033);
+			Assert.True(frame.Connect(dtm, bus));
+			view = ((GenericControl)UserInterfaceHost.Open(dtm, 12, frame.NewInvokeId())).InnerControl;
+			form = UserInterfaceHost.Window(view.Parent, "test");
+			form.Show();
+			Assert.True(Frame.WaitFor(() => text(view, "LT-300") != null, 30000), string.Join("\n", frame.Events));
+			view.GetType().GetMethod("DoActions", new[] { typeof(string), typeof(string) }).Invoke(view, new object[] { "StartAssistent", "StartDielectricAssistent" });
+			Control assi = view.Controls.Find("panelAssistent", true)[0].Controls["Assistent"];
+			Assert.Equal("DielectricCalculateActionP3", page(assi).GetType().Name);
+			text(page(assi).Controls.Find("sgTextBoxDistSensor", true)[0]).Text = "0.5";
+			((Button)assi.Controls.Find("cmdFwd", true)[0]).PerformClick();
+			Assert.True(Frame.WaitFor(() => device.GetG3(674).StartsWith("1;"), 30000), string.Join("\n", frame.Events));
+			Assert.Equal("1;0.5", device.GetG3(674));
+			return assi;
+		}
+
+		private double erValue()
+		{
+			object data = view.GetType().GetField("devData", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
+			return ((ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables)data).GetVariable("ERValue").ValueDbl;
+		}
+
+		// The pipe calculation (674) reads its result (675) once the device ends the action; the result
+		// page writes the value back (305) and it lands in the data set's ERValue.
+		[Fact]
+		public void CalculatedDielectricConstantReachesDeviceAndDataSet()
+		{
+			Form form;
+			Control assi = startAndSendDistance(out form);
+			using (form)
+			{
+				device.SetG3(675, "VU8;VFLT32", "1;2.5");
+				device.SetG3(674, "VU8;VFLT32", "0;0.5");   // the device ends the calculation
+				Assert.True(Frame.WaitFor(() => page(assi).GetType().Name == "DielectricCalculateResultP3", 30000), string.Join("\n", frame.Events));
+				Assert.Equal("2.500", text(page(assi).Controls.Find("sgTextBoxErValue", true)[0]).Text);
+				((Button)assi.Controls.Find("cmdFwd", true)[0]).PerformClick();
+				Assert.True(Frame.WaitFor(() => device.GetG3(305) == "2.5", 30000), string.Join("\n", frame.Events));
+				Assert.True(Frame.WaitFor(() => view.Controls.Find("panelAssistent", true)[0].Controls["Assistent"] == null, 30000));
+				Assert.Equal(2.5, erValue());
+			}
+		}
+
+		// A result the device marks invalid fails the job: the action page stays, nothing is written back.
+		[Fact]
+		public void InvalidResultKeepsTheActionPage()
+		{
+			Form form;
+			Control assi = startAndSendDistance(out form);
+			using (form)
+			{
+				device.SetG3(674, "VU8;VFLT32", "0;0.5");   // 675 still says "not valid"
+				Button fwd = (Button)assi.Controls.Find("cmdFwd", true)[0];
+				Assert.True(Frame.WaitFor(() => fwd.Enabled, 30000));
+				Assert.Equal("DielectricCalculateActionP3", page(assi).GetType().Name);
+				Assert.Equal("1", device.GetG3(305));
+				Assert.Equal(1.0, erValue());
+			}
+		}
+	}
+}

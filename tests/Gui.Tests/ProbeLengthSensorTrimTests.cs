@@ -1,0 +1,119 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using FrameStandIn;
+using Jigfdt.Fdt100;
+using Xunit;
+
+namespace Gui.Tests
+{
+	// Probe length calculation and sensor trim of the P3 type online, against the device stand-in.
+	public class ProbeLengthSensorTrimTests : IDisposable
+	{
+		private readonly Frame frame = new Frame();
+		private Form window;
+		private readonly DeviceStandIn.DeviceBus bus = DeviceStandIn.DeviceBus.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData/p3_10162.xml"));
+
+		// ends the DTMs' cyclic jobs and timers, which would otherwise call into this test's closed views
+		public void Dispose()
+		{
+			if (window != null) window.Dispose();
+			foreach (IDtm started in frame.Dtms.Values) started.PrepareToRelease();
+		}
+
+		private IDtm connected()
+		{
+			frame.DialogAnswer = "<FDT xmlns=\"x-schema:FDTUserMessageSchema.xml\"><FDTUserMessage resultMessage=\"buttonOk\"/></FDT>";
+			IDtm dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", "10162", "10162", "planningEngineer", 1033);
+			Assert.True(frame.Connect(dtm, bus));
+			return dtm;
+		}
+
+		private static ComboBox combo(Control parent)
+		{
+			foreach (Control c in parent.Controls)
+			{
+				ComboBox box = c as ComboBox ?? combo(c);
+				if (box != null) return box;
+			}
+			return null;
+		}
+
+		// the text box that shows the device's tag
+		private static TextBox tag(Control parent)
+		{
+			foreach (Control c in parent.Controls)
+			{
+				TextBox box = c is TextBox && c.Text == "LT-300" ? (TextBox)c : tag(c);
+				if (box != null) return box;
+			}
+			return null;
+		}
+
+		// The setup assistant's device data page with a new length chosen: the auto button starts the device's
+		// calculation (165); the device ends it with the given result (167: valid, length).
+		private Control calculate(IDtm dtm, string result)
+		{
+			DeviceStandIn.Device device = bus.Devices[0];
+			Assert.True(frame.Upload(dtm));
+			Control view = ((GenericControl)UserInterfaceHost.Open(dtm, 29, frame.NewInvokeId())).InnerControl;
+			window = UserInterfaceHost.Window(view.Parent, "test");
+			window.Show();
+			Application.DoEvents();
+			Control assi = view.Controls.Find("panelAssistent", true)[0].Controls["Assistent"];
+			Assert.Equal("DeviceDataPage", assi.Controls.Find("page", true)[0].GetType().Name);
+			combo(assi.Controls.Find("sgDropdownListSL", true)[0]).SelectedIndex = 0;
+			((Button)assi.Controls.Find("buttonAuto", true)[0]).PerformClick();
+			Assert.True(Frame.WaitFor(() => device.GetG3(165) == "1", 30000), string.Join("\n", frame.Events));
+			device.SetG3(167, "VU8;VFLT32", result);
+			device.SetG3(165, "VU8", "0");
+			return assi;
+		}
+
+		// A valid measured length shows as the new length, and forward writes it to the probe (1111).
+		[Fact]
+		public void MeasuredProbeLengthIsWrittenOnForward()
+		{
+			Control assi = calculate(connected(), "1;1.75");
+			var newLength = (ZALVAREN.EddDtmSuite.sgControls.sgTextBox)assi.Controls.Find("sgTextBoxNewSL", true)[0];
+			Assert.True(Frame.WaitFor(() => newLength.CurrentValue.StartsWith("1.75"), 30000), newLength.CurrentValue);
+			((Button)assi.Controls.Find("cmdFwd", true)[0]).PerformClick();
+			Assert.True(Frame.WaitFor(() => bus.Devices[0].GetG3(1111) == "1.75", 30000), bus.Devices[0].GetG3(1111));
+		}
+
+		// A result the device marks not valid is refused with a message; the probe length stays as it was.
+		[Fact]
+		public void InvalidProbeLengthIsRefused()
+		{
+			Control assi = calculate(connected(), "0;1.75");
+			Assert.True(Frame.WaitFor(() => frame.Events.Exists(e => e.StartsWith("UserDialog")), 30000), string.Join("\n", frame.Events));
+			Button fwd = (Button)assi.Controls.Find("cmdFwd", true)[0];
+			fwd.PerformClick();
+			Assert.True(Frame.WaitFor(() => fwd.Enabled && assi.Controls.Find("page", true)[0].GetType().Name == "ApplicationPage", 30000));
+			Assert.Equal("1", bus.Devices[0].GetG3(1111));
+		}
+
+		// Sensor trim low as the page's action starts it: the command reaches the device (1350) and the view's
+		// blocking job ends once the device reports the trim done.
+		[Fact]
+		public void SensorTrimLowRunsUntilTheDeviceIsDone()
+		{
+			DeviceStandIn.Device device = bus.Devices[0];
+			IDtm dtm = connected();
+			Control view = ((GenericControl)UserInterfaceHost.Open(dtm, 12, frame.NewInvokeId())).InnerControl;
+			using (Form form = UserInterfaceHost.Window(view.Parent, "test"))
+			{
+				form.Show();
+				FieldInfo pending = view.GetType().GetField("pendingCommJob", BindingFlags.NonPublic | BindingFlags.Instance);
+				Assert.True(Frame.WaitFor(() => tag(view) != null, 30000), string.Join("\n", frame.Events));
+				Assert.Equal("1", view.GetType().GetMethod("DoActions", new[] { typeof(string), typeof(string) }).Invoke(view, new object[] { "SensorTrim", "0" }));
+				Assert.True(Frame.WaitFor(() => device.GetG3(1350) == "1", 30000), string.Join("\n", frame.Events));
+				Assert.NotNull(pending.GetValue(view));
+				device.SetG3(1350, "VU8", "0");
+				Assert.True(Frame.WaitFor(() => pending.GetValue(view) == null, 30000));
+				Assert.Equal("0;0", device.GetG3(1351) + ";" + device.GetG3(1352));
+			}
+		}
+	}
+}
