@@ -5,6 +5,7 @@ using DeviceStandIn;
 using FrameStandIn;
 using Jigfdt.Fdt100;
 using Xunit;
+using static Gui.Tests.Views;
 
 namespace Gui.Tests
 {
@@ -34,17 +35,6 @@ namespace Gui.Tests
             return ((GenericControl)UserInterfaceHost.Open(dtm, functionId, frame.NewInvokeId())).InnerControl;
         }
 
-        private static T find<T>(Control parent, string name) where T : Control
-        {
-            return (T)parent.Controls.Find(name, true)[0];
-        }
-
-        private static T inner<T>(Control sgControl) where T : Control
-        {
-            foreach (Control c in sgControl.Controls) if (c is T) return (T)c;
-            return null;
-        }
-
         private string events { get { return string.Join("\n", frame.Events); } }
 
         private bool dialogShown(string textId)
@@ -57,11 +47,11 @@ namespace Gui.Tests
         {
             Form form = UserInterfaceHost.Window(view.Parent, "test");
             form.Show();
-            ComboBox list = inner<ComboBox>(find<Control>(view, "sgAddr"));
+            ComboBox list = Inner<ComboBox>(Find<Control>(view, "sgAddr"));
             Assert.True(Frame.WaitFor(() => list.Items.Count > 0 && list.Enabled, 30000), events);
             Assert.Equal("0", list.SelectedItem);
             list.SelectedItem = address;
-            inner<Button>(find<Control>(view, "sgButtonChangeAddress")).PerformClick();
+            Inner<Button>(Find<Control>(view, "sgButtonChangeAddress")).PerformClick();
             return form;
         }
 
@@ -71,7 +61,7 @@ namespace Gui.Tests
             Control view = open(devices, deviceType, 28);
             using (Form form = changeDeviceAddress(view, "5"))
             {
-                Panel panel = find<Panel>(view, "panelParameter");
+                Panel panel = Find<Panel>(view, "panelParameter");
                 Assert.True(Frame.WaitFor(() => devices.Devices[0].Address == "5" && panel.Enabled, 30000), events);
                 Assert.DoesNotContain(frame.Events, e => e.StartsWith("UserDialog"));
                 Assert.Contains("slaveAddress=\"5\"", ((IDtmParameter)dtm).GetParameters(""));
@@ -122,7 +112,7 @@ namespace Gui.Tests
             {
                 form.Show();
                 Assert.True(dialogShown("anna_sId_212"), events);
-                Assert.Equal(16, find<PictureBox>(view, "pictureBoxState").Image.Width);
+                Assert.Equal(16, Find<PictureBox>(view, "pictureBoxState").Image.Width);
             }
         }
 
@@ -138,8 +128,8 @@ namespace Gui.Tests
             Control view = open(devices, "170610", 22);
             Form form = UserInterfaceHost.Window(view.Parent, "test");
             form.Show();
-            Panel panel = find<Panel>(view, "panelParameter");
-            ComboBox old = inner<ComboBox>(find<Control>(view, "sgOld")), list = inner<ComboBox>(find<Control>(view, "sgNew"));
+            Panel panel = Find<Panel>(view, "panelParameter");
+            ComboBox old = Inner<ComboBox>(Find<Control>(view, "sgOld")), list = Inner<ComboBox>(Find<Control>(view, "sgNew"));
             Assert.True(Frame.WaitFor(() => old.Items.Count > 0 && panel.Enabled, 30000), events);
             old.SelectedItem = "1";
             Assert.True(Frame.WaitFor(() => list.Items.Count > 0 && panel.Enabled, 30000), events);
@@ -160,7 +150,7 @@ namespace Gui.Tests
             Control view = changeSlaveAddress(devices, "5");
             using (Form form = view.FindForm())
             {
-                inner<Button>(find<Control>(view, "sgButtonChangeAddress")).PerformClick();
+                Inner<Button>(Find<Control>(view, "sgButtonChangeAddress")).PerformClick();
                 Assert.True(dialogShown("author2_sId_120425_135009"), events);
                 Assert.Equal("5", devices.Devices[1].Address);
                 Assert.Contains("slaveAddress=\"5\"", ((IDtmParameter)sensor).GetParameters("FDT"));
@@ -176,7 +166,7 @@ namespace Gui.Tests
             using (Form form = view.FindForm())
             {
                 Assert.True(dialogShown("6003"), events);
-                Assert.False(find<Control>(view, "sgButtonChangeAddress").Enabled);
+                Assert.False(Find<Control>(view, "sgButtonChangeAddress").Enabled);
                 Assert.Equal("1", devices.Devices[1].Address);
             }
         }

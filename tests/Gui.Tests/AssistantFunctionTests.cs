@@ -4,6 +4,7 @@ using FrameStandIn;
 using Jigfdt.Fdt100;
 using Xunit;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
+using static Gui.Tests.Views;
 
 namespace Gui.Tests
 {
@@ -25,34 +26,6 @@ namespace Gui.Tests
 			return frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", "10162", "10162", "planningEngineer", 1033);
 		}
 
-		private static Control assistant(Control view)
-		{
-			return view.Controls.Find("panelAssistent", true)[0].Controls["Assistent"];
-		}
-
-		private static string page(Control assistant)
-		{
-			return assistant.Controls.Find("page", true)[0].GetType().Name;
-		}
-
-		private static ComboBox combo(Control parent)
-		{
-			foreach (Control c in parent.Controls)
-			{
-				ComboBox box = c as ComboBox ?? combo(c);
-				if (box != null) return box;
-			}
-			return null;
-		}
-
-		// Forward, then wait while the page's download or upload runs.
-		private static void forward(Control assistant)
-		{
-			Button fwd = (Button)assistant.Controls.Find("cmdFwd", true)[0];
-			fwd.PerformClick();
-			Frame.WaitFor(() => fwd.Enabled, 30000);
-		}
-
 		// Setup assistant (function 29) offline: the pages in their order with the data set's values; the
 		// display language chosen on the last page lands in the view's data set, and the view closes with
 		// the assistant.
@@ -64,19 +37,19 @@ namespace Gui.Tests
 			{
 				form.Show();
 				Application.DoEvents();
-				Control assi = assistant(view);
+				Control assi = Assistant(view);
 				string seen = "";
-				while (page(assi) != "AdditionalPage" && seen.Length < 200)
+				while (Page(assi).GetType().Name != "AdditionalPage" && seen.Length < 200)
 				{
-					seen += page(assi) + " ";
-					forward(assi);
+					seen += Page(assi).GetType().Name + " ";
+					Forward(assi);
 				}
 				Assert.Equal("DeviceDataPage ApplicationPage AdjustmentInterfacePage FalseSignalPage ", seen);
-				ComboBox language = combo(assi.Controls.Find("page", true)[0]);
+				ComboBox language = First<ComboBox>(assi.Controls.Find("page", true)[0]);
 				language.SelectedIndex = language.Items.Count - 1;
 				int chosen = ((ZALVAREN.EddDtmSuite.sgControls.sgDropdownList)language.Parent).CurrentValueId;
 				Assert.NotEqual(44, chosen);
-				forward(assi);
+				Forward(assi);
 				Assert.Contains(frame.Events, e => e.StartsWith("CloseActiveXControlRequest"));
 				// The view's data set, into which MainView merges the assistant's result.
 				InstanceVariables data = (InstanceVariables)view.GetType().GetField("devData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using FrameStandIn;
 using Jigfdt.Fdt100;
 using Xunit;
+using static Gui.Tests.Views;
 
 namespace Gui.Tests
 {
@@ -16,22 +17,6 @@ namespace Gui.Tests
 		public void Dispose()
 		{
 			foreach (IDtm started in frame.Dtms.Values) started.PrepareToRelease();
-		}
-
-		private static Control page(Control assistant)
-		{
-			return assistant.Controls.Find("page", true)[0];
-		}
-
-		// the first text box below parent (with this text, if given)
-		private static TextBox text(Control parent, string value = null)
-		{
-			foreach (Control c in parent.Controls)
-			{
-				TextBox box = c is TextBox && (value == null || c.Text == value) ? (TextBox)c : text(c, value);
-				if (box != null) return box;
-			}
-			return null;
 		}
 
 		private DeviceStandIn.Device device;
@@ -49,11 +34,11 @@ namespace Gui.Tests
 			view = ((GenericControl)UserInterfaceHost.Open(dtm, 12, frame.NewInvokeId())).InnerControl;
 			form = UserInterfaceHost.Window(view.Parent, "test");
 			form.Show();
-			Assert.True(Frame.WaitFor(() => text(view, "LT-300") != null, 30000), string.Join("\n", frame.Events));
+			Assert.True(Frame.WaitFor(() => First<TextBox>(view, "LT-300") != null, 30000), string.Join("\n", frame.Events));
 			view.GetType().GetMethod("DoActions", new[] { typeof(string), typeof(string) }).Invoke(view, new object[] { "StartAssistent", "StartDielectricAssistent" });
-			Control assi = view.Controls.Find("panelAssistent", true)[0].Controls["Assistent"];
-			Assert.Equal("DielectricCalculateActionP3", page(assi).GetType().Name);
-			text(page(assi).Controls.Find("sgTextBoxDistSensor", true)[0]).Text = "0.5";
+			Control assi = Assistant(view);
+			Assert.Equal("DielectricCalculateActionP3", Page(assi).GetType().Name);
+			First<TextBox>(Page(assi).Controls.Find("sgTextBoxDistSensor", true)[0]).Text = "0.5";
 			((Button)assi.Controls.Find("cmdFwd", true)[0]).PerformClick();
 			Assert.True(Frame.WaitFor(() => device.GetG3(674).StartsWith("1;"), 30000), string.Join("\n", frame.Events));
 			Assert.Equal("1;0.5", device.GetG3(674));
@@ -77,11 +62,11 @@ namespace Gui.Tests
 			{
 				device.SetG3(675, "VU8;VFLT32", "1;2.5");
 				device.SetG3(674, "VU8;VFLT32", "0;0.5");   // the device ends the calculation
-				Assert.True(Frame.WaitFor(() => page(assi).GetType().Name == "DielectricCalculateResultP3", 30000), string.Join("\n", frame.Events));
-				Assert.Equal("2.500", text(page(assi).Controls.Find("sgTextBoxErValue", true)[0]).Text);
+				Assert.True(Frame.WaitFor(() => Page(assi).GetType().Name == "DielectricCalculateResultP3", 30000), string.Join("\n", frame.Events));
+				Assert.Equal("2.500", First<TextBox>(Page(assi).Controls.Find("sgTextBoxErValue", true)[0]).Text);
 				((Button)assi.Controls.Find("cmdFwd", true)[0]).PerformClick();
 				Assert.True(Frame.WaitFor(() => device.GetG3(305) == "2.5", 30000), string.Join("\n", frame.Events));
-				Assert.True(Frame.WaitFor(() => view.Controls.Find("panelAssistent", true)[0].Controls["Assistent"] == null, 30000));
+				Assert.True(Frame.WaitFor(() => Assistant(view) == null, 30000));
 				Assert.Equal(2.5, erValue());
 			}
 		}
@@ -97,7 +82,7 @@ namespace Gui.Tests
 				device.SetG3(674, "VU8;VFLT32", "0;0.5");   // 675 still says "not valid"
 				Button fwd = (Button)assi.Controls.Find("cmdFwd", true)[0];
 				Assert.True(Frame.WaitFor(() => fwd.Enabled, 30000));
-				Assert.Equal("DielectricCalculateActionP3", page(assi).GetType().Name);
+				Assert.Equal("DielectricCalculateActionP3", Page(assi).GetType().Name);
 				Assert.Equal("1", device.GetG3(305));
 				Assert.Equal(1.0, erValue());
 			}

@@ -8,6 +8,7 @@ using Xunit;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
+using static Gui.Tests.Views;
 
 namespace Gui.Tests
 {
@@ -93,18 +94,6 @@ namespace Gui.Tests
             return "<FDT xmlns=\"x-schema:DTMFunctionCallSchema.xml\" xmlns:func=\"x-schema:DTMFunctionsSchema.xml\"><FDTFunctionCall func:functionId=\"" + functionId + "\"/></FDT>";
         }
 
-        static T find<T>(Control parent, string name) where T : Control
-        {
-            return (T)parent.Controls.Find(name, true)[0];
-        }
-
-        // The edit inside an sg control, where the user types or picks.
-        static T inner<T>(Control sgControl) where T : Control
-        {
-            foreach (Control c in sgControl.Controls) if (c is T) return (T)c;
-            return null;
-        }
-
         // A shown form, so that buttons take clicks.
         static Form show(Control control)
         {
@@ -128,8 +117,8 @@ namespace Gui.Tests
             using (Form form = show(about))
             {
                 string stored = Licence.ReadFirstLicence("ZALVAREN");
-                inner<TextBox>(find<Control>(about, "sgLicence")).Text = "abcd-1234-abcd-1234-0000";
-                Button button = find<Button>(about, "btLicence");
+                Inner<TextBox>(Find<Control>(about, "sgLicence")).Text = "abcd-1234-abcd-1234-0000";
+                Button button = Find<Button>(about, "btLicence");
                 Assert.True(button.Enabled);
                 button.PerformClick();
 
@@ -149,8 +138,8 @@ namespace Gui.Tests
             Assert.True(login.Init("id1", call(20), frame));
             using (Form form = show(login))
             {
-                find<TextBox>(login, "txtPw").Text = "wrong";
-                find<Button>(login, "cmdOk").PerformClick();
+                Find<TextBox>(login, "txtPw").Text = "wrong";
+                Find<Button>(login, "cmdOk").PerformClick();
                 Assert.Single(frame.Dialogs);
                 Assert.DoesNotContain(frame.Sent, m => m.StartsWith("SetZalvarenService"));
                 Assert.Empty(frame.Closed);
@@ -177,8 +166,8 @@ namespace Gui.Tests
             result.SpecificData = "<ChangeDeviceAddress address=\"3\" loopCurrentMode=\"0\" />";
             frame.Gui.CallbackMessageString("ServiceCallback", result.Serialize());
 
-            ZALVAREN.EddDtmSuite.sgControls.sgDropdownList address = find<ZALVAREN.EddDtmSuite.sgControls.sgDropdownList>(control, "sgAddr");
-            ComboBox list = inner<ComboBox>(address);
+            ZALVAREN.EddDtmSuite.sgControls.sgDropdownList address = Find<ZALVAREN.EddDtmSuite.sgControls.sgDropdownList>(control, "sgAddr");
+            ComboBox list = Inner<ComboBox>(address);
             Assert.Equal(16, list.Items.Count);
             Assert.Equal("15", list.Items[15]);
             Assert.Equal("3", address.CurrentValue);
@@ -206,15 +195,15 @@ namespace Gui.Tests
             frame.Gui.CallbackMessageString("ServiceCallback", result.Serialize());
             using (Form form = show(control))
             {
-                TextBox password = inner<TextBox>(find<Control>(control, "sgPwDtm"));
+                TextBox password = Inner<TextBox>(Find<Control>(control, "sgPwDtm"));
                 Assert.Equal("******", password.Text);
                 password.Text = " abc12 ";
-                find<Button>(control, "cmdApply").PerformClick();
+                Find<Button>(control, "cmdApply").PerformClick();
                 Assert.Single(frame.Dialogs);
                 Assert.Equal("<req mode=\"upload\"/>", frame.Job.SpecificData);
 
                 password.Text = "abc123";
-                find<Button>(control, "cmdApply").PerformClick();
+                Find<Button>(control, "cmdApply").PerformClick();
                 Assert.Equal("<req mode=\"download\" newVvoPw=\"abc123\" newVvPw=\"abc123\" savePw=\"0\" />", frame.Job.SpecificData);
             }
         }
@@ -234,15 +223,15 @@ namespace Gui.Tests
             Assert.True(control.Init("id1", call(24), frame));
             using (Form form = show(control))
             {
-                ComboBox list = find<ComboBox>(control, "lstParameter");
+                ComboBox list = Find<ComboBox>(control, "lstParameter");
                 Assert.Equal(2, list.Items.Count);
                 list.SelectedIndex = 1;
-                find<TextBox>(control, "txtIdx1").Text = "3";
-                Assert.False(find<TextBox>(control, "txtIdx2").Enabled);
-                find<Button>(control, "cmdUpload").PerformClick();
+                Find<TextBox>(control, "txtIdx1").Text = "3";
+                Assert.False(Find<TextBox>(control, "txtIdx2").Enabled);
+                Find<Button>(control, "cmdUpload").PerformClick();
                 Assert.Equal(CommJob.JobTypes.singleVvoParameterUpload, frame.Job.JobType);
                 Assert.Equal("<VvoUpload ParameterData=\"72;0;3\" />", frame.Job.SpecificData);
-                Assert.False(find<Button>(control, "cmdUpload").Enabled);
+                Assert.False(Find<Button>(control, "cmdUpload").Enabled);
             }
         }
     
@@ -266,10 +255,10 @@ namespace Gui.Tests
             result.SpecificData = frame.Job.SpecificData;
             frame.Gui.CallbackMessageString("ServiceCallback", result.Serialize());
 
-            ComboBox old = inner<ComboBox>(find<Control>(control, "sgOld"));
+            ComboBox old = Inner<ComboBox>(Find<Control>(control, "sgOld"));
             Assert.Equal(16, old.Items.Count);
             Assert.Equal("15", old.Items[15]);
-            Assert.Empty(inner<ComboBox>(find<Control>(control, "sgNew")).Items);
+            Assert.Empty(Inner<ComboBox>(Find<Control>(control, "sgNew")).Items);
         }
     
         // The child address list shows the DTMs below the VVO communication channel with their
@@ -285,12 +274,12 @@ namespace Gui.Tests
             Assert.Contains(frame.Sent, m => m.StartsWith("GetChildNodes:") && m.EndsWith("/VVOCommunication"));
             using (Form form = show(control))
             {
-                ListView list = find<ListView>(control, "listViewDtms");
+                ListView list = Find<ListView>(control, "listViewDtms");
                 Assert.Single(list.Items);
                 Assert.Equal(new[] { "7", "Sensor A", "LT 1" }, new[] { list.Items[0].Text, list.Items[0].SubItems[1].Text, list.Items[0].SubItems[2].Text });
                 list.Items[0].Selected = true;
                 Application.DoEvents();
-                Assert.Equal("7", find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(control, "sgTextBoxAddress").CurrentValue);
+                Assert.Equal("7", Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(control, "sgTextBoxAddress").CurrentValue);
             }
         }
     }

@@ -4,6 +4,7 @@ using FrameStandIn;
 using Jigfdt.Fdt100;
 using Xunit;
 using ZALVAREN.EddDtmSuite.Runtime;
+using static Gui.Tests.Views;
 
 namespace Gui.Tests
 {
@@ -87,7 +88,7 @@ namespace Gui.Tests
             Control view = open(23);
             using (Form form = show(view))
             {
-                Control assistant = view.Controls.Find("panelAssistent", true)[0].Controls["Assistent"];
+                Control assistant = Assistant(view);
                 Assert.Equal("GenericAssistent", assistant.GetType().Name);
                 Assert.Equal("IntroPage", assistant.Controls.Find("page", true)[0].GetType().Name);
             }

@@ -4,6 +4,7 @@ using FrameStandIn;
 using Jigfdt.Fdt100;
 using Xunit;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
+using static Gui.Tests.Views;
 
 namespace Gui.Tests
 {
@@ -19,29 +20,6 @@ namespace Gui.Tests
 		public void Dispose()
 		{
 			foreach (IDtm started in frame.Dtms.Values) started.PrepareToRelease();
-		}
-
-		private static string page(Control assistant)
-		{
-			return assistant.Controls.Find("page", true)[0].GetType().Name;
-		}
-
-		private static TextBox text(Control parent)
-		{
-			foreach (Control c in parent.Controls)
-			{
-				TextBox box = c as TextBox ?? text(c);
-				if (box != null) return box;
-			}
-			return null;
-		}
-
-		// Forward, then wait while the page's job runs.
-		private static void forward(Control assistant)
-		{
-			Button fwd = (Button)assistant.Controls.Find("cmdFwd", true)[0];
-			fwd.PerformClick();
-			Frame.WaitFor(() => fwd.Enabled, 30000);
 		}
 
 		// The old P3 device's data set is uploaded into the DTM, then the electronics are exchanged: the new
@@ -72,19 +50,19 @@ namespace Gui.Tests
 			using (Form form = UserInterfaceHost.Window(view.Parent, "test"))
 			{
 				form.Show();
-				Control assi = view.Controls.Find("panelAssistent", true)[0].Controls["Assistent"];
+				Control assi = Assistant(view);
 				// forward waits for the read of the new electronics
 				Assert.True(Frame.WaitFor(() => assi.Controls.Find("cmdFwd", true)[0].Enabled, 30000), string.Join("\n", frame.Events));
-				forward(assi);
+				Forward(assi);
 				((RadioButton)assi.Controls.Find(mode, true)[0]).Checked = true;
-				forward(assi);
+				Forward(assi);
 				enter(assi);
-				forward(assi);
-				Assert.Equal("RestoreDataPage", page(assi));
+				Forward(assi);
+				Assert.Equal("RestoreDataPage", Page(assi).GetType().Name);
 				string offered = "" + assi.Controls.Find("rbStandard", true)[0].Enabled + assi.Controls.Find("rbNone", true)[0].Enabled;
 				if (restore != null) restore(assi);
-				while (page(assi) != "FinalPage")
-					forward(assi);
+				while (Page(assi).GetType().Name != "FinalPage")
+					Forward(assi);
 				// the last page uploads the new electronics into the DTM, then the view closes with the assistant
 				((Button)assi.Controls.Find("cmdFwd", true)[0]).PerformClick();
 				Assert.True(Frame.WaitFor(() => frame.Events.Exists(e => e.StartsWith("CloseActiveXControlRequest")), 30000), string.Join("\n", frame.Events));
@@ -94,7 +72,7 @@ namespace Gui.Tests
 
 		private static void enterName(Control assi)
 		{
-			text(assi.Controls.Find("sgName", true)[0]).Text = "Old sensor";
+			First<TextBox>(assi.Controls.Find("sgName", true)[0]).Text = "Old sensor";
 		}
 
 		// Answers the modal dialogs the DTM opens once the frame lets it: a file dialog with the next file
@@ -177,7 +155,7 @@ namespace Gui.Tests
 				run(dtm, "rbFile", clickOpen, a =>
 				{
 					((RadioButton)a.Controls.Find("rbFile", true)[0]).Checked = true;
-					forward(a);
+					Forward(a);
 					clickOpen(a);
 				});
 			Assert.Equal("Sensor from file", bus.Devices[0].GetG3(2));

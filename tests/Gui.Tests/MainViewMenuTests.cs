@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using FrameStandIn;
 using Jigfdt.Fdt100;
 using Xunit;
+using static Gui.Tests.Views;
 
 namespace Gui.Tests
 {
@@ -34,19 +35,8 @@ namespace Gui.Tests
 			Control view = ((GenericControl)UserInterfaceHost.Open(dtm, 12, frame.NewInvokeId())).InnerControl;
 			form = UserInterfaceHost.Window(view.Parent, "test");
 			form.Show();
-			Assert.True(Frame.WaitFor(() => box(view, "LT-300") != null, 30000), string.Join("\n", frame.Events));
+			Assert.True(Frame.WaitFor(() => First<TextBox>(view, "LT-300") != null, 30000), string.Join("\n", frame.Events));
 			return view;
-		}
-
-		private static TextBox box(Control parent, string text)
-		{
-			foreach (Control c in parent.Controls)
-			{
-				if (c is TextBox && c.Text == text) return (TextBox)c;
-				TextBox inner = box(c, text);
-				if (inner != null) return inner;
-			}
-			return null;
 		}
 
 		// The options menu: service login, -, export, import, -, service recording, -, load all, -, change address.
@@ -69,7 +59,7 @@ namespace Gui.Tests
 			{
 				bus.Devices[0].SetG3(1005, "VCHAR[32];VCHAR[32]", "LT-301;Level sensor 162");
 				options(view).MenuItems[7].PerformClick();
-				Assert.True(Frame.WaitFor(() => box(view, "LT-301") != null, 30000), string.Join("\n", frame.Events));
+				Assert.True(Frame.WaitFor(() => First<TextBox>(view, "LT-301") != null, 30000), string.Join("\n", frame.Events));
 				Assert.Contains("fdt:tag=\"LT-301\"", ((IDtmParameter)dtm).GetParameters(""));
 			}
 		}

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using FrameStandIn;
 using Jigfdt.Fdt100;
 using Xunit;
+using static Gui.Tests.Views;
 
 namespace Gui.Tests
 {
@@ -37,24 +38,13 @@ namespace Gui.Tests
             invokeId = frame.NewInvokeId();
             form.Controls.Add(UserInterfaceHost.Open(dtm, 1, invokeId));
             form.Show();
-            box(form, "Sensor").Text = "12.5";
+            First<TextBox>(form, "Sensor").Text = "12.5";
         }
 
         public void Dispose()
         {
             form.Dispose();
             foreach (IDtm started in frame.Dtms.Values) started.PrepareToRelease();
-        }
-
-        private static TextBox box(Control parent, string text)
-        {
-            foreach (Control c in parent.Controls)
-            {
-                if (c is TextBox && c.Text == text) return (TextBox)c;
-                TextBox inner = box(c, text);
-                if (inner != null) return inner;
-            }
-            return null;
         }
 
         // the frame closes the view as a frame does: PrepareToRelease, the window stays until the DTM reports it closed

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using FrameStandIn;
 using Jigfdt.Fdt100;
 using Xunit;
+using static Gui.Tests.Views;
 
 namespace Gui.Tests
 {
@@ -26,22 +27,6 @@ namespace Gui.Tests
             return ((GenericControl)UserInterfaceHost.Open(dtm, functionId, frame.NewInvokeId())).InnerControl;
         }
 
-        private static T find<T>(Control parent, string name) where T : Control
-        {
-            return (T)parent.Controls.Find(name, true)[0];
-        }
-
-        private static TextBox box(Control parent, string text)
-        {
-            foreach (Control c in parent.Controls)
-            {
-                if (c is TextBox && c.Text == text) return (TextBox)c;
-                TextBox inner = box(c, text);
-                if (inner != null) return inner;
-            }
-            return null;
-        }
-
         // Offline parameterisation: the tree of the navigation XML and its page with the data set's
         // values. A value the field's format refuses is not applied; a legal one goes back to the DTM.
         // (The tag field of the install data has no Format, so it takes the default, a number.)
@@ -53,9 +38,9 @@ namespace Gui.Tests
             {
                 form.Show();
                 Application.DoEvents();
-                Assert.Equal("Identification", find<TreeView>(view, "treeView1").Nodes[0].Text);
-                TextBox tag = box(find<Panel>(view, "panelPage"), "Sensor");
-                Button apply = find<Button>(view, "cmdApply");
+                Assert.Equal("Identification", Find<TreeView>(view, "treeView1").Nodes[0].Text);
+                TextBox tag = First<TextBox>(Find<Panel>(view, "panelPage"), "Sensor");
+                Button apply = Find<Button>(view, "cmdApply");
 
                 tag.Text = "LT-9";
                 apply.PerformClick();
@@ -71,7 +56,7 @@ namespace Gui.Tests
         [Fact]
         public void PrintIsHiddenWhileUnlicensed()
         {
-            ToolBar toolBar = find<ToolBar>(open(1), "toolBar1");
+            ToolBar toolBar = Find<ToolBar>(open(1), "toolBar1");
             foreach (ToolBarButton button in toolBar.Buttons)
                 Assert.False(button.Visible && button.ImageIndex == 4);
         }
@@ -83,7 +68,7 @@ namespace Gui.Tests
         {
             Control view = open(1);
             ContextMenu languages = null;
-            foreach (ToolBarButton button in find<ToolBar>(view, "toolBar1").Buttons)
+            foreach (ToolBarButton button in Find<ToolBar>(view, "toolBar1").Buttons)
                 if (button.DropDownMenu != null && button.DropDownMenu.MenuItems.Count > 0 && button.DropDownMenu.MenuItems[0].Checked)
                     languages = (ContextMenu)button.DropDownMenu;
             int changes = frame.Events.FindAll(e => e == "OnFunctionChanged dtm1").Count;
@@ -97,11 +82,11 @@ namespace Gui.Tests
         {
             Control view = open(1);
             Menu options = null;
-            foreach (ToolBarButton button in find<ToolBar>(view, "toolBar1").Buttons)
+            foreach (ToolBarButton button in Find<ToolBar>(view, "toolBar1").Buttons)
                 if (button.DropDownMenu != null && button.DropDownMenu.MenuItems.Count == 10)
                     options = button.DropDownMenu;
             options.MenuItems[3].PerformClick();
-            Assert.Equal("GenericAssistent", find<Panel>(view, "panelAssistent").Controls["Assistent"].GetType().Name);
+            Assert.Equal("GenericAssistent", Find<Panel>(view, "panelAssistent").Controls["Assistent"].GetType().Name);
         }
 
         // Online parameterisation against the device stand-in: identification, upload of the shown page
@@ -117,13 +102,13 @@ namespace Gui.Tests
             using (Form form = UserInterfaceHost.Window(view.Parent, "test"))
             {
                 form.Show();
-                Panel page = find<Panel>(view, "panelPage");
-                Assert.True(Frame.WaitFor(() => box(page, "LT-300") != null, 30000), string.Join("\n", frame.Events));
-                TextBox tag = box(page, "LT-300");
-                Assert.True(tag.Enabled && page.Controls[0].Enabled && find<Button>(view, "cmdApply").Enabled);
+                Panel page = Find<Panel>(view, "panelPage");
+                Assert.True(Frame.WaitFor(() => First<TextBox>(page, "LT-300") != null, 30000), string.Join("\n", frame.Events));
+                TextBox tag = First<TextBox>(page, "LT-300");
+                Assert.True(tag.Enabled && page.Controls[0].Enabled && Find<Button>(view, "cmdApply").Enabled);
 
                 tag.Text = "12.5";
-                find<Button>(view, "cmdApply").PerformClick();
+                Find<Button>(view, "cmdApply").PerformClick();
                 Assert.True(Frame.WaitFor(() => bus.Devices[0].GetG3(1005).StartsWith("12.5;"), 30000), string.Join("\n", frame.Events));
                 form.Close();
             }

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using FrameStandIn;
 using Jigfdt.Fdt100;
 using Xunit;
+using static Gui.Tests.Views;
 
 namespace Gui.Tests
 {
@@ -30,27 +31,6 @@ namespace Gui.Tests
 			return dtm;
 		}
 
-		private static ComboBox combo(Control parent)
-		{
-			foreach (Control c in parent.Controls)
-			{
-				ComboBox box = c as ComboBox ?? combo(c);
-				if (box != null) return box;
-			}
-			return null;
-		}
-
-		// the text box that shows the device's tag
-		private static TextBox tag(Control parent)
-		{
-			foreach (Control c in parent.Controls)
-			{
-				TextBox box = c is TextBox && c.Text == "LT-300" ? (TextBox)c : tag(c);
-				if (box != null) return box;
-			}
-			return null;
-		}
-
 		// The setup assistant's device data page with a new length chosen: the auto button starts the device's
 		// calculation (165); the device ends it with the given result (167: valid, length).
 		private Control calculate(IDtm dtm, string result)
@@ -61,9 +41,9 @@ namespace Gui.Tests
 			window = UserInterfaceHost.Window(view.Parent, "test");
 			window.Show();
 			Application.DoEvents();
-			Control assi = view.Controls.Find("panelAssistent", true)[0].Controls["Assistent"];
+			Control assi = Assistant(view);
 			Assert.Equal("DeviceDataPage", assi.Controls.Find("page", true)[0].GetType().Name);
-			combo(assi.Controls.Find("sgDropdownListSL", true)[0]).SelectedIndex = 0;
+			First<ComboBox>(assi.Controls.Find("sgDropdownListSL", true)[0]).SelectedIndex = 0;
 			((Button)assi.Controls.Find("buttonAuto", true)[0]).PerformClick();
 			Assert.True(Frame.WaitFor(() => device.GetG3(165) == "1", 30000), string.Join("\n", frame.Events));
 			device.SetG3(167, "VU8;VFLT32", result);
@@ -106,7 +86,7 @@ namespace Gui.Tests
 			{
 				form.Show();
 				FieldInfo pending = view.GetType().GetField("pendingCommJob", BindingFlags.NonPublic | BindingFlags.Instance);
-				Assert.True(Frame.WaitFor(() => tag(view) != null, 30000), string.Join("\n", frame.Events));
+				Assert.True(Frame.WaitFor(() => First<TextBox>(view, "LT-300") != null, 30000), string.Join("\n", frame.Events));
 				Assert.Equal("1", view.GetType().GetMethod("DoActions", new[] { typeof(string), typeof(string) }).Invoke(view, new object[] { "SensorTrim", "0" }));
 				Assert.True(Frame.WaitFor(() => device.GetG3(1350) == "1", 30000), string.Join("\n", frame.Events));
 				Assert.NotNull(pending.GetValue(view));

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using FrameStandIn;
 using Jigfdt.Fdt100;
 using Xunit;
+using static Gui.Tests.Views;
 
 namespace Gui.Tests
 {
@@ -15,29 +16,6 @@ namespace Gui.Tests
 		public void Dispose()
 		{
 			foreach (IDtm started in frame.Dtms.Values) started.PrepareToRelease();
-		}
-
-		private static string page(Control assistant)
-		{
-			return assistant.Controls.Find("page", true)[0].GetType().Name;
-		}
-
-		private static ComboBox combo(Control parent)
-		{
-			foreach (Control c in parent.Controls)
-			{
-				ComboBox box = c as ComboBox ?? combo(c);
-				if (box != null) return box;
-			}
-			return null;
-		}
-
-		// Forward, then wait while the page's download or upload runs.
-		private static void forward(Control assistant)
-		{
-			Button fwd = (Button)assistant.Controls.Find("cmdFwd", true)[0];
-			fwd.PerformClick();
-			Frame.WaitFor(() => fwd.Enabled, 30000);
 		}
 
 		// The device uploaded, then the assistant: the application page's new medium type (solids) and the
@@ -57,17 +35,17 @@ namespace Gui.Tests
 			{
 				form.Show();
 				Application.DoEvents();
-				Control assi = view.Controls.Find("panelAssistent", true)[0].Controls["Assistent"];
-				forward(assi);
-				Assert.Equal("ApplicationPage", page(assi));
-				combo(assi.Controls.Find("sgDropdownListType", true)[0]).SelectedIndex = 1;
-				forward(assi);
-				Assert.Equal("AdjustmentInterfacePage", page(assi));
+				Control assi = Assistant(view);
+				Forward(assi);
+				Assert.Equal("ApplicationPage", Page(assi).GetType().Name);
+				First<ComboBox>(assi.Controls.Find("sgDropdownListType", true)[0]).SelectedIndex = 1;
+				Forward(assi);
+				Assert.Equal("AdjustmentInterfacePage", Page(assi).GetType().Name);
 				Assert.StartsWith("1;", bus.Devices[0].GetG3(1106));
 				Assert.Equal("2;0", bus.Devices[0].GetG3(1108));
-				forward(assi);
-				Assert.Equal("AdditionalPage", page(assi));   // no false signal page for solids
-				ComboBox language = combo(assi.Controls.Find("page", true)[0]);
+				Forward(assi);
+				Assert.Equal("AdditionalPage", Page(assi).GetType().Name);   // no false signal page for solids
+				ComboBox language = First<ComboBox>(assi.Controls.Find("page", true)[0]);
 				language.SelectedIndex = language.Items.Count - 1;
 				int chosen = ((ZALVAREN.EddDtmSuite.sgControls.sgDropdownList)language.Parent).CurrentValueId;
 				((Button)assi.Controls.Find("cmdFwd", true)[0]).PerformClick();

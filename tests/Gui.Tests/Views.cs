@@ -1,0 +1,53 @@
+using System.Windows.Forms;
+using FrameStandIn;
+
+namespace Gui.Tests
+{
+	/// <summary>Finding controls in the screens the tests open, and stepping through an assistant.</summary>
+	static class Views
+	{
+		/// <summary>The control of this name below parent.</summary>
+		public static T Find<T>(Control parent, string name) where T : Control
+		{
+			return (T)parent.Controls.Find(name, true)[0];
+		}
+
+		/// <summary>The first control of type T below parent (with this text, if given).</summary>
+		public static T First<T>(Control parent, string text = null) where T : Control
+		{
+			foreach (Control c in parent.Controls)
+			{
+				T found = c is T && (text == null || c.Text == text) ? (T)c : First<T>(c, text);
+				if (found != null) return found;
+			}
+			return null;
+		}
+
+		/// <summary>The edit inside an sg control, where the user types or picks.</summary>
+		public static T Inner<T>(Control sgControl) where T : Control
+		{
+			foreach (Control c in sgControl.Controls) if (c is T) return (T)c;
+			return null;
+		}
+
+		/// <summary>The assistant MainView shows.</summary>
+		public static Control Assistant(Control view)
+		{
+			return view.Controls.Find("panelAssistent", true)[0].Controls["Assistent"];
+		}
+
+		/// <summary>The page the assistant shows.</summary>
+		public static Control Page(Control assistant)
+		{
+			return assistant.Controls.Find("page", true)[0];
+		}
+
+		/// <summary>Forward, then wait while the page's job runs.</summary>
+		public static void Forward(Control assistant)
+		{
+			Button fwd = (Button)assistant.Controls.Find("cmdFwd", true)[0];
+			fwd.PerformClick();
+			Frame.WaitFor(() => fwd.Enabled, 30000);
+		}
+	}
+}
