@@ -87,10 +87,7 @@ namespace Gui.Tests
 				{
 					if (!f.Modal) continue;
 					if (f.Text == "Open")
-					{
-						foreach (Control c in f.Controls) if (c is ComboBox && c.Text.StartsWith("*")) c.Text = next.Dequeue();
-						foreach (Control c in f.Controls) if (c is Button && c.Text == "Open") ((Button)c).PerformClick();
-					}
+						Views.AnswerFileDialog(f, next.Dequeue(), "Open");
 					else
 						f.DialogResult = DialogResult.Yes;
 					return;

@@ -52,10 +52,7 @@ namespace Gui.Tests
                 {
                     if (!f.Modal) continue;
                     if (f.Text == "Open")
-                    {
-                        foreach (Control c in f.Controls) if (c is ComboBox && c.Text.StartsWith("*")) c.Text = file;
-                        foreach (Control c in f.Controls) if (c is Button && c.Text == "Open") ((Button)c).PerformClick();
-                    }
+                        Views.AnswerFileDialog(f, file, "Open");
                     else
                     {
                         messages.Add(f.GetType().Name);

@@ -82,8 +82,7 @@ namespace Gui.Tests
 					foreach (Form f in Application.OpenForms)
 						if (f.Modal && f.Text == "Save As")
 						{
-							foreach (Control c in f.Controls) if (c is ComboBox && c.Text == "") c.Text = file;
-							foreach (Control c in f.Controls) if (c is Button && c.Text == "Save") ((Button)c).PerformClick();
+							Views.AnswerFileDialog(f, file, "Save");
 							return;
 						}
 				};

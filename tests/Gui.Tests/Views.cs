@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Windows.Forms;
 using FrameStandIn;
 
@@ -40,6 +42,15 @@ namespace Gui.Tests
 		public static Control Page(Control assistant)
 		{
 			return assistant.Controls.Find("page", true)[0];
+		}
+
+		/// <summary>Answers a file dialog with a file and its button (Open, Save). Mono's dialog starts in the
+		/// user's Desktop folder and refuses every file while that folder is missing, as on a clean machine.</summary>
+		public static void AnswerFileDialog(Form dialog, string file, string button)
+		{
+			Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
+			foreach (Control c in dialog.Controls) if (c is ComboBox && (c.Text == "" || c.Text.StartsWith("*"))) c.Text = file;
+			foreach (Control c in dialog.Controls) if (c is Button && c.Text == button) ((Button)c).PerformClick();
 		}
 
 		/// <summary>Forward, then wait while the page's job runs.</summary>
