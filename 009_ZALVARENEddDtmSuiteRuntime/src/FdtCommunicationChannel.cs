@@ -29,6 +29,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             : base(channelId, systemTag, channelIndex, boCallback)
         {
             channel = new CommChannelClass();
+            // The frame hands the channel object (GetChannels) to the child DTMs below; their calls come on here.
+            channel.OnConnectRequest += delegate(IFdtCommunicationEvents callBack, string invokeId, string protocolId, string fieldbusFrame, ref bool success) { success = ConnectRequest(callBack, invokeId, protocolId, fieldbusFrame); };
+            channel.OnTransactionRequest += delegate(string invokeId, string fieldbusFrame, ref bool success) { success = TransactionRequest(invokeId, fieldbusFrame); };
+            channel.OnDisconnectRequest += delegate(string invokeId, string fieldbusFrame, ref bool success) { success = DisconnectRequest(invokeId, fieldbusFrame); };
+            channel.OnAbort += Abort;
+            channel.OnGetSupportedProtocols += delegate(ref string xml) { xml = GetSupportedProtocols(); };
         }
 
         public void Abort(string communicationReference)

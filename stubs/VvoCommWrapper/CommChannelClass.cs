@@ -1,7 +1,8 @@
 // Stands in for CommChannelClass of the native COM communication wrapper VvoCommWrapper: the
 // communication channel of a gateway DTM, which scans the bus below through the DTM's cWrapperClass
 // and keeps the devices a scan result names as the channel's children. It is the channel object the
-// frame gets (IFdtChannel, IFdtChannelScan) and raises the frame's calls as events to the DTM.
+// frame gets (IFdtChannel, IFdtChannelScan, and IFdtCommunication for the child DTMs below) and raises
+// the frame's and the children's calls as events to the DTM.
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
@@ -13,8 +14,12 @@ namespace VvoCommWrapper
 	public delegate void __CommChannel_OnSetChannelParametersEventHandler(string parameterPath, string protocolId, string xml, ref bool success);
 	public delegate void __CommChannel_OnScanRequestEventHandler(string invokeId, string request, ref bool success);
 	public delegate void __CommChannel_OnScanCancelEventHandler(string invokeId, ref bool success);
+	public delegate void __CommChannel_OnConnectRequestEventHandler(IFdtCommunicationEvents callBack, string invokeId, string protocolId, string fieldbusFrame, ref bool success);
+	public delegate void __CommChannel_OnRequestEventHandler(string invokeId, string fieldbusFrame, ref bool success);
+	public delegate void __CommChannel_OnAbortEventHandler(string communicationReference);
+	public delegate void __CommChannel_OnGetSupportedProtocolsEventHandler(ref string xml);
 
-	public class CommChannelClass : IFdtChannel, IFdtChannelScan
+	public class CommChannelClass : IFdtChannel, IFdtChannelScan, IFdtCommunication
 	{
 		private cWrapperClass server;
 
@@ -22,6 +27,11 @@ namespace VvoCommWrapper
 		public event __CommChannel_OnSetChannelParametersEventHandler OnSetChannelParameters;
 		public event __CommChannel_OnScanRequestEventHandler OnScanRequest;
 		public event __CommChannel_OnScanCancelEventHandler OnScanCancel;
+		public event __CommChannel_OnConnectRequestEventHandler OnConnectRequest;
+		public event __CommChannel_OnRequestEventHandler OnTransactionRequest;
+		public event __CommChannel_OnRequestEventHandler OnDisconnectRequest;
+		public event __CommChannel_OnAbortEventHandler OnAbort;
+		public event __CommChannel_OnGetSupportedProtocolsEventHandler OnGetSupportedProtocols;
 
 		public string GetChannelParameters(string parameterPath, string protocolId)
 		{
@@ -49,6 +59,39 @@ namespace VvoCommWrapper
 			bool success = false;
 			if (OnScanCancel != null) OnScanCancel(invokeId, ref success);
 			return success;
+		}
+
+		public bool ConnectRequest(IFdtCommunicationEvents callBack, string invokeId, string protocolId, string fieldbusFrame)
+		{
+			bool success = false;
+			if (OnConnectRequest != null) OnConnectRequest(callBack, invokeId, protocolId, fieldbusFrame, ref success);
+			return success;
+		}
+
+		public bool TransactionRequest(string invokeId, string fieldbusFrame)
+		{
+			bool success = false;
+			if (OnTransactionRequest != null) OnTransactionRequest(invokeId, fieldbusFrame, ref success);
+			return success;
+		}
+
+		public bool DisconnectRequest(string invokeId, string fieldbusFrame)
+		{
+			bool success = false;
+			if (OnDisconnectRequest != null) OnDisconnectRequest(invokeId, fieldbusFrame, ref success);
+			return success;
+		}
+
+		public void Abort(string communicationReference)
+		{
+			if (OnAbort != null) OnAbort(communicationReference);
+		}
+
+		public string GetSupportedProtocols()
+		{
+			string xml = "";
+			if (OnGetSupportedProtocols != null) OnGetSupportedProtocols(ref xml);
+			return xml;
 		}
 
 		/// <summary>The devices found by scans, one ScanIdentification element each.</summary>
