@@ -2,7 +2,8 @@
 // ProgId attribute or full name fits), is the DTM's container (schema path, data set locks, save
 // requests, events, dialogs, user interface requests, topology, audit trail) and drives the start sequence:
 // persistence InitNew/Load, Environment2, InitNew, Config, SetLanguage. It hands a DTM the communication
-// of its parent channel (SetCommunication) and runs online requests, pumping the DTM's job timer.
+// of its parent channel (SetCommunication: a device bus, or the channel of a parent DTM such as a
+// gateway) and runs online requests, pumping the DTM's job timer.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,6 +12,7 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using Jigfdt.COMInterop;
 using Jigfdt.Fdt100;
 
@@ -119,6 +121,28 @@ namespace FrameStandIn
 		{
 			Events.Add("SetCommunication");
 			return dtm.SetCommunication(communication);
+		}
+
+		/// <summary>Places the DTM at the bus address below the channel of a parent DTM (channel path
+		/// "parentTag/channelId") and connects it to that channel: the IFdtCommunication of the channel
+		/// object the parent gives in GetChannels.</summary>
+		public bool ConnectBelow(string channelPath, string systemTag, IDtm dtm, string address)
+		{
+			AddChild(channelPath, systemTag, dtm);
+			string[] path = channelPath.Split('/');
+			return setAddress(systemTag, address) && Connect(dtm, (IFdtCommunication)((IDtmChannel)Dtms[path[0]]).GetChannels()[path[1]]);
+		}
+
+		/// <summary>Writes the DTM's bus address (BusInformation) through SetParameters (the DTM locks its data set itself).</summary>
+		private bool setAddress(string systemTag, string address)
+		{
+			IDtmParameter dtm = (IDtmParameter)Dtms[systemTag];
+			XDocument parameters = XDocument.Parse(dtm.GetParameters(""));
+			foreach (XElement e in parameters.Descendants())
+				foreach (XAttribute a in e.Attributes())
+					if (a.Name.LocalName == "slaveAddress" || a.Name.LocalName == "busAddress")
+						a.Value = address;
+			return dtm.SetParameters("", parameters.ToString());
 		}
 
 		/// <summary>Uploads the whole device into the DTM's instance data and waits for OnUploadFinished.</summary>
