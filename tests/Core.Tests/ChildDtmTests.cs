@@ -1,5 +1,8 @@
+using System.IO;
+using DeviceStandIn;
 using FrameStandIn;
 using Jigfdt.Fdt100;
+using VVO.EddDtmSuite.Runtime;
 using Xunit;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
@@ -59,6 +62,40 @@ namespace Core.Tests
             sensor.Written = null;
             Assert.False(child.SetParameters(out message));
             Assert.Null(sensor.Written);
+        }
+
+        // The frame connects the gateway DTM to the bus and a child DTM, at its address, to the gateway's
+        // channel (GetChannels); the child's requests go through the gateway to the device there.
+        private static IDtm ChildBelowGateway(Frame frame, string address)
+        {
+            IDtm gateway = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "gw1", "98", "170610", "170610", "planningEngineer", 1033);
+            Assert.True(frame.Connect(gateway, DeviceBus.Load(Path.Combine("TestData", "gateway170610.xml"))));
+            IDtm child = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "s1", "98", "10061", "10061", "planningEngineer", 1033);
+            Assert.True(frame.ConnectBelow("gw1/VVOCommunication", "s1", child, address));
+            return child;
+        }
+
+        [Fact]
+        public void ChildBelowTheGatewayUploadsItsDeviceThroughTheChannel()
+        {
+            Frame frame = new Frame();
+            IDtm child = ChildBelowGateway(frame, "1");
+
+            Assert.True(frame.Upload(child));
+            Assert.Contains("fdt:tag=\"LT-201\"", ((IDtmParameter)child).GetParameters(""));
+            Assert.Equal("20000001", DtmContext.DeSerialize(((IDtmCore)child).SendPrivateMessage("GetContext", "")).OnlineInfo.SerialNumber);
+        }
+
+        // No device answers at the child's address: the upload ends with the communication error, as it does
+        // for a DTM connected directly to a silent address.
+        [Fact]
+        public void ChildAtASilentAddressBelowTheGatewayEndsWithTheCommunicationError()
+        {
+            Frame frame = new Frame();
+            IDtm child = ChildBelowGateway(frame, "3");
+
+            Assert.False(frame.Upload(child));
+            Assert.Contains("OnErrorMessage s1 No response from the device", frame.Events);
         }
     }
 }
