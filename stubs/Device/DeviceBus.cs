@@ -1,7 +1,8 @@
 // Stands in for the communication channel a frame application (or the parent communication DTM)
 // hands to the DTM in SetCommunication: an IFdtCommunication reaching the devices on one bus.
 // It takes the communication wrapper stand-in's frames, picks the device by address (connect) or
-// sub address (request attribute subAddr) and answers through IFdtCommunicationEvents:
+// sub address (attribute subAddr: a device below the connected one, e.g. a gateway's child, whose
+// connect and disconnect leave the connection as it is) and answers through IFdtCommunicationEvents:
 //   <VvoConnect address=".." pw=".."/> -> <VvoConnectResponse status="0|4" childBus=".."/>
 //   <VvoScan range="0;15"/> -> <VvoScanResponse status="0"><Device address=".." [ident]/></VvoScanResponse>
 //   (the devices the connected gateway finds on its bus: every other device in range)
@@ -61,11 +62,16 @@ namespace DeviceStandIn
 		{
 			XElement frame = XElement.Parse(fieldbusFrame);
 			client = callBack;
-			connected = Find((string)frame.Attribute("address") ?? "");
-			password = (int?)frame.Attribute("pw") ?? 0;
-			XElement response = new XElement("VvoConnectResponse", new XAttribute("status", connected == null ? 4 : 0));
+			string subAddr = (string)frame.Attribute("subAddr");
+			Device device = Find(subAddr ?? (string)frame.Attribute("address") ?? "");
+			if (subAddr == null)
+			{
+				connected = device;
+				password = (int?)frame.Attribute("pw") ?? 0;
+			}
+			XElement response = new XElement("VvoConnectResponse", new XAttribute("status", device == null ? 4 : 0));
 			string childBus;
-			if (connected != null && connected.Ident.TryGetValue("childBus", out childBus))
+			if (device != null && device.Ident.TryGetValue("childBus", out childBus))
 				response.Add(new XAttribute("childBus", childBus));
 			callBack.OnConnectResponse(invokeId, response.ToString());
 			return true;
@@ -97,8 +103,11 @@ namespace DeviceStandIn
 			if (client == null)
 				return false;
 			IFdtCommunicationEvents c = client;
-			client = null;
-			connected = null;
+			if (XElement.Parse(fieldbusFrame).Attribute("subAddr") == null)
+			{
+				client = null;
+				connected = null;
+			}
 			c.OnDisconnectResponse(invokeId, new XElement("VvoDisconnectResponse", new XAttribute("status", 0)).ToString());
 			return true;
 		}

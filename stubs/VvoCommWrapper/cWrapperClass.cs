@@ -2,7 +2,8 @@
 // VvoCommWrapper. It creates the packet objects, connects to the device at the address set (on the
 // first packet, or on reconnect) through the IFdtCommunication handed to SetCommunicationPtr, sends
 // the packets' telegrams as transactions and gives the answers back to the packets. It also passes
-// the requests of child DTMs on to the parent (gateway role) and runs bus scans for CommChannelClass.
+// the requests of child DTMs on to the parent, addressed to the device at the child's connect address
+// (attribute subAddr, gateway role), and runs bus scans for CommChannelClass.
 // Its frames are its own XML (see stubs/Device/Device.cs):
 //   <VvoConnect address=".." pw=".."/> -> <VvoConnectResponse status="0" childBus=".."/>
 //   <VvoDisconnect/>, <VvoScan range=".."/>, and the packets' VvoRequest/HartRequest/ModbusRequest.
@@ -49,6 +50,7 @@ namespace VvoCommWrapper
 		private readonly Dictionary<string, CommObjBase> sent = new Dictionary<string, CommObjBase>();
 		private readonly Dictionary<string, IFdtCommunicationEvents> childChannels = new Dictionary<string, IFdtCommunicationEvents>();
 		private readonly Dictionary<string, IFdtCommunicationEvents> childInvokes = new Dictionary<string, IFdtCommunicationEvents>();
+		private readonly Dictionary<string, string> childAddresses = new Dictionary<string, string>();
 		private readonly Dictionary<string, string> parameterTypes = new Dictionary<string, string>();
 		private short maxDataLenReq = 128, maxDataLenResp = 128;
 		private bool oneParamPerTel, i2cAsynchronModeInhibition;
@@ -389,8 +391,9 @@ namespace VvoCommWrapper
 					return false;
 				childChannels[channel] = callBack;
 				childInvokes[invokeId] = callBack;
+				childAddresses[channel] = (string)XElement.Parse(fieldbusFrame).Attribute("address") ?? "";
 			}
-			if (communication.ConnectRequest(this, invokeId, protocolId, fieldbusFrame))
+			if (communication.ConnectRequest(this, invokeId, protocolId, ToChild(channel, fieldbusFrame)))
 				return true;
 			lock (sync)
 				childInvokes.Remove(invokeId);
@@ -399,12 +402,12 @@ namespace VvoCommWrapper
 
 		public bool TransactionRequest(string channel, string invokeId, string fieldbusFrame)
 		{
-			return ChildRequest(channel, invokeId, () => communication.TransactionRequest(invokeId, fieldbusFrame));
+			return ChildRequest(channel, invokeId, () => communication.TransactionRequest(invokeId, ToChild(channel, fieldbusFrame)));
 		}
 
 		public bool DisconnectRequest(string channel, string invokeId, string fieldbusFrame)
 		{
-			bool ok = ChildRequest(channel, invokeId, () => communication.DisconnectRequest(invokeId, fieldbusFrame));
+			bool ok = ChildRequest(channel, invokeId, () => communication.DisconnectRequest(invokeId, ToChild(channel, fieldbusFrame)));
 			lock (sync)
 				childChannels.Remove(channel);
 			return ok;
@@ -416,6 +419,18 @@ namespace VvoCommWrapper
 				childChannels.Remove(channel);
 			if (communication != null)
 				communication.Abort(fieldbusFrame);
+		}
+
+		/// <summary>A child's frame addressed to the device at the child's address, below the one this DTM is connected to.</summary>
+		private string ToChild(string channel, string fieldbusFrame)
+		{
+			XElement frame = XElement.Parse(fieldbusFrame);
+			string address;
+			lock (sync)
+				childAddresses.TryGetValue(channel, out address);
+			if (frame.Attribute("subAddr") == null)
+				frame.SetAttributeValue("subAddr", address ?? "");
+			return frame.ToString();
 		}
 
 		private bool ChildRequest(string channel, string invokeId, Func<bool> request)
