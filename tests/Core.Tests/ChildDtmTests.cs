@@ -86,6 +86,20 @@ namespace Core.Tests
             Assert.Equal("20000001", DtmContext.DeSerialize(((IDtmCore)child).SendPrivateMessage("GetContext", "")).OnlineInfo.SerialNumber);
         }
 
+        // The gateway's own connection (its channel scan) and the child's, to the device below, stay apart.
+        [Fact]
+        public void GatewayScanLeavesTheChildConnectedToItsDevice()
+        {
+            Frame frame = new Frame();
+            IDtm child = ChildBelowGateway(frame, "1");
+            Assert.True(frame.Upload(child));
+
+            IFdtChannelScan scan = (IFdtChannelScan)((IDtmChannel)frame.Dtms["gw1"]).GetChannels()["VVOCommunication"];
+            Assert.True(scan.ScanRequest("scan1", GatewayScanTests.AllAddresses));
+            Assert.True(Frame.WaitFor(() => frame.Events.Exists(e => e.StartsWith("OnScanResponse scan1 ")), 30000));
+            Assert.True(frame.Upload(child));
+        }
+
         // No device answers at the child's address: the upload ends with the communication error, as it does
         // for a DTM connected directly to a silent address.
         [Fact]

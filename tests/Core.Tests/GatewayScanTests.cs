@@ -11,7 +11,7 @@ namespace Core.Tests
     // IDtmScanEvents.OnScanResponse.
     public class GatewayScanTests
     {
-        private const string AllAddresses = "<FDT xmlns=\"x-schema:FDTScanRequestSchema.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\">"
+        internal const string AllAddresses = "<FDT xmlns=\"x-schema:FDTScanRequestSchema.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\">"
             + "<ScanMode fdt:busCategory=\"{41AC4930-B617-11D4-9393-004033A0F806}\" scanMode=\"allAddresses\"/></FDT>";
 
         [Fact]
