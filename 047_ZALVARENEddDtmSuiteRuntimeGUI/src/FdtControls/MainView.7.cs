@@ -328,6 +328,15 @@ private bool initialize()
         this.state = GuiStates.identification;
     }
 
+    else if (this.fdtAppId == (int)DtmFunctions.FunctionID.fdtConfiguration || this.fdtAppId == (int)DtmFunctions.FunctionID.fdtDiagnosis || this.fdtAppId == (int)DtmFunctions.FunctionID.fdtObserve)
+    {
+        // Configuration, diagnosis and measured values: the family's start page without the tree.
+        this.panelLeft.Visible = false;
+        this.showNavigationArea = false;
+        this.showPage(this.GetStartPageName(this.context, (DtmFunctions.FunctionID)this.fdtAppId));
+        this.state = GuiStates.running;
+    }
+
     else
     {
 
