@@ -208,29 +208,24 @@ namespace Gui.Tests
             }
         }
 
-        // The communication test lists the parameters of xml\vvoparameterp2v2.xml and asks for
+        // The communication test lists the parameters of the shipped xml\vvoparameterp2v2.xml and asks for
         // the selected one with as many indices as it has; empty index boxes are sent as 0.
         [Fact]
         public void CommTestUploadsTheSelectedParameter()
         {
             Frame frame = new Frame();
-            frame.Context.DtmPath = Path.Combine(Path.GetTempPath(), "GuiTestsCommTest");
-            Directory.CreateDirectory(Path.Combine(frame.Context.DtmPath, "xml"));
-            File.WriteAllText(Path.Combine(frame.Context.DtmPath, "xml", "vvoparameterp2v2.xml"),
-                "<VVOMSTE><VVOParameterP2><Prm Nr=\"5\" Text=\"Sensor\" nIndex=\"0\"/><Prm Nr=\"72\" Text=\"Level\" nIndex=\"2\"/></VVOParameterP2></VVOMSTE>");
             frame.Context.DtmState = ZALVAREN.EddDtmSuite.Runtime.FdtInterface.FdtTypes.FdtStates.online;
             FdtControlCommTest control = new FdtControlCommTest();
             Assert.True(control.Init("id1", call(24), frame));
             using (Form form = show(control))
             {
                 ComboBox list = Find<ComboBox>(control, "lstParameter");
-                Assert.Equal(2, list.Items.Count);
-                list.SelectedIndex = 1;
+                list.SelectedIndex = list.FindString("Device tag");     // 6, two indices
                 Find<TextBox>(control, "txtIdx1").Text = "3";
                 Assert.False(Find<TextBox>(control, "txtIdx2").Enabled);
                 Find<Button>(control, "cmdUpload").PerformClick();
                 Assert.Equal(CommJob.JobTypes.singleVvoParameterUpload, frame.Job.JobType);
-                Assert.Equal("<VvoUpload ParameterData=\"72;0;3\" />", frame.Job.SpecificData);
+                Assert.Equal("<VvoUpload ParameterData=\"6;0;3\" />", frame.Job.SpecificData);
                 Assert.False(Find<Button>(control, "cmdUpload").Enabled);
             }
         }

@@ -52,6 +52,26 @@ namespace Gui.Tests
             }
         }
 
+        // Offline parameterisation of the P2 type: the tree lists the family's offline pages and each
+        // opens from its node. (Online, the page-wise upload casts the family to P3Functions.)
+        [Fact]
+        public void EveryPageOfTheP2TreeOpens()
+        {
+            Control view = open(1);
+            using (Form form = UserInterfaceHost.Window(view.Parent, "test"))
+            {
+                form.Show();
+                TreeView tree = Find<TreeView>(view, "treeView1");
+                Panel page = Find<Panel>(view, "panelPage");
+                Assert.Equal(5, tree.Nodes.Count);
+                foreach (TreeNode node in tree.Nodes)
+                {
+                    tree.SelectedNode = node;
+                    Assert.True(page.Controls.Count == 1 && page.Controls[0].Visible, node.Text);
+                }
+            }
+        }
+
         // Printing needs the DTM licence: unlicensed, the print buttons (image 4) stay hidden.
         [Fact]
         public void PrintIsHiddenWhileUnlicensed()

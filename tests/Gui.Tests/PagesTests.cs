@@ -1,5 +1,8 @@
 using System.Collections.Generic;
 using System.Reflection;
+using System.Windows.Forms;
+using FrameStandIn;
+using Jigfdt.Fdt100;
 using Microsoft.Win32;
 using Xunit;
 using ZALVAREN.EddDtmSuite.Runtime;
@@ -16,9 +19,10 @@ namespace Gui.Tests
     // The pages of functions 5 (configuration), 6 (diagnosis) and 9 (measured values) as the main
     // view shows them: created by page name, initialised with the DTM's data, fed by the
     // dynamic values the main view collects.
-    public class PagesTests
+    public class PagesTests : System.IDisposable
     {
         readonly TestHost host = new TestHost();
+        readonly Frame frame = new Frame();
         readonly DtmContext context = new DtmContext { DtmPath = new VendorSpecifics.Installation("").InstallPath, LanguageId = "1033" };
         readonly InstanceVariables devData = new InstanceVariables(true);
         readonly TextProvider dictionary;
@@ -42,6 +46,19 @@ namespace Gui.Tests
             IPageInterface page = MainView.GetPageControl(name);
             Assert.True(page.InitPage(context, new Parameters(), new Page { Name = name }, host, devData, new ViewSettings(), 0, dictionary));
             return page;
+        }
+
+        // The start page MainView shows for a function of the P2 type 10061.
+        IPageInterface OpenP2(int functionId)
+        {
+            IDtm dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", "10061", "10061", "planningEngineer", 1033);
+            Control view = ((GenericControl)UserInterfaceHost.Open(dtm, functionId, frame.NewInvokeId())).InnerControl;
+            return (IPageInterface)Views.Find<Panel>(view, "panelPage").Controls[0];
+        }
+
+        public void Dispose()
+        {
+            foreach (IDtm started in frame.Dtms.Values) started.PrepareToRelease();
         }
 
         static CommServiceResult DynamicValues(string dynVals) => new CommServiceResult
@@ -77,10 +94,7 @@ namespace Gui.Tests
         [Fact]
         public void MeasuredValuesPageShowsTheCyclicValuesOfAP2Sensor()
         {
-            context.FunctionNameSpace = "plics";
-            context.DeviceTypeId = "10061";     // pulse radar, HART, P2
-            Variable("SubDeviceType", "10061");
-            IPageInterface page = Open("Messwerte");
+            IPageInterface page = OpenP2(9);    // 10061: pulse radar, HART, P2
 
             page.ServiceCallback("ServiceCallback", DynamicValues("<DynVal name=\"Distance\" valueStr=\"1.5\" valueStrFm=\"1.500\" unitStr=\"m\" status=\"3\"/>"
                 + "<DynVal name=\"Current\" valueStr=\"12\" valueStrFm=\"12.000\" unitStr=\"mA\" status=\"3\"/>"));
@@ -98,10 +112,7 @@ namespace Gui.Tests
         [Fact]
         public void DiagnosisPageOfAP2SensorShowsTheDeviceStateAndTheSensorValue()
         {
-            context.FunctionNameSpace = "plics";
-            context.DeviceTypeId = "10061";
-            Variable("SubDeviceType", "10061");
-            IPageInterface page = Open("DiagnoseSensor");
+            IPageInterface page = OpenP2(6);
 
             page.ServiceCallback("ServiceCallback", DynamicValues("<DynVal name=\"DeviceState\" valueStr=\"0\" valueStrFm=\"0\"/>"
                 + "<DynVal name=\"Distance\" valueStr=\"1.5\" valueStrFm=\"1.500\" unitStr=\"m\"/>"));
