@@ -432,8 +432,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 case (int)DtmFunctions.FunctionID.upload:
                 case (int)DtmFunctions.FunctionID.fdtCalibration:
                     // Port, Live and PortPlus clear "locked" once the online type check reports
-                    // a wrong type.
-                    if (context.OnlineInfo.TypeCheckState == OnlineDeviceTypeInfo.TypeCheckInfo.checkedWrong)
+                    // Ok.
+                    if (context.OnlineInfo.TypeCheckState == OnlineDeviceTypeInfo.TypeCheckInfo.checkedOk)
                         locked = false;
                     break;
 
