@@ -30,7 +30,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// <summary>Function that reads the item's value from the dynamic data; null for plain variables.</summary>
         public GetMvItemData DataFunction;
         public List<MvItemInfo> Items = new List<MvItemInfo>();
-        public MvItemInfoListCollection Blocks = new MvItemInfoListCollection();
+        /// <summary>Null for a flat list; the families that build blocks assign it.</summary>
+        public MvItemInfoListCollection Blocks;
 
         public MvItemInfoList()
         {

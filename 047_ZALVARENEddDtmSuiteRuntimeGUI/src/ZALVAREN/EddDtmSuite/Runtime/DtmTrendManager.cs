@@ -266,7 +266,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // Block layout: "MST…" blocks become a menu parent followed by one column per
                 // non-status item, and each "AB…" block becomes a single column. The flat layout
                 // in the else branch gives one column per non-status item.
-                if (mwList.Blocks != null && mwList.Blocks.Count > 0)
+                if (mwList.Blocks != null)
                 {
                     ArrayList alDoubleValues = new ArrayList();
                     ArrayList alFormats = new ArrayList();
@@ -954,7 +954,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 					    // Block layout: values are looked up per block node, with the status taken
 					    // from the block's status item.
-					    if (mwList.Blocks != null && mwList.Blocks.Count > 0)
+					    if (mwList.Blocks != null)
 					    {
 						    alDoubleValues = new ArrayList(trendData.alName.Count);
 
