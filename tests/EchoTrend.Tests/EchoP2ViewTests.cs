@@ -80,6 +80,13 @@ namespace EchoTrend.Tests
             object viewer = typeof(CurveView).GetField("ecv", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
             EchoKurveData shown = (EchoKurveData)typeof(EchoCurveViewer).GetField("echoCurveEk", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(viewer);
             Assert.Equal(curvePoints, shown.CurveData);
+            // and draws it by default: the echo curve's red line is in the view's picture
+            System.Drawing.Bitmap picture = (System.Drawing.Bitmap)typeof(CurveView).GetField("img", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
+            bool red = false;
+            for (int x = 0; x < picture.Width && !red; x++)
+                for (int y = 0; y < picture.Height && !red; y++)
+                    red = picture.GetPixel(x, y).ToArgb() == System.Drawing.Color.Red.ToArgb();
+            Assert.True(red);
         }
 
         [Fact]

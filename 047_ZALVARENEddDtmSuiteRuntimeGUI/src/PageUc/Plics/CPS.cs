@@ -3,9 +3,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 	/// <summary>Curve bits of CurveView for EchoCurveViewer.GetBitmap (the curve bits of eGraphParts).</summary>
 	public enum CPS
 	{
-		DETECT = 0x0100,
+		DETECT = 0x0400,
 		ERROR = 0x0200,
-		ECHO = 0x0400,
+		ECHO = 0x0100,
 		ECHOLOG = 0x0800,
 		RAW = 0x1000,
 		P3_DETECT = 0x2000,
