@@ -13,6 +13,8 @@ namespace Runtime.Tests
             Assert.False(Licence.CheckLicenceKey("1234-5678-9ABC-DEF0-0000"));
             Assert.Equal(Licence.eLicence.none, Licence.CheckLicenceKeyForDevice("1234-5678-9ABC-DEF0-0000", Licence.eLicence.cal));
             Assert.False(Licence.CheckLicenceKey("1234-5678-9ABC-DEF0"));
+            // nor does a public checksum (CRC-16/CCITT of the four groups) make a key
+            Assert.False(Licence.CheckLicenceKey("1234-5678-9ABC-DEF0-4358"));
         }
 
         // The stored key is read back, but CheckLicence still refuses it; other vendors are not checked.
