@@ -248,11 +248,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
         }
 
-        /// <summary>True while the DTM data is kept synchronized with the device (online plus).</summary>
+        /// <summary>True when the DTM data is kept synchronized with the device: the start option SynchronizedMode.</summary>
         [XmlIgnore]
         public bool SynchronizedModeActive
         {
-            get { return ConnectionState == ConnectionStates.OnlinePlus; }
+            get { return specificFunctionContext.StartOptions.SynchronizedMode; }
         }
 
         /// <summary>True when the lock state of the device allows changing its parameters.</summary>
@@ -263,6 +263,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 switch (onlineInfo.LockState)
                 {
+                    case DeviceLockStates.Undefined:    // no lock read: a P2 device without SIL
                     case DeviceLockStates.Unlocked:
                     case DeviceLockStates.silUnlocked:
                     case DeviceLockStates.parameterizationNotSIL:

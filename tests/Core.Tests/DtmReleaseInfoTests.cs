@@ -33,6 +33,16 @@ namespace Core.Tests
             Assert.Contains("deviceTypeId=\"10061\"", info);
         }
 
+        // In synchronized mode (dtm.ini's default) offline parameterisation is offered only while no device is connected.
+        [Fact]
+        public void OfflineParameterisationIsOfferedOnlyWhileNoDeviceIsConnected()
+        {
+            IDtm dtm = Start();
+            Assert.Equal("1", Enabled(dtm, 1));
+            Assert.True(frame.Connect(dtm, DeviceStandIn.DeviceBus.Load(System.IO.Path.Combine("TestData", "plics10061.xml"))));
+            Assert.Equal("0", Enabled(dtm, 1));
+        }
+
         [Fact]
         public void ConfigurationIsEnabledForTheObserverButNotForThePlanningEngineer()
         {

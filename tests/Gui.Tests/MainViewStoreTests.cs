@@ -8,7 +8,8 @@ using static Gui.Tests.Views;
 
 namespace Gui.Tests
 {
-    // Store to device: offline parameterisation with the device online. Closing the view with a changed
+    // Store to device: offline parameterisation with the device online, outside synchronized mode (which
+    // offers offline parameterisation only while no device is connected). Closing the view with a changed
     // value asks "unsaved data?" (Yes saves it to the DTM) and "write changes to device now?" (Yes downloads
     // it; the view is released only once the download has finished).
     public class MainViewStoreTests : IDisposable
@@ -34,6 +35,7 @@ namespace Gui.Tests
         public MainViewStoreTests()
         {
             dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", "10162", "10162", "planningEngineer", 1033);
+            SynchronizedMode(dtm, false);
             Assert.True(frame.Connect(dtm, bus));
             invokeId = frame.NewInvokeId();
             form.Controls.Add(UserInterfaceHost.Open(dtm, 1, invokeId));

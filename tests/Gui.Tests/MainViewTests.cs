@@ -89,27 +89,32 @@ namespace Gui.Tests
             Assert.Equal("GenericAssistent", Find<Panel>(view, "panelAssistent").Controls["Assistent"].GetType().Name);
         }
 
-        // Online parameterisation against the device stand-in: identification, upload of the shown page
-        // (the device's tag), the page editable; Apply downloads a changed value (a number, as above) into the device.
-        [Fact]
-        public void OnlineParameterisationUploadsThePageAndDownloadsAChange()
+        // Online parameterisation against the device stand-in: identification, the values uploaded with the
+        // device (synchronized mode, the default) or the shown page's (SynchronizedMode 0, written for the P3
+        // families), the page editable; Apply downloads a changed value (a number, as above) into the device.
+        [Theory]
+        [InlineData("10162", "p3_10162.xml", "LT-300", true)]
+        [InlineData("10162", "p3_10162.xml", "LT-300", false)]
+        [InlineData("10061", "plics10061.xml", "LT-101", true)]
+        public void OnlineParameterisationUploadsAndDownloadsAChange(string type, string busFile, string deviceTag, bool synchronized)
         {
-            DeviceStandIn.DeviceBus bus = DeviceStandIn.DeviceBus.Load(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData/p3_10162.xml"));
+            DeviceStandIn.DeviceBus bus = DeviceStandIn.DeviceBus.Load(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData", busFile));
             frame.DialogAnswer = "<FDT xmlns=\"x-schema:FDTUserMessageSchema.xml\"><FDTUserMessage resultMessage=\"buttonOk\"/></FDT>";
-            dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", "10162", "10162", "planningEngineer", 1033);
+            dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", type, type, "planningEngineer", 1033);
+            SynchronizedMode(dtm, synchronized);
             Assert.True(frame.Connect(dtm, bus));
             Control view = ((GenericControl)UserInterfaceHost.Open(dtm, 12, frame.NewInvokeId())).InnerControl;
             using (Form form = UserInterfaceHost.Window(view.Parent, "test"))
             {
                 form.Show();
                 Panel page = Find<Panel>(view, "panelPage");
-                Assert.True(Frame.WaitFor(() => First<TextBox>(page, "LT-300") != null, 30000), string.Join("\n", frame.Events));
-                TextBox tag = First<TextBox>(page, "LT-300");
-                Assert.True(tag.Enabled && page.Controls[0].Enabled && Find<Button>(view, "cmdApply").Enabled);
+                Assert.True(Frame.WaitFor(() => First<TextBox>(page, deviceTag) != null, 30000), string.Join("\n", frame.Events));
+                TextBox tag = First<TextBox>(page, deviceTag);
+                Assert.True(Frame.WaitFor(() => tag.Enabled && page.Controls[0].Enabled && Find<Button>(view, "cmdApply").Enabled, 30000));
 
                 tag.Text = "12.5";
                 Find<Button>(view, "cmdApply").PerformClick();
-                Assert.True(Frame.WaitFor(() => bus.Devices[0].GetG3(1005).StartsWith("12.5;"), 30000), string.Join("\n", frame.Events));
+                Assert.True(Frame.WaitFor(() => (type == "10162" ? bus.Devices[0].GetG3(1005) : bus.Devices[0].GetVvo(true, 6, "0,0")).StartsWith("12.5"), 30000), string.Join("\n", frame.Events));
                 form.Close();
             }
         }

@@ -53,6 +53,14 @@ namespace Gui.Tests
 			foreach (Control c in dialog.Controls) if (c is Button && c.Text == button) ((Button)c).PerformClick();
 		}
 
+		/// <summary>Sets the DTM's start option SynchronizedMode as dtm.ini would (that file is the machine's, shared by all runs).</summary>
+		public static void SynchronizedMode(Jigfdt.Fdt100.IDtm dtm, bool on)
+		{
+			System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+			object bo = dtm.GetType().GetField("bo", flags).GetValue(dtm);
+			((ZALVAREN.EddDtmSuite.Runtime.DtmContext)bo.GetType().GetField("context", flags).GetValue(bo)).SpecificFunctionContext.StartOptions.SynchronizedMode = on;
+		}
+
 		/// <summary>Forward, then wait while the page's job runs.</summary>
 		public static void Forward(Control assistant)
 		{

@@ -870,7 +870,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                 }
                             }
 
-                            if (asyncResult.JobType == CommJob.JobTypes.equalCheck.ToString() && asyncResult.SpecificData.ToString() != "")
+                            if (asyncResult.JobType == CommJob.JobTypes.equalCheck.ToString() && asyncResult.SpecificData is string && asyncResult.SpecificData.ToString() != "")
                                 context.SpecificFunctionContext.FdtInfoBox(asyncResult.SpecificData.ToString());
 
                             if (asyncResult.JobType == CommJob.JobTypes.deviceCurves.ToString() && context.ServiceRecordState == ServiceRecordStates.StopRequest)
