@@ -114,6 +114,36 @@ namespace Gui.Tests
             }
         }
 
+        // Online parameterisation of the P3 type: the install data's tree lists the family's pages, and each
+        // opens from the tree without an error.
+        [Fact]
+        public void EveryPageOfTheP3TreeOpens()
+        {
+            DeviceStandIn.DeviceBus bus = DeviceStandIn.DeviceBus.Load(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData/p3_10162.xml"));
+            frame.DialogAnswer = "<FDT xmlns=\"x-schema:FDTUserMessageSchema.xml\"><FDTUserMessage resultMessage=\"buttonOk\"/></FDT>";
+            dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", "10162", "10162", "planningEngineer", 1033);
+            Assert.True(frame.Connect(dtm, bus));
+            Control view = ((GenericControl)UserInterfaceHost.Open(dtm, 12, frame.NewInvokeId())).InnerControl;
+            using (Form form = UserInterfaceHost.Window(view.Parent, "test"))
+            {
+                form.Show();
+                TreeView tree = Find<TreeView>(view, "treeView1");
+                Panel page = Find<Panel>(view, "panelPage");
+                Assert.True(Frame.WaitFor(() => page.Controls.Count > 0, 30000), string.Join("\n", frame.Events));
+                Assert.Equal(17, tree.Nodes.Count);
+                string failed = "";
+                foreach (TreeNode node in tree.Nodes)
+                {
+                    tree.SelectedNode = node;
+                    Application.DoEvents();
+                    if (page.Controls.Count != 1) failed += node.Text + ";";
+                }
+                Assert.Equal("", failed);
+                Assert.DoesNotContain(frame.Events, e => e.StartsWith("OnErrorMessage"));
+                form.Close();
+            }
+        }
+
         [Theory]
         [InlineData(5)]
         [InlineData(6)]

@@ -36,7 +36,7 @@ namespace Gui.Tests
 			typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(toolBar, new object[] { new ToolBarButtonClickEventArgs(b) });
 		}
 
-		// Start (toolbar) records the device's echo curves to ServiceRecord_<type>_<time> in the service record folder of
+		// Start (toolbar) records the device's echo curves and the DTM trend of its measured values to ServiceRecord_<type>_<time> in the service record folder of
 		// the start options; End closes the record and the zip tool (stubs/CreateServiceZipFile) packs it into <record>.zip.
 		[Fact]
 		public void ServiceRecordingRecordsEchoCurvesAndZipsTheRecord()
@@ -70,8 +70,10 @@ namespace Gui.Tests
 				Assert.True(Frame.WaitFor(() => (echo = new DirectoryInfo(options.ServiceRecordPath).GetFiles("ServiceRecord_10169_*.ech3").FirstOrDefault(f => f.LastWriteTime >= started)) != null
 					&& echo.Length > 1000, 30000), string.Join("\n", frame.Events));
 
-				click(toolBar, end);
 				string record = Path.Combine(echo.DirectoryName, Path.GetFileNameWithoutExtension(echo.Name));
+				// the DTM trend of the measured values beside the echo curves
+				Assert.True(Frame.WaitFor(() => File.Exists(record + TrendFileBase.DtmTrendExt) && new FileInfo(record + TrendFileBase.DtmTrendExt).Length > 0, 30000), string.Join("\n", frame.Events));
+				click(toolBar, end);
 				Assert.True(Frame.WaitFor(() => File.Exists(record + ".zip") && new FileInfo(record + ".zip").Length > 0 && !panel.Checked && start.Enabled, 30000), string.Join("\n", frame.Events));
 				Frame.WaitFor(() => false, 1000);
 				string unzipped = Path.Combine(Path.GetTempPath(), "svcrec_" + Guid.NewGuid().ToString("N"));

@@ -531,7 +531,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 		/// <summary>The false signal curve is edited on its page.</summary>
 		private void echoManager_ShowFalseSignal()
 		{
-			showPage("StoersignalEditieren");
+			// showPage of the false signal page itself raises this event: it is shown already
+			if (!(pageControl is stoersignalEditPage))
+				showPage("StoersignalEditieren");
 		}
 
 		private void echoManager_ExportRecord(string filename)

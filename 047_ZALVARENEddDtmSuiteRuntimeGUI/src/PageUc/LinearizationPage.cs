@@ -203,6 +203,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 				curve.Xp[i] = ivX.Variables[i].ValueDbl;
 				curve.Yp[i] = ivY.Variables[i].ValueDbl;
 			}
+			linTabEditor1.Context = context;
 			linTabEditor1.Initialize(curve, System.IO.Path.Combine(context.DtmPath, "bitmaps"), dictionary);
 			return true;
 		}

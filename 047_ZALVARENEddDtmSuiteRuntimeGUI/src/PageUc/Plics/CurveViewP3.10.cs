@@ -19,6 +19,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 		{
 			helper = new VisibleControlsHelper();
 			InitializeComponent();
+			// the hold button acts as the hold check box
+			cbHold = new CurveHold(btCurveHold);
+			cbHold.CheckedChanged += new EventHandler(cbHold_CheckedChanged);
 			// AddInit follows once the host has set Context and Dictionary (its layout needs the
 			// device type). Dispose removes the filter again.
 			Application.AddMessageFilter(this);
