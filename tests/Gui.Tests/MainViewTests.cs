@@ -144,6 +144,19 @@ namespace Gui.Tests
             }
         }
 
+        // Configuration, diagnosis and measured values open the family's start page (GetStartPageName), without the tree.
+        [Theory]
+        [InlineData(5, "configurationPage")]
+        [InlineData(6, "diagnosePageSensorP3")]
+        [InlineData(9, "MesswertPageSensorP3")]
+        public void FunctionShowsTheStartPageOfTheP3Family(int functionId, string page)
+        {
+            dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", "10162", "10162", "planningEngineer", 1033);
+            Control view = ((GenericControl)UserInterfaceHost.Open(dtm, functionId, frame.NewInvokeId())).InnerControl;
+            Assert.Equal(0, Find<TreeView>(view, "treeView1").Nodes.Count);
+            Assert.Equal(page, Find<Panel>(view, "panelPage").Controls[0].GetType().Name);
+        }
+
         [Theory]
         [InlineData(5)]
         [InlineData(6)]

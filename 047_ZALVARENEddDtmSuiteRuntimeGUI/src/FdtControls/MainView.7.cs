@@ -331,8 +331,8 @@ private bool initialize()
     else
     {
 
-        // A function id other than offline or online gets neither a start page nor a state change
-        // in this block.
+        // Offline and online keep the tree; configuration, diagnosis and measured values open the
+        // family's start page, diagnosis and measured values after identifying the device.
         if (this.fdtAppId == (int)FdtInterface.DtmFunctions.FunctionID.fdtOfflineParameterize)
         {
             showNavigationArea = true;
@@ -392,6 +392,18 @@ private bool initialize()
                 cmdOK.Visible = false;
             }
             this.state = GuiStates.identification;
+        }
+
+        else if (this.fdtAppId == 5 || this.fdtAppId == 6 || this.fdtAppId == 9)
+        {
+            this.showPage(this.GetStartPageName(this.context, (DtmFunctions.FunctionID)this.fdtAppId));
+            this.state = GuiStates.running;
+            if (this.fdtAppId != 5)
+            {
+                mvDisplay.Online = true;
+                if (startCommJob(CommJob.JobTypes.ident))
+                    this.state = GuiStates.identification;
+            }
         }
 
     }
