@@ -330,11 +330,18 @@ private bool initialize()
 
     else if (this.fdtAppId == (int)DtmFunctions.FunctionID.fdtConfiguration || this.fdtAppId == (int)DtmFunctions.FunctionID.fdtDiagnosis || this.fdtAppId == (int)DtmFunctions.FunctionID.fdtObserve)
     {
-        // Configuration, diagnosis and measured values: the family's start page without the tree.
+        // Configuration, diagnosis and measured values: the family's start page without the tree,
+        // diagnosis and measured values after identifying the device.
         this.panelLeft.Visible = false;
         this.showNavigationArea = false;
         this.showPage(this.GetStartPageName(this.context, (DtmFunctions.FunctionID)this.fdtAppId));
         this.state = GuiStates.running;
+        if (this.fdtAppId != (int)DtmFunctions.FunctionID.fdtConfiguration)
+        {
+            mvDisplay.Online = true;
+            if (startCommJob(CommJob.JobTypes.ident))
+                this.state = GuiStates.identification;
+        }
     }
 
     else
