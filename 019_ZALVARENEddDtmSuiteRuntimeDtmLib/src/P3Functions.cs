@@ -740,7 +740,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
         public virtual MvItemInfoList DiagnosisWindowList(DtmMethodArgument arg)
         {
-            return new MvItemInfoList();
+            return new MvItemInfoList { Blocks = new MvItemInfoListCollection() };   // the P3 pages list blocks
         }
 
         public virtual int FormatInfoDeviceUnit(DtmMethodArgument arg)
@@ -840,7 +840,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
         public virtual MvItemInfoList MeasValueWindowList(DtmMethodArgument arg)
         {
-            return new MvItemInfoList();
+            return new MvItemInfoList { Blocks = new MvItemInfoListCollection() };   // the P3 pages list blocks
         }
 
         public virtual SelectionList PaOutscaleUnitList(DtmMethodArgument arg)
@@ -1330,7 +1330,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
         public virtual MvItemInfoList DeviceMemoryWindowList(DtmMethodArgument arg)
         {
-            return new MvItemInfoList();
+            return new MvItemInfoList { Blocks = new MvItemInfoListCollection() };   // the P3 pages list blocks
         }
 
         public virtual string GetParNameMaxPhysicalValue()
