@@ -67,10 +67,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             Label = label;
         }
 
-        /// <summary>Item of a device variable, labelled with the text of its parameter's LabelId (else its name).</summary>
+        /// <summary>Item of a device variable (a value box), labelled with the text of its parameter's LabelId (else its name).</summary>
         public MvItemInfo(string name, DtmMethodArgument arg)
         {
             Name = name;
+            ControlType = ContolTypeSelection.textBox;
             Label = name;
             Parameter par = arg.ParameterList == null ? null : arg.ParameterList.Items.GetItemByName(name);
             string labelId = par == null ? "" : par.GetPropertyValue("LabelId", "") as string;

@@ -182,6 +182,18 @@ namespace Gui.Tests
             Assert.Equal(page, Find<Panel>(view, "panelPage").Controls[0].GetType().Name);
         }
 
+        // Measured values (function 9) of the FMCW type with its bus: the page shows the bus's values.
+        [Fact]
+        public void MeasuredValuesOfTheFmcwTypeShowTheBusValues()
+        {
+            dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", "10169", "10169", "planningEngineer", 1033);
+            Assert.True(frame.Connect(dtm, DeviceStandIn.DeviceBus.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData/fmcw10169.xml"))));
+            Control view = ((GenericControl)UserInterfaceHost.Open(dtm, 9, frame.NewInvokeId())).InnerControl;
+            // the page may be built anew after the identification: the value box is looked up each time
+            Func<string> distance = () => Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(view, "Level_PhysicalDistanceAndHeightValues_Value1").CurrentValue;
+            Assert.True(Frame.WaitFor(() => distance() == "0.75", 30000), string.Join("\n", frame.Events));
+        }
+
         [Theory]
         [InlineData(5)]
         [InlineData(6)]
