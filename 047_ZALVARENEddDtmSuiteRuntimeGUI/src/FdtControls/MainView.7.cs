@@ -335,6 +335,13 @@ private bool initialize()
         this.showNavigationArea = false;
         this.showPage(this.GetStartPageName(this.context, (DtmFunctions.FunctionID)this.fdtAppId));
         this.state = GuiStates.running;
+        // diagnosis and measured values identify the device first, as online parameterisation does
+        if (this.fdtAppId != (int)DtmFunctions.FunctionID.fdtConfiguration)
+        {
+            mvDisplay.Online = true;
+            if (startCommJob(CommJob.JobTypes.ident))
+                this.state = GuiStates.identification;
+        }
     }
 
     else

@@ -428,9 +428,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
                             // All these jobs finish without any change of state. Clearing the
                             // pending job and recalculating the lock mode re-enables the UI that
-                            // was blocked while the job ran.
+                            // was blocked while the job ran. (Not the cyclic dynamic values, which run
+                            // beside a blocking job.)
                             if (asyncResult.JobType == CommJob.JobTypes.assistantDownload.ToString() ||
-                               asyncResult.JobType == CommJob.JobTypes.dynamicValues.ToString() ||
                                asyncResult.JobType == CommJob.JobTypes.standardization.ToString() ||
                                asyncResult.JobType == CommJob.JobTypes.reset.ToString() ||
                                asyncResult.JobType == CommJob.JobTypes.equalCheck.ToString() ||

@@ -336,6 +336,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 			updateStatusBar();
 			if (refreshPage && pageControl != null)
 				((IPageInterface)pageControl).OnParameterChanged();
+			startCommJob(JobRequestData.CreateJobRequestDataDynValues(dynValues.GetRequestDataXml()));
 		}
 
 		/// <summary>The view stops waiting for the device and goes on with the offline data; without
