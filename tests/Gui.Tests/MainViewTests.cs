@@ -52,23 +52,29 @@ namespace Gui.Tests
             }
         }
 
-        // Offline parameterisation of the P2 type: the tree lists the family's offline pages and each
-        // opens from its node. (Online, the page-wise upload casts the family to P3Functions.)
+        // Online parameterisation of the P2 type against its example bus: the tree lists the family's
+        // online pages and each opens from its node without an error.
         [Fact]
         public void EveryPageOfTheP2TreeOpens()
         {
-            Control view = open(1);
+            DeviceStandIn.DeviceBus bus = DeviceStandIn.DeviceBus.Load(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData/plics10061.xml"));
+            frame.DialogAnswer = "<FDT xmlns=\"x-schema:FDTUserMessageSchema.xml\"><FDTUserMessage resultMessage=\"buttonOk\"/></FDT>";
+            dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", "10061", "10061", "planningEngineer", 1033);
+            Assert.True(frame.Connect(dtm, bus));
+            Control view = ((GenericControl)UserInterfaceHost.Open(dtm, 12, frame.NewInvokeId())).InnerControl;
             using (Form form = UserInterfaceHost.Window(view.Parent, "test"))
             {
                 form.Show();
+                Assert.True(Frame.WaitFor(() => Find<Button>(view, "cmdApply").Enabled, 30000), string.Join("\n", frame.Events));
                 TreeView tree = Find<TreeView>(view, "treeView1");
                 Panel page = Find<Panel>(view, "panelPage");
-                Assert.Equal(5, tree.Nodes.Count);
+                Assert.Equal(12, tree.Nodes.Count);
                 foreach (TreeNode node in tree.Nodes)
                 {
                     tree.SelectedNode = node;
                     Assert.True(page.Controls.Count == 1 && page.Controls[0].Visible, node.Text);
                 }
+                Assert.DoesNotContain(frame.Events, e => e.StartsWith("OnErrorMessage"));
             }
         }
 

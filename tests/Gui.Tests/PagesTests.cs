@@ -48,10 +48,11 @@ namespace Gui.Tests
             return page;
         }
 
-        // The start page MainView shows for a function of the P2 type 10061.
+        // The start page MainView shows for a function of the P2 type 10061, connected to its example bus.
         IPageInterface OpenP2(int functionId)
         {
             IDtm dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", "10061", "10061", "planningEngineer", 1033);
+            Assert.True(frame.Connect(dtm, DeviceStandIn.DeviceBus.Load(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData/plics10061.xml"))));
             Control view = ((GenericControl)UserInterfaceHost.Open(dtm, functionId, frame.NewInvokeId())).InnerControl;
             return (IPageInterface)Views.Find<Panel>(view, "panelPage").Controls[0];
         }
@@ -90,37 +91,29 @@ namespace Gui.Tests
             Assert.Equal("?", ((MesswertSensorListItem)list.GetListItem("SV")).CurrentValue);     // status 1: not valid
             Assert.Equal("---", ((MesswertSensorListItem)list.GetListItem("TV")).CurrentValue);   // not delivered
         }
-        // Function 9 for a P2 level sensor: the plics family names the values the P2 cyclic job delivers.
+        // Function 9 for a P2 level sensor: the values the P2 cyclic job reads from the device, under the
+        // plics family's names.
         [Fact]
         public void MeasuredValuesPageShowsTheCyclicValuesOfAP2Sensor()
         {
             IPageInterface page = OpenP2(9);    // 10061: pulse radar, HART, P2
 
-            page.ServiceCallback("ServiceCallback", DynamicValues("<DynVal name=\"Distance\" valueStr=\"1.5\" valueStrFm=\"1.500\" unitStr=\"m\" status=\"3\"/>"
-                + "<DynVal name=\"Current\" valueStr=\"12\" valueStrFm=\"12.000\" unitStr=\"mA\" status=\"3\"/>"));
-
             ExList list = Field<ExList>(page, "exList1");
-            var distance = (MesswertSensorListItem)list.GetListItem("Distance");
-            Assert.Equal("1.500", distance.CurrentValue);
-            Assert.Equal("m", distance.Unit);
-            Assert.Equal("12.000", ((MesswertSensorListItem)list.GetListItem("Current")).CurrentValue);
-            Assert.Equal("---", ((MesswertSensorListItem)list.GetListItem("Percent")).CurrentValue);   // not delivered
+            Assert.True(Frame.WaitFor(() => ((MesswertSensorListItem)list.GetListItem("Distance")).CurrentValue == "1.500", 30000), string.Join("\n", frame.Events));
+            Assert.Equal("m", ((MesswertSensorListItem)list.GetListItem("Distance")).Unit);
+            Assert.Equal("14.000", ((MesswertSensorListItem)list.GetListItem("Current")).CurrentValue);
             Assert.Null(list.GetListItem("Temperature"));      // no temperature on a radar sensor
         }
 
-        // Function 6 for a P2 level sensor: device state and sensor value from the cyclic values.
+        // Function 6 for a P2 level sensor: device state and sensor value from the device.
         [Fact]
         public void DiagnosisPageOfAP2SensorShowsTheDeviceStateAndTheSensorValue()
         {
             IPageInterface page = OpenP2(6);
 
-            page.ServiceCallback("ServiceCallback", DynamicValues("<DynVal name=\"DeviceState\" valueStr=\"0\" valueStrFm=\"0\"/>"
-                + "<DynVal name=\"Distance\" valueStr=\"1.5\" valueStrFm=\"1.500\" unitStr=\"m\"/>"));
-
             ExList list = Field<ExList>(page, "exList1");
+            Assert.True(Frame.WaitFor(() => ((DiagListItemSensorStatus)list.GetListItem("Distance")).MessageText == "1.500m", 30000), string.Join("\n", frame.Events));
             Assert.Equal("OK", ((DiagListItemSensorStatus)list.GetListItem("DeviceState")).ErrorText);
-            Assert.Equal("1.500m", ((DiagListItemSensorStatus)list.GetListItem("Distance")).MessageText);
-            Assert.Equal("---", ((DiagListItemSensorStatus)list.GetListItem("Current")).MessageText);   // not delivered
         }
 
         [Fact]
