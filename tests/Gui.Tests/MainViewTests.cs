@@ -52,14 +52,16 @@ namespace Gui.Tests
             }
         }
 
-        // Online parameterisation of the P2 type against its example bus: the tree lists the family's
-        // online pages and each opens from its node without an error.
-        [Fact]
-        public void EveryPageOfTheP2TreeOpens()
+        // Online parameterisation of the P2 and the P3 type against their example buses: the install data's tree
+        // lists the family's online pages and each opens from its node without an error.
+        [Theory]
+        [InlineData("10061", "plics10061.xml", 12)]
+        [InlineData("10162", "p3_10162.xml", 17)]
+        public void EveryPageOfTheTreeOpens(string type, string busFile, int nodes)
         {
-            DeviceStandIn.DeviceBus bus = DeviceStandIn.DeviceBus.Load(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData/plics10061.xml"));
+            DeviceStandIn.DeviceBus bus = DeviceStandIn.DeviceBus.Load(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData", busFile));
             frame.DialogAnswer = "<FDT xmlns=\"x-schema:FDTUserMessageSchema.xml\"><FDTUserMessage resultMessage=\"buttonOk\"/></FDT>";
-            dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", "10061", "10061", "planningEngineer", 1033);
+            dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", type, type, "planningEngineer", 1033);
             Assert.True(frame.Connect(dtm, bus));
             Control view = ((GenericControl)UserInterfaceHost.Open(dtm, 12, frame.NewInvokeId())).InnerControl;
             using (Form form = UserInterfaceHost.Window(view.Parent, "test"))
@@ -68,7 +70,7 @@ namespace Gui.Tests
                 Assert.True(Frame.WaitFor(() => Find<Button>(view, "cmdApply").Enabled, 30000), string.Join("\n", frame.Events));
                 TreeView tree = Find<TreeView>(view, "treeView1");
                 Panel page = Find<Panel>(view, "panelPage");
-                Assert.Equal(12, tree.Nodes.Count);
+                Assert.Equal(nodes, tree.Nodes.Count);
                 foreach (TreeNode node in tree.Nodes)
                 {
                     tree.SelectedNode = node;
@@ -141,36 +143,6 @@ namespace Gui.Tests
                 tag.Text = "12.5";
                 Find<Button>(view, "cmdApply").PerformClick();
                 Assert.True(Frame.WaitFor(() => (type == "10162" ? bus.Devices[0].GetG3(1005) : bus.Devices[0].GetVvo(true, 6, "0,0")).StartsWith("12.5"), 30000), string.Join("\n", frame.Events));
-                form.Close();
-            }
-        }
-
-        // Online parameterisation of the P3 type: the install data's tree lists the family's pages, and each
-        // opens from the tree without an error.
-        [Fact]
-        public void EveryPageOfTheP3TreeOpens()
-        {
-            DeviceStandIn.DeviceBus bus = DeviceStandIn.DeviceBus.Load(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData/p3_10162.xml"));
-            frame.DialogAnswer = "<FDT xmlns=\"x-schema:FDTUserMessageSchema.xml\"><FDTUserMessage resultMessage=\"buttonOk\"/></FDT>";
-            dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", "10162", "10162", "planningEngineer", 1033);
-            Assert.True(frame.Connect(dtm, bus));
-            Control view = ((GenericControl)UserInterfaceHost.Open(dtm, 12, frame.NewInvokeId())).InnerControl;
-            using (Form form = UserInterfaceHost.Window(view.Parent, "test"))
-            {
-                form.Show();
-                TreeView tree = Find<TreeView>(view, "treeView1");
-                Panel page = Find<Panel>(view, "panelPage");
-                Assert.True(Frame.WaitFor(() => page.Controls.Count > 0, 30000), string.Join("\n", frame.Events));
-                Assert.Equal(17, tree.Nodes.Count);
-                string failed = "";
-                foreach (TreeNode node in tree.Nodes)
-                {
-                    tree.SelectedNode = node;
-                    Application.DoEvents();
-                    if (page.Controls.Count != 1) failed += node.Text + ";";
-                }
-                Assert.Equal("", failed);
-                Assert.DoesNotContain(frame.Events, e => e.StartsWith("OnErrorMessage"));
                 form.Close();
             }
         }
