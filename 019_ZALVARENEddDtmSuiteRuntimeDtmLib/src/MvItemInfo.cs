@@ -61,9 +61,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
         }
 
+        /// <summary>Item of a device variable (a value box) with its label.</summary>
         public MvItemInfo(string name, string label)
         {
             Name = name;
+            ControlType = ContolTypeSelection.textBox;
             Label = label;
         }
 
