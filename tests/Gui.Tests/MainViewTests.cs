@@ -160,16 +160,20 @@ namespace Gui.Tests
             Assert.Equal(page, Find<Panel>(view, "panelPage").Controls[0].GetType().Name);
         }
 
-        // Measured values (function 9) of the FMCW type with its bus: the page shows the bus's values.
-        [Fact]
-        public void MeasuredValuesOfTheFmcwTypeShowTheBusValues()
+        // Measured values (function 9) of the P3 pulse and the FMCW type with their buses: the page shows the bus's
+        // distance in its row and the lin. percent in the bar graph.
+        [Theory]
+        [InlineData("10162", "p3_10162.xml", "Distance", "0.67", 70)]
+        [InlineData("10169", "fmcw10169.xml", "Level_PhysicalDistanceAndHeightValues_Value1", "0.75", 62.5)]
+        public void MeasuredValuesShowTheBusValues(string type, string busFile, string distanceBox, string distance, double linPercent)
         {
-            dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", "10169", "10169", "planningEngineer", 1033);
-            Assert.True(frame.Connect(dtm, DeviceStandIn.DeviceBus.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData/fmcw10169.xml"))));
+            dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", type, type, "planningEngineer", 1033);
+            Assert.True(frame.Connect(dtm, DeviceStandIn.DeviceBus.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData", busFile))));
             Control view = ((GenericControl)UserInterfaceHost.Open(dtm, 9, frame.NewInvokeId())).InnerControl;
             // the page may be built anew after the identification: the value box is looked up each time
-            Func<string> distance = () => Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(view, "Level_PhysicalDistanceAndHeightValues_Value1").CurrentValue;
-            Assert.True(Frame.WaitFor(() => distance() == "0.75", 30000), string.Join("\n", frame.Events));
+            Func<string> shown = () => Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(view, distanceBox).CurrentValue;
+            Assert.True(Frame.WaitFor(() => shown() == distance, 30000), string.Join("\n", frame.Events));
+            Assert.Equal(linPercent, Find<ZALVAREN.EddDtmSuite.Runtime.Controls.BarGraphH.BargraphH>(view, "bargraphPercent").CurrentValue);
         }
 
         [Theory]
