@@ -302,6 +302,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
         #region override functions for static functions ...
 
+        // The reset job (CommJobResetPlics) sets the action item of this id; a sensor has no blocks.
+        public override string ResetInformationXml(string resetType, DtmContext context)
+        {
+            return string.Format("<reset id=\"{0}\" blockNr=\"0\" blockSel=\"0\"/>", resetType);
+        }
+
         [UsedFunctions("")]
         [DtmFunction("Text für Sicherheitsabfrage vor Reset")]
         [UsedVariables("SubDeviceType")]
