@@ -160,6 +160,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			return true;
 		}
 
+		/// <summary>The plics family offers echo curves (CommJobEchoP2).</summary>
+		[DtmFunction(""), UsedFunctions(""), UsedVariables("")]
+		public override bool EchoCurveAvailable(string subDeviceTypeId)
+		{
+			return true;
+		}
+
 		/// <summary>
 		/// Request of the false signal action (generic page button "FalseSignalAction"): the selected
 		/// action with its range; the actions to a distance (1, 2) run from 0 to the distance.
