@@ -42,6 +42,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		private RequestEchoCurves request;
 		private ArrayList items;
 		private ArrayList writeNames = new ArrayList();
+		private Hashtable writeValues = new Hashtable();
 		private ArrayList readNames = new ArrayList();
 		private EchoShot shot;
 
@@ -93,7 +94,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			InstanceVariable v = devData.GetVariable(name);
 			if (v == null) return;
-			v.ValueStr = value;
+			writeValues[name] = value;
 			writeNames.Add(name);
 		}
 
@@ -120,6 +121,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				Parameter par = parList.Items.GetItemByName(name);
 				VvoTransaction tx = par == null || v == null ? null : transactionsList.Items.GetItemByName(par.TransactionName) as VvoTransaction;
 				if (tx == null) continue;
+				// the request's values go into the data when they are written: the data set may
+				// have been merged over since the job was created
+				if (writeValues.ContainsKey(name))
+					v.ValueStr = (string)writeValues[name];
 				int[] index = new int[tx.IndexList.Length];
 				for (int i = 0; i < index.Length; i++)
 				{

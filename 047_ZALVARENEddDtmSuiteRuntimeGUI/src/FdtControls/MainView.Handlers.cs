@@ -529,12 +529,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 			updateEchoManagerState();
 		}
 
-		/// <summary>The false signal curve is edited on its page.</summary>
+		/// <summary>
+		/// showPage of a false signal page raises this event: the echo curve shown beside the page
+		/// switches its false signal curve on; the page itself stays.
+		/// </summary>
 		private void echoManager_ShowFalseSignal()
 		{
-			// showPage of the false signal page itself raises this event: it is shown already
-			if (!(pageControl is stoersignalEditPage))
-				showPage("StoersignalEditieren");
+			if (echoPageControl is echoPage)
+				((echoPage)echoPageControl).ShowFalseSignal();
 		}
 
 		private void echoManager_ExportRecord(string filename)

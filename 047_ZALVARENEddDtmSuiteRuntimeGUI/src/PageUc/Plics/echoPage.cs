@@ -156,6 +156,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 			else if (curveP2 != null) curveP2.SetSensorInfo(esi);
 		}
 
+		/// <summary>The view shows the false signal curve.</summary>
+		public void ShowFalseSignal()
+		{
+			if (curveP3 != null) curveP3.ShowFalseSignal();
+			else if (curveP2 != null) curveP2.ShowFalseSignal();
+		}
+
 		public int Progress
 		{
 			set

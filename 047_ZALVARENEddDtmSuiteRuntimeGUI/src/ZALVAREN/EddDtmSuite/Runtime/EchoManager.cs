@@ -267,12 +267,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			return dom.OuterXml;
 		}
 
-		/// <summary>The next view opens with the false signal suppression curve.</summary>
+		/// <summary>
+		/// The next view restored from the kept settings opens with the false signal suppression
+		/// curve; without kept settings it opens with the start options.
+		/// </summary>
 		public void ShowFalseSignalCurve()
 		{
-			if (settingsOfViewer == null)
-				settingsOfViewer = new ViewerSettings();
-			settingsOfViewer.OpenWithStoersignalausblendung = true;
+			if (settingsOfViewer != null)
+				settingsOfViewer.OpenWithStoersignalausblendung = true;
 			if (ShowFalseSignal != null) ShowFalseSignal();
 		}
 
