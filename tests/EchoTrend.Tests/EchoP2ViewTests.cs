@@ -1,6 +1,11 @@
+using System;
 using System.Data;
+using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
+using DeviceStandIn;
+using FrameStandIn;
+using Jigfdt.Fdt100;
 using Xunit;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
@@ -87,6 +92,32 @@ namespace EchoTrend.Tests
                 for (int y = 0; y < picture.Height && !red; y++)
                     red = picture.GetPixel(x, y).ToArgb() == System.Drawing.Color.Red.ToArgb();
             Assert.True(red);
+        }
+
+        // Online parameterisation of the P2 type with its example bus: the echo curve page of its tree shows the
+        // bus's echo curve (13 points, the echo at 1.5 m).
+        [Fact]
+        public void P2EchoCurveFromTheBusIsShownOnTheEchoPage()
+        {
+            Frame frame = new Frame();
+            frame.DialogAnswer = "<FDT xmlns=\"x-schema:FDTUserMessageSchema.xml\"><FDTUserMessage resultMessage=\"buttonYes\"/></FDT>";
+            IDtm dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", "10061", "10061", "planningEngineer", 1033);
+            Assert.True(frame.Connect(dtm, DeviceBus.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData/plics10061.xml"))));
+            Control view = ((GenericControl)UserInterfaceHost.Open(dtm, 12, frame.NewInvokeId())).InnerControl;
+            using (Form form = UserInterfaceHost.Window(view.Parent, "test"))
+            {
+                form.Show();
+                Assert.True(Frame.WaitFor(() => view.Controls.Find("cmdApply", true)[0].Enabled, 30000), string.Join("\n", frame.Events));
+                TreeView tree = (TreeView)view.Controls.Find("treeView1", true)[0];
+                foreach (TreeNode node in tree.Nodes)
+                    if (node.Text == "Echo curve") tree.SelectedNode = node;
+                Panel page = (Panel)view.Controls.Find("panelPage", true)[0];
+                Func<EchoKurveData> shown = () => EchoP3ViewTests.Field<EchoKurveData>(EchoP3ViewTests.Field<EchoCurveViewer>(EchoP3ViewTests.Field<CurveView>(page.Controls[0], "curveP2"), "ecv"), "echoCurveEk");
+                Assert.True(Frame.WaitFor(() => shown() != null, 30000), string.Join("\n", frame.Events));
+                Assert.Equal(new short[] { 10, 12, 15, 20, 35, 70, 95, 60, 30, 18, 14, 12, 10 }, shown().CurveData);
+                form.Close();
+            }
+            dtm.PrepareToRelease();
         }
 
         [Fact]

@@ -55,7 +55,7 @@ namespace Gui.Tests
         // Online parameterisation of the P2 and the P3 type against their example buses: the install data's tree
         // lists the family's online pages and each opens from its node without an error.
         [Theory]
-        [InlineData("10061", "plics10061.xml", 12)]
+        [InlineData("10061", "plics10061.xml", 16)]
         [InlineData("10162", "p3_10162.xml", 17)]
         public void EveryPageOfTheTreeOpens(string type, string busFile, int nodes)
         {
