@@ -35,6 +35,8 @@ namespace Gui.Tests
 			window = UserInterfaceHost.Window(view.Parent, "test");
 			window.Show();
 			Assert.True(Frame.WaitFor(() => Find<Button>(view, "cmdApply").Enabled, 30000), string.Join("\n", frame.Events));
+			// the echo upload that follows the upload ends first: the view hands job results to an assistant only when running
+			Assert.True(Frame.WaitFor(() => view.GetType().GetField("state", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view).ToString() == "running", 30000));
 			select(node);
 		}
 
