@@ -172,6 +172,43 @@ namespace Gui.Tests
             Assert.True(Frame.WaitFor(() => distance() == "0.75", 30000), string.Join("\n", frame.Events));
         }
 
+        // A page's device job blocks the view while it runs and frees it when its result comes, which the page shows:
+        // a Comtest transfer (device tag, parameter 6) the bus's value, DC measurement its failure (the install data
+        // describes no DC parameters). After each the progress panel is gone, Apply and the page's controls enabled.
+        [Fact]
+        public void PageJobsFreeTheViewWhenTheyEnd()
+        {
+            DeviceStandIn.DeviceBus bus = DeviceStandIn.DeviceBus.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData/plics10061.xml"));
+            frame.DialogAnswer = "<FDT xmlns=\"x-schema:FDTUserMessageSchema.xml\"><FDTUserMessage resultMessage=\"buttonOk\"/></FDT>";
+            dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", "10061", "10061", "planningEngineer", 1033);
+            Assert.True(frame.Connect(dtm, bus));
+            Control view = ((GenericControl)UserInterfaceHost.Open(dtm, 12, frame.NewInvokeId())).InnerControl;
+            using (Form form = UserInterfaceHost.Window(view.Parent, "test"))
+            {
+                form.Show();
+                Button apply = Find<Button>(view, "cmdApply");
+                Control panel = Find<Control>(view, "panelCommunication");
+                TreeView tree = Find<TreeView>(view, "treeView1");
+                Assert.True(Frame.WaitFor(() => First<TextBox>(Find<Panel>(view, "panelPage"), "LT-101") != null && apply.Enabled, 30000), string.Join("\n", frame.Events));
+
+                foreach (TreeNode node in tree.Nodes) if (node.Text == "Comtest") tree.SelectedNode = node;
+                Find<ComboBox>(view, "lstParameter").SelectedItem = "6 Device tag";
+                Button upload = Find<Button>(view, "cmdUpload");
+                upload.PerformClick();
+                Assert.False(upload.Enabled || apply.Enabled);
+                Assert.True(Frame.WaitFor(() => upload.Enabled && apply.Enabled && !panel.Visible, 30000));
+                Assert.Equal("LT-101", Find<TextBox>(view, "txtData").Text);
+
+                foreach (TreeNode node in tree.Nodes) if (node.Text == "DC measurement") tree.SelectedNode = node;
+                Control start = Find<Control>(view, "sgCmdStart");
+                Assert.True(Frame.WaitFor(() => start.Enabled, 30000));
+                Inner<Button>(start).PerformClick();
+                Assert.False(start.Enabled || apply.Enabled);
+                Assert.True(Frame.WaitFor(() => start.Enabled && apply.Enabled && !panel.Visible, 30000));
+                Assert.Contains(frame.Events, e => e.StartsWith("UserDialog") && e.Contains("DcMeasurement: no parameter"));
+            }
+        }
+
         [Theory]
         [InlineData(5)]
         [InlineData(6)]

@@ -457,6 +457,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                asyncResult.JobType == CommJob.JobTypes.vvoPassword.ToString() ||
                                asyncResult.JobType == CommJob.JobTypes.falseSignal.ToString() ||
                                asyncResult.JobType == CommJob.JobTypes.lockingProTrac.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.dcMeasurement.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.singleVvoParameterUpload.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.singleVvoParameterDownload.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.changeDeviceAddress.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.erCalculate.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.probeLenCalculate.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.silProofTest.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.offsetCorrectionBarP3.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.dataCollect.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.vaporCalculate.ToString() ||
+                               asyncResult.JobType == CommJob.JobTypes.modbusRegister.ToString() ||
                                asyncResult.JobType == CommJob.JobTypes.lockingDis82.ToString()
                              )
 

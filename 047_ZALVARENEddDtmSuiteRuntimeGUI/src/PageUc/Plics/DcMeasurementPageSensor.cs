@@ -96,7 +96,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 				sgCmdStart.Enabled = true;
 			}
 			if (messageData.JobType == CommJob.JobTypes.dcMeasurement.ToString())
+			{
 				sgCmdStart.Enabled = true;
+				// A failed measurement tells why.
+				if (messageData.ErrInfo != null)
+					context.SpecificFunctionContext.FdtExclamationBox(messageData.ErrInfo.Message);
+			}
 			return "1";
 		}
 
