@@ -60,7 +60,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         int dnAction;
 
-        TrendSensorInfo trendSensorInfo;
+        TrendSensorInfo trendSensorInfo = new TrendSensorInfo();
         DeviceTrendV1 devTrendV1;
         DeviceTrendInfo deviceTrendInfo;
         ZalvarenSubDeviceId subDeviceId;

@@ -68,7 +68,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 		ArrayList curveData;
 
-		TrendSensorInfo trendSensorInfo;
+		TrendSensorInfo trendSensorInfo = new TrendSensorInfo();
 		DeviceTrendInfo deviceTrendInfo;
 
 		DateTime baseTime;

@@ -65,7 +65,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		}
 
 		ArrayList curveData = null;
-		TrendSensorInfo trendSensorInfo;
+		TrendSensorInfo trendSensorInfo = new TrendSensorInfo();
 		DeviceTrendInfo deviceTrendInfo;
 
 		ZalvarenSubDeviceId subDeviceId;

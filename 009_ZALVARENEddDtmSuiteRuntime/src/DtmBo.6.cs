@@ -825,6 +825,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									job = new CommJobDeviceTrendMET6xx(jobData, commServer, InstanceVariables.DeSerialize(onlineData.Serialize()), context, parList, transactionsList, dictionary);
 									break;
 							}
+							job.JobType = jobData.JobType;
 							job.Priority = 1;
 							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);

@@ -29,6 +29,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			this.Filename = fName;
 			try
 			{
+				// Windows refuses these characters in a path (a P3 trend result is XML); Mono does not.
+				if ((fPath + fName).IndexOfAny(new char[] { '"', '<', '>', '|' }) >= 0)
+					return false;
 				fileInfo = new FileInfo(Path.Combine(fPath, fName + Fileext));
 			}
 			catch (Exception e)

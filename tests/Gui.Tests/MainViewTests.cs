@@ -209,6 +209,32 @@ namespace Gui.Tests
             }
         }
 
+        // The device trend page's load from the device (P2: the trend read, which the example bus does not hold;
+        // P3: no action given, the job ends at once) blocks the view until the job's result comes.
+        [Theory]
+        [InlineData("10061", "plics10061.xml", "LT-101")]
+        [InlineData("10162", "p3_10162.xml", "LT-300")]
+        public void DeviceTrendLoadFreesTheViewWhenItEnds(string type, string busFile, string deviceTag)
+        {
+            DeviceStandIn.DeviceBus bus = DeviceStandIn.DeviceBus.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData", busFile));
+            frame.DialogAnswer = "<FDT xmlns=\"x-schema:FDTUserMessageSchema.xml\"><FDTUserMessage resultMessage=\"buttonOk\"/></FDT>";
+            dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", type, type, "planningEngineer", 1033);
+            Assert.True(frame.Connect(dtm, bus));
+            Control view = ((GenericControl)UserInterfaceHost.Open(dtm, 12, frame.NewInvokeId())).InnerControl;
+            using (Form form = UserInterfaceHost.Window(view.Parent, "test"))
+            {
+                form.Show();
+                Button apply = Find<Button>(view, "cmdApply");
+                TreeView tree = Find<TreeView>(view, "treeView1");
+                Assert.True(Frame.WaitFor(() => First<TextBox>(Find<Panel>(view, "panelPage"), deviceTag) != null && apply.Enabled, 30000), string.Join("\n", frame.Events));
+                foreach (TreeNode node in tree.Nodes) if (node.Text == "Device trend") tree.SelectedNode = node;
+                Button load = Find<Button>(view, "btLoadFromDevice");
+                load.PerformClick();
+                Assert.False(apply.Enabled);
+                Assert.True(Frame.WaitFor(() => load.Enabled && apply.Enabled && !Find<Control>(view, "panelCommunication").Visible, 30000));
+            }
+        }
+
         [Theory]
         [InlineData(5)]
         [InlineData(6)]
