@@ -176,6 +176,69 @@ namespace Gui.Tests
             Assert.Equal(linPercent, Find<ZALVAREN.EddDtmSuite.Runtime.Controls.BarGraphH.BargraphH>(view, "bargraphPercent").CurrentValue);
         }
 
+        // A page's device job blocks the view while it runs and frees it when its result comes, which the page shows:
+        // a Comtest transfer (device tag, parameter 6) the bus's value, DC measurement its failure (the install data
+        // describes no DC parameters). After each the progress panel is gone, Apply and the page's controls enabled.
+        [Fact]
+        public void PageJobsFreeTheViewWhenTheyEnd()
+        {
+            DeviceStandIn.DeviceBus bus = DeviceStandIn.DeviceBus.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData/plics10061.xml"));
+            frame.DialogAnswer = "<FDT xmlns=\"x-schema:FDTUserMessageSchema.xml\"><FDTUserMessage resultMessage=\"buttonOk\"/></FDT>";
+            dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", "10061", "10061", "planningEngineer", 1033);
+            Assert.True(frame.Connect(dtm, bus));
+            Control view = ((GenericControl)UserInterfaceHost.Open(dtm, 12, frame.NewInvokeId())).InnerControl;
+            using (Form form = UserInterfaceHost.Window(view.Parent, "test"))
+            {
+                form.Show();
+                Button apply = Find<Button>(view, "cmdApply");
+                Control panel = Find<Control>(view, "panelCommunication");
+                TreeView tree = Find<TreeView>(view, "treeView1");
+                Assert.True(Frame.WaitFor(() => First<TextBox>(Find<Panel>(view, "panelPage"), "LT-101") != null && apply.Enabled, 30000), string.Join("\n", frame.Events));
+
+                foreach (TreeNode node in tree.Nodes) if (node.Text == "Comtest") tree.SelectedNode = node;
+                Find<ComboBox>(view, "lstParameter").SelectedItem = "6 Device tag";
+                Button upload = Find<Button>(view, "cmdUpload");
+                upload.PerformClick();
+                Assert.False(upload.Enabled || apply.Enabled);
+                Assert.True(Frame.WaitFor(() => upload.Enabled && apply.Enabled && !panel.Visible, 30000));
+                Assert.Equal("LT-101", Find<TextBox>(view, "txtData").Text);
+
+                foreach (TreeNode node in tree.Nodes) if (node.Text == "DC measurement") tree.SelectedNode = node;
+                Control start = Find<Control>(view, "sgCmdStart");
+                Assert.True(Frame.WaitFor(() => start.Enabled, 30000));
+                Inner<Button>(start).PerformClick();
+                Assert.False(start.Enabled || apply.Enabled);
+                Assert.True(Frame.WaitFor(() => start.Enabled && apply.Enabled && !panel.Visible, 30000));
+                Assert.Contains(frame.Events, e => e.StartsWith("UserDialog") && e.Contains("DcMeasurement: no parameter"));
+            }
+        }
+
+        // The device trend page's load from the device (P2: the trend read, which the example bus does not hold;
+        // P3: no action given, the job ends at once) blocks the view until the job's result comes.
+        [Theory]
+        [InlineData("10061", "plics10061.xml", "LT-101")]
+        [InlineData("10162", "p3_10162.xml", "LT-300")]
+        public void DeviceTrendLoadFreesTheViewWhenItEnds(string type, string busFile, string deviceTag)
+        {
+            DeviceStandIn.DeviceBus bus = DeviceStandIn.DeviceBus.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData", busFile));
+            frame.DialogAnswer = "<FDT xmlns=\"x-schema:FDTUserMessageSchema.xml\"><FDTUserMessage resultMessage=\"buttonOk\"/></FDT>";
+            dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", type, type, "planningEngineer", 1033);
+            Assert.True(frame.Connect(dtm, bus));
+            Control view = ((GenericControl)UserInterfaceHost.Open(dtm, 12, frame.NewInvokeId())).InnerControl;
+            using (Form form = UserInterfaceHost.Window(view.Parent, "test"))
+            {
+                form.Show();
+                Button apply = Find<Button>(view, "cmdApply");
+                TreeView tree = Find<TreeView>(view, "treeView1");
+                Assert.True(Frame.WaitFor(() => First<TextBox>(Find<Panel>(view, "panelPage"), deviceTag) != null && apply.Enabled, 30000), string.Join("\n", frame.Events));
+                foreach (TreeNode node in tree.Nodes) if (node.Text == "Device trend") tree.SelectedNode = node;
+                Button load = Find<Button>(view, "btLoadFromDevice");
+                load.PerformClick();
+                Assert.False(apply.Enabled);
+                Assert.True(Frame.WaitFor(() => load.Enabled && apply.Enabled && !Find<Control>(view, "panelCommunication").Visible, 30000));
+            }
+        }
+
         [Theory]
         [InlineData(5)]
         [InlineData(6)]
