@@ -710,7 +710,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								// On platform P3, a protrac status job that reaches ready while a
 								// noise, signal strength or envelope curve job is still being
 								// processed gives way. The first such job gets a start time of 0,
-								// and the status job is prepared for release.
+								// and the status job pauses (a released one would end the connection).
 								if (((jobs.State == JobManager.JobManagerStates.jobSelected)) && (jobs.CurrentJob.JobType == CommJob.JobTypes.dynamicValues) && (jobs.CurrentJob.JobState == CommJob.JobStates.inWork) && (this.context.Plattform == "P3"))
 								{
 									foreach (CommJob job in jobs.Items)
@@ -718,7 +718,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 											if ((job.Canceled == false) && (job.JobState == CommJob.JobStates.waiting ))
 											{
 												job.NextStartTime = 0;
-												jobs.CurrentJob.PrepareToRelease();
+												jobs.PauseRequest();
 												break;
 											}
 								}
