@@ -22,7 +22,7 @@ namespace Gui.Tests
 		private DeviceStandIn.Device device;
 		private Control view;
 
-		// 10162 online in function 12, then the assistant started as the page button does; the distance
+		// 10162 online in function 12, then the assistant started by the device functions page's button; the distance
 		// is entered on the action page and sent on forward; returns the assistant.
 		private Control startAndSendDistance(out Form form)
 		{
@@ -35,7 +35,7 @@ namespace Gui.Tests
 			form = UserInterfaceHost.Window(view.Parent, "test");
 			form.Show();
 			Assert.True(Frame.WaitFor(() => First<TextBox>(view, "LT-300") != null, 30000), string.Join("\n", frame.Events));
-			view.GetType().GetMethod("DoActions", new[] { typeof(string), typeof(string) }).Invoke(view, new object[] { "StartAssistent", "StartDielectricAssistent" });
+			ClickPageButton(ShowPage(view, "Device functions"), "Dielectric constant");
 			Control assi = Assistant(view);
 			Assert.Equal("DielectricCalculateActionP3", Page(assi).GetType().Name);
 			First<TextBox>(Page(assi).Controls.Find("sgTextBoxDistSensor", true)[0]).Text = "0.5";

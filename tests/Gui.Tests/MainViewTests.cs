@@ -56,7 +56,7 @@ namespace Gui.Tests
         // lists the family's online pages and each opens from its node without an error.
         [Theory]
         [InlineData("10061", "plics10061.xml", 12)]
-        [InlineData("10162", "p3_10162.xml", 17)]
+        [InlineData("10162", "p3_10162.xml", 18)]
         public void EveryPageOfTheTreeOpens(string type, string busFile, int nodes)
         {
             DeviceStandIn.DeviceBus bus = DeviceStandIn.DeviceBus.Load(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData", busFile));

@@ -74,7 +74,7 @@ namespace Gui.Tests
 			Assert.Equal("1", bus.Devices[0].GetG3(1111));
 		}
 
-		// Sensor trim low as the page's action starts it: the command reaches the device (1350) and the view's
+		// Sensor trim low from the device functions page's button: the command reaches the device (1350) and the view's
 		// blocking job ends once the device reports the trim done.
 		[Fact]
 		public void SensorTrimLowRunsUntilTheDeviceIsDone()
@@ -87,7 +87,7 @@ namespace Gui.Tests
 				form.Show();
 				FieldInfo pending = view.GetType().GetField("pendingCommJob", BindingFlags.NonPublic | BindingFlags.Instance);
 				Assert.True(Frame.WaitFor(() => First<TextBox>(view, "LT-300") != null, 30000), string.Join("\n", frame.Events));
-				Assert.Equal("1", view.GetType().GetMethod("DoActions", new[] { typeof(string), typeof(string) }).Invoke(view, new object[] { "SensorTrim", "0" }));
+				ClickPageButton(ShowPage(view, "Device functions"), "Run sensor trim");   // SensorTrim 0: low
 				Assert.True(Frame.WaitFor(() => device.GetG3(1350) == "1", 30000), string.Join("\n", frame.Events));
 				Assert.NotNull(pending.GetValue(view));
 				device.SetG3(1350, "VU8", "0");

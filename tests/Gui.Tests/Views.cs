@@ -61,6 +61,30 @@ namespace Gui.Tests
 			((ZALVAREN.EddDtmSuite.Runtime.DtmContext)bo.GetType().GetField("context", flags).GetValue(bo)).SpecificFunctionContext.StartOptions.SynchronizedMode = on;
 		}
 
+		/// <summary>Shows the page of the tree node with this text; returns the panel that holds it.</summary>
+		public static Panel ShowPage(Control view, string node)
+		{
+			TreeView tree = Find<TreeView>(view, "treeView1");
+			foreach (TreeNode n in tree.Nodes) if (n.Text == node) tree.SelectedNode = n;
+			return Find<Panel>(view, "panelPage");
+		}
+
+		/// <summary>Clicks the page's button with this text.</summary>
+		public static void ClickPageButton(Control page, string button)
+		{
+			Inner<Button>(pageButton(page, button)).PerformClick();
+		}
+
+		private static Control pageButton(Control parent, string text)
+		{
+			foreach (Control c in parent.Controls)
+			{
+				Control found = c is ZALVAREN.EddDtmSuite.sgControls.sgButton && ((ZALVAREN.EddDtmSuite.sgControls.sgButton)c).ButtonText == text ? c : pageButton(c, text);
+				if (found != null) return found;
+			}
+			return null;
+		}
+
 		/// <summary>Forward, then wait while the page's job runs.</summary>
 		public static void Forward(Control assistant)
 		{
