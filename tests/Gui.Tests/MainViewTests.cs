@@ -52,11 +52,13 @@ namespace Gui.Tests
             }
         }
 
-        // Online parameterisation of the P2 and the P3 type against their example buses: the install data's tree
-        // lists the family's online pages and each opens from its node without an error.
+        // Online parameterisation of the P2, the P3 and the FMCW type against their example buses: the install data's
+        // tree lists the family's online pages and each opens from its node without an error and stays shown while the
+        // page's jobs and the cyclic dynamic values run (the comparison curve page loads the device's curve).
         [Theory]
         [InlineData("10061", "plics10061.xml", 17)]
         [InlineData("10162", "p3_10162.xml", 18)]
+        [InlineData("10169", "fmcw10169.xml", 24)]
         public void EveryPageOfTheTreeOpens(string type, string busFile, int nodes)
         {
             DeviceStandIn.DeviceBus bus = DeviceStandIn.DeviceBus.Load(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData", busFile));
@@ -74,7 +76,7 @@ namespace Gui.Tests
                 foreach (TreeNode node in tree.Nodes)
                 {
                     tree.SelectedNode = node;
-                    Assert.True(page.Controls.Count == 1 && page.Controls[0].Visible, node.Text);
+                    Assert.False(Frame.WaitFor(() => page.Controls.Count != 1 || !page.Controls[0].Visible, 500), node.Text);
                 }
                 Assert.DoesNotContain(frame.Events, e => e.StartsWith("OnErrorMessage"));
             }
