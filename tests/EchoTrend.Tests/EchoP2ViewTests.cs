@@ -1,9 +1,7 @@
 using System;
 using System.Data;
-using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
-using DeviceStandIn;
 using FrameStandIn;
 using Jigfdt.Fdt100;
 using Xunit;
@@ -100,24 +98,15 @@ namespace EchoTrend.Tests
         public void P2EchoCurveFromTheBusIsShownOnTheEchoPage()
         {
             Frame frame = new Frame();
-            frame.DialogAnswer = "<FDT xmlns=\"x-schema:FDTUserMessageSchema.xml\"><FDTUserMessage resultMessage=\"buttonYes\"/></FDT>";
-            IDtm dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", "10061", "10061", "planningEngineer", 1033);
-            Assert.True(frame.Connect(dtm, DeviceBus.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData/plics10061.xml"))));
-            Control view = ((GenericControl)UserInterfaceHost.Open(dtm, 12, frame.NewInvokeId())).InnerControl;
-            using (Form form = UserInterfaceHost.Window(view.Parent, "test"))
+            Panel page = EchoP3ViewTests.EchoCurvePage(frame, "10061", "plics10061.xml");
+            using (Form form = page.FindForm())
             {
-                form.Show();
-                Assert.True(Frame.WaitFor(() => view.Controls.Find("cmdApply", true)[0].Enabled, 30000), string.Join("\n", frame.Events));
-                TreeView tree = (TreeView)view.Controls.Find("treeView1", true)[0];
-                foreach (TreeNode node in tree.Nodes)
-                    if (node.Text == "Echo curve") tree.SelectedNode = node;
-                Panel page = (Panel)view.Controls.Find("panelPage", true)[0];
                 Func<EchoKurveData> shown = () => EchoP3ViewTests.Field<EchoKurveData>(EchoP3ViewTests.Field<EchoCurveViewer>(EchoP3ViewTests.Field<CurveView>(page.Controls[0], "curveP2"), "ecv"), "echoCurveEk");
                 Assert.True(Frame.WaitFor(() => shown() != null, 30000), string.Join("\n", frame.Events));
                 Assert.Equal(new short[] { 10, 12, 15, 20, 35, 70, 95, 60, 30, 18, 14, 12, 10 }, shown().CurveData);
                 form.Close();
             }
-            dtm.PrepareToRelease();
+            foreach (IDtm dtm in frame.Dtms.Values) dtm.PrepareToRelease();
         }
 
         [Fact]

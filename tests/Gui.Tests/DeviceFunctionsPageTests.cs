@@ -9,8 +9,9 @@ using static Gui.Tests.Views;
 
 namespace Gui.Tests
 {
-	// The buttons of the P3 types' device functions page, clicked in function 12 against the device stand-in:
-	// each starts its assistant or device action, whose request reaches the bus.
+	// The buttons of the device functions page (P2 10061, P3 10162/10169) and of the P2 false signal suppression
+	// page, clicked in function 12 against the device stand-in: each starts its assistant or device action, whose
+	// request reaches the bus.
 	public class DeviceFunctionsPageTests : IDisposable
 	{
 		private readonly Frame frame = new Frame();
@@ -26,11 +27,13 @@ namespace Gui.Tests
 			foreach (IDtm started in frame.Dtms.Values) started.PrepareToRelease();
 		}
 
-		// The type online in function 12 with its example bus (questions answered Yes); returns the device functions page.
-		private Panel open(string type)
+		// The type online in function 12 with its example bus (questions answered Yes), once the upload (P2: and the
+		// echo upload that follows it) has ended: the view hands job results to an assistant only when running.
+		// Returns the page of the tree node.
+		private Panel open(string type, string node = "Device functions")
 		{
 			DeviceStandIn.DeviceBus bus = DeviceStandIn.DeviceBus.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData",
-				type == "10162" ? "p3_10162.xml" : "fmcw10169.xml"));
+				type == "10061" ? "plics10061.xml" : type == "10162" ? "p3_10162.xml" : "fmcw10169.xml"));
 			device = bus.Devices[0];
 			frame.DialogAnswer = "<FDT xmlns=\"x-schema:FDTUserMessageSchema.xml\"><FDTUserMessage resultMessage=\"buttonYes\"/></FDT>";
 			IDtm dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", type, type, "planningEngineer", 1033);
@@ -38,8 +41,14 @@ namespace Gui.Tests
 			view = ((GenericControl)UserInterfaceHost.Open(dtm, 12, frame.NewInvokeId())).InnerControl;
 			window = UserInterfaceHost.Window(view.Parent, "test");
 			window.Show();
-			Assert.True(Frame.WaitFor(() => First<TextBox>(view, "LT-300") != null && Find<Button>(view, "cmdApply").Enabled, 30000), string.Join("\n", frame.Events));
-			return ShowPage(view, "Device functions");
+			Assert.True(Frame.WaitFor(() => Find<Button>(view, "cmdApply").Enabled && running(), 30000), string.Join("\n", frame.Events));
+			return ShowPage(view, node);
+		}
+
+		// The view is in its running state.
+		private bool running()
+		{
+			return view.GetType().GetField("state", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view).ToString() == "running";
 		}
 
 		// Waits until the device record holds the value.
@@ -218,6 +227,53 @@ namespace Gui.Tests
 			ClickPageButton(page, "Comtest");
 			Assert.True(Frame.WaitFor(() => VVOExchange.ServerConnectionPointClass.Current != before, 30000));
 			Assert.True(VVOExchange.ServerConnectionPointClass.Current.DeviceConnected);
+		}
+
+		// P2 reset of the number on the page (5, the tag): the device's action item is set; once the device has reset
+		// (its tag back to the default), the view reads the device again and shows the new tag.
+		[Fact]
+		public void P2ResetSetsTheActionItemAndReadsTheDeviceAgain()
+		{
+			ClickPageButton(open("10061"), "Reset");
+			Assert.True(Frame.WaitFor(() => device.GetVvo(true, 60, "5,0,0") == "1", 30000), string.Join("\n", frame.Events));
+			device.SetVvo(true, 6, "0,0", "ASCII[8]", "Sensor");
+			device.SetVvo(true, 60, "5,0,0", "UBYTE", "0");
+			Panel page = ShowPage(view, "Identification");
+			Assert.True(Frame.WaitFor(() => First<TextBox>(page, "Sensor") != null, 30000), string.Join("\n", frame.Events));
+		}
+
+		// P2 offset correction: after the reflector distance its own step (the parameter reset notice) starts the
+		// job, which writes offset = entered - measured + old (2 - 1.5 + 0); the assistant ends with an upload and
+		// the view holds the new offset.
+		[Fact]
+		public void P2OffsetCorrectionWritesTheOffsetOfTheEnteredDistance()
+		{
+			ClickPageButton(open("10061"), "Offset correction");
+			Control assi = Assistant(view);
+			Forward(assi);
+			enter(Page(assi), "sgTextBoxDist", "2");
+			Forward(assi);
+			Assert.Equal("OffsetCorrectionPage3", Page(assi).GetType().Name);
+			Forward(assi);
+			Assert.Equal("0.5", device.GetVvo(true, 17, "0"));
+			Assert.Equal("OffsetCorrectionPage4", Page(assi).GetType().Name);
+			Forward(assi);
+			finish(assi);
+			object data = view.GetType().GetField("devData", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
+			Assert.Equal(0.5, ((ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables)data).GetVariable("Offset").ValueDbl, 6);
+		}
+
+		// The P2 false signal suppression page's button, answered Yes, sends the false signal action with the page's
+		// values (action 1: up to the distance) to the device.
+		[Fact]
+		public void P2FalseSignalButtonSendsTheActionToTheDevice()
+		{
+			Panel page = open("10061", "False signal suppression");
+			Assert.True(Frame.WaitFor(() => page.Controls[0].Enabled, 30000), string.Join("\n", frame.Events));
+			Inner<TextBox>(Find<Control>(page, "editField2")).Text = "2.5";   // the page's second field is the distance
+			ClickPageButton(page, "Execute");
+			Assert.True(Frame.WaitFor(() => device.GetVvo(true, 84, "2") == "2.5", 30000), string.Join("\n", frame.Events));
+			Assert.Equal("1", device.GetVvo(true, 84, "0"));
 		}
 	}
 }
