@@ -176,9 +176,10 @@ namespace Gui.Tests
             Assert.Equal(linPercent, Find<ZALVAREN.EddDtmSuite.Runtime.Controls.BarGraphH.BargraphH>(view, "bargraphPercent").CurrentValue);
         }
 
-        // A page's device job blocks the view while it runs and frees it when its result comes, which the page shows:
-        // a Comtest transfer (device tag, parameter 6) the bus's value, DC measurement its failure (the install data
-        // describes no DC parameters). After each the progress panel is gone, Apply and the page's controls enabled.
+        // A page's device job blocks the view while it runs and frees it when its result comes: a Comtest transfer
+        // (device tag, parameter 6) shows the bus's value; DC measurement writes the page's level (the proposal 1, the
+        // P2 pulse sensor reports no level and interface) and I2 0 into the bus (parameter 85) without an error box.
+        // After each the progress panel is gone, Apply and the page's controls enabled.
         [Fact]
         public void PageJobsFreeTheViewWhenTheyEnd()
         {
@@ -206,10 +207,13 @@ namespace Gui.Tests
                 foreach (TreeNode node in tree.Nodes) if (node.Text == "DC measurement") tree.SelectedNode = node;
                 Control start = Find<Control>(view, "sgCmdStart");
                 Assert.True(Frame.WaitFor(() => start.Enabled, 30000));
+                int events = frame.Events.Count;
                 Inner<Button>(start).PerformClick();
                 Assert.False(start.Enabled || apply.Enabled);
                 Assert.True(Frame.WaitFor(() => start.Enabled && apply.Enabled && !panel.Visible, 30000));
-                Assert.Contains(frame.Events, e => e.StartsWith("UserDialog") && e.Contains("DcMeasurement: no parameter"));
+                Assert.DoesNotContain(frame.Events.GetRange(events, frame.Events.Count - events), e => e.StartsWith("UserDialog"));
+                Assert.Equal("1", Inner<TextBox>(Find<Control>(view, "sgDcLevel")).Text);
+                Assert.Equal("1;0", bus.Devices[0].GetVvo(true, 85, "0") + ";" + bus.Devices[0].GetVvo(true, 85, "1"));
             }
         }
 
