@@ -27,6 +27,18 @@ namespace Gui.Tests
             return ((GenericControl)UserInterfaceHost.Open(dtm, functionId, frame.NewInvokeId())).InnerControl;
         }
 
+        private DeviceStandIn.DeviceBus bus;
+
+        // The type online in function 12 with its example bus (questions answered OK).
+        private Control online(string type, string busFile)
+        {
+            bus = DeviceStandIn.DeviceBus.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData", busFile));
+            frame.DialogAnswer = "<FDT xmlns=\"x-schema:FDTUserMessageSchema.xml\"><FDTUserMessage resultMessage=\"buttonOk\"/></FDT>";
+            dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", type, type, "planningEngineer", 1033);
+            Assert.True(frame.Connect(dtm, bus));
+            return ((GenericControl)UserInterfaceHost.Open(dtm, 12, frame.NewInvokeId())).InnerControl;
+        }
+
         // Offline parameterisation: the tree of the navigation XML and its page with the data set's
         // values. A value the field's format refuses is not applied; a legal one goes back to the DTM.
         // (The tag field of the install data has no Format, so it takes the default, a number.)
@@ -61,11 +73,7 @@ namespace Gui.Tests
         [InlineData("10169", "fmcw10169.xml", 24)]
         public void EveryPageOfTheTreeOpens(string type, string busFile, int nodes)
         {
-            DeviceStandIn.DeviceBus bus = DeviceStandIn.DeviceBus.Load(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData", busFile));
-            frame.DialogAnswer = "<FDT xmlns=\"x-schema:FDTUserMessageSchema.xml\"><FDTUserMessage resultMessage=\"buttonOk\"/></FDT>";
-            dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", type, type, "planningEngineer", 1033);
-            Assert.True(frame.Connect(dtm, bus));
-            Control view = ((GenericControl)UserInterfaceHost.Open(dtm, 12, frame.NewInvokeId())).InnerControl;
+            Control view = online(type, busFile);
             using (Form form = UserInterfaceHost.Window(view.Parent, "test"))
             {
                 form.Show();
@@ -185,20 +193,15 @@ namespace Gui.Tests
         [Fact]
         public void PageJobsFreeTheViewWhenTheyEnd()
         {
-            DeviceStandIn.DeviceBus bus = DeviceStandIn.DeviceBus.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData/plics10061.xml"));
-            frame.DialogAnswer = "<FDT xmlns=\"x-schema:FDTUserMessageSchema.xml\"><FDTUserMessage resultMessage=\"buttonOk\"/></FDT>";
-            dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", "10061", "10061", "planningEngineer", 1033);
-            Assert.True(frame.Connect(dtm, bus));
-            Control view = ((GenericControl)UserInterfaceHost.Open(dtm, 12, frame.NewInvokeId())).InnerControl;
+            Control view = online("10061", "plics10061.xml");
             using (Form form = UserInterfaceHost.Window(view.Parent, "test"))
             {
                 form.Show();
                 Button apply = Find<Button>(view, "cmdApply");
                 Control panel = Find<Control>(view, "panelCommunication");
-                TreeView tree = Find<TreeView>(view, "treeView1");
                 Assert.True(Frame.WaitFor(() => First<TextBox>(Find<Panel>(view, "panelPage"), "LT-101") != null && apply.Enabled, 30000), string.Join("\n", frame.Events));
 
-                foreach (TreeNode node in tree.Nodes) if (node.Text == "Comtest") tree.SelectedNode = node;
+                ShowPage(view, "Comtest");
                 Find<ComboBox>(view, "lstParameter").SelectedItem = "6 Device tag";
                 Button upload = Find<Button>(view, "cmdUpload");
                 upload.PerformClick();
@@ -206,7 +209,7 @@ namespace Gui.Tests
                 Assert.True(Frame.WaitFor(() => upload.Enabled && apply.Enabled && !panel.Visible, 30000));
                 Assert.Equal("LT-101", Find<TextBox>(view, "txtData").Text);
 
-                foreach (TreeNode node in tree.Nodes) if (node.Text == "DC measurement") tree.SelectedNode = node;
+                ShowPage(view, "DC measurement");
                 Control start = Find<Control>(view, "sgCmdStart");
                 Assert.True(Frame.WaitFor(() => start.Enabled, 30000));
                 int events = frame.Events.Count;
@@ -226,18 +229,13 @@ namespace Gui.Tests
         [InlineData("10162", "p3_10162.xml", "LT-300")]
         public void DeviceTrendLoadFreesTheViewWhenItEnds(string type, string busFile, string deviceTag)
         {
-            DeviceStandIn.DeviceBus bus = DeviceStandIn.DeviceBus.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData", busFile));
-            frame.DialogAnswer = "<FDT xmlns=\"x-schema:FDTUserMessageSchema.xml\"><FDTUserMessage resultMessage=\"buttonOk\"/></FDT>";
-            dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", type, type, "planningEngineer", 1033);
-            Assert.True(frame.Connect(dtm, bus));
-            Control view = ((GenericControl)UserInterfaceHost.Open(dtm, 12, frame.NewInvokeId())).InnerControl;
+            Control view = online(type, busFile);
             using (Form form = UserInterfaceHost.Window(view.Parent, "test"))
             {
                 form.Show();
                 Button apply = Find<Button>(view, "cmdApply");
-                TreeView tree = Find<TreeView>(view, "treeView1");
                 Assert.True(Frame.WaitFor(() => First<TextBox>(Find<Panel>(view, "panelPage"), deviceTag) != null && apply.Enabled, 30000), string.Join("\n", frame.Events));
-                foreach (TreeNode node in tree.Nodes) if (node.Text == "Device trend") tree.SelectedNode = node;
+                ShowPage(view, "Device trend");
                 Button load = Find<Button>(view, "btLoadFromDevice");
                 load.PerformClick();
                 Assert.False(apply.Enabled);
