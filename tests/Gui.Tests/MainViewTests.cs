@@ -64,11 +64,12 @@ namespace Gui.Tests
             }
         }
 
-        // Online parameterisation of the P2, the P3 and the FMCW type against their example buses: the install data's
+        // Online parameterisation of the P2 types, the P3 and the FMCW type against their example buses: the install data's
         // tree lists the family's online pages and each opens from its node without an error and stays shown while the
         // page's jobs and the cyclic dynamic values run (the comparison curve page loads the device's curve).
         [Theory]
         [InlineData("10061", "plics10061.xml", 17)]
+        [InlineData("10062", "plics10062.xml", 17)]
         [InlineData("10162", "p3_10162.xml", 18)]
         [InlineData("10169", "fmcw10169.xml", 24)]
         public void EveryPageOfTheTreeOpens(string type, string busFile, int nodes)
@@ -134,6 +135,7 @@ namespace Gui.Tests
         [InlineData("10162", "p3_10162.xml", "LT-300", true)]
         [InlineData("10162", "p3_10162.xml", "LT-300", false)]
         [InlineData("10061", "plics10061.xml", "LT-101", true)]
+        [InlineData("10062", "plics10062.xml", "LT-102", true)]
         public void OnlineParameterisationUploadsAndDownloadsAChange(string type, string busFile, string deviceTag, bool synchronized)
         {
             DeviceStandIn.DeviceBus bus = DeviceStandIn.DeviceBus.Load(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData", busFile));
