@@ -74,6 +74,7 @@ namespace EchoTrend.Tests
             EchoManager manager = new EchoManager(devData, context, dictionary, "");
             echoPage page = new echoPage();
             Assert.True(Init(page));
+            page.PerformLayout();
             page.InitializeEchoData(manager);
 
             Assert.True(manager.ServiceCallback("", EchoCurveJobResult()));
@@ -104,6 +105,17 @@ namespace EchoTrend.Tests
                 Func<EchoKurveData> shown = () => EchoP3ViewTests.Field<EchoKurveData>(EchoP3ViewTests.Field<EchoCurveViewer>(EchoP3ViewTests.Field<CurveView>(page.Controls[0], "curveP2"), "ecv"), "echoCurveEk");
                 Assert.True(Frame.WaitFor(() => shown() != null, 30000), string.Join("\n", frame.Events));
                 Assert.Equal(new short[] { 10, 12, 15, 20, 35, 70, 95, 60, 30, 18, 14, 12, 10 }, shown().CurveData);
+                // where it can be seen: the chart and its x axis lie inside the view, the axis is labelled over the
+                // shown range (0..30 m), and the curve peaks (its topmost red pixel) at the echo, 1.5 of 30 m
+                CurveView view = EchoP3ViewTests.Field<CurveView>(page.Controls[0], "curveP2");
+                foreach (string panel in new[] { "panelBitmap", "panelX" })
+                    Assert.True(view.ClientRectangle.Contains(EchoP3ViewTests.Field<Control>(view, panel).Bounds), panel);
+                AxisStep[] labels = EchoP3ViewTests.Field<AxisStep[]>(EchoP3ViewTests.Field<XAxis>(EchoP3ViewTests.Field<EchoCurveViewer>(view, "ecv"), "xax"), "steps");
+                Assert.Equal(new[] { "0", "30" }, new[] { labels[0].text, labels[labels.Length - 1].text });
+                System.Drawing.Bitmap img = EchoP3ViewTests.Field<System.Drawing.Bitmap>(view, "img");
+                int i = 0;
+                while (img.GetPixel(i % img.Width, i / img.Width).ToArgb() != System.Drawing.Color.Red.ToArgb()) i++;
+                Assert.InRange(i % img.Width * 30.0 / img.Width, 1.3, 1.7);
                 form.Close();
             }
             foreach (IDtm dtm in frame.Dtms.Values) dtm.PrepareToRelease();

@@ -660,7 +660,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                 if (iWithAdd <= 10 && iHightAdd <= 10)
                 {
                     if (img != null) img.Dispose();
-                    img = ecv.GetBitmap(new System.Drawing.Size((int)(panelBitmap.ClientSize.Width * iWithAdd), (int)(panelBitmap.ClientSize.Height * iHightAdd)), ref epi, (int)CCS.ALL | iShow, iWithAdd, iHightAdd);
+                    img = ecv.GetBitmap(new System.Drawing.Size((int)(panelBitmap.ClientSize.Width * iWithAdd), (int)(panelBitmap.ClientSize.Height * iHightAdd)), ref epi, (int)CCS.ORIGINS | iShow, iWithAdd, iHightAdd);
                     #region change view -> draw gridlines and axis
                     // bitGrid neu und auch bei gespeichertem
                     // bei Neuzeichnung
@@ -682,7 +682,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                             // the curve flags here.
                             int iShowSaved = iSavedCurvesShows & ~(int)CPS.ECHOLOG; // GetBitmap hält erkennt log nicht als Kurve sondern als Option
                             if (imgSaved != null) imgSaved.Dispose();
-                            imgSaved = ecv.GetBitmap(new System.Drawing.Size((int)(panelBitmap.ClientSize.Width * iWithAdd), (int)(panelBitmap.ClientSize.Height * iHightAdd)), ref epi, (int)CCS.ALL | iShowSaved, iWithAdd, iHightAdd);
+                            imgSaved = ecv.GetBitmap(new System.Drawing.Size((int)(panelBitmap.ClientSize.Width * iWithAdd), (int)(panelBitmap.ClientSize.Height * iHightAdd)), ref epi, (int)CCS.ORIGINS | iShowSaved, iWithAdd, iHightAdd);
                             if (imgSaved2 != null) imgSaved2.Dispose();
                             imgSaved2 = null;
                             if ((iSavedCurvesShows & (int)CPS.ECHOLOG) != 0)

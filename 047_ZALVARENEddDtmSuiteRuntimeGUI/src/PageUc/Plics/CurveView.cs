@@ -246,7 +246,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 		/// <summary>
 		/// This field is public, so code outside the class can read or change the unit id directly.
 		/// </summary>
-		public int iUnitId;
+		public int iUnitId = 45;
 
 		private int iTrackBarMin;
 		/// <summary>
@@ -264,72 +264,70 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 		private System.Drawing.Text.TextRenderingHint textRenderingHint;	// how to plot (higher render method for Windows 2000/XP/NT)
 
 		/// <summary>
-		/// These are fixed pixel positions for the child controls inside a layout at most 1185
-		/// pixels wide. They fit together and must be changed as a set. For example, the curve
-		/// bitmap starts at top 46 with height 279, so it ends at 325, which is exactly where
-		/// panelX begins.
+		/// These are offsets for the child controls, as the designer lays them out: the bitmap's
+		/// left and top in the view and its width and height against the view's, the others against
+		/// the bitmap's edges. They fit together and must be changed as a set. For example, panelX
+		/// begins at the bitmap's bottom edge (offset 0).
 		/// </summary>
-		private readonly int iOffTrackBarSeletShotNrLeft = 	95;
-		private readonly int iOffTrackBarSeletShotNrWidth =	800;
+		private readonly int iOffTrackBarSeletShotNrLeft = 	-10;
+		private readonly int iOffTrackBarSeletShotNrWidth =	20;
 			
-		private readonly int iOffLabelYLeft =				58;
-		private readonly int iOffLabelYTop =				8;
+		private readonly int iOffLabelYLeft =				-40;
+		private readonly int iOffLabelYTop =				-30;
 			
 		/// <summary>
-		/// panelDist, panelBitmap, panelX and hScrollBar1 all start at left 71, so the distance
-		/// strip, the curve, the X axis and the scroll bar line up on one vertical edge. If you
-		/// move one of them, move the others too.
+		/// panelDist, panelX and hScrollBar1 start 5, 10 and 15 px left of the bitmap; the images
+		/// drawn into panelDist and panelX are shifted by the same amounts, so the distance strip,
+		/// the curve and the X axis line up. If you move one of them, move the others too.
 		/// </summary>
-		private readonly int iOffPanelDistLeft =			71;
-		private readonly int iOffPanelDistTop =				32;
-		private readonly int iOffPanelDistWidth =			820;
+		private readonly int iOffPanelDistLeft =			-5;
+		private readonly int iOffPanelDistTop =				-35;
+		private readonly int iOffPanelDistWidth =			10;
 			
-		private readonly int iOffLabelY2Left =				2;
-		private readonly int iOffLabelY2Top =				50;
+		private readonly int iOffLabelY2Left =				10;
+		private readonly int iOffLabelY2Top =				-30;
 			
 		/// <summary>
-		/// vScrollBar1, panelY and panelY2 share top 51 and height 276, so the scroll bar and both
-		/// Y scales cover the same vertical span next to the bitmap.
+		/// panelY and panelY2 start 5 px above the bitmap and are 10 px taller, so both Y scales
+		/// cover the bitmap's vertical span; vScrollBar1 reaches 15 px beyond it at either end.
 		/// </summary>
-		private readonly int iOffVScrollBar1Left =			43;
-		private readonly int iOffVScrollBar1Top =			51;
-		private readonly int iOffVScrollBar1Height =		276;
+		private readonly int iOffVScrollBar1Left =			-60;
+		private readonly int iOffVScrollBar1Top =			-15;
+		private readonly int iOffVScrollBar1Height =		30;
 			
 		/// <summary>
-		/// panelY (55) together with the bitmap edge (71) leaves 16 pixels for the Y axis scale.
-		/// vScrollBar1 sits at left 43, to the left of the scale.
+		/// panelY starts 45 px left of the bitmap, which leaves it 5 px from the bitmap's edge.
+		/// vScrollBar1 sits 60 px left of the bitmap, to the left of the scale.
 		/// </summary>
-		private readonly int iOffPanelYLeft =				55;
-		private readonly int iOffPanelYTop =				51;
-		private readonly int iOffPanelYHeight =				276;
+		private readonly int iOffPanelYLeft =				-45;
+		private readonly int iOffPanelYTop =				-5;
+		private readonly int iOffPanelYHeight =				10;
 			
-		private readonly int iOffPanelBitmapLeft =			71;
-		private readonly int iOffPanelBitmapTop =			46;
-		private readonly int iOffPanelBitmapWidth =			820;
-		private readonly int iOffPanelBitmapHeight =		279;
+		private readonly int iOffPanelBitmapLeft =			70;
+		private readonly int iOffPanelBitmapTop =			90;
+		private readonly int iOffPanelBitmapWidth =			-120;
+		private readonly int iOffPanelBitmapHeight =		-165;
 			
 		/// <summary>
-		/// 890 is one pixel inside the bitmap's right edge, which is 71 + 820 = 891. The Y2 scale
-		/// therefore overlaps the curve area by one column.
+		/// The Y2 scale starts 5 px right of the bitmap's right edge.
 		/// </summary>
-		private readonly int iOffPanelY2Left =				890;
-		private readonly int iOffPanelY2Top =				51;
-		private readonly int iOffPanelY2Height =			276;
+		private readonly int iOffPanelY2Left =				5;
+		private readonly int iOffPanelY2Top =				-5;
+		private readonly int iOffPanelY2Height =			10;
 			
-		private readonly int iOffPanelXLeft =				71;
-		private readonly int iOffPanelXTop =				325;
+		private readonly int iOffPanelXLeft =				-10;
+		private readonly int iOffPanelXTop =				0;
 		/// <summary>
-		/// This is 818, two pixels narrower than the 820 of the bitmap, distance panel and scroll
-		/// bar above it.
+		/// panelX is 20 px wider than the bitmap, 10 px on either side.
 		/// </summary>
-		private readonly int iOffPanelXWidth =				818;
+		private readonly int iOffPanelXWidth =				20;
 			
-		private readonly int iOffLabelXLeft =				460;
-		private readonly int iOffLabelXTop =				360;
+		private readonly int iOffLabelXLeft =				15;
+		private readonly int iOffLabelXTop =				9;
 			
-		private readonly int iOffHScrollBar1Left =			71;
-		private readonly int iOffHScrollBar1Top =			344;
-		private readonly int iOffHScrollBar1Width =			820;
+		private readonly int iOffHScrollBar1Left =			-15;
+		private readonly int iOffHScrollBar1Top =			25;
+		private readonly int iOffHScrollBar1Width =			30;
 		#endregion
 
 		private System.Windows.Forms.Label lblFile;
