@@ -846,57 +846,54 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
         /// <summary>
         /// These layout values are readonly instance fields rather than const, so a constructor may
-        /// still assign them. Several of them are meant to line up. HScrollBar1 spans 80 + 351 =
-        /// 431 and panelDist spans 88 + 343 = 431, so both end at 431. panelX spans 80 + 352 = 432,
-        /// one pixel further. Change a left value and its width together, or those right ends drift
-        /// apart.
+        /// still assign them. They are offsets, as the designer lays the controls out: the bitmap's
+        /// left and top in the view and its width and height against the view's, the others against
+        /// the bitmap's edges. panelX is 10 px wider on either side, hScrollBar1 15 px. Change a
+        /// left value and its width together, or those right ends drift apart.
         /// </summary>
-        private readonly int iOffTrackBarSeletShotNrLeft        = 80;
+        private readonly int iOffTrackBarSeletShotNrLeft        = -10;
         /// <summary>
-        /// The track bar starts at the same left value (80) as panelX and HScrollBar1. It is wider,
-        /// spanning 80 + 383 = 463.
+        /// The track bar starts at the same left value (-10) as panelX and is as wide.
         /// </summary>
-        private readonly int iOffTrackBarSeletShotNrWidth       = 383;
-        private readonly int iOffLabelYLeft                     = 0; 
-        private readonly int iOffLabelYTop                      = 374; 
+        private readonly int iOffTrackBarSeletShotNrWidth       = 20;
+        private readonly int iOffLabelYLeft                     = -40; 
+        private readonly int iOffLabelYTop                      = -30; 
         /// <summary>
-        /// panelDist and VScrollBar1 share the left value 88.
+        /// panelDist starts 5 px left of the bitmap; imgDist is shifted by the same amount.
         /// </summary>
-        private readonly int iOffPanelDistLeft                  = 88; 
-        private readonly int iOffPanelDistTop                   = 353; 
-        private readonly int iOffPanelDistWidth                 = 343;
+        private readonly int iOffPanelDistLeft                  = -5; 
+        private readonly int iOffPanelDistTop                   = -35; 
+        private readonly int iOffPanelDistWidth                 = 10;
         /// <summary>
-        /// VScrollBar1 spans 4 + 351 = 355 vertically. panelDist starts at 353, so the two overlap
-        /// by 2.
+        /// VScrollBar1 starts 15 px above the bitmap, left of panelY.
         /// </summary>
-        private readonly int iOffVScrollBar1Left                = 88; 
-        private readonly int iOffVScrollBar1Top                 = 4; 
-        private readonly int iOffVScrollBar1Height              = 351;
-        private readonly int iOffPanelYLeft                     = 72; 
+        private readonly int iOffVScrollBar1Left                = -60; 
+        private readonly int iOffVScrollBar1Top                 = -15; 
+        private readonly int iOffVScrollBar1Height              = 15;
+        private readonly int iOffPanelYLeft                     = -45; 
         /// <summary>
-        /// panelY spans 64 + 281 = 345 vertically. It ends just after panelX starts at 344.
+        /// panelY starts 5 px above the bitmap, so its scale lines up with imgY (drawn 5 px down).
         /// </summary>
-        private readonly int iOffPanelYTop                      = 64; 
-        private readonly int iOffPanelYHeight                   = 281;
-        private readonly int iOffPanelBitmapLeft                = 0; 
-        private readonly int iOffPanelBitmapTop                 = 0; 
+        private readonly int iOffPanelYTop                      = -5; 
+        private readonly int iOffPanelYHeight                   = 25;
+        private readonly int iOffPanelBitmapLeft                = 70; 
+        private readonly int iOffPanelBitmapTop                 = 90; 
         /// <summary>
-        /// panelBitmap is placed at 0/0 with 192 by 112. Its size is at most a starting value if it
-        /// is resized against the other panels.
+        /// panelBitmap is placed at 70/90 and is 100 px narrower and 130 px shorter than the view.
         /// </summary>
-        private readonly int iOffPanelBitmapWidth               = 192; 
-        private readonly int iOffPanelBitmapHeight              = 112;
+        private readonly int iOffPanelBitmapWidth               = -100; 
+        private readonly int iOffPanelBitmapHeight              = -130;
         /// <summary>
-        /// panelX starts at 344, just above HScrollBar1 at 360. labelX sits lower, at 366.
+        /// panelX starts at the bitmap's bottom edge, HScrollBar1 25 px below it, labelX 9 px.
         /// </summary>
-        private readonly int iOffPanelXLeft                     = 80; 
-        private readonly int iOffPanelXTop                      = 344; 
-        private readonly int iOffPanelXWidth                    = 352;
-        private readonly int iOffLabelXLeft                     = 0; 
-        private readonly int iOffLabelXTop                      = 366;
-        private readonly int iOffHScrollBar1Left                = 80; 
-        private readonly int iOffHScrollBar1Top                 = 360; 
-        private readonly int iOffHScrollBar1Width               = 351;
+        private readonly int iOffPanelXLeft                     = -10; 
+        private readonly int iOffPanelXTop                      = 0; 
+        private readonly int iOffPanelXWidth                    = 20;
+        private readonly int iOffLabelXLeft                     = 10; 
+        private readonly int iOffLabelXTop                      = 9;
+        private readonly int iOffHScrollBar1Left                = -15; 
+        private readonly int iOffHScrollBar1Top                 = 25; 
+        private readonly int iOffHScrollBar1Width               = 30;
 
         #endregion
 
