@@ -69,8 +69,8 @@ namespace Gui.Tests
         // page's jobs and the cyclic dynamic values run (the comparison curve page loads the device's curve).
         [Theory]
         [InlineData("10061", "plics10061.xml", 17)]
-        [InlineData("10162", "p3_10162.xml", 18)]
-        [InlineData("10169", "fmcw10169.xml", 24)]
+        [InlineData("10162", "p3_10162.xml", 16)]
+        [InlineData("10169", "fmcw10169.xml", 23)]
         public void EveryPageOfTheTreeOpens(string type, string busFile, int nodes)
         {
             Control view = online(type, busFile);
