@@ -209,6 +209,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					return false;
 				XmlDocument dom = new XmlDocument();
 				dom.LoadXml((string)asyncResult.SpecificData);
+				// A comparison curve fills the BO's data only: the view's data takes it from the result, as its page
+				// and the echo page read it (date#curve###, date#echos##); it is no stored curve.
+				if (dom.DocumentElement.GetAttribute("selection") == "LoadComparisonCurve")
+				{
+					EchoShot shot = dom.DocumentElement.HasAttribute("es0") ? EchoShot.DeSerializeXml(dom.DocumentElement.GetAttribute("es0")) : new EchoShot();
+					setComparison("ComparisonEchoCurve", shot.DateValue + "#" + itemData(shot, EchoShot.EchoShotItems.EchoCurveP3) + "###");
+					setComparison("ComparisonEchoData", shot.DateValue + "#" + itemData(shot, EchoShot.EchoShotItems.Echos) + "##");
+					setComparison("ComparisonEchoCurveAddData", itemData(shot, EchoShot.EchoShotItems.AdditionalInformationEchoCurve) + itemData(shot, EchoShot.EchoShotItems.AdditionalInformationEchoCurveFlexP3));
+					return true;
+				}
 				storedShots.Clear();
 				for (int i = 0; dom.DocumentElement.HasAttribute("es" + i); i++)
 					storedShots.Add(EchoShot.DeSerializeXml(dom.DocumentElement.GetAttribute("es" + i)));
@@ -225,6 +235,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			if (EchoUploadRequest == null && EchoUploadRequestP3 == null && RequestSavedCurvesFromDevice != null)
 				return requestSavedCurves();
 			return RequestEchoCurve();
+		}
+
+		private static string itemData(EchoShot shot, EchoShot.EchoShotItems item)
+		{
+			return shot.Items[(int)item] == null ? "" : shot.Items[(int)item].SerializedData;
+		}
+
+		private void setComparison(string name, string value)
+		{
+			if (devData != null && devData.GetVariable(name) != null)
+				devData.GetVariable(name).ValueStr = value;
 		}
 
 		/// <summary>Loads the comparison curve stored in the device (echoCurveStorage job).</summary>
