@@ -8,6 +8,9 @@
 //   <HartRequest cmd="0" hex=".."/> -> <HartResponse status="0|1" responseCode="0" deviceStatus="0" hex=".."/>
 //   <ModbusRequest fc="3" start="100" count="2" hex=".."/> -> <ModbusResponse status="0|1" exception="0" hex=".."/>
 // Command 75 ('K') reads, 74 ('J') writes.
+// A <Vvo>/<G3> element with action="n" is an action record: item n (1 = first) holds the action,
+// which a write starts and which the device sets to 0 when done. The stand-in carries out nothing;
+// a read of the record finds the action done (item n set to 0 first).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -49,6 +52,8 @@ namespace DeviceStandIn
 		public byte HartDeviceStatus;
 
 		private readonly Dictionary<string, DeviceValue> values = new Dictionary<string, DeviceValue>();
+		/// <summary>Action records: key -> item (0 = first) that holds the action.</summary>
+		private readonly Dictionary<string, int> actions = new Dictionary<string, int>();
 		private readonly Dictionary<int, byte[]> hartData = new Dictionary<int, byte[]>();
 		private readonly Dictionary<int, ushort> registers = new Dictionary<int, ushort>();
 
@@ -84,6 +89,8 @@ namespace DeviceStandIn
 						d.SetRegister((int)e.Attribute("no"), (ushort)(int)e.Attribute("value"));
 						break;
 				}
+				if (e.Attribute("action") != null)
+					d.actions[e.Name == "G3" ? G3Key((int)e.Attribute("index")) : VvoKey((string)e.Attribute("esc") == "1", (int)e.Attribute("nr"), (string)e.Attribute("idx") ?? "")] = (int)e.Attribute("action") - 1;
 			}
 			return d;
 		}
@@ -166,7 +173,7 @@ namespace DeviceStandIn
 					key = addressKey;
 
 				DeviceValue v;
-				int status = 0;
+				int status = 0, action;
 				if (!values.TryGetValue(key, out v) || item >= v.ItemCount)
 					status = StatusNotPresent;
 				else if (write && Password != 0 && password != Password)
@@ -177,6 +184,8 @@ namespace DeviceStandIn
 				{
 					if (addressKey != null)
 						Address = v.ItemText(0);
+					if (!write && actions.TryGetValue(key, out action))
+						v.SetItemText(action, "0");   // the action is done
 					answer.Add(new XAttribute("type", item < 0 ? v.Type : v.Type.Split(';')[item]));
 					answer.Add(new XAttribute("text", item < 0 ? v.Text : v.ItemText(item)));
 					answer.Add(new XAttribute("hex", Hex(item < 0 ? v.Bytes : v.ItemBytes(item))));

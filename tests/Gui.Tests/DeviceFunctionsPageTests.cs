@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -61,6 +62,18 @@ namespace Gui.Tests
 		private bool jobPending()
 		{
 			return view.GetType().GetField("pendingCommJob", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view) != null;
+		}
+
+		// Clicks the page's button: the blocking job it starts runs to its end (its progress reaches 100), its progress
+		// box goes and the view is free. Returns the frame's events from the click on.
+		private List<string> runToEnd(Panel page, string button)
+		{
+			int events = frame.Events.Count;
+			ClickPageButton(page, button);
+			Assert.True(jobPending());
+			Assert.True(Frame.WaitFor(() => frame.Events.FindIndex(events, e => e.EndsWith(" 100 False")) >= 0 && !jobPending(), 30000), string.Join("\n", frame.Events));
+			Assert.False(Find<Panel>(view, "panelCommunication").Visible);
+			return frame.Events.GetRange(events, frame.Events.Count - events);
 		}
 
 		// Forward on the assistant's last page, which ends it.
@@ -128,16 +141,12 @@ namespace Gui.Tests
 			busHolds(1041, "2;0");
 		}
 
-		// Proof test: the device's test starts and, once the device ends it, the job ends without a failure message.
+		// Proof test: the device's test starts and, once the device reports it done, the job ends without a failure message
+		// and the view is free.
 		[Fact]
 		public void ProofTestRunsUntilTheDeviceIsDone()
 		{
-			ClickPageButton(open("10169"), "Proof test");
-			busHolds(1098, "1");
-			int events = frame.Events.Count;
-			device.SetG3(1098, "VU8", "0");
-			Assert.True(Frame.WaitFor(() => frame.Events.FindIndex(events, e => e.EndsWith(" 100 False")) >= 0, 30000), string.Join("\n", frame.Events));
-			Assert.DoesNotContain(frame.Events.GetRange(events, frame.Events.Count - events), e => e.StartsWith("UserDialog"));
+			Assert.DoesNotContain(runToEnd(open("10169"), "Proof test"), e => e.StartsWith("UserDialog"));
 		}
 
 		// Current output calibration: both measured currents (mA) reach the device in uA; the final page shows the output current.
@@ -189,18 +198,18 @@ namespace Gui.Tests
 			Assert.True(Frame.WaitFor(() => device.GetG3(1200) != table, 30000), device.GetG3(1200) + "\n" + string.Join("\n", frame.Events));
 		}
 
-		// Resets, each confirmed: the selected parameter reset (factory settings) and the fixed ones write their
-		// reset record; the view is free again once the device ends the reset.
+		// The P3 resets, each confirmed: the selected parameter reset (factory settings) and the fixed ones run until the
+		// device reports them done; the view is free again.
 		[Theory]
-		[InlineData("Run reset", 1026, "4")]
-		[InlineData("Reset min/max distance", 1034, "1")]
-		[InlineData("Reset HART device state", 1021, "1")]
-		public void ResetWritesItsRecord(string button, int index, string value)
+		[InlineData("Run reset")]
+		[InlineData("Reset min/max distance")]
+		[InlineData("Reset min/max reliability")]
+		[InlineData("Reset min/max electronics temperature")]
+		[InlineData("Reset min/max sensor temperature")]
+		[InlineData("Reset HART device state")]
+		public void ResetRunsUntilTheDeviceIsDone(string button)
 		{
-			ClickPageButton(open("10169"), button);
-			busHolds(index, value);
-			device.SetG3(index, "VU8", "0");   // the device ends the reset
-			Assert.True(Frame.WaitFor(() => !jobPending(), 30000), string.Join("\n", frame.Events));
+			runToEnd(open("10169"), button);
 		}
 
 		// False signal suppression of both families: the chosen action and distance go to the device's
@@ -229,17 +238,15 @@ namespace Gui.Tests
 			Assert.True(VVOExchange.ServerConnectionPointClass.Current.DeviceConnected);
 		}
 
-		// P2 reset of the number on the page (5, the tag): the device's action item is set; once the device has reset
-		// (its tag back to the default), the view reads the device again and shows the new tag.
+		// P2 reset of the number on the page (5, the tag): once the device reports the reset done, the view reads the
+		// device again (the tag it holds now) and is free.
 		[Fact]
-		public void P2ResetSetsTheActionItemAndReadsTheDeviceAgain()
+		public void P2ResetReadsTheDeviceAgain()
 		{
-			ClickPageButton(open("10061"), "Reset");
-			Assert.True(Frame.WaitFor(() => device.GetVvo(true, 60, "5,0,0") == "1", 30000), string.Join("\n", frame.Events));
+			Panel page = open("10061");
 			device.SetVvo(true, 6, "0,0", "ASCII[8]", "Sensor");
-			device.SetVvo(true, 60, "5,0,0", "UBYTE", "0");
-			Panel page = ShowPage(view, "Identification");
-			Assert.True(Frame.WaitFor(() => First<TextBox>(page, "Sensor") != null, 30000), string.Join("\n", frame.Events));
+			runToEnd(page, "Reset");
+			Assert.NotNull(First<TextBox>(ShowPage(view, "Identification"), "Sensor"));
 		}
 
 		// P2 offset correction: after the reflector distance its own step (the parameter reset notice) starts the

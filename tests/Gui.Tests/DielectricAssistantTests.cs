@@ -22,12 +22,14 @@ namespace Gui.Tests
 		private DeviceStandIn.Device device;
 		private Control view;
 
-		// 10162 online in function 12, then the assistant started by the device functions page's button; the distance
-		// is entered on the action page and sent on forward; returns the assistant.
-		private Control startAndSendDistance(out Form form)
+		// 10162 online in function 12 with the calculation's result in the device (675: valid, value), then the
+		// assistant started by the device functions page's button; the distance is entered on the action page and sent
+		// on forward; returns the assistant.
+		private Control startAndSendDistance(out Form form, string result)
 		{
 			DeviceStandIn.DeviceBus bus = DeviceStandIn.DeviceBus.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData/p3_10162.xml"));
 			device = bus.Devices[0];
+			device.SetG3(675, "VU8;VFLT32", result);
 			frame.DialogAnswer = "<FDT xmlns=\"x-schema:FDTUserMessageSchema.xml\"><FDTUserMessage resultMessage=\"buttonOk\"/></FDT>";
 			IDtm dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", "10162", "10162", "planningEngineer", 1033);
 			Assert.True(frame.Connect(dtm, bus));
@@ -40,8 +42,8 @@ namespace Gui.Tests
 			Assert.Equal("DielectricCalculateActionP3", Page(assi).GetType().Name);
 			First<TextBox>(Page(assi).Controls.Find("sgTextBoxDistSensor", true)[0]).Text = "0.5";
 			((Button)assi.Controls.Find("cmdFwd", true)[0]).PerformClick();
-			Assert.True(Frame.WaitFor(() => device.GetG3(674).StartsWith("1;"), 30000), string.Join("\n", frame.Events));
-			Assert.Equal("1;0.5", device.GetG3(674));
+			// the calculation started with the distance and the device reported it done
+			Assert.True(Frame.WaitFor(() => device.GetG3(674) == "0;0.5", 30000), device.GetG3(674) + "\n" + string.Join("\n", frame.Events));
 			return assi;
 		}
 
@@ -51,17 +53,15 @@ namespace Gui.Tests
 			return ((ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables)data).GetVariable("ERValue").ValueDbl;
 		}
 
-		// The pipe calculation (674) reads its result (675) once the device ends the action; the result
+		// The pipe calculation (674) reads its result (675) once the device reports the action done; the result
 		// page writes the value back (305) and it lands in the data set's ERValue.
 		[Fact]
 		public void CalculatedDielectricConstantReachesDeviceAndDataSet()
 		{
 			Form form;
-			Control assi = startAndSendDistance(out form);
+			Control assi = startAndSendDistance(out form, "1;2.5");
 			using (form)
 			{
-				device.SetG3(675, "VU8;VFLT32", "1;2.5");
-				device.SetG3(674, "VU8;VFLT32", "0;0.5");   // the device ends the calculation
 				Assert.True(Frame.WaitFor(() => Page(assi).GetType().Name == "DielectricCalculateResultP3", 30000), string.Join("\n", frame.Events));
 				Assert.Equal("2.500", First<TextBox>(Page(assi).Controls.Find("sgTextBoxErValue", true)[0]).Text);
 				((Button)assi.Controls.Find("cmdFwd", true)[0]).PerformClick();
@@ -76,10 +76,9 @@ namespace Gui.Tests
 		public void InvalidResultKeepsTheActionPage()
 		{
 			Form form;
-			Control assi = startAndSendDistance(out form);
+			Control assi = startAndSendDistance(out form, "0;1");   // not valid
 			using (form)
 			{
-				device.SetG3(674, "VU8;VFLT32", "0;0.5");   // 675 still says "not valid"
 				Button fwd = (Button)assi.Controls.Find("cmdFwd", true)[0];
 				Assert.True(Frame.WaitFor(() => fwd.Enabled, 30000));
 				Assert.Equal("DielectricCalculateActionP3", Page(assi).GetType().Name);

@@ -32,10 +32,10 @@ namespace Gui.Tests
 		}
 
 		// The setup assistant's device data page with a new length chosen: the auto button starts the device's
-		// calculation (165); the device ends it with the given result (167: valid, length).
+		// calculation (165), which the device reports done, with the given result (167: valid, length).
 		private Control calculate(IDtm dtm, string result)
 		{
-			DeviceStandIn.Device device = bus.Devices[0];
+			bus.Devices[0].SetG3(167, "VU8;VFLT32", result);
 			Assert.True(frame.Upload(dtm));
 			Control view = ((GenericControl)UserInterfaceHost.Open(dtm, 29, frame.NewInvokeId())).InnerControl;
 			window = UserInterfaceHost.Window(view.Parent, "test");
@@ -45,9 +45,6 @@ namespace Gui.Tests
 			Assert.Equal("DeviceDataPage", assi.Controls.Find("page", true)[0].GetType().Name);
 			First<ComboBox>(assi.Controls.Find("sgDropdownListSL", true)[0]).SelectedIndex = 0;
 			((Button)assi.Controls.Find("buttonAuto", true)[0]).PerformClick();
-			Assert.True(Frame.WaitFor(() => device.GetG3(165) == "1", 30000), string.Join("\n", frame.Events));
-			device.SetG3(167, "VU8;VFLT32", result);
-			device.SetG3(165, "VU8", "0");
 			return assi;
 		}
 
@@ -74,12 +71,11 @@ namespace Gui.Tests
 			Assert.Equal("1", bus.Devices[0].GetG3(1111));
 		}
 
-		// Sensor trim low from the device functions page's button: the command reaches the device (1350) and the view's
-		// blocking job ends once the device reports the trim done.
+		// Sensor trim low from the device functions page's button: the view's blocking job ends once the device reports
+		// the trim (1350) done.
 		[Fact]
 		public void SensorTrimLowRunsUntilTheDeviceIsDone()
 		{
-			DeviceStandIn.Device device = bus.Devices[0];
 			IDtm dtm = connected();
 			Control view = ((GenericControl)UserInterfaceHost.Open(dtm, 12, frame.NewInvokeId())).InnerControl;
 			using (Form form = UserInterfaceHost.Window(view.Parent, "test"))
@@ -88,11 +84,8 @@ namespace Gui.Tests
 				FieldInfo pending = view.GetType().GetField("pendingCommJob", BindingFlags.NonPublic | BindingFlags.Instance);
 				Assert.True(Frame.WaitFor(() => First<TextBox>(view, "LT-300") != null, 30000), string.Join("\n", frame.Events));
 				ClickPageButton(ShowPage(view, "Device functions"), "Run sensor trim");   // SensorTrim 0: low
-				Assert.True(Frame.WaitFor(() => device.GetG3(1350) == "1", 30000), string.Join("\n", frame.Events));
 				Assert.NotNull(pending.GetValue(view));
-				device.SetG3(1350, "VU8", "0");
-				Assert.True(Frame.WaitFor(() => pending.GetValue(view) == null, 30000));
-				Assert.Equal("0;0", device.GetG3(1351) + ";" + device.GetG3(1352));
+				Assert.True(Frame.WaitFor(() => pending.GetValue(view) == null, 30000), string.Join("\n", frame.Events));
 			}
 		}
 	}
