@@ -165,16 +165,17 @@ namespace Gui.Tests
 			finish(assi);
 		}
 
-		// Offset correction: the entered distance against the measured one (130: 2 m) gives the new offset (156).
+		// Offset correction: the entered distance against the measured one (130: 1.43 m) gives the new offset (156).
 		[Fact]
 		public void OffsetCorrectionWritesTheOffset()
 		{
 			ClickPageButton(open("10162"), "Offset correction");
 			Control assi = Assistant(view);
 			Forward(assi);
-			enter(Page(assi), "sgTextBoxDist", "1.9");
+			enter(Page(assi), "sgTextBoxDist", "1.4");
 			Forward(assi);
-			Assert.True(Frame.WaitFor(() => device.GetG3(156).StartsWith("-0.1"), 30000), device.GetG3(156) + "\n" + string.Join("\n", frame.Events));
+			Assert.True(Frame.WaitFor(() => device.GetG3(156) != "0", 30000), string.Join("\n", frame.Events));
+			Assert.Equal(-0.03, double.Parse(device.GetG3(156), System.Globalization.CultureInfo.InvariantCulture), 4);
 			Forward(assi);
 			finish(assi);
 		}

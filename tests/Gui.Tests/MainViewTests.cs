@@ -173,7 +173,7 @@ namespace Gui.Tests
         // Measured values (function 9) of the P3 pulse and the FMCW type with their buses: the page shows the bus's
         // distance in its row and the lin. percent in the bar graph.
         [Theory]
-        [InlineData("10162", "p3_10162.xml", "Distance", "0.67", 70)]
+        [InlineData("10162", "p3_10162.xml", "Distance", "1.43", 30)]
         [InlineData("10169", "fmcw10169.xml", "Level_PhysicalDistanceAndHeightValues_Value1", "0.75", 62.5)]
         public void MeasuredValuesShowTheBusValues(string type, string busFile, string distanceBox, string distance, double linPercent)
         {
