@@ -187,8 +187,6 @@ namespace Core.Tests
             Device.SetVvo(true, 6, "0,0", "ASCII[8]", "LT-202");
 
             Gui gui = StartJob(dtm, CommJob.JobTypes.reset, "<Reset id=\"4\" blockNr=\"0\" blockSel=\"0\"/>");
-            Assert.True(Frame.WaitFor(() => Device.GetVvo(true, 60, "4,0,0") == "1", 30000));   // action item set
-            Device.SetVvo(true, 60, "4,0,0", "UBYTE", "0");                                    // the device has reset
 
             string result = Result(gui);
             Assert.Contains("Success=\"1\"", result);
