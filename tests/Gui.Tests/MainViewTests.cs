@@ -70,7 +70,7 @@ namespace Gui.Tests
         [Theory]
         [InlineData("10061", "plics10061.xml", 17)]
         [InlineData("10062", "plics10062.xml", 17)]
-        [InlineData("10162", "p3_10162.xml", 16)]
+        [InlineData("10162", "p3_10162.xml", 14)]
         [InlineData("10169", "fmcw10169.xml", 23)]
         public void EveryPageOfTheTreeOpens(string type, string busFile, int nodes)
         {
@@ -88,6 +88,22 @@ namespace Gui.Tests
                     Assert.False(Frame.WaitFor(() => page.Controls.Count != 1 || !page.Controls[0].Visible, 500), node.Text);
                 }
                 Assert.DoesNotContain(frame.Events, e => e.StartsWith("OnErrorMessage"));
+            }
+        }
+
+        // Device details online read the sensor's detail texts (records 1070/1030, 1071/1031): the example bus holds
+        // none (a blank first record), so the job ends with an empty list and frees the load button.
+        [Fact]
+        public void DeviceDetailsReadTheBusTexts()
+        {
+            Control view = online("10162", "p3_10162.xml");
+            using (Form form = UserInterfaceHost.Window(view.Parent, "test"))
+            {
+                form.Show();
+                Assert.True(Frame.WaitFor(() => Find<Button>(view, "cmdApply").Enabled, 30000), string.Join("\n", frame.Events));
+                ShowPage(view, "Device details");
+                Assert.True(Frame.WaitFor(() => Find<Control>(view, "sgCmdLoad").Enabled, 30000));
+                Assert.Empty(Find<ListView>(view, "listDetails").Items);
             }
         }
 

@@ -89,7 +89,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 		/// </summary>
 		private void loadDetails()
 		{
-			bool connected = context.ConnectionState == DtmContext.ConnectionStates.Connected;
+			bool connected = context.CommunicationPossible;
 			sgCmdLoad.Enabled = false;
 			if (!connected || DoActions("DeviceDetails", "") != "1")
 				sgCmdLoad.Enabled = connected;
