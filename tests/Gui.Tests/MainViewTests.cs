@@ -92,11 +92,14 @@ namespace Gui.Tests
         }
 
         // Device details online read the sensor's detail texts (records 1070/1030, 1071/1031): the example bus holds
-        // none (a blank first record), so the job ends with an empty list and frees the load button.
-        [Fact]
-        public void DeviceDetailsReadTheBusTexts()
+        // none (a blank first record), so the job ends with an empty list and frees the load button (10169: also when the
+        // answer came during the echo upload after the start-up upload, which the view does not hand to the page).
+        [Theory]
+        [InlineData("10162", "p3_10162.xml")]
+        [InlineData("10169", "fmcw10169.xml")]
+        public void DeviceDetailsReadTheBusTexts(string type, string busFile)
         {
-            Control view = online("10162", "p3_10162.xml");
+            Control view = online(type, busFile);
             using (Form form = UserInterfaceHost.Window(view.Parent, "test"))
             {
                 form.Show();
@@ -104,6 +107,24 @@ namespace Gui.Tests
                 ShowPage(view, "Device details");
                 Assert.True(Frame.WaitFor(() => Find<Control>(view, "sgCmdLoad").Enabled, 30000));
                 Assert.Empty(Find<ListView>(view, "listDetails").Items);
+            }
+        }
+
+        // The error overview (both P3 trees) reads the event memory online from its reload button: the example bus's
+        // memory is empty, so the job ends with no rows and frees the button again.
+        [Fact]
+        public void ErrorOverviewReloadsTheBusEvents()
+        {
+            Control view = online("10162", "p3_10162.xml");
+            using (Form form = UserInterfaceHost.Window(view.Parent, "test"))
+            {
+                form.Show();
+                ShowPage(view, "Error overview");
+                Assert.True(Frame.WaitFor(() => Find<Button>(view, "btnEvent").CanSelect, 30000));
+                Find<Button>(view, "btnEvent").PerformClick();
+                Assert.False(Find<Button>(view, "btnEvent").Enabled);
+                Assert.True(Frame.WaitFor(() => Find<Button>(view, "btnEvent").Enabled, 30000));
+                Assert.Equal(1, Find<C1.Win.C1FlexGrid.C1FlexGrid>(view, "EventTable").Rows.Count);
             }
         }
 

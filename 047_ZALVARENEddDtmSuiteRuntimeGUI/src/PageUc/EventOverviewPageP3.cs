@@ -100,9 +100,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 			EventTable.AllowEditing = false;
 			EventTable.ExtendLastCol = true;
 
-			// The reload button works only while the device is connected; it is enabled again in
+			// The reload button works only while the device is reachable; it is enabled again in
 			// ServiceCallback after a successful read.
-			if(context.ConnectionState == DtmContext.ConnectionStates.Connected)
+			if(context.CommunicationPossible)
 				btnEvent.Enabled = true;
 			else
 				btnEvent.Enabled = false;
@@ -140,7 +140,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                 if (messageData.JobType == CommJob.JobTypes.eventList.ToString() && messageData.Success != (int)CommServiceResult.Results.Error)
                 {
                     // Button wieder aktivieren
-                    if(context.ConnectionState == DtmContext.ConnectionStates.Connected)
+                    if(context.CommunicationPossible)
                         btnEvent.Enabled = true;
 
                     // EventHistory aktualisieren

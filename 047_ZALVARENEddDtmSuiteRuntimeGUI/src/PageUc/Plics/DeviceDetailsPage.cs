@@ -95,6 +95,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 				sgCmdLoad.Enabled = connected;
 		}
 
+		/// <summary>
+		/// The view refreshes the page when it runs again after a job that kept it busy; it hands answers to the page
+		/// only while it runs, so an answer that came in meanwhile (during the echo upload after the start-up upload)
+		/// is lost: a read still without answer is started again.
+		/// </summary>
+		public override void OnParameterChanged()
+		{
+			if (!sgCmdLoad.Enabled)
+				loadDetails();
+		}
+
 		public override string ServiceCallback(string messageType, CommServiceResult messageData)
 		{
 			if (messageType == "ServiceCallback" && messageData != null && messageData.JobType == CommJob.JobTypes.deviceDetails.ToString())
