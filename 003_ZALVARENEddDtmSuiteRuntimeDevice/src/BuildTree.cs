@@ -29,17 +29,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
 		/// <summary>
 		/// Temporarily switches the context's user so visibility and user-level checks run for the
-		/// requested user, then restores the previous one. The restore is not in a finally block,
-		/// so an exception during the build leaves the context set to the requested user.
+		/// requested user, then restores the previous one. The restore is in a finally block,
+		/// so the previous user is restored even when the build throws.
 		/// </summary>
 		public static FdtXmlDocument BuildXmlTree(InstanceVariables devData, Parameters paramList, Transactions transactionsList, DtmContext context, TextProvider dictionary, DtmContext.DtmUsers user, string sChildList)
 		{
 			FdtXmlDocument XmlTree;
 			DtmContext.DtmUsers OldUser = context.DtmUser;
 			context.DtmUser = user;
-			BuildTree bt = new BuildTree(devData, paramList, transactionsList, context, dictionary, sChildList);
-			XmlTree = bt.XmlTree;
-			context.DtmUser = OldUser;
+			try
+			{
+				BuildTree bt = new BuildTree(devData, paramList, transactionsList, context, dictionary, sChildList);
+				XmlTree = bt.XmlTree;
+			}
+			finally
+			{
+				context.DtmUser = OldUser;
+			}
 			return XmlTree;
 		}
 
