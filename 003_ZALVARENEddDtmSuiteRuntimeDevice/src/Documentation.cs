@@ -2534,6 +2534,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                             break;
                         case "NetStatistics":
                             param = new SXmlElement("Parameter");
+                            SXmlElement tableParam = param;
                             AddAttribute("Name", mwList.Blocks[i].Name + "Table", param);
                             AddAttribute("Text", mwList.Blocks[i].Label, param);
 
@@ -2597,13 +2598,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                             table.AddElement(col1);
                             table.AddElement(col2);
                             table.AddElement(col3);
-                            // If no statistics node was found, param still points to the Parameter
-                            // made at the start of the case, so the empty table is attached there.
-                            param.AddElement(table);
-                            page.AddElement(param);
+                            // If no statistics node was found, the empty table is attached to the
+                            // Parameter made at the start of the case.
+                            tableParam.AddElement(table);
+                            page.AddElement(tableParam);
                             break;
                         case "Statistics":
                             param = new SXmlElement("Parameter");
+                            tableParam = param;
                             AddAttribute("Name", mwList.Blocks[i].Name + "Table", param);
                             AddAttribute("Text", mwList.Blocks[i].Label, param);
 
@@ -2663,8 +2665,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                             table.AddElement(col1);
                             table.AddElement(col2);
                             table.AddElement(col3);
-                            param.AddElement(table);
-                            page.AddElement(param);
+                            tableParam.AddElement(table);
+                            page.AddElement(tableParam);
                             break;
                         case "EventLog":
                         case "SystemFiles":
@@ -2692,6 +2694,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                             break;
                         case "ModbusStatistics":
                             param = new SXmlElement("Parameter");
+                            tableParam = param;
                             AddAttribute("Name", mwList.Blocks[i].Name + "Table", param);
                             AddAttribute("Text", mwList.Blocks[i].Label, param);
 
@@ -2761,11 +2764,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                             table.AddElement(col1);
                             table.AddElement(col2);
                             table.AddElement(col3);
-                            param.AddElement(table);
-                            page.AddElement(param);
+                            tableParam.AddElement(table);
+                            page.AddElement(tableParam);
                             break;
                         case "ModbusSensorStatistics":
                             param = new SXmlElement("Parameter");
+                            tableParam = param;
                             AddAttribute("Name", mwList.Blocks[i].Name + "Table", param);
                             AddAttribute("Text", mwList.Blocks[i].Label, param);
 
@@ -2812,8 +2816,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                             table.AddElement(col1);
                             table.AddElement(col2);
-                            param.AddElement(table);
-                            page.AddElement(param);
+                            tableParam.AddElement(table);
+                            page.AddElement(tableParam);
                             break;
                     }
                     returnVal.AddElement(page);
