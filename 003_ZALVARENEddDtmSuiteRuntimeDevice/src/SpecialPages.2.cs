@@ -352,6 +352,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                         tableLinTabScaledDataCollection.AddElement(columnNumbersScaled);
                         tableLinTabScaledDataCollection.AddElement(columnDistanceScaled);
+                        tableLinTabScaledDataCollection.AddElement(columnFillingHightScaled);
                         tableLinTabScaledDataCollection.AddElement(columnPercentScaled);
                         tableLinTabScaledDataCollection.AddElement(columnLinPercentScaled);
                         tableLinTabScaledDataCollection.AddElement(columnScaledScaled);
