@@ -209,13 +209,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             if (var!=null)
             {
                 ParameterCollection dtmParameters = paramList.Items;
-                // varDesc is used without a null check. If the variable exists but has no
-                // description, the next line throws.
+                // varDesc may be null. If the variable exists but has no
+                // description, it counts as visible.
                 ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Parameter varDesc=dtmParameters.GetItemByName (id);
-                isVisible=(bool)varDesc.GetPropertyValue ("Visible", context, devData, dictionary, 
-                    var.BlockType, BlockNo, true);
-                int FirmwareVersion=GetIntValue ("FirmwareVersion");
-                isVisible &= varDesc.CheckVersion (FirmwareVersion);
+                if (varDesc!=null)
+                {
+                    isVisible=(bool)varDesc.GetPropertyValue ("Visible", context, devData, dictionary, 
+                        var.BlockType, BlockNo, true);
+                    int FirmwareVersion=GetIntValue ("FirmwareVersion");
+                    isVisible &= varDesc.CheckVersion (FirmwareVersion);
+                }
             }
             
             return isVisible;
