@@ -114,7 +114,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             int Length = s.Length;
             // Strings that are too short are rejected with a message in result. The caller then
             // leaves the stored configuration unchanged.
-            if (Length < 20)
+            if (Length < 36)
             {
                 result = "busMasterConfigurationPart: incorrect length " + s;
                 return bMCPok;
