@@ -159,7 +159,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // The connection reference is a fresh GUID per connection and is sent back as
             // communicationReference in every response on it.
             activeConnection = new Connection();
-            activeConnection.ConnectRequestId = id;
+            activeConnection.ConnectRequestId = invokeId;
             activeConnection.ConnectionReference = Guid.NewGuid().ToString();
             activeConnection.CallBack = callBack;
             success = true;
@@ -185,10 +185,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (!FdtMethodCallCheck.CheckFdtState((int)eIFdtCommunication.DisconnectRequest, context.DtmState))
                 return;
 
-            // The disconnect id is stored so the later OnDisconnectResponse can answer with it;
+            // The disconnect invoke id is stored so the later OnDisconnectResponse can answer with it;
             // success is reported even without an active connection.
             if (activeConnection != null) 
-                activeConnection.DisconnectRequestPending = id;
+                activeConnection.DisconnectRequestPending = invokeId;
             success = true;
         }
 
@@ -211,7 +211,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 activeConnection.TransactionRequest = fieldbusFrame;
                 // A later request before the next cycle overwrites the stored one, so only one
                 // transaction is held at a time.
-                activeConnection.TransactionRequestInvokeId = id;
+                activeConnection.TransactionRequestInvokeId = invokeId;
             }
             success = true;
         }
