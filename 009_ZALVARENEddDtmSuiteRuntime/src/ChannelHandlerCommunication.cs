@@ -808,9 +808,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				//  and start request
 				activeScanRequest.Fdt121 = fdt121;
 				activeScanRequest.busCategory = busCategory;
-				// The bus type is keyed by SubDeviceType, while the bus category switches are
-				// keyed by DeviceTypeId.
-				activeScanRequest.busType = this.getChannelBusType(channelId, this.typeInfo.SubDeviceType);
+				// The bus type is keyed by DeviceTypeId, like the bus category switches; the
+				// Protrac range is taken from SubDeviceType.
+				activeScanRequest.busType = this.getChannelBusType(channelId, this.typeInfo.DeviceTypeId);
 				activeScanRequest.addressRange = addressRange;
 				channel.StartScan(addressRange);
 				return true;
@@ -819,17 +819,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		}
 
 		/// <summary>
-		/// Maps channel and sub type to the bus type name used for address ranges. Unlisted values
+		/// Maps channel and device type to the bus type name used for address ranges. Unlisted values
 		/// fall back to "HART" after an assert. Sub types 71000 to 74999 give "PROTRAC_BUS". A
 		/// non-numeric sub type throws.
 		/// </summary>
-		private string getChannelBusType(string channelId, string subDeviceTypeId)
+		private string getChannelBusType(string channelId, string deviceTypeId)
 		{
 			switch (channelId)
 			{
 				case "VVOCommunication":
 				case "I2C":
-					switch (UInt32.Parse(subDeviceTypeId))
+					switch (UInt32.Parse(deviceTypeId))
 					{
 						case 160661: // VEGAPULS Radar Ultrasonic Hamburg
 						case 160662: // VEGAPULS Radar Ultrasonic Hamburg
@@ -863,7 +863,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						case 230000: //Channel-DTM
 							return "I2C";
 						default:
-							uint subUno = UInt32.Parse(subDeviceTypeId);
+							uint subUno = UInt32.Parse(this.typeInfo.SubDeviceType);
 							//Protrac and Protrac-i2c
 							if (subUno >= 71000 && subUno <= 74999)
 								return "PROTRAC_BUS";
