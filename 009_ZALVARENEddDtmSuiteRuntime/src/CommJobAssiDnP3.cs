@@ -59,13 +59,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     this.progressData.EndPerc = 100;
                     this.progressData.AddStep((int)States.waitingStep1, 40.0, dictionary.Text("staff_sId_120215_140947"));
                     this.progressData.AddStep((int)States.waitingStep2, 80.0, dictionary.Text("staff_sId_120215_140947"));
-                    // Only assiMode "ERCalculate" starts the work; any other value leaves the
-                    // state at notStarted, so each later call repeats this setup.
+                    // Only assiMode "ERCalculate" starts the work; any other value ends the
+                    // job with an error.
                     this.assiMode = iniDoc.DocumentElement.GetAttribute("assiMode");
 
                     if (assiMode == "ERCalculate")
                     {
                         state = States.erCalculate;
+                    }
+                    else
+                    {
+                        lastError = "Unsupported assiMode: " + assiMode;
+                        state = States.doneError;
                     }
                     return;
                 //-----------------------
