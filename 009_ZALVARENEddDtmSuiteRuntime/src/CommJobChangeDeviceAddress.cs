@@ -269,10 +269,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					switch (commStatus)
 					{
 						case (int)NetCommWrapper.VVOCommState.OK:
-							// Only a read-back of "0" allows the write. ErrCommDown also goes on
+							// A read-back of "0" (hardware switch) refuses the write. ErrCommDown also goes on
 							// to the write, while any other status stops the job.
 							bool bDevAddrHwDipSwitch = (comm.GetDataString(1) == "0");
-							if (bDevAddrHwDipSwitch)
+							if (!bDevAddrHwDipSwitch)
 							{
 								state = States.changeAddress;
 							}
