@@ -56,7 +56,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     busType = doc.DocumentElement.GetAttribute("bustype");
                     if (doc.DocumentElement.GetAttribute("address") != null)
                         address = doc.DocumentElement.GetAttribute("address");
-                    if (doc.DocumentElement.GetAttribute("loopCurrentMode") != null)
+                    if (doc.DocumentElement.HasAttribute("loopCurrentMode"))
                         loopCurrentMode = doc.DocumentElement.GetAttribute("loopCurrentMode");
                     state = States.startAddrChange;
                     break;
