@@ -139,12 +139,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                                 }
                             }
                             // Status 0 or 1 only sends that value to the enabled blocks and reads
-                            // no trend. With no STATUS node dnAction stays 0, so the download
-                            // branch is taken.
+                            // no trend. With no STATUS node there is nothing to send, so the
+                            // trend is read.
                             switch (dnAction) {
                                 case 0: //trend download -> download 
                                 case 1: //trend reset
-                                    state = States.dnTrendAction;
+                                    state = dnXml != null ? States.dnTrendAction : States.trendAttributes;
                                     break;
                                 default:
                                     state = States.trendAttributes;
@@ -588,13 +588,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
         private bool HexToCurve() {
             long anzVal = anzahlDatenBereit;
             // The arrays are created only on the first pass, while lastPt is 0. Later passes
-            // append to them at lastPt, so their size stays the TrendAktAnzahl read in
-            // TrendAttributes.
+            // append to them at lastPt, and they are enlarged when the records of a pass may
+            // not fit.
             if (lastPt == 0) {
                 xVal = new int[deviceTrendInfo.TrendAktAnzahl];
                 yVal = new float[1, deviceTrendInfo.TrendAktAnzahl];
                 stat = new string[deviceTrendInfo.TrendAktAnzahl];
             }
+            EnsureCurveCapacity(lastPt + anzVal);
             int met, ptrByte = 0;
 
             // TrendOptionModus 0 means each record is a 4-byte value plus a status byte, which is
@@ -712,6 +713,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
             return true;
         }
 
+        private void EnsureCurveCapacity(long needed) {
+            if (xVal.Length >= needed) return;
+            int size = (int)needed;
+            Array.Resize(ref xVal, size);
+            Array.Resize(ref stat, size);
+            float[,] newY = new float[1, size];
+            for (int i = 0; i < yVal.GetLength(1); i++) newY[0, i] = yVal[0, i];
+            yVal = newY;
+        }
+
         private bool CheckComplete() {
             // This has to run before the check, because progress in the next pass depends on the
             // running total.
@@ -809,7 +820,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                 string aktLine = lastError;
                 // Download and reset commands return no file path. A trend read returns the temp
                 // file written in CheckComplete.
-                if (dnAction == 0 || dnAction == 1) res.SpecificData = "";
+                if ((dnAction == 0 || dnAction == 1) && devTrendV1 == null) res.SpecificData = "";
                 else res.SpecificData = Path.Combine(Path.GetTempPath(), devData.GetVariable("Serialnumber").ValueStr + "_trend");
             } else res.ErrInfo = new CsrErrorInfo(commStatus.ToString(), lastError);
         }
