@@ -1181,7 +1181,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (commStatus == 0)
             {
-                if (dnAction != 0 && dnAction != 1)
+                if (initData.SpecificData == null || (dnAction != 0 && dnAction != 1))
                     res.SpecificData = Path.Combine(Path.GetTempPath(), devData.GetVariable("Serialnumber").ValueStr + "_trend");
                 else
                     res.SpecificData = "";
