@@ -914,7 +914,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// A dataset that would run past the end of the buffer ends decoding;
 							// TrendAktAnzahl is then set below the parsed count instead of
 							// failing.
-							if (itemStart+10+parCnt*5 < transmittedData.Length)
+							if (itemStart+9+badDataOffset+parCnt*5 <= transmittedData.Length)
 							{
 								int BaD = dataInfo != 3 ? transmittedData[itemStart] : 0;	// 840854
 								ulong timestamp = ByteArray.BytesToULong48VVO2(transmittedData,itemStart+badDataOffset);
