@@ -64,7 +64,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			public int TrendCurvePacketRead;
 		}
 
-		ArrayList curveData = null;
+		ArrayList curveData = new ArrayList();
 		TrendSensorInfo trendSensorInfo = new TrendSensorInfo();
 		DeviceTrendInfo deviceTrendInfo;
 
@@ -274,10 +274,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					
 					case States.terminate:
 						comm = commServer.NewCommPacket( NetCommWrapper.Command.download);
-						comm.AddParameterG3( 1, Vvo3Index.TrendCurveTransmissionFinished);
-						CommPacket.VvoStructElement[] arrVvs = new CommPacket.VvoStructElement[1];
-						arrVvs[0] = new CommPacket.VvoStructElement( "Gui_Id", "UWORD", gui_Id);
-						comm.SetDataStructG3( 1, ref arrVvs);
+						comm.AddParameter( 1, 237, true, IndexBytes( ""));	// Trend curve transmission finished
+						comm.SetData( 1, gui_Id.ToString());
 						
 						state = States.waitTerminate;
 						break;
