@@ -885,9 +885,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		/// <returns>Result serive</returns>
 		public override void GetSpecificData(ref CommServiceResult res)
 		{
-			// commStatus holds only the last VVO or HART status. A failure in another step can
-			// still leave it at 0 and return success data.
-			if (commStatus == 0)
+			// commStatus holds only the last VVO or HART status, so the end state is checked too.
+			if (commStatus == 0 && state != States.doneError)
 			{
 				CsrUpDownload val = new CsrUpDownload();
 				val.DeviceName = deviceName;
