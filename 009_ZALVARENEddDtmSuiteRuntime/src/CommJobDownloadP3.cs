@@ -648,8 +648,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public override void GetSpecificData(ref CommServiceResult res)
         {
             // A nonzero commStatus is reported as an error. commStatus is only set in
-            // waitingStandardParameter, so errors in other steps still look like success here.
-            if (commStatus == 0)
+            // waitingStandardParameter, so a job that ended without success is reported as an error too.
+            if (commStatus == 0 && Success)
             {
                 // good result => return the result data
                 CsrUpDownload data = new CsrUpDownload();
