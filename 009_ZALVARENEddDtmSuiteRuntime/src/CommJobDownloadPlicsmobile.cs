@@ -312,7 +312,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
             // commStatus holds the last status from the standard parameter packet; status 1
             // (partial success) therefore goes into the error branch here even though the job
             // itself can end successfully.
-            if (commStatus == 0) {
+            if (commStatus == 0 && this.Success) {
                 CsrUpDownload specData = new CsrUpDownload();
                 specData.DeviceName = deviceName;
                 res.SpecificData = specData;
