@@ -224,7 +224,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         else
                         {
                             state = States.done;
-                            Success = true;
+                            Success = commStatus <= 1;
                         }
                         // The flag is cleared so that the next polling step starts by sending its
                         // own request instead of polling the packet that has just finished.
@@ -303,8 +303,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             foreach (XmlElement variable in dynVarList.SelectNodes("DynValues/*"))
                 if (variable.GetAttribute("enabled") == "1")
                 {
-                    // A missing or empty "transactionParameter", which SetTransaction writes when
-                    // no transaction is found, makes int.Parse throw here for an enabled entry.
+                    // SetTransaction disables entries without a transaction, so every enabled entry
+                    // carries a transaction number here.
                     int transParameter = int.Parse(variable.GetAttribute("transactionParameter"));
                     // faulty transaction parameter is accepted in this case because response will indicate that error
                     // this is required because this request is created from the dynVarList and all entries have to be incorporated here
@@ -781,7 +781,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             }
             else
+            {
                 variable.SetAttribute("transactionParameter", "");
+                variable.SetAttribute("enabled", "0");
+            }
         }
 
         /// <summary>
