@@ -1323,6 +1323,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             index++;
                         }
                     }
+                    if (dynVarList.SelectSingleNode("DynValues/DynVal[@simulationActive=\"1\"]") != null)
+                        releaseAction = true;
                 }
                 // With nothing to write the step finishes at once and the release action flag
                 // keeps its value.
