@@ -292,11 +292,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         }
 
         /// <summary>
-        /// This writes newERValue whether or not the job succeeded, and marks the variable as
-        /// changed offline. After a failure it stores the input value or a rejected device value.
+        /// This writes newERValue only after the job succeeded, and marks the variable as
+        /// changed offline. After a failure the stored variable is left as it was.
         /// </summary>
         public override InstanceVariables GetVariables()
         {
+            if (state != States.doneOK)
+                return devData;
             if (application == "interface")
             {
                 devData.GetVariable("ERValue").ValueDbl = newERValue;
