@@ -725,6 +725,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								break;
 							case 2:
 								return true;
+							default:
+								setErrorStat();
+								return false;
 						}
 						loop = true;
 						return true;
