@@ -705,12 +705,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 return false;
             }
 
-            // Completion of the apply request is accepted without checking the communication
-            // status.
+            // Completion of the apply request is accepted only if the communication status
+            // reports no error.
             if (comm.PollAsync())
             {
-                loop = true;
-                return true;
+                commStatus = comm.GetCommStatus();
+                if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
+                {
+                    loop = true;
+                    return true;
+                }
+                setErrorStat();
             }
             return false;
         }
