@@ -164,8 +164,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 
 							} 
 							
-							// This overwrites a doneError set in the switch above, so unsupported
-							// types continue as if supported.
+							// A doneError set in the switch above is kept, so unsupported
+							// types end in error.
+							if (state != States.doneError)
 							state = States.readElectronicsVariantResp;                            
 
 						}
@@ -1084,10 +1085,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     else if (comm.GetCommStatus() == 1)
                     {
                         // With status 1, a program-lock parameter status on action 8 ends the
-                        // sequence without error; any other parameter status leaves the state
-                        // unchanged, so the next poll sees the finished packet again.
+                        // sequence without error; any other parameter status ends it with an
+                        // error.
                         if (comm.GetParameterStatus(1) == (int)NetCommWrapper.HartComStatus.ProgLock && actionType == 8)
                             state = sqStates.ready;
+                        else
+                            setError(arg.Dictionary.Text("104"));
                     }
                     else
                         setError(arg.Dictionary.Text("104"));
