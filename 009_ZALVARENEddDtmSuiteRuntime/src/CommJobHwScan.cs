@@ -386,9 +386,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     this.vvoIdent.ManufacturerIdentificationCode = fieldBusManufacturerId;
 
                                     // The scan result depends on busSelect, which was set in step
-                                    // 2. VVO and PB finish here. HART goes on to query the device
-                                    // with a universal command 0 request.
-                                    if (busSelect == "VVO")
+                                    // 2. VVO, FF and PB finish here. HART goes on to query the
+                                    // device with a universal command 0 request.
+                                    if (busSelect == "VVO" || busSelect == "FF")
                                     {
                                         state = States.done;
                                         Success = true;
@@ -516,7 +516,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         this.comm.AddParameterG3(6, 16392);
                                         this.state = CommJobHwScan.States.waitingStepPb_P3;
                                     }
-                                    if (this.busSelect == "VVO")
+                                    if (this.busSelect == "VVO" || this.busSelect == "FF")
                                     {
                                         this.state = CommJobHwScan.States.done;
                                         this.Success = true;
