@@ -393,9 +393,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			CsrHwExchangeSil sh=new CsrHwExchangeSil();
 			
-			// Only the status of the last packet decides success. The data fields may still be
-			// null if the job stopped before reaching them.
-			if (commStatus==0) //if comm is ok
+			// Success needs both the status of the last packet and a job that ended in doneOK.
+			// The data fields may still be null if the job stopped before reaching them.
+			if (commStatus==0 && state==States.doneOK) //if comm is ok
 			{
 				sh.Success=true;
 				sh.VerifySilConstant=this.verificationStringConstant;
