@@ -127,8 +127,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						}
 						break;
 					case States.linTable:
-						// If there is no LinTabX array, the state is not changed, so the job stays
-						// in linTable on every later call.
+						// If there is no LinTabX array, the job ends with an error.
 						InstanceVariableArray linTabX=synchronizeData.GetVariable("LinTabX") as InstanceVariableArray;
 						if (linTabX!=null)
 						{
@@ -137,6 +136,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							// error.
 							this.lintab=new SpecialCommFunctionLintableP3(commServer, this.context, SpecialCommFunctionLintableP3.CommFunctionOperations.download, 128, (InstanceVariableArray)synchronizeData.GetVariable("LinTabX"), (InstanceVariableArray)synchronizeData.GetVariable("LinTabY"), dictionary);
 							this.state=States.waitingLinTable;
+						}
+						else
+						{
+							lastError="LinTabX not found";
+							state=States.doneError;
 						}
 						break;
 					case States.waitingLinTable:
