@@ -163,8 +163,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             lintab.DoJob();
                             if (lintab.CommFunctionState == JobStates.done)
                             {
-                                // The lintable result does not change commStatus, so a table
-                                // failure still reaches GetSpecificData with commStatus 0.
+                                // The lintable result does not change commStatus; a table
+                                // failure is reported by GetSpecificData through doneError.
                                 if (lintab.Success) state = States.doneOK;
                                 else
                                 {
@@ -201,7 +201,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             // On success an empty LinearizationAssiDownloadData is serialized; no result values
             // are returned to the caller.
-            if (commStatus == 0)
+            if (commStatus == 0 && state != States.doneError)
             {
                 LinearizationAssiDownloadData serData = new LinearizationAssiDownloadData();
                 res.SpecificData = serData.Serialize();
