@@ -633,7 +633,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 
 				case States.waitingReload:
-					progress = progressData.GetProgressInfo((int)state, reloadJob.Progress.Percent / 100.0, jobType);
+					progress = progressData.GetProgressInfo((int)States.reloadState, reloadJob.Progress.Percent / 100.0, jobType);
 					reloadJob.DoJob();
 
 					if (reloadJob.JobState == JobStates.done)
@@ -692,10 +692,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 			specificData.Action = action;
 
-			// Success is judged by the last comm status only. A parameter rejection with a
-			// successful state read still takes this branch and reports res.Success = 1, with
-			// Success false.
-			if (commStatus == 0)
+			// Success is judged by the last comm status and a job that did not end in doneError. A
+			// parameter rejection with a successful state read still takes this branch and reports
+			// res.Success = 1, with Success false.
+			if (commStatus == 0 && state != States.doneError)
 			{
 				specificData.Success = actionSuccessful;
 				specificData.State = silState;
