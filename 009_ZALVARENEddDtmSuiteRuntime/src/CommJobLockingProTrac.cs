@@ -234,7 +234,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									state = States.doneError;
 								}
 								else
-									state = States.initAction;
+								{
+									comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+									comm.AddParameter(1, 211, true, IndexBytes("0"));
+								}
 							}
 						}
 						else
