@@ -363,10 +363,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            // The result reflects only the last communication status. If the job ends with an
-            // error from a failed reload, a cancel, or a change counter download, commStatus can
-            // still be 0 and "ok" is reported.
-            if (commStatus == 0) res.SpecificData = "ok";
+            // The result reflects the last communication status and the job outcome. A failed
+            // change counter download still finishes OK, so "ok" is reported then.
+            if (commStatus == 0 && Success) res.SpecificData = "ok";
             else res.ErrInfo = new CsrErrorInfo(commStatus.ToString(), lastError);
         }
 
