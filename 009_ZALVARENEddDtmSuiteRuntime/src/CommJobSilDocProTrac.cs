@@ -345,6 +345,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									newParam.SetAttribute("ParamId", verificationParamId[x].ToString());
 									newParam.SetAttribute("Name", verificationName[x].ToString());
 									newParam.SetAttribute("Value", verificationValue[x].ToString()); 
+									newSafeParam.AppendChild(newParam);
 								}
 							}
 
@@ -527,7 +528,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					#endregion
 					case States.doneOk:
 					progress = new ProgressInfo(jobType, "", 100, false);
-					Success = true;
+					Success = commStatus == 0;
 					jobDone = true;
 					break;
 				}
