@@ -303,6 +303,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     item.Value = comm.GetDataString(1);
                   }
                   state = States.nextParameterUpload;
+                  comm = null;
                 }
                 else
                 {
@@ -401,18 +402,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 if (commStatus <= 1)
                 {
                   //handle result
-                  CommPacket.VvoStructElement[] els = hartComm.GetDataStructForHartTransaction(usedTransactions[transactionIdx] as HartTransaction);
+                  HartTransaction hartTra = usedTransactions[transactionIdx] as HartTransaction;
+                  CommPacket.VvoStructElement[] els = hartComm.GetDataStructForHartTransaction(hartTra);
                   if (els != null)
                   {
-                    foreach (CommPacket.VvoStructElement el in els)
+                    for (int i = 0; i < els.Length && i < hartTra.Content.Length; i++)
                     {
-                      // Every struct element is written into itemList[0], so with several elements
-                      // only the last one remains there.
-                      DeviceDescription.DtmItemListItem item = itemList[0];
+                      CommPacket.VvoStructElement el = els[i];
+                      // Each struct element is written into the parameter at the same content position.
+                      DeviceDescription.DtmItemListItem item = getItemFromList(hartTra.Content[i].ParameterName, itemList);
 
-                      item.CommError = false;
                       if (item != null)
                       {
+                        item.CommError = false;
                         item.Value = el.Data.ToString();
                         item.ParameterStatus = commStatus;
                       }
@@ -507,10 +509,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                   comm.AddParameter(1, travvo.Number, (travvo.Escape == 1), getVvoIndex(travvo, itemList));
                   writeVvoVariable(1, itemList, travvo);
+                  // Only Vvo entries create a packet to wait for; other entries are skipped.
+                  state = States.waitingDownload;
                 }
-                // Waits even for entries that are not Vvo; comm is left null for them, so
-                // waitingDownload never moves on for those entries.
-                state = States.waitingDownload;
               }
 
               break;
@@ -675,10 +676,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 dev.ErrorDescription = dictionary.Text("8057");
                 continue;
               }
-              // The continue after a successful parse skips the ValidWriteValue assignment at the
-              // end of the loop, so a numeric value that parses is not marked valid by this
-              // method.
-              continue;
+              // A numeric value that parses leaves the switch and is marked valid below.
+              break;
 
             case "byte":
             case "int":
@@ -697,7 +696,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 dev.ErrorDescription = dictionary.Text("8057");
                 continue;
               }
-              continue;
+              break;
 
             default:
               break;
