@@ -130,9 +130,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							devStat = f.CalculateDeviceState(args);
 							// The computed device state is mapped to an icon and then to the host
 							// diagnosis code, in two steps.
-							rdi.Value = f.GetDiagnoseStatusForPactware( f.GetNamurStatusIconIndex(args, devStat.ToString()) );
+							if (rdi != null) rdi.Value = f.GetDiagnoseStatusForPactware( f.GetNamurStatusIconIndex(args, devStat.ToString()) );
 						}
-						else
+						else if (rdi != null)
 						{
 							// On failure the item reports "4" with parameter status 0x80 and a
 							// comm error flag.
