@@ -203,8 +203,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{	
 							// The locally kept passwords are updated only after the device
 							// accepted the write. savePw == 1 decides whether they are saved.
-							this.commServer.SetNewVvoPassword(this.newVvoPw, "PasswordVVO", this.savePw == 1);
-							this.commServer.SetNewVvoPassword(this.newVvPw, "PasswordVV", this.savePw == 1);
+							if (this.saveVvoPw) this.commServer.SetNewVvoPassword(this.newVvoPw, "PasswordVVO", this.savePw == 1);
+							if (this.saveVvPw) this.commServer.SetNewVvoPassword(this.newVvPw, "PasswordVV", this.savePw == 1);
 							this.devData.GetVariable("PasswordSave").ValueInt = this.savePw;
 						
 							this.Success = true;
