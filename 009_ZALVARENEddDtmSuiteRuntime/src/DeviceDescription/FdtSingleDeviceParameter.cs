@@ -283,6 +283,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
             System.Diagnostics.Debug.Write("GetResponseXml itemListDoc: " + itemListDoc, "FdtSingleDeviceParameter");
             for (int i = 0; i < itemList.Length; i++)
             {
+                int itemStart = responsetxt.Length;
                 try
                 {
                     DtmItemListItem item = itemList[i];
@@ -351,8 +352,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
                 }
                 catch (Exception e)
                 {
-                    // A failing item is dropped from the response after whatever text it had
-                    // already appended, so the output can hold an unclosed DtmItem.
+                    // A failing item is dropped from the response together with whatever text it
+                    // had already appended.
+                    responsetxt = responsetxt.Substring(0, itemStart);
                     System.Diagnostics.Debug.Write("GetResponseXml Error: " + e.Message, "FdtSingleDeviceParameter");
                     System.Diagnostics.Debug.Write("GetResponseXml StackTrace: " + e.StackTrace, "FdtSingleDeviceParameter");
                 }
