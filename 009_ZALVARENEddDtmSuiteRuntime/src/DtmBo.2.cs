@@ -239,11 +239,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (!FdtMethodCallCheck.CheckFdtState(8, context.DtmState)) return false;
 
             // A Bluetooth channel takes over the connection. The passed communication object is
-            // ignored, and the DTM is marked online whatever the channel returns. Only this path
+            // ignored, and the DTM is marked online only when the channel succeeds. Only this path
             // starts the timer.
             if (communicationDtmChannel != null)       //Special Handling for Bluetooth communication
             {
                 bool flag = communicationDtmChannel.SetCommunication();
+                if (!flag)
+                {
+                    System.Diagnostics.Debug.WriteLine("-DtmBo IDtm::SetCommunication FALSE");
+                    return false;
+                }
 
                 context.DtmState = FdtInterface.FdtTypes.FdtStates.communication_set;
                 context.ConnectionState = DtmContext.ConnectionStates.Online;
