@@ -319,15 +319,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     break;
                 case "OnValidateAddChild":
                     DtmMethodsBase functions = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
-                    // Every branch of this case ends with success = true, so the results computed
-                    // above it are overwritten.
+                    // Each branch of this case sets success from the validation for its device family.
                     if (functions is MetScanPrMethods)  // nur bei MET und PR ueberpruefen ob zu kurzes OnValidateAddChild kommt
                         success = FdtChildFunctions.ValidateAddChildMet(channelId, eventData, context);
-                    if (functions is BleFunctions)
+                    else if (functions is BleFunctions)
                         success = true;
                     else
                         success = FdtChildFunctions.ValidateAddChildPlicsRadio(channelId, eventData, context);
-                    success = true;
                     break;
                 case "OnValidateRemoveChild":
                     success = true;
