@@ -138,7 +138,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
 
             // The comm server is built only when the type declares required protocols. The P3
-            // branch below calls commServer without checking for that.
+            // branch below calls commServer only when it was built.
             if (thisDeviceInfo.ReqProtocolsReference != "")
             {
                 commServer = new NetCommWrapper(context, dictionary.CurrentLanguage.ToString(), devData, thisDeviceInfo.CommChannelInfoReference, dictionary);
@@ -148,7 +148,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     fdtDtmParameters.CommChannel.SetCommServer(commServer);
             }
             // P3 needs the whole transaction table passed to the comm server as serialized text.
-            if (context.Plattform == "P3")
+            if (context.Plattform == "P3" && ReferenceEquals(commServer, null) == false)
             {
                 commServer.SetVvo3TransactionTable(GenericSerialization.SerializeObjectToString(transactionsList));
             }
