@@ -193,8 +193,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 foreach (FdtXmlElement group in parameters.SelectElements("//fdt:DtmVariable"))
                     {
                     // The variable name from the host is put into the XPath unescaped. If no
-                    // template entry matches, entryElement is null and the next line throws.
+                    // template entry matches, the variable is skipped.
                     XmlElement entryElement = (XmlElement)itemListDoc.SelectSingleNode("ParameterList//parameter[@name=\"#\"]".Replace("#", group.GetAttribute("name")));
+                    if (entryElement == null)
+                        continue;
                     string varName = entryElement.GetAttribute("devData");
 
                     Variables.InstanceVariable newValue = deviceData.GetVariable(varName);
