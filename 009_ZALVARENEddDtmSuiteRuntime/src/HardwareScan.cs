@@ -212,7 +212,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
           element.AddAttribute("hartident:manufacturerIdentificationCode", hartScanIdent.ManufacturerIdentificationCode.ToString());
           scanIdentificationElement.AddElement(element);
 
-          element = new SXmlElement("DevScanId:IdDtmTypeID");
+          element = new SXmlElement("DevScanId:IdTypeID");
 
           // For spare electronics the device type is replaced by a fixed value, and the same value
           // also goes into the manufacturer-specific extension further down.
