@@ -205,12 +205,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 foreach (TransactionContent dsc in ta.Content)
                 {
                     // version check included here to avoid version error uploading parameters
-                    if (vvoParameterVersion >= ta.Content[i].Version)
+                    if (vvoParameterVersion >= dsc.Version)
                     {
-                        InstanceVariable v = devData.GetVariable(ta.Content[i].ParameterName);
+                        InstanceVariable v = devData.GetVariable(dsc.ParameterName);
                         if (v != null)
                         {
-                            parameterContentInfo.Add(new upDownloadItemP3.ContentInfo(ta.Content[i].ParameterName, v.ValueStr));
+                            parameterContentInfo.Add(new upDownloadItemP3.ContentInfo(dsc.ParameterName, v.ValueStr));
                             // ContentInfo is only recorded for parameters found in devData. A
                             // missing variable still sends a null-valued element, which aborts the
                             // transaction with a communication error.
@@ -358,10 +358,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         Transaction transaction = transactionsList.Items.GetItemByName(par.TransactionName);
                         VvoG3Transaction transactionG3 = transaction as VvoG3Transaction;
-                        // The null check is on transaction, not on the cast result. A transaction
-                        // that is not a VvoG3Transaction passes as null into FindUiItem, where
-                        // reading LinkedTransaction.Name throws.
-                        if (transaction != null)
+                        // The null check is on the cast result, so a transaction that is not a
+                        // VvoG3Transaction is skipped and never reaches FindUiItem.
+                        if (transactionG3 != null)
                         {
                             // Collect all parameter items for this transaction
                             upDownloadItemP3 upi = upDownloadItemP3.FindUiItem(transactionG3, uploadUiItems);
