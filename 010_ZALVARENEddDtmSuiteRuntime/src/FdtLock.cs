@@ -186,9 +186,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		/// </summary>
 		public bool OnUnLockData()
 		{
-			// The lock is never released here. The request flag is raised only while this instance
-			// holds no lock, and that flag is returned.
-			unlockRequest    = !dataLocked;
+			// The lock is never released here. The request flag is raised, and that flag is
+			// returned.
+			unlockRequest    = true;
 			lockedByUserName = "";
 			if (OnChanged != null) OnChanged();
 
