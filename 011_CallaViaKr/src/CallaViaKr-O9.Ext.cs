@@ -71,7 +71,21 @@ namespace CallaViaKr
 
 		public void Dispose()
 		{
-			this.Finalize();
+			lock (this)
+			{
+				if (m_ConnectionPoint != null)
+				{
+					int aCnt = m_aEventSinkHelpers.Count;
+					for (int cnt = 0; cnt < aCnt; cnt++)
+					{
+						global::CallaViaKr.__VbGuiCallbackObject_SinkHelper tmpSinkHelper = ((global::CallaViaKr.__VbGuiCallbackObject_SinkHelper)m_aEventSinkHelpers[cnt]);
+						m_ConnectionPoint.Unadvise(tmpSinkHelper.m_dwCookie);
+					}
+					global::System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+					m_ConnectionPoint = null;
+					m_aEventSinkHelpers = null;
+				}
+			}
 			global::System.GC.SuppressFinalize(this);
 		}
 	}
