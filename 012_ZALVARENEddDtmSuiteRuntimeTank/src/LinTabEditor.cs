@@ -619,6 +619,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 			// is -1.
 			if(m_iHiddenColumn == 2)
 				return;
+			if(e.Row[2] == System.DBNull.Value)
+				return;
 			double newValue = (double)e.Row[2];
 			// Writing e.Row[1] raises RowChanged again. Because m_dOldValue already holds the new
 			// value, that second call stops here instead of recursing.
@@ -710,6 +712,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 			// layout.
 			if(m_dgts.GridColumnStyles[1].ReadOnly)
 			{
+				m_iHiddenColumn = 2;
 				foreach(DataRow newRow in dtDataTable.Rows)
 					newRow[2] = 0;
 
