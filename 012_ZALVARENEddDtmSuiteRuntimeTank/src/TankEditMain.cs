@@ -717,7 +717,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
       if (tankFile == "") menFileSaveAs_Click(sender, e);
       else
       {
-        saveConfig(tankFile);
+        if (Path.GetExtension(tankFile)==".txt")
+          saveTable(tankFile);
+        else
+          saveConfig(tankFile);
         if (this.OnFileSaved != null)
           this.OnFileSaved(tankFile);
       }
@@ -735,8 +738,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
       saveFile.Filter = string.Format("Tank|*.{0}|Table|*.txt", tankFileExtension);
       if (saveFile.ShowDialog() == DialogResult.OK)
       {
-        // The chosen name is remembered even for a table, so a later plain save writes a vessel
-        // file to that .txt path.
+        // The chosen name is remembered even for a table, so a later plain save writes a table
+        // to that .txt path again.
         tankFile = saveFile.FileName;
         if (Path.GetExtension(tankFile)==".txt")
           saveTable(tankFile);
