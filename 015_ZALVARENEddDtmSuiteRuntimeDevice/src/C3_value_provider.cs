@@ -763,8 +763,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
         public string PictureAsBytes
         {
             // Reading this property runs serializePicture on the current image, so XmlSerializer
-            // encodes the image again each time it writes the object. With no image set, img.Save
-            // throws, and the serializer fails for this entry.
+            // encodes the image again each time it writes the object. With no image set, it is
+            // null and the element is left out.
             get { return (serializePicture(this.picture)); }
 
             set 
@@ -780,13 +780,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
         {
             string data = "" ;
 
+            if (img == null)
+                return null;
+
             // The stream is not disposed. The bytes are copied out with ToArray before it goes out
             // of scope.
             MemoryStream ms = new MemoryStream();
 
             // The format comes from the suffix of Text, not from the image's own format. If Text
-            // is null, ToLower throws before anything is written, so Text must be set before
-            // serializing. Any suffix not listed falls back to PNG.
+            // is null, it is treated as empty. Any suffix not listed falls back to PNG.
+            string text = this.text ?? string.Empty;
             if (text.ToLower().EndsWith(".gif"))
                 img.Save(ms, System.Drawing.Imaging.ImageFormat.Gif);
             else if (text.ToLower().EndsWith(".bmp"))
