@@ -590,7 +590,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     // Without a grid the count stays 1; e.g. a stored "4" passes 4 to the curve
                     // reader.
-                    if (tmp != null)
+                    if (tmp != null && this.Items[(int)EchoShotItems.AufzeichnungsRaster] != null && this.Items[(int)EchoShotItems.AufzeichnungsRaster].SerializedData != "")
 
                         NrMes = (int)((double)tmp);
 
@@ -1211,7 +1211,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					case EchoShot.EchoShotItems.RawCurveP3:
 					case EchoShot.EchoShotItems.FalseSignalCurveP3:
 					case EchoShot.EchoShotItems.EchoCurveComparisonP3:
+					case EchoShot.EchoShotItems.RawCurveP3Volt:
+					case EchoShot.EchoShotItems.BaselineCurveP3Volt:
+					case EchoShot.EchoShotItems.DifferenceBaselineCurveP3Volt:
 						this.serializedData = (value as CurveDataP3).Serialize();
+						break;
+					case EchoShot.EchoShotItems.DetectionCurveDataFlexP3:
+						this.serializedData = (value as DetectionCurveDataFlexP3).Serialize();
 						break;
 					case EchoShot.EchoShotItems.OverfillingDetectionDataP3:
 						this.serializedData = (value as OverfillingDetectionDataP3).Serialize();
