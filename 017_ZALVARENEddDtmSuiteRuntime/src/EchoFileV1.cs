@@ -284,7 +284,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         if (i < curvenIndex.Length)
                         {
-                            int iCurveIndex = int.Parse(curvenIndex[i]) - 1;
+                            int iCurveIndex = curvenIndex[i].Trim().Length == 0 ? -1 : int.Parse(curvenIndex[i]) - 1;
                             if (iCurveIndex >= 0)
                             {
                                 EchoShotItem item = new EchoShotItem((EchoShot.EchoShotItems)i);
