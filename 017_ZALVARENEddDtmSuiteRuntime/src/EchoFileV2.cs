@@ -170,10 +170,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // offset 2.
             BinaryReader reader = new BinaryReader(dataStream);
             
-			short ver = reader.ReadInt16();
-			
-			// Read total Datacount
-            lastIndex = reader.ReadInt32();
+			short ver;
+            try
+            {
+                ver = reader.ReadInt16();
+
+                // Read total Datacount
+                lastIndex = reader.ReadInt32();
+            }
+            catch (Exception ex)
+            {
+                Trace.WriteLine(ex.Message, "EchoFileV2.Open()");
+                if (dictionary != null)
+                    lastError = dictionary.Text("axel_sId_15", filename + fileext);
+                else
+                    lastError = "Faulty file " + filename + fileext;
+                Close();
+                return false;
+            }
 
             // Check Version
             if (ver <= 0 || ver > maxVersion)
@@ -395,7 +409,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public override void Close()
         {
             if (dataStream != null)
+            {
                 dataStream.Close();
+                dataStream = null;
+            }
         }
 
         /// <summary>
@@ -457,6 +474,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     Trace.WriteLine("AddShot failed: Datastream is not opened", "EchoFileV2");
                     return false;
                 }
+                // Open reloaded the count and next position from the file
+                lastIndex++;
+                shot.Index = lastIndex;
+                position = nextPosition;
             }
 
             if (shot.Serialize(dataStream, ref nextPosition))
