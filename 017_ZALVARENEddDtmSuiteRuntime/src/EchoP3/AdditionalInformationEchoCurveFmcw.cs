@@ -40,7 +40,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
             //Messwert Gesamtfüllstand[Float] | m | 4
             //Messwert Status[byte] | Kein | 1
 
-            if (idx + 23 >= data.Length)
+            if (idx + 29 >= data.Length)
                 return false;
             this.Version = data[idx++];
             byte length = data[idx++];
