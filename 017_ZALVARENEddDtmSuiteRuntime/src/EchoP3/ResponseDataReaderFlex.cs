@@ -343,9 +343,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 
       internal bool Read(byte[] data, ref int idx, int version)
       {
-        // An echo takes 34 bytes, or 38 from version 2 on, but only 19 following bytes are checked
+        // An echo takes 34 bytes, or 38 from version 2 on, and all of them are checked
         // first.
-        if (idx + 18 >= data.Length)
+        if (idx + (version >= 2 ? 37 : 33) >= data.Length)
           return false;
 
         Id = (ushort)ByteArray.BytesToLongVVO3(data, idx, 2, false);
