@@ -462,7 +462,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     // A string that does not look like a version of 2 to 4 dot parts up to 15
                     // characters belongs to the next section, so the position is restored.
-                    if (this.dtmVersion.Length > 15 || versionInfo.Length < 2 || versionInfo.Length > 4)
+                    if (this.dtmVersion != "" && (this.dtmVersion.Length > 15 || versionInfo.Length < 2 || versionInfo.Length > 4))
                     {
 
                         if (this.dtmVersion != "") br.BaseStream.Seek(pos, SeekOrigin.Begin);
