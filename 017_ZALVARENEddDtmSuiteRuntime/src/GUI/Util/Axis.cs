@@ -106,6 +106,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                         gr.DrawString(value, font, brush, pt1.X - size.Width / 2, pt1.Y + 4 + textOffset);
                 }
             }
+
+            pen.Dispose();
+            font.Dispose();
+            brush.Dispose();
         }
 
         /// <summary>
@@ -153,12 +157,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
             double range = UnitConversionTable.ConvertUnit((max - min) / zoomfactor, HARTUnits.HART_Meter, showUnit);
 
-            // Keeps at least 0.1 so spacing and pixel scale stay finite. This changes only the
-            // local max: this.max keeps the value passed in.
+            // Keeps the spacing range at least 0.1. Only an empty range raises the local max, so
+            // the pixel scale stays finite; this.max keeps the value passed in.
             if (range <= 0.1)
             {
-                max = min + 0.1;
-                range = max - min;
+                if (max <= min)
+                    max = min + 0.1;
+                range = 0.1;
             }
 
             // The checks run from coarse to fine and the last matching one wins. Example: a range
@@ -294,8 +299,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
             if (range <= 0.1)
             {
-                max = min + 0.1;
-                range = max - min;
+                if (max <= min)
+                    max = min + 0.1;
+                range = 0.1;
             }
 
             double disp = 20.0;
@@ -390,7 +396,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             // The minimum span is 0.01, and the range passed on for spacing is scaled by the zoom.
             if (range <= 0.01)
             {
-                max = min + 0.01;
+                if (max <= min)
+                    max = min + 0.01;
                 range = 0.01 / zoomfactor;
             }
                 
