@@ -167,8 +167,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
             xOffset = cdataP3.XOffset * 1000.0;
             double ypos = 0.0;
-            short[] sdata = cdataP3.CurveData;
-            // sdata is read before the null test inside the loop, so null CurveData throws here.
+            short[] sdata = cdataP3.CurveData ?? new short[0];
+            // sdata is empty when CurveData is null, and the loop below then sets no points.
             double[] sdataDouble = new double[sdata.Length];
 
             for (int i = 0; i < sdata.Length; i++)
