@@ -378,11 +378,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime {
                     short[] back_up = (short[])curveData.Clone();
                     for(int i = 0; i < back_up.Length; i++)
                     {
-                        // Going from "1" to "3", each sample becomes (sample + yOffset) / yScale.
-                        // For example, 60 with yOffset 10 and yScale 0.5 gives 140, then 140.5,
-                        // which is written as 140. If yScale is 0 the division gives infinity or
+                        // Going from "1" to "3", each sample becomes (sample - yOffset) / yScale.
+                        // For example, 60 with yOffset 10 and yScale 0.5 gives 100, then 100.5,
+                        // which is written as 100. If yScale is 0 the division gives infinity or
                         // NaN before the cast.
-                        double scaled_value = (back_up[i] + yOffset) / yScale;
+                        double scaled_value = (back_up[i] - yOffset) / yScale;
                         back_up[i] = (short)(scaled_value + 0.5);
                     }
                     curveData = back_up;
