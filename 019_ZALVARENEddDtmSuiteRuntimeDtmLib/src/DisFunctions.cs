@@ -299,10 +299,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       {
         for (int i = 1; i <= 4; i++)
         {
-          // PlicscomPageIdSel counts views from 10001 upward, so display value i only takes part
-          // once the view id is at least 10001 + i. With Values3 (10004), values 1 to 3 are
-          // checked and value 4 is not.
-          if (arg.Variables.GetVariable("PlicscomPageIdSel").ValueInt >= 10001 + i
+          // PlicscomPageIdSel counts views from 10001 upward; display value 1 always takes part and
+          // display value i above 1 only once the view id is at least 10001 + i. With Values3
+          // (10004), values 1 to 3 are checked and value 4 is not.
+          if ((i == 1 || arg.Variables.GetVariable("PlicscomPageIdSel").ValueInt >= 10001 + i)
             && arg.Variables.GetVariable("DisplayedValue" + i.ToString() + "Sel").ValueInt == (int) hartValue)
           {
             return true;
