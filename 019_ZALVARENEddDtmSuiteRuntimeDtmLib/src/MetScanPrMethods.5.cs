@@ -129,7 +129,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (var.Status == InstanceVariables.InstanceDataStatusTypes.invalidModified)
             {
                 arg.ValueToCheck = var.ValueStr;
-                if ( abThresholdValidation(arg,var) )
+                InstanceVariable other = arg.Variables.GetVariable(var.ID == "AbUpperThreshold" ? "AbLowerThreshold" : "AbUpperThreshold", "AB", arg.BlockNo);
+                if ( abThresholdValidation(arg,other) )
                     var.SetOfflineChanged();
             }
         }
