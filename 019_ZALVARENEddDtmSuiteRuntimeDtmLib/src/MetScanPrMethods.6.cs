@@ -879,9 +879,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			SelectionList  list = new SelectionList();
 				
 			XmlDocument doc = loadSmsProviderDoc( arg );
-			// Without a provider document the list is empty, and callers that read Items[0] will
-			// fail.
-			if( doc == null ) return list;
+			// Without a provider document the list holds only the unused entry.
+			if( doc == null )
+			{
+				list.Items.Add( new SelctionListItem( (int)CM44_Methods.SmsProvider.unused, arg.Dictionary.Text("6359") ) );
+				return list;
+			}
 
 			string smsModem = arg.Variables.GetVariable("SmsModem").ValueStr;
 
