@@ -970,7 +970,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
 
             // An empty variable name marks an output this method does not handle. Those are passed
-            // on to PaOutStatusToVvoStatus, which receives "0" as its input.
+            // on to PaOutStatusToVvoStatus, which receives the passed status string as its input.
             if (varName != "")
             {
                 System.Xml.XmlElement dynVar = (System.Xml.XmlElement)dynVarList.SelectSingleNode
@@ -986,7 +986,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 }
             }
             else
-                vvoStat = PaOutStatusToVvoStatus(vvoStat);
+                vvoStat = PaOutStatusToVvoStatus(statStr);
 
             return vvoStat;
         }
