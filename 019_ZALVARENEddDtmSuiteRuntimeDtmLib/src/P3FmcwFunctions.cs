@@ -2157,7 +2157,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 XmlElement element = (XmlElement)dynVarList.SelectSingleNode("DynValues/DynVal[@name=\"" + simParName + "\"]");
                 if (element != null) if (element.GetAttribute("valueStr") == "1") status = "8"; 
             }
-            else status = this.PaOutStatusToVvoStatus(status);
+            else status = this.PaOutStatusToVvoStatus(statStr);
             
             return status;
         }
@@ -2262,7 +2262,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 						if (element.GetAttribute("valueStr") == "2") status = "8";
 					}
 			}
-			else status = this.PaOutStatusToVvoStatus(status);
+			else status = this.PaOutStatusToVvoStatus(statStr);
 
             return status;
         }
@@ -2474,10 +2474,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				#region 'Messwert
 					MvItemInfoList oLstMv = this.MeasValueWindowList(arg);
 					// A measured value list can hold flat items and also blocks. A block that is
-					// itself an MvItemInfo adds its own name; otherwise its child names are added.
+					// itself an MvItemInfo without items adds its own name; otherwise its child
+					// names are added.
 					foreach (MvItemInfoList oMvList in oLstMv.Items) foreach (MvItemInfo oMv in oMvList.Items) lstVariables.Add(oMv.Name);
 					if (oLstMv.Blocks != null)
-						foreach (MvItemInfoList oMvBlock in oLstMv.Blocks) if (oMvBlock is MvItemInfo) 
+						foreach (MvItemInfoList oMvBlock in oLstMv.Blocks) if (oMvBlock is MvItemInfo && oMvBlock.Items.Count == 0) 
 								lstVariables.Add(oMvBlock.Name); else foreach (MvItemInfo oMv in 
 									oMvBlock.Items) lstVariables.Add(oMv.Name);
 					break;
