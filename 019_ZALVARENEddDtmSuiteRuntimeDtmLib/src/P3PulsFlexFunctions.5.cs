@@ -399,7 +399,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case ZalvarenSubDeviceId.MeasuringTypes.flex:
 
                     // Here GenerateMaxEnumList itself sets appFlex. So the full enumeration gets
-                    // the interface entries but drops channel "6", unlike ChannelList, which keeps
+                    // the interface entries and still keeps channel "6", as ChannelList keeps
                     // "312" in that mode.
                     bool appFlex = false;
 
@@ -426,9 +426,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     sl.Items.Add(new SelctionListItem("5", arg.Dictionary.Text("userA_sId_120312_175803")));
                     sl.Items.Add(new SelctionListItem("7", arg.Dictionary.Text("userB_sId_205")));
                     
-                    // Channel "6" is offered only when neither the interface app nor the full
-                    // enumeration applies.
-                    if (!appFlex)
+                    // Channel "6" is left out for an interface app, but the full enumeration
+                    // still includes it.
+                    if ((!appFlex) || (arg.GenerateMaxEnumList))
                        sl.Items.Add(new SelctionListItem("6", arg.Dictionary.Text("userA_sId_120105_160052")));
 
                     break;
