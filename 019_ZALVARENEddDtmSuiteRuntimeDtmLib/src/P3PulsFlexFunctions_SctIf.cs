@@ -73,10 +73,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // threshold for Flex above is never compared here.
             if (IsPuls(arg.Context.DeviceTypeId))
             {
-                // The firmware is read here as ValueStr, while the echo curve checks read
-                // ValueInt. Both feed DeviceVersionInfo with the same flag, and the result is
+                // The firmware is read here as ValueInt, as in the echo curve checks.
+                // Both feed DeviceVersionInfo with the same flag, and the result is
                 // compared on Composite.
-                ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DeviceVersionInfo ver = new DeviceVersionInfo(arg.Variables.GetVariable("FirmwareVersion").ValueStr, true);
+                ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DeviceVersionInfo ver = new DeviceVersionInfo(arg.Variables.GetVariable("FirmwareVersion").ValueInt, true);
                 return (ver.Composite >= VersionParameterChangeEventsSupported(arg.Context.DeviceTypeId));
             }
             else if (IsFlex(arg.Context.DeviceTypeId))
