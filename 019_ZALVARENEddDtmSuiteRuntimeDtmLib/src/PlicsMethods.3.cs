@@ -838,9 +838,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			}
 			else
 			{
-				// Outside a level application with a length DeviceUnit, every density input is
-				// rejected and the range message is produced.
-				bResult = false;
+				// Outside a level application with a length DeviceUnit, only the density range is
+				// checked, and a value outside it produces the range message.
+				try
+				{
+					double tempDens = UnitConversionTable.ConvertUnit(DoubleParseWithException(arg.ValueToCheck), arg.Variables.GetVariable("DensityUnitSel").ValueInt, 96);
+					bResult = (tempDens >= arg.Variables.GetVariable("DensityRangeMin").ValueDbl) &&
+						(tempDens <= arg.Variables.GetVariable("DensityRangeMax").ValueDbl);
+				}
+				catch (Exception)
+				{
+					bResult = false;
+				}
 			}
 			if(bResult == false)
 			{
