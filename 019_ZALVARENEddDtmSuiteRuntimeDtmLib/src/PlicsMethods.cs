@@ -941,7 +941,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             lRetVal = false;
                             if (changeParameters)
                             {
-                                arg.Variables.GetVariable("AdjustSpanPhysical").ValueDbl = arg.Variables.GetVariable("MeasRangeMin").ValueDbl;
+                                arg.Variables.GetVariable("AdjustSpanPhysical").ValueDbl = arg.Variables.GetVariable("MeasRangeMax").ValueDbl;
                                 arg.Variables.GetVariable("AdjustSpanPhysical").SetOfflineChanged();
                                 arg.Variables.GetVariable("AdjustZeroPhysical").ValueDbl = 0;
                                 arg.Variables.GetVariable("AdjustZeroPhysical").SetOfflineChanged();
