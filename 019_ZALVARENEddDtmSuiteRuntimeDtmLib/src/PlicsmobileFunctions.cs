@@ -167,9 +167,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                itemSensSerialNumber.BlockType = "EB"; //diese variable zum EB hin!!!!
                blockMst.Items.Add(itemSensSerialNumber);
 
-               // This item name refers to MST_001 for every measuring point, unlike the status
+               // This item name refers to the current measuring point, like the status
                // item above, which uses mstNo.
-               MvItemInfo itemMeasValue = new MvItemInfo("MST_001/MW_phys", arg.Dictionary.Text("3804"));
+               MvItemInfo itemMeasValue = new MvItemInfo("MST_" + mstNo.ToString("000") + "/MW_phys", arg.Dictionary.Text("3804"));
                itemMeasValue.ContentType = "Value";
                blockMst.Items.Add(itemMeasValue);
                
