@@ -62,10 +62,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public static double ConvertTemperatureDifferenceUnit(double valIn, int unitFrom, int unitTo)
         {
             double result = valIn;
-            // When both codes are 33 the second assignment overwrites the first and divides the
-            // original value, so the result is valIn / 1.8, not valIn.
-            if (unitFrom == 33) result = valIn * 1.8;
-            if (unitTo == 33) result = valIn / 1.8;
+            // When both codes are 33 the second step scales the result of the first back, so the
+            // result is valIn.
+            if (unitFrom == 33) result = result / 1.8;
+            if (unitTo == 33) result = result * 1.8;
             return result;
         }
 
