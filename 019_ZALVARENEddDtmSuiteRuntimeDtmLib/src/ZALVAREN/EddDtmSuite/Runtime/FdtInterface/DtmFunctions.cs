@@ -147,7 +147,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
 						funcs[id].ClassId = func.GetAttribute("ClassId");
 					}
 				}
-				else
+				else if(id>0 && id < (int) DtmFunctions.FunctionID.none)
 				{
 					funcs[id].ProgId = fdtProgId;
 					funcs[id].ClassId = fdtClassId;
@@ -570,22 +570,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
 				if(int.Parse(t.AppId)==(int)FunctionID.zalvarenDeviceUpdate)
 				{
 					isUpdOpen = true;
-					break;
+					continue;
 				}
 				if(int.Parse(t.AppId)==(int)FunctionID.zalvarenHwExchange)
 				{
 					isHwExcOpen = true;
-					break;
+					continue;
 				}
 				if(int.Parse(t.AppId)==(int)FunctionID.zalvarenCommissioningAssistant  ) 
 				{
 					isScanOpen = true;
-					break;
+					continue;
 				}
 				if(int.Parse(t.AppId)==(int)FunctionID.fdtMainOperation)
 				{
 					isMainOpen = true;
-					break;
+					continue;
 				}
 			}
 
