@@ -562,7 +562,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     ivar.ValueDbl = UnitConversionTable.ConvertUnit(ivar.ValueDbl, 45, ivarUnit.ValueInt);
             }
             ivar = deviceData.GetVariable("CableLength");
-            if (ivar != null)
+            if (ivar != null && ivarUnit != null)
                 ivar.ValueDbl = UnitConversionTable.ConvertUnit(ivar.ValueDbl, 45, ivarUnit.ValueInt);
 
             if (bisLevel)
@@ -595,7 +595,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // The trend values are converted into the trend value unit, not the device unit.
             // Non-pressure devices always use unit 45 as the source.
             InstanceVariable ivaru = deviceData.GetVariable("TrendValueUnit");
-            if (ivarUnit != null)
+            if (ivaru != null)
             {
                 InstanceVariable ivari = deviceData.GetVariable("TrendTriggerDifference");
                 if (ivari != null)
