@@ -169,9 +169,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                 this.busType = BusTypes.undefined;
 
-                // Digits after the first two form the number, so "160624" gives "624" and "240000"
+                // Digits after the first three form the number, so "160624" gives "624" and "240000"
                 // gives "", for which SubId returns "".
-                this.deviceTypeNo = subDeviceType.Substring(2).TrimStart(new Char[] { '0' });
+                this.deviceTypeNo = subDeviceType.Substring(3).TrimStart(new Char[] { '0' });
             }
 
 
