@@ -364,11 +364,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 							return "1";
 						}
 					 
-						// On an error flag only a message is shown, and the button is not
-						// re-enabled here.
+						// On an error flag a message is shown and the button is freed for
+						// another try.
 						if (doc.DocumentElement.GetAttribute("MgcError") == "true")
 						{
 							arg.Context.SpecificFunctionContext.FdtMessageBox(this.arg.Dictionary.Text("txt_sId_120620_112238"), this.arg.Dictionary.Text("txt_sId_283"), MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
+							btnStart.Enabled = true;
 							return "1";
 						}
 
