@@ -209,9 +209,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 						base.onAsyncActionFinished(true);
 					}
 					else {
-                        // On failure the asynchronous action is not finished, so the page stays
-                        // waiting.
+                        // On failure a message is shown and the asynchronous action is finished
+                        // as unsuccessful.
                         arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("beta_sId_248"));
+                        base.onAsyncActionFinished(false);
 					}						
 				}
 			}
