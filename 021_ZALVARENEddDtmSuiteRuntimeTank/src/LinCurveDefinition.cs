@@ -84,6 +84,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 			try
 			{
 				LinCurveDefinition obj = (LinCurveDefinition)serializer.Deserialize(reader);
+				obj.Initialize();
 				reader.Close();
 				return obj;
 			}
