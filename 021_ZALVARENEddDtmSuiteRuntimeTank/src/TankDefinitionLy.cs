@@ -109,6 +109,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 		public override bool Calculate()
 		{
 			Initialize();
+			if( !valid )
+				return false;
 			double hh = angle*Math.PI/180;
 			// Usable height is the vertical extent of the tilted tank minus the top and bottom
 			// adjustment offsets.
