@@ -29,7 +29,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page
 			InitializeComponent();
 			this.minimalHeight=272;
 			this.PRadT62= devTypeId == "170620";
-			this.PRadC62 = devTypeId == "160662";
+			if(!this.pRadT62)
+				this.PRadC62 = devTypeId == "160662";
 			this.dictionary=dictionary;
 
 			this.sgTextE4.Label=dictionary.Text("4342")+" 4";
