@@ -86,16 +86,28 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl.Page
 			g.FillRectangle(myBrush, left, top + radius, right - left, bottom - top - 2*radius);
 
 			// corners
-			Bitmap myCorner = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream(identString + ".corner-l-t-1.bmp"));
-			// The corner bitmaps are embedded resources named after the ExListControl prefix; a
-			// renamed resource makes loading fail during painting.
-			g.DrawImage(myCorner, left, top, radius, radius);
-			myCorner = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream(identString + ".corner-r-t-1.bmp"));
-			g.DrawImage(myCorner, right - radius, top, radius, radius);
-			myCorner = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream(identString + ".corner-l-b-1.bmp"));
-			g.DrawImage(myCorner, left, bottom - radius, radius, radius);
-			myCorner = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream(identString + ".corner-r-b-1.bmp"));
-			g.DrawImage(myCorner, right - radius, bottom - radius, radius, radius);
+			using (System.IO.Stream myStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(identString + ".corner-l-t-1.bmp"))
+			using (Bitmap myCorner = new Bitmap(myStream))
+			{
+				// The corner bitmaps are embedded resources named after the ExListControl prefix; a
+				// renamed resource makes loading fail during painting.
+				g.DrawImage(myCorner, left, top, radius, radius);
+			}
+			using (System.IO.Stream myStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(identString + ".corner-r-t-1.bmp"))
+			using (Bitmap myCorner = new Bitmap(myStream))
+			{
+				g.DrawImage(myCorner, right - radius, top, radius, radius);
+			}
+			using (System.IO.Stream myStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(identString + ".corner-l-b-1.bmp"))
+			using (Bitmap myCorner = new Bitmap(myStream))
+			{
+				g.DrawImage(myCorner, left, bottom - radius, radius, radius);
+			}
+			using (System.IO.Stream myStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(identString + ".corner-r-b-1.bmp"))
+			using (Bitmap myCorner = new Bitmap(myStream))
+			{
+				g.DrawImage(myCorner, right - radius, bottom - radius, radius, radius);
+			}
 
 			// outer rectangle
 			g.DrawLine(myPen, left + radius, top, right - radius, top);
