@@ -146,9 +146,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.ExListControl
 			// Only the upper bound is checked; a negative index throws.
 			if (row < this.row.Length)
 			{
-				// Only the cells are resized, not the row itself, so rearrange stacks rows using
-				// the unchanged row height.
+				// The cells and the row itself are resized, so rearrange stacks rows using
+				// the new row height.
 				for (int i=0; i<this.row[row].Cols; i++) this.row[row].Cell(i).Height = height;
+				this.row[row].Height = height;
 			}
 		}
 
