@@ -314,7 +314,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 		public string SerializeXml()
 		{
-			XmlSerializer serializer = new XmlSerializer(typeof(DeviceTrendInfo));
+			XmlSerializer serializer = new XmlSerializer(typeof(DeviceTrendInfoMet));
 
 			StringWriter writer = new StringWriter();
 
@@ -486,12 +486,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			//	START; 0; 3; 11.00
 			tex		+= "START; "		+ deviceTrendInfo.TrendOptionStart.ToString()
 									+ ";" + deviceTrendInfo.TrendMerkmalStart
-									+ ";"	+ deviceTrendInfo.TrendMerkmalStartVal + "\r\n";
+									+ ";"	+ deviceTrendInfo.TrendMerkmalStartVal.ToString().Replace(",", ".") + "\r\n";
 
 			//	STOP; 0; 3; 11.00
 			tex		+= "STOP; "			+ deviceTrendInfo.TrendOptionStop.ToString()
 									+ ";" + deviceTrendInfo.TrendMerkmalStop
-									+ ";"	+ deviceTrendInfo.TrendMerkmalStopVal + "\r\n";
+									+ ";"	+ deviceTrendInfo.TrendMerkmalStopVal.ToString().Replace(",", ".") + "\r\n";
 
 			//	STOP_AUTO; 1
 			tex		+= "STOP_AUTO; "		+ deviceTrendInfo.TrendOptionStopAuto.ToString() + "\r\n";
