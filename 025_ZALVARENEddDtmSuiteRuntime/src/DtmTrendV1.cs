@@ -846,7 +846,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 if (trendData.MenuEntry.alMstNr.Count > 0)
                     strHeaderLine += " mst_nr=\"" + trendData.MenuEntry.alMstNr[i - 1].ToString() + "\"";
                 else
-                    strHeaderLine += " text_nr=\"" + "" + "\"";
+                    strHeaderLine += " mst_nr=\"" + "" + "\"";
 
                 if (trendData.MenuEntry.alTypeNr.Count > 0)
                     strHeaderLine += " typ_nr=\"" + trendData.MenuEntry.alTypeNr[i - 1].ToString() + "\"";
