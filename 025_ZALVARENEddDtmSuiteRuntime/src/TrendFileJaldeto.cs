@@ -86,7 +86,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             stringBuilder.Append("TRIGGER_VALUE; " + deviceTrendInfo.TrendTriggerValue.ToString() + "\r\n");
             stringBuilder.Append("TRIGGER_TEXT; " + deviceTrendInfo.TrendTriggerTextId.ToString() + "\r\n");
             stringBuilder.Append("TIME_MODE; " + deviceTrendInfo.TrendOptionModus.ToString() + "\r\n");
-            stringBuilder.Append("UPDATE_TIMEBASE; " + deviceTrendInfo.TrendMerkmalRaster.ToString() + "\r\n");
+            stringBuilder.Append("UPDATE_TIMEBASE; " + deviceTrendInfo.TrendMerkmalRaster.ToString().Replace(",", ".") + "\r\n");
             // Numbers are written with a dot separator whatever the culture, matching the VALUES
             // and COL sections.
             stringBuilder.Append("DIFFERENCE; " + deviceTrendInfo.TrendMerkmalDifferenz.ToString().Replace(",", ".") + "\r\n");
