@@ -634,6 +634,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         enabled = true;
                         break;
 
+                    case "Tot":
+                    case "Ele":
+                        // Totalizer and electronics temperature groups keep the enabled state set
+                        // when the list was built; their entries name no parameter to read.
+                        continue;
+
                     case "EB_":
                         // A group is active only when its type variable exists and is nonzero. A
                         // missing variable disables it and causes no error.
