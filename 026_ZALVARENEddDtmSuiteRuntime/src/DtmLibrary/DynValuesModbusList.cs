@@ -276,9 +276,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                          dynValuesStatus.SetAttribute("valueStrFm", "E" + deviceStatus.ToString("000"));
                      }
 
-                     // The Warning colour is set for every valid code, including 0. On the "---"
-                     // path the status attribute is not changed.
+                     // The Warning colour is set for every nonzero code; code 0 sets the read state
+                     // 0. On the "---" path the status attribute is not changed.
                      int mystatus = (int)RetrieveStatusColors.Warning;
+                     if(deviceStatus == 0)
+                         mystatus = 0;
                      dynValuesStatus.SetAttribute("status", mystatus.ToString());
              }
             else
