@@ -133,11 +133,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                 case States.downloadStep1Wait:
                     progress = comm.GetProgress();
-                    // The write reply status is not checked; any finished poll counts as success.
                     if (comm.PollAsync())
                     {
-                        state = States.done;
-                        success = true;
+                        commStatus = comm.GetCommStatus();
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
+                        {
+                            state = States.done;
+                            success = true;
+                        }
+                        else
+                            setError();
                     }
                     break;
 
@@ -249,10 +254,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                         }
 
-                        // This overrides the failure branch, so a finished upload always reports
-                        // success.
-                        state = States.done;
-                        success = true;
                     }
                     break;
 
