@@ -94,6 +94,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case States.uploadStep1:
                     // schicke: transaction upload command down to device
                     String[] ccList = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace).GetChangeCounterList(new DtmMethodArgument(devData, context, null)).Split(',');
+                    changeCounters.Clear();
                     for (int i = 0; i < ccList.Length; i++)
                     {
                         par = parList.Items.GetItemByName(ccList[i]);
@@ -200,6 +201,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             for (int i = 0; i < ccList.Length; i++)
             {
                 ChangeCounter chgcntr = changeCounters.GetItem(ccList[i]);
+                if (chgcntr == null) continue;
                 // The value is written to the devData field, while the status is set on the
                 // devdata argument; the two can be different objects.
                 devData.GetVariable(ccList[i]).ValueLong = chgcntr.CounterDevice;
