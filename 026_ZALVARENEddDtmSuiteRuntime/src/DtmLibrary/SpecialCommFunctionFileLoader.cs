@@ -65,8 +65,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (this.comm.PollAsync())
                     {
                         this.commStatus = comm.GetCommStatus();
-                        // A non-zero status leaves the job waiting here without calling setError,
-                        // so it never reaches done by itself. Only Cancel ends it.
+                        // A non-zero status ends the job through setError.
                         if (this.commStatus == 0)   //communication ok
                         {
                             this.fHandle = new byte[4];
@@ -79,6 +78,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             else
                                 this.state = States.initDataDn;
                         }
+                        else
+                            this.setError();
                     }
                     break;
 
@@ -120,9 +121,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 {
                                     switch (comm.GetParameterStatus(i))
                                     {
-                                        // Status 0x90 sends the job back to initDataUp, but the
-                                        // state is set to initFreeHandle after the loop, so that
-                                        // setting is overwritten.
+                                        // Status 0x90 sends the job back to initDataUp, and the
+                                        // state stays there after the loop.
                                         case 0x90:
                                             this.state = States.initDataUp;
                                             continue;
@@ -158,7 +158,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                     }
                                 }
                             }
-                            this.state = States.initFreeHandle; //free the handle
+                            if (this.state != States.initDataUp)
+                                this.state = States.initFreeHandle; //free the handle
                         }
                         else
                             this.setError();
@@ -219,7 +220,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                         break;
                                     }
                             }
-                            this.state = States.initFreeHandle; //free the handle
+                            if (this.state != States.initDataDn)
+                                this.state = States.initFreeHandle; //free the handle
                         }
                         else
                             this.setError();
