@@ -125,8 +125,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // Progress is sampled on every call until the poll reports completion.
                     if (comm.PollAsync())
                     {
-                        state = States.done;
-                        success = true;
+                        commStatus = comm.GetCommStatus();
+                        if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
+                        {
+                            state = States.done;
+                            success = true;
+                        }
+                        else
+                            setError();
                     }
                     break;
 
@@ -186,10 +192,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             state = States.done;
                             success = false;
                         }
-                        // These lines run after both branches, so a completed upload always ends
-                        // with success true.
-                        state = States.done;
-                        success = true;
                     }
                     break;
 
@@ -228,8 +230,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 
         /// <summary>
-        /// Ends the job with the error text and the comm status. DoJob never calls it here, so no
-        /// failure path fills errorMessage.
+        /// Ends the job with the error text and the comm status. The download wait step calls it
+        /// when the write fails.
         /// </summary>
         private void setError()
         {
