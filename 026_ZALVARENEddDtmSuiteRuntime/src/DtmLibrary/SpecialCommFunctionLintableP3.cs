@@ -343,7 +343,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 						// The structs are rebuilt from the table variables, never from upload
 						// results.
 						strList[i] = new linTabStruct(i, i, this.baseIndex);
-						if (i == strList.Length - 1 && strList.Length % 2 == 1)
+						if (i == strList.Length - 1 && tableLength % 2 == 1)
 							strList[i].Used = 1;
 
 						//es sind mind 2 punkte für eine valid Tabelle nötig
