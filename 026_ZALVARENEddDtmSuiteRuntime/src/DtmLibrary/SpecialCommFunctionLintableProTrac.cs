@@ -394,7 +394,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             tableXSorted[i] = tableXdeviceinterchange[i];
                             tableYdeviceinterchange[i] = tableY.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableY.ID, i)).ValueDbl;
                             if (densityTempLoad)
-                                tableDensityTempDeviceinterchange[i] = tableProcessTemp.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableProcessTemp.ID, i)).ValueInt;
+                                tableDensityTempDeviceinterchange[i] = tableProcessTemp.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableProcessTemp.ID, i)).ValueDbl;
                             if (ptFunc.IsCompatibleVersion("C", devData))
                                 activeDeviceinterchange[i] = tableActive.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableActive.ID, i)).ValueInt;
                             dateDeviceinterchange[i] = tableCalDate.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableCalDate.ID, i)).ValueDbl;
