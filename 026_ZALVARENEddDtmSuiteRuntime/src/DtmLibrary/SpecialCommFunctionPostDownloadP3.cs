@@ -22,6 +22,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		enum States {uploadStep1, uploadStep1Wait, done};
 		private States state;
 		private InstanceVariables devData;
+		private bool writeFailed;
 
 		private ZalvarenSubDeviceId id;
 
@@ -66,9 +67,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 						{}
 						else
 						{
-							// The error string is built but not reported, and done still sets
-							// success.
-							string s = "E" + comm.GetParameterStatus(1).ToString()+ " with VVO3:"+vvo3IndexPuls.DeviceConfigPulsRadarSet.ToString();
+							// The error string is reported through ErrorMessage; done reports no success.
+							errorMessage = "E" + comm.GetParameterStatus(1).ToString()+ " with VVO3:"+vvo3IndexPuls.DeviceConfigPulsRadarSet.ToString();
+							writeFailed = true;
 						}
 						state = States.done;
 					}
@@ -76,8 +77,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 				
 				case States.done:
-					// Reached on every path, so this step always reports success.
-					success = true;
+					// Reached on every path; success unless the device rejected the write.
+					success = !writeFailed;
 					commFunctionState = CommJob.JobStates.done;
 					break;
 			}
