@@ -96,7 +96,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     {
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         // add 2 parameters
-                        comm.AddParameter(0, 1, true, CommJob.IndexBytes("1,0," + unitCode + ",1"));
+                        comm.AddParameter(0, 1, true, CommJob.IndexBytes("1,1," + unitCode + ",1"));
                         // Slot 0 reads the physical max distance and slot 1 the max percent. They
                         // land in distMax and percentMax in that order.
                         comm.AddParameter(1, 1, true, CommJob.IndexBytes("1,3,57,1"));
