@@ -225,7 +225,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     for (int i = 0; i < strList.Length; i++)
                     {
                         strList[i] = new linTabStruct(i, i, baseIndex);
-                        if (i == strList.Length - 1 && strList.Length % 2 == 1)
+                        if (i == strList.Length - 1 && tableLength % 2 == 1)
                             strList[i].Used = 1;
 
                         InstanceVariable iv = tableX.Variables.GetItemByID(DtmMethodsBase.GetLinTableItemName(tableX.ID, k));
