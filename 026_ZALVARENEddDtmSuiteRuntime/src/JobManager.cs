@@ -363,8 +363,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			CommJob job = items[jobIndex];
 			CommServiceResult serviceResult = new CommServiceResult();
 			serviceResult.JobState = job.JobState.ToString();
-			// FdtInvokeId is filled from the job state, not from job.FdtInvokeId.
-			serviceResult.FdtInvokeId = job.JobState.ToString();
+			// FdtInvokeId is filled from job.FdtInvokeId.
+			serviceResult.FdtInvokeId = job.FdtInvokeId;
 			serviceResult.Finished = "1";
 			serviceResult.JobType = job.ToString();
 			serviceResult.OwnerId = job.OwnerId;
