@@ -462,7 +462,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 str2 = str2 + ",Interface_AdjustmentData_MaxPhysicalValue,Interface_AdjustmentData_MaxPercentValue,Interface_AdjustmentData_MinPhysicalValue,Interface_AdjustmentData_MinPercentValue";
                 if (this.isHART)
                 {
-                    str2 = str2 + "DeviceVariableCodeForPV,AnalogChannel1_AdjustmentConfig_MinRange,AnalogChannel2_AdjustmentConfig_MaxRange,";
+                    str2 = str2 + ",DeviceVariableCodeForPV,AnalogChannel1_AdjustmentConfig_MinRange,AnalogChannel2_AdjustmentConfig_MaxRange,";
                     str2 = str2 + "MainCurrentOutput_Configuration_ErrorCurrentType,LoopCurrentMode";
                 }
                 // The full name list is passed through ParameterListForPage before the upload, so
@@ -781,10 +781,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             string valueNames = this.parNameMW + "," + this.parNameMWUnit + "," + this.parNameMWStatus;
             P3Functions functionsByNamespace = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(base.arg.Context.FunctionNameSpace);
             if (functionsByNamespace.IsInterfaceApp(base.arg))
-            {
-                base.onAction("UpdateDynValues", valueNames, ref returnData);
-            }
-            else
             {
                 valueNames = string.Concat(new object[] { 
                     valueNames, ",", this.parNameInterfaceMW, ",", this.parNameInterfaceMWUnit, ",", this.parNameInterfaceMWStatus
