@@ -23,6 +23,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		private sgLabel sgLabelButtonInfo;
 		private sgTextBox sgTextBoxAktuell;
 		private System.Windows.Forms.PictureBox pictInfoAktuell;
+		private int distSensorUnitCode = -1;
 		/// <summary>
 		/// Required designer variable.
 		/// </summary>
@@ -413,7 +414,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                             this.sgTextBoxDistSensor.CurrentValue = dist.GetAttribute("valueStrFm");
                             // The unit comes from the value's own unitCode attribute, not from
                             // DeviceUnit, so the number and its unit stay consistent.
-                            string devUnit = unitList.Unit(DtmMethodsBase.IntParse(dist.GetAttribute("unitCode")));
+                            this.distSensorUnitCode = DtmMethodsBase.IntParse(dist.GetAttribute("unitCode"));
+                            string devUnit = unitList.Unit(this.distSensorUnitCode);
                             this.sgTextBoxDistSensor.CurrentUnit = devUnit;
                         }
                         else
@@ -516,6 +518,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             }
 
             // sgTextBoxDistSensor updaten
+            this.sgDropdownListDecision.Enabled = true;
             if (this.arg.Variables.GetVariable("Level_PhysicalDistanceAndHeightValues_Status1").ValueInt == 0)
                 this.sgTextBoxDistSensor.CurrentValue = DocumentationUtil.FormattedVariableValue(this.arg.Variables.GetVariable("Level_PhysicalDistanceAndHeightValues_Value1"),
                                                                                                 this.arg.Context,
@@ -618,8 +621,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 req.FalseSignalFunctionDistance = this.arg.Variables.GetVariable("ProbeFlex_Length").ValueDbl;
 
             // The unit code sent is the DeviceUnit variable, the same unit initPage sets on the
-            // sounded-distance field.
+            // sounded-distance field, or the unit of the measured distance when that value is sent.
             req.UnitCode = this.arg.Variables.GetVariable("DeviceUnit").ValueInt;
+            if (this.sgDropdownListCovered.CurrentValueId == 1 && this.sgDropdownListDecision.CurrentValueId != 0 && this.distSensorUnitCode >= 0)
+                req.UnitCode = this.distSensorUnitCode;
 
             string assis_msg = "";
             this.onAction("FalseSignal", req.SerializeXml(), ref assis_msg);
