@@ -373,9 +373,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // which is the output variable's slot. The label takes that slot, and only one of the
             // two is visible at a time.
             this.sgLabelValue.Top = this.sgDropdownListOutputMode.Top + this.sgDropdownListOutputMode.Height+8;
-            // With the designer sizes, the PV row starts at 152 + 48 + 8 = 208, and SV, TV and QV
-            // follow at 240, 272 and 304.
-            this.sgDropdownListPV.Top = this.sgNoteOutputInfo.Top + this.sgNoteOutputInfo.Height+8;
+            // With the designer sizes, the PV row starts at 304 + 24 + 8 = 336, and SV, TV and QV
+            // follow at 368, 400 and 432.
+            this.sgDropdownListPV.Top = this.sgDropdownListMaxCurrent.Top + this.sgDropdownListMaxCurrent.Height+8;
             this.sgDropdownListSV.Top = this.sgDropdownListPV.Top + this.sgDropdownListPV.Height+8;
             this.sgDropdownListTV.Top = this.sgDropdownListSV.Top + this.sgDropdownListSV.Height+8;
             this.sgDropdownListQV.Top = this.sgDropdownListTV.Top + this.sgDropdownListTV.Height+8;
@@ -435,12 +435,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 {
                     if (result.Success == 1)
                     {
-                        // Only a successful download reports the asynchronous action as finished.
+                        // A successful download reports the asynchronous action as finished.
                         base.onAsyncActionFinished(true);
                     }
                     else
                     {
                         this.arg.Context.SpecificFunctionContext.FdtExclamationBox(this.arg.Dictionary.Text("msmith_sId_248"));
+                        base.onAsyncActionFinished(false);
                     }
                 }
             }
@@ -470,6 +471,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         private void updateControls()
         {
             this.sgDropdownListOutputMode.UpdateValue();
+            this.sgDropdownListOutputValue.UpdateValue();
             this.sgDropdownListMinCurrent.UpdateValue();
             this.sgDropdownListMaxCurrent.UpdateValue();
             this.sgDropdownListFalse.UpdateValue();
