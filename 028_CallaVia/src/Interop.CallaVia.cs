@@ -74,9 +74,30 @@ namespace CallaVia
 		{
 			this.m_ConnectionPointContainer = (UCOMIConnectionPointContainer)container;
 		}
+		private void ReleaseEventSinks()
+		{
+			lock(this)
+			{
+				if (this.m_ConnectionPoint == null)
+				{
+					return;
+				}
+				int index, count;
+				count = this.m_aEventSinkHelpers.Count;
+				for (index = 0; index < count; index++)
+				{
+					__VbGuiCallbackObject_SinkHelper sinkHelper =
+						(__VbGuiCallbackObject_SinkHelper)this.m_aEventSinkHelpers[index];
+					this.m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+				}
+				Marshal.ReleaseComObject(this.m_ConnectionPoint);
+				this.m_ConnectionPoint = null;
+				this.m_aEventSinkHelpers = null;
+			}
+		}
 		public void Dispose()
 		{
-			this.Finalize();
+			this.ReleaseEventSinks();
 			GC.SuppressFinalize(this);
 		}
 	}
