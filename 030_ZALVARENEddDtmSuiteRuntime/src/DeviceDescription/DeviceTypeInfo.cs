@@ -846,6 +846,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
             deviceTypeInfo.subDeviceType = this.subDeviceType;
             deviceTypeInfo.deviceDescriptionPostfix = this.deviceDescriptionPostfix;
             deviceTypeInfo.typeDescriptorTextId = this.typeDescriptorTextId;
+            deviceTypeInfo.infoTypeDescriptorText = this.infoTypeDescriptorText;
             deviceTypeInfo.fdtClassificationId = this.fdtClassificationId;
             deviceTypeInfo.yGsdFile = this.yGsdFile;
             deviceTypeInfo.gsdFile = this.gsdFile;
@@ -882,6 +883,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
             deviceTypeInfo.pdm_Class = this.pdm_Class;
             deviceTypeInfo.pdm_Subclass = this.pdm_Subclass;
             deviceTypeInfo.pdm_Subclass2 = this.pdm_Subclass2;
+            deviceTypeInfo.pdm_ObjectType_Second = this.pdm_ObjectType_Second;
+            deviceTypeInfo.pdm_Class_Second = this.pdm_Class_Second;
+            deviceTypeInfo.pdm_Subclass_Second = this.pdm_Subclass_Second;
+            deviceTypeInfo.pdm_Subclass2_Second = this.pdm_Subclass2_Second;
+            deviceTypeInfo.gsd_BitmapDevice = this.gsd_BitmapDevice;
+            deviceTypeInfo.gsd_BitmapDiag = this.gsd_BitmapDiag;
+            deviceTypeInfo.gsd_BitmapSF = this.gsd_BitmapSF;
             deviceTypeInfo.vendorPrefix = this.vendorPrefix;
             // The bus info object and the channel array are shared with the source, not copied.
             // Changing the contents of either is seen by both instances, while assigning a new
