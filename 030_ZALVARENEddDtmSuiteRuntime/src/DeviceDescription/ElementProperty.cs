@@ -133,8 +133,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 					// matters.
 					foreach (PatchValue patch in patches)
 					{
-						// int.Parse throws when the firmware text is not a plain integer.
-						if (patch.CheckVersion(int.Parse(firmware.ValueStr)))
+						// Patches are skipped when the firmware text is not a plain integer.
+						int version;
+						if (int.TryParse(firmware.ValueStr, out version) && patch.CheckVersion(version))
 						{
 							value = patch.ConstValue;
 							break;
