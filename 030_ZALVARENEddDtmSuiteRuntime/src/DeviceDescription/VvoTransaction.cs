@@ -385,10 +385,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 			if(Note!=obj.Note) return(false);
 			// This length check keeps obj.Content[i] within range in the loop below.
 			if(Content.Length!=obj.Content.Length) return (false); //Array transaction for VVO must have only one content element
-			for(int i=0; i<Content.Length-1;i++)
+			for(int i=0; i<Content.Length;i++)
 			{
-				if(Content[i].ParameterName!=obj.Content[0].ParameterName) return(false);
-				if(Content[i].DataType!=obj.Content[0].DataType) return(false);
+				if(Content[i].ParameterName!=obj.Content[i].ParameterName) return(false);
+				if(Content[i].DataType!=obj.Content[i].DataType) return(false);
 				if(Content[i].ItemMask!=obj.Content[i].ItemMask) return(false);
 				if(Content[i].StructureElementName!=obj.Content[i].StructureElementName) return(false);
 			}
