@@ -283,10 +283,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 			byte[] arr = new byte[4];
 			string [] seg = ipString.Split(new char[] {'.'});
-			// Input without any dot yields an empty hex string, which sets the array to zero
-			// bytes.
+			// Input without any dot or colon yields an empty hex string, which sets the array to
+			// zero bytes. Input with colons is read as fully written IPv6 hex digits.
 			if(seg.Length == 1) // unvollständig
 			{
+				if(ipString.IndexOf(':') >= 0)
+					data = ipString.Replace(":", "");
 			}
 			else // istvollständig
 			{
