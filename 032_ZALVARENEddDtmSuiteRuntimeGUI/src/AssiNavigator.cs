@@ -135,10 +135,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				// A target set through setPrevStep replaces the default one-step move back.
 				// Example: on step 5 after setPrevStep(2), Back goes to step 2 and slots 3 and 4
 				// keep their entries until NextStep overwrites them.
-				if(newPrevStep>0)
+				if(newPrevStep>0 && newPrevStep<currentStep)
 					currentStep=newPrevStep;	//Ziel des Prev-Steps
 				else
 					currentStep--;
+				newPrevStep=0;
 				// Going back clears any forward block so the earlier step can be left again.
 				BlockStepForward=false;
 				return currentStep;
