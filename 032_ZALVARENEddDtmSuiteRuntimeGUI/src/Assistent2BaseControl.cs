@@ -603,9 +603,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		private void assiInterface_UpdateOnlineDataAction(object sender, string requestId, string requestData, ref string resultData)
 		{
 			string result = "";
-			// Unlike the other forwarders, this call does not check OnAction for subscribers. The
-			// result is deserialized and merged into deviceData, and resultData is left untouched.
-			OnAction(this, requestId, requestData, ref result);
+			// The request goes to UpdateOnlineDataAction, or to OnAction when that has no subscriber.
+			// A non-empty result is deserialized and merged into deviceData, and resultData is left untouched.
+			if(UpdateOnlineDataAction != null)
+				UpdateOnlineDataAction(this, requestId, requestData, ref result);
+			else if(OnAction != null)
+				OnAction(this, requestId, requestData, ref result);
+			if(result == null || result == "")
+				return;
 			InstanceVariables iv = InstanceVariables.DeSerialize(result);
 
 			deviceData.Merge(iv);
