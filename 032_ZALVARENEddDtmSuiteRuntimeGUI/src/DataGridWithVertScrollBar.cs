@@ -95,8 +95,8 @@ public class DataGridWithVertScrollBar : DataGrid, IMessageFilter
 
 	/// <summary>
 	/// Builds this grid from an existing DataGrid by copying its appearance, layout, parent and
-	/// binding. The selection and layout timers and the Click handler are created only by the
-	/// parameterless constructor, so code here that reaches tSelect can fail.
+	/// binding. The selection and layout timers and the Click handler are created as in the
+	/// parameterless constructor.
 	/// </summary>
 	public DataGridWithVertScrollBar(DataGrid dg)
 	{
@@ -173,6 +173,13 @@ public class DataGridWithVertScrollBar : DataGrid, IMessageFilter
 		m_iaErrorListRow					= new int[0];
 		m_iaErrorListCol					= new int[0];
 		m_bCellSelect						= false;
+		tSelect								= new Timer();
+		tSelect.Interval					= 50;
+		tSelect.Tick						+= new System.EventHandler(tSelect_Tick);
+		tInitLayout							= new Timer();
+		tInitLayout.Interval				= 100;
+		tInitLayout.Tick					+= new EventHandler(tInitLayout_Tick);
+		this.Click							+= new System.EventHandler(DataGridWithVertScrollBar_Click);
 		
 		// The filter lets Delete be caught before the edit box of the current cell handles it;
 		// Dispose removes it again.
@@ -301,7 +308,7 @@ public class DataGridWithVertScrollBar : DataGrid, IMessageFilter
 					int iFirstCaptionStart = 0;
 					int iFirstCaptionEnd = 0;
 					int iHeigherCaption = 0;
-					iCaptionHeight = 0;
+					iCaptionHeight = RowHeadersVisible ? 0 : ColumnHeaderHeight;
 
 					// If any caption has a second line, i.e. contains '\n', every lower caption
 					// moves down 15 pixels to leave room for the group row.
@@ -825,11 +832,10 @@ public class DataGridWithVertScrollBar : DataGrid, IMessageFilter
 
 		if(m.Msg == WM_KEYDOWN && keyCode == Keys.Delete) 
 		{
-			// Delete is swallowed in every window of the application while the first table style
-			// is read-only.
-			if(TableStyles[0].ReadOnly) return true;
-			if((m.HWnd == Handle) || m_bDataGridClicked)
+			// Delete aimed at this grid is swallowed while the first table style is read-only.
+			if((m.HWnd == Handle) || (m_bDataGridClicked && ContainsFocus))
 			{
+				if(TableStyles.Count > 0 && TableStyles[0].ReadOnly) return true;
 				DeleteCurrentLine();
 				return true;
 			}
