@@ -197,13 +197,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 			}
 			try
 			{
-				// When RegisterGui returns false, Init returns true without loading the context or
+				// When RegisterGui returns false, Init returns false without loading the context or
 				// calling addFdtAxInit, so context, dictionary and viewSettings keep their
 				// previous values.
 				if (!dtmCore.RegisterGui(fdtInvokeId, this.fdtAppId.ToString(),	this.guiInterface, true)) 
 				{
 					Debug.Write("FdtControlBase", "FdtControlBase.Init() false");
-					return true;
+					return false;
 				}
 				Debug.Write("FdtControlBase", "FdtControlBase.Init() addFdtAxInit");
 			}
