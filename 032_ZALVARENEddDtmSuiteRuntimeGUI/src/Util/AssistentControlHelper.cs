@@ -407,7 +407,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
             // Enabled is decided after populating because a selected entry that is disabled
             // disables the whole list.
-            SelctionListItem item = helper.List.Items[CurrentValueId.ToString()];
+            SelctionListItem item = helper.List != null ? helper.List.Items[CurrentValueId.ToString()] : null;
 
             if (item != null)
                 Enabled = helper.IsEnabled() && item.Enabled;
@@ -430,7 +430,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
             helper.UpdateStatus(this);
 
-            SelctionListItem item = helper.List.Items[CurrentValueId.ToString()];
+            SelctionListItem item = helper.List != null ? helper.List.Items[CurrentValueId.ToString()] : null;
 
             if (item != null)
                 Enabled = helper.IsEnabled() && item.Enabled;
