@@ -346,6 +346,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     // Any failure while reading the old format ends this selection, and no
                     // compatibility check runs.
                     arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("3337"));
+                    isOk = false;
+                    importData = null;
                     return;
                 }
             }
