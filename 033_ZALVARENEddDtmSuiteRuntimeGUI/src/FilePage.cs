@@ -476,11 +476,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             {
                 string xmlP4 = downloadXml;
                 string xmlP3 = ((HwExNavigator)navigator).OnlineXmlData;
-                // The P4 data is merged into the device's online XML. On failure this returns
-                // before the list, picture and forward state are updated.
+                // The P4 data is merged into the device's online XML. On failure this blocks the
+                // forward step and returns before the list and picture are updated.
                 if (!((HwExNavigator)navigator).ConvertServiceXml(xmlP4, ref xmlP3))
                 {
                     arg.Context.SpecificFunctionContext.FdtExclamationBox("Wrong data in import file!");
+                    downloadXml = "";
+                    navigator.BlockStepForward = true;
+                    base.onDataChanged();
                     return;
                 }
                 downloadXml = xmlP3;
