@@ -740,10 +740,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				case "list":
 					// A list cell shows "listData - text" (see getListText and getComboListText).
 					// Only the part before the first '-' is kept as the value, so "3 - Radar" is
-					// stored as "3 ".
+					// stored as "3".
 					int pos;
 					if( (pos = val.IndexOf("-")) > 0)
-                        val = val.Substring(0, pos);
+                        val = val.Substring(0, pos).Trim();
 					break;
 			}
 
@@ -860,6 +860,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         private void sgSnr_ValueChanged(object sender, EventArgs e)
         {
             rowInfo rowData = sgSnr.Tag as rowInfo;
+            if (rowData == null)
+                return;
             FdtXmlElement xe = rowData.XeNew;
             if (xe != null)
             {
