@@ -313,8 +313,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 			// Both documents are loaded from the same data. domOld keeps the values as read for
 			// the old column, and only domNew is edited and written.
-			domOld.LoadXml(((HwExNavigator)navigator).OnlineXmlData);
-			domNew.LoadXml(((HwExNavigator)navigator).OnlineXmlData);
+			try
+			{
+				domOld.LoadXml(((HwExNavigator)navigator).OnlineXmlData);
+				domNew.LoadXml(((HwExNavigator)navigator).OnlineXmlData);
+			}
+			catch (XmlException)
+			{
+				domNew.RemoveAll();
+			}
 			// Without a root element the page is disabled and cannot be completed.
 			if (domNew.DocumentElement == null)
 			{
@@ -646,7 +653,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					// whole text when the hyphen is the first character.
 					int f = text.IndexOf("-");
 					if (f > 0)
-						text = text.Substring(0, f);
+						text = text.Substring(0, f).Trim();
 					break;
 			}
 			// Attributes are written only when the value really differs, so re-entering the old
