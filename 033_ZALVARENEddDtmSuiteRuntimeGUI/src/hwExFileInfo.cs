@@ -286,9 +286,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
           {
             item.Label = dictionary.Text("2237"); //"Elektronikelement";
             item.FileData = Dis80ElVariantLabel(ElVariant);
-            // devElVariant must be numeric here; that holds only after CheckP2 has run for a DIS80
-            // file.
-            item.DeviceData = Dis80ElVariantLabel(int.Parse(devElVariant));
+            // devElVariant is numeric only after CheckP2 has run for a DIS80 file; otherwise it is
+            // shown as it is.
+            int devVariantNo;
+            item.DeviceData = int.TryParse(devElVariant, out devVariantNo) ? Dis80ElVariantLabel(devVariantNo) : devElVariant;
             item.State = (ElVariantOk ? 1 : -1);
           }
           else
