@@ -92,9 +92,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // Single-byte types past the end of the buffer read as 0 and do not
                             // advance the cursor.
                             if (dataPos < buffer.Length)
-                                data[i].Data = buffer[dataPos++];
+                                data[i].Data = unchecked((sbyte)buffer[dataPos++]);
                             else
-                                data[i].Data = 0;
+                                data[i].Data = (sbyte)0;
                             break;
                         case "UBYTE":
                             if (dataPos < buffer.Length)
@@ -164,9 +164,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 switch (data[arrIdx].Typ)
                 {
                     case "BYTE":
-                        // Data must be boxed as the exact type being unboxed (sbyte, byte, long,
-                        // float, string), or the cast throws InvalidCastException.
-                        dat.Add((sbyte)data[arrIdx].Data);
+                        // Data must be boxed as the exact type being unboxed (byte, long, float,
+                        // string), or the cast throws InvalidCastException. BYTE takes any integer
+                        // type (sbyte as read, int from a string value) and sends its low byte.
+                        dat.Add(unchecked((byte)Convert.ToInt64(data[arrIdx].Data)));
                         break;
                     case "UBYTE":
                         dat.Add((byte)data[arrIdx].Data);
@@ -199,8 +200,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         break;
                 }
             }
-            // ToArray(typeof(byte)) requires every entry to be a byte; the BYTE case adds an
-            // sbyte, which makes this call throw.
+            // ToArray(typeof(byte)) requires every entry to be a byte; the BYTE case adds the
+            // bit pattern of its sbyte as a byte.
             Array ar3 = dat.ToArray(typeof(byte));
             comm.SetDataArray(ref ar3);
         }
