@@ -698,7 +698,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 						doc.DocumentElement.SetAttribute("address", addr.ToString());
 					}
 					// levelmaster address
-					addr = int.Parse(sgDropdownListLevelmasterAddr.CurrentValue);
+					addr = (sgDropdownListLevelmasterAddr.CurrentValueId != -1) ? int.Parse(sgDropdownListLevelmasterAddr.CurrentValue) : oldLmAddr;
 					if(addr != oldLmAddr) 
 					{
 						bAddrChanged = true;
