@@ -834,7 +834,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         break;
 
                     default:
-                        checkRaster.Checked = false;
+                        checkFailure.Checked = false;
                         checkMaintenance.Checked = false;
                         break;
                 }
