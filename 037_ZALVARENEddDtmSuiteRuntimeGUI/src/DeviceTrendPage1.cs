@@ -239,7 +239,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             // radio button.
             this.temperatureSelection.Top = this.rbMwSelect[i].Top + this.rbMwSelect[i].Height + 20;
             this.temperatureSelection.Text = this.arg.Dictionary.Text("3857");
-            if (this.arg.Variables.GetVariable("TrendTemperatureRecording").ValueInt == 1)
+            if (this.arg.Variables.GetVariable("TrendTemperatureRecording") != null && this.arg.Variables.GetVariable("TrendTemperatureRecording").ValueInt == 1)
                 this.temperatureSelection.Checked = true;
 
 			return true;
