@@ -243,6 +243,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				arg.Variables.GetVariable("TrendStopConditionSel").ValueInt = comboStop.ListEx();
 				success &= fct.ChangeVariable("TrendStopConditionThresholdShow", textStop.Text, act_arg, arg.ParameterList);
 			}
+			if (!success)
+				return false;
 			// Both threshold variables are marked valid and unmodified after the edits, even for a
 			// condition that is switched off and so was not written above.
 			arg.Variables.GetVariable("TrendStartConditionThresholdShow").Status = InstanceDataStatusTypes.allDataLoaded;
