@@ -127,9 +127,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
       public override bool StartAsynchronousAction()
       {
-         // Only an empty string is rejected here; a null CurrentValue passes and goes on to
+         // An empty or null CurrentValue is rejected here and does not go on to
          // DoubleParse.
-         if (sgTextBox1.CurrentValue != "")
+         if (!string.IsNullOrEmpty(sgTextBox1.CurrentValue))
          {
             xmlDoc = new System.Xml.XmlDocument();
             xmlDoc.LoadXml("<DcMeasurement/>");
