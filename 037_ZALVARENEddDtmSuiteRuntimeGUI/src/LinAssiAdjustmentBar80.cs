@@ -250,13 +250,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		/// <summary>
 		/// Confirms the page: box A is the distance at 100% (full), box B at 0% (empty). Example:
 		/// A=0.50, B=4.00 gives vessel height -3.50 and socket offset -4.00. float.Parse uses the
-		/// current culture and throws on empty or non-numeric text; the result is always true.
+		/// current culture; empty or non-numeric text returns false, otherwise the result is true.
 		/// </summary>
 		public override bool ValidatePage()
 		{
 			// CurrentValue starts as null in the designer, so this needs a value entered first.
-			float min = float.Parse(this.sgTextBoxDistanzB.CurrentValue);
-			float max = float.Parse(this.sgTextBoxDistanzA.CurrentValue);
+			float min;
+			float max;
+			if (!float.TryParse(this.sgTextBoxDistanzB.CurrentValue, out min) || !float.TryParse(this.sgTextBoxDistanzA.CurrentValue, out max))
+				return false;
 
 			this.ltm.AdjHeight0 = min;
 			this.ltm.AdjHeight100 = max;
