@@ -205,9 +205,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
     {
       if( ((LinearizationNavigator) navigator ).LinearizationMode == 0 )
       {
-        // float.Parse uses the current culture and throws on empty or unparsable text; this page
-        // does not catch it.
-        float dist = float.Parse(sgTextBoxDistanzB.CurrentValue);
+        // float.TryParse uses the current culture; empty or unparsable text rejects the page.
+        float dist;
+        if (!float.TryParse(sgTextBoxDistanzB.CurrentValue, out dist))
+          return false;
         // bei relativer Adjust-Berechnung
         ltm.ChangeHeight(dist, ltm.Adj0Height, ltm.Adj100Height);
         // Folgefehlermeldung kommt von FD
@@ -216,19 +217,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       }
       if (((LinearizationNavigator)navigator).LinearizationMode == 1)
       {
-        float dist = float.Parse(sgTextBoxDistanzB.CurrentValue);
+        float dist;
+        if (!float.TryParse(sgTextBoxDistanzB.CurrentValue, out dist))
+          return false;
         ltm.ChangeHeight(dist, ltm.Adj0Height, ltm.Adj100Height);
       }
       // In mode 3 the entered value is passed as a pressure to build a new table instead of
       // changing the heights.
       if (((LinearizationNavigator)navigator).LinearizationMode == 3)
       {
-        float pressure = float.Parse(sgTextBoxDistanzB.CurrentValue);        
+        float pressure;
+        if (!float.TryParse(sgTextBoxDistanzB.CurrentValue, out pressure))
+          return false;
         ltm.CreateNewTable(pressure);
       }
 
-      // Always accepts the page; range problems are handled while typing, and modes other than 0,
-      // 1 and 3 change nothing.
+      // Accepts the page unless the entry of mode 0, 1 or 3 fails to parse; range problems are
+      // handled while typing, and other modes change nothing.
       return true;
     }
 
