@@ -187,10 +187,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
     /// </summary>
     public override bool ValidatePage()
     {
-      // float.Parse throws here on an empty or non-numeric entry; unlike the change handlers,
-      // nothing catches it.
-      float distLi  = float.Parse(sgTextBoxDistanzA.CurrentValue);
-      float distNe = float.Parse(sgTextBoxDistanzB.CurrentValue);
+      // An empty or non-numeric entry shows a warning and keeps the user on the page.
+      float distLi, distNe;
+      if (!float.TryParse(sgTextBoxDistanzA.CurrentValue, out distLi) || !float.TryParse(sgTextBoxDistanzB.CurrentValue, out distNe))
+      {
+        arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("22"));
+        return false;
+      }
 
       //prüfe auf Fading out Unterschreitung
       bool valid = ltm.ChangeHeight(ltm.MaxDistance, distNe , ltm.VesselH - distLi);
