@@ -182,9 +182,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
     /// </summary>
     public override bool ValidatePage()
     {
-      // float.Parse throws on an empty or non-numeric entry.
-      float distLi  = float.Parse(sgTextBoxDistanzA.CurrentValue);
-      float distNe = float.Parse(sgTextBoxDistanzB.CurrentValue);
+      // An empty or non-numeric entry is rejected with a message.
+      float distLi, distNe;
+      if (!float.TryParse(sgTextBoxDistanzA.CurrentValue, out distLi) || !float.TryParse(sgTextBoxDistanzB.CurrentValue, out distNe))
+      {
+        arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("22"));
+        return false;
+      }
 
       //prüfe auf Fading out Unterschreitung
       bool valid = ltm.ChangeAdjHeight( distNe , ltm.VesselH - distLi);
