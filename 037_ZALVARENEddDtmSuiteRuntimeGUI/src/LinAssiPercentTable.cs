@@ -572,9 +572,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 					LinTabManager newLtm = new LinTabManager();
 
-					// Unused array slots stay 0, so the copy stops at the first X of 100 or more
-					// to avoid appending zero points after the end of the table.
-					for (int j = 0; j < x.Length; j++)
+					// Only the points read are copied, so unused zero slots are never appended;
+					// the copy also stops at the first X of 100 or more.
+					for (int j = 0; j < i; j++)
 					{
 						float xj = (float) x[j], yj = (float) y[j];
 						newLtm.InitPercentTablePoint(xj, yj, j);
