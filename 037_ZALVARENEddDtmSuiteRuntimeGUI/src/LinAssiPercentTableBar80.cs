@@ -506,6 +506,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 				{
 
 					ltm.DeleteTablePoint(ltmindex);
+
+					// The remaining rows take their Id again from the table, since the indices
+					// behind the deleted point have shifted.
+					bool bNRtmp = bNoRefresh;
+					bNoRefresh = true;
+					foreach(DataRow dr_ in ((DataTable)sender).Rows) {
+						if(dr_ == e.Row || dr_.RowState == DataRowState.Deleted)
+							continue;
+						float fX = DtmLibrary.DtmMethodsBase.FloatParse(dr_[colVsX].ToString());
+						if(ltm.ScaledTable.FindXPt(fX, out ltmindex) == LinTable.Matching.AtXPt)
+							dr_["Id"] = ltmindex;
+					}
+					if(!bNRtmp) bNoRefresh = false;
 				}
 				ShowPicture();
 			}
@@ -605,9 +618,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
 					sr.Close();
 
 					LinTabManagerBar lTmanagerPercent = new LinTabManagerBar();
-					// All 34 slots are passed on, including unread zero entries, unless a point
+					// Only the points read from the file are passed on, unless a point
 					// with X of 100 or more ends the loop first.
-					for(int n=0; n < x.Length; ++n)
+					for(int n=0; n < nArrLen; ++n)
 					{
 						float f1 = (float)x[n];
 						float f2 = (float)y[n];
