@@ -336,9 +336,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			arg.Variables.GetVariable(func.GetParNameScalingFormat(arg)).SetOfflineChanged();
 
 			// Both values are parsed before either box is rewritten. An empty or non-numeric box
-			// makes double.Parse throw here.
-			double a100 = double.Parse(sgTextBoxScaleMax.CurrentValue);
-			double a0   = double.Parse(sgTextBoxScaleMin.CurrentValue);
+			// leaves both boxes as they are.
+			double a100;
+			double a0;
+			if (!double.TryParse(sgTextBoxScaleMax.CurrentValue, out a100) || !double.TryParse(sgTextBoxScaleMin.CurrentValue, out a0))
+				return;
 			// The format id is the number of decimal places, for example id 3 gives "0.000", and
 			// 12.5 becomes "12.500". Id 0 gives "0." with no digits after the point.
 			string sa100 = "0." + new string('0',sgScalingFormat.CurrentValueId);
@@ -348,14 +350,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 		private void sgTextBoxScaleMax_ValueChanged(object sender, EventArgs e)
 		{
-			// Uses float.Parse with the current culture. DtmMethodsBase.FloatParse is used for the
+			// Uses float.TryParse with the current culture. DtmMethodsBase.FloatParse is used for the
 			// same kind of input on the socket page.
-			ltm.Scale100 = float.Parse(sgTextBoxScaleMax.CurrentValue);
+			float f100;
+			if (float.TryParse(sgTextBoxScaleMax.CurrentValue, out f100))
+				ltm.Scale100 = f100;
 		}
 
 		private void sgTextBoxScaleMin_ValueChanged(object sender, EventArgs e)
 		{
-			ltm.Scale0 = float.Parse(sgTextBoxScaleMin.CurrentValue);
+			float f0;
+			if (float.TryParse(sgTextBoxScaleMin.CurrentValue, out f0))
+				ltm.Scale0 = f0;
 		}
 	}
 }
