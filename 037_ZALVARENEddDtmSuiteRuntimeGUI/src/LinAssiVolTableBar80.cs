@@ -675,6 +675,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			if (m == LinTable.Matching.AtXPt)
 			{
 				ltm.DeleteTablePoint(index); 
+				// Rows behind the deleted point now refer to one index lower in ltm.ScaledTable.
+				bool bOldNoRefresh = bNoRefresh;
+				bNoRefresh = true;
+				foreach (DataRow rowLoop in ((DataTable)sender).Rows)
+				{
+					if (rowLoop != e.Row && rowLoop.RowState != DataRowState.Deleted
+						&& rowLoop["Id"] != System.DBNull.Value && (int)rowLoop["Id"] > index)
+					{
+						rowLoop["Id"] = (int)rowLoop["Id"] - 1;
+					}
+				}
+				if (!bOldNoRefresh)
+					bNoRefresh = false;
 				// After deleting the top point, the max adjustment can lie above the vessel
 				// height; it then moves to the new last point, but only while more than one point
 				// remains.
