@@ -187,14 +187,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             sgTextBoxDist.CurrentUnit = Unitlist.Unit(unitId);
             // Refills the input from the navigator so a value entered earlier reappears when the
             // page is shown again.
-            sgTextBoxDist.CurrentValue = (navigator as OffsetCorrection).UserInputDistance;
+            string storedDistance = (navigator as OffsetCorrection).UserInputDistance;
+            if (unitId != BaseUnitId && !String.IsNullOrEmpty(storedDistance))
+                storedDistance = Unitlist.ConvertUnit(DtmMethodsBase.DoubleParse(storedDistance), BaseUnitId, unitId).ToString();
+            sgTextBoxDist.CurrentValue = storedDistance;
 
             sgTextActualDist.Label = arg.Dictionary.Text("dev1_sId_293");
             sgTextActualDist.Readonly = true;
             sgTextActualDist.CurrentUnit = Unitlist.Unit(unitId);
 
-            // Stepping back is blocked until the device confirms the offset job; CallbackMessage
-            // releases it on success.
+            // Stepping back is blocked until the device answers the offset job; CallbackMessage
+            // releases it.
             navigator.BlockStepBack = true;
            
             return true;
@@ -264,7 +267,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         (navigator as OffsetCorrection).CalibrationChanged = true;
                     }
                     else
+                    {
+                        navigator.BlockStepBack = false;
+                        onAsyncActionFinished(false);
                         arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("dev1_sId_248"));
+                    }
                 }
                 else if (commResult.JobType == CommJob.JobTypes.dynamicValues.ToString())
                 {
