@@ -142,14 +142,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 {
                     if (commResult.Success == (int)Runtime.CommServiceResult.Results.Success)
                     {
-                        // Both blocks are released only on success; on failure they stay set and a
-                        // message is shown.
+                        // Both blocks are released once the job ends; on failure a message is
+                        // shown first.
                         navigator.BlockStepBack = false;
                         navigator.BlockStepCancel = false;
                         onAsyncActionFinished(true);
                     }
                     else
+                    {
                         arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("dev1_sId_248"));
+                        navigator.BlockStepBack = false;
+                        navigator.BlockStepCancel = false;
+                        onAsyncActionFinished(false);
+                    }
                 }
             }
             return "1";
