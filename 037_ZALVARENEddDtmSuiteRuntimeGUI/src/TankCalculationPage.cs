@@ -524,7 +524,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			double				factor = unit.ConvertUnit(1.0D, iSourceUnit, UnitList.GetUnitCodeFromHart(45,arg.Context));
 			// This is the conversion factor for one cubic length unit into the scaling unit, not a
 			// vessel volume. It depends on navigator.Ltm, which CalculateCurveFromTankData sets.
-			double				volTot = factor * factor * factor * unit.ConvertUnit(1.0D, 43, navigator.Ltm.ScalingUnit);
+			double				volTot = factor * factor * factor * unit.ConvertUnit(1.0D, UnitList.GetUnitCodeFromHart(43, arg.Context), navigator.Ltm.ScalingUnit);
 			// ScalingFormat is the number of decimals: 3 gives "0.000".
 			string				sFormat = "0." + new string('0', navigator.Ltm.ScalingFormat);
 			// Dokumentation drucken
