@@ -413,6 +413,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
                                     segment.SetProperty(TankSegment.Properties.TopWidth, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DT" + number)) * unitFactor).ToString());
                                 }
                                 break;
+                            default:
+                                continue;
                         }
                         segment.SetProperty(TankSegment.Properties.Height, (DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_H" + number)) * unitFactor).ToString());
                         segmented.Items.Add(segment);
@@ -454,7 +456,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
             UnitList unitList = p3Functions.GetUnitList(base.arg);
             int unitNo = unitList.UnitNo(this.navigator.tank.Unit);
             double lengthFactor = unitList.ConvertUnit(1.0, unitNo, UnitList.GetUnitCodeFromHart(0x2d, base.arg.Context));
-            double volumeFactor = (lengthFactor * lengthFactor * lengthFactor) * unitList.ConvertUnit(1.0, 0x2b, this.navigator.Ltm.ScalingUnit);
+            double volumeFactor = (lengthFactor * lengthFactor * lengthFactor) * unitList.ConvertUnit(1.0, UnitList.GetUnitCodeFromHart(0x2b, base.arg.Context), this.navigator.Ltm.ScalingUnit);
             string format = "0." + new string('0', this.navigator.Ltm.ScalingFormat);
             Documentation devDoc = new Documentation();
             devDoc.SetEnv(base.arg.Variables, new Parameters(), base.arg.Context, base.arg.Dictionary);
@@ -483,11 +485,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI {
                 this.saveFile.DefaultExt = this.tankFileExtension;
                 this.saveFile.Filter = string.Format("Tank|*.{0}|Table|*.txt", this.tankFileExtension);
                 if (this.saveFile.ShowDialog() == DialogResult.OK) {
-                    this.tankFile = this.saveFile.FileName;
-                    if (Path.GetExtension(this.tankFile) == ".txt") {
-                        this.saveTable(this.tankFile);
+                    if (Path.GetExtension(this.saveFile.FileName) == ".txt") {
+                        this.saveTable(this.saveFile.FileName);
                     }
                     else {
+                        this.tankFile = this.saveFile.FileName;
                         this.saveConfig(this.tankFile);
                     }
                 }
