@@ -163,10 +163,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                      }
                     else
                     {
-                        // A failed communication job shows the same message as a refused lock, but
-                        // onAsyncActionFinished is not called on this path.
+                        // A failed communication job shows the same message as a refused lock and
+                        // also finishes the action as failed.
                         if (step.Name == "stepUnlockInfo") arg.Context.SpecificFunctionContext.FdtExclamationBox(this.arg.Dictionary.Text("jdoe_sId_270"));
                         else arg.Context.SpecificFunctionContext.FdtExclamationBox(this.arg.Dictionary.Text("104"));
+                        onAsyncActionFinished(false);
                     }
 
                 }
