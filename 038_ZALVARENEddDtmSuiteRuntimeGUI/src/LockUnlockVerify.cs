@@ -404,9 +404,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     }
                     else
                     {
-                        // On a communication failure the user is warned, but onAsyncActionFinished
-                        // is not called, so the page gets no finished report here.
+                        // On a communication failure the user is warned and the action is reported
+                        // as finished without success.
                         arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("104"));
+                        onAsyncActionFinished(false);
                     }
                 }
 			}
