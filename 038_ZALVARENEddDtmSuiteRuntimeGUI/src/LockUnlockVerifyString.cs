@@ -253,8 +253,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
           }
           else
           {
-            // A failed communication result shows an error but never calls onAsyncActionFinished.
+            // A failed communication result shows an error and finishes the async action as failed.
             arg.Context.SpecificFunctionContext.FdtExclamationBox(arg.Dictionary.Text("104"));
+            base.onAsyncActionFinished(false);
           }
         }
       }
