@@ -27,9 +27,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             backGround = Graphics.FromImage(backPic);
             string strFileName;
             Point[] points = new Point[4];
-            // Unlike the other choices, this fallback has no Pages folder, so it is used only if
-            // no branch below matches.
-            strFileName = "PgFX_ADJ_3x08x_Lagertank.png";
+            // This fallback is used only if no branch below matches.
+            strFileName = "Pages\\PgFX_ADJ_3x08x_Lagertank.png";
 			DtmMethodArgument arg = new DtmMethodArgument(instData, context, dictionary);
 			P3PulsFlexFunctions fFlex = new P3PulsFlexFunctions();
             if (instData != null)
