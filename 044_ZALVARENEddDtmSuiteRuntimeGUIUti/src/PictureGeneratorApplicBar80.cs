@@ -37,13 +37,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             
             P3BarFunctions pFct = new P3BarFunctions();
 
-            bool isDif = pFct.IsElDif(args);
+            bool isDif = (this.instData != null) && pFct.IsElDif(args);
             bool isDif2 = pFct.IsDif(args);
 
             // A picture sensor type of 0 and any nonzero value select different sensor pictures
             // below.
-            int mSType = pFct.PictureSensorType(args, this.instData.GetVariable("SensorSystemInfoMaster_Type").ValueInt);
-            int sSType = pFct.PictureSensorType(args, this.instData.GetVariable("SensorSystemInfoSlave_Type").ValueInt);
+            int mSType = (this.instData != null) ? pFct.PictureSensorType(args, this.instData.GetVariable("SensorSystemInfoMaster_Type").ValueInt) : 0;
+            int sSType = (this.instData != null) ? pFct.PictureSensorType(args, this.instData.GetVariable("SensorSystemInfoSlave_Type").ValueInt) : 0;
             // Fallback used for application values without a case below.
             varValue = "PgBr_APP_5xx8x_Onlinehelp-1.png";
             if (this.instData != null)
