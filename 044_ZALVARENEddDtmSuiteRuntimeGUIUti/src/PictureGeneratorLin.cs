@@ -201,9 +201,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                                         curr = "PgFX_LIN_3x06x";
                                         break;
                                     case 4: //P3
-                                        // isvar is not null-checked in this case, unlike the BR
+                                        // isvar is null-checked in this case, as in the BR
                                         // case.
-                                        if (isvar.ValueInt == 25287)
+                                        if (isvar != null && isvar.ValueInt == 25287)
                                             curr = "PgPSWL_LIN_1x06x";
                                         else
                                             curr = "PgPS_LIN_1x06x";
