@@ -108,6 +108,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                     pictureName += "Universell_HART.png";
                     break;
             }
+            // Without a device prefix the default picture name stays complete.
+            if (pictureName.StartsWith("Pages\\Fuellstand_Universell.png"))
+                pictureName = "Pages\\Fuellstand_Universell.png";
             // Stores only the file name without the "Pages" folder.
             pictureFilename = Path.GetFileName(pictureName);
             Image pic = LoadPictureFile(pictPath, pictureName);
