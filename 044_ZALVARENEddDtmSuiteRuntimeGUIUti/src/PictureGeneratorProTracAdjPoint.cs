@@ -65,7 +65,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                     if (instData.GetVariable("XRayAdjustMode").ValueInt == 1)
                         page += "2";
                     else
-                        page += "2";
+                        page += "1";
                     break;
             }
 
