@@ -134,10 +134,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             int x5 = 422;
             if (instData != null)
             {
-                // Read from the main output first. For channel 2 it is replaced only inside the
-                // loop-current branch, so the flat-line branch below still uses this main-output
-                // value.
-                int gradientTypeMain = instData.GetVariable("MainCurrentOutput_Configuration_GradientType").ValueInt;
+                // Starts from the gradient type of the selected output, so the flat-line branch
+                // below follows the same output as the grid.
+                int gradientTypeMain = gradientType;
                 // A nonzero loop-current mode draws a ramp or V characteristic. Zero draws a flat
                 // line.
                 if (loopCurrentMode != 0)
