@@ -30,9 +30,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             string filename = "PgXX_Current_Grid.png";
             Point[] pointArray = new Point[4];
 
-            int currentType = instData.GetVariable("MainCurrentOutput_Configuration_ErrorCurrentType").ValueInt;
-            int loopCurrentMode = instData.GetVariable("LoopCurrentMode").ValueInt;
-            if (currentOutput == "2")
+            int currentType = instData?.GetVariable("MainCurrentOutput_Configuration_ErrorCurrentType").ValueInt ?? -1;
+            int loopCurrentMode = instData?.GetVariable("LoopCurrentMode").ValueInt ?? 0;
+            if (instData != null && currentOutput == "2")
             {
                 currentType = instData.GetVariable("AnalogChannel2_CurrentOutputData_ErrorCurrentType").ValueInt;
                 loopCurrentMode = instData.GetVariable("AnalogChannel2_LoopCurrentMode").ValueInt;
