@@ -20,9 +20,8 @@ namespace ZALVAREN.EddDtmSuite.sgControls
 			ref int outInch, 
 			ref int outInch16)
 		{		
-			// The sign is taken off and applied only to the feet part, so inches and sixteenths
-			// always come back non-negative; -0.5 gives feet 0, so the sign is lost whenever the
-			// whole feet are zero.
+			// The sign is taken off and applied to the feet part, or to the first non-zero smaller
+			// part when the whole feet are zero; -0.5 gives feet 0, inch -6.
 			int sign = (inFeet < 0.0)? -1 : 1;
 			inFeet = Math.Abs(inFeet);	// without sign
 
@@ -57,6 +56,11 @@ namespace ZALVAREN.EddDtmSuite.sgControls
 
 			// apply sign to feet value
 			outFeet = outFeet*sign;
+			if(outFeet == 0)
+			{
+				if(outInch != 0) outInch *= sign;
+				else outInch16 *= sign;
+			}
 		}
 
 	
@@ -70,11 +74,16 @@ namespace ZALVAREN.EddDtmSuite.sgControls
 		public static double MergeFeet(int feet, int inch, int inch16)
 		{
 			// calculate sign of result
-			double sign = (feet < 0)? -1 : 1;
+			double sign = (feet < 0 || (feet == 0 && (inch < 0 || (inch == 0 && inch16 < 0))))? -1 : 1;
 			feet = Math.Abs(feet);		// without sign
+			if(feet == 0)
+			{
+				inch = Math.Abs(inch);
+				inch16 = Math.Abs(inch16);
+			}
 
 			// Inches and sixteenths are added with the sign of feet, so callers must pass them
-			// non-negative; e.g. (-2, 6, 8) gives -(2 + 6.5/12) = -2.5417.
+			// non-negative unless feet is zero; e.g. (-2, 6, 8) gives -(2 + 6.5/12) = -2.5417.
 			return sign*(Math.Abs(feet) + (inch + (inch16/16.0))/12.0);
 		}
 	}
