@@ -56,7 +56,7 @@ namespace SilPrinter
 			key = key.OpenSubKey(@"Software\"+DtmVendor.Id+@"\"+DtmVendor.Id+@"DTM2");
 			if (key != null)
 			{
-				string path = key.GetValue("Path").ToString();
+				string path = Convert.ToString(key.GetValue("Path"));
 				key.Close();
 				if (path != "")
 				{
@@ -65,7 +65,7 @@ namespace SilPrinter
 					key = key.OpenSubKey(@"Software\"+DtmVendor.Id+@"\"+DtmVendor.Id+@"DTM2");
 					if (key != null)
 					{
-						string sLanguage = key.GetValue("language").ToString();
+						string sLanguage = Convert.ToString(key.GetValue("language"));
 						key.Close();
 						try
 						{
@@ -427,6 +427,8 @@ namespace SilPrinter
 			XmlElement xmlVerification = silDocument.SelectSingleNode("Verification") as XmlElement;
 			if (xmlVerification == null)
 				return;
+			if (dictionary == null || sPicturePath == null)
+				return;
 			// Sprache setzen
 			int language;
 			try
@@ -511,10 +513,9 @@ namespace SilPrinter
 				XmlElement safeParamsElement = xmlVerification.SelectSingleNode("SafeParams") as XmlElement;
 				if (safeParamsElement != null)
 				{
-					// The loop ends at the first child that is not an element, because "as
-					// XmlElement" then yields null, so a comment or text node between entries
-					// hides every entry after it.
-					for (XmlElement safeItem = safeParamsElement.FirstChild as XmlElement; safeItem != null; safeItem = safeItem.NextSibling as XmlElement)
+					// Only element children are visited, so a comment or text node between
+					// entries is skipped.
+					foreach (XmlElement safeItem in safeParamsElement.SelectNodes("*"))
 					{
 						string pId = safeItem.GetAttribute("ParamId");
 						string pName = safeItem.GetAttribute("Name");
@@ -569,12 +570,12 @@ namespace SilPrinter
 					renderTable.Cells[0, 2].Text = dictionary.Text("5327"); // value
 					// NonSafeParameter
 					iRow = 1;
-					// The version table is filled the same way as the SIL table. The same
-					// empty-entry skip applies, and it also ends at the first non-element child.
+					// The version table is filled like the SIL table, with the same empty-entry skip
+					// and only element children visited.
 					XmlElement nonSafeParamsElement = xmlVerification.SelectSingleNode("NonSilParams") as XmlElement;
 					if (nonSafeParamsElement != null)
 					{
-						for (XmlElement rootElement = nonSafeParamsElement.FirstChild as XmlElement; rootElement != null; rootElement = rootElement.NextSibling as XmlElement)
+						foreach (XmlElement rootElement in nonSafeParamsElement.SelectNodes("*"))
 						{
 							string pId = rootElement.GetAttribute("ParamId");
 							string pName = rootElement.GetAttribute("Name");
