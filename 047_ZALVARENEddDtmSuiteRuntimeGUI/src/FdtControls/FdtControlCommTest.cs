@@ -445,11 +445,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
 		private void cmdUpload_Click(object sender, EventArgs e)
 		{
+            if (pNr == null)
+                return;
             StartUpload();
         }
 
 		private void cmdDownload_Click(object sender, EventArgs e)
 		{
+			if(pNr==null)
+				return;
 			StartDownload();
 		}
 
