@@ -763,6 +763,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 			// the animation below.
 			this.panelAssistent.Width = this.Width;
 			this.panelAssistent.Height = this.Height - panelHeader.Height;
+            // A reused assistant is still hooked from its first start, so its handlers are removed
+            // before being added again.
+            assistent.OnAssistentFinished -= new Assistent2BaseControl.OnAssistentFinishedEvent(assistent_OnAssistentFinished);
+            assistent.OnAction -= new Assistent2BaseControl.OnActionEvent(assistent_OnAction);
+            assistent.OnStartCommJob -= new Assistent2BaseControl.OnStartCommJobEvent(assistent_OnStartCommJob);
             assistent.OnAssistentFinished += new Assistent2BaseControl.OnAssistentFinishedEvent(
                 assistent_OnAssistentFinished);
             assistent.OnAction += new Assistent2BaseControl.OnActionEvent(
