@@ -44,9 +44,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
             }
             catch (Exception e)
             {
-                // A failure, such as int.Parse on a bad count, leaves a partly built tree.
-                // EndUpdate still runs and events are still switched back on.
+                // A failure, such as int.Parse on a bad count, empties the tree and drops the
+                // old selection. EndUpdate still runs and events are still switched back on.
                 Debug.WriteLine(e.Message, "Error in MainView.buildTree");
+                treeView1.Nodes.Clear();
+                selNode = null;
             }
             finally
             {
