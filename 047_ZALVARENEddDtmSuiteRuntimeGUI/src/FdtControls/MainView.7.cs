@@ -590,12 +590,13 @@ private bool initialize()
 
             // Stored as the share of panelParameter lying below the splitter, e.g. height 400 and
             // splitter at 300 give (400-300)*100/400 = 25. Integer division truncates, and a panel
-            // height of zero would throw DivideByZeroException.
-            int splitterPositionBottomPercent = ((((this.panelParameter.Height - this.iSplitterPositionBottom) * 100) / this.panelParameter.Height));
+            // height of zero gives 0 and skips saving.
+            int splitterPositionBottomPercent = this.panelParameter.Height != 0 ? ((((this.panelParameter.Height - this.iSplitterPositionBottom) * 100) / this.panelParameter.Height)) : 0;
             // The new percent is compared with the stored pixel value, not the stored percent, so
-            // settings are saved whenever the two numbers differ. UserSettings is dereferenced
-            // here without the null check used in initialize.
-            if (context.SpecificFunctionContext.StartOptions.UserSettings.SplitterPositionBottomPx != splitterPositionBottomPercent)
+            // settings are saved whenever the two numbers differ. Without UserSettings nothing
+            // is saved, as in initialize.
+            if (context.SpecificFunctionContext.StartOptions.UserSettings != null && this.panelParameter.Height != 0
+                && context.SpecificFunctionContext.StartOptions.UserSettings.SplitterPositionBottomPx != splitterPositionBottomPercent)
             {
                 context.SpecificFunctionContext.StartOptions.UserSettings.SplitterPositionPercent = splitterPositionBottomPercent;
                 context.SpecificFunctionContext.StartOptions.UserSettings.SplitterPositionBottomPx = this.iSplitterPositionBottom;
