@@ -218,11 +218,14 @@ namespace Gui.Tests
         {
             dtm = frame.StartNew("ZALVAREN.EddDtmSuite.Dtm", "dtm1", "98", type, type, "planningEngineer", 1033);
             Assert.True(frame.Connect(dtm, DeviceStandIn.DeviceBus.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../Core.Tests/TestData", busFile))));
+            frame.DialogAnswer = "<FDT xmlns=\"x-schema:FDTUserMessageSchema.xml\"><FDTUserMessage resultMessage=\"buttonYes\"/></FDT>";
             Control view = ((GenericControl)UserInterfaceHost.Open(dtm, 9, frame.NewInvokeId())).InnerControl;
             // the page may be built anew after the identification: the value box is looked up each time
             Func<string> shown = () => Find<ZALVAREN.EddDtmSuite.sgControls.sgTextBox>(view, distanceBox).CurrentValue;
             Assert.True(Frame.WaitFor(() => shown() == distance, 30000), string.Join("\n", frame.Events));
             Assert.Equal(linPercent, Find<ZALVAREN.EddDtmSuite.Runtime.Controls.BarGraphH.BargraphH>(view, "bargraphPercent").CurrentValue);
+            // started alone, the view asked whether to read the device or write the data set
+            Assert.Contains(frame.Events, e => e.StartsWith("UserDialog"));
         }
 
         // A page's device job blocks the view while it runs and frees it when its result comes: a Comtest transfer

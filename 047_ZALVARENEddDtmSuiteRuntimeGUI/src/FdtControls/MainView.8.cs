@@ -286,13 +286,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                             {
                                 if (asyncResult.Success != (byte)CommServiceResult.Results.Error)
                                 {
-                                    // isServiceView can only become false when fdtAppId is 9 or 6.
+                                    // isServiceView can only become false when fdtAppId is 9 or 6
+                                    // and a screen with id 1 or 12 is running.
                                     // When it is false, the equal check dialog is skipped and the
                                     // else branch below goes to echo upload or to running.
                                     bool isServiceView = true;
                                     string runningJaldetoProcesses = base.sendMessageToBoString("GetRunningGuiList", "");
-                                    if (runningJaldetoProcesses.IndexOf("1" + ",", 0) != 0 ||
-                                        runningJaldetoProcesses.IndexOf("12" + ",", 0) != 0)
+                                    if (("," + runningJaldetoProcesses).IndexOf(",1,", 0) >= 0 ||
+                                        ("," + runningJaldetoProcesses).IndexOf(",12,", 0) >= 0)
                                         if (fdtAppId == 9 || fdtAppId == 6)
                                             isServiceView = false;
                                     // The offline and device data are compared only when the
