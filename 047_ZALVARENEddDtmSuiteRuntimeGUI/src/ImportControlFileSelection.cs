@@ -522,7 +522,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 			// Both converted and directly read files must carry SubDeviceType; it is used further
 			// down to build importSubId.
-			if (instVariables.GetVariable("SubDeviceType").ValueStr == null)
+			if (instVariables.GetVariable("SubDeviceType") == null || instVariables.GetVariable("SubDeviceType").ValueStr == null)
 			{
 				this.arg.Context.SpecificFunctionContext.FdtExclamationBox(this.arg.Dictionary.Text("3337"));
 				return;
