@@ -94,8 +94,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 
             internal bool Read(byte[] data, ref int idx)
             {
-                // An echo needs 34 bytes, but this check covers only 23 of them.
-                if (idx + 22 >= data.Length)
+                // An echo needs 34 bytes, and all of them are checked first.
+                if (idx + 33 >= data.Length)
                     return false;
                 
                 this.Id = (ushort)DtmLibrary.ByteArray.BytesToLongVVO3(data, idx, 2, false);
