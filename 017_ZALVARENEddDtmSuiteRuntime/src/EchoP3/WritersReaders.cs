@@ -537,8 +537,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 
       internal bool Read(byte[] data, ref int idx)
       {
-        // An echo takes 34 bytes, but only 23 following bytes are checked before reading.
-        if (idx + 22 >= data.Length)
+        // An echo takes 34 bytes, and all of them are checked before reading.
+        if (idx + 33 >= data.Length)
           return false;
 
         Id = (ushort)ByteArray.BytesToLongVVO3(data, idx, 2, false);
@@ -629,8 +629,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
     public override bool Read(byte[] data, ref int idx)
     {
       // next parameter to read are tlv header, type is already read, length badly needed for check
-      // need at least 23 bytes additional in data for header, if not == nok
-      if (idx + 23 >= data.Length)
+      // need all 30 header bytes in data, if not == nok
+      if (idx + 29 >= data.Length)
         return false;
 
       Version = data[idx++];
