@@ -84,6 +84,33 @@ namespace EchoTrend.Tests
         }
 
         [Fact]
+        public void EchoFileWithDeviceVersionButNoDtmVersionIsReadBack()
+        {
+            string dir = newFolder();
+            try
+            {
+                EchoFileV2 file = new EchoFileV2();
+                file.Filepath = dir;
+                file.Filename = "echo";
+                file.Version = EchoFileBase.CurrentFileVersionP2;
+                file.SensorInfo.SerialNumber = "12345678";
+                file.SensorInfo.DeviceVersion = "1.2.3";
+                file.FileInfo.Comment = "filling";
+                Assert.True(file.Create());
+                file.Close();
+
+                EchoFileV2 read = new EchoFileV2();
+                read.Filepath = dir;
+                read.Filename = "echo";
+                Assert.True(read.Open());
+                read.Close();
+                Assert.Equal("1.2.3", read.SensorInfo.DeviceVersion);
+                Assert.Equal("filling", read.FileInfo.Comment);
+            }
+            finally { Directory.Delete(dir, true); }
+        }
+
+        [Fact]
         public void EchoFileOfNewerVersionIsRefused()
         {
             string dir = newFolder();
