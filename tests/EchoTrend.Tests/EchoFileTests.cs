@@ -111,6 +111,39 @@ namespace EchoTrend.Tests
         }
 
         [Fact]
+        public void ShotAddedAfterCloseIsAppendedToTheEchoFile()
+        {
+            string dir = newFolder();
+            try
+            {
+                EchoFileV2 file = new EchoFileV2();
+                file.Filepath = dir;
+                file.Filename = "echo";
+                file.Version = EchoFileBase.CurrentFileVersionP2;
+                Assert.True(file.Create());
+                for (int i = 0; i < 2; i++)
+                {
+                    EchoShot shot = new EchoShot();
+                    shot.DateValue = 45000 + i;
+                    shot.Items[(int)EchoShot.EchoShotItems.Distanz] = new EchoShotItem(EchoShot.EchoShotItems.Distanz) { Data = 3.25 + i };
+                    Assert.True(file.AddShot(shot));
+                    file.Close();
+                }
+
+                EchoFileV2 read = new EchoFileV2();
+                read.Filepath = dir;
+                read.Filename = "echo";
+                Assert.True(read.Open());
+                Assert.Equal(2, read.Length);
+                EchoShot back = read.GetEchoShotFromIndex(1);
+                read.Close();
+                Assert.Equal(45001, back.DateValue);
+                Assert.Equal(4.25, (double)back.GetItemData((int)EchoShot.EchoShotItems.Distanz));
+            }
+            finally { Directory.Delete(dir, true); }
+        }
+
+        [Fact]
         public void EchoFileOfNewerVersionIsRefused()
         {
             string dir = newFolder();
