@@ -428,7 +428,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             // Only a full success of the last packet that was checked returns the device name; a
             // partial success is reported as an error carrying lastError.
-            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK && Success)
             {
                 CsrUpDownload specificData = new CsrUpDownload();
                 specificData.DeviceName = deviceName;
