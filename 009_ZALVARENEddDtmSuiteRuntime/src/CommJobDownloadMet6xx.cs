@@ -1028,7 +1028,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             // Status 0 reports the device name; any other status returns the status and lastError
             // as error info.
-            if (commStatus == 0)
+            if (commStatus == 0 && Success)
             {
                 CsrUpDownload sd = new CsrUpDownload();
                 sd.DeviceName = deviceName;
