@@ -236,7 +236,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             // A partial success of the last packet is reported through ErrInfo and not through
             // SpecificData.
-            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK && Success)
             {
                 CsrUpDownload specificData = new CsrUpDownload();
                 specificData.DeviceName = deviceName;
