@@ -594,10 +594,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 		public override void GetSpecificData(ref CommServiceResult res)
 		{
-			// A commStatus of zero returns the device name; any other value returns the status
-			// code together with lastError. Failures that never set commStatus also take the zero
-			// branch.
-			if (commStatus == 0 ) {
+			// A commStatus of zero returns the device name; any other value, or a failure that
+			// never set commStatus, returns the status code together with lastError.
+			if (commStatus == 0 && Success) {
 				CsrUpDownload data = new CsrUpDownload ();
 				data.DeviceName = deviceName;
 				res.SpecificData = data;
