@@ -214,6 +214,17 @@ namespace Core.Tests
             Assert.Contains("deviceTag=\"LT-300\"", result);     // an empty event history of this device
         }
 
+        // A request status the job does not know ends the job with an error instead of polling the finished packet forever.
+        [Fact]
+        public void EventListEndsWithAnErrorOnARequestStatusItDoesNotKnow()
+        {
+            IDtm dtm = OnlineP3();
+            p3Bus.Devices[0].SetG3(22, "VU16;VU8", "0;3");
+
+            string result = Result(StartJob(dtm, CommJob.JobTypes.eventList, "<EventList/>"));
+            Assert.Contains("Success=\"0\"", result);
+        }
+
         [Fact]
         public void EchoCurveIsUploadedFromTheDevice()
         {
