@@ -91,7 +91,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
 
             // Only names listed in the switch have a simulation switch; all other names go
-            // straight through the general status mapping with "0".
+            // straight through the general status mapping with the passed status string.
             if (SimuVarName != "")
             {
                 XmlElement SimuVar = (XmlElement)dynVarList.SelectSingleNode("DynValues/DynVal[@name=\"" + SimuVarName + "\"]");
@@ -115,7 +115,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 }
             } 
             else
-                irgrepStat = PaOutStatusToVvoStatus(irgrepStat);
+                irgrepStat = PaOutStatusToVvoStatus(statStr);
 
             return irgrepStat;
         }
