@@ -75,8 +75,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     break;
             }
             // An unknown block name, or a measuring type other than puls or flex, leaves SimuName
-            // empty; the result then comes from PaOutStatusToVvoStatus("0") rather than from any
-            // simulation flag.
+            // empty; the result then comes from PaOutStatusToVvoStatus(statStr) rather than from
+            // any simulation flag.
             if (SimuName != "")
             {
                 // The lookup name comes only from the fixed table above, never from AIFBName
@@ -88,7 +88,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         ValueStr = "8";
             }
             else
-                ValueStr = PaOutStatusToVvoStatus(ValueStr);
+                ValueStr = PaOutStatusToVvoStatus(statStr);
 
             return ValueStr;
         }
@@ -178,7 +178,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     }
             }
             else
-                ValueStr = PaOutStatusToVvoStatus(ValueStr);
+                ValueStr = PaOutStatusToVvoStatus(statStr);
 
             return ValueStr;
         }
