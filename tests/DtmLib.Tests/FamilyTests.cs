@@ -40,6 +40,14 @@ namespace DtmLib.Tests
         }
 
         [Fact]
+        public void SixDigitMetDeviceIdGivesItsThreeDigitNumber()
+        {
+            ZalvarenSubDeviceId met = new ZalvarenSubDeviceId("161391");
+            Assert.Equal("391", met.DeviceTypeNo);
+            Assert.Equal("160391", met.SubId);
+        }
+
+        [Fact]
         public void P3PlatformAndVvo3IndexFollowTheDeviceId()
         {
             Assert.True(P3Functions.IsBar("81180"));
