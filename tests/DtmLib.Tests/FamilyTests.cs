@@ -81,6 +81,15 @@ namespace DtmLib.Tests
         }
 
         [Fact]
+        public void PaOutputWithoutSimulationSwitchKeepsTheDeviceStatus()
+        {
+            System.Xml.XmlDocument dynVarList = new System.Xml.XmlDocument();
+            dynVarList.LoadXml("<DynValues/>");
+            P3FmcwFunctions f = new P3FmcwFunctions();
+            Assert.Equal("8", f.PaOutSimulationToVvoStatus(arg("12169", data()), dynVarList, "PA_TB1_SecondaryValue2_Value", "99"));
+        }
+
+        [Fact]
         public void FlexProbeKindFollowsTheProbeTypeRange()
         {
             P3PulsFlexFunctions f = new P3PulsFlexFunctions();
