@@ -240,9 +240,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		public override bool ValidatePage()
 		{
 			// The 0% box holds the empty-tank distance and the 100% box the full-tank distance;
-			// float.Parse throws here on empty or non-numeric text, because nothing catches it.
-			float hDist = float.Parse(this.sgTextBoxDistanzB.CurrentValue);
-			float lDist = float.Parse(this.sgTextBoxDistanzA.CurrentValue);
+			// empty or non-numeric text rejects the page.
+			float hDist;
+			float lDist;
+			if (!float.TryParse(this.sgTextBoxDistanzB.CurrentValue, out hDist) || !float.TryParse(this.sgTextBoxDistanzA.CurrentValue, out lDist))
+				return false;
 
 			ltm.AdjDist0 = hDist;
 			ltm.AdjDist100 = lDist;
