@@ -71,8 +71,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// Both fields are parsed before either is rewritten, because writing CurrentValue can
 			// raise the text boxes' own ValueChanged handlers and update the tank manager's scale
 			// values.
-			double Max=System.Double.Parse(this.sgTextBoxScaleMax.CurrentValue);
-			double Min=System.Double.Parse(this.sgTextBoxScaleMin.CurrentValue);
+			// An empty or non-numeric field leaves both fields as they are.
+			double Max, Min;
+			if (!System.Double.TryParse(this.sgTextBoxScaleMax.CurrentValue, out Max) || !System.Double.TryParse(this.sgTextBoxScaleMin.CurrentValue, out Min))
+				return;
 
 			// Builds a .NET custom format with one zero per decimal place, so CurrentValueId is
 			// used as the decimal count: 2 gives "0.00" and 12.5 shows as "12.50"; 0 gives "0.",
@@ -86,12 +88,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		private void sgTextBoxScaleMax_ValueChanged(object sender, System.EventArgs e)
 		{
 			// The 100 % value is parsed as float, while the format handler parses it as double.
-			ltm.Scale100=float.Parse(this.sgTextBoxScaleMax.CurrentValue);
+			float f100;
+			if (float.TryParse(this.sgTextBoxScaleMax.CurrentValue, out f100))
+				ltm.Scale100=f100;
 		}
 
 		private void sgTextBoxScaleMin_ValueChanged(object sender, System.EventArgs e)
 		{
-			ltm.Scale0=float.Parse(this.sgTextBoxScaleMin.CurrentValue);
+			float f0;
+			if (float.TryParse(this.sgTextBoxScaleMin.CurrentValue, out f0))
+				ltm.Scale0=f0;
 		}
 		#endregion
 
