@@ -507,13 +507,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				saveFile.Filter = string.Format( "Tank|*.{0}|Table|*.txt", tankFileExtension);
 				if (saveFile.ShowDialog() == DialogResult.OK)
 				{
-					tankFile = saveFile.FileName;
 					// A ".txt" name exports the level/volume table; any other name saves the tank
-					// definition.
-					if (Path.GetExtension(tankFile) == ".txt")
-						saveTable(tankFile);
+					// definition and becomes the file of a later plain save.
+					if (Path.GetExtension(saveFile.FileName) == ".txt")
+						saveTable(saveFile.FileName);
 					else
+					{
+						tankFile = saveFile.FileName;
 						saveConfig(tankFile);
+					}
 				}
 			}
 		}
@@ -770,6 +772,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 										(DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DT" + i.ToString("00"))) * iUnitFactor).ToString());
 								}
 								break;
+							default :
+								continue;
 						}
 						seg.SetProperty(TankSegment.Properties.Height, 
 							(DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_H" + i.ToString("00"))) * iUnitFactor).ToString());
