@@ -457,6 +457,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			if (match == LinTable.Matching.AtXPt)
 			{
 				ltm.DeleteTablePoint(ptIdx);
+				// Rows behind the deleted point now refer to one index lower in ltm.ScaledTable.
+				bool oldNoRefresh = bNoRefresh;
+				bNoRefresh = true;
+				foreach (DataRow rowLoop in ((DataTable)sender).Rows)
+				{
+					if (rowLoop != e.Row && rowLoop.RowState != DataRowState.Deleted
+						&& rowLoop["Id"] != System.DBNull.Value && (int)rowLoop["Id"] > ptIdx)
+						rowLoop["Id"] = (int)rowLoop["Id"] - 1;
+				}
+				if (!oldNoRefresh)
+					bNoRefresh = false;
 
 				// After deleting a point the fill height at 100% can exceed the vessel height, so
 				// the vessel height is raised to keep VesselH at least Adj100Height.
