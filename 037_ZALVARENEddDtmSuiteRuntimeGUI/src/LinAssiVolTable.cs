@@ -787,6 +787,17 @@ public class LinAssiVolTable : AssistentPageBase
 		if (found == LinTable.Matching.AtXPt)
         {
 			ltm.DeleteTablePoint(iPos);
+			// Rows behind the deleted point now refer to one index lower in ltm.ScaledTable.
+			bool oldNoRefresh = bNoRefresh;
+			bNoRefresh = true;
+			foreach (DataRow rowLoop in ((DataTable)sender).Rows)
+			{
+				if (rowLoop != e.Row && rowLoop.RowState != DataRowState.Deleted
+					&& rowLoop["Id"] != System.DBNull.Value && (int)rowLoop["Id"] > iPos)
+					rowLoop["Id"] = (int)rowLoop["Id"] - 1;
+			}
+			if (!oldNoRefresh)
+				bNoRefresh = false;
 
             // Höhenkorrektur (wenn nötig)
             if (ltm.VesselH - ltm.Adj100Height < 0.0f)
