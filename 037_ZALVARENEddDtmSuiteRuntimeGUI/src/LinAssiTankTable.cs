@@ -542,6 +542,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			if (svmatch == LinTable.Matching.AtXPt)
 			{
 				ltm.DeleteTablePoint(Id);
+				// Rows behind the deleted point now refer to one index lower in ltm.ScaledTable.
+				bool oldNoRefresh = bNoRefresh;
+				bNoRefresh = true;
+				foreach (DataRow rowLoop in ((DataTable)sender).Rows)
+				{
+					if (rowLoop != e.Row && rowLoop.RowState != DataRowState.Deleted
+						&& rowLoop["Id"] != System.DBNull.Value && (int)rowLoop["Id"] > Id)
+						rowLoop["Id"] = (int)rowLoop["Id"] - 1;
+				}
+				if (!oldNoRefresh)
+					bNoRefresh = false;
 				// After a point is removed the vessel may end below the 100 % adjustment height;
 				// the height is then recomputed from the maximum distance.
 				if (ltm.VesselH - ltm.Adj100Height < 0)
