@@ -497,6 +497,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if(bFound == LinTable.Matching.AtXPt)
             {
                 ltm.DeleteTablePoint(id);
+                // Rows behind the deleted point now refer to one index lower in ltm.ScaledTable.
+                bool oldNoRefresh = bNoRefresh;
+                bNoRefresh = true;
+                foreach (DataRow rowLoop in ((DataTable)sender).Rows)
+                {
+                    if (rowLoop != e.Row && rowLoop.RowState != DataRowState.Deleted
+                        && rowLoop["Id"] != System.DBNull.Value && (int)rowLoop["Id"] > id)
+                        rowLoop["Id"] = (int)rowLoop["Id"] - 1;
+                }
+                if (!oldNoRefresh)
+                    bNoRefresh = false;
             }
             ShowPicture();
         }
