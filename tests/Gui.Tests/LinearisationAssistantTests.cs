@@ -213,6 +213,36 @@ namespace Gui.Tests
             }
         }
 
+        // Percent table: after a row is deleted, an edit of the last row changes the last point of the
+        // shrunk table.
+        [Fact]
+        public void PercentTableEditAfterDeletingARowChangesTheLastPoint()
+        {
+            DtmMethodArgument arg = Arg();
+            LinearizationNavigator nav = new LinearizationNavigator(arg, "StartLinearizationAssistent");
+            nav.Initialize(arg);
+            nav.LinearizationMode = (int)LinearizationNavigator.LinTableMode.PercentTable;
+            nav.NextStep(arg);
+            Assert.Equal("percTable", nav.CurrentStep.Name);
+            for (int i = 0; i < 4; i++)
+                nav.Ltm.AddScaledTablePoint(0.5f * i, i);
+            using (Form host = new Form { Width = 1000, Height = 800 })
+            {
+                host.Show();
+                AssistentPageBase page = Page(nav, arg, host);
+                Assert.IsType<LinAssiPercentTable>(page);
+                System.Data.DataTable table = Find<DataGridWithVertScrollBar>(page, "dataGrid1").DataTableSource;
+                var pts = nav.Ltm.ScaledTable.Pts;
+                int count = pts.Count;
+                Assert.True(count >= 3);
+                table.Rows[1].Delete();
+                Assert.Equal(count - 1, pts.Count);
+                table.Rows[table.Rows.Count - 1][1] = 5.0;
+                Assert.Equal(count - 1, pts.Count);
+                Assert.Equal(5f, pts[pts.Count - 1].Y);
+            }
+        }
+
         // Print on the table step of the tank calculation: the tank document is written and the
         // viewer ViewAndPrint, found in the context's viewer path, is started with it.
         [Fact]
