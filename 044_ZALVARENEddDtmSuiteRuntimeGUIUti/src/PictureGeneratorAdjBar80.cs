@@ -34,12 +34,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
             DtmMethodArgument arg = new DtmMethodArgument(instData, context, dictionary);
             P3BarFunctions fBar = new P3BarFunctions();
-            bool isElDif = fBar.IsElDif(arg);
+            bool isElDif = (instData != null) && fBar.IsElDif(arg);
             bool isDif = fBar.IsDif(arg);
-            // These calls use instData before the null check below, so instData must be set before
-            // this runs.
-            int iMaster = fBar.PictureSensorType(arg, instData.GetVariable("SensorSystemInfoMaster_Type").ValueInt);
-            int iSlave = fBar.PictureSensorType(arg, instData.GetVariable("SensorSystemInfoSlave_Type").ValueInt);
+            int iMaster = (instData != null) ? fBar.PictureSensorType(arg, instData.GetVariable("SensorSystemInfoMaster_Type").ValueInt) : 0;
+            int iSlave = (instData != null) ? fBar.PictureSensorType(arg, instData.GetVariable("SensorSystemInfoSlave_Type").ValueInt) : 0;
 
             strFileName = "PgBr_ADJ_5xx8x_Onlinehelp-1.png";
 
