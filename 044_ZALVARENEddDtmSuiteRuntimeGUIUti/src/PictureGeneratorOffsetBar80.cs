@@ -28,7 +28,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 			DtmMethodArgument dtmMethodArg = new DtmMethodArgument(instData, context, dictionary);
 			P3BarFunctions p3BarFunctions = new P3BarFunctions();
 
-			bool isElDif = p3BarFunctions.IsElDif(dtmMethodArg);
+			bool isElDif = (instData != null) && p3BarFunctions.IsElDif(dtmMethodArg);
 			bool isDif = p3BarFunctions.IsDif(dtmMethodArg);
 						
 			tmpPicName = "PgBr_Lagekorrektur_5xxxx.png";
