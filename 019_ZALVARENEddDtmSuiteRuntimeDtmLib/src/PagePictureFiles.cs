@@ -19,10 +19,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             DtmMethodArgument dtmArguments = new DtmMethodArgument(instData, context, null);
             P3BarFunctions p3BarFunctions = new P3BarFunctions();
-            bool isElDif = p3BarFunctions.IsElDif(dtmArguments);
+            bool isElDif = (instData != null) && p3BarFunctions.IsElDif(dtmArguments);
             bool isDif = p3BarFunctions.IsDif(dtmArguments);
-            int sensorTypeMaster = p3BarFunctions.PictureSensorType(dtmArguments, instData.GetVariable("SensorSystemInfoMaster_Type").ValueInt);
-            int sensorTypeSlave = p3BarFunctions.PictureSensorType(dtmArguments, instData.GetVariable("SensorSystemInfoSlave_Type").ValueInt);
+            int sensorTypeMaster = (instData != null) ? p3BarFunctions.PictureSensorType(dtmArguments, instData.GetVariable("SensorSystemInfoMaster_Type").ValueInt) : 0;
+            int sensorTypeSlave = (instData != null) ? p3BarFunctions.PictureSensorType(dtmArguments, instData.GetVariable("SensorSystemInfoSlave_Type").ValueInt) : 0;
 
             if (instData != null)
             {
@@ -402,10 +402,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             DtmMethodArgument dtmArguments = new DtmMethodArgument(instData, context, null);
             P3BarFunctions p3BarFunctions = new P3BarFunctions();
-            bool isElDif = p3BarFunctions.IsElDif(dtmArguments);
+            bool isElDif = (instData != null) && p3BarFunctions.IsElDif(dtmArguments);
             bool isDif = p3BarFunctions.IsDif(dtmArguments);
-            int sensorTypeMaster = p3BarFunctions.PictureSensorType(dtmArguments, instData.GetVariable("SensorSystemInfoMaster_Type").ValueInt);
-            int sensorTypeSlave = p3BarFunctions.PictureSensorType(dtmArguments, instData.GetVariable("SensorSystemInfoSlave_Type").ValueInt);
+            int sensorTypeMaster = (instData != null) ? p3BarFunctions.PictureSensorType(dtmArguments, instData.GetVariable("SensorSystemInfoMaster_Type").ValueInt) : 0;
+            int sensorTypeSlave = (instData != null) ? p3BarFunctions.PictureSensorType(dtmArguments, instData.GetVariable("SensorSystemInfoSlave_Type").ValueInt) : 0;
 
             if (instData != null)
             {
@@ -1298,7 +1298,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             DtmMethodArgument dtmArguments = new DtmMethodArgument(instData, context, null);
             P3BarFunctions p3BarFunctions = new P3BarFunctions();
-            bool isElDif = p3BarFunctions.IsElDif(dtmArguments);
+            bool isElDif = (instData != null) && p3BarFunctions.IsElDif(dtmArguments);
             bool isDif = p3BarFunctions.IsDif(dtmArguments);
 
             if (instData != null)
