@@ -1557,7 +1557,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         if (instData.GetVariable("XRayAdjustMode").ValueInt == 1)
                             stdAdj += "2";
                         else
-                            stdAdj += "2";
+                            stdAdj += "1";
                         break;
                     }
             }
