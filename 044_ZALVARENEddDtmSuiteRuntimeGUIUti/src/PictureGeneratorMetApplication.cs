@@ -34,8 +34,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             // source image is scaled to the same frame.
             Bitmap tempBitmap = new Bitmap(standardPictureWidth, standardPictureHeight);
             Graphics g = Graphics.FromImage(tempBitmap);
-            // Fallback for unknown device types; it is a complete file name, so appending a suffix
-            // below yields a name that carries a second ".png" part.
+            // Fallback for unknown device types; it is a complete file name and is restored after
+            // the suffix switches below.
             string pictureName = "Pages\\Fuellstand_Universell.png";
             string DevTypeId;
            
@@ -302,6 +302,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                     pictureName += "Fuellstand_Universell.png";
                     break;
             }
+            // Without a device prefix the default picture name stays complete.
+            if (pictureName.StartsWith("Pages\\Fuellstand_Universell.png"))
+                pictureName = "Pages\\Fuellstand_Universell.png";
             // Keeps only the file name, such as "PgMET391_App_Fuellstand_5xxxx.png", without the
             // "Pages" folder.
             pictureFilename = Path.GetFileName(pictureName);
