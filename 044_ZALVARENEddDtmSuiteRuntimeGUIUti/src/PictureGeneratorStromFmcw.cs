@@ -116,9 +116,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             int x5 = 422;
             if (instData != null)
             {
-                // Main-output value. It is replaced for channel 2 only when loop current is on, so
-                // the flat-line branch uses this value.
-                int gradientTypeMain = instData.GetVariable("MainCurrentOutput_Configuration_GradientType").ValueInt;
+                // Starts from the gradient type of the selected output, so the flat-line branch
+                // below follows the same output as the grid.
+                int gradientTypeMain = gradientType;
                 if (loopCurrentMode != 0)
                 {
                     int fixCurrent = instData.GetVariable("MainCurrentOutput_Configuration_MinCurrent").ValueInt;
