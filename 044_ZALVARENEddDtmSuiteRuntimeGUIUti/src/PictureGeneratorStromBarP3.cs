@@ -41,12 +41,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             // Default trace of four points. It stays in use whenever no branch below replaces it.
             Point[] pointArray = new Point[4];
 
-            int currentType = instData.GetVariable("MainCurrentOutput_Configuration_ErrorCurrentType").ValueInt;
-            int loopCurrentMode = instData.GetVariable("LoopCurrentMode").ValueInt;
-            int gradientType = instData.GetVariable("MainCurrentOutput_Configuration_GradientType").ValueInt;
+            int currentType = instData?.GetVariable("MainCurrentOutput_Configuration_ErrorCurrentType").ValueInt ?? -1;
+            int loopCurrentMode = instData?.GetVariable("LoopCurrentMode").ValueInt ?? 0;
+            int gradientType = instData?.GetVariable("MainCurrentOutput_Configuration_GradientType").ValueInt ?? -1;
             // For channel 2 all three selectors are re-read from the AnalogChannel2 variables, so
             // later steps never mix values from the two outputs.
-            if (this.currentOutput == "2")
+            if (instData != null && this.currentOutput == "2")
             {
                 currentType = instData.GetVariable("AnalogChannel2_CurrentOutputData_ErrorCurrentType").ValueInt;
                 loopCurrentMode = instData.GetVariable("AnalogChannel2_LoopCurrentMode").ValueInt;
