@@ -31,11 +31,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             string filename = "PgXX_Current_Grid.png";
             Point[] pointArray = new Point[4];
 
-            int currentType = instData.GetVariable("MainCurrentOutput_Configuration_ErrorCurrentType").ValueInt;
-            int loopCurrentMode = instData.GetVariable("LoopCurrentMode").ValueInt;
-            int gradientType = instData.GetVariable("MainCurrentOutput_Configuration_GradientType").ValueInt;
+            int currentType = instData?.GetVariable("MainCurrentOutput_Configuration_ErrorCurrentType").ValueInt ?? -1;
+            int loopCurrentMode = instData?.GetVariable("LoopCurrentMode").ValueInt ?? 0;
+            int gradientType = instData?.GetVariable("MainCurrentOutput_Configuration_GradientType").ValueInt ?? -1;
             // All three selectors are re-read together so the two channels are never mixed.
-            if (currentOutput == "2")
+            if (instData != null && currentOutput == "2")
             {
                 currentType = instData.GetVariable("AnalogChannel2_CurrentOutputData_ErrorCurrentType").ValueInt;
                 loopCurrentMode = instData.GetVariable("AnalogChannel2_LoopCurrentMode").ValueInt;
