@@ -144,4 +144,32 @@ public class PrintingTests
             key.Close();
         }
     }
+
+    [Fact]
+    public void SilReport_KeepsEntriesAfterAComment()
+    {
+        string file = Path.Combine(Path.GetTempPath(), "printing-tests-comment.xml");
+        File.WriteAllText(file, File.ReadAllText(Path.Combine(DataDir, "verification.xml"))
+            .Replace("<Param ParamId=\"\"", "<!-- note --><Param ParamId=\"\"")
+            .Replace("<Param ParamId=\"Software", "<!-- note --><Param ParamId=\"Software"));
+        var key = Registry.LocalMachine.CreateSubKey(@"Software\ZALVAREN\ZALVARENDTM2");
+        object oldPath = key.GetValue("Path");
+        key.SetValue("Path", Path.Combine(DataDir, "install"));
+        try
+        {
+            var form = new SilPrintPreview(file);
+            typeof(SilPrintPreview).GetMethod("ShowDocumentation", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
+
+            var texts = Texts(Private<C1PrintDocument>(form, "c1PrintDocument1").Body);
+            Assert.Contains("2 s", texts);
+            Assert.Contains("1.2.0", texts);
+        }
+        finally
+        {
+            if (oldPath == null) key.DeleteValue("Path");
+            else key.SetValue("Path", oldPath);
+            key.Close();
+            File.Delete(file);
+        }
+    }
 }
