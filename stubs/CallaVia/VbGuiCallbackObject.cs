@@ -31,24 +31,6 @@ namespace CallaVia
 		}
 	}
 
-	internal sealed partial class __VbGuiCallbackObject_EventProvider
-	{
-		/// <summary>Unadvises every sink still attached (called by Dispose).</summary>
-		void Finalize()
-		{
-			lock (this)
-			{
-				if (m_ConnectionPoint == null)
-					return;
-				foreach (__VbGuiCallbackObject_SinkHelper sinkHelper in m_aEventSinkHelpers)
-					m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
-				m_ConnectionPoint = null;
-				m_aEventSinkHelpers = null;
-			}
-		}
-	}
-
 	/// <summary>The GUI callback object: IDtmGui_CallbackMessageString raises CallbackEvent.</summary>
 	public class VbGuiCallbackObjectClass
 	{
