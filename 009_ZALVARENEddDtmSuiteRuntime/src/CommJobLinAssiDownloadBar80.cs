@@ -146,13 +146,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             break;
 
                         case States.linTable:
-                            // If LinTabX is not an array, the state stays at linTable and the job
-                            // waits on every call without finishing.
+                            // If LinTabX is not an array, the job ends with an error.
                             if (synchronizeData.GetVariable("LinTabX") is InstanceVariableArray)
                             {
                                 //send the linearisation table but don't write the coordinates to the instance variables
                                 lintab = new SpecialCommFunctionLintableP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, 128, (InstanceVariableArray)synchronizeData.GetVariable("LinTabX"), (InstanceVariableArray)synchronizeData.GetVariable("LinTabY"), dictionary);
                                 state = States.waitingLinTable;
+                            }
+                            else
+                            {
+                                lastError = "LinTabX not found";
+                                state = States.doneError;
                             }
                             break;
 
