@@ -190,7 +190,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			// On success, an empty LinearizationAssiDownloadData is returned. The written values
 			// are available through GetSynchronizeData instead.
-			if (commStatus==0)  //  comm is ok
+			if (commStatus==0 && state!=States.doneError)  //  comm is ok
 			{
 				LinearizationAssiDownloadData ld=new LinearizationAssiDownloadData();
 				res.SpecificData=ld.Serialize();
