@@ -156,8 +156,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case States.initAction:
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         comm.AddParameter(1, 137, true, IndexBytes("0,0"));//select right here...
-                        // The 60 second window restarts each time the action is re-issued, so it
-                        // limits each attempt rather than the whole job.
+                        // The 60 second window starts here and covers every poll of the action.
                         timeout = new TimeoutCheck(60);
                         state = States.checkAction;
                         break;
@@ -216,7 +215,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     lastError = dictionary.Text("7808");
                                     state = States.doneError;
                                 }
-                                else state = States.initAction;
+                                else
+                                {
+                                    comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
+                                    comm.AddParameter(1, 137, true, IndexBytes("0,0"));
+                                }
                             }
                         }
                         break;
