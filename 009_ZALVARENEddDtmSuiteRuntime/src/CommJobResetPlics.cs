@@ -636,7 +636,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
+            if (commStatus == (int)NetCommWrapper.VVOCommState.OK && Success)
                 res.SpecificData = "ok";
             else
                 res.ErrInfo = new CsrErrorInfo(commStatus.ToString(), lastError);
