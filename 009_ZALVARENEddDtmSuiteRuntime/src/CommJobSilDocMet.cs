@@ -124,8 +124,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						}
 						else
 						{
-							// Failures here still end through doneOk; only Success is cleared, and
-							// doneOk sets it back to true, so the caller has to check commStatus.
+							// Failures here still end through doneOk, which sets Success from
+							// commStatus.
 							state = States.doneOk;
 							Success = false;
 						}
@@ -256,7 +256,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
                 case States.doneOk:
                     progress = new ProgressInfo(jobType, "", 100, false);
-                    Success = true;
+                    Success = commStatus == (int)NetCommWrapper.VVOCommState.OK;
                     jobDone = true;
                     break;
 			}
