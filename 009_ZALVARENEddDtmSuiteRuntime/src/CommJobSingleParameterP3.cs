@@ -319,11 +319,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								// The block is written whole; members not in itemList are taken
 								// from the read buffer.
 								writeVvoVariable(1, itemList, uploadItems, tra);
+								// Only G3 entries create a packet to wait for; other entries are
+								// skipped.
+								state = States.waitingDownload;
 							}
-
-							// Special-function entries send nothing. comm stays null, so
-							// waitingDownload never moves on from that entry.
-							state = States.waitingDownload;
 						}
 
 						break;
