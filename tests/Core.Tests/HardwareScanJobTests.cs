@@ -52,5 +52,35 @@ namespace Core.Tests
             Assert.Equal("BAR61", Field(ident, "DeviceName"));
             Assert.Equal(0x62, Field(ident, "ManufacturerIdentificationCode"));
         }
+
+        [Fact]
+        public void ScanOverAFieldbusFoundationLinkFinishes()
+        {
+            Device device = new Device { Address = "5" };
+            device.SetVvo(false, 93, "0", "UBYTE", "20");        // P2 platform
+            device.SetVvo(true, 41, "0,0", "ASCII[8]", "12345678"); // serial number
+            device.SetVvo(true, 6, "0,0", "ASCII[8]", "TANK1");     // tag
+            device.SetVvo(true, 29, "0", "UBYTE", "61");         // device type number
+            device.SetVvo(true, 29, "1", "UBYTE", "2");          // measuring type: pressure
+            device.SetVvo(true, 29, "6", "UBYTE", "0");          // bus type: HART
+            device.SetVvo(true, 9, "", "ASCII[8]", "BAR61");        // device name
+            device.SetVvo(true, 44, "1,1", "UBYTE", "3");        // HART address
+            DeviceBus bus = new DeviceBus { Protocol = "FF" };
+            bus.Devices.Add(device);
+            InstanceVariables devData = new InstanceVariables(true);
+            devData.Variables.Add(new InstanceVariable("TargetAddress", InstanceVariables.InstanceDataTypes.Ascii) { ValueStr = "5" });
+            NetCommWrapper server = new NetCommWrapper(new DtmContext(), "EN", devData, "", new TextProvider(""));
+            Assert.True(server.SetCommunication(bus));
+
+            CommJobHwScan job = new CommJobHwScan(new JobRequestData { GuiId = "" }, server, new DtmContext(), new TextProvider(""));
+            JobManager jobs = new JobManager();
+            jobs.Add(job);
+            jobs.SelectNextJob();
+            for (int i = 0; i < 30 && jobs.State != JobManager.JobManagerStates.jobDone; i++)
+                jobs.DoJobs();
+
+            Assert.Equal(JobManager.JobManagerStates.jobDone, jobs.State);
+            Assert.Equal("FF", job.ScannedBusType);
+        }
     }
 }
