@@ -188,8 +188,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         }
 
         /// <summary>
-        /// Every name in the namespace's change-counter list must already be in changeCounters.
-        /// GetItem's result is used without a null check.
+        /// Names of the namespace's change-counter list that are not in changeCounters (no
+        /// parameter, or not in this firmware) are skipped.
         /// </summary>
         public void SetChangeCounters(InstanceVariables devdata)
         {
@@ -199,6 +199,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             foreach (string item in strArray)
             {
                 ChangeCounter changeCounter = this.changeCounters.GetItem(item);
+                if (changeCounter == null) continue;
                 // The value is written to this.devData, but the status is set on the devdata
                 // argument. Both must be the same object for value and status to match.
                 this.devData.GetVariable(item).ValueLong = (long)changeCounter.CounterDevice;
