@@ -208,5 +208,39 @@ namespace Comm.Tests
             Assert.Equal(80, DtmMethodsBase.DoubleParse(y.Variables.GetItemByID("LinY2").ValueStr));
             Assert.Equal(InstanceVariables.InstanceDataStatusTypes.allDataLoaded, y.Variables.GetItemByID("LinY2").Status);
         }
+        [Fact]
+        public void FileLoaderEndsWithAnErrorWhenTheDeviceGivesNoFileHandle()
+        {
+            // the device lacks parameter 166, so the handle request fails
+            NetCommWrapper server = Connect("5");
+            SpecialCommFunctionFileLoader job = new SpecialCommFunctionFileLoader(server, new DtmContext(), SpecialCommFunctions.CommFunctionOperations.upload,
+                new InstanceVariables(true), new Parameters(), new Transactions(), 1);
+            for (int i = 0; i < 20 && job.CommFunctionState != CommJob.JobStates.done; i++)
+                job.DoJob();
+
+            Assert.Equal(CommJob.JobStates.done, job.CommFunctionState);
+            Assert.False(job.Success);
+        }
+
+        [Fact]
+        public void ProTracListWriteTheDeviceRefusesIsNotReportedAsDone()
+        {
+            // the device lacks parameter 0xBB, so the temperature list is not stored
+            NetCommWrapper server = Connect("5");
+            InstanceVariables devData = new InstanceVariables(true);
+            devData.Variables.Add(new InstanceVariable("TempCompPoints", InstanceVariables.InstanceDataTypes.Int) { ValueStr = "1" });
+            devData.Variables.Add(new InstanceVariable("TempCompUnit", InstanceVariables.InstanceDataTypes.Int) { ValueStr = "32" });
+            InstanceVariableArray temps = new InstanceVariableArray("TempCompTemp", InstanceVariables.InstanceDataTypes.Real, 1);
+            temps.Variables.GetItemByID("TempCompTemp0").ValueStr = "20";
+            devData.Variables.Add(temps);
+
+            SpecialCommFunctionArrayListProTrac job = new SpecialCommFunctionArrayListProTrac(server, new DtmContext(), SpecialCommFunctions.CommFunctionOperations.download,
+                "TempCompTemp", new System.Collections.ArrayList(), devData, new Parameters(), new Transactions());
+            for (int i = 0; i < 20 && job.CommFunctionState != CommJob.JobStates.done; i++)
+                job.DoJob();
+
+            Assert.Equal(CommJob.JobStates.done, job.CommFunctionState);
+            Assert.False(job.Success);
+        }
     }
 }
