@@ -185,14 +185,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.BarGraphH
 			Brush brush = new SolidBrush(Color.FromArgb(230,230,230));
 			g.FillRectangle(brush,xMin+cornerSize,yMin,xMax-xMin-2*cornerSize+1,yMax-yMin);
 			g.FillRectangle(brush,xMin,yMin+cornerSize,xMax-xMin,yMax-yMin-2*cornerSize+1);
-			Bitmap bitmap = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("BarGraphH.corner-l-t-1.bmp"));
-			g.DrawImage(bitmap,xMin,yMin,cornerSize,cornerSize);
-			bitmap = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("BarGraphH.corner-r-t-1.bmp"));
-			g.DrawImage(bitmap,xMax-cornerSize+1,yMin,cornerSize,cornerSize);
-			bitmap = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("BarGraphH.corner-l-b-1.bmp"));
-			g.DrawImage(bitmap,xMin,yMax-cornerSize+1,cornerSize,cornerSize);
-			bitmap = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream("BarGraphH.corner-r-b-1.bmp"));
-			g.DrawImage(bitmap,xMax-cornerSize+1,yMax-cornerSize+1,cornerSize,cornerSize);
+			using (System.IO.Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("BarGraphH.corner-l-t-1.bmp"))
+			using (Bitmap bitmap = new Bitmap(stream))
+				g.DrawImage(bitmap,xMin,yMin,cornerSize,cornerSize);
+			using (System.IO.Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("BarGraphH.corner-r-t-1.bmp"))
+			using (Bitmap bitmap = new Bitmap(stream))
+				g.DrawImage(bitmap,xMax-cornerSize+1,yMin,cornerSize,cornerSize);
+			using (System.IO.Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("BarGraphH.corner-l-b-1.bmp"))
+			using (Bitmap bitmap = new Bitmap(stream))
+				g.DrawImage(bitmap,xMin,yMax-cornerSize+1,cornerSize,cornerSize);
+			using (System.IO.Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("BarGraphH.corner-r-b-1.bmp"))
+			using (Bitmap bitmap = new Bitmap(stream))
+				g.DrawImage(bitmap,xMax-cornerSize+1,yMax-cornerSize+1,cornerSize,cornerSize);
 
 			g.DrawLine(pp,xMin+cornerSize,yMin,xMax-cornerSize,yMin);
 			g.DrawLine(pp,xMax,yMin+cornerSize,xMax,yMax-cornerSize);
