@@ -79,6 +79,27 @@ namespace Comm.Tests
         }
 
         [Fact]
+        public void HartSignedByteIsWrittenAndReadBack()
+        {
+            // A write as the download builds it (values as text), echoed by the device, then read.
+            bus.Protocol = "HART";
+            device.SetHart(130, new byte[] { 0x00, 0x00 });
+            NetCommWrapper server = Connect("5");
+
+            HartCommunication write = server.NewHartCommunication(130);
+            CommPacket.VvoStructElement[] values = { new CommPacket.VvoStructElement("offset", "BYTE", "-2"), new CommPacket.VvoStructElement("unit", "UBYTE", (byte)45) };
+            write.SetCommandData(ref values);
+            write.SendAsync();
+            Assert.True(write.PollAsync());
+            Assert.Equal(0, write.GetResponseCode());
+
+            CommPacket.VvoStructElement[] data = { new CommPacket.VvoStructElement("offset", "BYTE"), new CommPacket.VvoStructElement("unit", "UBYTE") };
+            Assert.True(write.GetCommandData(ref data));
+            Assert.Equal("-2", data[0].Data.ToString());
+            Assert.Equal((byte)45, data[1].Data);
+        }
+
+        [Fact]
         public void ModbusRegistersAreReadAndWritten()
         {
             device.SetRegister(100, 0x1234);
