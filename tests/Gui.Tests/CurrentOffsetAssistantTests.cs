@@ -52,5 +52,22 @@ namespace Gui.Tests
             Assert.True(nav.CurrentStep.LastStep);
             Assert.True(nav.BlockStepBack);
         }
+
+        // Back from step4 skips step3 once; a second Back goes on from step2 to step1.
+        [Fact]
+        public void OffsetCorrectionBackTwiceFromStep4ReachesStep1()
+        {
+            DtmMethodArgument arg = new DtmMethodArgument(new InstanceVariables(), new DtmContext(), null);
+            OffsetCorrection nav = new OffsetCorrection(arg, "StartOffsetCorrectionAssistent");
+            nav.Initialize(arg);
+            nav.NextStep(arg);
+            nav.NextStep(arg);
+            nav.NextStep(arg);
+            Assert.Equal("step4", nav.CurrentStep.Name);
+            nav.PrevStep();
+            Assert.Equal("step2", nav.CurrentStep.Name);
+            Assert.Equal(1, nav.PrevStep());
+            Assert.Equal("step1", nav.CurrentStep.Name);
+        }
     }
 }
