@@ -1043,9 +1043,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
                   newSeg.SetProperty(TankSegment.Properties.TopWidth, (DtmLibrary.DtmMethodsBase.DoubleParse(def.GetIniValue("TypU","U_DT"+i.ToString("00")))*iUnitFactor).ToString());
                 }
                 break;
+              default:
+                continue;
             }
-            // If the first section code is neither 1 nor 2 nor 3, newSeg is still null here; a
-            // later unknown code reuses the previous section object and adds it to Items again.
+            // A section code other than 1, 2 or 3 is skipped above.
             newSeg.SetProperty(TankSegment.Properties.Height,    (DtmLibrary.DtmMethodsBase.DoubleParse(def.GetIniValue("TypU","U_H"+i.ToString("00")))*iUnitFactor).ToString());
             newSegTank.Items.Add(newSeg);
           }
