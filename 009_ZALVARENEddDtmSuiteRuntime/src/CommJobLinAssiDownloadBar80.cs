@@ -146,13 +146,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             break;
 
                         case States.linTable:
-                            // If LinTabX is not an array, the state stays at linTable and the job
-                            // waits on every call without finishing.
+                            // If LinTabX is not an array, the job ends with an error.
                             if (synchronizeData.GetVariable("LinTabX") is InstanceVariableArray)
                             {
                                 //send the linearisation table but don't write the coordinates to the instance variables
                                 lintab = new SpecialCommFunctionLintableP3(commServer, context, SpecialCommFunctions.CommFunctionOperations.download, 128, (InstanceVariableArray)synchronizeData.GetVariable("LinTabX"), (InstanceVariableArray)synchronizeData.GetVariable("LinTabY"), dictionary);
                                 state = States.waitingLinTable;
+                            }
+                            else
+                            {
+                                lastError = "LinTabX not found";
+                                state = States.doneError;
                             }
                             break;
 
@@ -163,8 +167,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             lintab.DoJob();
                             if (lintab.CommFunctionState == JobStates.done)
                             {
-                                // The lintable result does not change commStatus, so a table
-                                // failure still reaches GetSpecificData with commStatus 0.
+                                // The lintable result does not change commStatus; a table
+                                // failure is reported by GetSpecificData through doneError.
                                 if (lintab.Success) state = States.doneOK;
                                 else
                                 {
@@ -201,7 +205,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             // On success an empty LinearizationAssiDownloadData is serialized; no result values
             // are returned to the caller.
-            if (commStatus == 0)
+            if (commStatus == 0 && state != States.doneError)
             {
                 LinearizationAssiDownloadData serData = new LinearizationAssiDownloadData();
                 res.SpecificData = serData.Serialize();

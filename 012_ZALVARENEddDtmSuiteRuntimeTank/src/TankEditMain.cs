@@ -717,7 +717,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
       if (tankFile == "") menFileSaveAs_Click(sender, e);
       else
       {
-        saveConfig(tankFile);
+        if (Path.GetExtension(tankFile)==".txt")
+          saveTable(tankFile);
+        else
+          saveConfig(tankFile);
         if (this.OnFileSaved != null)
           this.OnFileSaved(tankFile);
       }
@@ -735,8 +738,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
       saveFile.Filter = string.Format("Tank|*.{0}|Table|*.txt", tankFileExtension);
       if (saveFile.ShowDialog() == DialogResult.OK)
       {
-        // The chosen name is remembered even for a table, so a later plain save writes a vessel
-        // file to that .txt path.
+        // The chosen name is remembered even for a table, so a later plain save writes a table
+        // to that .txt path again.
         tankFile = saveFile.FileName;
         if (Path.GetExtension(tankFile)==".txt")
           saveTable(tankFile);
@@ -1040,9 +1043,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
                   newSeg.SetProperty(TankSegment.Properties.TopWidth, (DtmLibrary.DtmMethodsBase.DoubleParse(def.GetIniValue("TypU","U_DT"+i.ToString("00")))*iUnitFactor).ToString());
                 }
                 break;
+              default:
+                continue;
             }
-            // If the first section code is neither 1 nor 2 nor 3, newSeg is still null here; a
-            // later unknown code reuses the previous section object and adds it to Items again.
+            // A section code other than 1, 2 or 3 is skipped above.
             newSeg.SetProperty(TankSegment.Properties.Height,    (DtmLibrary.DtmMethodsBase.DoubleParse(def.GetIniValue("TypU","U_H"+i.ToString("00")))*iUnitFactor).ToString());
             newSegTank.Items.Add(newSeg);
           }

@@ -457,6 +457,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			if (match == LinTable.Matching.AtXPt)
 			{
 				ltm.DeleteTablePoint(ptIdx);
+				// Rows behind the deleted point now refer to one index lower in ltm.ScaledTable.
+				bool oldNoRefresh = bNoRefresh;
+				bNoRefresh = true;
+				foreach (DataRow rowLoop in ((DataTable)sender).Rows)
+				{
+					if (rowLoop != e.Row && rowLoop.RowState != DataRowState.Deleted
+						&& rowLoop["Id"] != System.DBNull.Value && (int)rowLoop["Id"] > ptIdx)
+						rowLoop["Id"] = (int)rowLoop["Id"] - 1;
+				}
+				if (!oldNoRefresh)
+					bNoRefresh = false;
 
 				// After deleting a point the fill height at 100% can exceed the vessel height, so
 				// the vessel height is raised to keep VesselH at least Adj100Height.
@@ -572,9 +583,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 					LinTabManager newLtm = new LinTabManager();
 
-					// Unused array slots stay 0, so the copy stops at the first X of 100 or more
-					// to avoid appending zero points after the end of the table.
-					for (int j = 0; j < x.Length; j++)
+					// Only the points read are copied, so unused zero slots are never appended;
+					// the copy also stops at the first X of 100 or more.
+					for (int j = 0; j < i; j++)
 					{
 						float xj = (float) x[j], yj = (float) y[j];
 						newLtm.InitPercentTablePoint(xj, yj, j);

@@ -507,13 +507,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				saveFile.Filter = string.Format( "Tank|*.{0}|Table|*.txt", tankFileExtension);
 				if (saveFile.ShowDialog() == DialogResult.OK)
 				{
-					tankFile = saveFile.FileName;
 					// A ".txt" name exports the level/volume table; any other name saves the tank
-					// definition.
-					if (Path.GetExtension(tankFile) == ".txt")
-						saveTable(tankFile);
+					// definition and becomes the file of a later plain save.
+					if (Path.GetExtension(saveFile.FileName) == ".txt")
+						saveTable(saveFile.FileName);
 					else
+					{
+						tankFile = saveFile.FileName;
 						saveConfig(tankFile);
+					}
 				}
 			}
 		}
@@ -524,7 +526,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			double				factor = unit.ConvertUnit(1.0D, iSourceUnit, UnitList.GetUnitCodeFromHart(45,arg.Context));
 			// This is the conversion factor for one cubic length unit into the scaling unit, not a
 			// vessel volume. It depends on navigator.Ltm, which CalculateCurveFromTankData sets.
-			double				volTot = factor * factor * factor * unit.ConvertUnit(1.0D, 43, navigator.Ltm.ScalingUnit);
+			double				volTot = factor * factor * factor * unit.ConvertUnit(1.0D, UnitList.GetUnitCodeFromHart(43, arg.Context), navigator.Ltm.ScalingUnit);
 			// ScalingFormat is the number of decimals: 3 gives "0.000".
 			string				sFormat = "0." + new string('0', navigator.Ltm.ScalingFormat);
 			// Dokumentation drucken
@@ -770,6 +772,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 										(DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_DT" + i.ToString("00"))) * iUnitFactor).ToString());
 								}
 								break;
+							default :
+								continue;
 						}
 						seg.SetProperty(TankSegment.Properties.Height, 
 							(DtmMethodsBase.DoubleParse(def.GetIniValue("TypU", "U_H" + i.ToString("00"))) * iUnitFactor).ToString());

@@ -41,12 +41,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             // Default trace of four points. It stays in use whenever no branch below replaces it.
             Point[] pointArray = new Point[4];
 
-            int currentType = instData.GetVariable("MainCurrentOutput_Configuration_ErrorCurrentType").ValueInt;
-            int loopCurrentMode = instData.GetVariable("LoopCurrentMode").ValueInt;
-            int gradientType = instData.GetVariable("MainCurrentOutput_Configuration_GradientType").ValueInt;
+            int currentType = instData?.GetVariable("MainCurrentOutput_Configuration_ErrorCurrentType").ValueInt ?? -1;
+            int loopCurrentMode = instData?.GetVariable("LoopCurrentMode").ValueInt ?? 0;
+            int gradientType = instData?.GetVariable("MainCurrentOutput_Configuration_GradientType").ValueInt ?? -1;
             // For channel 2 all three selectors are re-read from the AnalogChannel2 variables, so
             // later steps never mix values from the two outputs.
-            if (this.currentOutput == "2")
+            if (instData != null && this.currentOutput == "2")
             {
                 currentType = instData.GetVariable("AnalogChannel2_CurrentOutputData_ErrorCurrentType").ValueInt;
                 loopCurrentMode = instData.GetVariable("AnalogChannel2_LoopCurrentMode").ValueInt;
@@ -134,10 +134,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             int x5 = 422;
             if (instData != null)
             {
-                // Read from the main output first. For channel 2 it is replaced only inside the
-                // loop-current branch, so the flat-line branch below still uses this main-output
-                // value.
-                int gradientTypeMain = instData.GetVariable("MainCurrentOutput_Configuration_GradientType").ValueInt;
+                // Starts from the gradient type of the selected output, so the flat-line branch
+                // below follows the same output as the grid.
+                int gradientTypeMain = gradientType;
                 // A nonzero loop-current mode draws a ramp or V characteristic. Zero draws a flat
                 // line.
                 if (loopCurrentMode != 0)

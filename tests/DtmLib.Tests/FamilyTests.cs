@@ -40,6 +40,14 @@ namespace DtmLib.Tests
         }
 
         [Fact]
+        public void SixDigitMetDeviceIdGivesItsThreeDigitNumber()
+        {
+            ZalvarenSubDeviceId met = new ZalvarenSubDeviceId("161391");
+            Assert.Equal("391", met.DeviceTypeNo);
+            Assert.Equal("160391", met.SubId);
+        }
+
+        [Fact]
         public void P3PlatformAndVvo3IndexFollowTheDeviceId()
         {
             Assert.True(P3Functions.IsBar("81180"));
@@ -70,6 +78,15 @@ namespace DtmLib.Tests
             P3Functions f = new P3Functions();
             Assert.Equal("8", f.PaOutStatusToVvoStatus("99"));    // 0x63: uncertain, simulated value
             Assert.Equal("0", f.PaOutStatusToVvoStatus("128"));   // 0x80: good
+        }
+
+        [Fact]
+        public void PaOutputWithoutSimulationSwitchKeepsTheDeviceStatus()
+        {
+            System.Xml.XmlDocument dynVarList = new System.Xml.XmlDocument();
+            dynVarList.LoadXml("<DynValues/>");
+            P3FmcwFunctions f = new P3FmcwFunctions();
+            Assert.Equal("8", f.PaOutSimulationToVvoStatus(arg("12169", data()), dynVarList, "PA_TB1_SecondaryValue2_Value", "99"));
         }
 
         [Fact]
