@@ -16,8 +16,8 @@ namespace Core.Tests
             return o.GetType().GetField(name).GetValue(o);
         }
 
-        [Fact]
-        public void ScanIdentifiesAP2DeviceAndTakesAMissingTypeIdFromTheTable()
+        // Runs the scan job over the bus with a P2 pressure device at address 5 until it is done (at most 30 rounds).
+        private static CommJobHwScan scan(DeviceBus bus, out JobManager jobs)
         {
             Device device = new Device { Address = "5" };
             device.SetVvo(false, 93, "0", "UBYTE", "20");        // P2 platform
@@ -28,7 +28,6 @@ namespace Core.Tests
             device.SetVvo(true, 29, "6", "UBYTE", "0");          // bus type: HART
             device.SetVvo(true, 9, "", "ASCII[8]", "BAR61");        // device name
             device.SetVvo(true, 44, "1,1", "UBYTE", "3");        // HART address
-            DeviceBus bus = new DeviceBus();
             bus.Devices.Add(device);
             InstanceVariables devData = new InstanceVariables(true);
             devData.Variables.Add(new InstanceVariable("TargetAddress", InstanceVariables.InstanceDataTypes.Ascii) { ValueStr = "5" });
@@ -36,11 +35,19 @@ namespace Core.Tests
             Assert.True(server.SetCommunication(bus));
 
             CommJobHwScan job = new CommJobHwScan(new JobRequestData { GuiId = "" }, server, new DtmContext(), new TextProvider(""));
-            JobManager jobs = new JobManager();
+            jobs = new JobManager();
             jobs.Add(job);
             jobs.SelectNextJob();
             for (int i = 0; i < 30 && jobs.State != JobManager.JobManagerStates.jobDone; i++)
                 jobs.DoJobs();
+            return job;
+        }
+
+        [Fact]
+        public void ScanIdentifiesAP2DeviceAndTakesAMissingTypeIdFromTheTable()
+        {
+            JobManager jobs;
+            CommJobHwScan job = scan(new DeviceBus(), out jobs);
 
             object ident = job.GetScanResult();
             Assert.Equal("VvoScanIdent", ident.GetType().Name);
@@ -56,28 +63,8 @@ namespace Core.Tests
         [Fact]
         public void ScanOverAFieldbusFoundationLinkFinishes()
         {
-            Device device = new Device { Address = "5" };
-            device.SetVvo(false, 93, "0", "UBYTE", "20");        // P2 platform
-            device.SetVvo(true, 41, "0,0", "ASCII[8]", "12345678"); // serial number
-            device.SetVvo(true, 6, "0,0", "ASCII[8]", "TANK1");     // tag
-            device.SetVvo(true, 29, "0", "UBYTE", "61");         // device type number
-            device.SetVvo(true, 29, "1", "UBYTE", "2");          // measuring type: pressure
-            device.SetVvo(true, 29, "6", "UBYTE", "0");          // bus type: HART
-            device.SetVvo(true, 9, "", "ASCII[8]", "BAR61");        // device name
-            device.SetVvo(true, 44, "1,1", "UBYTE", "3");        // HART address
-            DeviceBus bus = new DeviceBus { Protocol = "FF" };
-            bus.Devices.Add(device);
-            InstanceVariables devData = new InstanceVariables(true);
-            devData.Variables.Add(new InstanceVariable("TargetAddress", InstanceVariables.InstanceDataTypes.Ascii) { ValueStr = "5" });
-            NetCommWrapper server = new NetCommWrapper(new DtmContext(), "EN", devData, "", new TextProvider(""));
-            Assert.True(server.SetCommunication(bus));
-
-            CommJobHwScan job = new CommJobHwScan(new JobRequestData { GuiId = "" }, server, new DtmContext(), new TextProvider(""));
-            JobManager jobs = new JobManager();
-            jobs.Add(job);
-            jobs.SelectNextJob();
-            for (int i = 0; i < 30 && jobs.State != JobManager.JobManagerStates.jobDone; i++)
-                jobs.DoJobs();
+            JobManager jobs;
+            CommJobHwScan job = scan(new DeviceBus { Protocol = "FF" }, out jobs);
 
             Assert.Equal(JobManager.JobManagerStates.jobDone, jobs.State);
             Assert.Equal("FF", job.ScannedBusType);
