@@ -79,9 +79,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 importParameterGroup (labelId, arg, enabled, importData);
             }
             /// <summary>
-            /// When the page is not found, Label stays null, the list stays empty and
-            /// ForceCheckGroups stays null; AfterEdit reads ForceCheckGroups.Count on a checked
-            /// header row.
+            /// When the page is not found, Label stays null and the list stays empty;
+            /// ForceCheckGroups is always created, since AfterEdit reads ForceCheckGroups.Count
+            /// on a checked header row.
             /// </summary>
             private void importParameterGroup (string page, Pages pageList, DtmMethodArgument arg, bool enabled, InstanceVariables importData)
             {
@@ -91,6 +91,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 this.PageName = page;
                 this.Checked = false;
                 this.ParameterList = new ArrayList ();
+                this.ForceCheckGroups = new ArrayList ();
 
                 Page findPage;
                 findPage = pageList.getPageByName (page);
@@ -672,9 +673,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 pg.ParameterList.Add(new ImportParameter("LinarizationCurve_VesselHeight", arg, importData));
             }
             paraList.Add(new ImportParameterGroup("StateSignals", pages, arg, importData));
-            // If the stored data has no linearisation type, pg still points at the previous group,
-            // which is then added a second time.
-            paraList.Add(pg);
+            // The linearisation group is added only when the stored data has a linearisation type.
+            if (selectedLinTyp != null)
+                paraList.Add(pg);
 
             selectedLinTyp = importData.GetVariable("FalseEchoCurveBlob");
             ImportParameter falseEcho;
@@ -794,7 +795,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 pg.ParameterList.Add(new ImportParameter("LinarizationCurve_IntermediateHeight", arg, importData));
             }
             paraList.Add(new ImportParameterGroup("StateSignals", pages, arg, importData));
-            paraList.Add(pg);
+            if (selectedLinTyp != null)
+                paraList.Add(pg);
 
             selectedLinTyp = importData.GetVariable("FalseEchoCurveBlob");
             ImportParameter falseEcho;
@@ -894,7 +896,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
                 }
             }
-            paraList.Add(pg);
+            if (selectedLinTyp != null)
+                paraList.Add(pg);
 
             paraList.Add(new ImportParameterGroup("StateSignals", pages, arg, importData));
 
@@ -1212,7 +1215,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         /// <summary>
         /// Compares two linearisation tables by value: both null counts as equal, only one null as
         /// different. Only entries of tab1 are looked up in tab2 by ID, so extra entries in tab2 go
-        /// unnoticed and an ID missing from tab2 makes n null.
+        /// unnoticed and an ID missing from tab2 counts as different.
         /// </summary>
         private bool CompareLinTable(InstanceVariableArray tab1, InstanceVariableArray tab2)
         {
@@ -1220,10 +1223,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if ((tab1 == null) || (tab2 == null)) return false;
             foreach (InstanceVariable item in tab1.Variables)
             {
-                // GetItemByID can return null here when tab2 lacks an ID of tab1; the next line
-                // then dereferences it.
+                // GetItemByID can return null here when tab2 lacks an ID of tab1; that counts
+                // as a difference.
                 InstanceVariable n = tab2.Variables.GetItemByID(item.ID);
-                if (item.ValueDbl != n.ValueDbl)
+                if ((n == null) || (item.ValueDbl != n.ValueDbl))
                     return false;
             }
             return true;
