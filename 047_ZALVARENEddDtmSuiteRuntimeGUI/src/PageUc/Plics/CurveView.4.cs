@@ -34,9 +34,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 			this.btShiftModus.BackColor = Color.Transparent;
 
 			//Mousewheel einbinden
+			this.MouseWheel -= new System.Windows.Forms.MouseEventHandler(this.form1_MouseWheel);
 			this.MouseWheel += new System.Windows.Forms.MouseEventHandler(this.form1_MouseWheel);
 			//Anzeige Anschlag im TrackBar
+			this.hScrollBar1.MouseMove -= new System.Windows.Forms.MouseEventHandler(this.hScrollBar_MouseMove);
 			this.hScrollBar1.MouseMove += new System.Windows.Forms.MouseEventHandler(this.hScrollBar_MouseMove);
+			this.vScrollBar1.MouseMove -= new System.Windows.Forms.MouseEventHandler(this.vScrollBar_MouseMove);
 			this.vScrollBar1.MouseMove += new System.Windows.Forms.MouseEventHandler(this.vScrollBar_MouseMove);
 
 			//Initialisierung
