@@ -235,7 +235,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                 // been re-sorted since the selection was made.
                 if (context.Plattform == "P2")
                 {
-                    if (edt != null)
+                    if (edt != null && edt.EchoDatenEK != null)
                     {
                         for (int i = 0; i < edt.EchoDatenEK.Length; i++)
                         {
