@@ -468,14 +468,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         int iTankSepNull = 0;
                         if (f_tanksepmindist > 0)
                         {
-                            // This position is scaled to the on-screen panel width, not to
-                            // chartWidth as the other markers are, so it only matches the printout
-                            // when both widths are equal.
-                            iTankSepNull = (int)(((f_tanksepmindist - fStartXShow) / ((float)fEndXShow - (float)fStartXShow) * (float)panelBitmap.ClientSize.Width)) ;
+                            // This position is scaled to chartWidth, as the other markers are.
+                            iTankSepNull = (int)(((f_tanksepmindist - fStartXShow) / ((float)fEndXShow - (float)fStartXShow) * (float)chartWidth)) ;
 
                             if (iTankSepNull > 0)
                             {
-                                if (iTankSepNull < panelBitmap.ClientSize.Width-1)
+                                if (iTankSepNull < chartWidth-1)
                                 {
                                     StringFormat TankSepTextFormat = new StringFormat(stringFormat);
                                     TankSepTextFormat.Alignment = StringAlignment.Far;
