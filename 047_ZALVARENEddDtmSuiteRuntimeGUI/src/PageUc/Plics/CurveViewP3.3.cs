@@ -34,6 +34,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
 			btZoomModus.BackColor = SystemColors.ControlDark;
 			btShiftModus.BackColor = Color.Transparent;
+			this.MouseWheel -= new MouseEventHandler(form1_MouseWheel);
+			hScrollBar1.MouseMove -= new MouseEventHandler(this.hScrollBar_MouseMove);
+			vScrollBar1.MouseMove -= new MouseEventHandler(this.vScrollBar_MouseMove);
 			this.MouseWheel += new MouseEventHandler(form1_MouseWheel);
 			hScrollBar1.MouseMove += new MouseEventHandler(this.hScrollBar_MouseMove);
 			vScrollBar1.MouseMove += new MouseEventHandler(this.vScrollBar_MouseMove);
