@@ -148,12 +148,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     {
                         Graphics g = Graphics.FromHwnd(panelProgress.Handle);
                         this.panelProgress_Paint(this, new PaintEventArgs(g, new Rectangle(new Point(0, 0), panelProgress.Size)));
+                        g.Dispose();
                     }
 
                     if (panelProgress2.Visible)
                     {
                         Graphics g = Graphics.FromHwnd(panelProgress2.Handle);
                         this.panelProgress2_Paint(this, new PaintEventArgs(g, new Rectangle(new Point(0, 0), panelProgress2.Size)));
+                        g.Dispose();
                     }
 
                     SaveSettings("SetEchoShot");
