@@ -428,6 +428,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             newgr.DrawString(sText, font, textColor, b.Width - b.Height, 0);
             newgr.ResetTransform();
             newgr.Flush();
+            newgr.Dispose();
 
             int ix = 0;
             int iy = 0;
@@ -442,6 +443,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                 ix = -b.Width;
 
             gr.DrawImage(b, iPosX + ix, iPosY + iy);
+            b.Dispose();
         }
 
         private void dockedDialogCurveSelectAnchor_MouseHover(object sender, EventArgs e)
