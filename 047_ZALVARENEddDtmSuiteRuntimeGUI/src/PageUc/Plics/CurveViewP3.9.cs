@@ -295,6 +295,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             }
 
             richTextBoxNote.Text = note;
+            this.richTextBoxNote.ReadOnly = false;
             richTextBoxNote.BackColor = SystemColors.Window;
             // Notes of a shot loaded from a file are shown read-only on a control-colored
             // background.
