@@ -162,6 +162,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 			long lTicks = long.Parse(dynValues.GetAttribute("time"));
 			dynValuesStatusInfo1.Update(new DateTime(lTicks));
 
+			if (mwList == null)
+				return "1";
+
 			// for setting the values the kind of pageTable is important
 			for (int i = 0; i < mwList.Blocks.Count; i++)
 			{
