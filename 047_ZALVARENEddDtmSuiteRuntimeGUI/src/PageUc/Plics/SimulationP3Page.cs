@@ -362,6 +362,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
                 if (waitingForResponse)
                 {
+                    sgCmdActivate.Enabled = false;
+                    sgCmdChange.Enabled = false;
                     this.panelAction.Visible = true;
                     this.progressIndicatorCommunication.Start();
                 }
