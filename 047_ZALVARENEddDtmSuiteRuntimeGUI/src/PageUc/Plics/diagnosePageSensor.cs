@@ -541,17 +541,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         break;
                     //Scintillation sensor
                     case 28:
-                        li.Symbol = 0;
-                        DiagPageTableSg tabGr20 = new DiagPageTableSg();
-                        this.exList1.AddPage(tabGr20, ((MvItemInfoList)mwList.Items[i]).Name);
-                        tabGr20.InitTable(analogInputList.Items.Count);
-                        for (int i2 = 0; i2 < analogInputList.Items.Count; i2++)
+                        // When there is no analog input list, no page is added for this item.
+                        if (analogInputList != null)
                         {
-                            ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Parameter pa = paramList.Items.GetItemByName(((MvItemInfoList)analogInputList.Items[i2]).Name);
-                            if (pa != null)
+                            li.Symbol = 0;
+                            DiagPageTableSg tabGr20 = new DiagPageTableSg();
+                            this.exList1.AddPage(tabGr20, ((MvItemInfoList)mwList.Items[i]).Name);
+                            tabGr20.InitTable(analogInputList.Items.Count);
+                            for (int i2 = 0; i2 < analogInputList.Items.Count; i2++)
                             {
-                                string st = dictionary.Text((string)pa.GetPropertyValue("LabelId", 0));
-                                tabGr20.SetValue(i2, st, "---");
+                                ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Parameter pa = paramList.Items.GetItemByName(((MvItemInfoList)analogInputList.Items[i2]).Name);
+                                if (pa != null)
+                                {
+                                    string st = dictionary.Text((string)pa.GetPropertyValue("LabelId", 0));
+                                    tabGr20.SetValue(i2, st, "---");
+                                }
                             }
                         }
                         break;
@@ -1000,6 +1004,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         }
                         break;
                     case 20:// SENSOR T-max and T-min
+                        if (peakValTempList == null)
+                            break;
                         for (int i2 = 0; i2 < peakValTempList.Items.Count; i2++)
                         {
                             DiagPageTableSg tableSsupTemp = (DiagPageTableSg)exList1.pageItems.GetItemByID(((MvItemInfoList)mwList.Items[i]).Name);
@@ -1203,6 +1209,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     //Scintillation Sensor - analog input
                     case 27:
                         {
+                            if (analogInputList == null)
+                                break;
                             int intTmp = 0;
                             DiagPageTableSg DynValLablePg = (DiagPageTableSg)exList1.pageItems.GetItemByID(((MvItemInfoList)mwList.Items[i]).Name);
                             // The analog input value is always the first row. Optional
