@@ -184,12 +184,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             DiagPageInfo pageInfo = new DiagPageInfo();
             DiagPageTableSg2 pageTab = new DiagPageTableSg2();
 
-            this.mwList = (MvItemInfoList)cFunc.InvokeFunction("DiagnosisWindowList",
+            MvItemInfoList newList = (MvItemInfoList)cFunc.InvokeFunction("DiagnosisWindowList",
                                      new DtmMethodArgument(devData, context, dictionary, 0, paramList), null);
 
             // Without a window list no items or pages are built and the previous content remains.
-            if (mwList == null)
+            if (newList == null)
                 return;
+            this.mwList = newList;
 
             // AddInitialisation runs again on language, parameter and online-state changes.
             // Clearing first keeps the list from holding the entries twice.
@@ -333,7 +334,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                                     txt = cFunc.GetStatusText(args, zalvarenState.GetAttribute("valueStr"));
                                     // Detailed state is appended only when it is present and the
                                     // state is not "0".
-                                    if ((detailedState.GetAttribute("valueStr") != "") && (zalvarenState.GetAttribute("valueStr") != "0"))
+                                    if ((detailedState != null) && (detailedState.GetAttribute("valueStr") != "") && (zalvarenState.GetAttribute("valueStr") != "0"))
                                         detStat = dictionary.Text("jdoe_sId_432") + ": " + detailedState.GetAttribute("valueStr");
                                 }
 
