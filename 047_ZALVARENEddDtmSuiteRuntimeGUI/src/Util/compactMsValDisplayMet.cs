@@ -231,7 +231,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
         private void picNextMst_Click(object sender, System.EventArgs e)
         {
-            if (this.MvList.Blocks.Count == 0)
+            if (this.MvList.Blocks == null || this.MvList.Blocks.Count == 0)
                 return;
             // Cycles through the blocks and keeps selectedValueIndex; refreshOnline resets it if
             // the new block has fewer values.
