@@ -119,7 +119,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			bResult = trendFile.OpenFile(sFilePath, sFileName);
 			if (bResult)
 			{
-				trendFile.ReadFile();
+				bLoadScriptSucceded = trendFile.ReadFile();
 				trendFile.CloseFile();
 
 				if (NewTrendData != null)
@@ -289,7 +289,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			NewFile();
 
 			trendFile.SaveFileAs(Path.GetDirectoryName(sFilepathWithoutExt),
-                                Path.GetFileNameWithoutExtension(sFilepathWithoutExt) + this.trendFile.Fileext);
+                                Path.GetFileNameWithoutExtension(sFilepathWithoutExt));
 
 			return GetFilename();
 		}
@@ -553,6 +553,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						
 						if (iValues <= 0)
 							result = false;
+						else
+							result = true;
 					}
 				}
 			}
