@@ -733,6 +733,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			catch(Exception ex)
 			{
 				string sException = ex.Message;
+				mwList = null;
 			}
 
 			// The name comes from trendFile even when the build failed. It has the extension added
@@ -944,6 +945,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					    // The first data to arrive builds the layout when none exists yet.
 					    if (mwList == null)
 						    NewFile();
+					    if (mwList == null)
+						    return;
 
 					    TrendData td;
 					    trendFile.GetValue(out td);
