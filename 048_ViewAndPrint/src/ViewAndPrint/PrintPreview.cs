@@ -957,7 +957,7 @@ namespace ViewAndPrint
 			c1PrintDocument1.Body.Children.Add(new RenderEmpty(BreakEnum.Page));
 
 			var sTOC = GetValue("TableOfContent");
-			if (string.IsNullOrEmpty(sTOC))
+			if (string.IsNullOrEmpty(sTOC) && dictionary != null)
 			{
 				sTOC = dictionary.Text("2241");
 			}
