@@ -285,7 +285,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
                     // The progress panel is painted right away with a graphics object for its
                     // handle instead of waiting for a paint message.
-                    panelProgress_Paint(this, new PaintEventArgs(Graphics.FromHwnd(panelProgress.Handle), new Rectangle(new Point(0, 0), panelProgress.Size)));
+                    using (Graphics g = Graphics.FromHwnd(panelProgress.Handle))
+                        panelProgress_Paint(this, new PaintEventArgs(g, new Rectangle(new Point(0, 0), panelProgress.Size)));
 
                     SaveSettings("SetEchoShot");
 
