@@ -656,6 +656,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             textGr.DrawString(sText, font, textColor, textBmp.Width - textBmp.Height, 0);
             textGr.ResetTransform();
             textGr.Flush();
+            textGr.Dispose();
             int xOffset = 0;
             int yOffset = 0;
             // After rotation, Alignment runs along the vertical axis and LineAlignment along the
@@ -671,6 +672,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                 xOffset = -textBmp.Width;
 
             gr.DrawImage(textBmp, iPosX + xOffset, iPosY + yOffset);
+            textBmp.Dispose();
 
         }
         #endregion
