@@ -142,6 +142,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             var lTicks = long.Parse(dynValues.GetAttribute("time"));
             this.dynValuesStatusInfo1.Update(new DateTime(lTicks));
 
+            if (this.mwList == null)
+                return "1";
+
             for (var i = 0; i < this.mwList.Blocks.Count; i++)
             {
                 switch (mwList.Blocks[i].Name)
