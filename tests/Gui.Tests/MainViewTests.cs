@@ -285,6 +285,28 @@ namespace Gui.Tests
             }
         }
 
+        // Simulation (10169): a second click on activate before the device's reply sends no second request; the
+        // simulation runs once the reply came, and the button is free again to end it.
+        [Fact]
+        public void SimulationActivatedByADoubleClickRuns()
+        {
+            Control view = online("10169", "fmcw10169.xml");
+            using (Form form = UserInterfaceHost.Window(view.Parent, "test"))
+            {
+                form.Show();
+                Assert.True(Frame.WaitFor(() => Find<Button>(view, "cmdApply").Enabled, 30000), string.Join("\n", frame.Events));
+                ShowPage(view, "Simulation");
+                // the page may be built anew: its button is looked up each time
+                Func<ZALVAREN.EddDtmSuite.sgControls.sgButton> activate = () => Find<ZALVAREN.EddDtmSuite.sgControls.sgButton>(view, "sgCmdActivate");
+                Assert.True(Frame.WaitFor(() => activate().ButtonText != "aktivieren", 30000));   // the device's values came
+                string activateText = activate().ButtonText;
+                Inner<Button>(activate()).PerformClick();
+                Inner<Button>(activate()).PerformClick();
+                Assert.True(Frame.WaitFor(() => activate().Enabled && !Find<Control>(view, "panelAction").Visible, 30000));
+                Assert.NotEqual(activateText, activate().ButtonText);
+            }
+        }
+
         [Theory]
         [InlineData(5)]
         [InlineData(6)]
