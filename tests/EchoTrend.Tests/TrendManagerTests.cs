@@ -151,6 +151,28 @@ namespace EchoTrend.Tests
             File.Delete(filename);
         }
 
+        // A device trend file read back reports success; a new file given by path is written where
+        // the manager's file name says.
+        [Fact]
+        public void DeviceTrendFileIsReadAndSavedUnderTheGivenName()
+        {
+            string dir = Path.GetTempPath();
+            DeviceTrendV1 upload = new DeviceTrendV1();
+            Assert.True(upload.OpenFile(dir, serial + "_trend"));
+            Assert.True(upload.SetValue(null, new float[,] { { 1.25f } }, new string[] { "00100000" },
+                new DeviceTrendInfo { TrendAktAnzahl = 1, TrendMerkmalRaster = 60 }, new TrendSensorInfo { DeviceTypeNo = "21063", SerialNumber = serial }));
+            DeviceTrendManager manager = new DeviceTrendManager();
+            manager.SetEnv(deviceData(), new Parameters(), new DtmContext { Plattform = "P2", DeviceTypeId = "21063" }, dictionary);
+            Assert.True(manager.NewDataSet(dir, serial + "_trend"));
+
+            string name = manager.NewFile(Path.Combine(dir, serial + "_new"));
+
+            Assert.Equal(serial + "_new" + TrendFileBase.DeviceTrendExt, name);
+            Assert.True(File.Exists(Path.Combine(dir, name)));
+            File.Delete(Path.Combine(dir, name));
+            File.Delete(Path.Combine(dir, serial + "_trend" + TrendFileBase.DeviceTrendExt));
+        }
+
         // A failed upload clears the upload progress and is reported instead of loading a file.
         [Fact]
         public void FailedDeviceTrendUploadIsReported()
