@@ -115,6 +115,28 @@ namespace EchoTrend.Tests
             File.Delete(Path.Combine(Path.GetTempPath(), serial + "_Trend" + TrendFileBase.DtmTrendExt));
         }
 
+        // A device variable the trend layout needs is missing: the data that arrives builds no
+        // trend and adds no row, and the callback does not fail.
+        [Fact]
+        public void DtmTrendWithoutDeviceTagSkipsTheData()
+        {
+            DtmContext context = new DtmContext { Plattform = "P3", FunctionNameSpace = "P3", DeviceTypeId = "31063", DtmVersion = "1.2.0" };
+            InstanceVariables data = deviceData();
+            data.Variables.Remove(data.GetVariable("DeviceTag"));
+            MvItemInfoList trendList = DtmMethodsBase.GetFunctionsByNamespace("P3").MeasValueTrendList(new DtmMethodArgument(data, context, dictionary, 0, new Parameters()));
+
+            DtmTrendManager manager = new DtmTrendManager();
+            manager.Host = host;
+            TrendData shown = null;
+            manager.NewTrendData += (s, d) => shown = d;
+            manager.SetEnv(data, new Parameters(), context, dictionary);
+            manager.RecordOn = true;
+
+            manager.ServiceCallback("ServiceCallback", dynamicValues(trendList, 1.5));
+
+            Assert.Null(shown);
+        }
+
         // Job 6: the device trend upload leaves the device's trend memory in a file named by the
         // job's result; the device trend manager reads it and the trend page shows it.
         [Fact]
