@@ -35,7 +35,7 @@ public class PrintingTests
     }
 
     // A Navigation document with two sections: parameters, and a table with two columns.
-    static string WriteDocument(string fileName)
+    static string WriteDocument(string fileName, Action<Navigation> change = null)
     {
         var nav = new Navigation();
         nav.DeviceData.Add(new ElementResult("DictionaryPath", "", Path.Combine(DataDir, "install", "language")) { Visible = false });
@@ -56,6 +56,7 @@ public class PrintingTests
         lin.Items.Add(table);
         nav.Items.Add(setup);
         nav.Items.Add(lin);
+        change?.Invoke(nav);
         string path = Path.Combine(Path.GetTempPath(), fileName);
         using (var writer = new StreamWriter(path))
             new XmlSerializer(typeof(Navigation)).Serialize(writer, nav);
@@ -77,6 +78,21 @@ public class PrintingTests
         Assert.Contains("5000 l", texts);
         Assert.True(printDocument.PageCount >= 1);
         Assert.False(File.Exists(doc));
+    }
+
+    // A cover text but neither a dictionary path nor a contents title: the sections are still built.
+    [Fact]
+    public void ViewAndPrint_CoverWithoutDictionary_KeepsTheSections()
+    {
+        string doc = WriteDocument("printing-tests-3.xml", nav =>
+        {
+            nav.DeviceData.Clear();
+            nav.DeviceData.Add(new ElementResult("Cover", "", "Cover page") { Visible = false });
+        });
+        var form = new PrintPreview(doc, "/save", Path.Combine(Path.GetTempPath(), "printing-tests-3.pdf"));
+
+        var texts = Texts(Private<C1PrintDocument>(form, "c1PrintDocument1").Body);
+        Assert.Contains("0.500 m", texts);
     }
 
     [Fact]
