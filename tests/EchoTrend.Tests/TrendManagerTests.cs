@@ -115,6 +115,28 @@ namespace EchoTrend.Tests
             File.Delete(Path.Combine(Path.GetTempPath(), serial + "_Trend" + TrendFileBase.DtmTrendExt));
         }
 
+        // A device variable the trend layout needs is missing: the data that arrives builds no
+        // trend and adds no row, and the callback does not fail.
+        [Fact]
+        public void DtmTrendWithoutDeviceTagSkipsTheData()
+        {
+            DtmContext context = new DtmContext { Plattform = "P3", FunctionNameSpace = "P3", DeviceTypeId = "31063", DtmVersion = "1.2.0" };
+            InstanceVariables data = deviceData();
+            data.Variables.Remove(data.GetVariable("DeviceTag"));
+            MvItemInfoList trendList = DtmMethodsBase.GetFunctionsByNamespace("P3").MeasValueTrendList(new DtmMethodArgument(data, context, dictionary, 0, new Parameters()));
+
+            DtmTrendManager manager = new DtmTrendManager();
+            manager.Host = host;
+            TrendData shown = null;
+            manager.NewTrendData += (s, d) => shown = d;
+            manager.SetEnv(data, new Parameters(), context, dictionary);
+            manager.RecordOn = true;
+
+            manager.ServiceCallback("ServiceCallback", dynamicValues(trendList, 1.5));
+
+            Assert.Null(shown);
+        }
+
         // Job 6: the device trend upload leaves the device's trend memory in a file named by the
         // job's result; the device trend manager reads it and the trend page shows it.
         [Fact]
@@ -149,6 +171,28 @@ namespace EchoTrend.Tests
             Assert.Equal(start.AddSeconds(120).ToOADate(), viewer.dMaxDate, 6);
             Assert.EndsWith(serial + "_trend" + TrendFileBase.DeviceTrendExt, filename);
             File.Delete(filename);
+        }
+
+        // A device trend file read back reports success; a new file given by path is written where
+        // the manager's file name says.
+        [Fact]
+        public void DeviceTrendFileIsReadAndSavedUnderTheGivenName()
+        {
+            string dir = Path.GetTempPath();
+            DeviceTrendV1 upload = new DeviceTrendV1();
+            Assert.True(upload.OpenFile(dir, serial + "_trend"));
+            Assert.True(upload.SetValue(null, new float[,] { { 1.25f } }, new string[] { "00100000" },
+                new DeviceTrendInfo { TrendAktAnzahl = 1, TrendMerkmalRaster = 60 }, new TrendSensorInfo { DeviceTypeNo = "21063", SerialNumber = serial }));
+            DeviceTrendManager manager = new DeviceTrendManager();
+            manager.SetEnv(deviceData(), new Parameters(), new DtmContext { Plattform = "P2", DeviceTypeId = "21063" }, dictionary);
+            Assert.True(manager.NewDataSet(dir, serial + "_trend"));
+
+            string name = manager.NewFile(Path.Combine(dir, serial + "_new"));
+
+            Assert.Equal(serial + "_new" + TrendFileBase.DeviceTrendExt, name);
+            Assert.True(File.Exists(Path.Combine(dir, name)));
+            File.Delete(Path.Combine(dir, name));
+            File.Delete(Path.Combine(dir, serial + "_trend" + TrendFileBase.DeviceTrendExt));
         }
 
         // A failed upload clears the upload progress and is reported instead of loading a file.
