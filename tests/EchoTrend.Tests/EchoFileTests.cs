@@ -14,15 +14,42 @@ namespace EchoTrend.Tests
             return dir;
         }
 
+        static EchoFileV2 echoFile(string dir)
+        {
+            EchoFileV2 file = new EchoFileV2();
+            file.Filepath = dir;
+            file.Filename = "echo";
+            return file;
+        }
+
+        // Creates an echo file with the data that set gives and reads it back.
+        static EchoFileV2 createdAndReadBack(Action<EchoFileV2> set)
+        {
+            string dir = newFolder();
+            try
+            {
+                EchoFileV2 file = echoFile(dir);
+                file.Version = EchoFileBase.CurrentFileVersionP2;
+                file.SensorInfo.SerialNumber = "12345678";
+                set(file);
+                Assert.True(file.Create());
+                file.Close();
+
+                EchoFileV2 read = echoFile(dir);
+                Assert.True(read.Open());
+                read.Close();
+                return read;
+            }
+            finally { Directory.Delete(dir, true); }
+        }
+
         [Fact]
         public void EchoShotsWrittenToEchoFileAreReadBack()
         {
             string dir = newFolder();
             try
             {
-                EchoFileV2 file = new EchoFileV2();
-                file.Filepath = dir;
-                file.Filename = "echo";
+                EchoFileV2 file = echoFile(dir);
                 file.Version = EchoFileBase.CurrentFileVersionP2;
                 file.SensorInfo.SerialNumber = "12345678";
                 file.SensorInfo.Min_abgleich = "0.5";
@@ -41,9 +68,7 @@ namespace EchoTrend.Tests
                 }
                 file.Close();
 
-                EchoFileV2 read = new EchoFileV2();
-                read.Filepath = dir;
-                read.Filename = "echo";
+                EchoFileV2 read = echoFile(dir);
                 Assert.True(read.Open());
                 Assert.Equal(2, read.Length);
                 Assert.Equal("12345678", read.SensorInfo.SerialNumber);
@@ -60,54 +85,17 @@ namespace EchoTrend.Tests
         [Fact]
         public void EchoFileWithoutCalibrationIsReadBack()
         {
-            string dir = newFolder();
-            try
-            {
-                EchoFileV2 file = new EchoFileV2();
-                file.Filepath = dir;
-                file.Filename = "echo";
-                file.Version = EchoFileBase.CurrentFileVersionP2;
-                file.SensorInfo.SerialNumber = "12345678";
-                file.SensorInfo.DtmVersion = "1.2.3";
-                Assert.True(file.Create());
-                file.Close();
-
-                EchoFileV2 read = new EchoFileV2();
-                read.Filepath = dir;
-                read.Filename = "echo";
-                Assert.True(read.Open());
-                read.Close();
-                Assert.Equal("", read.SensorInfo.Min_abgleich);
-                Assert.Equal("1.2.3", read.SensorInfo.DtmVersion);
-            }
-            finally { Directory.Delete(dir, true); }
+            EchoFileV2 read = createdAndReadBack(f => f.SensorInfo.DtmVersion = "1.2.3");
+            Assert.Equal("", read.SensorInfo.Min_abgleich);
+            Assert.Equal("1.2.3", read.SensorInfo.DtmVersion);
         }
 
         [Fact]
         public void EchoFileWithDeviceVersionButNoDtmVersionIsReadBack()
         {
-            string dir = newFolder();
-            try
-            {
-                EchoFileV2 file = new EchoFileV2();
-                file.Filepath = dir;
-                file.Filename = "echo";
-                file.Version = EchoFileBase.CurrentFileVersionP2;
-                file.SensorInfo.SerialNumber = "12345678";
-                file.SensorInfo.DeviceVersion = "1.2.3";
-                file.FileInfo.Comment = "filling";
-                Assert.True(file.Create());
-                file.Close();
-
-                EchoFileV2 read = new EchoFileV2();
-                read.Filepath = dir;
-                read.Filename = "echo";
-                Assert.True(read.Open());
-                read.Close();
-                Assert.Equal("1.2.3", read.SensorInfo.DeviceVersion);
-                Assert.Equal("filling", read.FileInfo.Comment);
-            }
-            finally { Directory.Delete(dir, true); }
+            EchoFileV2 read = createdAndReadBack(f => { f.SensorInfo.DeviceVersion = "1.2.3"; f.FileInfo.Comment = "filling"; });
+            Assert.Equal("1.2.3", read.SensorInfo.DeviceVersion);
+            Assert.Equal("filling", read.FileInfo.Comment);
         }
 
         [Fact]
@@ -116,9 +104,7 @@ namespace EchoTrend.Tests
             string dir = newFolder();
             try
             {
-                EchoFileV2 file = new EchoFileV2();
-                file.Filepath = dir;
-                file.Filename = "echo";
+                EchoFileV2 file = echoFile(dir);
                 file.Version = EchoFileBase.CurrentFileVersionP2;
                 Assert.True(file.Create());
                 for (int i = 0; i < 2; i++)
@@ -130,9 +116,7 @@ namespace EchoTrend.Tests
                     file.Close();
                 }
 
-                EchoFileV2 read = new EchoFileV2();
-                read.Filepath = dir;
-                read.Filename = "echo";
+                EchoFileV2 read = echoFile(dir);
                 Assert.True(read.Open());
                 Assert.Equal(2, read.Length);
                 EchoShot back = read.GetEchoShotFromIndex(1);
@@ -154,9 +138,7 @@ namespace EchoTrend.Tests
                     w.Write((short)(EchoFileBase.CurrentFileVersionP2 + 1));
                     w.Write(0);
                 }
-                EchoFileV2 file = new EchoFileV2();
-                file.Filepath = dir;
-                file.Filename = "echo";
+                EchoFileV2 file = echoFile(dir);
                 Assert.False(file.Open());
                 Assert.Contains("echo", file.LastError);
             }

@@ -56,6 +56,17 @@ namespace EchoTrend.Tests
         }
 
         /// <summary>The reply of the P3 dynamic values job: the k-th trend value is offset + k, each with a valid status.</summary>
+        // A DTM trend manager that records and passes each trend it shows to shown.
+        private DtmTrendManager recording(DtmContext context, InstanceVariables data, Action<TrendData> shown)
+        {
+            DtmTrendManager manager = new DtmTrendManager();
+            manager.Host = host;
+            manager.NewTrendData += (s, d) => shown(d);
+            manager.SetEnv(data, new Parameters(), context, dictionary);
+            manager.RecordOn = true;
+            return manager;
+        }
+
         private static string dynamicValues(MvItemInfoList list, double offset)
         {
             XmlDocument doc = new XmlDocument();
@@ -84,12 +95,8 @@ namespace EchoTrend.Tests
             MvItemInfoList trendList = DtmMethodsBase.GetFunctionsByNamespace("P3").MeasValueTrendList(new DtmMethodArgument(data, context, dictionary, 0, new Parameters()));
             Assert.NotEmpty(trendList.Items);
 
-            DtmTrendManager manager = new DtmTrendManager();
-            manager.Host = host;
             TrendData shown = null;
-            manager.NewTrendData += (s, d) => shown = d;
-            manager.SetEnv(data, new Parameters(), context, dictionary);
-            manager.RecordOn = true;
+            DtmTrendManager manager = recording(context, data, d => shown = d);
             TrendPage trendPage = page(context, data);
             trendPage.InitializeTrendData(manager);
 
@@ -125,12 +132,8 @@ namespace EchoTrend.Tests
             data.Variables.Remove(data.GetVariable("DeviceTag"));
             MvItemInfoList trendList = DtmMethodsBase.GetFunctionsByNamespace("P3").MeasValueTrendList(new DtmMethodArgument(data, context, dictionary, 0, new Parameters()));
 
-            DtmTrendManager manager = new DtmTrendManager();
-            manager.Host = host;
             TrendData shown = null;
-            manager.NewTrendData += (s, d) => shown = d;
-            manager.SetEnv(data, new Parameters(), context, dictionary);
-            manager.RecordOn = true;
+            DtmTrendManager manager = recording(context, data, d => shown = d);
 
             manager.ServiceCallback("ServiceCallback", dynamicValues(trendList, 1.5));
 
