@@ -123,7 +123,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			ref string xmlDocument)
 		{
 			// If the state check fails, xmlDocument is returned to the caller unchanged.
-			if (FdtMethodCallCheck.CheckFdtState(74, context.DtmState) == false)
+			if (FdtMethodCallCheck.CheckFdtState((int)eIFdtChannel.GetChannelParameters, context.DtmState) == false)
 				return;
 
 			// VVO requests go to the VVO handler only when UseVvoChannelInfo is on. Otherwise they
@@ -201,7 +201,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			ref bool success)
 		{
 			bool bCheck;
-			bCheck = FdtMethodCallCheck.CheckFdtState(76, context.DtmState);
+			bCheck = FdtMethodCallCheck.CheckFdtState((int)eIFdtChannel.SetChannelParameters, context.DtmState);
 			if (bCheck == false)
 				return;
 

@@ -236,7 +236,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public bool SetCommunication(Jigfdt.Fdt100.IFdtCommunication communication)
         {
             System.Diagnostics.Debug.WriteLine("+DtmBo IDtm::SetCommunication");
-            if (!FdtMethodCallCheck.CheckFdtState(8, context.DtmState)) return false;
+            if (!FdtMethodCallCheck.CheckFdtState((int)eIDtm.SetCommunication, context.DtmState)) return false;
 
             // A Bluetooth channel takes over the connection. The passed communication object is
             // ignored, and the DTM is marked online only when the channel succeeds. Only this path
@@ -306,7 +306,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             bool flag = true;
             System.Diagnostics.Debug.WriteLine("SetLanguage()=" + languageId.ToString(), "DTM BO");
 
-            if (!FdtMethodCallCheck.CheckFdtState(12, context.DtmState)) return false;
+            if (!FdtMethodCallCheck.CheckFdtState((int)eIDtm.SetLanguage, context.DtmState)) return false;
             // Reduces the requested id to its base language. When no base is known, both the base
             // and the requested id fall back to 0x409.
             int LangId = dictionary.BaseLanguageId(languageId);
@@ -347,7 +347,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public string GetInformation()
         {
             bool flag;
-            flag = FdtMethodCallCheck.CheckFdtState(54, context.DtmState);
+            flag = FdtMethodCallCheck.CheckFdtState((int)eIDtmInformation.GetInformation, context.DtmState);
             if (!flag) return "";
 
             string xml = DeviceDescription.VvoDeviceTypeInfoFunctions.GetXmlStructure(
@@ -392,19 +392,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public void OnChildParameterChanged(string systemTag)
         {
-            if (!FdtMethodCallCheck.CheckFdtState(68, context.DtmState)) return;
+            if (!FdtMethodCallCheck.CheckFdtState((int)eIFdtEvents.OnChildParameterChanged, context.DtmState)) return;
         }
 
         public void OnLockDataSet(string systemTag, string userName)
         {
-            if (!FdtMethodCallCheck.CheckFdtState(69, context.DtmState)) return;
+            if (!FdtMethodCallCheck.CheckFdtState((int)eIFdtEvents.OnLockDataSet, context.DtmState)) return;
             fdtLock.OnLockDataSet(systemTag, userName);
         }
 
         public void OnParameterChanged(string systemTag, string parameter)
         {
             System.Diagnostics.Debug.WriteLine("DtmBo IDtm::OnParameterChanged " + systemTag);
-            if (!FdtMethodCallCheck.CheckFdtState(70, context.DtmState)) return;
+            if (!FdtMethodCallCheck.CheckFdtState((int)eIFdtEvents.OnParameterChanged, context.DtmState)) return;
             Variables.InstanceVariables devDataTest = null;
             try
             {
@@ -431,7 +431,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public bool OnUnlockDataSet(string systemTag, string userName)
         {
-            if (!FdtMethodCallCheck.CheckFdtState(71, context.DtmState)) return false;
+            if (!FdtMethodCallCheck.CheckFdtState((int)eIFdtEvents.OnUnlockDataSet, context.DtmState)) return false;
 
             // Only an unlock for this DTM's own system tag is accepted. Other tags return false
             // without touching the lock.
@@ -463,7 +463,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // Hier kein Check der aktuellen und/oder aller darunter liegender Startmaske(n),
             // da dieser Aufruf aus der Vorbereitungsmaske kommen kann, dem Applikationsfenster
             // also kann und soll.
-            if (!FdtMethodCallCheck.CheckFdtState(61, context.DtmState)) return "";
+            if (!FdtMethodCallCheck.CheckFdtState((int)eIDtmParameter.GetParameters, context.DtmState)) return "";
 
             // If completing the XML fails for any reason, the raw parameter XML from
             // fdtDtmParameters is returned unchanged.
@@ -488,7 +488,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public bool SetParameters(string parameterPath, string FdtXmlDocument)
         {
-            bool flag = FdtMethodCallCheck.CheckFdtState(62, context.DtmState);
+            bool flag = FdtMethodCallCheck.CheckFdtState((int)eIDtmParameter.SetParameters, context.DtmState);
             if (!flag) return false;
 
             flag = XmlSchemaCheck.CheckXmlParameterSchema(FdtXmlDocument);
@@ -535,7 +535,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public bool DownloadRequest(string invokeId, string parameterPath)
         {
-            if (!FdtMethodCallCheck.CheckFdtState(59, context.DtmState))
+            if (!FdtMethodCallCheck.CheckFdtState((int)eIDtmOnlineParameter.DownloadRequest, context.DtmState))
             {
                 context.OnError("False State for Download");
                 return false;
@@ -595,7 +595,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public bool UploadRequest(string invokeId, string parameterPath)
         {
-            if (!FdtMethodCallCheck.CheckFdtState(60, context.DtmState))
+            if (!FdtMethodCallCheck.CheckFdtState((int)eIDtmOnlineParameter.UploadRequest, context.DtmState))
             {
                 context.OnError("False State for Upload");
                 return false;
@@ -618,7 +618,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public bool CancelAction(string invokeId)
         {
-            if (!FdtMethodCallCheck.CheckFdtState(58, context.DtmState)) return false;
+            if (!FdtMethodCallCheck.CheckFdtState((int)eIDtmOnlineParameter.CancelAction, context.DtmState)) return false;
 
             // With no job list, nothing can be aborted and false is returned.
             if (jobs != null) return jobs.FdtAbort(invokeId);
@@ -628,7 +628,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public string GetActiveXGuid(string functionCall)
         {
-            bool flag = FdtMethodCallCheck.CheckFdtState(42, context.DtmState);
+            bool flag = FdtMethodCallCheck.CheckFdtState((int)eIDtmActiveXInformation.GetActiveXGuid, context.DtmState);
             if (!flag) return "";
 
             flag = XmlSchemaCheck.CheckXmlFunctionCallSchema(functionCall);
@@ -651,7 +651,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public string GetActiveXProgId(string functionCall)
         {
-            bool flag = FdtMethodCallCheck.CheckFdtState(43, context.DtmState);
+            bool flag = FdtMethodCallCheck.CheckFdtState((int)eIDtmActiveXInformation.GetActiveXProgId, context.DtmState);
             if (!flag) return "";
 
             flag = XmlSchemaCheck.CheckXmlFunctionCallSchema(functionCall);
@@ -674,7 +674,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public Jigfdt.Fdt100.IFdtChannelCollection GetChannels()
         {
             System.Diagnostics.Debug.Write("+DtmBo ->IDtmChannel.GetChannels");
-            if (!FdtMethodCallCheck.CheckFdtState(46, context.DtmState)) return null;
+            if (!FdtMethodCallCheck.CheckFdtState((int)eIDtmChannel.GetChannels, context.DtmState)) return null;
 
             FDTFUNCTIONSLib.ChannelDictionaryForFdtClass dict = new FDTFUNCTIONSLib.ChannelDictionaryForFdtClass();
 
@@ -718,7 +718,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public void GetSizeMax(out long pcbSize)
         {
             // Only when access is forbidden according to FDT 1.2.1 specification
-            if (!FdtMethodCallCheck.CheckFdtState(4, context.DtmState)) pcbSize = 0;
+            if (!FdtMethodCallCheck.CheckFdtState((int)eIPersist.GetSizeMax, context.DtmState)) pcbSize = 0;
             else pcbSize = 100000; // 100 KB
         }
 
@@ -742,7 +742,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             System.Diagnostics.Debug.WriteLine("IDtmOnlineDiagnosis.Compare");
             string XmlString = "<FDT xmlns=\"x-schema:DTMOnlineCompareSchema.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\">\n";
 
-            if (!FdtMethodCallCheck.CheckFdtState(56, context.DtmState)) return "";
+            if (!FdtMethodCallCheck.CheckFdtState((int)eIDtmOnlineDiagnosis.Compare, context.DtmState)) return "";
             if (!fdtLock.GetLock(FdtLock.LockSrc.lockedByUpload)) return "";
 
             System.Diagnostics.Debug.WriteLine("Start Compare");
@@ -829,7 +829,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             string XmlString = "<FDT xmlns=\"x-schema:DTMDeviceStatusSchema.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\">\n";
 
-            if (!FdtMethodCallCheck.CheckFdtState(57, context.DtmState))
+            if (!FdtMethodCallCheck.CheckFdtState((int)eIDtmOnlineDiagnosis.GetDeviceStatus, context.DtmState))
             {
                 System.Diagnostics.Debug.WriteLine("GetDeviceData: false state");
                 return "";
