@@ -154,7 +154,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             if (changeCounterLoader.Success == true)
             {
-              changeCounters = changeCounterLoader.ChangeCounterList as ChangeCounterArrayList;
+              changeCounters = changeCounterLoader.ChangeCounterList;
 
               // Every counter starts by expecting no change; the standard parameter step adds one
               // for each group that really changes.
@@ -271,7 +271,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
           for (int i = 0; i < items.Count; ++i)
           {
             upDownloadItemP3 actItem = items[i] as upDownloadItemP3;
-            VvoG3Transaction actTransaction = actItem.LinkedTransaction as VvoG3Transaction;
+            VvoG3Transaction actTransaction = actItem.LinkedTransaction;
 
             actItem.CommIndex = i;
 
@@ -559,7 +559,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
               changeCounterLoader.SetModificationDate(devData);
               CommJobUploadP3swl.SetStateForUnknownParameter(devData, parList,
-                ((SpecialCommFunctionChangeCounterP3)changeCounterLoader).ChangeCounterList as ChangeCounterArrayList);
+                changeCounterLoader.ChangeCounterList);
             }
 
             state = States.doneOk;

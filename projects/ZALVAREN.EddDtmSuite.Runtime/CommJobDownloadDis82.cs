@@ -108,7 +108,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             // The later IndexOf lookups assume this list holds the counters named
                             // there; a missing one gives index -1 and the cast fails.
-                            changeCounters = ((SpecialCommFunctionChangeCounterMet)changeCounterLoader).ChangeCounterList;
+                            changeCounters = changeCounterLoader.ChangeCounterList;
 
                             state = States.standardParameter;
                         }

@@ -92,7 +92,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         if (changeCounterLoader.Success)
                         {
-                            changeCounters = ((SpecialCommFunctionChangeCounterMet)changeCounterLoader).ChangeCounterList;
+                            changeCounters = changeCounterLoader.ChangeCounterList;
 
                             // The Modbus variant has no display or master mode step, so the
                             // standard parameters lead straight to the modification date.

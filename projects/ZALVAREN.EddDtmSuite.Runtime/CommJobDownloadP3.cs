@@ -264,7 +264,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         for (int i = 0; i < items.Count; i++)
                         {
                             upDownloadItemP3 item = items[i] as upDownloadItemP3;
-                            VvoG3Transaction tr = item.LinkedTransaction as VvoG3Transaction;
+                            VvoG3Transaction tr = item.LinkedTransaction;
                             // CommIndex must be the position in this packet. GetParameterStatus in
                             // waitingStandardParameter looks up the per-item result by it.
                             item.CommIndex = i;

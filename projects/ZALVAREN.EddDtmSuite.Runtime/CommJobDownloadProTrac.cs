@@ -627,11 +627,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			bool transmissionRequired;
 			
 			foreach (InstanceVariable item in devData.Variables) {
-				par =  (Parameter)parList.Items.GetItemByName(item.ID);
+				par =  parList.Items.GetItemByName(item.ID);
 				if ((par != null) && ((bool)par.GetPropertyValue ("ReadOnly", context, devData, dictionary, "", 0, false) == false)) {
 					trans = null;
-					if (transactionType == "vvo") { trans = (Transaction)transactionsList.Items.GetItemByName((string)par.GetPropertyValue ("TransactionName", ""));}
-					if (transactionType == "hart") { trans = (Transaction)transactionsList.Items.GetItemByName((string)par.GetPropertyValue ("HartWriteTransactionName", ""));}
+					if (transactionType == "vvo") { trans = transactionsList.Items.GetItemByName((string)par.GetPropertyValue ("TransactionName", ""));}
+					if (transactionType == "hart") { trans = transactionsList.Items.GetItemByName((string)par.GetPropertyValue ("HartWriteTransactionName", ""));}
 					if (trans != null) { 
 
 						transmissionRequired = false;

@@ -477,7 +477,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         int[] indexValues = new int[vvoTransaction.IndexList.Length];
                         for (int index = 0; index < indexValues.Length; index++)
                         {
-                            VvoIndex idx = (VvoIndex)vvoTransaction.IndexList[index];
+                            VvoIndex idx = vvoTransaction.IndexList[index];
                             // Reference indices take their value from the current device data.
                             // Enumerated indices are fixed at 0.
                             if (idx is VvoIndexRef)

@@ -980,7 +980,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             upDownloadItemP3 ui = upDownloadItemP3.FindUiItem(vvoTr, items);
                             if (ui == null)
                             {
-                                ui = new upDownloadItemP3(parNo,(VvoG3Transaction)vvoTr, null, context.OnlineInfo.Vvo3ParameterVersion);
+                                ui = new upDownloadItemP3(parNo,vvoTr, null, context.OnlineInfo.Vvo3ParameterVersion);
                                 items.Add(ui);
                                 parNo++;
                             }
@@ -1205,7 +1205,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 // "SimulationOff" switches off every simulation that is active, using the last
                 // known value.
-                if (((XmlElement)doc.DocumentElement).Name == "SimulationOff")
+                if (doc.DocumentElement.Name == "SimulationOff")
                 {
                     foreach (XmlElement xml in dynVarList.SelectNodes("DynValues/DynVal[@simulationEnabled=\"1\"]"))
                         if (xml.GetAttribute("simulationActive") == "1")
@@ -1464,7 +1464,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 doc.LoadXml((string)parList[i]);
                 if (doc.DocumentElement != null)
                 {
-                    if (((XmlNode)doc.DocumentElement).Name == "AdditionalDiagnosisInfo")
+                    if (doc.DocumentElement.Name == "AdditionalDiagnosisInfo")
                         if (doc.DocumentElement.GetAttribute("enabled") == "1")
                         {
                             loadAddDiagnosisInfo = true;
@@ -1480,21 +1480,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             updateList();
                         }
 
-                    if (((XmlNode)doc.DocumentElement).Name == "SetTime")
+                    if (doc.DocumentElement.Name == "SetTime")
                     {
                         setTimeRequest = true;
                         newTimeDifference = DtmMethodsBase.DoubleParse(doc.DocumentElement.GetAttribute("difference"));
                         newTimeFormat = DtmMethodsBase.IntParse(doc.DocumentElement.GetAttribute("format"));
                     }
 
-                    if (((XmlNode)doc.DocumentElement).Name == "DynValues")
+                    if (doc.DocumentElement.Name == "DynValues")
                     {
                         simulationChanged = true;
                         newSimulationXml = (string)parList[i];
                     }
 
 
-                    if (((XmlNode)doc.DocumentElement).Name == "RequestParameter")
+                    if (doc.DocumentElement.Name == "RequestParameter")
                         requestManager.Set(doc);
                 }
 			}
@@ -1515,10 +1515,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             /// </summary>
             public bool Set(XmlDocument jobData)
             {
-                if (((XmlNode)jobData.DocumentElement).Name == "RequestParameter")
+                if (jobData.DocumentElement.Name == "RequestParameter")
                 {
                     int j = 0;
-                    string[] arr = new string[((XmlNode)jobData.DocumentElement).ChildNodes.Count];
+                    string[] arr = new string[jobData.DocumentElement.ChildNodes.Count];
                     // Non-element children such as comments would make this cast fail.
                     foreach (XmlElement xml in (XmlNode)jobData.DocumentElement)
                         arr[j++] = xml.GetAttribute("name");

@@ -674,24 +674,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             foreach (Parameter par in this.parList.Items)
             {
-                if (((bool)par.GetPropertyValue("Dynamic", (Object)(false))))
+                if (((bool)par.GetPropertyValue("Dynamic", false)))
                 {
-                    if (((bool)par.GetPropertyValue("Enabled", context, this.devData, this.dictionary, "", 0, (Object)(true))))
+                    if (((bool)par.GetPropertyValue("Enabled", context, this.devData, this.dictionary, "", 0, true)))
                     {
                         newVar = this.dynVarList.CreateElement("DynVar");
                         newVar.SetAttribute("name", par.Name);
                         newVar.SetAttribute("transaction", par.TransactionName);
 
-                        int unitCode = (int)par.GetPropertyValue("UnitCode", context, this.devData, null, "", 0, (Object)(0));
+                        int unitCode = (int)par.GetPropertyValue("UnitCode", context, this.devData, null, "", 0, 0);
                         newVar.SetAttribute("unitCode", unitCode.ToString());
                         string unitSt;
                         // Unit code 0 means the unit text comes from the parameter itself. Any
                         // other code is looked up in the unit table for this device type.
-                        if (unitCode == 00) unitSt = (string)par.GetPropertyValue("Unit", context, this.devData, null, "", 0, (Object)(""));
+                        if (unitCode == 00) unitSt = (string)par.GetPropertyValue("Unit", context, this.devData, null, "", 0, "");
                         else unitSt = DtmLibrary.DtmMethodsBase.UnitString(unitCode, context.TypeData.UnitTableSelection, context.DeviceTypeId.ToString());
                         newVar.SetAttribute("unitStr", unitSt);
 
-                        int formatInfo = (int)par.GetPropertyValue("FormatInfo", context, this.devData, null, "", 0, (Object)(-1));
+                        int formatInfo = (int)par.GetPropertyValue("FormatInfo", context, this.devData, null, "", 0, -1);
 
                         ProTracFunctions dpf = new ProTracFunctions();
                         // -1 means the parameter defines no format, so the precision is derived
@@ -715,7 +715,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // fixed names whatever is enabled.
             foreach (Parameter par in this.parList.Items)
             {
-                if (((bool)par.GetPropertyValue("Dynamic", (Object)(false))))
+                if (((bool)par.GetPropertyValue("Dynamic", false)))
                 {
                     newVar = this.dynVarSimuList.CreateElement("DynVar");
                     newVar.SetAttribute("name", par.Name);

@@ -1233,7 +1233,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 IdxE19 = 5;
                 resetIdx = 9;
                 doReset = false;
-                Text = (string)arg.Dictionary.Text("178");
+                Text = arg.Dictionary.Text("178");
             }
 
             protected override void doGetInput()
@@ -1345,7 +1345,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 IdxE19 = 2;
                 resetIdx = 2;
                 doReset = false;
-                Text = (string)arg.Dictionary.Text("178");
+                Text = arg.Dictionary.Text("178");
             }
         }
     }

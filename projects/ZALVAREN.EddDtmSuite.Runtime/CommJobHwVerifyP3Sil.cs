@@ -132,7 +132,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						{
 							CommPacket.VvoStructElement[] data=new CommPacket.VvoStructElement[1];
 							// The check string is read as a fixed 20-character ASCII field.
-							data[0]=new CommPacket.VvoStructElement("VerifyString", "ASCII", (object)"", 20);
+							data[0]=new CommPacket.VvoStructElement("VerifyString", "ASCII", "", 20);
 							this.comm.GetDataStructG3(1, ref data);
 							this.verificationStringConstant=data[0].Data.ToString();
 							state=States.loadInfo;
@@ -164,12 +164,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						if (commStatus==0)
 						{
 							CommPacket.VvoStructElement[] data=new CommPacket.VvoStructElement[1];
-							data[0]=new CommPacket.VvoStructElement("SerialNumber", "ASCII", (object)"", 12);
+							data[0]=new CommPacket.VvoStructElement("SerialNumber", "ASCII", "", 12);
 							this.comm.GetDataStructG3(1, ref data);
 							this.verificationSnr=data[0].Data.ToString();
 							
 							data=new CommPacket.VvoStructElement[1];
-							data[0]=new CommPacket.VvoStructElement("FirmwareVersionAscii", "ASCII", (object)"", 19);
+							data[0]=new CommPacket.VvoStructElement("FirmwareVersionAscii", "ASCII", "", 19);
 							this.comm.GetDataStructG3(2, ref data);
 							this.verificationFirmwareVersion=data[0].Data.ToString();
 							
@@ -189,12 +189,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					CommPacket.VvoStructElement[] data2=new CommPacket.VvoStructElement[2];
 					// The request always asks for the electronic swap parameter selection. The
 					// other selection values are never sent by this job.
-					data2[0]=new CommPacket.VvoStructElement("Selection",VvoTransaction.VVODataTypes.UBYTE.ToString(), (object)(int)EnumVerificationSelection.ElectronicSwapParameters);
+					data2[0]=new CommPacket.VvoStructElement("Selection",VvoTransaction.VVODataTypes.UBYTE.ToString(), (int)EnumVerificationSelection.ElectronicSwapParameters);
 
 					// Locale 1031 switches the device text language to code 49. Every other locale
 					// keeps 44.
 					if (dictionary.CurrentLanguage.LocaleId==1031) this.lan=49;
-					data2[1]=new CommPacket.VvoStructElement("VerificationLanguage",VvoTransaction.VVODataTypes.UBYTE.ToString(), (object)this.lan); 
+					data2[1]=new CommPacket.VvoStructElement("VerificationLanguage",VvoTransaction.VVODataTypes.UBYTE.ToString(), this.lan); 
 					this.comm.SetDataStructG3(1,ref data2);
 					state=States.waitRequest;
 					break;//job is postponed
@@ -333,13 +333,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								index++;
 								
 								data=new CommPacket.VvoStructElement[1];
-								data[0]=new CommPacket.VvoStructElement("name", "ASCII", (object)"", 20);
+								data[0]=new CommPacket.VvoStructElement("name", "ASCII", "", 20);
 								this.comm.GetDataStructG3(index, ref data);
 								string tagName=data[0].Data.ToString();
 								index++;
 
 								data=new CommPacket.VvoStructElement[1];
-								data[0]=new CommPacket.VvoStructElement("value", "ASCII", (object)"", 20);
+								data[0]=new CommPacket.VvoStructElement("value", "ASCII", "", 20);
 								this.comm.GetDataStructG3(index, ref data);
 								string tagValue=data[0].Data.ToString();
 								index++;

@@ -267,7 +267,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							dom.DocumentElement.AppendChild(newSafeParam);
 							// The result is re-fetched by path. Adding another "SafeParams" under
 							// the root would change which node is returned.
-							newSafeParam = (XmlElement)((XmlDocument)dom).SelectSingleNode("Verification/SafeParams");
+							newSafeParam = (XmlElement)dom.SelectSingleNode("Verification/SafeParams");
 
 							ArrayList groupIdList = new ArrayList();
 							ArrayList groupIdListID = new ArrayList();
@@ -461,7 +461,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 							XmlElement newNonSilParam = dom.CreateElement("NonSilParams");
 							dom.DocumentElement.AppendChild(newNonSilParam);
-							newNonSilParam = (XmlElement)((XmlDocument)dom).SelectSingleNode("Verification/NonSilParams");
+							newNonSilParam = (XmlElement)dom.SelectSingleNode("Verification/NonSilParams");
 
 							for(int x=0; x < nonSilTextCount; x++)
 							{

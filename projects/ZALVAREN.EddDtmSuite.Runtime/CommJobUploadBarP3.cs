@@ -124,12 +124,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // variable was read from the device; a stale unit would leave referenced values in the
             // wrong unit.
             if (change.IsEqual() == true &&
-               ((Variables.InstanceVariable)this.devData.GetVariable("DeviceUnits_PhysicalValueUnit")).Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded &&
-               ((Variables.InstanceVariable)this.devData.GetVariable("DeviceUnits_FlowUnit")).Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded &&
-               ((Variables.InstanceVariable)this.devData.GetVariable("DeviceUnits_DensityUnit")).Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded &&
-               ((Variables.InstanceVariable)this.devData.GetVariable("ConfigTotalizer1_Unit")).Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded &&
-               ((Variables.InstanceVariable)this.devData.GetVariable("ConfigTotalizer2_Unit")).Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded &&
-               ((Variables.InstanceVariable)this.devData.GetVariable("DeviceUnits_TemperatureUnit")).Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
+               this.devData.GetVariable("DeviceUnits_PhysicalValueUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded &&
+               this.devData.GetVariable("DeviceUnits_FlowUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded &&
+               this.devData.GetVariable("DeviceUnits_DensityUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded &&
+               this.devData.GetVariable("ConfigTotalizer1_Unit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded &&
+               this.devData.GetVariable("ConfigTotalizer2_Unit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded &&
+               this.devData.GetVariable("DeviceUnits_TemperatureUnit").Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
             {
                state = States.standardParameter;
             }
@@ -249,8 +249,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                   // The offline variables are replaced by the tables read from the device only
                   // when the read succeeded; on failure they stay as they were and the job ends
                   // with an error.
-                  this.devData.Variables["LinTabX"] = (Variables.InstanceVariable)this.lintab.GetTableX();
-                  this.devData.Variables["LinTabY"] = (Variables.InstanceVariable)this.lintab.GetTableY();
+                  this.devData.Variables["LinTabX"] = this.lintab.GetTableX();
+                  this.devData.Variables["LinTabY"] = this.lintab.GetTableY();
                   state = States.linTableDif;
                }
                else
@@ -279,8 +279,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                if (this.sensLintab.Success == true)
                {
-                  this.devData.Variables["SensLinTabX"] = (Variables.InstanceVariable)this.sensLintab.GetTableX();
-                  this.devData.Variables["SensLinTabY"] = (Variables.InstanceVariable)this.sensLintab.GetTableY();
+                  this.devData.Variables["SensLinTabX"] = this.sensLintab.GetTableX();
+                  this.devData.Variables["SensLinTabY"] = this.sensLintab.GetTableY();
                   state = States.doneOK;
                }
                else

@@ -138,7 +138,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         if ( changeCounterLoader.Success )
                         {
-                            changeCounters = ((SpecialCommFunctionChangeCounter)changeCounterLoader).ChangeCounterList;
+                            changeCounters = changeCounterLoader.ChangeCounterList;
                             // This only writes a debug trace and never changes the state flow.
                             checkChangeCounterAfterDownload();
                             // The modification date is taken from the freshly read counters before

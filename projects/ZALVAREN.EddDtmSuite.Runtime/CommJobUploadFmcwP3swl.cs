@@ -259,8 +259,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             if (lintab.Success) {
                                 // The table objects in devData are replaced with the ones that
                                 // were just loaded.
-                                devData.Variables["LinTabX"] = (InstanceVariable)lintab.GetTableX();
-                                devData.Variables["LinTabY"] = (InstanceVariable)lintab.GetTableY();
+                                devData.Variables["LinTabX"] = lintab.GetTableX();
+                                devData.Variables["LinTabY"] = lintab.GetTableY();
 
                                 state = States.falseSignal;
                             }

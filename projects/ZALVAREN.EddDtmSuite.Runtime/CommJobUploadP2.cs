@@ -220,7 +220,7 @@ public class CommJobUploadP2 : CommJob
 					if( subId.BusType == ZalvarenSubDeviceId.BusTypes.ff )
 					{
 						// SecondaryValue1Unit
-						par = (Parameter) parList.Items.GetItemByName( "FfSecondaryValue1Unit" );
+						par = parList.Items.GetItemByName( "FfSecondaryValue1Unit" );
 						loadTransaction = transactionsList.Items.GetItemByName( (string) par.GetPropertyValue( "TransactionName", "" ) );
 						indexValues[ 0 ] = 1;
 						indexValues[ 1 ] = 1;
@@ -231,7 +231,7 @@ public class CommJobUploadP2 : CommJob
 
 
 						// SecondaryValue2Unit
-						par = (Parameter) parList.Items.GetItemByName( "FfSecondaryValue2Unit" );
+						par = parList.Items.GetItemByName( "FfSecondaryValue2Unit" );
 						loadTransaction = transactionsList.Items.GetItemByName( (string) par.GetPropertyValue( "TransactionName", "" ) );
 						indexValues = new int[3];
 						indexValues[ 0 ] = 1;
@@ -246,7 +246,7 @@ public class CommJobUploadP2 : CommJob
 					if( subId.BusType == ZalvarenSubDeviceId.BusTypes.pb )
 					{
 						// SecondaryValue1Unit
-						par1 = (Parameter) parList.Items.GetItemByName( "PaSecondaryValue1Unit" );
+						par1 = parList.Items.GetItemByName( "PaSecondaryValue1Unit" );
 						loadTransaction = transactionsList.Items.GetItemByName( (string) par1.GetPropertyValue( "TransactionName", "" ) );
 						indexValues[ 0 ] = 1;
 						indexValues[ 1 ] = 1;
@@ -261,7 +261,7 @@ public class CommJobUploadP2 : CommJob
 						nrOfParams++;
 
 						// SecondaryValue2Unit
-						par1 = (Parameter) parList.Items.GetItemByName( "PaSecondaryValue2Unit" );
+						par1 = parList.Items.GetItemByName( "PaSecondaryValue2Unit" );
 						loadTransaction = transactionsList.Items.GetItemByName( (string) par1.GetPropertyValue( "TransactionName", "" ) );
 						indexValues = new int[ 3 ];
 						indexValues[ 0 ] = 1;

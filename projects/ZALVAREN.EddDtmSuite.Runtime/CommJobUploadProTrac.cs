@@ -163,11 +163,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Parameter par;
 						ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.VvoTransaction trans;
 						ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.VvoIndexRef tmpIndex;
-						par = (ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Parameter)this.parList.Items.GetItemByName("RelayPvMax");
+						par = this.parList.Items.GetItemByName("RelayPvMax");
 						trans = (ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.VvoTransaction)this.transactionsList.Items.GetItemByName(par.TransactionName);
 						tmpIndex = (ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.VvoIndexRef)trans.IndexList[2];
 						tmpIndex.VariableReference = "PvUnit";
-						par = (ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Parameter)this.parList.Items.GetItemByName("RelayPvMin");
+						par = this.parList.Items.GetItemByName("RelayPvMin");
 						trans = (ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.VvoTransaction)this.transactionsList.Items.GetItemByName(par.TransactionName);
 						tmpIndex = (ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.VvoIndexRef)trans.IndexList[2];
 						tmpIndex.VariableReference = "PvUnit";
@@ -630,9 +630,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					// Get transaction
 					ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Transaction currentTransaction = null;
 					if (transactionType == "vvo")
-						currentTransaction = (ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Transaction)this.transactionsList.Items.GetItemByName((string)currentParameter.GetPropertyValue("TransactionName", ""));
+						currentTransaction = this.transactionsList.Items.GetItemByName((string)currentParameter.GetPropertyValue("TransactionName", ""));
 					if (transactionType == "hart")
-						currentTransaction = (ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Transaction)this.transactionsList.Items.GetItemByName((string)currentParameter.GetPropertyValue("HartReadTransactionName", ""));
+						currentTransaction = this.transactionsList.Items.GetItemByName((string)currentParameter.GetPropertyValue("HartReadTransactionName", ""));
 					if (currentTransaction != null)
 					{
 						// Decide for upload
