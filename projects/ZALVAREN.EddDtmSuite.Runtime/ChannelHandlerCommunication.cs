@@ -616,7 +616,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (false == FdtMethodCallCheck.CheckFdtState((int)eIFdtCommunication.ConnectRequest, context.DtmState))
                 return;
-            success = this.commServer.ConnectRequest(id, (Jigfdt.Fdt100.IFdtCommunicationEvents)callBack, invokeId, protocolId, fieldbusFrame);
+            success = this.commServer.ConnectRequest(id, callBack, invokeId, protocolId, fieldbusFrame);
         }
 
         protected virtual void channel_OnDisconnectRequest(String id, String invokeId, String fieldbusFrame, ref Boolean success)

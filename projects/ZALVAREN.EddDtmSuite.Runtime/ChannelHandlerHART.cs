@@ -45,7 +45,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // The index i becomes ChannelIndex. It later selects the entry in the ChannelTag
                 // and ProtectedByChannelAssignement arrays, so those arrays must follow the same
                 // order.
-                FdtChannel f = new FdtChannel(((ProcessChannel)fh.channels[i]).ChannelReference, context.DtmSystemTag, i, boCallback);
+                FdtChannel f = new FdtChannel(fh.channels[i].ChannelReference, context.DtmSystemTag, i, boCallback);
                 f.OnGetChannelParameters += new FdtChannel.GetChannelParametersEventsDelegate(OnGetChannelParameter);
                 f.OnSetChannelParameters += new FdtChannel.SetChannelParametersEventsDelegate(OnSetChannelParameter);
                 channels.Add(f);
@@ -65,7 +65,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // The references are written in the same order as CreateFdtChannels, so both lists
             // line up.
             for (int i = 0; i < fh.channels.Length; i++)
-                el.AddElement("<fdt:ChannelReference idref=\"" + ((ProcessChannel)fh.channels[i]).ChannelReference + "\"/>");
+                el.AddElement("<fdt:ChannelReference idref=\"" + fh.channels[i].ChannelReference + "\"/>");
         }
 
         /// <summary>

@@ -687,7 +687,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     key = objItem.ChannelId;
                     System.Diagnostics.Debug.Write("DtmBo ->IDtmChannel.GetChannels id=" + key.ToString());
                     if (objItem is FdtCommunicationChannel)
-                        dict.Add((Jigfdt.Fdt100.IFdtChannel)((objItem as FdtCommunicationChannel).channel), ref key);
+                        dict.Add((objItem as FdtCommunicationChannel).channel, ref key);
                 }
                 // and at the end we add all the other ones which could be the same programm id but can be distingfished by channel id
                 foreach (FdtChannel objItem in channels)
@@ -706,7 +706,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 return null;
             }
             System.Diagnostics.Debug.Write("-DtmBo ->IDtmChannel.GetChannels Count=" + channels.Count.ToString());
-            return (Jigfdt.Fdt100.IFdtChannelCollection)dict;
+            return dict;
         }
 
         public void InitNew() { }

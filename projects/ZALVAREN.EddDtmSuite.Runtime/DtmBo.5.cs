@@ -323,7 +323,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			context.Plattform = newPlattform;
 			context.DeviceTypeDescriptionTextId = thisDeviceInfo.TypeDescriptorTextId;
 			context.HelpFile = thisDeviceInfo.Helpfile;
-			context.FunctionCall = (IFunctionCall)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
+			context.FunctionCall = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 
 			// The target address is kept here because devData is replaced below. It is written
 			// back into the new instance afterwards, so a type change keeps the address.

@@ -505,7 +505,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			// The callback is cast to the server's own interface type; an object that does not
 			// implement it throws InvalidCastException.
-			return commServer.ConnectRequest(channel, (Jigfdt.Fdt100.IFdtCommunicationEvents)callBack, invokeId, protocolId, fieldbusFrame);
+			return commServer.ConnectRequest(channel, callBack, invokeId, protocolId, fieldbusFrame);
 		}
 
 		public bool DisconnectRequest(string channel, string invokeId, string fieldbusFrame)

@@ -112,7 +112,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			{
 				// Any exception while locating the element ends the call with false before any
 				// parameter is written.
-				newVar=((XmlElement)vEDI.SelectSingleElement("x:FDT/x:VvoInformationChannel").Element).InnerText;
+				newVar=vEDI.SelectSingleElement("x:FDT/x:VvoInformationChannel").Element.InnerText;
 			} 
 			catch 
 			{

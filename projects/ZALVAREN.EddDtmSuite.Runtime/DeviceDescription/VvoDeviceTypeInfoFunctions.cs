@@ -45,7 +45,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 					}
 					// The path is replaced only when the attribute already exists, which
 					// GetXmlStructure creates only for FDT 1.2.1 frames on PB types.
-					if(((XmlElement)deviceType).Attributes.GetNamedItem("deviceTypeInformationPath")!=null)
+					if(deviceType.Attributes.GetNamedItem("deviceTypeInformationPath")!=null)
 						deviceType.SetAttribute("deviceTypeInformationPath",Path.Combine(dtmPath,Path.Combine("gsd",thisType.YGsdFile)));
 
 				}
