@@ -243,8 +243,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // starts the timer.
             if (communicationDtmChannel != null)       //Special Handling for Bluetooth communication
             {
-                bool flag = communicationDtmChannel.SetCommunication();
-                if (!flag)
+                bool channelSet = communicationDtmChannel.SetCommunication();
+                if (!channelSet)
                 {
                     System.Diagnostics.Debug.WriteLine("-DtmBo IDtm::SetCommunication FALSE");
                     return false;
@@ -258,7 +258,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 functions.SendOnFunctionsChanged();
                 System.Diagnostics.Debug.WriteLine("-DtmBo IDtm::SetCommunication TRUE");
                 startTimer();
-                return flag;
+                return channelSet;
             }
 
             if (communication != null)
@@ -303,7 +303,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public bool SetLanguage(int languageId)
         {
-            bool flag = true;
+            bool languageSupported = true;
             System.Diagnostics.Debug.WriteLine("SetLanguage()=" + languageId.ToString(), "DTM BO");
 
             if (!FdtMethodCallCheck.CheckFdtState((int)eIDtm.SetLanguage, context.DtmState)) return false;
@@ -339,16 +339,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 auditTrailManager.Dictionary = dictionary;
             }
-            else flag = false;
+            else languageSupported = false;
 
-            return flag;
+            return languageSupported;
         }
 
         public string GetInformation()
         {
-            bool flag;
-            flag = FdtMethodCallCheck.CheckFdtState((int)eIDtmInformation.GetInformation, context.DtmState);
-            if (!flag) return "";
+            bool ok;
+            ok = FdtMethodCallCheck.CheckFdtState((int)eIDtmInformation.GetInformation, context.DtmState);
+            if (!ok) return "";
 
             string xml = DeviceDescription.VvoDeviceTypeInfoFunctions.GetXmlStructure(
                 deviceInfos, context.DtmPath, context.DtmVersion, context.DtmDate, context.Fdt121Frame, context.DtmProgId);
@@ -356,8 +356,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             // XML that fails the information schema returns an empty string. A parse error is
             // reported through OnError, but the uncompleted XML is still returned.
-            flag = XmlSchemaCheck.CheckXmlInformationSchema(doc);
-            if (!flag) return "";
+            ok = XmlSchemaCheck.CheckXmlInformationSchema(doc);
+            if (!ok) return "";
 
             if (doc.ParseError != "") context.OnError(doc.ParseError);
             else
@@ -451,11 +451,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 return false;
             }
 
-            bool flag = fdtLock.OnUnLockData();
+            bool unlocked = fdtLock.OnUnLockData();
 
-            if (!flag) context.SpecificFunctionContext.DtmEvents.OnErrorMessage(systemTag, "OnUnlockDataSet");
+            if (!unlocked) context.SpecificFunctionContext.DtmEvents.OnErrorMessage(systemTag, "OnUnlockDataSet");
 
-            return flag;
+            return unlocked;
         }
 
         public string GetParameters(string parameterPath)
@@ -488,11 +488,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public bool SetParameters(string parameterPath, string FdtXmlDocument)
         {
-            bool flag = FdtMethodCallCheck.CheckFdtState((int)eIDtmParameter.SetParameters, context.DtmState);
-            if (!flag) return false;
+            bool ok = FdtMethodCallCheck.CheckFdtState((int)eIDtmParameter.SetParameters, context.DtmState);
+            if (!ok) return false;
 
-            flag = XmlSchemaCheck.CheckXmlParameterSchema(FdtXmlDocument);
-            if (!flag)
+            ok = XmlSchemaCheck.CheckXmlParameterSchema(FdtXmlDocument);
+            if (!ok)
             {
                 System.Diagnostics.Debug.WriteLine("SetParameters: falsches XML Schema");
                 return false;
@@ -628,11 +628,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public string GetActiveXGuid(string functionCall)
         {
-            bool flag = FdtMethodCallCheck.CheckFdtState((int)eIDtmActiveXInformation.GetActiveXGuid, context.DtmState);
-            if (!flag) return "";
+            bool ok = FdtMethodCallCheck.CheckFdtState((int)eIDtmActiveXInformation.GetActiveXGuid, context.DtmState);
+            if (!ok) return "";
 
-            flag = XmlSchemaCheck.CheckXmlFunctionCallSchema(functionCall);
-            if (!flag)
+            ok = XmlSchemaCheck.CheckXmlFunctionCallSchema(functionCall);
+            if (!ok)
             {
                 System.Diagnostics.Debug.WriteLine("GetActiveXGuid: falsches XML Schema");
                 return "";
@@ -651,11 +651,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public string GetActiveXProgId(string functionCall)
         {
-            bool flag = FdtMethodCallCheck.CheckFdtState((int)eIDtmActiveXInformation.GetActiveXProgId, context.DtmState);
-            if (!flag) return "";
+            bool ok = FdtMethodCallCheck.CheckFdtState((int)eIDtmActiveXInformation.GetActiveXProgId, context.DtmState);
+            if (!ok) return "";
 
-            flag = XmlSchemaCheck.CheckXmlFunctionCallSchema(functionCall);
-            if (!flag)
+            ok = XmlSchemaCheck.CheckXmlFunctionCallSchema(functionCall);
+            if (!ok)
             {
                 System.Diagnostics.Debug.WriteLine("GetActiveXProgId: falsches XML Schema");
                 return "";
