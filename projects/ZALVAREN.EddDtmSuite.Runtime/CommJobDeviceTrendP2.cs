@@ -1076,9 +1076,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // GetSpecificData returns this same path, so the two must stay in step.
                 devTrendV1.Filename = devData.GetVariable("Serialnumber").ValueStr + "_trend";
                 devTrendV1.Filepath = Path.GetTempPath();
-                bool b = devTrendV1.OpenFile(devTrendV1.Filepath, devTrendV1.Filename);
-                b = devTrendV1.SetValue(xVal, yVal, statusArr, deviceTrendInfo, trendSensorInfo);
-                b = devTrendV1.CloseFile();
+                bool success = devTrendV1.OpenFile(devTrendV1.Filepath, devTrendV1.Filename);
+                success = devTrendV1.SetValue(xVal, yVal, statusArr, deviceTrendInfo, trendSensorInfo);
+                success = devTrendV1.CloseFile();
             }
             return true;
         }

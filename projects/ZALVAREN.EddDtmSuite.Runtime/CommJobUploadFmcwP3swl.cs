@@ -157,11 +157,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 // change counter instance is set to -1. This makes all counter
                                 // groups look changed, so the dependent values are read again in
                                 // the new units.
-                                bool b = false;
-                                b = (devData.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt != elements[0].GetDataUInt16);
-                                b |= (devData.GetVariable("DeviceUnits_TemperatureUnit").ValueInt != elements[1].GetDataUInt16);
+                                bool unitsChanged = false;
+                                unitsChanged = (devData.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt != elements[0].GetDataUInt16);
+                                unitsChanged |= (devData.GetVariable("DeviceUnits_TemperatureUnit").ValueInt != elements[1].GetDataUInt16);
 
-                                if (b)
+                                if (unitsChanged)
                                     for (int i = 0; i < changeCounters.Count; i++) {
                                         ChangeCounter cc = (ChangeCounter)changeCounters[i];
                                         cc.CounterInstance = -1;

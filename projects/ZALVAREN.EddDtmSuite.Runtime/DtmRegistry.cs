@@ -184,9 +184,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			// creates the path.
 			RegistryKey reg = OpenRegKeyUser(p, true);
 			if(reg == null) return false;
-			bool b = WriteRegValue(reg, sValName, val);
+			bool written = WriteRegValue(reg, sValName, val);
 			reg.Close();
-			return b;
+			return written;
 		}
 
 		/// <summary>

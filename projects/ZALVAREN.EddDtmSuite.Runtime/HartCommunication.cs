@@ -193,8 +193,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         // This is the character capacity for ArrayLen packed bytes; it is passed
                         // by ref to the COM conversion.
                         short len = (short)((data[arrIdx].ArrayLen * 4) / 3);
-                        string b = (string)data[arrIdx].Data;
-                        byte[] arr = DtmLibrary.ByteArray.HexToBytes(comm.CvtASCIItoPackedASCIIhex(b, ref len));
+                        string asciiText = (string)data[arrIdx].Data;
+                        byte[] arr = DtmLibrary.ByteArray.HexToBytes(comm.CvtASCIItoPackedASCIIhex(asciiText, ref len));
                         for (int i = 0; i < arr.Length; i++)
                             dat.Add(arr[i]);
                         break;

@@ -218,9 +218,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
       /////////////////////////////////////////////////////////////////////////////////
       pos = new IntPtr(0);
       // This count must be at least 2, or ReadData rejects the stream on the next load.
-      byte[] num = new byte[1] {0x02};
+      byte[] dataSetCount = new byte[1] {0x02};
 
-      pStm.Write(num, 1, pos);
+      pStm.Write(dataSetCount, 1, pos);
 
       // Both lengths are written before either body, so the reader learns both sizes before it
       // reads any data.
