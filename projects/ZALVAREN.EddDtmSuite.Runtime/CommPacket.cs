@@ -327,8 +327,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
             try
             {
-                bool poll = comm.PollAsync();
-                return poll;
+                return comm.PollAsync();
             }
             catch (Exception ex)
             {

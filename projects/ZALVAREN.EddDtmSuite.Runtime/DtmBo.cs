@@ -371,8 +371,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (!XmlSchemaCheck.CheckXmlOperationPhaseSchema(operationState))
                 return "";
             System.Diagnostics.Debug.WriteLine("DtmBo IDtm::GetFunctions");
-            string result = functions.GetFunctionsXML(dictionary, uiClientList);
-            return result;
+            return functions.GetFunctionsXML(dictionary, uiClientList);
         }
 
         public bool InitNew(String deviceType)

@@ -176,8 +176,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public bool CheckReqDataOK()
         {
             // Call this before SendAsync; the COM object decides what counts as consistent.
-            bool erg = comm.CheckReqDataOK();
-            return erg;
+            return comm.CheckReqDataOK();
         }
 
         /// <summary>
@@ -187,8 +186,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <param name="registerOffset">Register offset relative  to the start register adr, 0 = first Register,...</param>
         public float GetRespDataFloat(short registerOffset, string byteOrder)
         {
-            float erg = comm.GetRespDataFloatSpecialByteOrder(registerOffset, byteOrder);
-            return erg;
+            return comm.GetRespDataFloatSpecialByteOrder(registerOffset, byteOrder);
         }
 
 
@@ -198,8 +196,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <param name="registerOffset">Register offset relative  to the start register adr, 0 = first Register,...</param>
         public short GetRespDataInt16(short registerOffset, string byteOrder)
         {
-            short erg = comm.GetRespDataInt16SpecialByteOrder(registerOffset, byteOrder);
-            return erg;
+            return comm.GetRespDataInt16SpecialByteOrder(registerOffset, byteOrder);
         }
 
         /// <summary>
@@ -236,8 +233,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <param name="registerOffset">Register offset relative  to the start register adr, 0 = first Register,...</param>
         public int GetRespDataInt32(short registerOffset, string byteOrder)
         {
-            int erg = comm.GetRespDataInt32SpecialByteOrder(registerOffset, byteOrder);
-            return erg;
+            return comm.GetRespDataInt32SpecialByteOrder(registerOffset, byteOrder);
         }
 
         /// <summary>

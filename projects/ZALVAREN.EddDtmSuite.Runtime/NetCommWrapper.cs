@@ -485,8 +485,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		public String GetParameterType(bool bEscParameter, int parameterNumber)
 		{
 			// parameterNumber is cast to short, so numbers above 32767 wrap.
-			String retString = commServer.GetParameterType(bEscParameter, (short)parameterNumber);
-			return retString;
+			return commServer.GetParameterType(bEscParameter, (short)parameterNumber);
 		}
 
 

@@ -51,40 +51,34 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public static bool CheckXmlInitSchema(string sXmlDocument)
         {
-            bool foundSchema = CheckXmlSchema(sXmlDocument, schemaDTMInit, "x:FDT/fdt:DtmDeviceType");
-            return foundSchema;
+            return CheckXmlSchema(sXmlDocument, schemaDTMInit, "x:FDT/fdt:DtmDeviceType");
         }
 
         public static bool CheckXmlOperationPhaseSchema(string sXmlDocument)
         {
-            bool foundSchema = CheckXmlSchema(sXmlDocument, schemaDTMOperation, "x:FDT");
-            return foundSchema;
+            return CheckXmlSchema(sXmlDocument, schemaDTMOperation, "x:FDT");
         }
 
         public static bool CheckXmlFunctionCallSchema(string sXmlDocument)
         {
-            bool foundSchema = CheckXmlSchema(sXmlDocument, schemaDTMFunctionCall, "x:FDT/x:FDTFunctionCall");
-            return foundSchema;
+            return CheckXmlSchema(sXmlDocument, schemaDTMFunctionCall, "x:FDT/x:FDTFunctionCall");
         }
 
         public static bool CheckXmlInformationSchema(string sXmlDocument)
         {
-            bool foundSchema = CheckXmlSchema(sXmlDocument, schemaDTMFDTInformation, "x:FDT/x:DtmInfo/x:DtmDeviceTypes/fdt:DtmDeviceType");
-            return foundSchema;
+            return CheckXmlSchema(sXmlDocument, schemaDTMFDTInformation, "x:FDT/x:DtmInfo/x:DtmDeviceTypes/fdt:DtmDeviceType");
 
         }
 
         public static bool CheckXmlFunctionsSchema(string sXmlDocument)
         {
-            bool foundSchema = CheckXmlSchema(sXmlDocument, schemaDTMFunctions, "x:FDT/x:Functions");
-            return foundSchema;
+            return CheckXmlSchema(sXmlDocument, schemaDTMFunctions, "x:FDT/x:Functions");
 
         }
 
         public static bool CheckXmlParameterSchema(string sXmlDocument)
         {
-            bool foundSchema = CheckXmlSchema(sXmlDocument, schemaDTMParameter, "x:FDT/x:DtmDevice");
-            return foundSchema;
+            return CheckXmlSchema(sXmlDocument, schemaDTMParameter, "x:FDT/x:DtmDevice");
 
         }
 
@@ -103,55 +97,47 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         }
         public static bool CheckXmlUserInformationSchema(string sXmlDocument)
         {
-            bool foundSchema = CheckXmlSchema(sXmlDocument, schemaDTMUserInformation, "x:FDT/x:FDTUserInformation");
-            return foundSchema;
+            return CheckXmlSchema(sXmlDocument, schemaDTMUserInformation, "x:FDT/x:FDTUserInformation");
 
         }
 
         public static bool CheckXmlDTMSystemGuiLabelSchema(string sXmlDocument)
         {
-            bool foundSchema = CheckXmlSchema(sXmlDocument, schemaDTMSystemGuiLabel, "x:FDT/x:SystemGuiLabel");
-            return foundSchema;
+            return CheckXmlSchema(sXmlDocument, schemaDTMSystemGuiLabel, "x:FDT/x:SystemGuiLabel");
         }        
 
         /***** Same Methods, but for already loaded XML documents *****/
 
         public static bool CheckXmlInitSchema(FdtXmlDocument fdtXmlDocument)
         {
-            bool foundSchema = CheckXmlSchema(fdtXmlDocument, schemaDTMInit, "x:FDT/fdt:DtmDeviceType");
-            return foundSchema;
+            return CheckXmlSchema(fdtXmlDocument, schemaDTMInit, "x:FDT/fdt:DtmDeviceType");
         }
 
         public static bool CheckXmlOperationPhaseSchema(FdtXmlDocument fdtXmlDocument)
         {
-            bool foundSchema = CheckXmlSchema(fdtXmlDocument, schemaDTMOperation, "x:FDT");
-            return foundSchema;
+            return CheckXmlSchema(fdtXmlDocument, schemaDTMOperation, "x:FDT");
         }
 
         public static bool CheckXmlFunctionCallSchema(FdtXmlDocument fdtXmlDocument)
         {
-            bool foundSchema = CheckXmlSchema(fdtXmlDocument, schemaDTMFunctionCall, "x:FDT/x:FDTFunctionCall");
-            return foundSchema;
+            return CheckXmlSchema(fdtXmlDocument, schemaDTMFunctionCall, "x:FDT/x:FDTFunctionCall");
         }
 
         public static bool CheckXmlInformationSchema(FdtXmlDocument fdtXmlDocument)
         {
-            bool foundSchema = CheckXmlSchema(fdtXmlDocument, schemaDTMFDTInformation, "x:FDT/x:DtmInfo/x:DtmDeviceTypes/fdt:DtmDeviceType");
-            return foundSchema;
+            return CheckXmlSchema(fdtXmlDocument, schemaDTMFDTInformation, "x:FDT/x:DtmInfo/x:DtmDeviceTypes/fdt:DtmDeviceType");
 
         }
 
         public static bool CheckXmlFunctionsSchema(FdtXmlDocument fdtXmlDocument)
         {
-            bool foundSchema = CheckXmlSchema(fdtXmlDocument, schemaDTMFunctions, "x:FDT/x:Functions");
-            return foundSchema;
+            return CheckXmlSchema(fdtXmlDocument, schemaDTMFunctions, "x:FDT/x:Functions");
 
         }
 
         public static bool CheckXmlParameterSchema(FdtXmlDocument fdtXmlDocument)
         {
-            bool foundSchema = CheckXmlSchema(fdtXmlDocument, schemaDTMParameter, "x:FDT/x:DtmDevice");
-            return foundSchema;
+            return CheckXmlSchema(fdtXmlDocument, schemaDTMParameter, "x:FDT/x:DtmDevice");
 
         }
 
@@ -170,16 +156,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         }
         public static bool CheckXmlUserInformationSchema(FdtXmlDocument fdtXmlDocument)
         {
-            bool foundSchema = CheckXmlSchema(fdtXmlDocument, schemaDTMUserInformation, "x:FDT/x:FDTUserInformation");
-            return foundSchema;
+            return CheckXmlSchema(fdtXmlDocument, schemaDTMUserInformation, "x:FDT/x:FDTUserInformation");
 
         }
 
         /*		GetDTMChildNodes		*/
         public static bool CheckXmlGetChildNodesSchema(FdtXmlDocument fdtXmlDocument)
         {
-            bool foundSchema = CheckXmlSchema(fdtXmlDocument, "DTMSystemTagListSchema.xml", "x:FDT/x:DtmChildList");
-            return foundSchema;
+            return CheckXmlSchema(fdtXmlDocument, "DTMSystemTagListSchema.xml", "x:FDT/x:DtmChildList");
         }
     }
 }

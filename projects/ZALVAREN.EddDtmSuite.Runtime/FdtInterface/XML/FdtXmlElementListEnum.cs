@@ -47,8 +47,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML
 			{
 				// Each read of Current wraps the node in a new element object. The cast throws
 				// when the node is not an element.
-				FdtXmlElement xele = new FdtXmlElement(list.Item(position), nsmgr);
-				return xele;
+				return new FdtXmlElement(list.Item(position), nsmgr);
 			}
 		}
 
