@@ -758,7 +758,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // Up to 5 minutes are allowed for the job to reach isRunning. Once it runs, the
                 // timeout is no longer checked.
                 DateTime CompareTimeout = DateTime.Now.AddMinutes(5.0);
-                bool flag1 = false;
+                bool jobRunning = false;
                 CommJob currJob = null;
                 // wait until current Job is running
 
@@ -772,7 +772,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // DoEvents keeps the UI thread pumping, so the job's completion callback can
                     // run while this method waits.
                     System.Windows.Forms.Application.DoEvents();
-                    if (!flag1)
+                    if (!jobRunning)
                     {
                         if (DateTime.Now >= CompareTimeout)
                         {
@@ -782,7 +782,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         if (currJob.JobState == CommJob.JobStates.inWork)
                         {
-                            flag1 = true;
+                            jobRunning = true;
                             System.Diagnostics.Debug.WriteLine("Compare Job runns");
                         }
                     }

@@ -172,13 +172,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // that a failed lock produces.
             if (context.FdtUser == FdtTypes.FdtUsers.Observer)
             {
-                IDtmSingleDeviceDataAccessEvents cbk2 = context.SpecificFunctionContext.FdtContainer as IDtmSingleDeviceDataAccessEvents;
-                cbk2.OnWriteResponse(invokeId, singleDeviceParameterHandler.ErrorResponse(itemList, devData.GetVariable("DeviceTag").ValueStr, "noLock"));
+                IDtmSingleDeviceDataAccessEvents cbk = context.SpecificFunctionContext.FdtContainer as IDtmSingleDeviceDataAccessEvents;
+                cbk.OnWriteResponse(invokeId, singleDeviceParameterHandler.ErrorResponse(itemList, devData.GetVariable("DeviceTag").ValueStr, "noLock"));
             }
             else if (!fdtLock.GetLock(FdtLock.LockSrc.Fdt))
             {
-                IDtmSingleDeviceDataAccessEvents cbk2 = context.SpecificFunctionContext.FdtContainer as IDtmSingleDeviceDataAccessEvents;
-                cbk2.OnWriteResponse(invokeId, singleDeviceParameterHandler.ErrorResponse(itemList, devData.GetVariable("DeviceTag").ValueStr, "noLock"));
+                IDtmSingleDeviceDataAccessEvents cbk = context.SpecificFunctionContext.FdtContainer as IDtmSingleDeviceDataAccessEvents;
+                cbk.OnWriteResponse(invokeId, singleDeviceParameterHandler.ErrorResponse(itemList, devData.GetVariable("DeviceTag").ValueStr, "noLock"));
             }
             else if (!newCommJob(jd))
             {
