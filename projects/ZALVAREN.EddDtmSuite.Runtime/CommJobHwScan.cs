@@ -431,14 +431,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 // commStatusOK. Both checks assume that OK equals 0.
                                 if (commStatus == 0)
                                 {
-                                    CommPacket.VvoStructElement[] vvoStructElementArray = new CommPacket.VvoStructElement[6];
-                                    vvoStructElementArray[0] = new CommPacket.VvoStructElement("man", "ULONG");
-                                    vvoStructElementArray[1] = new CommPacket.VvoStructElement("typ", "ULONG");
-                                    vvoStructElementArray[2] = new CommPacket.VvoStructElement("bustyp", "UBYTE");
-                                    vvoStructElementArray[3] = new CommPacket.VvoStructElement("messpr", "UBYTE");
-                                    vvoStructElementArray[4] = new CommPacket.VvoStructElement("snr", "ULONG");
-                                    vvoStructElementArray[5] = new CommPacket.VvoStructElement("id", "ULONG");
-                                    CommPacket.VvoStructElement[] val = vvoStructElementArray;
+                                    CommPacket.VvoStructElement[] identStruct = new CommPacket.VvoStructElement[6];
+                                    identStruct[0] = new CommPacket.VvoStructElement("man", "ULONG");
+                                    identStruct[1] = new CommPacket.VvoStructElement("typ", "ULONG");
+                                    identStruct[2] = new CommPacket.VvoStructElement("bustyp", "UBYTE");
+                                    identStruct[3] = new CommPacket.VvoStructElement("messpr", "UBYTE");
+                                    identStruct[4] = new CommPacket.VvoStructElement("snr", "ULONG");
+                                    identStruct[5] = new CommPacket.VvoStructElement("id", "ULONG");
+                                    CommPacket.VvoStructElement[] val = identStruct;
                                     // The field order and sizes must match the structure the
                                     // device returns for parameter 1. The val array is then reused
                                     // and reassigned for each following parameter.
@@ -465,35 +465,35 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                     // and measuring principle.
                                     if (this.subDeviceTypeId == "0")
                                         this.subDeviceTypeId = p3Functions.GetSubDeviceTypeForBusId(this.fieldBusManufacturerId, this.fieldBusDeviceType, this.busType, this.measType, this.context);
-                                    CommPacket.VvoStructElement[] vvoStructElementArray1 = new CommPacket.VvoStructElement[1];
-                                    vvoStructElementArray1[0] = new CommPacket.VvoStructElement("spareEl", "UBYTE");
-                                    val = vvoStructElementArray1;
+                                    CommPacket.VvoStructElement[] spareElectronicsStruct = new CommPacket.VvoStructElement[1];
+                                    spareElectronicsStruct[0] = new CommPacket.VvoStructElement("spareEl", "UBYTE");
+                                    val = spareElectronicsStruct;
                                     this.comm.GetDataStructG3(4, ref val);
                                     // Spare electronics is true only when the byte equals exactly
                                     // 1. Any other value counts as false.
                                     this.vvoIdent.SpareElectronics = val[0].GetDataByte == (byte)1;
-                                    CommPacket.VvoStructElement[] vvoStructElementArray2 = new CommPacket.VvoStructElement[1];
-                                    vvoStructElementArray2[0] = new CommPacket.VvoStructElement("name", "ASCII", 20);
-                                    val = vvoStructElementArray2;
+                                    CommPacket.VvoStructElement[] deviceNameStruct = new CommPacket.VvoStructElement[1];
+                                    deviceNameStruct[0] = new CommPacket.VvoStructElement("name", "ASCII", 20);
+                                    val = deviceNameStruct;
                                     this.comm.GetDataStructG3(5, ref val);
                                     this.deviceName = val[0].Data.ToString();
-                                    CommPacket.VvoStructElement[] vvoStructElementArray3 = new CommPacket.VvoStructElement[1];
-                                    vvoStructElementArray3[0] = new CommPacket.VvoStructElement("name", "ASCII", 20);
-                                    val = vvoStructElementArray3;
+                                    CommPacket.VvoStructElement[] tagStruct = new CommPacket.VvoStructElement[1];
+                                    tagStruct[0] = new CommPacket.VvoStructElement("name", "ASCII", 20);
+                                    val = tagStruct;
                                     this.comm.GetDataStructG3(3, ref val);
-                                    string str1 = val[0].Data.ToString();
+                                    string tag = val[0].Data.ToString();
                                     this.vvoIdent.DeviceTypeID = this.deviceTypeNo;
                                     this.vvoIdent.DeviceName = this.deviceName;
                                     this.vvoIdent.DtmTypeID = this.subDeviceTypeId;
                                     this.vvoIdent.ManufacturerIdentificationCode = this.fieldBusManufacturerId;
                                     this.vvoIdent.SerialNumber = this.serialnumber;
-                                    this.vvoIdent.Tag = str1;
+                                    this.vvoIdent.Tag = tag;
                                     this.vvoIdent.BusType = this.busType;
                                     if (this.busSelect == "HART")
                                     {
                                         this.hartIdent.SubDeviceType = this.subDeviceTypeId;
                                         this.hartIdent.SerialNumber = this.serialnumber;
-                                        this.hartIdent.ShortTag = str1;
+                                        this.hartIdent.ShortTag = tag;
                                         this.hartIdent.SpareElectronics = this.vvoIdent.SpareElectronics;
                                         this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                         this.comm.AddParameterG3(1, 60007);
@@ -505,7 +505,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         this.pbIdent.SubDeviceType = this.subDeviceTypeId;
                                         this.pbIdent.TypeID = String.Format("{0:X}", this.fieldBusDeviceType);
                                         this.pbIdent.Device_man_id = this.fieldBusManufacturerId.ToString();
-                                        this.pbIdent.Tag = str1;
+                                        this.pbIdent.Tag = tag;
                                         this.pbIdent.SpareElectronics = this.vvoIdent.SpareElectronics;
                                         this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
                                         this.comm.AddParameterG3(1, 16384);
