@@ -695,11 +695,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					case 3:
 						int recordSize = rawData[6];
 						ProTracFunctions lo = new ProTracFunctions();
-						DtmMethodArgument lo2 = new DtmMethodArgument( devData, context, dictionary);
+						DtmMethodArgument methodArgument = new DtmMethodArgument( devData, context, dictionary);
 						ZalvarenSubDeviceId loTempSDeviceId = new ZalvarenSubDeviceId( context.DeviceTypeId);
 
 						// Recorded Values
-						UnitList unitList = lo.GetUnitList( lo2);
+						UnitList unitList = lo.GetUnitList( methodArgument);
 						int recordedValue = 0, offset;
 						for( int i = 0; i < 32; i++)
 						{
@@ -709,12 +709,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							{
 								offset = ( 7) + recordedValue * recordSize;
 
-								columnInfos[recordedValue].NameId = lo.TrendRecordedValuesTextId( trendValue, lo2);
+								columnInfos[recordedValue].NameId = lo.TrendRecordedValuesTextId( trendValue, methodArgument);
 								columnInfos[recordedValue].Unit = ByteArray.BytesToLongVVO2( rawData, offset, 2, false).ToString();
 								columnInfos[recordedValue].UnitString = unitList.Unit( DtmMethodsBase.IntParse( columnInfos[recordedValue].Unit));
 								columnInfos[recordedValue].Min = ByteArray.BytesToFloatVVO2( rawData, offset + 2);
 								columnInfos[recordedValue].Max = ByteArray.BytesToFloatVVO2( rawData, offset + 6);
-								columnInfos[recordedValue].Format = lo.TrendRecordedValuesFormatInfo( lo2, trendValue, DtmMethodsBase.IntParse( columnInfos[recordedValue].Unit));
+								columnInfos[recordedValue].Format = lo.TrendRecordedValuesFormatInfo( methodArgument, trendValue, DtmMethodsBase.IntParse( columnInfos[recordedValue].Unit));
 								recordedValue++;
 
 								if( recordedValue >= columnCount)
@@ -732,7 +732,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						deviceTrendInfo.TrendStartTime = new DateTime(1970, 1, 1).AddSeconds( double.Parse( startTimeEle.GetAttribute( "valueStr"))).ToOADate();
 
 						deviceTrendInfo.TrendTriggerValue = devData.GetVariable( _triggeredValue).ValueInt;
-						SelectionList list = lo.TrendTriggeredValueList( lo2);
+						SelectionList list = lo.TrendTriggeredValueList( methodArgument);
 						SelctionListItem selectionValue = list.Items.GetItemByName( deviceTrendInfo.TrendTriggerValue.ToString());
 						if( selectionValue != null)
 						{

@@ -508,10 +508,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             status = comm.GetParameterStatus(idx);
             if (status == 0)
             {
-                double temp2 = comm.GetDataFloat(idx);
+                double floatValue = comm.GetDataFloat(idx);
                 int dynValfm = DtmMethodsBase.IntParse(block.GetAttribute("formatInfo"));
-                block.SetAttribute("valueStr", temp2.ToString());
-                block.SetAttribute("valueStrFm", DocumentationUtil.FormattedValue(temp2, dynValfm));
+                block.SetAttribute("valueStr", floatValue.ToString());
+                block.SetAttribute("valueStrFm", DocumentationUtil.FormattedValue(floatValue, dynValfm));
 
             }
             else

@@ -600,8 +600,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 XmlElement ds = (XmlElement)dynVals.SelectSingleNode("DynValues//DynVal[@name=\"DeviceState\"]");
                 if (ds != null)
                 {
-                    string ds1 = dtmIdp.GetStatusId(dtmMethodArgument, ds.GetAttribute("valueStr") ,namur);
-                    ds.SetAttribute("valueStrFm", ds1);
+                    string deviceStateText = dtmIdp.GetStatusId(dtmMethodArgument, ds.GetAttribute("valueStr") ,namur);
+                    ds.SetAttribute("valueStrFm", deviceStateText);
                 }
 
                 specificData.XmlData = dynVals.InnerXml;

@@ -135,9 +135,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 										max = tmp;
 								}
 							}
-							int tmp1 = (int)f.GetNamurStatusIconIndex(args, devStat.ToString());
-							if (tmp1 > max)
-								max = tmp1;
+							int deviceStatusIconIndex = (int)f.GetNamurStatusIconIndex(args, devStat.ToString());
+							if (deviceStatusIconIndex > max)
+								max = deviceStatusIconIndex;
 							rdi.Value = f.GetDiagnoseStatusForPactware((DtmMethodsBase.StatusIconId)max);
 						}
 						else

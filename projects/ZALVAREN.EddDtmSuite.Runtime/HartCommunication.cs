@@ -202,8 +202,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             // ToArray(typeof(byte)) requires every entry to be a byte; the BYTE case adds the
             // bit pattern of its sbyte as a byte.
-            Array ar3 = dat.ToArray(typeof(byte));
-            comm.SetDataArray(ref ar3);
+            Array dataBytes = dat.ToArray(typeof(byte));
+            comm.SetDataArray(ref dataBytes);
         }
 
         /// <summary>

@@ -207,12 +207,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
                 // in this method.
                 item.Id = itemNode.Attributes.GetNamedItem("fdt:id").Value;
                 // get additional information from Internally used tables
-                String temp1, temp2;
-                temp1 = "";
-                temp2 = "";
+                String dataType, writeAccess;
+                dataType = "";
+                writeAccess = "";
                 // Data type and write access are discarded; only the name is taken, and it stays
                 // unchanged when the id is not in the item list.
-                this.GetItemProperties(item.Id, ref temp1, ref temp2, ref item.Name);
+                this.GetItemProperties(item.Id, ref dataType, ref writeAccess, ref item.Name);
                 retVal.Add(item);
             }
             return retVal;
@@ -244,10 +244,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
                 DtmItemListItem item = new DtmItemListItem();
                 item.Id = itemNode.Attributes.GetNamedItem("fdt:id").Value;
                 // get additional information from Internally used tables
-                String temp1, temp2;
-                temp1 = "";
-                temp2 = "";
-                this.GetItemProperties(item.Id, ref temp1, ref temp2, ref item.Name);
+                String dataType, writeAccess;
+                dataType = "";
+                writeAccess = "";
+                this.GetItemProperties(item.Id, ref dataType, ref writeAccess, ref item.Name);
                 // get the variant data type
                 XmlElement xt = itemNode.SelectSingleNode("fdt:Variant/fdt:NumberData", doc.NamespaceManager) as XmlElement;
                 if (xt != null)
