@@ -359,10 +359,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             RequestEchoCurvesP3 requestCurve = new RequestEchoCurvesP3();
                             requestCurve.FalseSignalUpload = true;
-                            JobRequestData jr6 = new JobRequestData();
-                            jr6.JobType = JobTypes.falseSignalCurveBlob;
-                            jr6.SpecificData = requestCurve.SerializeXml();
-                            loadFalseEchoBlob = new CommJobFalseEchoBlobP3(jr6, commServer, devData, parList, transactionsList, context, dictionary);
+                            JobRequestData blobRequest = new JobRequestData();
+                            blobRequest.JobType = JobTypes.falseSignalCurveBlob;
+                            blobRequest.SpecificData = requestCurve.SerializeXml();
+                            loadFalseEchoBlob = new CommJobFalseEchoBlobP3(blobRequest, commServer, devData, parList, transactionsList, context, dictionary);
                             if (loadFalseEchoBlob.UploadRequired(changeCounters))
                                 if (pageParameterList.Contains("FalseEchoCurveBlob"))
                                     state = States.waitingFalseSignalCurveBlob;
@@ -393,9 +393,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                     // Comparison curve in DTMs
                     case States.comparisonCurve:
-                        P3Functions f2 = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
-                        DtmMethodArgument m2 = new DtmMethodArgument(devData, context, dictionary);
-                        if (f2.EchoCurveStorageAvailable(m2))
+                        P3Functions p3Functions = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
+                        DtmMethodArgument methodArgument = new DtmMethodArgument(devData, context, dictionary);
+                        if (p3Functions.EchoCurveStorageAvailable(methodArgument))
                         {
                             JobRequestData jr = new JobRequestData();
                             jr.JobType = JobTypes.echoCurveStorage;
