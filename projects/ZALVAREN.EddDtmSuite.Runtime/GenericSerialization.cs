@@ -114,7 +114,7 @@ namespace ZALVAREN.EddDtmSuite
 				settings.DtdProcessing = DtdProcessing.Ignore;
 				settings.XmlResolver = null;
 				XmlReader xr = XmlReader.Create(r, settings);
-				Object result = (Object)ser.Deserialize(xr);
+				Object result = ser.Deserialize(xr);
 				xr.Close();
 				r.Close();
 				return result;

@@ -485,7 +485,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     dDensity = ivar.ValueDbl;
                     ivar = deviceData.GetVariable("DensityUnitSel");
                     if (ivar != null && ivar.ValueInt != 96)
-                        deviceData.GetVariable("Density").ValueDbl = UnitConversionTable.ConvertUnit(dDensity, (int)96, ivar.ValueInt);
+                        deviceData.GetVariable("Density").ValueDbl = UnitConversionTable.ConvertUnit(dDensity, 96, ivar.ValueInt);
                 }
             }
 

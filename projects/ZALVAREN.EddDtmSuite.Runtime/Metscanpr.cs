@@ -112,7 +112,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						// Einheitencode
 						int unitCode = rdBuffer[comBufPos++];
 						ele.SetAttribute("unitCode",
-							((int)unitCode).ToString());
+							unitCode.ToString());
 						ele.SetAttribute("unitStr",
 							units.Unit(unitCode));
 						// Formatinformation
@@ -143,7 +143,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						// Einheitencode
 						int unitCode = rdBuffer[comBufPos++];
 						ele.SetAttribute("unitCode",
-							((int)unitCode).ToString());
+							unitCode.ToString());
 						ele.SetAttribute("unitStr",
 							units.Unit(unitCode));
 						// Formatinformation

@@ -169,7 +169,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 		{
 			for (int iIndex=0;iIndex<List.Count;iIndex++)
 				if (this[iIndex].Name == name)
-					return (Vvo3Instance)this[iIndex];
+					return this[iIndex];
 			return null;
 		}
 		/// <summary>

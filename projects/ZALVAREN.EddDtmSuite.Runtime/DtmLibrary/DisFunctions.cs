@@ -1542,8 +1542,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
         // Read-only parameters, and file parameters with no transaction name, are skipped unless
         // they are in readOnlyVariables.
-        if ((bool)paramInstance.GetPropertyValue("ReadOnly", (object)false)
-            || (((string)paramInstance.GetPropertyValue("TransactionName", (object)"")) == ""
+        if ((bool)paramInstance.GetPropertyValue("ReadOnly", false)
+            || (((string)paramInstance.GetPropertyValue("TransactionName", "")) == ""
                 && paramInstance.PropertyList.GetItemByName("FileNo") != null))
         {
           if (!readOnlyVariables.Contains(normalVariable.ID))

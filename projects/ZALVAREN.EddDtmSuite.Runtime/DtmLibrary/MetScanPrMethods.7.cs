@@ -116,28 +116,28 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 							// The item values are application codes. FbApplicationTypeList gets
 							// them back as "application", where 3 is handled as Temperature, 1 as
 							// Flow and 2 as fill depth.
-							applicationList.Items.Add(new SelctionListItem((int)0,arg.Dictionary.Text("6188")));
-							applicationList.Items.Add(new SelctionListItem((int)1,arg.Dictionary.Text("10123")));
+							applicationList.Items.Add(new SelctionListItem(0,arg.Dictionary.Text("6188")));
+							applicationList.Items.Add(new SelctionListItem(1,arg.Dictionary.Text("10123")));
 							break;
 						case BlockDefFB.SensorTypes.InterfaceFlex:
-							applicationList.Items.Add(new SelctionListItem((int)0,arg.Dictionary.Text("6188")));
+							applicationList.Items.Add(new SelctionListItem(0,arg.Dictionary.Text("6188")));
 							break;
 						case BlockDefFB.SensorTypes.Bar:
-							applicationList.Items.Add(new SelctionListItem((int)0,arg.Dictionary.Text("6188")));
-							applicationList.Items.Add(new SelctionListItem((int)1,arg.Dictionary.Text("10123")));
-							applicationList.Items.Add(new SelctionListItem((int)2,arg.Dictionary.Text("user1_sId_799")));
+							applicationList.Items.Add(new SelctionListItem(0,arg.Dictionary.Text("6188")));
+							applicationList.Items.Add(new SelctionListItem(1,arg.Dictionary.Text("10123")));
+							applicationList.Items.Add(new SelctionListItem(2,arg.Dictionary.Text("user1_sId_799")));
 							break;
 						case BlockDefFB.SensorTypes.Cap:
-							applicationList.Items.Add(new SelctionListItem((int)0,arg.Dictionary.Text("6188")));
-							applicationList.Items.Add(new SelctionListItem((int)1,arg.Dictionary.Text("10123")));
+							applicationList.Items.Add(new SelctionListItem(0,arg.Dictionary.Text("6188")));
+							applicationList.Items.Add(new SelctionListItem(1,arg.Dictionary.Text("10123")));
 							break;
 						case BlockDefFB.SensorTypes.Current:
-							applicationList.Items.Add(new SelctionListItem((int)0,arg.Dictionary.Text("6188")));
-							applicationList.Items.Add(new SelctionListItem((int)1,arg.Dictionary.Text("10123")));
-							applicationList.Items.Add(new SelctionListItem((int)2,arg.Dictionary.Text("user1_sId_799")));
+							applicationList.Items.Add(new SelctionListItem(0,arg.Dictionary.Text("6188")));
+							applicationList.Items.Add(new SelctionListItem(1,arg.Dictionary.Text("10123")));
+							applicationList.Items.Add(new SelctionListItem(2,arg.Dictionary.Text("user1_sId_799")));
 							break;
 						default:
-							applicationList.Items.Add(new SelctionListItem((int)0,arg.Dictionary.Text("6188")));
+							applicationList.Items.Add(new SelctionListItem(0,arg.Dictionary.Text("6188")));
 							break;
 					}
 					break;
@@ -148,12 +148,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				case BlockDefEB.SensorValues.Third:
 					// fall through
 				case BlockDefEB.SensorValues.Forth:
-					applicationList.Items.Add(new SelctionListItem((int)0,arg.Dictionary.Text("6188")));
+					applicationList.Items.Add(new SelctionListItem(0,arg.Dictionary.Text("6188")));
 					break;
 				case BlockDefEB.SensorValues.Temp:
 					// A temperature source only offers code 3. Codes 0 to 2 are not offered for
 					// it.
-					applicationList.Items.Add(new SelctionListItem((int)3,arg.Dictionary.Text("19")));
+					applicationList.Items.Add(new SelctionListItem(3,arg.Dictionary.Text("19")));
 					break;
 			}
 			return applicationList;

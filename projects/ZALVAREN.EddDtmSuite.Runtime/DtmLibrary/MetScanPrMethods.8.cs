@@ -847,7 +847,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         arg.Context,
                         arg.Dictionary,
                         arg.Variables.Groups["EB"].Blocks[i].BlockNoInt,
-                        (Parameters)null);
+                        null);
                     GetEbInfos(arg2, docOut);
                 }
             }

@@ -594,7 +594,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             InstanceVariable abType = devData.GetVariable("AbType", NamedVariableType.AB, blockNo); //(#14978 Bei MET391/SIL3 MT ausblenden)
                             //Kein Baum ist gesetzt und zum Relais passt die Eingangsmessstelle (kann auch AUS sein)
                             if (context.DeviceTypeId == "160391" || context.DeviceTypeId == "161391")
-                                if (blockNo == GetPossibleFaultRelaisAb(new DtmMethodArgument(devData, context, (TextProvider)null)))
+                                if (blockNo == GetPossibleFaultRelaisAb(new DtmMethodArgument(devData, context, null)))
                                 {
                                     int currentMt = int.Parse(abType.ValueStr);
                                     if (currentMt == 6)  //MT wird für Fehlermeldungen verwendet(also keine Fehlerstromkurve wo der Eingangstyp verändert werden kann)))

@@ -1917,7 +1917,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 if (par == null) Debug.WriteLine("No Parameter: " + variable.ID , "NotImport");
                 else
                 {
-                    InstanceVariable variableLocal = (InstanceVariable)arg.Variables.GetVariable(variable.ID);
+                    InstanceVariable variableLocal = arg.Variables.GetVariable(variable.ID);
                     // Variables are skipped when unknown locally, failed on the source side, not
                     // chosen for import, or not supported by the current firmware version.
                     if (variableLocal == null) continue;
@@ -2435,7 +2435,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				// The table is built once and shared by all instances, since it is static. A page
 				// id not in the table gets no page variables but can still get the simulation and
 				// trend variables below.
-				pageNameByNr = new System.Collections.Hashtable((int)21 * 2, 0.5f);
+				pageNameByNr = new System.Collections.Hashtable(21 * 2, 0.5f);
 				pageNameByNr.Add("MainView", 0);
 				pageNameByNr.Add("MesswerteP3", 1);
 				pageNameByNr.Add("DiagnoseSensorP3", 2);

@@ -110,8 +110,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             varLinTabY.Variables[n].ValueDbl = 0;
                         }
                     }
-                    ((InstanceVariable)varLinTabX).Status = InstanceVariables.InstanceDataStatusTypes.validModified;
-                    ((InstanceVariable)varLinTabY).Status = InstanceVariables.InstanceDataStatusTypes.validModified;
+                    varLinTabX.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
+                    varLinTabY.Status = InstanceVariables.InstanceDataStatusTypes.validModified;
                     break;
                 default:
                     // Both branches do the same thing: the selector is copied unchanged into

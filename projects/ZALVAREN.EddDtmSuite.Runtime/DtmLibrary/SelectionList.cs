@@ -520,7 +520,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     public void Add(SelctionListItem value, BoolFunction visible, DtmMethodArgument arg)
     {
       List.Add(value);
-      value.Visible = (bool)visible(arg);
+      value.Visible = visible(arg);
       value.VisibleFunctionName = visible.Method.Name;
     }
     /// <summary>

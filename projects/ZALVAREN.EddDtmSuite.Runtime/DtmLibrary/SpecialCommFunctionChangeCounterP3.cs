@@ -202,7 +202,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 if (changeCounter == null) continue;
                 // The value is written to this.devData, but the status is set on the devdata
                 // argument. Both must be the same object for value and status to match.
-                this.devData.GetVariable(item).ValueLong = (long)changeCounter.CounterDevice;
+                this.devData.GetVariable(item).ValueLong = changeCounter.CounterDevice;
                 devdata.GetVariable(item).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;
             }
         }

@@ -93,13 +93,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         fileParameter fp = this.paramArray[i] as fileParameter;
                         if (fileNr == 3) //fileNr == 3 are ManufacturerInfo and UserInfo parameters
                         {
-                            this.comm.AddParameter(i, 167, true, CommJob.IndexBytes(((byte)this.fHandle[0]).ToString() + ",32,3," + fp.nr.ToString() + ",0"));
-                            this.comm.AddParameter(i + this.paramArray.Count, 167, true, CommJob.IndexBytes(((byte)this.fHandle[0]).ToString() + ",33,3," + fp.nr.ToString() + ",0"));
+                            this.comm.AddParameter(i, 167, true, CommJob.IndexBytes(this.fHandle[0].ToString() + ",32,3," + fp.nr.ToString() + ",0"));
+                            this.comm.AddParameter(i + this.paramArray.Count, 167, true, CommJob.IndexBytes(this.fHandle[0].ToString() + ",33,3," + fp.nr.ToString() + ",0"));
                         }
                         else
                         {
-                            this.comm.AddParameter(i, 167, true, CommJob.IndexBytes(((byte)this.fHandle[0]).ToString() + ",32,1," + fp.nr.ToString() + ",0"));
-                            this.comm.AddParameter(i + this.paramArray.Count, 167, true, CommJob.IndexBytes(((byte)this.fHandle[0]).ToString() + ",33,1," + fp.nr.ToString() + ",0"));
+                            this.comm.AddParameter(i, 167, true, CommJob.IndexBytes(this.fHandle[0].ToString() + ",32,1," + fp.nr.ToString() + ",0"));
+                            this.comm.AddParameter(i + this.paramArray.Count, 167, true, CommJob.IndexBytes(this.fHandle[0].ToString() + ",33,1," + fp.nr.ToString() + ",0"));
                         }
                     }
                     this.state = States.waitDataUp;
@@ -173,13 +173,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         fileParameter fp = this.paramArray[i] as fileParameter;
                         if (fileNr == 3) //fileNr == 3 are ManufacturerInfo and UserInfo parameters
                         {
-                            this.comm.AddParameter(i, 167, true, CommJob.IndexBytes(((byte)this.fHandle[0]).ToString() + ",32,3," + fp.nr.ToString() + ",0"));
-                            this.comm.AddParameter(i + this.paramArray.Count, 167, true, CommJob.IndexBytes(((byte)this.fHandle[0]).ToString() + ",33,3," + fp.nr.ToString() + ",0"));
+                            this.comm.AddParameter(i, 167, true, CommJob.IndexBytes(this.fHandle[0].ToString() + ",32,3," + fp.nr.ToString() + ",0"));
+                            this.comm.AddParameter(i + this.paramArray.Count, 167, true, CommJob.IndexBytes(this.fHandle[0].ToString() + ",33,3," + fp.nr.ToString() + ",0"));
                         }
                         else
                         {
-                            this.comm.AddParameter(i, 167, true, CommJob.IndexBytes(((byte)this.fHandle[0]).ToString() + ",32,1," + fp.nr.ToString() + ",0"));
-                            this.comm.AddParameter(i + this.paramArray.Count, 167, true, CommJob.IndexBytes(((byte)this.fHandle[0]).ToString() + ",33,1," + fp.nr.ToString() + ",0"));
+                            this.comm.AddParameter(i, 167, true, CommJob.IndexBytes(this.fHandle[0].ToString() + ",32,1," + fp.nr.ToString() + ",0"));
+                            this.comm.AddParameter(i + this.paramArray.Count, 167, true, CommJob.IndexBytes(this.fHandle[0].ToString() + ",33,1," + fp.nr.ToString() + ",0"));
                         }
                         // Text longer than 32 characters is split at 32: the first part goes to
                         // segment 32 and the rest to segment 33. Example: 40 characters give 32

@@ -127,8 +127,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         // with an error. The write waits accept anything up to ieInfo.
                         if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                         {
-                            distMax = (double)comm.GetDataFloat(0);
-                            percentMax = (double)comm.GetDataFloat(1);
+                            distMax = comm.GetDataFloat(0);
+                            percentMax = comm.GetDataFloat(1);
                             state = States.downloadStep1;
                         }
                         else
