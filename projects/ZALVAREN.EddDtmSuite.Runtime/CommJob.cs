@@ -374,8 +374,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             XmlSerializer a = new XmlSerializer(typeof (JobRequestData));
             StringReader sr = new StringReader(content);
-            JobRequestData res = (JobRequestData)a.Deserialize(sr);
-            return res;
+            return (JobRequestData)a.Deserialize(sr);
         }
         /// <summary>
         /// Background cyclic value updates: no GUI blocking, no visible progress and no FDT
@@ -516,8 +515,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             XmlSerializer a = new XmlSerializer(typeof(CommServiceResult));
             StringReader sr = new StringReader(content);
-            CommServiceResult res = (CommServiceResult)a.Deserialize(sr);
-            return res;
+            return (CommServiceResult)a.Deserialize(sr);
         }
     }
 
@@ -726,8 +724,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             XmlSerializer a = new XmlSerializer (typeof (CsrChangeSlaveAddress));
             StringReader sr = new StringReader (content);
-            CsrChangeSlaveAddress res = (CsrChangeSlaveAddress)a.Deserialize(sr);
-            return res;
+            return (CsrChangeSlaveAddress)a.Deserialize(sr);
         }
     }
 
@@ -881,8 +878,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             XmlSerializer a = new XmlSerializer(typeof(CsrSimCard));
             StringReader sr = new StringReader(content);
-            CsrSimCard res = (CsrSimCard)a.Deserialize(sr);
-            return res;
+            return (CsrSimCard)a.Deserialize(sr);
         }
 
     }

@@ -292,8 +292,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             XmlSerializer serializer = new XmlSerializer(typeof(FirmwareUpdateParameters));
             StringReader sr = new StringReader(content);
-            FirmwareUpdateParameters des = (FirmwareUpdateParameters)serializer.Deserialize(sr);
-            return des;
+            return (FirmwareUpdateParameters)serializer.Deserialize(sr);
         }
      }
 
@@ -345,8 +344,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			XmlSerializer serializer = new XmlSerializer(typeof(FirmwareUpdateAdditionalProgressInfo));
 			StringReader sr = new StringReader(content);
-			FirmwareUpdateAdditionalProgressInfo des = (FirmwareUpdateAdditionalProgressInfo)serializer.Deserialize(sr);
-			return des;
+			return (FirmwareUpdateAdditionalProgressInfo)serializer.Deserialize(sr);
 		}
 	}
 	#endregion FirmwareUpdateAdditionalProgressInfo

@@ -94,8 +94,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		{
 			XmlSerializer ser = new XmlSerializer(typeof(ProgressInfo));
 			StringReader rd = new StringReader(content);
-			ProgressInfo pi = (ProgressInfo)ser.Deserialize(rd);
-			return pi;
+			return (ProgressInfo)ser.Deserialize(rd);
 		}
 	}
 

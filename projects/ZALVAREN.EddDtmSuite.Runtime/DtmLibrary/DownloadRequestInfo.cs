@@ -54,8 +54,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			settings.XmlResolver = null;
 			using (XmlReader reader = XmlReader.Create(sr, settings))
 			{
-				DownloadRequestInfo returnObj = (DownloadRequestInfo)serializer.Deserialize(reader);
-				return returnObj;
+				return (DownloadRequestInfo)serializer.Deserialize(reader);
 			}
 		}
 	}

@@ -280,8 +280,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
 
             const int dzpMax = 3;
-            int ret = FormatInfo(arg, iEh, dzpMax);
-            return ret;
+            return FormatInfo(arg, iEh, dzpMax);
         }
 
         [UsedVariables("PressureValue_Unit"), UsedFunctions("UnitList.GetHartUnit,FormatInfo"), DtmFunction("Formatierung für die eingestellte Druckeinheit")]
@@ -301,8 +300,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
 
             const int dzpMax = 3;
-            int ret = FormatInfo(arg, iEh, dzpMax);
-            return ret;
+            return FormatInfo(arg, iEh, dzpMax);
         }
 
         [UsedVariables("SensorStaticPressureValue_Unit"), UsedFunctions("UnitList.GetHartUnit,FormatInfo"), DtmFunction("Formatierung für die eingestellte Druckeinheit")]
@@ -322,8 +320,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
 
             const int dzpMax = 3;
-            int ret = FormatInfo(arg, iEh, dzpMax);
-            return ret;
+            return FormatInfo(arg, iEh, dzpMax);
         }
 
         /// <summary>
@@ -346,8 +343,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
 
             const int dzpMax = 3;
-            int ret = FormatInfo(arg, iEh, dzpMax);
-            return ret;
+            return FormatInfo(arg, iEh, dzpMax);
         }
 
         /// <summary>
@@ -370,8 +366,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
 
             const int dzpMax = 3;
-            int ret = FormatInfo(arg, iEh, dzpMax);
-            return ret;
+            return FormatInfo(arg, iEh, dzpMax);
         }
 
         [UsedFunctions(""), DtmFunction("Formatierung für die angegebene Einheit"), UsedVariables("UserDefinedUnitPressure_BaseFactor")]

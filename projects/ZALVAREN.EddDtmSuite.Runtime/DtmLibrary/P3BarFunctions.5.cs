@@ -268,8 +268,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public bool PhysicalValueVisible(DtmMethodArgument arg)
         {
-            bool visible = true;
-            return visible;
+            return true;
         }
 
         /// <summary>

@@ -587,8 +587,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public bool DeviceTypeIdVisible(DtmMethodArgument arg)
         {
             // FF is left out because it shows its own device id text instead.
-            bool blnReturn = IsPa(arg) || IsHart(arg);
-            return blnReturn;
+            return IsPa(arg) || IsHart(arg);
         }
 
         [DtmFunction("Anwendungsparameter sperren wenn ServiceFlag gesetzt ist"), UsedFunctions(""), UsedVariables("ApplicationLocked")]

@@ -449,8 +449,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			// Probe type 3 hides the medium type. VesselHeightMeasureEndVisible and
 			// SensorlengthVisible switch on the same value, and each returns the opposite of the
 			// other.
-			bool bVisibleMediumType = arg.Variables.GetVariable("ProbetypePulsRadar").ValueInt != 3;
-			return bVisibleMediumType;
+			return arg.Variables.GetVariable("ProbetypePulsRadar").ValueInt != 3;
 		}
 		#endregion	// Anwendung
 		#endregion	// für Pulsradar, Device Setup- Anwendung
@@ -598,8 +597,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		[DtmFunction("")]
 		public bool SensorlengthVisible(DtmMethodArgument arg)
 		{
-			bool bSensorlengthVisible = arg.Variables.GetVariable("ProbetypePulsRadar").ValueInt == 3;
-			return bSensorlengthVisible;
+			return arg.Variables.GetVariable("ProbetypePulsRadar").ValueInt == 3;
 
 		}
 

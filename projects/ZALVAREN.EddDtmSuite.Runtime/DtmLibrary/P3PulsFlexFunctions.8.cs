@@ -626,8 +626,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedVariables("")]
         public bool DisplayVisible(DtmMethodArgument arg)
         {
-            bool retVal = !IsWL61(arg.Context.DeviceTypeId);
-            return retVal;
+            return !IsWL61(arg.Context.DeviceTypeId);
         }
 
 
@@ -699,8 +698,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedVariables("")]
         public bool IsMeasValueOffsetVisible(DtmMethodArgument arg)
         {
-            bool retVal = IsPa(arg);
-            return retVal;
+            return IsPa(arg);
         }
 
         //	************************************************************
@@ -711,8 +709,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedVariables("")]
         public bool DeviceTypeIdVisible(DtmMethodArgument arg)
         {
-            bool retVal = (IsPa(arg) || IsHart(arg));
-            return retVal;
+            return (IsPa(arg) || IsHart(arg));
         }
 
 

@@ -604,8 +604,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		[UsedVariables("")]
 		public SelectionList EbValueSelection(DtmMethodArgument arg)
 		{
-			SelectionList sList = new SelectionList();
-			return sList;
+			return new SelectionList();
 		}
 
 		[DtmFunctionAttribute("")]

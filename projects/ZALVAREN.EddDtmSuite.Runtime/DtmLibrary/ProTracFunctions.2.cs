@@ -146,8 +146,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedVariables("")]
         public Boolean VaporCorrectionFactorEnabled(DtmMethodArgument arg) // Kümmert sich parallel 
         {
-            bool bRetVal = false;
-            return bRetVal;
+            return false;
         }
         #endregion
 

@@ -304,8 +304,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             // The label file is read from the xml folder under the DTM install path on each call;
             // nothing is cached.
-            VerifyTexte verList = (VerifyTexte)GenericSerialization.ReadObjectFromXml(Path.Combine(arg.Context.DtmPath, Path.Combine("xml", "SilLabels_ProtracG2.xml")), Encoding.UTF8, typeof(VerifyTexte));
-            return verList;
+            return (VerifyTexte)GenericSerialization.ReadObjectFromXml(Path.Combine(arg.Context.DtmPath, Path.Combine("xml", "SilLabels_ProtracG2.xml")), Encoding.UTF8, typeof(VerifyTexte));
         }
 
         /// <summary>

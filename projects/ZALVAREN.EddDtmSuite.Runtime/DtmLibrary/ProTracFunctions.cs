@@ -164,8 +164,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		{
 			// Every standardize and X-ray block is shown; the number of blocks is limited only by
 			// BlockArrayNodeCount.
-			bool blockIsVisible = true;
-			return blockIsVisible;
+			return true;
 		}
 		#endregion
 		#region Standardize/XRay filter functions

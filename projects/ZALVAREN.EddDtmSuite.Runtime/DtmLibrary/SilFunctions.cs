@@ -68,8 +68,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			doc.DocumentElement.SetAttribute("pin", pin);
 			// Requests always start with verifyResult "0".
 			doc.DocumentElement.SetAttribute("verifyResult", "0");
-			string xmlDoc = doc.OuterXml;
-			return xmlDoc;
+			return doc.OuterXml;
 		}
 
 		public static string GetSilActionXml(bool sil)
@@ -84,8 +83,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			// Switching SIL mode sends pin "0" instead of a user PIN.
 			doc.DocumentElement.SetAttribute("pin", "0");
 			doc.DocumentElement.SetAttribute("verifyResult", "0");
-			string xmlDoc = doc.OuterXml;
-			return xmlDoc;
+			return doc.OuterXml;
 		}
 
 		public static bool SilEnableQuestion(DtmMethodArgument arg)

@@ -353,8 +353,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
 		{
 			try
 			{
-				IFdtActiveX2 cb = (IFdtActiveX2)context.FdtContainer;
-				return cb;
+				return (IFdtActiveX2)context.FdtContainer;
 			}
 			catch
 			{
