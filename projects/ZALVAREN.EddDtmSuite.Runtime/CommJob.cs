@@ -365,16 +365,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         }
         public String Serialize()
         {
-            XmlSerializer a = new XmlSerializer(typeof (JobRequestData));
+            XmlSerializer serializer = new XmlSerializer(typeof (JobRequestData));
             StringWriter sw = new StringWriter();
-            a.Serialize(sw, this);
+            serializer.Serialize(sw, this);
             return sw.ToString();
         }
         public static JobRequestData DeSerialize(String content)
         {
-            XmlSerializer a = new XmlSerializer(typeof (JobRequestData));
+            XmlSerializer serializer = new XmlSerializer(typeof (JobRequestData));
             StringReader sr = new StringReader(content);
-            return (JobRequestData)a.Deserialize(sr);
+            return (JobRequestData)serializer.Deserialize(sr);
         }
         /// <summary>
         /// Background cyclic value updates: no GUI blocking, no visible progress and no FDT
@@ -506,16 +506,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         }
         public String Serialize()
         {
-            XmlSerializer a = new XmlSerializer(typeof(CommServiceResult));
+            XmlSerializer serializer = new XmlSerializer(typeof(CommServiceResult));
             StringWriter sw = new StringWriter();
-            a.Serialize(sw, this);
+            serializer.Serialize(sw, this);
             return sw.ToString();
         }
         public static CommServiceResult DeSerialize(String content)
         {
-            XmlSerializer a = new XmlSerializer(typeof(CommServiceResult));
+            XmlSerializer serializer = new XmlSerializer(typeof(CommServiceResult));
             StringReader sr = new StringReader(content);
-            return (CommServiceResult)a.Deserialize(sr);
+            return (CommServiceResult)serializer.Deserialize(sr);
         }
     }
 
@@ -714,17 +714,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public String Serialize()
         {
-            XmlSerializer a = new XmlSerializer (typeof (CsrChangeSlaveAddress));
+            XmlSerializer serializer = new XmlSerializer (typeof (CsrChangeSlaveAddress));
             StringWriter sw = new StringWriter();
-            a.Serialize(sw, this);
+            serializer.Serialize(sw, this);
             return sw.ToString();
         }
 
         public static CsrChangeSlaveAddress DeSerialize (String content)
         {
-            XmlSerializer a = new XmlSerializer (typeof (CsrChangeSlaveAddress));
+            XmlSerializer serializer = new XmlSerializer (typeof (CsrChangeSlaveAddress));
             StringReader sr = new StringReader (content);
-            return (CsrChangeSlaveAddress)a.Deserialize(sr);
+            return (CsrChangeSlaveAddress)serializer.Deserialize(sr);
         }
     }
 
@@ -869,16 +869,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public String Serialize()
         {
-            XmlSerializer a = new XmlSerializer(typeof(CsrSimCard));
+            XmlSerializer serializer = new XmlSerializer(typeof(CsrSimCard));
             StringWriter sw = new StringWriter();
-            a.Serialize(sw, this);
+            serializer.Serialize(sw, this);
             return sw.ToString();
         }
         public static CsrSimCard DeSerialize(String content)
         {
-            XmlSerializer a = new XmlSerializer(typeof(CsrSimCard));
+            XmlSerializer serializer = new XmlSerializer(typeof(CsrSimCard));
             StringReader sr = new StringReader(content);
-            return (CsrSimCard)a.Deserialize(sr);
+            return (CsrSimCard)serializer.Deserialize(sr);
         }
 
     }

@@ -146,11 +146,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             ret = false;
             if (setWhg)
             {
-              double help = arg.Variables.GetVariable("FbAdjustMinPhysical", "FB", fbNo).ValueDbl;
-              double help2 = arg.Variables.GetVariable("FbAdjustMaxPhysical", "FB", fbNo).ValueDbl;
+              double oldMin = arg.Variables.GetVariable("FbAdjustMinPhysical", "FB", fbNo).ValueDbl;
+              double oldMax = arg.Variables.GetVariable("FbAdjustMaxPhysical", "FB", fbNo).ValueDbl;
 
-              arg.Variables.GetVariable("FbAdjustMinPhysical", "FB", fbNo).ValueDbl = help2;
-              arg.Variables.GetVariable("FbAdjustMaxPhysical", "FB", fbNo).ValueDbl = help;
+              arg.Variables.GetVariable("FbAdjustMinPhysical", "FB", fbNo).ValueDbl = oldMax;
+              arg.Variables.GetVariable("FbAdjustMaxPhysical", "FB", fbNo).ValueDbl = oldMin;
               arg.Variables.GetVariable("FbAdjustMinPhysical", "FB", fbNo).SetOfflineChanged();
               arg.Variables.GetVariable("FbAdjustMaxPhysical", "FB", fbNo).SetOfflineChanged();
             }

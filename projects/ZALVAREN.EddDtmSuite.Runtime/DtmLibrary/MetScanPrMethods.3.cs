@@ -17,9 +17,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             // All three texts start as "---", so any of them the lookup below cannot fill still
             // shows a placeholder rather than an empty field.
-            string s = "---";
-            string t = "---";
-            string u = "---";
+            string serialText = "---";
+            string typeText = "---";
+            string tagText = "---";
             // Sensor details are filled in only for input type 4. For any other type the text
             // variables are left exactly as they were.
             if (arg.Variables.GetVariable("EbType", NamedVariableType.EB, arg.BlockNo).ValueInt == 4)
@@ -35,7 +35,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 }
                 else
                 {
-                   s = arg.Variables.GetVariable("EbSensorSerialnumber", NamedVariableType.EB, arg.BlockNo).ValueStr;
+                   serialText = arg.Variables.GetVariable("EbSensorSerialnumber", NamedVariableType.EB, arg.BlockNo).ValueStr;
                 }
                 // The sensor entry is looked up in the offline list by its bus address. The
                 // address is pasted into the XPath as is, so a value containing a double quote
@@ -48,7 +48,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // duplicate entries fall back to the generic sensor type text, and the tag stays
                 // "---".
                 if (nl.Count != 1)
-                    t = SensortypeText(arg.BlockNo, arg);
+                    typeText = SensortypeText(arg.BlockNo, arg);
                 else
                 {
                     // Even with a unique address match, the listed sensor type must equal the
@@ -57,17 +57,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (nl.Item(0).Attributes.GetNamedItem("sensortyp").Value ==
                         arg.Variables.GetVariable("EbSensorTypeSel", NamedVariableType.EB, arg.BlockNo).ValueStr)
                     {
-                        t = nl.Item(0).Attributes.GetNamedItem("name").Value;
-                        u = nl.Item(0).Attributes.GetNamedItem("tag").Value;
+                        typeText = nl.Item(0).Attributes.GetNamedItem("name").Value;
+                        tagText = nl.Item(0).Attributes.GetNamedItem("tag").Value;
                     }
                     else
-                        t = SensortypeText(arg.BlockNo, arg);
+                        typeText = SensortypeText(arg.BlockNo, arg);
                 }
                 // Type, serial and tag are always written together, so a stale tag from an earlier
                 // sensor cannot remain next to new type text.
-                arg.Variables.GetVariable("EbSensorTypeText", NamedVariableType.EB, arg.BlockNo).ValueStr = t;
-                arg.Variables.GetVariable("EbSensorSerialnumberText", NamedVariableType.EB, arg.BlockNo).ValueStr = s;
-                arg.Variables.GetVariable("EbSensorTag", NamedVariableType.EB, arg.BlockNo).ValueStr = u;
+                arg.Variables.GetVariable("EbSensorTypeText", NamedVariableType.EB, arg.BlockNo).ValueStr = typeText;
+                arg.Variables.GetVariable("EbSensorSerialnumberText", NamedVariableType.EB, arg.BlockNo).ValueStr = serialText;
+                arg.Variables.GetVariable("EbSensorTag", NamedVariableType.EB, arg.BlockNo).ValueStr = tagText;
                 // Only the tag gets the online-changed status; type and serial text keep whatever
                 // status they had.
                 arg.Variables.GetVariable("EbSensorTag", NamedVariableType.EB, arg.BlockNo).Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;

@@ -842,13 +842,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 // list, so GetEbInfos reads that block's values.
                 for (int i = 0; i < arg.Variables.Groups["EB"].Blocks.Count; i++)
                 {
-                    DtmMethodArgument arg2 = new DtmMethodArgument(
+                    DtmMethodArgument ebArg = new DtmMethodArgument(
                         arg.Variables,
                         arg.Context,
                         arg.Dictionary,
                         arg.Variables.Groups["EB"].Blocks[i].BlockNoInt,
                         null);
-                    GetEbInfos(arg2, docOut);
+                    GetEbInfos(ebArg, docOut);
                 }
             }
         }
