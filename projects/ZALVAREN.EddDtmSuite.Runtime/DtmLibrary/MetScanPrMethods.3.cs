@@ -622,7 +622,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [DtmFunction("Standard Stromausgang")]
         public bool AbCurrentModeStd(DtmMethodArgument arg)
         {
-            if (arg.Variables.GetVariable("AbType", NamedVariableType.AB, arg.BlockNo).ValueInt == 3)
+            if (arg.Variables.GetVariable("AbType", NamedVariableType.AB, arg.BlockNo).ValueInt == OUTTYPE_Current)
                 return true;
             else
                 return false;

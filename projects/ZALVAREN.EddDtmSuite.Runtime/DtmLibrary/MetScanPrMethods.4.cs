@@ -18,7 +18,7 @@ public partial class MetScanPrMethods : DtmMethodsBase
         string fb = arg.Variables.GetVariable("AbSourceBlock", "AB", arg.BlockNo).ValueStr;
 
         switch (abType) {
-          case 3: // AB StandardCurrentOutput
+          case OUTTYPE_Current: // AB StandardCurrentOutput
                 // The current mode is read after the type check. Only modes 12 and 13 rebuild a
                 // standard output as a pulse output.
                 newAbMode = arg.Variables.GetVariable("AbCurrentModeSel", "AB", arg.BlockNo).ValueInt;
@@ -46,7 +46,7 @@ public partial class MetScanPrMethods : DtmMethodsBase
                 }
                 break;
 
-          case 10: // AB PulseCurrentOutput
+          case OUTTYPE_PulseCurrent: // AB PulseCurrentOutput
                 newAbMode = arg.Variables.GetVariable("AbCurrentModeSel", "AB", arg.BlockNo).ValueInt;
                 // A pulse output returns to a standard output only for modes 33 to 36. Other modes
                 // leave the block unchanged.
@@ -193,7 +193,7 @@ public partial class MetScanPrMethods : DtmMethodsBase
             case 13: // Relais Tendence
                 // The block is rebuilt only when its type differs. A block that is already a
                 // relaisPulse keeps its existing variables.
-                if (abType != 8) // relaisPulse-AB
+                if (abType != OUTTYPE_PulseRelay) // relaisPulse-AB
                 {
                    dtmBlockBuilderAb = new BlockBuilder(arg.Variables, arg.ParameterList);
                    dtmBlockBuilderAb.CreateBlock(arg.BlockNo, new BlockDefAbRelaisPulse(fb), InstanceVariables.InstanceDataStatusTypes.defaultData);
@@ -216,7 +216,7 @@ public partial class MetScanPrMethods : DtmMethodsBase
                 break;
             case 5: // Upper Tendence
             case 6: // Lower Tendence
-                if (abType != 13) // relaisZeitpunkt-AB
+                if (abType != OUTTYPE_Tendency) // relaisZeitpunkt-AB
                    {
                        dtmBlockBuilderAb = new BlockBuilder(arg.Variables, arg.ParameterList);
                        dtmBlockBuilderAb.CreateBlock(arg.BlockNo, new BlockDefAbRelaisTendence(fb), InstanceVariables.InstanceDataStatusTypes.defaultData);
@@ -228,7 +228,7 @@ public partial class MetScanPrMethods : DtmMethodsBase
                 arg.Variables.GetVariable(  "AbRelaisModeLocalSel", "AB", arg.BlockNo).SetOfflineChanged();
                 break;
             default:
-                if (abType != 1) // relaisStandard- oder pumpenrelaisAB
+                if (abType != OUTTYPE_Relay) // relaisStandard- oder pumpenrelaisAB
                 {
                    dtmBlockBuilderAb = new BlockBuilder(arg.Variables, arg.ParameterList);
                    dtmBlockBuilderAb.CreateBlock(arg.BlockNo, new BlockDefAbStandardRelais(fb), InstanceVariables.InstanceDataStatusTypes.defaultData);
@@ -369,10 +369,10 @@ public partial class MetScanPrMethods : DtmMethodsBase
     {
        string sbFb = fb.ToString();
        switch (abType) {
-            case 3: // CurrentOutput
+            case OUTTYPE_Current: // CurrentOutput
                 return new BlockDefAbStromStd(sbFb);
 
-            case 10: // CurrentPulse
+            case OUTTYPE_PulseCurrent: // CurrentPulse
                 return new BlockDefAbStromPulse(sbFb);
 
             case 5: // DiscreteOutput
@@ -381,7 +381,7 @@ public partial class MetScanPrMethods : DtmMethodsBase
             case 6: // FailureSignalOut
                 return new BlockDefFailureSignalAB();
 
-            case 1: // RelaisOutput
+            case OUTTYPE_Relay: // RelaisOutput
                 switch (newAbMode) {
                     case 14: // relay 1 group 1
                     case 15: // relay 2 group 2
@@ -398,10 +398,10 @@ public partial class MetScanPrMethods : DtmMethodsBase
                         return new BlockDefAbStandardRelais(sbFb);
                 }
 
-            case 8: // RelaisPulse
+            case OUTTYPE_PulseRelay: // RelaisPulse
                 return new BlockDefAbRelaisPulse(sbFb);
 
-            case 13: // RelaisTendence
+            case OUTTYPE_Tendency: // RelaisTendence
                 return new BlockDefAbRelaisTendence(sbFb);
 
        }

@@ -378,7 +378,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             // Only AB types 1 and 13 have an on-time that can be reset. The item
                             // is encoded as 1500 + AB block, and the text carries the relay
                             // number.
-                            if (varAbType.ValueInt == 1 || varAbType.ValueInt == 13)
+                            if (varAbType.ValueInt == OUTTYPE_Relay || varAbType.ValueInt == OUTTYPE_Tendency)
                             {
                                 int relNo = ItemNoFromBlockNo(i, "AB", arg.Context.DeviceTypeId);
                                 if (relNo <= count)
