@@ -185,10 +185,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		    ZalvarenSubDeviceId.MeasuringTypes measType = subdevice.MeasType;
 		    SelectionList result = new SelectionList();
 		    result.Size = "2";
-		    // isAssistantMode holds the negation of arg.AssistantMode, so it is true when the DTM
+		    // enable holds the negation of arg.AssistantMode, so it is true when the DTM
 		    // is not in assistant mode. Its only use is the third argument of the "316" item, so
 		    // that item alone depends on the mode.
-		    bool isAssistantMode = !arg.AssistantMode;
+		    bool enable = !arg.AssistantMode;
 
 		    // The values "285", "323" and "274" each appear seven times, once per application
 		    // predicate; only the label and the predicate differ. If two of these predicates are
@@ -263,7 +263,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             // Unlike the other gated entries, this one takes a bool computed once above rather
             // than a BoolFunction called with arg.
-            result.Items.Add(new SelctionListItem("316", arg.Dictionary.Text("devB_sId_205"), isAssistantMode));       // Null (bei Testmodus immer ignorieren)
+            result.Items.Add(new SelctionListItem("316", arg.Dictionary.Text("devB_sId_205"), enable));       // Null (bei Testmodus immer ignorieren)
 
 			// Callers only get what FilterVisibleItems returns for arg.GenerateMaxEnumList; the
 			// predicates attached above are handed over with each item and are not evaluated in

@@ -785,18 +785,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedVariables("")]
         public override SelectionList Linearisierung(DtmMethodArgument arg)
         {
-            // In assistant mode tRead is false, so values 5, 6, 8 and 128 are listed but disabled.
+            // In assistant mode enable is false, so values 5, 6, 8 and 128 are listed but disabled.
             // Level, volume and distance stay selectable. The value codes are not contiguous, so
             // they must not be treated as indexes.
-            bool tRead = !arg.AssistantMode;
+            bool enable = !arg.AssistantMode;
             SelectionList list = new SelectionList();
             list.Items.Add(new SelctionListItem("0", arg.Dictionary.Text("3003")));//Füllstand
             list.Items.Add(new SelctionListItem("1", arg.Dictionary.Text("3004")));//Volumen
             list.Items.Add(new SelctionListItem("2", arg.Dictionary.Text("1039")));//Abstand
-            list.Items.Add(new SelctionListItem("5", arg.Dictionary.Text("11072"), tRead));//linearisiertes Volumen
-            list.Items.Add(new SelctionListItem("6", arg.Dictionary.Text("11062"), tRead));//linearisierte Masse
-            list.Items.Add(new SelctionListItem("8", arg.Dictionary.Text("3014"), tRead));//Masse
-            list.Items.Add(new SelctionListItem("128", arg.Dictionary.Text("3007"), tRead));//über Tabelle
+            list.Items.Add(new SelctionListItem("5", arg.Dictionary.Text("11072"), enable));//linearisiertes Volumen
+            list.Items.Add(new SelctionListItem("6", arg.Dictionary.Text("11062"), enable));//linearisierte Masse
+            list.Items.Add(new SelctionListItem("8", arg.Dictionary.Text("3014"), enable));//Masse
+            list.Items.Add(new SelctionListItem("128", arg.Dictionary.Text("3007"), enable));//über Tabelle
             return list;
         }
         #endregion
@@ -874,33 +874,33 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     break;
 
                 case ZalvarenSubDeviceId.MeasuringTypes.flex:
-                    // Inside the assistant branch appMode is always false. Every entry built with
+                    // Inside the assistant branch enable is always false. Every entry built with
                     // it is shown but disabled, so in an interface application only values 8 and 2
                     // stay selectable there.
-                    bool appMode = (!arg.AssistantMode);
+                    bool enable = (!arg.AssistantMode);
                     // The inner if/else picks interface or non-interface entries, and the outer
                     // else belongs to the assistant-mode test, so in the editor both layouts run
                     // through the unbraced branch at 855.
                     if (arg.AssistantMode)
                         if (IsInterfaceApp(arg))
                         {
-                            list.Items.Add(new SelctionListItem("7", arg.Dictionary.Text("userB_sId_120312_175433"), appMode));//"Gesamtabstand"  
+                            list.Items.Add(new SelctionListItem("7", arg.Dictionary.Text("userB_sId_120312_175433"), enable));//"Gesamtabstand"  
                             list.Items.Add(new SelctionListItem("8", arg.Dictionary.Text("userB_sId_120312_175718")));//"Dichte"  
-                            list.Items.Add(new SelctionListItem("10", arg.Dictionary.Text("userB_sId_120312_175627"), appMode));//"Position Dichte"  
-                            list.Items.Add(new SelctionListItem("6", arg.Dictionary.Text("userB_sId_120104_163446"), appMode));//"ohne"  
-                            list.Items.Add(new SelctionListItem("9", arg.Dictionary.Text("userB_sId_120312_173130"), appMode));//"Höhe"  
-                            list.Items.Add(new SelctionListItem("11", arg.Dictionary.Text("userB_sId_120312_175828"), appMode));//"Verstellung Gesamtabstand"  
-                            list.Items.Add(new SelctionListItem("12", arg.Dictionary.Text("userB_sId_120312_175900"), appMode));//"Position Verstellung Gesamtabstand"  
-                            list.Items.Add(new SelctionListItem("1", arg.Dictionary.Text("userB_sId_120313_080055"), appMode));//"Füllstand"  
+                            list.Items.Add(new SelctionListItem("10", arg.Dictionary.Text("userB_sId_120312_175627"), enable));//"Position Dichte"  
+                            list.Items.Add(new SelctionListItem("6", arg.Dictionary.Text("userB_sId_120104_163446"), enable));//"ohne"  
+                            list.Items.Add(new SelctionListItem("9", arg.Dictionary.Text("userB_sId_120312_173130"), enable));//"Höhe"  
+                            list.Items.Add(new SelctionListItem("11", arg.Dictionary.Text("userB_sId_120312_175828"), enable));//"Verstellung Gesamtabstand"  
+                            list.Items.Add(new SelctionListItem("12", arg.Dictionary.Text("userB_sId_120312_175900"), enable));//"Position Verstellung Gesamtabstand"  
+                            list.Items.Add(new SelctionListItem("1", arg.Dictionary.Text("userB_sId_120313_080055"), enable));//"Füllstand"  
                             list.Items.Add(new SelctionListItem("2", arg.Dictionary.Text("userB_sId_120313_080132")));//"Volumen"  
                             // Values 2 and 8 are the only interface entries left enabled in
                             // assistant mode, which matches the rule applied in
                             // DeviceVariableCodeListPV.
-                            list.Items.Add(new SelctionListItem("4", arg.Dictionary.Text("userB_sId_120313_080236"), appMode));//"Wiegeergebnis in Masse "  
-                            list.Items.Add(new SelctionListItem("0", arg.Dictionary.Text("userB_sId_120105_151012"), appMode));//"Abstand"  
-                            list.Items.Add(new SelctionListItem("3", arg.Dictionary.Text("userB_sId_120313_080202"), appMode));//"Masse"  
-                            list.Items.Add(new SelctionListItem("5", arg.Dictionary.Text("userB_sId_120312_175803"), appMode));//"MW"  
-                            list.Items.Add(new SelctionListItem("14", arg.Dictionary.Text("userA_sId_205"), appMode));//"Position(Abstand)"  
+                            list.Items.Add(new SelctionListItem("4", arg.Dictionary.Text("userB_sId_120313_080236"), enable));//"Wiegeergebnis in Masse "  
+                            list.Items.Add(new SelctionListItem("0", arg.Dictionary.Text("userB_sId_120105_151012"), enable));//"Abstand"  
+                            list.Items.Add(new SelctionListItem("3", arg.Dictionary.Text("userB_sId_120313_080202"), enable));//"Masse"  
+                            list.Items.Add(new SelctionListItem("5", arg.Dictionary.Text("userB_sId_120312_175803"), enable));//"MW"  
+                            list.Items.Add(new SelctionListItem("14", arg.Dictionary.Text("userA_sId_205"), enable));//"Position(Abstand)"  
                         }
                         else
                         {

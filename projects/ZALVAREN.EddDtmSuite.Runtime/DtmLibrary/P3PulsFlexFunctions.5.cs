@@ -156,10 +156,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 case ZalvarenSubDeviceId.MeasuringTypes.flex:
 
                     bool appFlex = false;
-                    // In assistant mode showAssistant is false, so every item built with it is
-                    // hidden there. Items "520" and "264" take no flag and stay visible in both
+                    // In assistant mode enable is false, so every item built with it is
+                    // disabled there. Items "520" and "264" take no flag and stay enabled in both
                     // modes.
-                    bool showAssistant = !arg.AssistantMode;
+                    bool enable = !arg.AssistantMode;
 
                     if (IsInterfaceApp(arg)) appFlex = true;
 
@@ -167,28 +167,28 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // full enumeration is generated so that every possible code is exported.
                     if (appFlex || arg.GenerateMaxEnumList)
                     {
-                        sl.Items.Add(new SelctionListItem("526", arg.Dictionary.Text("userA_sId_120312_175433"), showAssistant));
+                        sl.Items.Add(new SelctionListItem("526", arg.Dictionary.Text("userA_sId_120312_175433"), enable));
                         sl.Items.Add(new SelctionListItem("520", arg.Dictionary.Text("userA_sId_120312_175718")));
-                        sl.Items.Add(new SelctionListItem("574", arg.Dictionary.Text("userA_sId_120312_175627"), showAssistant));
-                        sl.Items.Add(new SelctionListItem("528", arg.Dictionary.Text("userA_sId_120104_163446"), showAssistant));
-                        sl.Items.Add(new SelctionListItem("570", arg.Dictionary.Text("userA_sId_120312_175828"), showAssistant));
-                        sl.Items.Add(new SelctionListItem("566", arg.Dictionary.Text("userA_sId_120312_175900"), showAssistant));
+                        sl.Items.Add(new SelctionListItem("574", arg.Dictionary.Text("userA_sId_120312_175627"), enable));
+                        sl.Items.Add(new SelctionListItem("528", arg.Dictionary.Text("userA_sId_120104_163446"), enable));
+                        sl.Items.Add(new SelctionListItem("570", arg.Dictionary.Text("userA_sId_120312_175828"), enable));
+                        sl.Items.Add(new SelctionListItem("566", arg.Dictionary.Text("userA_sId_120312_175900"), enable));
                     }
 
                     // These six flex channels are always present, after any interface entries.
                     // Their order is the display order, not numeric order.
-                    sl.Items.Add(new SelctionListItem("270", arg.Dictionary.Text("userA_sId_130121_144114"), showAssistant));
+                    sl.Items.Add(new SelctionListItem("270", arg.Dictionary.Text("userA_sId_130121_144114"), enable));
                     sl.Items.Add(new SelctionListItem("264", arg.Dictionary.Text("userA_sId_130121_144216")));
-                    sl.Items.Add(new SelctionListItem("318", arg.Dictionary.Text("userA_sId_120313_080236"), showAssistant));
-                    sl.Items.Add(new SelctionListItem("272", arg.Dictionary.Text("userA_sId_130121_144033"), showAssistant));
-                    sl.Items.Add(new SelctionListItem("314", arg.Dictionary.Text("userA_sId_120312_175803"), showAssistant));
-                    sl.Items.Add(new SelctionListItem("316", arg.Dictionary.Text("userB_sId_205"), showAssistant));
+                    sl.Items.Add(new SelctionListItem("318", arg.Dictionary.Text("userA_sId_120313_080236"), enable));
+                    sl.Items.Add(new SelctionListItem("272", arg.Dictionary.Text("userA_sId_130121_144033"), enable));
+                    sl.Items.Add(new SelctionListItem("314", arg.Dictionary.Text("userA_sId_120312_175803"), enable));
+                    sl.Items.Add(new SelctionListItem("316", arg.Dictionary.Text("userB_sId_205"), enable));
                     
                     // Channel "312" is left out for an interface app, but the full enumeration
                     // still includes it. Together with the block above, that gives the largest
                     // list in that mode.
                     if ((!appFlex) || (arg.GenerateMaxEnumList))                    
-                        sl.Items.Add(new SelctionListItem("312", arg.Dictionary.Text("userA_sId_120105_160052"), showAssistant));
+                        sl.Items.Add(new SelctionListItem("312", arg.Dictionary.Text("userA_sId_120105_160052"), enable));
 
                     break;
             }
