@@ -133,13 +133,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
     /// </summary>
     public bool CheckVersion(int version)
     {
-      bool mach = true;
+      bool match = true;
       // Any bound other than "*" must parse as an integer; an empty bound, which is the
       // constructor default, makes int.Parse throw.
-      if(fromVersion != "*" && version < int.Parse(fromVersion)) mach = false;
-      if(toVersion != "*" && version >= int.Parse(toVersion)) mach = false;
+      if(fromVersion != "*" && version < int.Parse(fromVersion)) match = false;
+      if(toVersion != "*" && version >= int.Parse(toVersion)) match = false;
 
-      return mach;
+      return match;
     }
 
 	}

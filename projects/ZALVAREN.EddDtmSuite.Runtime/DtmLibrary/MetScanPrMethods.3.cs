@@ -644,11 +644,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (arg.Variables.GetVariable("AbType", NamedVariableType.AB, arg.BlockNo) == null)
                 return false;
             if (arg.Variables.GetVariable("AbType", NamedVariableType.AB, arg.BlockNo).ValueInt == OUTTYPE_SwitchPump) return false;
-            bool wok = true;
+            bool whgAllowed = true;
             if (!IsWhgMst(arg.Variables.GetVariable("AbSourceBlock", NamedVariableType.AB, arg.BlockNo).ValueInt,
                                arg.Variables))
-            { wok = false; }
-            // wok can only change from true to false here. The switch never restores it after the
+            { whgAllowed = false; }
+            // whgAllowed can only change from true to false here. The switch never restores it after the
             // source check has failed.
             switch (arg.Variables.GetVariable("AbType", NamedVariableType.AB, arg.BlockNo).ValueInt)
             {
@@ -667,15 +667,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         }
                         else
                         {
-                            wok = false;
+                            whgAllowed = false;
                         }
                     }
                     break;
                 default:
-                    wok = false;
+                    whgAllowed = false;
                     break;
             }
-            return wok;
+            return whgAllowed;
         }
 
 
@@ -874,18 +874,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedVariables("AbType")]
         public bool RelaisOptionsVisible(DtmMethodArgument arg)
         {
-            bool vi = false;
+            bool visible = false;
             if (arg.Variables.GetVariable("AbType", NamedVariableType.AB, arg.BlockNo).ValueInt == OUTTYPE_Relay)
             {
                 int item = ItemNoFromBlockNo(arg.BlockNo, NamedVariableType.AB.ToString(), arg.Context.DeviceTypeId);
                 // Relay options are hidden on SIL devices for items 3 and 4, like the value
                 // selection.
                 if (IsSIL(arg) && (item == 3 || item == 4))
-                    vi = false;
+                    visible = false;
                 else
-                    vi = true;
+                    visible = true;
             }
-            return vi;
+            return visible;
         }
 
 

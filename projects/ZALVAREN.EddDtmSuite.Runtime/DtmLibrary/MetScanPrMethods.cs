@@ -452,10 +452,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [DtmFunction("Seite Stromausgang editierbar?")]
         public bool StromausgangEnabled(DtmMethodArgument arg)
         {
-            bool st = true;
+            bool enabled = true;
             // The current output page is read-only on SIL devices.
-            if (IsSIL(arg)) st = false;
-            return st;
+            if (IsSIL(arg)) enabled = false;
+            return enabled;
         }
 
         public override bool ConfigPageVisible(DtmContext context)

@@ -249,16 +249,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("IsElDif"), DtmFunction("Text für die Anwendung zur Anzeige im Info-Bereich")]
         public string ApplicationText(int app, DtmMethodArgument arg)
         {
-            string[] a = { "2913", "10139", "4331", "2914", "3517", "57", "Tomas_sId_150317_105416" };
-            string h = "---";
-            if (app >= 0 && app < a.Length)
+            string[] textIds = { "2913", "10139", "4331", "2914", "3517", "57", "Tomas_sId_150317_105416" };
+            string text = "---";
+            if (app >= 0 && app < textIds.Length)
             {
-                h = arg.Dictionary.Text(a[app]);
+                text = arg.Dictionary.Text(textIds[app]);
                 // The electronic differential suffix is only added to a valid application name.
-                if (IsElDif(arg)) h += " (" + arg.Dictionary.Text("tomas_sId_130802_112018") + ")";
+                if (IsElDif(arg)) text += " (" + arg.Dictionary.Text("tomas_sId_130802_112018") + ")";
             }
 
-            return h;
+            return text;
         }
 
         [UsedVariables("DeviceUnits_PhysicalValueUnit"), UsedFunctions("UnitList.GetHartUnit,FormatInfo"), DtmFunction("Formatierung für die eingestellte Geräteeinheit")]
