@@ -28,37 +28,37 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// </summary>
         public string ConvertParameters(XmlDocument docP3, FdtXmlElement devP2, ArrayList actions)
         {
-            FdtXmlElement element3;
+            FdtXmlElement p2Parameter;
             // Defaults 0x2d and 0x20 are used as the device and temperature unit codes when the
             // old set does not hold E118.I(2;0;0) or E118.I(4;0;0).
-            int num = 0x2d;
-            FdtXmlElement element = FindP2Parameter(devP2, "E118.I(2;0;0)");
-            if (element != null)
+            int deviceUnitP2 = 0x2d;
+            FdtXmlElement deviceUnitParameter = FindP2Parameter(devP2, "E118.I(2;0;0)");
+            if (deviceUnitParameter != null)
             {
-                num = DtmMethodsBase.IntParse(element.GetAttribute("value"));
+                deviceUnitP2 = DtmMethodsBase.IntParse(deviceUnitParameter.GetAttribute("value"));
             }
-            int num2 = 0x20;
-            FdtXmlElement element2 = FindP2Parameter(devP2, "E118.I(4;0;0)");
-            if (element2 != null)
+            int temperatureUnitP2 = 0x20;
+            FdtXmlElement temperatureUnitParameter = FindP2Parameter(devP2, "E118.I(4;0;0)");
+            if (temperatureUnitParameter != null)
             {
-                num2 = DtmMethodsBase.IntParse(element2.GetAttribute("value"));
+                temperatureUnitP2 = DtmMethodsBase.IntParse(temperatureUnitParameter.GetAttribute("value"));
             }
-            foreach (XmlElement element4 in docP3.SelectNodes("ServiceDTM3/Devices/Device/Parameter"))
+            foreach (XmlElement xeParP3 in docP3.SelectNodes("ServiceDTM3/Devices/Device/Parameter"))
             {
-                string p2Id = this.findP2Id(element4);
+                string p2Id = this.findP2Id(xeParP3);
                 if (p2Id == "")
                 {
-                    this.specialConversionPuls(element4, devP2, num, num2, actions);
+                    this.specialConversionPuls(xeParP3, devP2, deviceUnitP2, temperatureUnitP2, actions);
                 }
                 else
                 {
-                    element3 = FindP2Parameter(devP2, p2Id);
+                    p2Parameter = FindP2Parameter(devP2, p2Id);
                     // A direct copy takes the old value text unchanged. When the old parameter is
                     // missing, the target keeps its value and its hidden state.
-                    if (element3 != null)
+                    if (p2Parameter != null)
                     {
-                        element4.SetAttribute("value", element3.GetAttribute("value"));
-                        element4.SetAttribute("hidden", "0");
+                        xeParP3.SetAttribute("value", p2Parameter.GetAttribute("value"));
+                        xeParP3.SetAttribute("hidden", "0");
                     }
                 }
             }
@@ -261,11 +261,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             }
             string str = null;
             FdtXmlElement element = null;
-            double num = 0.0;
+            double length = 0.0;
             // Fixed factor used for every length conversion here. A value in the second unit
             // family is divided by it to reach the first, and multiplied back when the old device
             // unit code is 0x2c; for example 10 divided by 3.2808399 gives about 3.048.
-            double num4 = 3.2808399;
+            double feetPerMeter = 3.2808399;
             string key = xeParP3.GetAttribute("index") + "," + xeParP3.GetAttribute("subIndex");
             object transferId = htP2TransferValue[key];
             switch ((transferId == null) ? -1 : ((int)transferId))
@@ -274,12 +274,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     element = FindP2Parameter(devP2, "E29.I(0)");
                     if (element != null)
                     {
-                        int num5 = DtmMethodsBase.IntParse(element.GetAttribute("value"));
+                        int e29Code = DtmMethodsBase.IntParse(element.GetAttribute("value"));
                         // Only HART, PB and FF produce a value. For None, str remains null, so the
                         // parameter is not written and no error is logged.
                         if (this.busType == BusTypes.HART)
                         {
-                            switch (num5)
+                            switch (e29Code)
                             {
                                 case 0x3d:
                                     str = "25308";
@@ -312,7 +312,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         if ((this.busType == BusTypes.PB) || (this.busType == BusTypes.FF))
                         {
-                            switch (num5)
+                            switch (e29Code)
                             {
                                 case 0x3d:
                                     str = "3068";
@@ -354,29 +354,29 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     element = FindP2Parameter(devP2, "E29.I(0)");
                     if (element != null)
                     {
-                        int num6 = DtmMethodsBase.IntParse(element.GetAttribute("value"));
+                        int code = DtmMethodsBase.IntParse(element.GetAttribute("value"));
                         // The result is the old code plus a base offset that depends on the bus,
                         // for example 0x2b5c (11100) + 0x3d (61) = 11161 for HART. Any bus value
                         // not listed keeps the raw code.
                         switch (this.busType)
                         {
                             case BusTypes.None:
-                                num6 = 0x2774 + num6;
+                                code = 0x2774 + code;
                                 break;
 
                             case BusTypes.HART:
-                                num6 = 0x2b5c + num6;
+                                code = 0x2b5c + code;
                                 break;
 
                             case BusTypes.PB:
-                                num6 = 0x2f44 + num6;
+                                code = 0x2f44 + code;
                                 break;
 
                             case BusTypes.FF:
-                                num6 = 0x3714 + num6;
+                                code = 0x3714 + code;
                                 break;
                         }
-                        str = num6.ToString();
+                        str = code.ToString();
                     }
                     else
                     {
@@ -388,14 +388,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     element = FindP2Parameter(devP2, "E1.I(1;0;45;1)");
                     if (element != null)
                     {
-                        num = DtmMethodsBase.DoubleParse(element.GetAttribute("value"));
+                        length = DtmMethodsBase.DoubleParse(element.GetAttribute("value"));
                     }
                     else
                     {
                         element = FindP2Parameter(devP2, "E1.I(1;0;44;1)");
                         if (element != null)
                         {
-                            num = DtmMethodsBase.DoubleParse(element.GetAttribute("value")) / num4;
+                            length = DtmMethodsBase.DoubleParse(element.GetAttribute("value")) / feetPerMeter;
                         }
                     }
                     // Applied only when one of the two lookups succeeded. If the source was in the
@@ -405,11 +405,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     {
                         if (deviceUnitP2 == 0x2c)
                         {
-                            num *= num4;
+                            length *= feetPerMeter;
                         }
                         // Formatted with the current culture, so the decimal separator follows the
                         // thread settings.
-                        str = num.ToString();
+                        str = length.ToString();
                     }
                     break;
 
@@ -417,23 +417,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     element = FindP2Parameter(devP2, "E1.I(1;1;45;1)");
                     if (element != null)
                     {
-                        num = DtmMethodsBase.DoubleParse(element.GetAttribute("value"));
+                        length = DtmMethodsBase.DoubleParse(element.GetAttribute("value"));
                     }
                     else
                     {
                         element = FindP2Parameter(devP2, "E1.I(1;1;44;1)");
                         if (element != null)
                         {
-                            num = DtmMethodsBase.DoubleParse(element.GetAttribute("value")) / num4;
+                            length = DtmMethodsBase.DoubleParse(element.GetAttribute("value")) / feetPerMeter;
                         }
                     }
                     if (element != null)
                     {
                         if (deviceUnitP2 == 0x2c)
                         {
-                            num *= num4;
+                            length *= feetPerMeter;
                         }
-                        str = num.ToString();
+                        str = length.ToString();
                     }
                     break;
 
@@ -441,23 +441,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     element = FindP2Parameter(devP2, "E17.I(0;1;45;1;2)");
                     if (element != null)
                     {
-                        num = DtmMethodsBase.DoubleParse(element.GetAttribute("value"));
+                        length = DtmMethodsBase.DoubleParse(element.GetAttribute("value"));
                     }
                     else
                     {
                         element = FindP2Parameter(devP2, "E17.I(0;1;44;1;2)");
                         if (element != null)
                         {
-                            num = DtmMethodsBase.DoubleParse(element.GetAttribute("value")) / num4;
+                            length = DtmMethodsBase.DoubleParse(element.GetAttribute("value")) / feetPerMeter;
                         }
                     }
                     if (element != null)
                     {
                         if (deviceUnitP2 == 0x2c)
                         {
-                            num *= num4;
+                            length *= feetPerMeter;
                         }
-                        str = num.ToString();
+                        str = length.ToString();
                     }
                     break;
 
@@ -465,23 +465,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     element = FindP2Parameter(devP2, "E30.I(0;45)");
                     if (element != null)
                     {
-                        num = DtmMethodsBase.DoubleParse(element.GetAttribute("value"));
+                        length = DtmMethodsBase.DoubleParse(element.GetAttribute("value"));
                     }
                     else
                     {
                         element = FindP2Parameter(devP2, "E30.I(0;44)");
                         if (element != null)
                         {
-                            num = DtmMethodsBase.DoubleParse(element.GetAttribute("value")) / num4;
+                            length = DtmMethodsBase.DoubleParse(element.GetAttribute("value")) / feetPerMeter;
                         }
                     }
                     if (element != null)
                     {
                         if (deviceUnitP2 == 0x2c)
                         {
-                            num *= num4;
+                            length *= feetPerMeter;
                         }
-                        str = num.ToString();
+                        str = length.ToString();
                     }
                     break;
 
@@ -520,17 +520,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                 case 7:
                     {
-                        FdtXmlElement element3 = FindP2Parameter(devP2, "E12.I(1;45;1;1)");
-                        if (element3 != null)
+                        FdtXmlElement offsetParameter = FindP2Parameter(devP2, "E12.I(1;45;1;1)");
+                        if (offsetParameter != null)
                         {
-                            num = DtmMethodsBase.DoubleParse(element3.GetAttribute("value"));
+                            length = DtmMethodsBase.DoubleParse(offsetParameter.GetAttribute("value"));
                         }
                         else
                         {
-                            element3 = FindP2Parameter(devP2, "E12.I(1;44;1;1)");
-                            if (element3 != null)
+                            offsetParameter = FindP2Parameter(devP2, "E12.I(1;44;1;1)");
+                            if (offsetParameter != null)
                             {
-                                num = DtmMethodsBase.DoubleParse(element3.GetAttribute("value")) / num4;
+                                length = DtmMethodsBase.DoubleParse(offsetParameter.GetAttribute("value")) / feetPerMeter;
                             }
                         }
                         // The offset correction depends on the E29.I(0) code: codes 0x3d to 0x3f
@@ -541,36 +541,36 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         element = FindP2Parameter(devP2, "E29.I(0)");
                         if (element != null)
                         {
-                            int num7 = DtmMethodsBase.IntParse(element.GetAttribute("value"));
-                            switch (num7)
+                            int e29Code = DtmMethodsBase.IntParse(element.GetAttribute("value"));
+                            switch (e29Code)
                             {
                                 case 0x3d:
                                 case 0x3e:
                                 case 0x3f:
-                                    num += -0.167;
+                                    length += -0.167;
                                     break;
 
                                 case 0x41:
                                 case 0x42:
-                                    num += -0.236;
+                                    length += -0.236;
                                     break;
 
                                 case 0x43:
                                 case 0x44:
-                                    num += -0.032;
+                                    length += -0.032;
                                     break;
                             }
                         }
                         // The result is written only when an E12 value was found. If only E29.I(0)
                         // exists, the computed value is discarded and no "-Offset" action is
                         // recorded.
-                        if (element3 != null)
+                        if (offsetParameter != null)
                         {
                             if (deviceUnitP2 == 0x2c)
                             {
-                                num *= num4;
+                                length *= feetPerMeter;
                             }
-                            str = num.ToString();
+                            str = length.ToString();
                             // Tells the caller that an offset value was transferred with a
                             // correction applied.
                             actions.Add("-Offset");
@@ -603,12 +603,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 case 10:
                     {
-                        FdtXmlElement element4 = FindP2Parameter(devP2, "E13.I(1;57;0;0)");
-                        if (element4 != null)
+                        FdtXmlElement correctionParameter = FindP2Parameter(devP2, "E13.I(1;57;0;0)");
+                        if (correctionParameter != null)
                         {
-                            bool flag = false;
+                            bool correctionFound = false;
                             double d = 0.0;
-                            double actualCorrection = DtmMethodsBase.DoubleParse(element4.GetAttribute("value"));
+                            double actualCorrection = DtmMethodsBase.DoubleParse(correctionParameter.GetAttribute("value"));
                             // All four checks run in sequence with no early exit, so if a value
                             // matched more than one list, the last match would decide d. Each
                             // comparison rounds both sides to two decimals, so -17.795 and -17.8
@@ -616,30 +616,30 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             if (this.findCorrectionFactor(actualCorrection, new double[] { -15.35, -17.79, -17.8 }))
                             {
                                 d = 0.049;
-                                flag = true;
+                                correctionFound = true;
                             }
                             if (this.findCorrectionFactor(actualCorrection, new double[] { -17.37 }))
                             {
                                 d = 0.0544;
-                                flag = true;
+                                correctionFound = true;
                             }
                             if (this.findCorrectionFactor(actualCorrection, new double[] { -7.04 }))
                             {
                                 d = 0.0183;
-                                flag = true;
+                                correctionFound = true;
                             }
                             if (this.findCorrectionFactor(actualCorrection, new double[] { -7.13 }))
                             {
                                 d = 0.0181;
-                                flag = true;
+                                correctionFound = true;
                             }
                             // When nothing matches, str stays null and the target parameter is
                             // left untouched and hidden; no error is recorded.
-                            if (flag)
+                            if (correctionFound)
                             {
                                 if (deviceUnitP2 == 0x2c)
                                 {
-                                    d *= num4;
+                                    d *= feetPerMeter;
                                 }
                                 str = d.ToString();
                             }
@@ -648,16 +648,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                 case 11:
                     {
-                        FdtXmlElement element6 = FindP2Parameter(devP2, "E126.I(0)");
-                        if (element6 != null)
+                        FdtXmlElement e126Parameter = FindP2Parameter(devP2, "E126.I(0)");
+                        if (e126Parameter != null)
                         {
-                            int num8 = DtmMethodsBase.IntParse(element6.GetAttribute("value"));
+                            int e126Code = DtmMethodsBase.IntParse(e126Parameter.GetAttribute("value"));
                             // Inverts 0 and 1. Any other value leaves the parameter unset.
-                            if (num8 == 0)
+                            if (e126Code == 0)
                             {
                                 str = "1";
                             }
-                            if (num8 == 1)
+                            if (e126Code == 1)
                             {
                                 str = "0";
                             }
@@ -712,10 +712,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     }
                 case 14:
                     {
-                        FdtXmlElement element8 = FindP2Parameter(devP2, "E110.I(1;1;0)");
-                        if (element8 != null)
+                        FdtXmlElement unitParameter = FindP2Parameter(devP2, "E110.I(1;1;0)");
+                        if (unitParameter != null)
                         {
-                            int i = DtmMethodsBase.IntParse(element8.GetAttribute("value"));
+                            int i = DtmMethodsBase.IntParse(unitParameter.GetAttribute("value"));
                             // Always translated with the PB table, whatever the bus type.
                             str = UnitList.GetUnitCodeFromHart(i, "PB").ToString();
                         }
