@@ -31,7 +31,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
         /// </summary>
         public static FlowChannelList CreateFromFile(String fileName)
         {
-            FlowChannelList list = (FlowChannelList)(object)GenericSerialization.ReadObjectFromXml(fileName, typeof(FlowChannelList));
+            FlowChannelList list = (FlowChannelList)GenericSerialization.ReadObjectFromXml(fileName, typeof(FlowChannelList));
             if (list != null)
                 list.SelectUnit(FlowUnit.LpS);
 

@@ -80,7 +80,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 				indexLower = index+1;
 				if (indexUpper >= 0)
 				{
-					TankSegment upper = (TankSegment)this.Items[indexUpper];
+					TankSegment upper = this.Items[indexUpper];
 					h = upper.Height;
 					upper.GetBottomDimensions(ref x, ref y);
 					xPrev = x;
@@ -88,7 +88,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 				}
 				if (indexLower < this.Items.Count)
 				{
-					TankSegment lower = (TankSegment)this.Items[indexLower];
+					TankSegment lower = this.Items[indexLower];
 					h = lower.Height;
 					// The lower neighbour's top size goes into xPrev and yPrev, replacing the
 					// upper bottom values. The upper bottom values stay in x and y unless they are

@@ -527,7 +527,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
       // which draws it as a level-to-volume graph.
       if (tank is TankDefinitionBase)
       {
-        TankPict pic = new TankPict((TankDefinitionBase)tank, (int)picTank.Width, (int)picTank.Height);
+        TankPict pic = new TankPict((TankDefinitionBase)tank, picTank.Width, picTank.Height);
         if (viewSettings != null)
           pic.HighlightColor = viewSettings.TreeColor;
 
@@ -542,7 +542,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
           pictureArea.Visible = true;
           picTank.Visible = true;
           panelShadow.Visible = true;
-          picTank.Image    = (System.Drawing.Image)editPage.GetBitmap(picTank.Width, picTank.Height);
+          picTank.Image    = editPage.GetBitmap(picTank.Width, picTank.Height);
 
           if (context.CommunicationPossible)
           {
@@ -555,12 +555,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
         else
         {
           pictureArea.Image = null;
-          picDetail.Image   = (System.Drawing.Image)editPage.GetBitmap();
+          picDetail.Image   = editPage.GetBitmap();
           picDetail.Visible = true;
           pictureArea.Visible = true;
           picTank.Visible = true;
           panelShadow.Visible = true;
-          picTank.Image = (System.Drawing.Image)pic.GetBitmap(editPage.Highlight);
+          picTank.Image = pic.GetBitmap(editPage.Highlight);
           labelInfo.Visible = false;
         }
       }
@@ -594,10 +594,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
       picDetail.Image   = editPage.GetBitmap();
       if (tank is TankDefinitionBase)
       {
-        TankPict pic = new TankPict((TankDefinitionBase)tank, (int)picTank.Width, (int)picTank.Height);
+        TankPict pic = new TankPict((TankDefinitionBase)tank, picTank.Width, picTank.Height);
         if (viewSettings != null)
           pic.HighlightColor = viewSettings.TreeColor;
-        picTank.Image = (System.Drawing.Image)pic.GetBitmap(editPage.Highlight);
+        picTank.Image = pic.GetBitmap(editPage.Highlight);
       }
       else
       {
@@ -605,7 +605,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
         pictureArea.Image = new Bitmap(10, 10);
         // This path casts to SimpleLinCurve and reads viewSettings without a null check, so it
         // needs a curve of that type and view settings set through Initialize.
-        picTank.Image  = (System.Drawing.Image)GUI.Util.LintabGraph.GetBitmap(((SimpleLinCurve)tank).Xp,
+        picTank.Image  = GUI.Util.LintabGraph.GetBitmap(((SimpleLinCurve)tank).Xp,
           ((SimpleLinCurve)tank).Yp, picTank.Width, picTank.Height, ((SimpleLinCurve)tank).SelectedIndex, this.viewSettings.LinearisationBackgroundColorStandard);
       }
     }
@@ -641,14 +641,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
         case "RedrawPicture":
           if (tank is TankDefinitionBase)
             if (Navigator.CurrentStep.Control == "TankEditResult")
-              picTank.Image    = (System.Drawing.Image)editPage.GetBitmap(picTank.Width, picTank.Height);
+              picTank.Image    = editPage.GetBitmap(picTank.Width, picTank.Height);
             else
             {
               picDetail.Image      = editPage.GetBitmap();
-              TankPict pic = new TankPict((TankDefinitionBase)tank, (int)picTank.Width, (int)picTank.Height);
+              TankPict pic = new TankPict((TankDefinitionBase)tank, picTank.Width, picTank.Height);
               if (viewSettings != null)
                 pic.HighlightColor = viewSettings.TreeColor;
-              picTank.Image    = (System.Drawing.Image)pic.GetBitmap(editPage.Highlight);
+              picTank.Image    = pic.GetBitmap(editPage.Highlight);
             }
           else
           {
@@ -658,7 +658,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
             // each time instead of from viewSettings.
             ViewSettings settings = ViewSettings.LoadFromFile(context.DtmPath + "\\xml\\ViewSettings.xml");
             System.Drawing.Color linBackColor= settings.LinearisationBackgroundColorStandard;
-            picTank.Image = (System.Drawing.Image)GUI.Util.LintabGraph.GetBitmap(((SimpleLinCurve)tank).Xp,
+            picTank.Image = GUI.Util.LintabGraph.GetBitmap(((SimpleLinCurve)tank).Xp,
               ((SimpleLinCurve)tank).Yp, picTank.Width, picTank.Height, linBackColor);
           }
           break;

@@ -164,12 +164,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 
 		public override Bitmap GetBitmap()
 		{
-			return ZALVAREN.EddDtmSuite.Runtime.GUI.Util.LintabGraph.GetBitmap(((LinCurveDefinition)this.tank).Xp, ((LinCurveDefinition)this.tank).Yp, this.Width, this.Height, Color.FromArgb(250, 250, 250));
+			return ZALVAREN.EddDtmSuite.Runtime.GUI.Util.LintabGraph.GetBitmap(this.tank.Xp, this.tank.Yp, this.Width, this.Height, Color.FromArgb(250, 250, 250));
 		}
 
         public override Bitmap GetBitmap(int width, int height)
         {
-            return ZALVAREN.EddDtmSuite.Runtime.GUI.Util.LintabGraph.GetBitmap(((LinCurveDefinition)this.tank).Xp, ((LinCurveDefinition)this.tank).Yp, width, height, Color.FromArgb(250, 250, 250));
+            return ZALVAREN.EddDtmSuite.Runtime.GUI.Util.LintabGraph.GetBitmap(this.tank.Xp, this.tank.Yp, width, height, Color.FromArgb(250, 250, 250));
         }
 
 
@@ -195,16 +195,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 			this.resultView.Items.Clear();
 
 			// Xp and Yp must hold at least Np entries.
-			for (int i = 0; i < ((LinCurveDefinition)this.tank).Np; i++)
+			for (int i = 0; i < this.tank.Np; i++)
 			{
 				ListViewItem item = new ListViewItem((i+1).ToString());
 				item.Text = (i+1).ToString();
 				this.resultView.Items.Add(item);
-				item.SubItems.Add(string.Format("{0:0.000}", ((LinCurveDefinition)this.tank).Xp[i]));
-				item.SubItems.Add(string.Format("{0:0.000}", ((LinCurveDefinition)this.tank).Yp[i]));
+				item.SubItems.Add(string.Format("{0:0.000}", this.tank.Xp[i]));
+				item.SubItems.Add(string.Format("{0:0.000}", this.tank.Yp[i]));
 				// Row volume is (Vol_100 * lin% / 100 + Vol_0) * fakt. For example, Vol_100 = 2.0,
 				// lin% = 25 and Vol_0 = 0.5 give 1.0 before conversion.
-				item.SubItems.Add(string.Format("{0:" + unitFormat + "}", (tank.Vol_100 * ((LinCurveDefinition)this.tank).Yp[i]/100.0 + tank.Vol_0) * fakt));
+				item.SubItems.Add(string.Format("{0:" + unitFormat + "}", (tank.Vol_100 * this.tank.Yp[i]/100.0 + tank.Vol_0) * fakt));
 			}
 
 		}
