@@ -840,7 +840,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		{
 			this.pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorChangeAddress");
 			this.pictGen.Initialize(arg.Context.DtmPath + @"\Bitmaps\", viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
-			this.pictureArea.Image = (Image) pictGen.GetPicture("");
+			this.pictureArea.Image = pictGen.GetPicture("");
 		}
 
 		private void radioButtonMultidrop_CheckedChanged(object sender, System.EventArgs e)

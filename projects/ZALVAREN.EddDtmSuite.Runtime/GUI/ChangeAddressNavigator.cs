@@ -13,7 +13,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         public ChangeAddressNavigator(DtmMethodArgument assiData, string assistentType)
             : base(assiData, assistentType)
         {
-            DtmMethodArgument arg = assiData as DtmMethodArgument;
+            DtmMethodArgument arg = assiData;
 
             ZalvarenSubDeviceId id = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
 

@@ -16,7 +16,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         public CurrentCalibrationNavigator(DtmMethodArgument assiData, string assistentType)
             : base(assiData)
         {
-            arg = (DtmMethodArgument)assiData;
+            arg = assiData;
 
             this.assistentType = assistentType;
 

@@ -16,7 +16,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             : base(assiData, assistentType)
         {
 
-            DtmMethodArgument arg = assiData as DtmMethodArgument;
+            DtmMethodArgument arg = assiData;
 
             if (arg.Context.Plattform == "P3")
             {

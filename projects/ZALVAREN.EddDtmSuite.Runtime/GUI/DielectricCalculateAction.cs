@@ -111,7 +111,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
          UnitList ul = new UnitList(arg.Context.TypeData.UnitTableSelection);
 
-         string unit = ul.Unit((int)arg.Variables.GetVariable("DeviceUnit").ValueInt);
+         string unit = ul.Unit(arg.Variables.GetVariable("DeviceUnit").ValueInt);
          sgTextBox1.CurrentUnit = unit;
          // The box stays disabled until the first ReadDynVar callback fills it, so a still-empty
          // box is caught by the check in StartAsynchronousAction.
@@ -262,7 +262,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       {
          pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorDielectricCalcFlexP3");
          pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
-         pictureArea.Image = (Image)pictGen.GetPicture("");
+         pictureArea.Image = pictGen.GetPicture("");
       }
 
       #endregion

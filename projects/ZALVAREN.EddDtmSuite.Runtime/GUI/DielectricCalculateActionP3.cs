@@ -147,7 +147,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
          UnitList ul = new UnitList(arg.Context.TypeData.UnitTableSelection);
         
-         string unit = ul.Unit((int)arg.Variables.GetVariable("DeviceUnit").ValueInt);
+         string unit = ul.Unit(arg.Variables.GetVariable("DeviceUnit").ValueInt);
          sgTextBoxDistSensor.CurrentUnit = unit;
          this.sgTextBoxDistSensor.Enabled = true;
 
@@ -221,7 +221,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                   else
                   {
                      sgTextBoxDistSensor.CurrentValue = "---";
-                     string unit = ul.Unit((int)arg.Variables.GetVariable("DeviceUnit").ValueInt);
+                     string unit = ul.Unit(arg.Variables.GetVariable("DeviceUnit").ValueInt);
                      sgTextBoxDistSensor.CurrentUnit = unit;
                   }
                   if (!this.sgTextBoxDistSensor.Enabled)
@@ -276,7 +276,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorDielectricCalcFlexP3");
          
          pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
-         pictureArea.Image = (Image)pictGen.GetPicture("");
+         pictureArea.Image = pictGen.GetPicture("");
       }
 
       private void sgTextBoxDistSensor_MouseDown(object sender, MouseEventArgs e)

@@ -268,7 +268,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			double max = DtmMethodsBase.DoubleParse((string)param.GetPropertyValue("RangeMax", arg.Context, arg.Variables, arg.Dictionary, "", 0, "75.0"));
 			UnitList unitList = new UnitList(arg.Context.TypeData.UnitTableSelection);
 			P3Functions p3Functions = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
-			int unitCode = (int)arg.Variables.GetVariable(p3Functions.GetParNameDeviceUnit()).ValueInt;
+			int unitCode = arg.Variables.GetVariable(p3Functions.GetParNameDeviceUnit()).ValueInt;
 			// if unit of device does not match with unit of parameter, convert values
 			if (unitList.GetHartUnit(unitCode) != HARTUnits.HART_Meter)
 			{
@@ -321,7 +321,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			double max = DtmMethodsBase.DoubleParse((string)param.GetPropertyValue("RangeMax", arg.Context, arg.Variables, arg.Dictionary, "", 0, "75.0"));
 			UnitList unitList = new UnitList(arg.Context.TypeData.UnitTableSelection);
 			P3Functions p3Functions = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
-			int unitCode = (int)arg.Variables.GetVariable(p3Functions.GetParNameDeviceUnit()).ValueInt;
+			int unitCode = arg.Variables.GetVariable(p3Functions.GetParNameDeviceUnit()).ValueInt;
 			// if unit of device does not match with unit of parameter, convert values
 			if (unitList.GetHartUnit(unitCode) != HARTUnits.HART_Meter)
 			{
@@ -363,7 +363,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// The bitmap folder is taken relative to the DTM install path.
 			pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", this.viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
 			pictGen.PictureName = "Pages\\PgFX_ADJ_3x08x_Lagertank.png";
-			this.pictureArea.Image = (System.Drawing.Image)pictGen.GetPicture("");
+			this.pictureArea.Image = pictGen.GetPicture("");
 		}
 	}
 }

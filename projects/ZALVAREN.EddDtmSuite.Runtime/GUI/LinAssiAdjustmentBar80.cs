@@ -300,7 +300,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 				this.arg.Context);
 
 			// Empty key asks the generator for its picture for this page.
-			this.pictureArea.Image = (System.Drawing.Image) pictGen.GetPicture("");
+			this.pictureArea.Image = pictGen.GetPicture("");
 
 		}
 

@@ -273,7 +273,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
     {
       DtmLibrary.P3Functions functions = DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace) as DtmLibrary.P3Functions;
 
-      DeviceDescription.Parameter parPhysicalDistMin = arg.ParameterList.Items.GetItemByName(functions.GetParNameMinPhysicalValue()) as Runtime.DeviceDescription.Parameter;
+      DeviceDescription.Parameter parPhysicalDistMin = arg.ParameterList.Items.GetItemByName(functions.GetParNameMinPhysicalValue());
       double minValue = DtmLibrary.DtmMethodsBase.DoubleParse((string)parPhysicalDistMin.GetPropertyValue("RangeMin", arg.Context, arg.Variables, arg.Dictionary, "", 0, "0.0"));
       double maxValue = DtmLibrary.DtmMethodsBase.DoubleParse((string)parPhysicalDistMin.GetPropertyValue("RangeMax", arg.Context, arg.Variables, arg.Dictionary, "", 0, "75.0"));
 

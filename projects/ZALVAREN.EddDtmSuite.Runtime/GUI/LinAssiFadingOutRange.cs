@@ -320,7 +320,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       pictGen = PictureGenerator.GetPictureGenerator("");
       pictGen.Initialize(arg.Context.DtmPath + @"\Bitmaps\", viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
       pictGen.PictureName = @"Pages\PgXX_Fading_out_range_Assi.png";
-      pictureArea.Image = (System.Drawing.Image)pictGen.GetPicture("");
+      pictureArea.Image = pictGen.GetPicture("");
     }
 
   }

@@ -222,7 +222,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			// string value is left as it was.
 			if (((LinearizationNavigator)this.navigator).LinearizationMode == 0)
 			{
-				string value = ((LinCurveDefinition) (((LinearizationNavigator) this.navigator)).tank).Serialize();
+				string value = ((LinearizationNavigator) this.navigator).tank.Serialize();
 				linTabX.ValueStr = value;
 			}
 			if (((LinearizationNavigator)this.navigator).LinearizationMode == 1)

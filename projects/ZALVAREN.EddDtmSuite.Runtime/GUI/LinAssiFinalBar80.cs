@@ -199,7 +199,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             if ((navigator as LinearizationNavigatorBar80).LinearizationMode == LinearizationNavigatorBar80.LinTableMode.TankCalculation)
             {
                 // Tabelle von Behälter generieren
-                string TableContentString = ((ZALVAREN.EddDtmSuite.Runtime.Tank.LinCurveDefinition)(navigator as LinearizationNavigatorBar80).tank).Serialize();
+                string TableContentString = (navigator as LinearizationNavigatorBar80).tank.Serialize();
                 IaLinTableX.ValueStr = TableContentString;
             }
             if ((navigator as LinearizationNavigatorBar80).LinearizationMode == LinearizationNavigatorBar80.LinTableMode.OfflineTable)

@@ -294,7 +294,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		protected override bool initPage()
 		{
 			ltm = ((LinearizationNavigator)navigator).Ltm;
-			LinearizationMode = (int)((LinearizationNavigator)navigator).LinearizationMode;
+			LinearizationMode = ((LinearizationNavigator)navigator).LinearizationMode;
 			m_dgts = LinAssiTableGrid.Bind(dataGrid1, viewSettings, arg, ltm, out lengthUnit, out volumeUnit, out lengthFmt, out volumeFmt,
 				new DataRowChangeEventHandler(dtDataTable_RowChanged), new DataRowChangeEventHandler(dtDataTable_RowDeleting));
 			ShowTable(null);
@@ -627,12 +627,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 		private void dataGrid1_Click(object sender, EventArgs e)
 		{
-			int dgRow = ((System.Windows.Forms.DataGrid)dataGrid1).CurrentRowIndex;
+			int dgRow = dataGrid1.CurrentRowIndex;
 			// If the current row and the row of the current cell differ, the current row is moved
 			// to the cell's row so a following delete hits the clicked line.
-			int dgCell = ((System.Windows.Forms.DataGrid)dataGrid1).CurrentCell.RowNumber;
+			int dgCell = dataGrid1.CurrentCell.RowNumber;
 			if (dgRow != dgCell)
-				((System.Windows.Forms.DataGrid)dataGrid1).CurrentRowIndex = dgCell;
+				dataGrid1.CurrentRowIndex = dgCell;
 
 			bRowChanged = true;
 		}

@@ -159,7 +159,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					break;
                 }
             }
-			pictureArea.Image=(System.Drawing.Image)pictGen.GetPicture("");
+			pictureArea.Image=pictGen.GetPicture("");
 		}
 
 

@@ -58,10 +58,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		internal static void FillScaling(P3Functions func, DtmMethodArgument arg, LinTabManagerBase ltm, sgDropdownList unit, sgDropdownList format)
 		{
 			foreach (SelctionListItem l in func.ScalingUnitsList(arg, 2).Items)
-				unit.Add((int)l.NumValue, l.Label);
+				unit.Add(l.NumValue, l.Label);
 			unit.CurrentValueId = ltm.ScalingUnit;
 			foreach (SelctionListItem l in func.SkalierungFormat().Items)
-				format.Add((int)l.NumValue, l.Label);
+				format.Add(l.NumValue, l.Label);
 			format.CurrentValueId = ltm.ScalingFormat;
 		}
 	}

@@ -284,14 +284,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 			ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SelectionList liListScalingUnit = f.ScalingUnitsList(arg,2);	//All volume units
 			foreach (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SelctionListItem l in liListScalingUnit.Items)
-				sgScalingUnit.Add((int)l.NumValue,l.Label);
+				sgScalingUnit.Add(l.NumValue,l.Label);
 			// The unit list is filled before the current value is set, so the value can be matched
 			// against the added entries.
 			sgScalingUnit.CurrentValue = volumeUnit;
 
 			ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SelectionList format = f.SkalierungFormat();
 			foreach (ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SelctionListItem l in format.Items)
-				sgScalingfmt.Add((int)l.NumValue, l.Label);
+				sgScalingfmt.Add(l.NumValue, l.Label);
 			sgScalingfmt.CurrentValueId = ltm.ScalingFormat;
 			// ShowTable is called with null here and with this from the change handlers; the
 			// sender is not used inside it.

@@ -354,7 +354,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		protected override bool initPage()
 		{
 			ltm = ((LinearizationNavigator)navigator).Ltm;
-			LinearizationMode = (int)((LinearizationNavigator)navigator).LinearizationMode;
+			LinearizationMode = ((LinearizationNavigator)navigator).LinearizationMode;
 			func = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace);
 			m_dgts = LinAssiTableGrid.Bind(dataGrid1, viewSettings, arg, ltm, out lengthUnit, out volumeUnit, out lengthFmt, out volumeFmt,
 				new DataRowChangeEventHandler(dtDataTable_RowChanged), new DataRowChangeEventHandler(dtDataTable_RowDeleting));

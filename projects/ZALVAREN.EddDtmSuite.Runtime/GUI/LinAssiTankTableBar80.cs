@@ -522,8 +522,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             double[] yVals = new double[ltm.PercentTable.Pts.Count];
             for(int i=0; i<ltm.PercentTable.Pts.Count ; i++)
             {
-                xVals[i] =  (double) ltm.PercentTable.Pts[i].X;
-                yVals[i] = (double) ltm.PercentTable.Pts[i].Y;
+                xVals[i] =  ltm.PercentTable.Pts[i].X;
+                yVals[i] = ltm.PercentTable.Pts[i].Y;
             }
             try 
 			{ 
@@ -614,8 +614,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             // On HART devices the unit group selection is updated before the unit list is read, so
             // the list matches the selected group.
-            if (((DtmMethodsBase) func).IsHart(arg)) func.SetScalingUnitGroupSel(arg);
-            UnitList ul = ((DtmMethodsBase) func).GetUnitList(arg);
+            if (func.IsHart(arg)) func.SetScalingUnitGroupSel(arg);
+            UnitList ul = func.GetUnitList(arg);
             // The unit text is read back from the variable that was just written, so the column
             // captions match what the device parameter holds.
             this.volumeUnit = ul.Unit(arg.Variables.GetVariable(func.GetParNameScalingUnit(arg)).ValueInt);

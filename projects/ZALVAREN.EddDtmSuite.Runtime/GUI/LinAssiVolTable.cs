@@ -455,7 +455,7 @@ public class LinAssiVolTable : AssistentPageBase
 	protected override bool initPage()
 	{
 		ltm = ((LinearizationNavigator)navigator).Ltm;
-		LinearizationMode = (int)((LinearizationNavigator)navigator).LinearizationMode;
+		LinearizationMode = ((LinearizationNavigator)navigator).LinearizationMode;
 		m_dgts = LinAssiTableGrid.Bind(dataGrid1, viewSettings, arg, ltm, out lengthUnit, out volumeUnit, out lengthFmt, out volumeFmt,
 			new DataRowChangeEventHandler(dtDataTable_RowChanged), new DataRowChangeEventHandler(dtDataTable_RowDeleting));
 		sgTextBoxNewVolume.CurrentUnit = volumeUnit;

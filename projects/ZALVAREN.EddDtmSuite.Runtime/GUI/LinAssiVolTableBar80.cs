@@ -854,8 +854,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             // The arrays are cloned after their items are filled, so the download carries the
             // values just set.
-            iv.Variables.Add((ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariable)x.Clone());
-            iv.Variables.Add((ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariable)y.Clone());
+            iv.Variables.Add(x.Clone());
+            iv.Variables.Add(y.Clone());
 
 			iv.GetVariable(fn.GetParNameMaxPhysicalValue()).ValueDbl = ltm.AdjHeight100;
 			iv.GetVariable(fn.GetParNameMinPhysicalValue()).ValueDbl = ltm.AdjHeight0;

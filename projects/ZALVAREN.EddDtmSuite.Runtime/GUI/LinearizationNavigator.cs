@@ -28,7 +28,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
     public LinearizationNavigator(DtmMethodArgument assiData, string assistentType)
       : base(assiData, assistentType)
     {
-      DtmMethodArgument arg = assiData as DtmMethodArgument;
+      DtmMethodArgument arg = assiData;
 
       labelId            = "3911";
       downloadRequest    = DownloadRequestMode.yes;

@@ -26,7 +26,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
     public LinearizationNavigatorBar80(DtmMethodArgument assiData, string assistentType)
       : base(assiData, assistentType)
     {
-      DtmMethodArgument arg = assiData as DtmMethodArgument;
+      DtmMethodArgument arg = assiData;
 
       labelId            = "3911";
       downloadRequest    = DownloadRequestMode.yes;
