@@ -486,7 +486,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 CommServiceResult result = messageData as CommServiceResult;
                 if (result.JobType == CommJob.JobTypes.dynamicValues.ToString())
                 {
-                    XmlElement dynValues = ((result.SpecificData as CsrDynValues).GetDynValues() as XmlElement);
+                    XmlElement dynValues = (result.SpecificData as CsrDynValues).GetDynValues();
                     if (dynValues != null)
                     {
                         // The measured values are found by the variable names set in initPage.

@@ -966,7 +966,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       // shows only together with its dropdown.
       sgNoteGasPhase.Visible = sgDropdownListInterfaceGas.Visible;
 
-      if ((int)sgDropdownListType.CurrentValueId == 0)
+      if (sgDropdownListType.CurrentValueId == 0)
       {
         sgNoteApp.Label = arg.Dictionary.Text("devA_sId_120109_082743");
 
@@ -974,7 +974,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         // the medium row, e.g. 264 + 24 + 8 = 296 when unlocked. Any other application puts it
         // under the dielectric text box, e.g. 384 + 24 + 8 = 416. For other types the field keeps
         // its last position.
-        if ((int)sgDropdownListAppLiquids.CurrentValueId == 1)
+        if (sgDropdownListAppLiquids.CurrentValueId == 1)
           nextControlTop = sgDropdownListMediumLiquids.Top + sgDropdownListMediumLiquids.Height + 8;
         else
           nextControlTop = sgTextBoxDiValue.Top + sgTextBoxDiValue.Height + 8;
@@ -1043,7 +1043,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
       pictGen.Initialize(arg.Context.DtmPath + @"\Bitmaps\", viewSettings, this.arg.Variables, 0, this.arg.Dictionary, this.arg.Context);
 
       // Get picture with content depending on current adjusted level/distance values
-      pictureBoxApp.Image = (Image)pictGen.GetPicture("");
+      pictureBoxApp.Image = pictGen.GetPicture("");
     }
 
     /// <summary>

@@ -719,7 +719,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		{
 			pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorProbeLenFlexP3");
 			pictGen.Initialize(arg.Context.DtmPath + @"\Bitmaps\", viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
-			this.pictureBoxProbeType.Image = (Image)pictGen.GetPicture("");
+			this.pictureBoxProbeType.Image = pictGen.GetPicture("");
 		}
 
 		private void sgTextBoxDevAddress_ValueChanged(object sender, System.EventArgs e)

@@ -114,7 +114,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         public HwExNavigator(DtmMethodArgument assiData, string assistentType)
             : base(assiData, assistentType)
         {
-            DtmMethodArgument Arg = (DtmMethodArgument)assiData;
+            DtmMethodArgument Arg = assiData;
             this.DevDataBackup = "";
             this.dictionary = Arg.Dictionary;
             this.IdentData = null;

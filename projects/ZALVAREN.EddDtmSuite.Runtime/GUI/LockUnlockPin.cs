@@ -353,7 +353,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 			pictGen = ZALVAREN.EddDtmSuite.Runtime.GUI.Util.PictureGenerator.GetPictureGenerator("PictureGeneratorLockUnlock");
 			// Pictures are loaded from the Bitmaps folder under the DTM path.
 			pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\", viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
-			pictureArea.Image = (Image)pictGen.GetPicture("");
+			pictureArea.Image = pictGen.GetPicture("");
 		}
 		#endregion
 

@@ -424,7 +424,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
             // Expert mode shows every parameter in the grid. Otherwise only serial number, name
             // and type are offered.
-            if (((navigator as HwExNavigator) as HwExNavigator).Mode == HwExNavigator.Modes.expert)
+            if ((navigator as HwExNavigator).Mode == HwExNavigator.Modes.expert)
             {
                 if ((navigator as HwExNavigator).IsDeviceLabelVisible())
                     labelHeader.Text = arg.Dictionary.Text("userB_sId_140428_095824");

@@ -523,7 +523,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
         {
             this.pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorStromFlexP3");
             this.pictGen.Initialize(this.arg.Context.DtmPath + @"\Bitmaps\", this.viewSettings, this.arg.Variables, 0, this.arg.Dictionary, this.arg.Context);
-            this.pictureBoxCurrent.Image = (Image) this.pictGen.GetPicture("");
+            this.pictureBoxCurrent.Image = this.pictGen.GetPicture("");
         }
 
         /// <summary>

@@ -612,7 +612,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             pictGen = PictureGenerator.GetPictureGenerator("PictureGeneratorOffsetBar80");
             pictGen.Initialize(arg.Context.DtmPath + "\\Bitmaps\\",
                 this.viewSettings, arg.Variables, 0, arg.Dictionary, arg.Context);
-            pictureBoxOffset.Image = (Image)pictGen.GetPicture("");
+            pictureBoxOffset.Image = pictGen.GetPicture("");
         }
         #endregion
 

@@ -83,7 +83,7 @@ public class SetupAssiNavigatorFmcw : AssiNavigator
     {
       // The base constructor already takes assiData as DtmMethodArgument, so this cast does not
       // yield null for the caller's own argument type.
-      DtmMethodArgument dma = assiData as DtmMethodArgument;
+      DtmMethodArgument dma = assiData;
 
       /*
        * Variables DataObject-Serialization
