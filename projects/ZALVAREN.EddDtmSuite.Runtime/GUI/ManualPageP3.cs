@@ -423,8 +423,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 
 		private bool readData()
 		{
-			bool dataOk = true;
-			return dataOk;
+			return true;
 		}
 
 		/// <summary>
