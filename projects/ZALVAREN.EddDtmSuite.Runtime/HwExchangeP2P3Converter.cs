@@ -204,12 +204,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             foreach (FdtXmlElement element in devP2.SelectElements("x:Parameter"))
             {
-                string attribute = element.GetAttribute("id");
+                string parameterId = element.GetAttribute("id");
                 // IndexOf must be greater than zero, so an id that starts with p2Id at position 0
                 // is not a match; the key has to sit inside the stored id after some prefix. The
                 // first parameter whose id contains the key wins, so a key that is a substring of
                 // another id can pick the wrong entry.
-                if (attribute.IndexOf(p2Id) > 0)
+                if (parameterId.IndexOf(p2Id) > 0)
                 {
                     return element;
                 }
@@ -490,10 +490,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         FdtXmlElement xmlElement = FindP2Parameter(devP2, "E25.I(18;3)");
                         if (xmlElement != null)
                         {
-                            string attribute = xmlElement.GetAttribute("value");
+                            string valueText = xmlElement.GetAttribute("value");
                             // Values not found in the table, including anything other than "0" to
                             // "9", leave str null.
-                            object valueId = (attribute == null) ? null : htP3TransferValue[attribute];
+                            object valueId = (valueText == null) ? null : htP3TransferValue[valueText];
                             switch ((valueId == null) ? -1 : ((int)valueId))
                             {
                                 case 0:
