@@ -461,20 +461,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                     }
                     // Adding a point or moving a height shifts the indexes of later points, so
                     // every row's Id is looked up again by its X value.
-                    foreach(DataRow dr2 in dt.Rows)
+                    foreach(DataRow tableRow in dt.Rows)
                     {
                         findId = 0;
-                        x = DtmMethodsBase.FloatParse(dr2[colVsX].ToString());
+                        x = DtmMethodsBase.FloatParse(tableRow[colVsX].ToString());
                         bFound = ltm.ScaledTable.FindXPt(x, out findId);
                         if(bFound == LinTable.Matching.AtXPt)
                         {
                             float h = ltm.PercentTable.Pts[findId].X;
-                            dr2[colFh] = ltm.GetDisplayedHeight(h);
-                            dr2[colAbglPc] = ltm.GetDisplayedPercent(h);
-                            dr2[colLinPc] = ltm.GetDisplayedLinPercent(h);
-                            dr2[colScaled] = ltm.GetDisplayedScaled(h);
+                            tableRow[colFh] = ltm.GetDisplayedHeight(h);
+                            tableRow[colAbglPc] = ltm.GetDisplayedPercent(h);
+                            tableRow[colLinPc] = ltm.GetDisplayedLinPercent(h);
+                            tableRow[colScaled] = ltm.GetDisplayedScaled(h);
                             ltm.ScaledTable.FindXPt(x, out findId);
-                            dr2["Id"] = findId;
+                            tableRow["Id"] = findId;
                         }
                     }
                     if(!bnr) bNoRefresh = false;
