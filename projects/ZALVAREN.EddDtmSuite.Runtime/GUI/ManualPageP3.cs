@@ -21,7 +21,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		private int colValueNew;
 		private ArrayList rowCombo;
 		private ZALVAREN.EddDtmSuite.Runtime.CsrHwExchange.DeviceIdentData deviceIdent;
-		private bool delOrderText;
+		private bool orderTextQuestionAsked;
 		internal static int marginLeft = 30;
 		private ZALVAREN.EddDtmSuite.sgControls.sgDropdownList sgType;
 		private ZALVAREN.EddDtmSuite.sgControls.sgTextBox sgName;
@@ -432,7 +432,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 		/// </summary>
 		private void orderTextQuestion()
 		{
-			if (!delOrderText)
+			if (!orderTextQuestionAsked)
 			{
 				string message = arg.Dictionary.Text("devA_sId_350");
 				if (((HwExNavigator)navigator).IsDeviceLabelVisible())
@@ -442,7 +442,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 					((HwExNavigator)navigator).DeleteOrderText(domNew);
 					showOrderText(domNew, ((HwExNavigator) navigator).MeasType);
 				}
-				delOrderText = true;
+				orderTextQuestionAsked = true;
 			}
 		}
 
