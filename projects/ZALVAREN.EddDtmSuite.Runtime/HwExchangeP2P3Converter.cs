@@ -111,93 +111,93 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 htP2ToP3.Add("32780,2", 17);
                 htP2ToP3.Add("32780,1", 0x12);
             }
-            string str = "";
+            string p2Id = "";
             string key = xeParP3.GetAttribute("index") + "," + xeParP3.GetAttribute("subIndex");
             object id = htP2ToP3[key];
             if (id == null)
             {
-                return str;
+                return p2Id;
             }
             switch (((int)id))
             {
                 case 0:
-                    str = "E9.I()";
+                    p2Id = "E9.I()";
                     break;
 
                 case 1:
-                    str = "E13.I(1;57;0;0)";
+                    p2Id = "E13.I(1;57;0;0)";
                     break;
 
                 case 2:
-                    str = "E29.I(4)";
+                    p2Id = "E29.I(4)";
                     break;
 
                 case 3:
-                    str = "E41.I(0;0)";
+                    p2Id = "E41.I(0;0)";
                     break;
 
                 case 4:
-                    str = "E29.I(8)";
+                    p2Id = "E29.I(8)";
                     break;
 
                 case 5:
-                    str = "E1.I(1;2;57;1)";
+                    p2Id = "E1.I(1;2;57;1)";
                     break;
 
                 case 6:
-                    str = "E1.I(1;3;57;1)";
+                    p2Id = "E1.I(1;3;57;1)";
                     break;
 
                 case 7:
-                    str = "E12.I(0;57;1;2)";
+                    p2Id = "E12.I(0;57;1;2)";
                     break;
 
                 case 8:
-                    str = "E118.I(0;18;3)";
+                    p2Id = "E118.I(0;18;3)";
                     break;
 
                 case 9:
-                    str = "E117.I(0;18;3)";
+                    p2Id = "E117.I(0;18;3)";
                     break;
 
                 case 10:
-                    str = "E26.I(0;250;18;3)";
+                    p2Id = "E26.I(0;250;18;3)";
                     break;
 
                 case 11:
-                    str = "E26.I(1;250;18;3)";
+                    p2Id = "E26.I(1;250;18;3)";
                     break;
 
                 case 12:
-                    str = "E34.I(0)";
+                    p2Id = "E34.I(0)";
                     break;
 
                 case 13:
-                    str = "E33.I(0;0;0)";
+                    p2Id = "E33.I(0;0;0)";
                     break;
 
                 case 14:
-                    str = "E44.I(1;1)";
+                    p2Id = "E44.I(1;1)";
                     break;
 
                 case 15:
-                    str = "E44.I(2;0)";
+                    p2Id = "E44.I(2;0)";
                     break;
 
                 // Same source key as case 9, so two target parameters receive the same old value.
                 case 0x10:
-                    str = "E117.I(0;18;3)";
+                    p2Id = "E117.I(0;18;3)";
                     break;
 
                 case 0x11:
-                    str = "E111.I(9;1;0)";
+                    p2Id = "E111.I(9;1;0)";
                     break;
 
                 case 0x12:
-                    str = "E111.I(9;1;1)";
+                    p2Id = "E111.I(9;1;1)";
                     break;
             }
-            return str;
+            return p2Id;
         }
 
         public static FdtXmlElement FindP2Parameter(FdtXmlElement devP2, string p2Id)
@@ -259,7 +259,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 htP2TransferValue.Add("11,1", 13);
                 htP2TransferValue.Add("32780,3", 14);
             }
-            string str = null;
+            string newValue = null;
             FdtXmlElement element = null;
             double length = 0.0;
             // Fixed factor used for every length conversion here. A value in the second unit
@@ -275,38 +275,38 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     if (element != null)
                     {
                         int e29Code = DtmMethodsBase.IntParse(element.GetAttribute("value"));
-                        // Only HART, PB and FF produce a value. For None, str remains null, so the
+                        // Only HART, PB and FF produce a value. For None, newValue remains null, so the
                         // parameter is not written and no error is logged.
                         if (this.busType == BusTypes.HART)
                         {
                             switch (e29Code)
                             {
                                 case 0x3d:
-                                    str = "25308";
+                                    newValue = "25308";
                                     break;
 
                                 case 0x3e:
-                                    str = "25307";
+                                    newValue = "25307";
                                     break;
 
                                 case 0x3f:
-                                    str = "25306";
+                                    newValue = "25306";
                                     break;
 
                                 case 0x41:
-                                    str = "25305";
+                                    newValue = "25305";
                                     break;
 
                                 case 0x42:
-                                    str = "25304";
+                                    newValue = "25304";
                                     break;
 
                                 case 0x43:
-                                    str = "25303";
+                                    newValue = "25303";
                                     break;
 
                                 case 0x44:
-                                    str = "25302";
+                                    newValue = "25302";
                                     break;
                             }
                         }
@@ -315,31 +315,31 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             switch (e29Code)
                             {
                                 case 0x3d:
-                                    str = "3068";
+                                    newValue = "3068";
                                     break;
 
                                 case 0x3e:
-                                    str = "3069";
+                                    newValue = "3069";
                                     break;
 
                                 case 0x3f:
-                                    str = "3070";
+                                    newValue = "3070";
                                     break;
 
                                 case 0x41:
-                                    str = "3071";
+                                    newValue = "3071";
                                     break;
 
                                 case 0x42:
-                                    str = "3072";
+                                    newValue = "3072";
                                     break;
 
                                 case 0x43:
-                                    str = "3073";
+                                    newValue = "3073";
                                     break;
 
                                 case 0x44:
-                                    str = "3074";
+                                    newValue = "3074";
                                     break;
                             }
                         }
@@ -376,7 +376,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 code = 0x3714 + code;
                                 break;
                         }
-                        str = code.ToString();
+                        newValue = code.ToString();
                     }
                     else
                     {
@@ -409,7 +409,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         // Formatted with the current culture, so the decimal separator follows the
                         // thread settings.
-                        str = length.ToString();
+                        newValue = length.ToString();
                     }
                     break;
 
@@ -433,7 +433,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             length *= feetPerMeter;
                         }
-                        str = length.ToString();
+                        newValue = length.ToString();
                     }
                     break;
 
@@ -457,7 +457,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             length *= feetPerMeter;
                         }
-                        str = length.ToString();
+                        newValue = length.ToString();
                     }
                     break;
 
@@ -481,7 +481,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             length *= feetPerMeter;
                         }
-                        str = length.ToString();
+                        newValue = length.ToString();
                     }
                     break;
 
@@ -492,7 +492,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             string valueText = xmlElement.GetAttribute("value");
                             // Values not found in the table, including anything other than "0" to
-                            // "9", leave str null.
+                            // "9", leave newValue null.
                             object valueId = (valueText == null) ? null : htP3TransferValue[valueText];
                             switch ((valueId == null) ? -1 : ((int)valueId))
                             {
@@ -504,15 +504,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 case 5:
                                 case 6:
                                 case 7:
-                                    str = xmlElement.GetAttribute("value");
+                                    newValue = xmlElement.GetAttribute("value");
                                     break;
 
                                 case 8:
-                                    str = "7";
+                                    newValue = "7";
                                     break;
 
                                 case 9:
-                                    str = "6";
+                                    newValue = "6";
                                     break;
                             }
                         }
@@ -570,7 +570,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                                 length *= feetPerMeter;
                             }
-                            str = length.ToString();
+                            newValue = length.ToString();
                             // Tells the caller that an offset value was transferred with a
                             // correction applied.
                             actions.Add("-Offset");
@@ -582,22 +582,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // through the PB table. For None, no value is written.
                     if (this.busType == BusTypes.HART)
                     {
-                        str = deviceUnitP2.ToString();
+                        newValue = deviceUnitP2.ToString();
                     }
                     if ((this.busType == BusTypes.PB) || (this.busType == BusTypes.FF))
                     {
-                        str = UnitList.GetUnitCodeFromHart(deviceUnitP2, "PB").ToString();
+                        newValue = UnitList.GetUnitCodeFromHart(deviceUnitP2, "PB").ToString();
                     }
                     break;
 
                 case 9:
                     if (this.busType == BusTypes.HART)
                     {
-                        str = temperatureUnitP2.ToString();
+                        newValue = temperatureUnitP2.ToString();
                     }
                     if ((this.busType == BusTypes.PB) || (this.busType == BusTypes.FF))
                     {
-                        str = UnitList.GetUnitCodeFromHart(temperatureUnitP2, "PB").ToString();
+                        newValue = UnitList.GetUnitCodeFromHart(temperatureUnitP2, "PB").ToString();
                     }
                     break;
 
@@ -633,7 +633,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 d = 0.0181;
                                 correctionFound = true;
                             }
-                            // When nothing matches, str stays null and the target parameter is
+                            // When nothing matches, newValue stays null and the target parameter is
                             // left untouched and hidden; no error is recorded.
                             if (correctionFound)
                             {
@@ -641,7 +641,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 {
                                     d *= feetPerMeter;
                                 }
-                                str = d.ToString();
+                                newValue = d.ToString();
                             }
                         }
                         break;
@@ -655,11 +655,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             // Inverts 0 and 1. Any other value leaves the parameter unset.
                             if (e126Code == 0)
                             {
-                                str = "1";
+                                newValue = "1";
                             }
                             if (e126Code == 1)
                             {
-                                str = "0";
+                                newValue = "0";
                             }
                         }
                         break;
@@ -675,20 +675,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                                 case "0":
                                 case "1":
-                                    str = "0";
+                                    newValue = "0";
                                     break;
 
                                 case "2":
-                                    str = "5";
+                                    newValue = "5";
                                     break;
 
                                 case "3":
-                                    str = "6";
+                                    newValue = "6";
                                     break;
 
                                 case "4":
                                 case "5":
-                                    str = "3";
+                                    newValue = "3";
                                     break;
                             }
                         }
@@ -701,12 +701,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         FdtXmlElement elekl = FindP2Parameter(devP2, "E6.I(0)");
                         if (elekl != null)
                         {
-                            str = elekl.GetAttribute("value");
+                            newValue = elekl.GetAttribute("value");
                         }
                         elekl = FindP2Parameter(devP2, "E6.I(1)");
                         if (elekl != null)
                         {
-                            str = elekl.GetAttribute("value");
+                            newValue = elekl.GetAttribute("value");
                         }
                         break;
                     }
@@ -717,14 +717,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             int i = DtmMethodsBase.IntParse(unitParameter.GetAttribute("value"));
                             // Always translated with the PB table, whatever the bus type.
-                            str = UnitList.GetUnitCodeFromHart(i, "PB").ToString();
+                            newValue = UnitList.GetUnitCodeFromHart(i, "PB").ToString();
                         }
                         break;
                     }
             }
-            if (str != null)
+            if (newValue != null)
             {
-                xeParP3.SetAttribute("value", str);
+                xeParP3.SetAttribute("value", newValue);
                 xeParP3.SetAttribute("hidden", "0");
                 return true;
             }
