@@ -455,20 +455,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
             this.showInfo();
             if (base.arg.Context.CommunicationPossible)
             {
-                P3Functions functions2 = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(base.arg.Context.FunctionNameSpace);
+                P3Functions functions = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(base.arg.Context.FunctionNameSpace);
                 string strData = "";
-                string str2 = "DeviceUnit,MediumType,ApplicationTypeLiquids,OverlappedGasPhase,CommonAdjustment_CommonAdjustment";
-                str2 = str2 + ",Level_AdjustmentData_MaxPhysicalValue,Level_AdjustmentData_MaxPercentValue,Level_AdjustmentData_MinPhysicalValue,Level_AdjustmentData_MinPercentValue";
-                str2 = str2 + ",Interface_AdjustmentData_MaxPhysicalValue,Interface_AdjustmentData_MaxPercentValue,Interface_AdjustmentData_MinPhysicalValue,Interface_AdjustmentData_MinPercentValue";
+                string parameterNames = "DeviceUnit,MediumType,ApplicationTypeLiquids,OverlappedGasPhase,CommonAdjustment_CommonAdjustment";
+                parameterNames = parameterNames + ",Level_AdjustmentData_MaxPhysicalValue,Level_AdjustmentData_MaxPercentValue,Level_AdjustmentData_MinPhysicalValue,Level_AdjustmentData_MinPercentValue";
+                parameterNames = parameterNames + ",Interface_AdjustmentData_MaxPhysicalValue,Interface_AdjustmentData_MaxPercentValue,Interface_AdjustmentData_MinPhysicalValue,Interface_AdjustmentData_MinPercentValue";
                 if (this.isHART)
                 {
-                    str2 = str2 + ",DeviceVariableCodeForPV,AnalogChannel1_AdjustmentConfig_MinRange,AnalogChannel2_AdjustmentConfig_MaxRange,";
-                    str2 = str2 + "MainCurrentOutput_Configuration_ErrorCurrentType,LoopCurrentMode";
+                    parameterNames = parameterNames + ",DeviceVariableCodeForPV,AnalogChannel1_AdjustmentConfig_MinRange,AnalogChannel2_AdjustmentConfig_MaxRange,";
+                    parameterNames = parameterNames + "MainCurrentOutput_Configuration_ErrorCurrentType,LoopCurrentMode";
                 }
                 // The full name list is passed through ParameterListForPage before the upload, so
                 // only the names it returns are requested from the device.
-                str2 = functions2.ParameterListForPage(str2, base.arg.Variables, base.arg.ParameterList, true);
-                base.onAction("UploadPage", str2, ref strData);
+                parameterNames = functions.ParameterListForPage(parameterNames, base.arg.Variables, base.arg.ParameterList, true);
+                base.onAction("UploadPage", parameterNames, ref strData);
             }
             return true;
         }
@@ -492,10 +492,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                         // The measured values are found by the variable names set in initPage.
                         // Value1 is the distance to the level and Value2 the distance to the
                         // interface.
-                        XmlElement newChild = (XmlElement) dynValues.SelectSingleNode("DynVal[@name=\"" + this.parNameMW + "\"]");
-                        if (newChild != null)
+                        XmlElement dynValue = (XmlElement) dynValues.SelectSingleNode("DynVal[@name=\"" + this.parNameMW + "\"]");
+                        if (dynValue != null)
                         {
-                            this.sgTextBoxPhysicalValue.CurrentValue = newChild.GetAttribute("valueStrFm");
+                            this.sgTextBoxPhysicalValue.CurrentValue = dynValue.GetAttribute("valueStrFm");
                         }
                         else
                         {
@@ -504,24 +504,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                             this.sgTextBoxPhysicalValue.CurrentValue = "---";
                         }
                         UnitList unitList = new UnitList(base.arg.Context.TypeData.UnitTableSelection);
-                        if (newChild != null)
+                        if (dynValue != null)
                         {
-                            string unit = newChild.GetAttribute("unitStr");
+                            string unit = dynValue.GetAttribute("unitStr");
                             this.sgTextBoxPhysicalValue.CurrentUnit = unit;
                         }
-                        newChild = (XmlElement) dynValues.SelectSingleNode("DynVal[@name=\"" + this.parNameInterfaceMW + "\"]");
-                        if (newChild != null)
+                        dynValue = (XmlElement) dynValues.SelectSingleNode("DynVal[@name=\"" + this.parNameInterfaceMW + "\"]");
+                        if (dynValue != null)
                         {
-                            this.sgTextBoxInterfacePhysicalValue.CurrentValue = newChild.GetAttribute("valueStrFm");
+                            this.sgTextBoxInterfacePhysicalValue.CurrentValue = dynValue.GetAttribute("valueStrFm");
                         }
                         else
                         {
                             this.sgTextBoxInterfacePhysicalValue.CurrentValue = "---";
                         }
                         unitList = new UnitList(base.arg.Context.TypeData.UnitTableSelection);
-                        if (newChild != null)
+                        if (dynValue != null)
                         {
-                            string unit = newChild.GetAttribute("unitStr");
+                            string unit = dynValue.GetAttribute("unitStr");
                             this.sgTextBoxInterfacePhysicalValue.CurrentUnit = unit;
                         }
                     }
