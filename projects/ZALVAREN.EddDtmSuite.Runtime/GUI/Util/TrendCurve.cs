@@ -42,14 +42,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             this.trendData = trendData;
             this.iCurveNr = iCurveNr;
             this.dictionary = null;
-            DateTime time = new DateTime();
-            double num = 0.0;
-            int num2 = 0;
-            DateTime time2 = new DateTime();
-            double num3 = 0.0;
-            double num4 = 0.0;
-            int num5 = 0;
-            int num6 = 0;
+            DateTime heldTime = new DateTime();
+            double heldValue = 0.0;
+            int heldStatus = 0;
+            DateTime sampleTime = new DateTime();
+            double sampleValue = 0.0;
+            double lastValue = 0.0;
+            int sampleStatus = 0;
+            int lastStatus = 0;
             this.alCurveTime = new ArrayList();
             this.alCurveValue = new ArrayList();
             this.alCurveStatus = new ArrayList();
@@ -61,29 +61,29 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 // Thinning thresholds in days: the step doubles while samples are closer than a
                 // fifteenth of a pixel and halves once they are further apart than a fifth of a
                 // pixel.
-                TimeSpan span = TimeSpan.FromDays((double)(xax.PixelStep / 5.0));
-                TimeSpan span2 = TimeSpan.FromDays((double)(xax.PixelStep / 15.0));
-                DateTime to;
-                DateTime time5 = DateTime.FromOADate(xax.Min);
-                DateTime time6 = DateTime.FromOADate(xax.Max);
-                // num7 is the stride through the samples. It grows where points are dense and is
+                TimeSpan sparseGap = TimeSpan.FromDays((double)(xax.PixelStep / 5.0));
+                TimeSpan denseGap = TimeSpan.FromDays((double)(xax.PixelStep / 15.0));
+                DateTime previousTime;
+                DateTime viewStart = DateTime.FromOADate(xax.Min);
+                DateTime viewEnd = DateTime.FromOADate(xax.Max);
+                // step is the stride through the samples. It grows where points are dense and is
                 // reset to 1 wherever the next sample lands more than a pixel on.
-                int num7 = 1;
+                int step = 1;
                 this.valid = true;
-                for (int i = 0; i < trendData.GetLength(); i += num7)
+                for (int i = 0; i < trendData.GetLength(); i += step)
                 {
-                    to = time2;
-                    time2 = trendData.GetXVal(i);
-                    num3 = trendData.GetCurveVal(iCurveNr, i);
-                    num5 = trendData.GetCurveStatus(iCurveNr, i);
-                    num6 = num5;
-                    num4 = num3;
-                    int pos = xax.PixelPos(time2.ToOADate());
+                    previousTime = sampleTime;
+                    sampleTime = trendData.GetXVal(i);
+                    sampleValue = trendData.GetCurveVal(iCurveNr, i);
+                    sampleStatus = trendData.GetCurveStatus(iCurveNr, i);
+                    lastStatus = sampleStatus;
+                    lastValue = sampleValue;
+                    int pos = xax.PixelPos(sampleTime.ToOADate());
                     // Samples before the view are not drawn, but the last one is kept so the curve
                     // starts from the left edge.
-                    if (time2 < time5)
+                    if (sampleTime < viewStart)
                     {
-                        for (int k = 0; k < num7; k++)
+                        for (int k = 0; k < step; k++)
                         {
                             if ((i + k) >= trendData.GetLength())
                             {
@@ -92,48 +92,48 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                             if (xax.PixelPos(trendData.GetXVal(i + k).ToOADate()) > (pos + 1))
                             {
                                 i = (i + k) - 1;
-                                num7 = 1;
-                                to = new DateTime();
+                                step = 1;
+                                previousTime = new DateTime();
                                 break;
                             }
                         }
-                        time = time2;
-                        num = num3;
-                        num2 = num5;
+                        heldTime = sampleTime;
+                        heldValue = sampleValue;
+                        heldStatus = sampleStatus;
                         this.bStepGreaterOne = false;
                     }
                     else
                     {
-                        int[][] obj2;
+                        int[][] blockStatus;
                         int length;
-                        bool flag2;
-                        int num11;
-                        double num12;
-                        int num13;
-                        double num14;
+                        bool hasFlag1000;
+                        int otherStatus;
+                        double otherValue;
+                        int extraStatus;
+                        double extraValue;
                         // When samples are skipped, the skipped block is scanned for flag 0x1000,
                         // flag 0x8000 and the first other non-zero status. A hit emits an extra
                         // pair of points at this time so the flag is not lost by thinning.
-                        if (num7 > 1)
+                        if (step > 1)
                         {
-                            if ((i + num7) < trendData.GetLength())
+                            if ((i + step) < trendData.GetLength())
                             {
-                                obj2 = (int[][])trendData.alStatus.GetRange(i, num7).ToArray(typeof(int[]));
-                                num6 = trendData.GetCurveStatus(iCurveNr, (i + num7) - 1);
-                                num4 = trendData.GetCurveVal(iCurveNr, (i + num7) - 1);
+                                blockStatus = (int[][])trendData.alStatus.GetRange(i, step).ToArray(typeof(int[]));
+                                lastStatus = trendData.GetCurveStatus(iCurveNr, (i + step) - 1);
+                                lastValue = trendData.GetCurveVal(iCurveNr, (i + step) - 1);
                             }
                             else
                             {
-                                int num8 = trendData.GetLength() - i;
-                                obj2 = (int[][])trendData.alStatus.GetRange(i, num8).ToArray(typeof(int[]));
-                                num6 = trendData.GetCurveStatus(iCurveNr, (i + num8) - 1);
-                                num4 = trendData.GetCurveVal(iCurveNr, (i + num8) - 1);
+                                int blockLength = trendData.GetLength() - i;
+                                blockStatus = (int[][])trendData.alStatus.GetRange(i, blockLength).ToArray(typeof(int[]));
+                                lastStatus = trendData.GetCurveStatus(iCurveNr, (i + blockLength) - 1);
+                                lastValue = trendData.GetCurveVal(iCurveNr, (i + blockLength) - 1);
                             }
-                            length = obj2.GetLength(0);
-                            bool flag4 = false;
-                            flag2 = false;
-                            num11 = 0;
-                            num12 = 0.0;
+                            length = blockStatus.GetLength(0);
+                            bool hasFlag8000 = false;
+                            hasFlag1000 = false;
+                            otherStatus = 0;
+                            otherValue = 0.0;
                             for (int j = 0; j < length; j++)
                             {
                                 // Stops the block at the first sample more than a pixel to the
@@ -141,75 +141,75 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                                 if (xax.PixelPos(trendData.GetXVal(i + j).ToOADate()) > (pos + 1))
                                 {
                                     i = (i + j) - 1;
-                                    num7 = 1;
-                                    to = new DateTime();
-                                    num6 = trendData.GetCurveStatus(iCurveNr, i);
-                                    num4 = trendData.GetCurveVal(iCurveNr, i);
+                                    step = 1;
+                                    previousTime = new DateTime();
+                                    lastStatus = trendData.GetCurveStatus(iCurveNr, i);
+                                    lastValue = trendData.GetCurveVal(iCurveNr, i);
                                     break;
                                 }
-                                if ((obj2[j][iCurveNr] & 0x1000) == 0x1000)
+                                if ((blockStatus[j][iCurveNr] & 0x1000) == 0x1000)
                                 {
-                                    flag2 = true;
+                                    hasFlag1000 = true;
                                 }
-                                if ((obj2[j][iCurveNr] & 0x8000) == 0x8000)
+                                if ((blockStatus[j][iCurveNr] & 0x8000) == 0x8000)
                                 {
-                                    flag4 = true;
+                                    hasFlag8000 = true;
                                 }
-                                else if (num11 == 0)
+                                else if (otherStatus == 0)
                                 {
-                                    // -4097 clears only bit 0x1000, so num11 catches the first
+                                    // -4097 clears only bit 0x1000, so otherStatus catches the first
                                     // status other than that flag.
-                                    if ((obj2[j][iCurveNr] & -4097) > 0)
+                                    if ((blockStatus[j][iCurveNr] & -4097) > 0)
                                     {
-                                        num11 = obj2[j][iCurveNr];
-                                        num12 = trendData.GetYVal(i + j)[iCurveNr];
+                                        otherStatus = blockStatus[j][iCurveNr];
+                                        otherValue = trendData.GetYVal(i + j)[iCurveNr];
                                     }
                                 }
-                                if (flag2 && (flag4 || (num11 != 0)))
+                                if (hasFlag1000 && (hasFlag8000 || (otherStatus != 0)))
                                 {
                                     break;
                                 }
                             }
-                            if (flag2 || flag4 || (num11 != 0))
+                            if (hasFlag1000 || hasFlag8000 || (otherStatus != 0))
                             {
-                                num13 = 0;
-                                num14 = num3;
-                                if (flag2)
+                                extraStatus = 0;
+                                extraValue = sampleValue;
+                                if (hasFlag1000)
                                 {
-                                    num13 |= 0x1000;
+                                    extraStatus |= 0x1000;
                                 }
-                                if (flag4)
+                                if (hasFlag8000)
                                 {
-                                    num13 |= 0x8000;
+                                    extraStatus |= 0x8000;
                                 }
-                                if (num11 != 0)
+                                if (otherStatus != 0)
                                 {
-                                    num13 |= num11;
-                                    num14 = num12;
+                                    extraStatus |= otherStatus;
+                                    extraValue = otherValue;
                                 }
-                                this.alCurveTime.Add((int)xax.PixelPos(time2.ToOADate()));
-                                this.alCurveValue.Add((int)yax.PixelPos(num3));
-                                this.alCurveStatus.Add((int)num5);
-                                this.alCurveTime.Add((int)xax.PixelPos(time2.ToOADate()));
-                                this.alCurveValue.Add((int)yax.PixelPos(num14));
-                                this.alCurveStatus.Add((int)num13);
+                                this.alCurveTime.Add((int)xax.PixelPos(sampleTime.ToOADate()));
+                                this.alCurveValue.Add((int)yax.PixelPos(sampleValue));
+                                this.alCurveStatus.Add((int)sampleStatus);
+                                this.alCurveTime.Add((int)xax.PixelPos(sampleTime.ToOADate()));
+                                this.alCurveValue.Add((int)yax.PixelPos(extraValue));
+                                this.alCurveStatus.Add((int)extraStatus);
                             }
                         }
                         // The held point before the view is emitted once, just ahead of the first
                         // visible point.
-                        if (time != new DateTime())
+                        if (heldTime != new DateTime())
                         {
-                            this.alCurveTime.Add((int)xax.PixelPos(time.ToOADate()));
-                            this.alCurveValue.Add((int)yax.PixelPos(num));
-                            this.alCurveStatus.Add((int)num2);
-                            time = new DateTime();
+                            this.alCurveTime.Add((int)xax.PixelPos(heldTime.ToOADate()));
+                            this.alCurveValue.Add((int)yax.PixelPos(heldValue));
+                            this.alCurveStatus.Add((int)heldStatus);
+                            heldTime = new DateTime();
                         }
-                        this.alCurveTime.Add((int)xax.PixelPos(time2.ToOADate()));
-                        this.alCurveValue.Add((int)yax.PixelPos(num4));
-                        this.alCurveStatus.Add((int)num6);
+                        this.alCurveTime.Add((int)xax.PixelPos(sampleTime.ToOADate()));
+                        this.alCurveValue.Add((int)yax.PixelPos(lastValue));
+                        this.alCurveStatus.Add((int)lastStatus);
                         // The first point past the view ends the curve. If it is also the very
                         // first sample, everything is cleared, so the curve has no points.
-                        if (time2 > time6)
+                        if (sampleTime > viewEnd)
                         {
                             if (i == 0)
                             {
@@ -223,19 +223,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
                     if (bChangeSteps)
                     {
-                        // to is the previous sample time, or the default DateTime after a reset,
+                        // previousTime is the previous sample time, or the default DateTime after a reset,
                         // which makes the gap huge and stops the stride from growing.
-                        if ((time2 - to) < span2)
+                        if ((sampleTime - previousTime) < denseGap)
                         {
-                            num7 *= 2;
-                            if (time2 >= time5)
+                            step *= 2;
+                            if (sampleTime >= viewStart)
                             {
                                 this.bStepGreaterOne = true;
                             }
                         }
-                        if (((time2 - to) > span) && (num7 > 1))
+                        if (((sampleTime - previousTime) > sparseGap) && (step > 1))
                         {
-                            num7 /= 2;
+                            step /= 2;
                         }
                     }
                 }
@@ -260,14 +260,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
         public string GetValueOfDate(ref DateTime dtDateOfValue, out string sValueError)
         {
             sValueError = "";
-            int num = 0;
-            DateTime minValue = DateTime.MinValue;
+            int status = 0;
+            DateTime previousTime = DateTime.MinValue;
             string str = "";
             ZalvarenSubDeviceId id = new ZalvarenSubDeviceId(this.trendData.trendSensorInfo.DeviceTypeNo);
             bool bStandardDevice = (id.Plattform != "P3") && (id.MeasType != ZalvarenSubDeviceId.MeasuringTypes.proTrac);
             if (trendData.GetLength() == 0)
             {
-                dtDateOfValue = minValue;
+                dtDateOfValue = previousTime;
                 return str;
             }
             if (this.iCurveNr < 0)
@@ -275,38 +275,38 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 sValueError = sStoerung;
                 return str;
             }
-            int num2 = 0;
-            int length = this.trendData.GetLength();
+            int first = 0;
+            int end = this.trendData.GetLength();
             // Fast path: when the request matches the selected sample, only that sample is read.
             if (this.trendData.GetXVal(iSelectedPoint) == dtDateOfValue)
             {
-                num2 = iSelectedPoint;
-                length = iSelectedPoint + 1;
+                first = iSelectedPoint;
+                end = iSelectedPoint + 1;
             }
-            for (int i = num2; i < length; i++)
+            for (int i = first; i < end; i++)
             {
-                num = this.trendData.GetCurveStatus(this.iCurveNr, i);
+                status = this.trendData.GetCurveStatus(this.iCurveNr, i);
                 // Status 0x3e8 marks a sample to skip here and in the next and previous
                 // navigation.
-                if (num == 0x3e8)
+                if (status == 0x3e8)
                 {
                     continue;
                 }
-                DateTime time2 = this.trendData.GetXVal(i);
-                int num3;
+                DateTime sampleTime = this.trendData.GetXVal(i);
+                int maskedStatus;
                 bool bShowValue;
-                if ((time2 >= dtDateOfValue) || (i == (this.trendData.GetLength() - 1)))
+                if ((sampleTime >= dtDateOfValue) || (i == (this.trendData.GetLength() - 1)))
                 {
                     // Picks this sample only when it is nearer than the previous sample; otherwise
                     // the selection moves back one.
-                    if ((time2 - dtDateOfValue) < (dtDateOfValue - minValue))
+                    if ((sampleTime - dtDateOfValue) < (dtDateOfValue - previousTime))
                     {
-                        dtDateOfValue = time2;
-                        num3 = num & -4097;
+                        dtDateOfValue = sampleTime;
+                        maskedStatus = status & -4097;
                         // Standard devices show values for status 0, 0x1d or bit 0x2000. Others
                         // show any status except 1 without bit 0x80000.
-                        bShowValue = (bStandardDevice && ((num3 == 0x1d) || (num3 == 0) || ((num3 & 0x2000) == 0x2000)))
-                            || (!bStandardDevice && (num3 != 1) && ((num3 & 0x80000) == 0));
+                        bShowValue = (bStandardDevice && ((maskedStatus == 0x1d) || (maskedStatus == 0) || ((maskedStatus & 0x2000) == 0x2000)))
+                            || (!bStandardDevice && (maskedStatus != 1) && ((maskedStatus & 0x80000) == 0));
                         if (bShowValue)
                         {
                             if (this.yax is TrendRelaisAxis)
@@ -315,49 +315,49 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                             }
                             else
                             {
-                                double num4 = this.trendData.GetCurveVal(this.iCurveNr, i);
+                                double value = this.trendData.GetCurveVal(this.iCurveNr, i);
                                 int format = this.trendData.GetFormat(this.iCurveNr);
                                 // Values of 100000 or more in magnitude switch to exponent format
                                 // instead of fixed decimals.
-                                if (Math.Abs(num4) < 100000.0)
+                                if (Math.Abs(value) < 100000.0)
                                 {
-                                    str = num4.ToString("0." + new string('0', format));
+                                    str = value.ToString("0." + new string('0', format));
                                 }
                                 else
                                 {
-                                    str = num4.ToString("0.### e00");
+                                    str = value.ToString("0.### e00");
                                 }
                             }
                         }
-                        else if (num3 == 0x4000)
+                        else if (maskedStatus == 0x4000)
                         {
                             str = "";
                         }
                         else
                         {
-                            if (num3 == 0x3e8)
+                            if (maskedStatus == 0x3e8)
                             {
                                 continue;
                             }
                             str = "";
                         }
-                        sValueError = this.getErrorString(num);
+                        sValueError = this.getErrorString(status);
                         iSelectedPoint = i;
                     }
                     else
                     {
-                        dtDateOfValue = minValue;
+                        dtDateOfValue = previousTime;
                         iSelectedPoint = i - 1;
                     }
                     return str;
                 }
 
-                minValue = time2;
-                num3 = num & -4097;
+                previousTime = sampleTime;
+                maskedStatus = status & -4097;
                 // The first test uses the platform alone, not bStandardDevice as above, so these
                 // two conditions can differ for ProTrac devices.
-                bShowValue = ((id.Plattform != "P3") && ((num3 == 0x1d) || (num3 == 0) || ((num3 & 0x2000) == 0x2000)))
-                    || (!bStandardDevice && (num3 != 1) && ((num3 & 0x80000) == 0));
+                bShowValue = ((id.Plattform != "P3") && ((maskedStatus == 0x1d) || (maskedStatus == 0) || ((maskedStatus & 0x2000) == 0x2000)))
+                    || (!bStandardDevice && (maskedStatus != 1) && ((maskedStatus & 0x80000) == 0));
                 if (bShowValue)
                 {
                     if (this.yax is TrendRelaisAxis)
@@ -366,15 +366,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                     }
                     else
                     {
-                        double num5 = this.trendData.GetCurveVal(this.iCurveNr, i);
+                        double value = this.trendData.GetCurveVal(this.iCurveNr, i);
                         int rank = this.trendData.GetFormat(this.iCurveNr);
-                        if (Math.Abs(num5) < 100000.0)
+                        if (Math.Abs(value) < 100000.0)
                         {
-                            str = num5.ToString("0." + new string('0', rank));
+                            str = value.ToString("0." + new string('0', rank));
                         }
                         else
                         {
-                            str = num5.ToString("0.### e00");
+                            str = value.ToString("0.### e00");
                         }
                     }
                 }
@@ -382,9 +382,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 {
                     str = "";
                 }
-                sValueError = this.getErrorString(num);
+                sValueError = this.getErrorString(status);
             }
-            if (num == 0x3e8)
+            if (status == 0x3e8)
             {
                 str = "";
                 sValueError = "";
@@ -412,8 +412,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 {
                     return sKommunikationsStoerung;
                 }
-                DtmMethodsBase base2 = new DtmMethodsBase();
-                return base2.GetMvalStatusText(new DtmMethodArgument(null, null, this.dictionary), iStatus.ToString());
+                DtmMethodsBase methods = new DtmMethodsBase();
+                return methods.GetMvalStatusText(new DtmMethodArgument(null, null, this.dictionary), iStatus.ToString());
             }
             iStatus &= -4097;
             if (iStatus == 0)
