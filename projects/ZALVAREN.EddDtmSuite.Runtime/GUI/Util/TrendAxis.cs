@@ -68,34 +68,34 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
         /// </summary>
         public void Draw(Graphics gr, bool bDrawGrid, bool bDrawTrendAxiesText)
         {
-            Pen pen = new Pen(Color.LightGray);
-            Pen pen2 = new Pen(this.axieColor);
+            Pen gridPen = new Pen(Color.LightGray);
+            Pen axisPen = new Pen(this.axieColor);
             Brush brush = new SolidBrush(this.axieColor);
             string s = "X";
-            SizeF ef = gr.MeasureString(s, this.fnt);
+            SizeF textSize = gr.MeasureString(s, this.fnt);
             // Half the text height, used to centre vertical-axis labels on their tick.
-            int num = (int)(ef.Height / 2f);
-            float num2 = -1111f;
+            int halfTextHeight = (int)(textSize.Height / 2f);
+            float lastLabelRight = -1111f;
             if (bDrawGrid)
             {
                 // Bottom is exclusive in a Rectangle, so Bottom - 1 and Right - 1 are the last
                 // drawable pixels.
-                Point point = new Point(this.graphArea.Left, this.graphArea.Bottom - 1);
-                Point point2 = new Point(this.graphArea.Right - 1, this.graphArea.Top);
+                Point bottomLeft = new Point(this.graphArea.Left, this.graphArea.Bottom - 1);
+                Point topRight = new Point(this.graphArea.Right - 1, this.graphArea.Top);
                 if (this.orientation == 1)
                 {
                     if (this.b2ndTrendAxie)
                     {
-                        gr.DrawLine(pen2, point2.X, point2.Y, point2.X, point.Y);
+                        gr.DrawLine(axisPen, topRight.X, topRight.Y, topRight.X, bottomLeft.Y);
                     }
                     else
                     {
-                        gr.DrawLine(pen2, point.X, point2.Y, point.X, point.Y);
+                        gr.DrawLine(axisPen, bottomLeft.X, topRight.Y, bottomLeft.X, bottomLeft.Y);
                     }
                 }
                 else
                 {
-                    gr.DrawLine(pen2, point.X, point.Y, point2.X, point.Y);
+                    gr.DrawLine(axisPen, bottomLeft.X, bottomLeft.Y, topRight.X, bottomLeft.Y);
                 }
             }
             for (int i = 0; i < this.steps.Count; i++)
@@ -103,62 +103,62 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 if (this.orientation == 1)
                 {
                     Point location = new Point(this.graphArea.Left, this.graphArea.Bottom - 1);
-                    Point point4 = new Point(this.graphArea.Right - 1, this.graphArea.Bottom - 1);
+                    Point rightEnd = new Point(this.graphArea.Right - 1, this.graphArea.Bottom - 1);
                     // Step positions count upwards from the bottom, so they are subtracted from
                     // the screen Y.
                     location.Offset(0, -((TrendAxisStep)this.steps[i]).pos);
-                    point4.Offset(0, -((TrendAxisStep)this.steps[i]).pos);
+                    rightEnd.Offset(0, -((TrendAxisStep)this.steps[i]).pos);
                     if (bDrawGrid)
                     {
                         if (this.b2ndTrendAxie)
                         {
-                            gr.DrawLine(pen2, point4.X - 2, point4.Y, point4.X + 2, point4.Y);
+                            gr.DrawLine(axisPen, rightEnd.X - 2, rightEnd.Y, rightEnd.X + 2, rightEnd.Y);
                         }
                         else
                         {
-                            gr.DrawLine(pen2, location.X - 2, location.Y, location.X + 2, location.Y);
+                            gr.DrawLine(axisPen, location.X - 2, location.Y, location.X + 2, location.Y);
                         }
                     }
                     s = ((TrendAxisStep)this.steps[i]).text;
-                    ef = gr.MeasureString(s, this.fnt);
+                    textSize = gr.MeasureString(s, this.fnt);
                     if (bDrawTrendAxiesText)
                     {
                         if (this.b2ndTrendAxie)
                         {
-                            gr.DrawString(s, this.fnt, brush, (float)(point4.X + 5), (float)((location.Y - num) - 1));
+                            gr.DrawString(s, this.fnt, brush, (float)(rightEnd.X + 5), (float)((location.Y - halfTextHeight) - 1));
                         }
                         else
                         {
-                            gr.DrawString(s, this.fnt, brush, ((location.X - ef.Width) - 5f), (float)((location.Y - num) - 1));
+                            gr.DrawString(s, this.fnt, brush, ((location.X - textSize.Width) - 5f), (float)((location.Y - halfTextHeight) - 1));
                         }
                     }
                 }
                 else
                 {
-                    Point point5 = new Point(this.graphArea.Left, this.graphArea.Bottom - 1);
-                    Point point6 = new Point(this.graphArea.Left, this.graphArea.Top);
-                    point5.Offset(((TrendAxisStep)this.steps[i]).pos, 0);
-                    point6.Offset(((TrendAxisStep)this.steps[i]).pos, 0);
+                    Point tickBottom = new Point(this.graphArea.Left, this.graphArea.Bottom - 1);
+                    Point tickTop = new Point(this.graphArea.Left, this.graphArea.Top);
+                    tickBottom.Offset(((TrendAxisStep)this.steps[i]).pos, 0);
+                    tickTop.Offset(((TrendAxisStep)this.steps[i]).pos, 0);
                     s = ((TrendAxisStep)this.steps[i]).text;
                     if (bDrawGrid)
                     {
-                        gr.DrawLine(pen, point5, point6);
+                        gr.DrawLine(gridPen, tickBottom, tickTop);
                         // Labelled steps get a longer tick (8 px) than unlabelled ones (4 px), so
                         // thinned-out labels still show their ticks.
                         if (s != "")
                         {
-                            gr.DrawLine(pen2, point5.X, point5.Y - 4, point5.X, point5.Y + 4);
+                            gr.DrawLine(axisPen, tickBottom.X, tickBottom.Y - 4, tickBottom.X, tickBottom.Y + 4);
                         }
                         else
                         {
-                            gr.DrawLine(pen2, point5.X, point5.Y - 2, point5.X, point5.Y + 2);
+                            gr.DrawLine(axisPen, tickBottom.X, tickBottom.Y - 2, tickBottom.X, tickBottom.Y + 2);
                         }
                     }
-                    ef = gr.MeasureString(s, this.fnt);
+                    textSize = gr.MeasureString(s, this.fnt);
                     if (bDrawTrendAxiesText && (s != ""))
                     {
-                        gr.DrawString(s, this.fnt, brush, (float)(point5.X - (ef.Width / 2f)), (float)(point5.Y + 4));
-                        num2 = point5.X + (ef.Width / 2f);
+                        gr.DrawString(s, this.fnt, brush, (float)(tickBottom.X - (textSize.Width / 2f)), (float)(tickBottom.Y + 4));
+                        lastLabelRight = tickBottom.X + (textSize.Width / 2f);
                     }
                 }
             }

@@ -27,41 +27,41 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             }
             // Aims for about ten ticks. Example: range 0..37 gives 3.7, which rounds up to a step
             // of 5.
-            double c = Math.Round(((double)((max - min) / 10.0)) / zoomfactor, 6);
-            double num7 = Math.Log10(c);
-            double num2 = Math.Floor(num7);
-            int num3 = (int)num2;
-            double num4 = Math.Pow(10.0, num7 - num3);
+            double tickStep = Math.Round(((double)((max - min) / 10.0)) / zoomfactor, 6);
+            double logStep = Math.Log10(tickStep);
+            double exponentFloor = Math.Floor(logStep);
+            int exponent = (int)exponentFloor;
+            double mantissa = Math.Pow(10.0, logStep - exponent);
             // Steps below 0.001 are clamped to 0.001, which also limits the label format to three
             // decimals.
-            if (num3 <= -4)
+            if (exponent <= -4)
             {
-                num3 = -3;
-                num4 = 1.0;
+                exponent = -3;
+                mantissa = 1.0;
             }
-            if (num4 <= 1.0)
+            if (mantissa <= 1.0)
             {
-                c = Math.Pow(10.0, num3);
+                tickStep = Math.Pow(10.0, exponent);
             }
-            else if (num4 <= 2.0)
+            else if (mantissa <= 2.0)
             {
-                c = Math.Pow(10.0, num3) * 2.0;
+                tickStep = Math.Pow(10.0, exponent) * 2.0;
             }
-            else if (num4 <= 5.0)
+            else if (mantissa <= 5.0)
             {
-                c = Math.Pow(10.0, num3) * 5.0;
+                tickStep = Math.Pow(10.0, exponent) * 5.0;
             }
             else
             {
-                c = Math.Pow(10.0, num3) * 10.0;
+                tickStep = Math.Pow(10.0, exponent) * 10.0;
             }
             // Label decimals follow the step's exponent; steps of a million or more use exponent
             // notation.
-            if (num3 <= 0)
+            if (exponent <= 0)
             {
-                zeroFormatString = "0." + new string('0', -num3);
+                zeroFormatString = "0." + new string('0', -exponent);
             }
-            else if (num3 >= 6)
+            else if (exponent >= 6)
             {
                 zeroFormatString = "0e0";
             }
@@ -69,36 +69,36 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             {
                 zeroFormatString = "0";
             }
-            // num is the distance from min up to the first multiple of the step, so ticks land on
+            // firstOffset is the distance from min up to the first multiple of the step, so ticks land on
             // round values.
-            double num5 = min / c;
-            double num6 = (num5 - ((int)num5)) * c;
-            double num = 0.0;
-            if (num5 > 0.0)
+            double stepsToMin = min / tickStep;
+            double remainder = (stepsToMin - ((int)stepsToMin)) * tickStep;
+            double firstOffset = 0.0;
+            if (stepsToMin > 0.0)
             {
-                num = c - num6;
+                firstOffset = tickStep - remainder;
             }
             else
             {
-                num = -num6;
+                firstOffset = -remainder;
             }
-            if (num == c)
+            if (firstOffset == tickStep)
             {
-                num = 0.0;
+                firstOffset = 0.0;
             }
             this.pixelPerUnit = ((double)graphArea.Height) / (max - min);
             this.steps.Clear();
-            int num8 = 0;
+            int doublings = 0;
             // Doubles the step, at most about eleven times, until ticks are at least 10 px apart.
-            while ((this.PixelPos(c) - this.PixelPos(0.0)) < 10)
+            while ((this.PixelPos(tickStep) - this.PixelPos(0.0)) < 10)
             {
-                c *= 2.0;
-                if (num8++ >= 10)
+                tickStep *= 2.0;
+                if (doublings++ >= 10)
                 {
                     break;
                 }
             }
-            for (double i = min + num; i <= max; i += c)
+            for (double i = min + firstOffset; i <= max; i += tickStep)
             {
                 TrendAxisStep step = new TrendAxisStep();
                 this.steps.Add(step);
