@@ -157,7 +157,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                     textSize = gr.MeasureString(s, this.fnt);
                     if (bDrawTrendAxiesText && (s != ""))
                     {
-                        gr.DrawString(s, this.fnt, brush, (float)(tickBottom.X - (textSize.Width / 2f)), (float)(tickBottom.Y + 4));
+                        gr.DrawString(s, this.fnt, brush, tickBottom.X - (textSize.Width / 2f), (float)(tickBottom.Y + 4));
                         lastLabelRight = tickBottom.X + (textSize.Width / 2f);
                     }
                 }

@@ -61,8 +61,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 // Thinning thresholds in days: the step doubles while samples are closer than a
                 // fifteenth of a pixel and halves once they are further apart than a fifth of a
                 // pixel.
-                TimeSpan sparseGap = TimeSpan.FromDays((double)(xax.PixelStep / 5.0));
-                TimeSpan denseGap = TimeSpan.FromDays((double)(xax.PixelStep / 15.0));
+                TimeSpan sparseGap = TimeSpan.FromDays(xax.PixelStep / 5.0);
+                TimeSpan denseGap = TimeSpan.FromDays(xax.PixelStep / 15.0);
                 DateTime previousTime;
                 DateTime viewStart = DateTime.FromOADate(xax.Min);
                 DateTime viewEnd = DateTime.FromOADate(xax.Max);
@@ -187,26 +187,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                                     extraStatus |= otherStatus;
                                     extraValue = otherValue;
                                 }
-                                this.alCurveTime.Add((int)xax.PixelPos(sampleTime.ToOADate()));
-                                this.alCurveValue.Add((int)yax.PixelPos(sampleValue));
-                                this.alCurveStatus.Add((int)sampleStatus);
-                                this.alCurveTime.Add((int)xax.PixelPos(sampleTime.ToOADate()));
-                                this.alCurveValue.Add((int)yax.PixelPos(extraValue));
-                                this.alCurveStatus.Add((int)extraStatus);
+                                this.alCurveTime.Add(xax.PixelPos(sampleTime.ToOADate()));
+                                this.alCurveValue.Add(yax.PixelPos(sampleValue));
+                                this.alCurveStatus.Add(sampleStatus);
+                                this.alCurveTime.Add(xax.PixelPos(sampleTime.ToOADate()));
+                                this.alCurveValue.Add(yax.PixelPos(extraValue));
+                                this.alCurveStatus.Add(extraStatus);
                             }
                         }
                         // The held point before the view is emitted once, just ahead of the first
                         // visible point.
                         if (heldTime != new DateTime())
                         {
-                            this.alCurveTime.Add((int)xax.PixelPos(heldTime.ToOADate()));
-                            this.alCurveValue.Add((int)yax.PixelPos(heldValue));
-                            this.alCurveStatus.Add((int)heldStatus);
+                            this.alCurveTime.Add(xax.PixelPos(heldTime.ToOADate()));
+                            this.alCurveValue.Add(yax.PixelPos(heldValue));
+                            this.alCurveStatus.Add(heldStatus);
                             heldTime = new DateTime();
                         }
-                        this.alCurveTime.Add((int)xax.PixelPos(sampleTime.ToOADate()));
-                        this.alCurveValue.Add((int)yax.PixelPos(lastValue));
-                        this.alCurveStatus.Add((int)lastStatus);
+                        this.alCurveTime.Add(xax.PixelPos(sampleTime.ToOADate()));
+                        this.alCurveValue.Add(yax.PixelPos(lastValue));
+                        this.alCurveStatus.Add(lastStatus);
                         // The first point past the view ends the curve. If it is also the very
                         // first sample, everything is cleared, so the curve has no points.
                         if (sampleTime > viewEnd)
@@ -470,8 +470,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                     iSelectedPoint = this.trendData.GetLength() - 2;
                 }
             }
-            DateTime time2 = this.trendData.GetXVal(iSelectedPoint);
-            return time2;
+            return this.trendData.GetXVal(iSelectedPoint);
         }
 
         /// <summary>

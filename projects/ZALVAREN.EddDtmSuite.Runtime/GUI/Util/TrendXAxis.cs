@@ -27,9 +27,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             // there is always something to divide into ticks.
             if (range < new TimeSpan(0, 0, (int)(10.0 * zoomfactor)))
             {
-                start = (DateTime)end.AddSeconds(-10.0 * zoomfactor);
+                start = end.AddSeconds(-10.0 * zoomfactor);
                 this.Min = start.ToOADate();
-                range = (TimeSpan)(end - start);
+                range = end - start;
             }
             if (zoomfactor != 1.0)
             {
@@ -134,7 +134,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             // Counts ticks since midnight so labelled ticks fall on the same times however the
             // view is scrolled.
             int tickIndex = (int)((firstTick.TimeOfDay.TotalSeconds / tickSpacing.TotalSeconds) + 0.5);
-            for (DateTime tick = firstTick; tick <= end; tick = (DateTime)(tick + tickSpacing))
+            for (DateTime tick = firstTick; tick <= end; tick = tick + tickSpacing)
             {
                 TrendAxisStep step = new TrendAxisStep();
                 this.steps.Add(step);

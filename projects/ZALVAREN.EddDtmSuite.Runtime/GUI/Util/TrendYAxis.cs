@@ -27,7 +27,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             }
             // Aims for about ten ticks. Example: range 0..37 gives 3.7, which rounds up to a step
             // of 5.
-            double tickStep = Math.Round(((double)((max - min) / 10.0)) / zoomfactor, 6);
+            double tickStep = Math.Round(((max - min) / 10.0) / zoomfactor, 6);
             double logStep = Math.Log10(tickStep);
             double exponentFloor = Math.Floor(logStep);
             int exponent = (int)exponentFloor;
