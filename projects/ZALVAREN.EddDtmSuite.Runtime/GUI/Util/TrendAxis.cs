@@ -171,22 +171,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
         /// </summary>
         public virtual int PixelPos(double val)
         {
-            int num = 0;
+            int pos = 0;
             if ((this.Max - this.Min) != 0.0)
             {
                 if (this.orientation == 1)
                 {
                     if (this.graphArea.Height > 1)
                     {
-                        num = (int)(((val - this.Min) / (this.Max - this.Min)) * (this.graphArea.Height - 1));
+                        pos = (int)(((val - this.Min) / (this.Max - this.Min)) * (this.graphArea.Height - 1));
                     }
                 }
                 else if (this.graphArea.Width > 1)
                 {
-                    num = (int)(((val - this.Min) / (this.Max - this.Min)) * (this.graphArea.Width - 1));
+                    pos = (int)(((val - this.Min) / (this.Max - this.Min)) * (this.graphArea.Width - 1));
                 }
             }
-            return num;
+            return pos;
         }
 
         /// <summary>
@@ -195,19 +195,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
         /// </summary>
         public virtual double PixelValue(int pos)
         {
-            double num = 0.0;
+            double value = 0.0;
             if ((this.Max - this.Min) != 0.0)
             {
                 if (this.orientation == 1)
                 {
-                    num = ((pos * (this.Max - this.Min)) / ((double)(this.graphArea.Height - 1))) + this.Min;
+                    value = ((pos * (this.Max - this.Min)) / ((double)(this.graphArea.Height - 1))) + this.Min;
                 }
                 else
                 {
-                    num = ((pos * (this.Max - this.Min)) / ((double)(this.graphArea.Width - 1))) + this.Min;
+                    value = ((pos * (this.Max - this.Min)) / ((double)(this.graphArea.Width - 1))) + this.Min;
                 }
             }
-            return num;
+            return value;
         }
 
         public bool Is2ndTrendAxie
