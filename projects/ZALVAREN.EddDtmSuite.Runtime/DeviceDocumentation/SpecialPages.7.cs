@@ -152,7 +152,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 bool visible2 = false;
                 string valueUnit = DtmMethodsBase.UnitString(VariablesAccess.GetIntValue(
                                         "TrendValueUnit", BlockNoMda), "VVO2");
-                string str3 = "";
+                string valueText = "";
                 // Default names for the measuring-point variant; the else branch switches them to
                 // the "Show" variants.
                 string sTriggerEnabled = "TrendStartConditionThreshold";
@@ -168,7 +168,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     metFunctions = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) as MetScanPrMethods;
                     AddParameter("Messtelle", dictionary.Text("6123"),
                         VariablesAccess.GetValue("FbTag", iSt) + " (" + MetScanPrMethods.MstLabelText(iSt, context, dictionary) + ")", parent);
-                    str3 = ((metFunctions as MetScanPrMethods)
+                    valueText = ((metFunctions as MetScanPrMethods)
                         .MeasValueTypeText(VariablesAccess.GetIntValue("TrendValueSel", BlockNoMda), dictionary));
                     syn1 = VariablesAccess.IsSyncronized("FbTag", iSt);
                     visible1 = VariablesAccess.IsVisible("FbTag", iSt);
@@ -180,26 +180,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     metFunctions = new PlicsMethods();
                     // The three trend selectors are combined into one selection key used to find
                     // the label in the list below.
-                    int num3 = (metFunctions as PlicsMethods)
+                    int selectionKey = (metFunctions as PlicsMethods)
                         .GetDeviceTrendModeSelectionForParameter(argument.Variables.GetVariable("TrendMeasValNr").ValueInt,
                         argument.Variables.GetVariable("TrendMeasValSelect").ValueInt, argument.Variables.GetVariable("TrendValueSel").ValueInt, argument.Context);
-                    str3 = "";
+                    valueText = "";
                     // If the list or item is missing the measured value stays empty rather than
                     // failing.
                     SelectionList list = (metFunctions as PlicsMethods).GTrendMesswertAuswahl(argument);
                     if (list != null)
                     {
-                        SelctionListItem item = list.Items.GetItemByName(num3.ToString());
+                        SelctionListItem item = list.Items.GetItemByName(selectionKey.ToString());
                         if (item != null)
                         {
-                            str3 = item.Label;
+                            valueText = item.Label;
                         }
                     }
                     // Temperature recording is appended to the measured value text, e.g.
                     // "Distance, Temperature".
                     if (argument.Variables.GetVariable("TrendTemperatureRecording").ValueInt == 1)
                     {
-                        str3 = str3 + ", " + argument.Dictionary.Text("19");
+                        valueText = valueText + ", " + argument.Dictionary.Text("19");
                     }
                     syn1 = VariablesAccess.IsSyncronized("TrendMeasValNr");
                     visible1 = VariablesAccess.IsVisible("TrendMeasValNr");
@@ -207,20 +207,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     sTriggerValue = "TrendStopConditionThresholdShow";
                     sTriggerDifference = "TrendTriggerDifferenceShow";
                 }
-                AddParameter("Messwert", dictionary.Text("38"), str3, syn1, visible1, parent);
+                AddParameter("Messwert", dictionary.Text("38"), valueText, syn1, visible1, parent);
                 // Decimal places come from the block itself (BlockNoMda), used for both difference
                 // and trigger values.
                 int decimalPlaces = metFunctions.TrendValueFormat(new DtmMethodArgument(argument.Variables, argument.Context, argument.Dictionary, BlockNoMda, argument.ParameterList));
-                string str5 = "";
+                string differenceText = "";
                 // Mode 0 is time raster only, 1 is value difference only, 2 both; the unused one
-                // shows the "no" text. Other values leave str3 as the measured value text and str5
+                // shows the "no" text. Other values leave valueText as the measured value text and differenceText
                 // empty.
                 switch (VariablesAccess.GetIntValue("TrendModeSel", BlockNoMda))
                 {
                     case 0:
-                        str3 = metFunctions.TrendRasterText(
+                        valueText = metFunctions.TrendRasterText(
                           VariablesAccess.GetDblValue("TrendSamplerateSel", BlockNoMda));
-                        str5 = dictionary.Text("2245");
+                        differenceText = dictionary.Text("2245");
                         syn1 = VariablesAccess.IsSyncronized("TrendSamplerateSel", BlockNoMda);
                         visible1 = VariablesAccess.IsVisible("TrendSamplerateSel", BlockNoMda);
                         syn2 = VariablesAccess.IsSyncronized(sTriggerDifference, BlockNoMda);
@@ -228,8 +228,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         break;
 
                     case 1:
-                        str3 = dictionary.Text("2245");
-                        str5 = metFunctions.GetFormatedValue(
+                        valueText = dictionary.Text("2245");
+                        differenceText = metFunctions.GetFormatedValue(
                                   VariablesAccess.GetDblValue(sTriggerDifference, BlockNoMda), decimalPlaces) + " " + valueUnit;
                         syn1 = VariablesAccess.IsSyncronized("TrendSamplerateSel", BlockNoMda);
                         visible1 = VariablesAccess.IsVisible("TrendSamplerateSel", BlockNoMda);
@@ -238,9 +238,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         break;
 
                     case 2:
-                        str3 = metFunctions.TrendRasterText(
+                        valueText = metFunctions.TrendRasterText(
                                   VariablesAccess.GetDblValue("TrendSamplerateSel", BlockNoMda));
-                        str5 = metFunctions.GetFormatedValue(
+                        differenceText = metFunctions.GetFormatedValue(
                                    VariablesAccess.GetDblValue(sTriggerDifference, BlockNoMda), decimalPlaces) + " " + valueUnit;
                         syn1 = VariablesAccess.IsSyncronized("TrendSamplerateSel", BlockNoMda);
                         visible1 = VariablesAccess.IsVisible("TrendSamplerateSel", BlockNoMda);
@@ -250,32 +250,32 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 }
                 // syn1 and visible1 here still hold the measured-value flags when the mode was
                 // none of 0 to 2.
-                AddParameter("Zeitraster", dictionary.Text("3855"), str3, syn1, visible1, parent);
-                AddParameter("Messwertdiff", dictionary.Text("3856"), str5, syn2, visible2, parent);
-                str3 = metFunctions.TriggerCondition_Value_Unit(
+                AddParameter("Zeitraster", dictionary.Text("3855"), valueText, syn1, visible1, parent);
+                AddParameter("Messwertdiff", dictionary.Text("3856"), differenceText, syn2, visible2, parent);
+                valueText = metFunctions.TriggerCondition_Value_Unit(
                     argument,
                     "TrendStartConditionEnabled", "TrendStartConditionSel",
                     sTriggerEnabled, valueUnit, sEnumPrefix,
                     BlockNoMda, decimalPlaces);
 
-                AddParameter("Start", dictionary.Text("3858"), str3, VariablesAccess.IsSyncronized("TrendStartConditionEnabled", BlockNoMda), VariablesAccess.IsVisible("TrendStartConditionEnabled", BlockNoMda), parent);
-                str3 = metFunctions.TriggerCondition_Value_Unit(
+                AddParameter("Start", dictionary.Text("3858"), valueText, VariablesAccess.IsSyncronized("TrendStartConditionEnabled", BlockNoMda), VariablesAccess.IsVisible("TrendStartConditionEnabled", BlockNoMda), parent);
+                valueText = metFunctions.TriggerCondition_Value_Unit(
                     argument,
                     "TrendStopConditionEnabled", "TrendStopConditionSel",
                     sTriggerValue, valueUnit, sEnumPrefix,
                     BlockNoMda, decimalPlaces);
-                AddParameter("Stopp", dictionary.Text("3859"), str3, VariablesAccess.IsSyncronized("TrendStopConditionEnabled", BlockNoMda), VariablesAccess.IsVisible("TrendStopConditionEnabled", BlockNoMda), parent);
+                AddParameter("Stopp", dictionary.Text("3859"), valueText, VariablesAccess.IsSyncronized("TrendStopConditionEnabled", BlockNoMda), VariablesAccess.IsVisible("TrendStopConditionEnabled", BlockNoMda), parent);
                 // Only 1 means stop when memory is full; every other value is shown as "no".
                 if (VariablesAccess.GetIntValue("TrendStopIfFull", BlockNoMda) == 1)
                 {
-                    str3 = dictionary.Text("5253");
+                    valueText = dictionary.Text("5253");
                 }
                 else
                 {
-                    str3 = dictionary.Text("2245");
+                    valueText = dictionary.Text("2245");
                 }
                 AddParameter("StopCondition", dictionary.Text("6380") + " " +
-                        dictionary.Text("6381"), str3, VariablesAccess.IsSyncronized("TrendStopIfFull", BlockNoMda), VariablesAccess.IsVisible("TrendStopIfFull", BlockNoMda), parent);
+                        dictionary.Text("6381"), valueText, VariablesAccess.IsSyncronized("TrendStopIfFull", BlockNoMda), VariablesAccess.IsVisible("TrendStopIfFull", BlockNoMda), parent);
             }
             catch (System.Exception exception)
             {
@@ -376,44 +376,44 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                 string unit = array.Unit((int)devData.GetVariable(parTriggerUnit).ValueInt);
 
-                string str3 = "";
-                string str4 = "";
+                string valueText = "";
+                string differenceText = "";
                 switch (devData.GetVariable(parRecordMode).ValueInt) // record mode
                 {
                     case 0:
-                        str3 = DocumentationUtil.FormattedVariableValue(devData.GetVariable(parSampleTimeMs), context, devData,
+                        valueText = DocumentationUtil.FormattedVariableValue(devData.GetVariable(parSampleTimeMs), context, devData,
                                 paramList.Items.GetItemByName(parSampleTimeMs), dictionary, 0, "");
 
                         // If formatting yields nothing, the raw value is used: echo storage holds
                         // seconds, the trend holds milliseconds, e.g. 2500 ms gives "2.5 s".
-                        if (str3 == "")
+                        if (valueText == "")
                             if (echoStorage)
-                                str3 = devData.GetVariable(parSampleTimeMs).ValueDbl.ToString("0.0") + " s";
+                                valueText = devData.GetVariable(parSampleTimeMs).ValueDbl.ToString("0.0") + " s";
                             else
-                                str3 = (devData.GetVariable(parSampleTimeMs).ValueDbl / 1000.0).ToString("0.0") + " s";
+                                valueText = (devData.GetVariable(parSampleTimeMs).ValueDbl / 1000.0).ToString("0.0") + " s";
 
-                        str4 = dictionary.Text("2245");
+                        differenceText = dictionary.Text("2245");
                         break;
 
                     case 1:
-                        str3 = dictionary.Text("2245");
-                        str4 = devData.GetVariable(parValueDifference).ValueStr + " " + unit;
+                        valueText = dictionary.Text("2245");
+                        differenceText = devData.GetVariable(parValueDifference).ValueStr + " " + unit;
                         break;
 
                     case 2:
-                        str3 = DocumentationUtil.FormattedVariableValue(devData.GetVariable(parSampleTimeMs), context, devData,
+                        valueText = DocumentationUtil.FormattedVariableValue(devData.GetVariable(parSampleTimeMs), context, devData,
                                 paramList.Items.GetItemByName(parSampleTimeMs), dictionary, 0, "");
 
-                        if (str3 == "")
+                        if (valueText == "")
                             if (echoStorage)
-                                str3 = devData.GetVariable(parSampleTimeMs).ValueDbl.ToString("0.0") + " s";
+                                valueText = devData.GetVariable(parSampleTimeMs).ValueDbl.ToString("0.0") + " s";
                             else
-                                str3 = (devData.GetVariable(parSampleTimeMs).ValueDbl / 1000.0).ToString("0.0") + " s";
+                                valueText = (devData.GetVariable(parSampleTimeMs).ValueDbl / 1000.0).ToString("0.0") + " s";
 
-                        str4 = devData.GetVariable(parValueDifference).ValueStr + " " + unit;
+                        differenceText = devData.GetVariable(parValueDifference).ValueStr + " " + unit;
                         break;
                 }
-                AddParameter(parSampleTimeMs, dictionary.Text("mara_sId_342"), str3, parent); // Label: Sample Time
+                AddParameter(parSampleTimeMs, dictionary.Text("mara_sId_342"), valueText, parent); // Label: Sample Time
                 // The difference row is omitted entirely in mode 0. For echo storage with
                 // triggered value 2 the event trigger decides the rows instead of the value
                 // difference.
@@ -421,45 +421,45 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     if (echoStorage && argument.Variables.GetVariable(parTriggeredValue).ValueInt == 2)
                         switch (argument.Variables.GetVariable(parEventTrigger).ValueInt)  // Event trigger
                         {
-                            // Level only: str3 is overwritten but the row shows str4, the value
+                            // Level only: valueText is overwritten but the row shows differenceText, the value
                             // difference with unit.
                             case 0:
-                                str3 = argument.Dictionary.Text("6312");  // "not enabled" as Level, NOT "closes"
-                                AddParameter(parValueDifference, dictionary.Text("mara_sId_467"), str4, parent); // Level
+                                valueText = argument.Dictionary.Text("6312");  // "not enabled" as Level, NOT "closes"
+                                AddParameter(parValueDifference, dictionary.Text("mara_sId_467"), differenceText, parent); // Level
                                 break;
                             case 1:
-                                str4 = argument.Dictionary.Text("6312");
-                                AddParameter(parValueDifference, dictionary.Text("mara_sId_468"), str4, parent); // Close
+                                differenceText = argument.Dictionary.Text("6312");
+                                AddParameter(parValueDifference, dictionary.Text("mara_sId_468"), differenceText, parent); // Close
                                 break;
                             case 2:
-                                str3 = argument.Dictionary.Text("6312");
-                                str4 = argument.Dictionary.Text("6312");
+                                valueText = argument.Dictionary.Text("6312");
+                                differenceText = argument.Dictionary.Text("6312");
                                 // Both events: suffixes 1 and 2 keep the two parameter names
                                 // distinct.
-                                AddParameter(parValueDifference + "1", dictionary.Text("mara_sId_467"), str3, parent); // Level
-                                AddParameter(parValueDifference + "2", dictionary.Text("mara_sId_468"), str4, parent); // Close
+                                AddParameter(parValueDifference + "1", dictionary.Text("mara_sId_467"), valueText, parent); // Level
+                                AddParameter(parValueDifference + "2", dictionary.Text("mara_sId_468"), differenceText, parent); // Close
                                 break;
                         }
                     else
-                        AddParameter(parValueDifference, dictionary.Text("mara_sId_343"), str4, parent); // Label: Valuedifference
+                        AddParameter(parValueDifference, dictionary.Text("mara_sId_343"), differenceText, parent); // Label: Valuedifference
 
                 // The triggered value text is passed along so the condition text can name the
                 // value it compares.
-                str3 = funcs.TriggerCondition_ParameterName_Value_Unit(argument, parStartTrigger,
+                valueText = funcs.TriggerCondition_ParameterName_Value_Unit(argument, parStartTrigger,
                 parStartTriggerCondition, parStartTriggerValue, unit, str); // start condition
-                AddParameter(parStartTriggerValue, dictionary.Text("3858"), str3, parent); // Label: "Startbedingung",		
-                str3 = funcs.TriggerCondition_ParameterName_Value_Unit(argument, parStopTrigger,
+                AddParameter(parStartTriggerValue, dictionary.Text("3858"), valueText, parent); // Label: "Startbedingung",		
+                valueText = funcs.TriggerCondition_ParameterName_Value_Unit(argument, parStopTrigger,
                 parStopTriggerCondition, parStopTriggerValue, unit, str);
                 AddParameter(parStopTriggerValue, dictionary.Text("3859"), //    Label: "Stopbedingung",		
-                        str3, parent);
+                        valueText, parent);
 
                 // Only 1 means stop when memory is full; any other value is shown as "no".
                 if (argument.Variables.GetVariable(parStopMemoryFull).ValueInt == 1)
-                    str3 = dictionary.Text("5253"); // Trigger "Gerät anweisen" > "Stop"
+                    valueText = dictionary.Text("5253"); // Trigger "Gerät anweisen" > "Stop"
                 else
-                    str3 = dictionary.Text("2245");   // "Nein"
+                    valueText = dictionary.Text("2245");   // "Nein"
                 AddParameter(parStopMemoryFull, dictionary.Text("6380") + " " +
-                        dictionary.Text("6381"), str3, parent); // Label: "Stop Aufzeichnung wenn Speicher voll",
+                        dictionary.Text("6381"), valueText, parent); // Label: "Stop Aufzeichnung wenn Speicher voll",
             }
             catch (System.Exception exception)
             {
@@ -513,34 +513,34 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                 string unit = array.Unit((int)argument.Variables.
                                         GetVariable("TrendTriggerUnit").ValueInt);
-                string str3 = "";
-                string str4 = "";
+                string valueText = "";
+                string differenceText = "";
 
                 // Modes as in the other trend pages: 0 raster, 1 difference, 2 both; the sample
                 // time is stored in milliseconds, e.g. 500 gives "0.5 s".
                 switch (argument.Variables.GetVariable("Trend_RecordMode").ValueInt)
                 {
                     case 0:
-                        str3 = (argument.Variables.GetVariable("Trend_SampleTime_ms").ValueDbl /
+                        valueText = (argument.Variables.GetVariable("Trend_SampleTime_ms").ValueDbl /
                         1000.0).ToString("0.0") + " s";
-                        str4 = dictionary.Text("2245");
+                        differenceText = dictionary.Text("2245");
                         break;
 
                     case 1:
-                        str3 = dictionary.Text("2245");
-                        str4 = argument.Variables.GetVariable("Trend_ValueDifference").
+                        valueText = dictionary.Text("2245");
+                        differenceText = argument.Variables.GetVariable("Trend_ValueDifference").
                                         ValueStr + " " + unit;
                         break;
 
                     case 2:
-                        str3 = (argument.Variables.GetVariable("Trend_SampleTime_ms").
+                        valueText = (argument.Variables.GetVariable("Trend_SampleTime_ms").
                                     ValueDbl / 1000.0).ToString("0.0") + " s";
-                        str4 = argument.Variables.GetVariable("Trend_ValueDifference").
+                        differenceText = argument.Variables.GetVariable("Trend_ValueDifference").
                                     ValueStr + " " + unit;
                         break;
                 }
-                AddParameter("Trend_SampleTime_ms", dictionary.Text("3855"), str3, parent);
-                AddParameter("Trend_ValueDifference", dictionary.Text("3856"), str4, parent);
+                AddParameter("Trend_SampleTime_ms", dictionary.Text("3855"), valueText, parent);
+                AddParameter("Trend_ValueDifference", dictionary.Text("3856"), differenceText, parent);
                 parentElement.AddElement(parent);
                 // "Trends - Start/Stopbedingungen" ********************************************
                 parent = new SXmlElement("Page");
@@ -548,26 +548,26 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 Documentation.AddAttribute("PageName", "StartStopCondition", parent);
                 Documentation.AddAttribute("Label", dictionary.Text("3853"), parent);
                 // start condition
-                str3 = functions.TriggerCondition_ParameterName_Value_Unit(argument, 
+                valueText = functions.TriggerCondition_ParameterName_Value_Unit(argument, 
                     "Trend_StartTrigger", "Trend_StartTriggerCondition",
                         "Trend_StartTriggerValue", unit, str);
                 AddParameter("Trend_StartTrigger", //Label: "Startbedingung",
-                        dictionary.Text("3858"), str3, parent);
-                str3 = functions.TriggerCondition_ParameterName_Value_Unit(argument, 
+                        dictionary.Text("3858"), valueText, parent);
+                valueText = functions.TriggerCondition_ParameterName_Value_Unit(argument, 
                     "Trend_StopTrigger", "Trend_StopTriggerCondition", 
                         "Trend_StopTriggerValue", unit, str);
                 // The stop row is registered under the condition name while the start row uses the
                 // trigger name.
                 AddParameter("Trend_StopTriggerCondition", //Label: "Stopbedingung",
-                        dictionary.Text("3859"), str3, parent);
+                        dictionary.Text("3859"), valueText, parent);
 
                 if (argument.Variables.GetVariable("Trend_StopMemoryFull").ValueInt == 1)
-                    str3 = dictionary.Text("5253");// Trigger "Gerät anweisen" > "Stop"
+                    valueText = dictionary.Text("5253");// Trigger "Gerät anweisen" > "Stop"
                 else
-                    str3 = dictionary.Text("2245");  // "Nein"
+                    valueText = dictionary.Text("2245");  // "Nein"
                 AddParameter("Trend_StopMemoryFull", dictionary.Text("6380") 
                         + " " +
-                        dictionary.Text("6381"), str3, parent);
+                        dictionary.Text("6381"), valueText, parent);
                 
                 parentElement.AddElement(parent);
             }
