@@ -34,7 +34,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
         {
             // This name is kept when selectedItem matches none of the cases.
             string picName = "PgPRO_APP_Level.png";
-            string page = "";
+            string options = "";
             string ext = "";
             Bitmap picture;
             
@@ -47,34 +47,34 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             // FormatException, and null throws an ArgumentNullException; neither is caught here.
             switch (int.Parse(selectedItem)) //ApplicationTypeSel
             {
-                // For level, page is a four-character flag string in a fixed order: XRay, vapor,
+                // For level, options is a four-character flag string in a fixed order: XRay, vapor,
                 // autostandardization, summation. For example, XRay with summation gives "1001",
                 // which selects Level_SummXRay.
                 case 1://(Level application)
                     picName = "PgPRO_APP_Level.png";
                     //Level with XRay
                     if (instData.GetVariable("OptXRay").ValueInt != 0)
-                        page = "1";
+                        options = "1";
                     else
-                        page = "0";
+                        options = "0";
 
                     //Level with vapor compensation
                     if (instData.GetVariable("OptVaporcomp").ValueInt != 0)
-                        page += "1";
+                        options += "1";
                     else
-                        page += "0";
+                        options += "0";
 
                     //Level with autostandardization
                     if (instData.GetVariable("InpAutostandardizeDig").ValueInt != 0 || instData.GetVariable("OptAutostandardize").ValueInt != 0)
-                        page += "1";
+                        options += "1";
                     else
-                        page += "0";
+                        options += "0";
 
                     //Level with Summation
                     if (instData.GetVariable("OptSummation").ValueInt != 0)
-                        page += "1";
+                        options += "1";
                     else
-                        page += "0";
+                        options += "0";
 
 
                     // Devices without XRay
@@ -93,7 +93,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
                     // Each of the 16 flag strings has its own file. The name parts follow the
                     // order Summ, Std, Vapor, XRay, which is not the order of the flags.
-                    switch (page)
+                    switch (options)
                     {
                         case "0000":
                             picName = "PgPRO_APP_Level" + ext + ".png";
@@ -150,23 +150,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                     // is set. The density flag order is Std, XRay, Temp, so "101" selects
                     // DensityTempStd.
                     if (instData.GetVariable("InpAutostandardizeDig").ValueInt != 0 || instData.GetVariable("OptAutostandardize").ValueInt != 0)
-                        page = "1";
+                        options = "1";
                     else
-                        page = "0";
+                        options = "0";
 
                     //Density with XRay
                     if (instData.GetVariable("OptXRay").ValueInt != 0)
-                        page += "1";
+                        options += "1";
                     else
-                        page += "0";
+                        options += "0";
 
                     //Density with temperature compensation
                     if (instData.GetVariable("OptTempcomp").ValueInt != 0)
-                        page += "1";
+                        options += "1";
                     else
-                        page += "0";
+                        options += "0";
 
-                    switch (page)
+                    switch (options)
                     {
                         case "000":
                             picName = "PgPRO_APP_Density" + ext + ".png";
@@ -198,23 +198,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                     // Mass flow uses the same flag order as density, Std, XRay, Temp. For example,
                     // "011" selects MassFlow_XRayTemp.
                     if (instData.GetVariable("InpAutostandardizeDig").ValueInt != 0 || instData.GetVariable("OptAutostandardize").ValueInt != 0)
-                        page = "1";
+                        options = "1";
                     else
-                        page = "0";
+                        options = "0";
 
                     //MassFlow with XRay
                     if (instData.GetVariable("OptXRay").ValueInt != 0)
-                        page += "1";
+                        options += "1";
                     else
-                        page += "0";
+                        options += "0";
 
                     //MassFlow with temperature compensation
                     if (instData.GetVariable("OptTempcomp").ValueInt != 0)
-                        page += "1";
+                        options += "1";
                     else
-                        page += "0";
+                        options += "0";
 
-                    switch (page)
+                    switch (options)
                     {
                         case "000":
                             picName = "PgPRO_APP_MassFlow" + ext + ".png";
@@ -260,15 +260,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
                     //Weighing scale with XRay
                     if (instData.GetVariable("OptXRay").ValueInt != 0)
-                        page = "1";
+                        options = "1";
                     else
-                        page = "0";
+                        options = "0";
 
                     //Weighing scale with Summation
                     if (instData.GetVariable("OptSummation").ValueInt != 0)
-                        page += "1";
+                        options += "1";
                     else
-                        page += "0";
+                        options += "0";
 
                     // This argument is built only for the SIL check below.
                     ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodArgument arg = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodArgument(instData, context, dictionary, 0);
@@ -277,16 +277,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                     if (functions.IsCompatibleVersion("H", instData) && functions.IsNotSIL(arg))
                     {
                         if (instData.GetVariable("OptMoistcomp").ValueInt != 0)
-                            page += "1";
+                            options += "1";
                         else
-                            page += "0";
+                            options += "0";
                     }
                     else // Moisture
-                        page += "0";
+                        options += "0";
 
                     // The flag order here is XRay, summation, moisture. For example, summation
                     // alone gives "010", which selects WeighScale_Summ.
-                    switch (page)
+                    switch (options)
                     {
                         case "000":
                             picName = "PgPRO_APP_WeighScale" + ext + ".png";
@@ -318,11 +318,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                 case 3:
                     //Point Level with XRay
                     if (instData.GetVariable("OptXRay").ValueInt != 0)
-                        page = "1";
+                        options = "1";
                     else
-                        page = "0";
+                        options = "0";
 
-                    if (page == "1")
+                    if (options == "1")
                         picName = "PgPRO_APP_PointLevel_Xray" + ext + ".png";
                     else
                         picName = "PgPRO_APP_PointLevel" + ext + ".png";
@@ -332,9 +332,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                     break;
                 case 6:
                     if (instData.GetVariable("InpAutostandardizeDig").ValueInt != 0 || instData.GetVariable("OptAutostandardize").ValueInt != 0)
-                        page = "1";
+                        options = "1";
                     else
-                        page = "0";
+                        options = "0";
 
                     // For these device types, summation slave pictures drop the extension.
                     switch (subDevice.DeviceTypeNo)
@@ -343,13 +343,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                         case "211":
                         case "206":
                         case "207":
-                            if (page == "1")
+                            if (options == "1")
                                 picName = "PgPRO_APP_SummSlaveStd.png";
                             else
                                 picName = "PgPRO_APP_SummSlave.png";
                             break;
                         default:
-                            if (page == "1")
+                            if (options == "1")
                                 picName = "PgPRO_APP_SummSlaveStd" + ext + ".png";
                             else
                                 picName = "PgPRO_APP_SummSlave" + ext + ".png";
@@ -360,8 +360,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                     picName = "PgPRO_APP_VaporComp" + ext + ".png";
                     break;
                 case 10:
-                    // page is reused here as a file-name suffix, not as a flag string.
-                    page = "";
+                    // options is reused here as a file-name suffix, not as a flag string.
+                    options = "";
 
                     switch (subDevice.DeviceTypeNo)
                     {
@@ -369,10 +369,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                         case "223":
                         case "201":
                         case "222":
-                            page = "_Fiber";
+                            options = "_Fiber";
                             break;
                     }
-                    picName = "PgPRO_APP_WeighScale_SummSlave" + page + ".png";
+                    picName = "PgPRO_APP_WeighScale_SummSlave" + options + ".png";
                     break;
                 case 7:
                     picName = "PgPRO_APP_XRay" + ext + ".png";
