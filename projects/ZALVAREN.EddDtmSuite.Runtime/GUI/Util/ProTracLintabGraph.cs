@@ -314,14 +314,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util {
 			}
 
 			// define axess
-			int i5 = rc.Top - (int) (25 * resolutionMultipicator);
-			int i6 = rc.Bottom;
-			int i7 = rc.Left;
-			int i8 = rc.Right + (int) (25 * resolutionMultipicator);
+			int axisTop = rc.Top - (int) (25 * resolutionMultipicator);
+			int axisBottom = rc.Bottom;
+			int axisLeft = rc.Left;
+			int axisRight = rc.Right + (int) (25 * resolutionMultipicator);
 
 			Pen pen = new Pen(Color.FromArgb(0 , 0 , 0) , 2 * resolutionMultipicator);
-			Point point1 = new Point(i7, iYZeroPos);
-			Point point2 = new Point(i8, iYZeroPos);
+			Point axisStart = new Point(axisLeft, iYZeroPos);
+			Point axisEnd = new Point(axisRight, iYZeroPos);
 
 			// define a arrow like endcap
 			pen.EndCap = LineCap.Custom;
@@ -329,12 +329,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util {
 			pen.CustomEndCap = custom;
 
 			// draw horzontal axies
-			gr.DrawLine(pen, point1, point2);
+			gr.DrawLine(pen, axisStart, axisEnd);
 
 			// draw vertical axies
-			point1 = new Point(iXZeroPos, i6);
-			point2 = new Point(iXZeroPos, i5);
-			gr.DrawLine(pen, point1, point2);
+			axisStart = new Point(iXZeroPos, axisBottom);
+			axisEnd = new Point(iXZeroPos, axisTop);
+			gr.DrawLine(pen, axisStart, axisEnd);
 
 			// draw X / Y description
 			sTxt = sYText;
