@@ -374,7 +374,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 else
                     array = new UnitList(2);
 
-                string unit = array.Unit((int)devData.GetVariable(parTriggerUnit).ValueInt);
+                string unit = array.Unit(devData.GetVariable(parTriggerUnit).ValueInt);
 
                 string valueText = "";
                 string differenceText = "";
@@ -511,7 +511,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 // trigger unit 
                 UnitList array = new UnitList(argument.Context.TypeData.UnitTableSelection);
 
-                string unit = array.Unit((int)argument.Variables.
+                string unit = array.Unit(argument.Variables.
                                         GetVariable("TrendTriggerUnit").ValueInt);
                 string valueText = "";
                 string differenceText = "";

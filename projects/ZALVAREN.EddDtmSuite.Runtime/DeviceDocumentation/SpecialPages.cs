@@ -318,7 +318,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         headerPercent = dictionary.Text("2610") + " [%]";
                         // The number of decimals comes from FormatInfo of LinTabX, 3 when it is
                         // not set. For example, 3 gives "0.000".
-                        percentFormat = "0." + new string('0', (int)paramList.Items["LinTabX"].GetPropertyValue("FormatInfo", (object)3));
+                        percentFormat = "0." + new string('0', (int)paramList.Items["LinTabX"].GetPropertyValue("FormatInfo", 3));
 
                         // On Flex devices the scaled column has its own decimal count from the
                         // scaling format parameter; elsewhere it matches the percent format.
@@ -327,7 +327,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     else
                     {
                         dialogDisplaysPercent = dtmMeth.Scaled0And100PercentValues(mArg, ref st0, ref st100, ref ScalingUnit);
-                        percentFormat = "0." + new string('0', (int)paramList.Items["LinTabX"].GetPropertyValue("FormatInfo", (object)3));
+                        percentFormat = "0." + new string('0', (int)paramList.Items["LinTabX"].GetPropertyValue("FormatInfo", 3));
                         scaledFormat = percentFormat;
                     }
                     // Linear map from linearized percent to scaled value. For example, st0 = 0 and

@@ -89,8 +89,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 						{
 							// Percent of vessel height, e.g. offset 0.5 plus min value 1.0 over
 							// height 10 gives 15 %.
-							min = ((double)this.instData.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").ValueDbl + (double)this.instData.GetVariable("AdjustmentData_MinPhysicalValue").ValueDbl) / (double)this.instData.GetVariable("LinarizationCurve_VesselHeight").ValueDbl * 100.0d;
-							max = ((double)this.instData.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").ValueDbl + (double)this.instData.GetVariable("AdjustmentData_MaxPhysicalValue").ValueDbl) / (double)this.instData.GetVariable("LinarizationCurve_VesselHeight").ValueDbl * 100.0d;
+							min = (this.instData.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").ValueDbl + this.instData.GetVariable("AdjustmentData_MinPhysicalValue").ValueDbl) / this.instData.GetVariable("LinarizationCurve_VesselHeight").ValueDbl * 100.0d;
+							max = (this.instData.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").ValueDbl + this.instData.GetVariable("AdjustmentData_MaxPhysicalValue").ValueDbl) / this.instData.GetVariable("LinarizationCurve_VesselHeight").ValueDbl * 100.0d;
 						}
 						catch
 						{

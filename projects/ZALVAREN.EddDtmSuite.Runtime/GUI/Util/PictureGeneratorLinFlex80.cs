@@ -80,13 +80,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 						double max = 100.0d;
 						// Height from the sensor zero to the vessel bottom; min and max are
 						// measured down from it.
-						double tankHeight = this.instData.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").ValueDbl + (double)this.instData.GetVariable("LinarizationCurve_VesselHeight").ValueDbl;
+						double tankHeight = this.instData.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").ValueDbl + this.instData.GetVariable("LinarizationCurve_VesselHeight").ValueDbl;
 						try
 						{
 							// E.g. a top distance of 1 and a height of 10 give 11; with a min
 							// value of 11 that is 0 %, and with a max value of 1 it is 100 %.
-							min = (tankHeight - (double)this.instData.GetVariable("Level_AdjustmentData_MinPhysicalValue").ValueDbl) / (double)this.instData.GetVariable("LinarizationCurve_VesselHeight").ValueDbl * 100.0d;
-							max = (tankHeight - (double)this.instData.GetVariable("Level_AdjustmentData_MaxPhysicalValue").ValueDbl) / (double)this.instData.GetVariable("LinarizationCurve_VesselHeight").ValueDbl * 100.0d;
+							min = (tankHeight - this.instData.GetVariable("Level_AdjustmentData_MinPhysicalValue").ValueDbl) / this.instData.GetVariable("LinarizationCurve_VesselHeight").ValueDbl * 100.0d;
+							max = (tankHeight - this.instData.GetVariable("Level_AdjustmentData_MaxPhysicalValue").ValueDbl) / this.instData.GetVariable("LinarizationCurve_VesselHeight").ValueDbl * 100.0d;
 						}
 						catch
 						{

@@ -77,13 +77,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 
 						double min = 0.0d;
 						double max = 100.0d;
-						double tankHeight = this.instData.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").ValueDbl + (double)this.instData.GetVariable("LinarizationCurve_VesselHeight").ValueDbl;
+						double tankHeight = this.instData.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").ValueDbl + this.instData.GetVariable("LinarizationCurve_VesselHeight").ValueDbl;
 						try
 						{
 							// Percent of vessel height measured down from the total height; if a
 							// variable is missing, the defaults of 0 and 100 remain.
-							min = (tankHeight - (double)this.instData.GetVariable("Level_AdjustmentData_MinPhysicalValue").ValueDbl) / (double)this.instData.GetVariable("LinarizationCurve_VesselHeight").ValueDbl * 100.0d;
-							max = (tankHeight - (double)this.instData.GetVariable("Level_AdjustmentData_MaxPhysicalValue").ValueDbl) / (double)this.instData.GetVariable("LinarizationCurve_VesselHeight").ValueDbl * 100.0d;
+							min = (tankHeight - this.instData.GetVariable("Level_AdjustmentData_MinPhysicalValue").ValueDbl) / this.instData.GetVariable("LinarizationCurve_VesselHeight").ValueDbl * 100.0d;
+							max = (tankHeight - this.instData.GetVariable("Level_AdjustmentData_MaxPhysicalValue").ValueDbl) / this.instData.GetVariable("LinarizationCurve_VesselHeight").ValueDbl * 100.0d;
 						}
 						catch
 						{
