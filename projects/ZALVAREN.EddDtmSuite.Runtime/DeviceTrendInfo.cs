@@ -571,8 +571,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			settings.XmlResolver = null;
 			XmlReader xmlReader = XmlReader.Create(reader, settings);
 			// Deserializing XML-file
-			DeviceTrendInfo ten = (DeviceTrendInfo)xser.Deserialize(xmlReader);
-			return ten;
+			return (DeviceTrendInfo)xser.Deserialize(xmlReader);
 		}
 
 	}

@@ -328,8 +328,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			XmlSerializer serializer	= new XmlSerializer(typeof(DeviceTrendInfo));
 			StringReader reader			= new StringReader(content);
 
-			DeviceTrendInfo test = (DeviceTrendInfo) serializer.Deserialize(reader); 
-			return test;
+			return (DeviceTrendInfo) serializer.Deserialize(reader);
 		}
 	}
 

@@ -242,8 +242,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public virtual EchoShot GetEchoShotFromIndex(int iIndex, params EchoShot.EchoShotItems[] esiToLoad)
         {
             // Delegates to the subclass loader; an empty item list means every item is loaded.
-            EchoShot ESh = this.loadDataFromIndex(iIndex, esiToLoad);
-            return ESh;
+            return this.loadDataFromIndex(iIndex, esiToLoad);
         }
 
 

@@ -794,8 +794,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             if (iIndex < 0 || iIndex >= alStatus.Count)
             {
-                int[] array = new int[1];
-                return array;
+                return new int[1];
             }
 
             return (int[])alStatus[iIndex];

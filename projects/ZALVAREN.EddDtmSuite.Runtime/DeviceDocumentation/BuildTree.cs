@@ -52,8 +52,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 		public static FdtXmlDocument BuildXmlTree(InstanceVariables devData, Parameters paramList, Transactions transactionsList, DtmContext context, TextProvider dictionary, string sChildList)
 		{
 			BuildTree bt = new BuildTree(devData, paramList, transactionsList, context, dictionary, sChildList);
-			FdtXmlDocument XmlTree = bt.XmlTree;
-			return XmlTree;
+			return bt.XmlTree;
 		}
 
 		private int iLabelIndex;

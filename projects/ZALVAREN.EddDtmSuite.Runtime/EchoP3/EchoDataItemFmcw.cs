@@ -81,8 +81,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
         public static CurveTypes ReadNextType(byte[] data, int idx)
         {
             long type = DtmLibrary.ByteArray.BytesToLongVVO3(data, idx, 2, false);
-            CurveTypes currentCurveType = (CurveTypes)type;
-            return currentCurveType;
+            return (CurveTypes)type;
         }
 
         /// <summary>

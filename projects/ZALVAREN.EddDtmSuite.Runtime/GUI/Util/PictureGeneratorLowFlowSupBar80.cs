@@ -38,8 +38,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 				}
 			}
 			this.pictureFilename = Name;
-            System.Drawing.Bitmap pic = PictureGenerator.LoadPictureFile(pictPath, @"pages\" + Name);
-            return pic;
+            return PictureGenerator.LoadPictureFile(pictPath, @"pages\" + Name);
         }
     }
 }

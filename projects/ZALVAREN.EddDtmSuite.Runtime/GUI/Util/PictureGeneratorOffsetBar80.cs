@@ -61,8 +61,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 			// The picture is returned as loaded, so its size is the file's own, not the standard
 			// size.
 			pictureFilename = tmpPicName;
-			Bitmap picHPA = LoadPictureFile(this.pictPath, "pages\\" + tmpPicName);
-			return picHPA;
+			return LoadPictureFile(this.pictPath, "pages\\" + tmpPicName);
 		}
 
 		public override bool IsLanguageDependant

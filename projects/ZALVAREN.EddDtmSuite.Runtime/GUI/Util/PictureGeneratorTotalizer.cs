@@ -41,8 +41,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             // This writes to the base field; the local variable of the same name hides it.
             this.pictureFilename = pictureFilename;
 
-            System.Drawing.Bitmap bmp = LoadPictureFile(pictPath, "pages\\" + pictureFilename);
-            return bmp;
+            return LoadPictureFile(pictPath, "pages\\" + pictureFilename);
         }
 
         /// <summary>
