@@ -224,23 +224,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             Section section = Section.NONE;
             try
             {
-                for (string text = streamReader.ReadLine(); text != null; text = streamReader.ReadLine())
+                for (string line = streamReader.ReadLine(); line != null; line = streamReader.ReadLine())
                 {
                     // Sections are recognised by their header line. Each following line is handled
                     // according to the last header seen.
-                    if (text.StartsWith("[BASICS]"))
+                    if (line.StartsWith("[BASICS]"))
                     {
                         section = Section.BASICS;
                     }
-                    else if (text.StartsWith("[COL_"))
+                    else if (line.StartsWith("[COL_"))
                     {
                         section = Section.COLUMNS;
                         // "[COL_03]" becomes "03]", and the part before ']' gives column number 3.
-                        string colText = text.Replace("[COL_", "");
+                        string colText = line.Replace("[COL_", "");
                         string[] parts = colText.Split(']');
                         colNr = DtmLibrary.DtmMethodsBase.IntParse(parts[0]);
                     }
-                    else if (text.StartsWith("[VALUES]"))
+                    else if (line.StartsWith("[VALUES]"))
                     {
                         section = Section.VALUES;
                         // typ is 2 when TIME_MODE is non-zero, otherwise 1. TIME_MODE comes from
@@ -287,7 +287,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             }
                         }
                     }
-                    else if (text.StartsWith("["))
+                    else if (line.StartsWith("["))
                     {
                         section = Section.NONE;
                     }
@@ -296,13 +296,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         switch (section)
                         {
                             case Section.BASICS:
-                                ReadBasics(text);
+                                ReadBasics(line);
                                 break;
                             case Section.VALUES:
-                                ReadValues(text, typ, ref position, ref dateTime, alColNumbers);
+                                ReadValues(line, typ, ref position, ref dateTime, alColNumbers);
                                 break;
                             case Section.COLUMNS:
-                                ReadColValues(text, colNr, ref alColValueName, ref alColValueUnits, ref alColUnitStrings, ref alColMinValue, ref alColMaxValue, ref alColFormat, ref alColNumbers);
+                                ReadColValues(line, colNr, ref alColValueName, ref alColValueUnits, ref alColUnitStrings, ref alColMinValue, ref alColMaxValue, ref alColFormat, ref alColNumbers);
                                 break;
                         }
                     }
@@ -362,10 +362,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (parts.Length >= 2)
             {
                 string key = parts[0];
-                object obj = basicsKeys[key];
-                if (obj != null)
+                object keyNumber = basicsKeys[key];
+                if (keyNumber != null)
                 {
-                    switch ((int)obj)
+                    switch ((int)keyNumber)
                     {
                         case 0:
                             deviceTrendInfo.Version = parts[1];
@@ -451,13 +451,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (parts.Length >= 2)
             {
                 ArrayList targetList = null;
-                string text = parts[0];
-                if (text != null)
+                string key = parts[0];
+                if (key != null)
                 {
                     // string.IsInterned returns null for strings not in the intern pool, and null
                     // matches no case. Only keys equal to interned literals such as these select a
                     // list.
-                    switch (string.IsInterned(text))
+                    switch (string.IsInterned(key))
                     {
                         case "MIN":
                             targetList = alColMinValue;
