@@ -31,13 +31,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// </summary>
         public bool IsMet()
         {
-            bool flag = false;
             ZalvarenSubDeviceId id = new ZalvarenSubDeviceId(this.DeviceTypeNo);
             if (id.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Met6xx)
             {
                 return true;
             }
-            return flag;
+            return false;
         }
     }
 }
