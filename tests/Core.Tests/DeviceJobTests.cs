@@ -11,7 +11,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace Core.Tests
 {
-    // The online jobs of issue 6, driven by the frame stand-in as a frame drives a DTM placed below
+    // The online jobs, driven by the frame stand-in as a frame drives a DTM placed below
     // a communication channel: SetCommunication with the bus of the device stand-in, then the FDT
     // online requests, the frame pumping the DTM's job timer.
     public class DeviceJobTests

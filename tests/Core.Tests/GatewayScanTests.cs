@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Core.Tests
 {
-    // The scan of a gateway DTM's communication channel (issue 6, job 8), as an FDT 1.2.1 frame runs
+    // The scan of a gateway DTM's communication channel, as an FDT 1.2.1 frame runs
     // it: the channel from IDtmChannel.GetChannels, IFdtChannelScan.ScanRequest, the result as
     // IDtmScanEvents.OnScanResponse.
     public class GatewayScanTests

@@ -12,7 +12,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace EchoTrend.Tests
 {
-    /// <summary>The device trend assistant (issue 8, job 6).</summary>
+    /// <summary>The device trend assistant.</summary>
     public class DeviceTrendAssistantTests
     {
         private readonly TextProvider dictionary = new TextProvider(Path.Combine(new VendorSpecifics.Installation("").InstallPath, "language"));
@@ -35,7 +35,7 @@ namespace EchoTrend.Tests
             v.ValueInt = value;
         }
 
-        // Issue 8, job 6: the device trend assistant of a ProTrac device steps through its pages;
+        // The device trend assistant of a ProTrac device steps through its pages;
         // the final page sends the trend settings to the device with the DeviceTrend job.
         [Fact]
         public void DeviceTrendAssistantStepsToItsJob()

@@ -85,7 +85,7 @@ namespace EchoTrend.Tests
             return new CommServiceResult { JobType = CommJob.JobTypes.dynamicValues.ToString(), Success = 1, SpecificData = values }.Serialize();
         }
 
-        // Job 5: while recording, each dynamic values reply adds a row to the DTM trend file; the
+        // While recording, each dynamic values reply adds a row to the DTM trend file; the
         // trend page shows it, saving is not offered without a licence, and the file reads back.
         [Fact]
         public void DtmTrendIsRecordedShownAndReopened()
@@ -140,7 +140,7 @@ namespace EchoTrend.Tests
             Assert.Null(shown);
         }
 
-        // Job 6: the device trend upload leaves the device's trend memory in a file named by the
+        // The device trend upload leaves the device's trend memory in a file named by the
         // job's result; the device trend manager reads it and the trend page shows it.
         [Fact]
         public void DeviceTrendMemoryIsReadAndShown()

@@ -14,7 +14,7 @@ using ZALVAREN.EddDtmSuite.sgControls;
 
 namespace Gui.Tests
 {
-    // The sensor assistants as MainView starts them (issue 8, jobs 3 to 6): AssistentSensorControl picks
+    // The sensor assistants as MainView starts them: AssistentSensorControl picks
     // the navigator from the assistant name; this test plays MainView, answering the actions and comm jobs
     // the pages send and handing the device's results back through CallbackMessage.
     public class SensorAssistantTests : IDisposable
@@ -104,7 +104,7 @@ namespace Gui.Tests
             Assert.Throws<NullReferenceException>(() => start("StartWhateverAssistent", data()));
         }
 
-        // Job 3: the PIN goes to the P3 locking job; a wrong PIN the device refuses is reported and
+        // Locking: the PIN goes to the P3 locking job; a wrong PIN the device refuses is reported and
         // the PIN page stays; the right one locks and ends the assistant.
         [Fact]
         public void LockWithPinReportsWrongPin()
@@ -130,7 +130,7 @@ namespace Gui.Tests
             Assert.Null(result);
         }
 
-        // Job 4: current calibration starts its comm job, the device's replies move it through both
+        // Current calibration starts its comm job, the device's replies move it through both
         // points to the final page, whose "end" closes the job and the assistant.
         [Fact]
         public void CurrentCalibrationRunsItsJob()
@@ -152,7 +152,7 @@ namespace Gui.Tests
             Assert.EndsWith("<calibration action=\"end\"/>", sent[sent.Count - 1]);
         }
 
-        // Job 5: the ProTrac null calibration collects the count rate; the measured counts reach
+        // The ProTrac null calibration collects the count rate; the measured counts reach
         // the final page and the assistant ends.
         [Fact]
         public void NullCalibrationCollectsCounts()
@@ -168,7 +168,7 @@ namespace Gui.Tests
             Assert.True(finished);
         }
 
-        // Job 6: the echo curve storage assistant takes the recording settings (timed interval) and
+        // The echo curve storage assistant takes the recording settings (timed interval) and
         // starts the storage with its job; the device's modification date comes back in the data set.
         [Fact]
         public void EchoCurveStorageSendsItsJob()
