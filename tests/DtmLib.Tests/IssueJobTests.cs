@@ -10,7 +10,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 namespace DtmLib.Tests
 {
     /// <summary>The jobs of the device method library, each through the family class of its context.</summary>
-    public class IssueJobTests
+    public class MethodLibraryJobTests
     {
         private static InstanceVariables data(params string[] idValue)
         {
