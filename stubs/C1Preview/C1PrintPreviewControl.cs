@@ -258,7 +258,6 @@ namespace C1.Win.C1Preview
 		{
 			base.OnPaint(e);
 			var g = e.Graphics;
-			float zoom = Zoom;
 			foreach (var pr in PageRects())
 			{
 				var r = pr.Value;
