@@ -55,7 +55,6 @@ namespace EchoTrend.Tests
             return item.ContentType != null && item.ContentType.ToLower() == "status";
         }
 
-        /// <summary>The reply of the P3 dynamic values job: the k-th trend value is offset + k, each with a valid status.</summary>
         // A DTM trend manager that records and passes each trend it shows to shown.
         private DtmTrendManager recording(DtmContext context, InstanceVariables data, Action<TrendData> shown)
         {
@@ -67,6 +66,7 @@ namespace EchoTrend.Tests
             return manager;
         }
 
+        /// <summary>The reply of the P3 dynamic values job: the k-th trend value is offset + k, each with a valid status.</summary>
         private static string dynamicValues(MvItemInfoList list, double offset)
         {
             XmlDocument doc = new XmlDocument();
