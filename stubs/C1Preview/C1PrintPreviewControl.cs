@@ -1,6 +1,6 @@
 // Stand-in for ComponentOne C1Preview WinForms (C1.Win.C1Preview): the print preview control with
-// its tool bars, preview pane, outline/thumbnail views and text search panel, as used by 046
-// SilPrinter and 048 ViewAndPrint. The pane draws the pages of a C1PrintDocument with
+// its tool bars, preview pane, outline/thumbnail views and text search panel, as used by
+// SilPrinter and ViewAndPrint. The pane draws the pages of a C1PrintDocument with
 // System.Drawing; print and page setup go through System.Drawing.Printing, save through the
 // document's export providers.
 using System;

@@ -1,5 +1,5 @@
 // Stand-in for ComponentOne C1Preview (C1.C1Preview): the render objects, styles and units of the
-// C1PrintDocument model, with only the members that 046 SilPrinter and 048 ViewAndPrint use.
+// C1PrintDocument model, with only the members that 046 SilPrinter and ViewAndPrint use.
 // Each object lays itself out into blocks of drawing operations (Layout.cs) that are paged.
 using System;
 using System.Collections;

@@ -1,5 +1,5 @@
 // Stand-in for ComponentOne C1Preview (C1.C1Preview): RenderTable with its cells, columns, rows and
-// row groups, as used by 046 SilPrinter and 048 ViewAndPrint. Rows are laid out as unsplittable
+// row groups, as used by 046 SilPrinter and ViewAndPrint. Rows are laid out as unsplittable
 // blocks; header row groups repeat on every page the table spans.
 using System.Collections.Generic;
 using System.Drawing;

@@ -1,6 +1,6 @@
 // Stands in for the interop types tlbimp generates from the VB6 callback library CallaVia
 // (and its copy CallaViaKr, built with KR defined): the GUI callback object, its CallbackEvent
-// and the event sink pieces the EventProvider of 028/011 uses. The callback object relays a
+// and the event sink pieces the EventProvider of CallaVia and CallaViaKr uses. The callback object relays a
 // message to whoever listens to CallbackEvent and returns the listener's answer.
 #if KR
 namespace CallaViaKr

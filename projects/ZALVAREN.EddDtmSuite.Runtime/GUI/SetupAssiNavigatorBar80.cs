@@ -4,7 +4,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Text;
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
     /// <summary>
-    /// Setup assistant of the Bar80 pressure devices, built like 027's SetupAssiNavigator:
+    /// Setup assistant of the Bar80 pressure devices, built like SetupAssiNavigator:
     /// device data, then the mounting position correction as last step.
     /// </summary>
     public class SetupAssiNavigatorBar80 : AssiNavigator

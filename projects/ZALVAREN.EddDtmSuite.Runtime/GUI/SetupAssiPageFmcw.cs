@@ -1,7 +1,7 @@
 namespace ZALVAREN.EddDtmSuite.Runtime.GUI
 {
     /// <summary>
-    /// Quick-setup page of the FMCW navigator: 027's setup page with the FMCW navigator's progress.
+    /// Quick-setup page of the FMCW navigator: the setup page with the FMCW navigator's progress.
     /// </summary>
     public class SetupAssiPageFmcw : SetupSelectionPage
     {
