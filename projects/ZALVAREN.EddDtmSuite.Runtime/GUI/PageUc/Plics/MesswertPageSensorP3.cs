@@ -292,13 +292,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
 				for (int row=0; row < mwInfo.Items.Count; row++)
 				{
-					Parameter sensParm = paramList.Items.GetItemByName(((MvItemInfoList)mwInfo.Items[row]).Name);
+					Parameter sensParm = paramList.Items.GetItemByName(mwInfo.Items[row].Name);
 
 					// Rows whose name has no parameter in paramList keep whatever InitTable put
 					// there; the others start as "---" until the first update.
 					if (sensParm!=null)
 					{
-						string newLabel = ((MvItemInfoList)mwInfo.Items[row]).Label;
+						string newLabel = mwInfo.Items[row].Label;
 						pageTab.SetValue(row, newLabel, "---");
 					}
 				}
@@ -372,7 +372,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
 				for (int row=0; row < mwInfo.Items.Count; row++)
 				{
-					XmlElement dynElem1 = (XmlElement)dynNode.SelectSingleNode("DynVal[@name=\"" + ((MvItemInfoList)mwInfo.Items[row]).Name + "\"]");
+					XmlElement dynElem1 = (XmlElement)dynNode.SelectSingleNode("DynVal[@name=\"" + mwInfo.Items[row].Name + "\"]");
 
 					if (dynElem1 != null)
 					{
@@ -389,7 +389,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 							// An empty raw value string still shows the formatted text, but with
 							// no status symbol and no status text.
 							if (valueStr == "")
-								pageTab.SetValue(row, ((MvItemInfoList)mwInfo.Items[row]).Label, dynElem1.GetAttribute("valueStrFm"),  
+								pageTab.SetValue(row, mwInfo.Items[row].Label, dynElem1.GetAttribute("valueStrFm"),  
 									dynElem1.GetAttribute("unitStr"),ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol, "");
 
 							else
@@ -405,7 +405,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 								if (valueStatus == null ) valueStatus = "";
 
 								if (valueStatus == "")
-									pageTab.SetValue(row, ((MvItemInfoList)mwInfo.Items[row]).Label, dynElem1.GetAttribute("valueStrFm"),  
+									pageTab.SetValue(row, mwInfo.Items[row].Label, dynElem1.GetAttribute("valueStrFm"),  
 										dynElem1.GetAttribute("unitStr"),ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol, "");
 								else
 								{
@@ -413,10 +413,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 									// Any nonzero status shows the warning symbol; zero shows
 									// none. Both pass the device status text as the tooltip.
 									if ( status != 0 )
-										pageTab.SetValue(row, ((MvItemInfoList)mwInfo.Items[row]).Label,  
+										pageTab.SetValue(row, mwInfo.Items[row].Label,  
 											dynElem1.GetAttribute("valueStrFm"), dynElem1.GetAttribute("unitStr"),ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.Warning, dtmMethods.GetMvalStatusText(funcArg, valueStatus));
 									else
-										pageTab.SetValue(row, ((MvItemInfoList)mwInfo.Items[row]).Label,  
+										pageTab.SetValue(row, mwInfo.Items[row].Label,  
 											dynElem1.GetAttribute("valueStrFm"), dynElem1.GetAttribute("unitStr"),ZALVAREN.EddDtmSuite.sgControls.MeasValueStatusSymbol.NoSymbol, dtmMethods.GetMvalStatusText(funcArg, valueStatus));
 								}
 							}

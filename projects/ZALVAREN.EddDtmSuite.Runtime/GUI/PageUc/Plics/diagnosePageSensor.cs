@@ -269,15 +269,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                 DiagListItemSensorStatus li = new DiagListItemSensorStatus();
                 // The item name is also used as the page id. The update later finds both the list
                 // item and the page by this name.
-                exList1.AddItem(li, ((MvItemInfoList)mwList.Items[i]).Name);
-                li.LabelText = ((MvItemInfoList)mwList.Items[i]).Label;
+                exList1.AddItem(li, mwList.Items[i].Name);
+                li.LabelText = mwList.Items[i].Label;
                 li.ErrorText = "";
                 li.MessageText = "";
                 li.Width = 100;
 
                 object pageIndex = null;
-                if (((MvItemInfoList)mwList.Items[i]).Name != null)
-                    pageIndex = ows[((MvItemInfoList)mwList.Items[i]).Name];
+                if (mwList.Items[i].Name != null)
+                    pageIndex = ows[mwList.Items[i].Name];
                 if (pageIndex == null)
                     continue;
 
@@ -286,7 +286,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     case 0:// Fehlermeldung
                         li.Symbol = 0;
                         DiagPageInfo oneLinePage = new DiagPageInfo();
-                        this.exList1.AddPage(oneLinePage, ((MvItemInfoList)mwList.Items[i]).Name);
+                        this.exList1.AddPage(oneLinePage, mwList.Items[i].Name);
                         break;
                     case 1:
                     case 2:
@@ -299,7 +299,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     case 9:
                         li.Symbol = 0;
                         DiagPageInfo oneLineP = new DiagPageInfo();
-                        this.exList1.AddPage(oneLineP, ((MvItemInfoList)mwList.Items[i]).Name);
+                        this.exList1.AddPage(oneLineP, mwList.Items[i].Name);
                         break;
                     case 10://Kanäle 
                         li.Symbol = 0;
@@ -324,7 +324,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                                 string label1 = PTPagePresent.GetChannelName(chCounter.ToString(), dictionary);
                                 tabGr0.SetValue(chCount++, label1, "---");
                             }
-                        this.exList1.AddPage(tabGr0, ((MvItemInfoList)mwList.Items[i]).Name);
+                        this.exList1.AddPage(tabGr0, mwList.Items[i].Name);
                         break;
                     case 11:
                     //Nur PA PA OUT2
@@ -353,7 +353,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                             tabGr3.SetValue(RowNr++, dictionary.Text("3510"), "---");
                             tabGr3.SetValue(RowNr++, dictionary.Text("3511"), "---");
                             tabGr3.SetValue(RowNr++, dictionary.Text("3512"), "---");
-                            this.exList1.AddPage(tabGr3, ((MvItemInfoList)mwList.Items[i]).Name);
+                            this.exList1.AddPage(tabGr3, mwList.Items[i].Name);
                         }
                         break;
                     case 14:
@@ -365,13 +365,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         tabGr4.InitTable(2);
                         tabGr4.SetValue(0, dictionary.Text("3854"), "---");
                         tabGr4.SetValue(1, dictionary.Text("1292"), "---");
-                        this.exList1.AddPage(tabGr4, ((MvItemInfoList)mwList.Items[i]).Name);
+                        this.exList1.AddPage(tabGr4, mwList.Items[i].Name);
                         break;
                     case 17:
                     case 18:
                         li.Symbol = 0;
                         DiagPageGrid tabchannel = new DiagPageGrid();
-                        this.exList1.AddPage(tabchannel, ((MvItemInfoList)mwList.Items[i]).Name);
+                        this.exList1.AddPage(tabchannel, mwList.Items[i].Name);
 
                         string[] strGrid = new string[3];
                         strGrid[0] = dictionary.Text("anton_sId_111004_102942");//Channels from SENSORPROM
@@ -383,13 +383,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     case 19: //SENSOR support vendor
                         li.Symbol = 0;
                         DiagPageTableSg tableSup = new DiagPageTableSg();
-                        this.exList1.AddPage(tableSup, ((MvItemInfoList)mwList.Items[i]).Name);
+                        this.exList1.AddPage(tableSup, mwList.Items[i].Name);
                         // The table has one row per peak-value entry. An entry whose parameter is
                         // not found keeps its row but gets no label.
                         tableSup.InitTable(peakValList.Items.Count);
                         for (int i2 = 0; i2 < peakValList.Items.Count; i2++)
                         {
-                            ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Parameter pa = paramList.Items.GetItemByName(((MvItemInfoList)peakValList.Items[i2]).Name);
+                            ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Parameter pa = paramList.Items.GetItemByName(peakValList.Items[i2].Name);
                             if (pa != null)
                             {
                                 string st = dictionary.Text((string)pa.GetPropertyValue("LabelId", 0));
@@ -404,11 +404,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         {
                             li.Symbol = 0;
                             DiagPageTableSg tableSsupTemp = new DiagPageTableSg();
-                            this.exList1.AddPage(tableSsupTemp, ((MvItemInfoList)mwList.Items[i]).Name);
+                            this.exList1.AddPage(tableSsupTemp, mwList.Items[i].Name);
                             tableSsupTemp.InitTable(peakValTempList.Items.Count);
                             for (int i2 = 0; i2 < peakValTempList.Items.Count; i2++)
                             {
-                                ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Parameter pa = paramList.Items.GetItemByName(((MvItemInfoList)peakValTempList.Items[i2]).Name);
+                                ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Parameter pa = paramList.Items.GetItemByName(peakValTempList.Items[i2].Name);
                                 if (pa != null)
                                 {
                                     string st = dictionary.Text((string)pa.GetPropertyValue("LabelId", 0));
@@ -421,11 +421,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     case 21:// SENSOR electronic revision nr.:
                         li.Symbol = 0;
                         DiagPageTableSg tabGr10 = new DiagPageTableSg();
-                        this.exList1.AddPage(tabGr10, ((MvItemInfoList)mwList.Items[i]).Name);
+                        this.exList1.AddPage(tabGr10, mwList.Items[i].Name);
                         tabGr10.InitTable(electronicList.Items.Count);
                         for (int i2 = 0; i2 < electronicList.Items.Count; i2++)
                         {
-                            ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Parameter pa = paramList.Items.GetItemByName(((MvItemInfoList)electronicList.Items[i2]).Name);
+                            ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Parameter pa = paramList.Items.GetItemByName(electronicList.Items[i2].Name);
                             if (pa != null)
                             {
                                 string st = dictionary.Text((string)pa.GetPropertyValue("LabelId", 0));
@@ -437,11 +437,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     case 22:// sensor adjust result
                         li.Symbol = 0;
                         DiagPageTableSg tabAdjustResult = new DiagPageTableSg();
-                        this.exList1.AddPage(tabAdjustResult, ((MvItemInfoList)mwList.Items[i]).Name);
+                        this.exList1.AddPage(tabAdjustResult, mwList.Items[i].Name);
                         tabAdjustResult.InitTable(adjustResultList.Items.Count);
                         for (int i2 = 0; i2 < adjustResultList.Items.Count; i2++)
                         {
-                            ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Parameter pa = paramList.Items.GetItemByName(((MvItemInfoList)adjustResultList.Items[i2]).Name);
+                            ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Parameter pa = paramList.Items.GetItemByName(adjustResultList.Items[i2].Name);
                             if (pa != null)
                             {
                                 string st = dictionary.Text((string)pa.GetPropertyValue("LabelId", 0));
@@ -453,11 +453,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     case 23:// sensor count rate
                         li.Symbol = 0;
                         DiagPageTableSg tabGr12 = new DiagPageTableSg();
-                        this.exList1.AddPage(tabGr12, ((MvItemInfoList)mwList.Items[i]).Name);
+                        this.exList1.AddPage(tabGr12, mwList.Items[i].Name);
                         tabGr12.InitTable(countRateList.Items.Count);
                         for (int i2 = 0; i2 < countRateList.Items.Count; i2++)
                         {
-                            ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Parameter pa = paramList.Items.GetItemByName(((MvItemInfoList)countRateList.Items[i2]).Name);
+                            ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Parameter pa = paramList.Items.GetItemByName(countRateList.Items[i2].Name);
                             if (pa != null)
                             {
                                 string st = dictionary.Text((string)pa.GetPropertyValue("LabelId", 0));
@@ -469,11 +469,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     case 24:// sensor digital input
                         li.Symbol = 0;
                         DiagPageTableSg tabGr13 = new DiagPageTableSg();
-                        this.exList1.AddPage(tabGr13, ((MvItemInfoList)mwList.Items[i]).Name);
+                        this.exList1.AddPage(tabGr13, mwList.Items[i].Name);
                         tabGr13.InitTable(digitalInputList.Items.Count);
                         for (int i2 = 0; i2 < digitalInputList.Items.Count; i2++)
                         {
-                            ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Parameter pa = paramList.Items.GetItemByName(((MvItemInfoList)digitalInputList.Items[i2]).Name);
+                            ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Parameter pa = paramList.Items.GetItemByName(digitalInputList.Items[i2].Name);
                             if (pa != null)
                             {
                                 string st = dictionary.Text((string)pa.GetPropertyValue("LabelId", 0));
@@ -485,7 +485,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     case 25:// DEVICE inormation
                         li.Symbol = 0;
                         DiagPageTableSg tabGr15 = new DiagPageTableSg();
-                        this.exList1.AddPage(tabGr15, ((MvItemInfoList)mwList.Items[i]).Name);
+                        this.exList1.AddPage(tabGr15, mwList.Items[i].Name);
                         //HART and Modbus don't have 'Sensor Electronic Temp'
                         if (mySub.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barRel || mySub.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif || mySub.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barAbs)
                         {
@@ -519,7 +519,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     case 26:
                         li.Symbol = 0;
                         DiagPageTableSg tabGr26 = new DiagPageTableSg();
-                        this.exList1.AddPage(tabGr26, ((MvItemInfoList)mwList.Items[i]).Name);
+                        this.exList1.AddPage(tabGr26, mwList.Items[i].Name);
                         // The eight HART status rows start at 0 until the first cyclic update.
                         tabGr26.InitTable(8);
                         tabGr26.SetValue(0, dictionary.Text("3625"), "0"); //volatile request
@@ -534,7 +534,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     case 27:
                         li.Symbol = 0;
                         DiagPageTableSg tabGr27 = new DiagPageTableSg();
-                        this.exList1.AddPage(tabGr27, ((MvItemInfoList)mwList.Items[i]).Name);
+                        this.exList1.AddPage(tabGr27, mwList.Items[i].Name);
                         tabGr27.InitTable(2);
                         tabGr27.SetValue(0, dictionary.Text("anton_sId_55"), "");
                         tabGr27.SetValue(1, dictionary.Text("anton_sId_57"), "");
@@ -546,11 +546,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         {
                             li.Symbol = 0;
                             DiagPageTableSg tabGr20 = new DiagPageTableSg();
-                            this.exList1.AddPage(tabGr20, ((MvItemInfoList)mwList.Items[i]).Name);
+                            this.exList1.AddPage(tabGr20, mwList.Items[i].Name);
                             tabGr20.InitTable(analogInputList.Items.Count);
                             for (int i2 = 0; i2 < analogInputList.Items.Count; i2++)
                             {
-                                ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Parameter pa = paramList.Items.GetItemByName(((MvItemInfoList)analogInputList.Items[i2]).Name);
+                                ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Parameter pa = paramList.Items.GetItemByName(analogInputList.Items[i2].Name);
                                 if (pa != null)
                                 {
                                     string st = dictionary.Text((string)pa.GetPropertyValue("LabelId", 0));
@@ -562,7 +562,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     case 29://if analog output active message
                         li.Symbol = 0;
                         DiagPageInfo oneLineA = new DiagPageInfo();
-                        this.exList1.AddPage(oneLineA, ((MvItemInfoList)mwList.Items[i]).Name);
+                        this.exList1.AddPage(oneLineA, mwList.Items[i].Name);
                         break;
                     default:
                         break;
@@ -637,8 +637,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             for (int i = 0; i < mwList.Items.Count; i++)
             {
                 object pageIndex = null;
-                if (((MvItemInfoList)mwList.Items[i]).Name != null)
-                    pageIndex = nws[((MvItemInfoList)mwList.Items[i]).Name];
+                if (mwList.Items[i].Name != null)
+                    pageIndex = nws[mwList.Items[i].Name];
                 if (pageIndex == null)
                     continue;
 
@@ -646,10 +646,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                 {
                     case 0://Error message parameter
                         {
-                            DiagListItemSensorStatus listItem = (DiagListItemSensorStatus)exList1.GetListItem(((MvItemInfoList)mwList.Items[i]).Name);
+                            DiagListItemSensorStatus listItem = (DiagListItemSensorStatus)exList1.GetListItem(mwList.Items[i].Name);
                             XmlElement eleDynValue;
-                            eleDynValue = (XmlElement)DynetOnServer.SelectSingleNode("DynVal[@name=\"" + ((MvItemInfoList)mwList.Items[i]).Name + "\"]");
-                            DiagPageInfo DynValLablePg = exList1.pageItems.GetItemByID(((MvItemInfoList)mwList.Items[i]).Name) as DiagPageInfo;
+                            eleDynValue = (XmlElement)DynetOnServer.SelectSingleNode("DynVal[@name=\"" + mwList.Items[i].Name + "\"]");
+                            DiagPageInfo DynValLablePg = exList1.pageItems.GetItemByID(mwList.Items[i].Name) as DiagPageInfo;
                             XmlElement namurEle = (XmlElement)DynetOnServer.SelectSingleNode("DynVal[@name=\"NamurState\"]");
                             string textDetail = "";
                             if (eleDynValue != null)
@@ -719,9 +719,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     case 6://SENSOR temperature
                     case 7://SENSOR sensor current
                         {
-                            DiagListItemSensorStatus li = (DiagListItemSensorStatus)exList1.GetListItem(((MvItemInfoList)mwList.Items[i]).Name);
-                            XmlElement valEle = (XmlElement)DynetOnServer.SelectSingleNode("DynVal[@name=\"" + ((MvItemInfoList)mwList.Items[i]).Name + "\"]");
-                            DiagPageInfo DynValLablePg = exList1.pageItems.GetItemByID(((MvItemInfoList)mwList.Items[i]).Name) as DiagPageInfo;
+                            DiagListItemSensorStatus li = (DiagListItemSensorStatus)exList1.GetListItem(mwList.Items[i].Name);
+                            XmlElement valEle = (XmlElement)DynetOnServer.SelectSingleNode("DynVal[@name=\"" + mwList.Items[i].Name + "\"]");
+                            DiagPageInfo DynValLablePg = exList1.pageItems.GetItemByID(mwList.Items[i].Name) as DiagPageInfo;
 
                             if (valEle != null)
                             {
@@ -751,9 +751,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
                     case 8://Gauge temperature
                         {
-                            DiagListItemSensorStatus li = (DiagListItemSensorStatus)exList1.GetListItem(((MvItemInfoList)mwList.Items[i]).Name);
-                            XmlElement valEle = (XmlElement)DynetOnServer.SelectSingleNode("DynVal[@name=\"" + ((MvItemInfoList)mwList.Items[i]).Name + "\"]");
-                            DiagPageInfo DynValLablePg = exList1.pageItems.GetItemByID(((MvItemInfoList)mwList.Items[i]).Name) as DiagPageInfo;
+                            DiagListItemSensorStatus li = (DiagListItemSensorStatus)exList1.GetListItem(mwList.Items[i].Name);
+                            XmlElement valEle = (XmlElement)DynetOnServer.SelectSingleNode("DynVal[@name=\"" + mwList.Items[i].Name + "\"]");
+                            DiagPageInfo DynValLablePg = exList1.pageItems.GetItemByID(mwList.Items[i].Name) as DiagPageInfo;
 
                             if (valEle != null)
                             {
@@ -790,8 +790,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                                     int pNr = eb + 1;
                                     strNameItem = PTPagePresent.GetChannelParaName(pNr.ToString());
 
-                                    DiagListItemSensorStatus li = (DiagListItemSensorStatus)exList1.GetListItem(((MvItemInfoList)mwList.Items[i]).Name);
-                                    DiagPageTableSg DynValLablePg = (DiagPageTableSg)exList1.pageItems.GetItemByID(((MvItemInfoList)mwList.Items[i]).Name);
+                                    DiagListItemSensorStatus li = (DiagListItemSensorStatus)exList1.GetListItem(mwList.Items[i].Name);
+                                    DiagPageTableSg DynValLablePg = (DiagPageTableSg)exList1.pageItems.GetItemByID(mwList.Items[i].Name);
                                     XmlElement valEle = (XmlElement)DynetOnServer.SelectSingleNode("DynVal[@name=\"" + strNameItem + "\"]");
                                     if (valEle != null)
                                     {
@@ -811,15 +811,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                             string ChNrPa = "";
                             // The output number is taken from the last character of the item name.
                             // For example, "PaOut2" gives "2".
-                            if (((MvItemInfoList)mwList.Items[i]).Name.EndsWith("1"))
+                            if (mwList.Items[i].Name.EndsWith("1"))
                                 ChNr = "1";
-                            if (((MvItemInfoList)mwList.Items[i]).Name.EndsWith("2"))
+                            if (mwList.Items[i].Name.EndsWith("2"))
                                 ChNr = "2";
-                            if (((MvItemInfoList)mwList.Items[i]).Name.EndsWith("3"))
+                            if (mwList.Items[i].Name.EndsWith("3"))
                                 ChNr = "3";
 
-                            DiagListItemSensorStatus li = (DiagListItemSensorStatus)exList1.GetListItem(((MvItemInfoList)mwList.Items[i]).Name);
-                            DiagPageTableSg DynValLablePg = (DiagPageTableSg)exList1.pageItems.GetItemByID(((MvItemInfoList)mwList.Items[i]).Name);
+                            DiagListItemSensorStatus li = (DiagListItemSensorStatus)exList1.GetListItem(mwList.Items[i].Name);
+                            DiagPageTableSg DynValLablePg = (DiagPageTableSg)exList1.pageItems.GetItemByID(mwList.Items[i].Name);
                             XmlElement valEle;
                             ChNrPa = ChNr;
                             //Scintillation sensor
@@ -892,9 +892,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         break;
                     case 13://Additional value 1
                         {
-                            DiagListItemSensorStatus li = (DiagListItemSensorStatus)exList1.GetListItem(((MvItemInfoList)mwList.Items[i]).Name);
-                            XmlElement valEle = (XmlElement)DynetOnServer.SelectSingleNode("DynVal[@name=\"" + ((MvItemInfoList)mwList.Items[i]).Name + "\"]");
-                            DiagPageInfo DynValLablePg = exList1.pageItems.GetItemByID(((MvItemInfoList)mwList.Items[i]).Name) as DiagPageInfo;
+                            DiagListItemSensorStatus li = (DiagListItemSensorStatus)exList1.GetListItem(mwList.Items[i].Name);
+                            XmlElement valEle = (XmlElement)DynetOnServer.SelectSingleNode("DynVal[@name=\"" + mwList.Items[i].Name + "\"]");
+                            DiagPageInfo DynValLablePg = exList1.pageItems.GetItemByID(mwList.Items[i].Name) as DiagPageInfo;
 
                             if (valEle != null)
                             {
@@ -924,15 +924,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     case 16:
                         {
                             string ChNrFF = "";
-                            if (((MvItemInfoList)mwList.Items[i]).Name.EndsWith("1"))
+                            if (mwList.Items[i].Name.EndsWith("1"))
                                 ChNrFF = "1";
-                            if (((MvItemInfoList)mwList.Items[i]).Name.EndsWith("2"))
+                            if (mwList.Items[i].Name.EndsWith("2"))
                                 ChNrFF = "2";
-                            if (((MvItemInfoList)mwList.Items[i]).Name.EndsWith("3"))
+                            if (mwList.Items[i].Name.EndsWith("3"))
                                 ChNrFF = "3";
 
-                            DiagListItemSensorStatus li = (DiagListItemSensorStatus)exList1.GetListItem(((MvItemInfoList)mwList.Items[i]).Name);
-                            DiagPageTableSg DynValLablePg = (DiagPageTableSg)exList1.pageItems.GetItemByID(((MvItemInfoList)mwList.Items[i]).Name);
+                            DiagListItemSensorStatus li = (DiagListItemSensorStatus)exList1.GetListItem(mwList.Items[i].Name);
+                            DiagPageTableSg DynValLablePg = (DiagPageTableSg)exList1.pageItems.GetItemByID(mwList.Items[i].Name);
                             // FF output states are read from "FfOut{n}State" for all three
                             // outputs.
                             XmlElement valEle = (XmlElement)DynetOnServer.SelectSingleNode(string.Format("DynVal[@name=\"FfOut{0}State\"]", ChNrFF));
@@ -961,7 +961,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     case 17://SENSOR channel states
                     case 18://PA state channels
                         {//Information about Channels - exists only once
-                            DiagPageGrid tabGrid = (DiagPageGrid)exList1.pageItems.GetItemByID(((MvItemInfoList)mwList.Items[i]).Name);
+                            DiagPageGrid tabGrid = (DiagPageGrid)exList1.pageItems.GetItemByID(mwList.Items[i].Name);
                             // Rows are keyed by channel number, so repeated updates write to the
                             // same row for each channel.
                             for (int eb = 0; eb < 10; eb++)
@@ -984,14 +984,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     case 19://SENSOR Support level vendor
                         for (int i2 = 0; i2 < peakValList.Items.Count; i2++)
                         {
-                            DiagPageTableSg tableSup = (DiagPageTableSg)exList1.pageItems.GetItemByID(((MvItemInfoList)mwList.Items[i]).Name);
+                            DiagPageTableSg tableSup = (DiagPageTableSg)exList1.pageItems.GetItemByID(mwList.Items[i].Name);
                             // The min and max time entries are read from devData and formatted as
                             // time text. All other peak entries come from the cyclic values.
-                            if (((MvItemInfoList)peakValList.Items[i2]).Name == "PeakMeasValMaxTime" || (((MvItemInfoList)peakValList.Items[i2]).Name == "PeakMeasValMinTime"))
-                                tableSup.SetValue(i2, PTPagePresent.PeakValTimeStr(devData.GetVariable(((MvItemInfoList)peakValList.Items[i2]).Name).ValueStr));
+                            if (peakValList.Items[i2].Name == "PeakMeasValMaxTime" || (peakValList.Items[i2].Name == "PeakMeasValMinTime"))
+                                tableSup.SetValue(i2, PTPagePresent.PeakValTimeStr(devData.GetVariable(peakValList.Items[i2].Name).ValueStr));
                             else
                             {
-                                XmlElement valEle = (XmlElement)DynetOnServer.SelectSingleNode("DynVal[@name=\"" + ((MvItemInfoList)peakValList.Items[i2]).Name + "\"]");
+                                XmlElement valEle = (XmlElement)DynetOnServer.SelectSingleNode("DynVal[@name=\"" + peakValList.Items[i2].Name + "\"]");
                                 if (valEle != null)
                                     if (valEle.GetAttribute("valueStr") != "")
                                         tableSup.SetValue(i2, valEle.GetAttribute("valueStrFm") + " " + valEle.GetAttribute("unitStr"));
@@ -1008,14 +1008,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                             break;
                         for (int i2 = 0; i2 < peakValTempList.Items.Count; i2++)
                         {
-                            DiagPageTableSg tableSsupTemp = (DiagPageTableSg)exList1.pageItems.GetItemByID(((MvItemInfoList)mwList.Items[i]).Name);
+                            DiagPageTableSg tableSsupTemp = (DiagPageTableSg)exList1.pageItems.GetItemByID(mwList.Items[i].Name);
                             // The time entries come from the device data through PeakValTimeStr,
                             // not from the cyclic DynVal set.
-                            if (((MvItemInfoList)peakValTempList.Items[i2]).Name == "PeakTempValMaxTime" || (((MvItemInfoList)peakValTempList.Items[i2]).Name == "PeakTempValMinTime"))
-                                tableSsupTemp.SetValue(i2, PTPagePresent.PeakValTimeStr(devData.GetVariable(((MvItemInfoList)peakValTempList.Items[i2]).Name).ValueStr));
+                            if (peakValTempList.Items[i2].Name == "PeakTempValMaxTime" || (peakValTempList.Items[i2].Name == "PeakTempValMinTime"))
+                                tableSsupTemp.SetValue(i2, PTPagePresent.PeakValTimeStr(devData.GetVariable(peakValTempList.Items[i2].Name).ValueStr));
                             else
                             {
-                                XmlElement valEle = (XmlElement)DynetOnServer.SelectSingleNode("DynVal[@name=\"" + ((MvItemInfoList)peakValTempList.Items[i2]).Name + "\"]");
+                                XmlElement valEle = (XmlElement)DynetOnServer.SelectSingleNode("DynVal[@name=\"" + peakValTempList.Items[i2].Name + "\"]");
                                 if (valEle != null)
                                     if (valEle.GetAttribute("valueStr") != "")
                                         if (double.Parse(valEle.GetAttribute("valueStr")) < 10000)
@@ -1031,7 +1031,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         }
                         break;
                     case 21: //DEVICE information
-                        DiagPageTableSg tabGr15 = (DiagPageTableSg)exList1.pageItems.GetItemByID(((MvItemInfoList)mwList.Items[i]).Name);
+                        DiagPageTableSg tabGr15 = (DiagPageTableSg)exList1.pageItems.GetItemByID(mwList.Items[i].Name);
                         // Name, serial number and firmware are refreshed on each cycle, replacing
                         // the initial blank values.
                         tabGr15.SetValue(0, dictionary.Text("31360"), methArgContext.Variables.GetVariable("DeviceName").ValueStr);
@@ -1070,7 +1070,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                             else
                                 strTaCoDeSt = "---";
 
-                            DiagPageTableSg tabGr24 = (DiagPageTableSg)exList1.pageItems.GetItemByID(((MvItemInfoList)mwList.Items[i]).Name);
+                            DiagPageTableSg tabGr24 = (DiagPageTableSg)exList1.pageItems.GetItemByID(mwList.Items[i].Name);
                             // The byte is decoded only when a formatted value was read. Otherwise
                             // all eight rows show "---".
                             if (strTaCoDeSt != "---")
@@ -1095,7 +1095,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         break;
                     case 23://Totalizer
                         {
-                            DiagPageTableSg DynValLablePg = (DiagPageTableSg)exList1.pageItems.GetItemByID(((MvItemInfoList)mwList.Items[i]).Name);
+                            DiagPageTableSg DynValLablePg = (DiagPageTableSg)exList1.pageItems.GetItemByID(mwList.Items[i].Name);
                             XmlElement val1Ele = (XmlElement)DynetOnServer.SelectSingleNode("DynVal[@name=\"TotalizerComplete\"]");
                             DynValLablePg.SetValue(0, dictionary.Text("anton_sId_55"), val1Ele.GetAttribute("valueStrFm") + " " + val1Ele.GetAttribute("unitStr"));
                             XmlElement val2Ele = (XmlElement)DynetOnServer.SelectSingleNode("DynVal[@name=\"TotalizerPart\"]");
@@ -1106,7 +1106,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     case 24:
                         {
                             int intTmp = 0;
-                            DiagPageTableSg tableSsupTemp = (DiagPageTableSg)exList1.pageItems.GetItemByID(((MvItemInfoList)mwList.Items[i]).Name);
+                            DiagPageTableSg tableSsupTemp = (DiagPageTableSg)exList1.pageItems.GetItemByID(mwList.Items[i].Name);
                             XmlElement valDeltaIEle = (XmlElement)DynetOnServer.SelectSingleNode("DynVal[@name=\"DeltaI\"]");
                             // DeltaI is always row 0. The rows after it depend on the application
                             // type, so their number varies.
@@ -1151,7 +1151,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         break;
                     case 25:
                         {
-                            DiagPageTableSg DynValLablePg = (DiagPageTableSg)exList1.pageItems.GetItemByID(((MvItemInfoList)mwList.Items[i]).Name);
+                            DiagPageTableSg DynValLablePg = (DiagPageTableSg)exList1.pageItems.GetItemByID(mwList.Items[i].Name);
                             XmlElement val1Ele = (XmlElement)DynetOnServer.SelectSingleNode("DynVal[@name=\"CountRatePMT\"]");
                             DynValLablePg.SetValue(0, dictionary.Text("anton_sId_345"), val1Ele.GetAttribute("valueStrFm") + " " + val1Ele.GetAttribute("unitStr"));
                             XmlElement val2Ele = (XmlElement)DynetOnServer.SelectSingleNode("DynVal[@name=\"DecayCompensationFactor\"]");
@@ -1164,7 +1164,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     case 26:
                         {
                             int intTmp = 0;
-                            DiagPageTableSg DynValLablePg = (DiagPageTableSg)exList1.pageItems.GetItemByID(((MvItemInfoList)mwList.Items[i]).Name);
+                            DiagPageTableSg DynValLablePg = (DiagPageTableSg)exList1.pageItems.GetItemByID(mwList.Items[i].Name);
                             PTPagePresent = new ProTracFunctions();
                             // The frequency and switching branches can both add rows. Row numbers
                             // run on from one branch to the next.
@@ -1212,7 +1212,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                             if (analogInputList == null)
                                 break;
                             int intTmp = 0;
-                            DiagPageTableSg DynValLablePg = (DiagPageTableSg)exList1.pageItems.GetItemByID(((MvItemInfoList)mwList.Items[i]).Name);
+                            DiagPageTableSg DynValLablePg = (DiagPageTableSg)exList1.pageItems.GetItemByID(mwList.Items[i].Name);
                             // The analog input value is always the first row. Optional
                             // temperature, speed, flow and moisture rows follow in that order when
                             // visible.
@@ -1245,7 +1245,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         break;
                     case 28:
                         {
-                            DiagPageInfo oneLine = exList1.pageItems.GetItemByID(((MvItemInfoList)mwList.Items[i]).Name) as DiagPageInfo;
+                            DiagPageInfo oneLine = exList1.pageItems.GetItemByID(mwList.Items[i].Name) as DiagPageInfo;
                             string strM = dictionary.Text("anton_sId_120619_090649");
                             // A CurrentOutputActive of 1 selects the active message. Any other
                             // value selects the other message.
@@ -1256,7 +1256,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         break;
                     case 29://readout of  measured values
                         {
-                            DiagPageTableSg DynValLablePg = (DiagPageTableSg)exList1.pageItems.GetItemByID(((MvItemInfoList)mwList.Items[i]).Name);
+                            DiagPageTableSg DynValLablePg = (DiagPageTableSg)exList1.pageItems.GetItemByID(mwList.Items[i].Name);
                             XmlElement val1Ele = (XmlElement)DynetOnServer.SelectSingleNode("DynVal[@name=\"GaugeTemperature\"]");
                             DynValLablePg.SetValue(0, val1Ele.GetAttribute("valueStrFm") + " " + val1Ele.GetAttribute("unitStr"));
                             // The calibration voltage comes from device data using the parameter's

@@ -222,7 +222,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         break;
 
                     case "MeasValues":
-                        MvItemInfoList measValues = (MvItemInfoList)this.mwList.Blocks[i];
+                        MvItemInfoList measValues = this.mwList.Blocks[i];
                         item.Symbol = (int)DiagListItemSensorStatus.SymbolTypes.NOCOMM;
                         pageTab = new DiagPageTableSg2();
                         this.exList1.AddPage(pageTab, this.mwList.Blocks[i].Name);
@@ -367,12 +367,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     case "InterfaceMeasValues":
                     case "OutputMeasValues":
                     case "AdditionalMeasValues":
-                        MvItemInfoList mvBlock = (MvItemInfoList)this.mwList.Blocks[i];
+                        MvItemInfoList mvBlock = this.mwList.Blocks[i];
                         DiagPageTableSg2 tabSg = (DiagPageTableSg2)exList1.pageItems.GetItemByID(mvBlock.Name);
 
                         for (int j = 0; j < mvBlock.Items.Count; j++)
                         {
-                            element = (XmlElement)dynValues.SelectSingleNode("DynVal[@name=\"" + ((MvItemInfoList)mvBlock.Items[j]).Name + "\"]");
+                            element = (XmlElement)dynValues.SelectSingleNode("DynVal[@name=\"" + mvBlock.Items[j].Name + "\"]");
                             if (element != null)
                             {
                                 string value = "";
@@ -383,11 +383,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                                 // the raw value.
                                 if ((busType == "PB") || (busType == "FF"))
                                     value = DocumentationUtil.FormattedVariableValue(
-                                        args.Variables.GetVariable(((MvItemInfoList)mvBlock.Items[j]).Name),
-                                        args.Context, args.Variables, paramList.Items.GetItemByName(((MvItemInfoList)mvBlock.Items[j]).Name), 
+                                        args.Variables.GetVariable(mvBlock.Items[j].Name),
+                                        args.Context, args.Variables, paramList.Items.GetItemByName(mvBlock.Items[j].Name), 
                                         args.Dictionary, 0, "");
                                 else
-                                    value = cFunc.GetMvalStatusText(args, args.Variables.GetVariable(((MvItemInfoList)mvBlock.Items[j]).Name).ValueStr);
+                                    value = cFunc.GetMvalStatusText(args, args.Variables.GetVariable(mvBlock.Items[j].Name).ValueStr);
                                 
                                 // An empty formatted result is shown as "---" so the row never
                                 // looks blank.
@@ -536,7 +536,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         {
                             for (int j = 0; j < mwList.Blocks[i].Items.Count; j++)
                             {
-                                if (((MvItemInfoList)mwList.Blocks[i].Items[j]).Name == "NoiseDetectionInfo")
+                                if (mwList.Blocks[i].Items[j].Name == "NoiseDetectionInfo")
                                 {
                                     // The noise level is shown only while detection is active.
                                     // Otherwise the row gets a fixed text.
@@ -551,12 +551,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                                             validNoiseResult = (validity.GetAttribute("valueStr") == "1");
                                         if (validNoiseResult)
                                         { 
-                                            tabSg.SetValue(j, ((MvItemInfoList)mwList.Blocks[i].Items[j]).Label,
+                                            tabSg.SetValue(j, mwList.Blocks[i].Items[j].Label,
                                                 element.GetAttribute("valueStrFm") + " " + element.GetAttribute("unitStr"));
                                         }
                                         else
                                         {
-                                            tabSg.SetValue(j, ((MvItemInfoList)mwList.Blocks[i].Items[j]).Label,
+                                            tabSg.SetValue(j, mwList.Blocks[i].Items[j].Label,
                                                 element.GetAttribute("valueStrFm") + " " + element.GetAttribute("unitStr") + " " + dictionary.Text("1271"));
                                         }
                                     }
@@ -568,9 +568,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                                     // is skipped for it.
                                     continue;
                                 }
-                                element = (XmlElement)dynValues.SelectSingleNode("DynVal[@name=\"" + ((MvItemInfoList)mwList.Blocks[i].Items[j]).Name + "\"]");
+                                element = (XmlElement)dynValues.SelectSingleNode("DynVal[@name=\"" + mwList.Blocks[i].Items[j].Name + "\"]");
                                                                 
-                                tabSg.SetValue(j, ((MvItemInfoList)mwList.Blocks[i].Items[j]).Label,
+                                tabSg.SetValue(j, mwList.Blocks[i].Items[j].Label,
                                     element.GetAttribute("valueStrFm") + " " + element.GetAttribute("unitStr"));
                             }
                         }
@@ -584,7 +584,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         {
                             for (int j = 0; j < mwList.Blocks[i].Items.Count; j++)
                             {
-                                element = (XmlElement)dynValues.SelectSingleNode("DynVal[@name=\"" + ((MvItemInfoList)mwList.Blocks[i].Items[j]).Name + "\"]");
+                                element = (XmlElement)dynValues.SelectSingleNode("DynVal[@name=\"" + mwList.Blocks[i].Items[j].Name + "\"]");
                                 if (element != null)
                                     if (element.GetAttribute("valueStr") != "")
                                         pageTab2.SetValue(j, element.GetAttribute("valueStrFm") + " " + element.GetAttribute("unitStr"));
