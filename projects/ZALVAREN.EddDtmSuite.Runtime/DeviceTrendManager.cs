@@ -162,7 +162,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				if (context.Plattform == "P3")
 					srValue = dictionary.Text("axel_sId_312");
 
-				DialogResult dialogResult = context.SpecificFunctionContext.FdtMessageBox(srValue, dictionary.Text("35"), (MessageBoxButtons)MessageBoxButtons.YesNoCancel, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
+				DialogResult dialogResult = context.SpecificFunctionContext.FdtMessageBox(srValue, dictionary.Text("35"), MessageBoxButtons.YesNoCancel, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
 				if (dialogResult == DialogResult.Yes)
 				{
 					resultOfSaveDlgs = this.SaveFileAs();
@@ -306,7 +306,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				if (context.Plattform == "P3")
 					srValue = dictionary.Text("axel_sId_312");
 
-				DialogResult dialogResult = context.SpecificFunctionContext.FdtMessageBox(srValue, dictionary.Text("35"), (MessageBoxButtons)MessageBoxButtons.YesNoCancel, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
+				DialogResult dialogResult = context.SpecificFunctionContext.FdtMessageBox(srValue, dictionary.Text("35"), MessageBoxButtons.YesNoCancel, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
 				if (dialogResult == DialogResult.Yes)
 				{
 					resultOfSaveDlgs = SaveFileAs();

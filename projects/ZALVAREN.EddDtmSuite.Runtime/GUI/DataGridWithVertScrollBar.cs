@@ -362,7 +362,7 @@ public class DataGridWithVertScrollBar : DataGrid, IMessageFilter
 								}	
 								// Example: with a group row (15) and text 13.2 high this gives 15
 								// + 14 + 2 = 31; the tallest column sets the header height.
-								int iTempCaptionHeight = (int)iHeigherCaption + (int)(size.Height + 1.5) + 2;
+								int iTempCaptionHeight = iHeigherCaption + (int)(size.Height + 1.5) + 2;
 								if(iTempCaptionHeight > iCaptionHeight) iCaptionHeight = iTempCaptionHeight;
 								if(CaptionVisible)
 									e.Graphics.DrawString(sActualCaption, Font, new System.Drawing.SolidBrush(ForeColor), 

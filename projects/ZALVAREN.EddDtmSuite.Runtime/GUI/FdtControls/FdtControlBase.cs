@@ -223,7 +223,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 						context			= DtmContext.DeSerialize(sContext);
 						// FunctionCall is not part of the serialized context; it is looked up
 						// again from the function namespace.
-						context.FunctionCall		= (IFunctionCall)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
+						context.FunctionCall		= DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 				
 					}
 					catch(System.Exception exc)
@@ -332,7 +332,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
           // because it is never serialized.
           oldContext = context;
           context = DtmContext.DeSerialize(messageData);
-          context.FunctionCall = (IFunctionCall)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
+          context.FunctionCall = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 
           context.SpecificFunctionContext.FdtContainer = oldContext.SpecificFunctionContext.FdtContainer;
           //*******************************************************************

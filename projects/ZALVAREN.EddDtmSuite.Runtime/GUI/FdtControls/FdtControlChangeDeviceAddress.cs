@@ -517,7 +517,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
                 // Callbacks from other job types, other owners or unfinished jobs are dropped, so
                 // only the final result of this control's own address job moves the state machine.
-                if (result.JobType != ((CommJob.JobTypes)CommJob.JobTypes.changeDeviceAddress).ToString())
+                if (result.JobType != CommJob.JobTypes.changeDeviceAddress.ToString())
                 {
                     return;
                 }

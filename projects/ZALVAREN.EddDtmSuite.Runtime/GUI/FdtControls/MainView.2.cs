@@ -94,7 +94,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                     context = dc;
                     // The function set depends on the namespace of the new context, so it is
                     // resolved again after the replacement.
-                    context.FunctionCall = (ZALVAREN.EddDtmSuite.Runtime.IFunctionCall)ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
+                    context.FunctionCall = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
                     
                     loadTreeData(context.DeviceTypeId);
                     loadDeviceData();

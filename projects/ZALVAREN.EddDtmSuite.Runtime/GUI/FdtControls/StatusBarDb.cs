@@ -630,7 +630,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 				sbdevent.Graphics.FillRectangle(brush, sbdevent.Bounds);
 
 				// Get icon
-				System.Drawing.Icon icon = this.Panels[(int)sbdevent.Index].Icon;
+				System.Drawing.Icon icon = this.Panels[sbdevent.Index].Icon;
 
 				// Draw optional icon.
 				if (icon != null)
@@ -638,7 +638,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 					sbdevent.Graphics.DrawIcon(icon, sbdevent.Bounds.X + 1, sbdevent.Bounds.Y + 1);
 
 				// Get text
-				String text = this.Panels[(int)sbdevent.Index].Text;
+				String text = this.Panels[sbdevent.Index].Text;
 
 				// Draw will the panel text
 				if (text != "")

@@ -380,7 +380,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 					// Namur image index 0..4 comes from DeviceNamur. Index 5 is reserved for
 					// parameter-change rows.
 					if (col.EventNamur >= 0 && col.DeviceNamur <= 4)
-						EventTable.SetCellImage(rowcnt, 0, (Image)this.imageListNamur.Images[(int)col.DeviceNamur]);
+						EventTable.SetCellImage(rowcnt, 0, this.imageListNamur.Images[(int)col.DeviceNamur]);
 					
 					EventTable[rowcnt, 1] = col.EventDateTimeString;
 					EventTable[rowcnt, 2] = col.EventTypeString(arg);
@@ -408,7 +408,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 					EventTable.Rows.Add();
 					EventTable[rowcnt, 0] = "";
 					EventHistoryParameterItem col = evh[i] as EventHistoryParameterItem;
-					EventTable.SetCellImage(rowcnt, 0, (Image)this.imageListNamur.Images[5]);
+					EventTable.SetCellImage(rowcnt, 0, this.imageListNamur.Images[5]);
 					EventTable[rowcnt, 1] = col.EventDateTimeString;
 					EventTable[rowcnt, 2] = dictionary.Text("dev2_sId_487");
 					// Each BusId maps to one of several text groups. Any value not listed falls

@@ -212,7 +212,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                     // Buttons run their Function through actionFunction and take no
                     // PostEditAction.
                     case PageElement.InputFieldType.Button:        // Button, PostEditAction ignoriert!!!
-                        actionFunction((string)edf.Function, devData, true);
+                        actionFunction(edf.Function, devData, true);
                         break;
 
                     case PageElement.InputFieldType.Label:
@@ -789,7 +789,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                             {
                                 ElementProperty ep = param.PropertyList.GetItemByName("ListFunction");
                                 if (ep != null)
-                                    tb.CurrentValue = DocumentationUtil.FormattedVariableValue ((string) (edf.ID), context, devData, param, dictionary, blockNo);
+                                    tb.CurrentValue = DocumentationUtil.FormattedVariableValue (edf.ID, context, devData, param, dictionary, blockNo);
                                 else if ((validVar != null) && edf != currentEdf)
                                 {
                                     // A ZeroTerminatedString value of 0 shows the raw string with

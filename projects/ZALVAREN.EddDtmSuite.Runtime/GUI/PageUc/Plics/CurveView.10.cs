@@ -791,7 +791,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
       if (Visible)
       {
         int iX = iOffPanelBitmapLeft;
-        int iWidth = (int)DisplayRectangle.Width + iOffPanelBitmapWidth;
+        int iWidth = DisplayRectangle.Width + iOffPanelBitmapWidth;
         int iXxx = iX + iWidth;
         int iY = iOffPanelBitmapTop;
         int iHeight = DisplayRectangle.Height + iOffPanelBitmapHeight;

@@ -469,7 +469,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         if (f_tanksepmindist > 0)
                         {
                             // This position is scaled to chartWidth, as the other markers are.
-                            iTankSepNull = (int)(((f_tanksepmindist - fStartXShow) / ((float)fEndXShow - (float)fStartXShow) * (float)chartWidth)) ;
+                            iTankSepNull = (int)(((f_tanksepmindist - fStartXShow) / (fEndXShow - fStartXShow) * (float)chartWidth)) ;
 
                             if (iTankSepNull > 0)
                             {

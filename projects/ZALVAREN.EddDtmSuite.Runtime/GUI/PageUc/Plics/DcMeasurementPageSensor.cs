@@ -70,7 +70,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 		{
 			SetHeader(dictionary.Text(pg.HeaderId), dictionary.Text(pg.HeaderInfoId));
 			sgDcLevel.Label = dictionary.Text("jdoe_sId_235");
-			sgDcLevel.CurrentUnit = new UnitList(context.TypeData.UnitTableSelection).Unit((int)devData.GetVariable("DeviceUnit").ValueInt);
+			sgDcLevel.CurrentUnit = new UnitList(context.TypeData.UnitTableSelection).Unit(devData.GetVariable("DeviceUnit").ValueInt);
 			sgCmdStart.ButtonText = dictionary.Text("jdoe_sId_235");
 			// The input is enabled by the first measured values, which propose the level.
 			sgDcLevel.Enabled = false;

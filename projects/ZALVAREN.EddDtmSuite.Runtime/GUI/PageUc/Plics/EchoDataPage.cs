@@ -303,7 +303,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                 // The bar width scales linearly with progress: with a 119-pixel clip and progress
                 // 50, the bar is 59 pixels wide. Both bar and text use the clip rectangle, so a
                 // partial repaint is drawn relative to the invalidated area.
-                Rectangle recArea = new Rectangle(0, 0, (int)((e.ClipRectangle.Size.Width * progress) / 100), e.ClipRectangle.Size.Height);
+                Rectangle recArea = new Rectangle(0, 0, (e.ClipRectangle.Size.Width * progress) / 100, e.ClipRectangle.Size.Height);
                 Brush brushProgress = new SolidBrush(Color.Yellow);
                 e.Graphics.FillRectangle(brushProgress, recArea);
             }
