@@ -134,7 +134,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
                     // Only pressure test progress is passed on to the assistant.
                     if (assistent != null && progressInfo.JobType == CommJob.JobTypes.currentOutputCalibration)
-                        assistent.CallbackMessage(messageType, (object)progressInfo);
+                        assistent.CallbackMessage(messageType, progressInfo);
                 }
                 else
                 {
@@ -659,7 +659,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                 }
 
                                 if (assistent != null)
-                                    assistent.CallbackMessage(messageType, (object)asyncResult);
+                                    assistent.CallbackMessage(messageType, asyncResult);
 
                                 if (asyncResult.JobType == CommJob.JobTypes.dynamicValues.ToString())
                                 {
@@ -946,7 +946,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                             setLockMode();
                         }
                         if (assistent != null)
-                            assistent.CallbackMessage(messageType, (object)asyncResult);
+                            assistent.CallbackMessage(messageType, asyncResult);
 
                         break;
 

@@ -56,11 +56,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
                     bOnlineDataRequired = true;
 
                 blockType = InstanceVariables.StringToBlockTypes(
-                    (string)parameterDef.GetPropertyValue("BlockType", (DtmContext)null,
-                    (InstanceVariables)null, (TextProvider)null, "", 0, (object)"none"));
+                    (string)parameterDef.GetPropertyValue("BlockType", null,
+                    null, null, "", 0, "none"));
             }
 
-            blockType = InstanceVariables.StringToBlockTypes((string)parameterDef.GetPropertyValue("BlockType", (DtmContext)null, (InstanceVariables)null, (TextProvider)null, "", 0, (object)"none"));
+            blockType = InstanceVariables.StringToBlockTypes((string)parameterDef.GetPropertyValue("BlockType", null, null, null, "", 0, "none"));
 
             // version stays 0 when there is no FirmwareVersion variable. IsEnabled passes it to
             // CheckVersion.
@@ -190,10 +190,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
             UnitList unitList = dtmMethodsBase.GetUnitList(dtmMethodArgument);
             // UnitCode defaults to -1. When the unit list yields "" for the code, the Unit text
             // property is used.
-            string unit = unitList.Unit((int)parameterDef.GetPropertyValue("UnitCode", context, devData, dictionary, blockType.ToString(), blockNo, (object)(-1)));
+            string unit = unitList.Unit((int)parameterDef.GetPropertyValue("UnitCode", context, devData, dictionary, blockType.ToString(), blockNo, -1));
 
             if (unit == "")
-                unit = (string)parameterDef.GetPropertyValue("Unit", context, devData, dictionary, blockType.ToString(), blockNo, (object)"");
+                unit = (string)parameterDef.GetPropertyValue("Unit", context, devData, dictionary, blockType.ToString(), blockNo, "");
 
             return (unit);
         }
