@@ -100,7 +100,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		/// The last connection state seen, so autostart and the offline break run only on a change
 		/// of state and not on every SetEnv call.
 		/// </summary>
-		protected DtmContext.ConnectionStates lastState = (DtmContext.ConnectionStates)0;
+		protected DtmContext.ConnectionStates lastState = DtmContext.ConnectionStates.Disconnected;
 		
 		/// <summary>
 		/// Number of measured values that the current flat layout was built from. When a later list
@@ -120,7 +120,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             bRecordOn = false;
             bEmptyFile = true;
             bLoadUnits = true;
-            lastState = 0;
+            lastState = DtmContext.ConnectionStates.Disconnected;
             iNrOfMeasValues = 0;
             ServiceRecordActive = false;
 		}
