@@ -454,7 +454,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 			// Nothing happens if the device has no "ApprovalSensLin" parameter.
 			if(null != devData.GetVariable(parNameSensLinState))
 			{
-				bool flag = false;
+				bool valueWritten = false;
                 // The active value is 128 on platform "P3" and 1 on other platforms. Inactive is 0
                 // everywhere. A write happens only when the stored value differs.
                 if (context.Plattform == "P3")
@@ -465,7 +465,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                         {
                             devData.GetVariable(parNameSensLinState).ValueInt = 128;
                             devData.GetVariable(parNameSensLinState).SetOfflineChanged();
-                            flag = true;
+                            valueWritten = true;
                         }
                     }
                     else
@@ -474,7 +474,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                         {
                             devData.GetVariable(parNameSensLinState).ValueInt = 0;
                             devData.GetVariable(parNameSensLinState).SetOfflineChanged();
-                            flag = true;
+                            valueWritten = true;
                         }
                     }
                 }
@@ -486,7 +486,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                         {
                             devData.GetVariable(parNameSensLinState).ValueInt = 1;
                             devData.GetVariable(parNameSensLinState).SetOfflineChanged();
-                            flag = true;
+                            valueWritten = true;
                         }
                     }
                     else
@@ -495,13 +495,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
                         {
                             devData.GetVariable(parNameSensLinState).ValueInt = 0;
                             devData.GetVariable(parNameSensLinState).SetOfflineChanged();
-                            flag = true;
+                            valueWritten = true;
                         }
                     }
                 }
 				// The change is reported only when a value was actually written, and pictureBox2
 				// marks the pending change.
-				if(flag)
+				if(valueWritten)
 				{
 					OnParameterChanged(false);
 					this.pictureBox2.Visible=true;

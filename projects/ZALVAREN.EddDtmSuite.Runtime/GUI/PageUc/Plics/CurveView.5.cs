@@ -233,25 +233,25 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                                 iX1 = iXSwap;
                             }
 
-                            // i2 ends up as the left pixel and i1 as the right pixel, both clamped
-                            // to 0..width-1. The fill is inclusive, so its width is i1 - i2 + 1,
+                            // iLeft ends up as the left pixel and iRight as the right pixel, both clamped
+                            // to 0..width-1. The fill is inclusive, so its width is iRight - iLeft + 1,
                             // and the band is drawn only when it spans more than one pixel.
-                            int i1 = 0;
-                            int i2 = this.panelBitmap.Width - 1;
+                            int iRight = 0;
+                            int iLeft = this.panelBitmap.Width - 1;
 
                             if (iX2 > 0)
                                 if (iX2 < this.panelBitmap.Width - 1)
-                                    i1 = iX2;
-                                else i1 = this.panelBitmap.Width - 1;
+                                    iRight = iX2;
+                                else iRight = this.panelBitmap.Width - 1;
 
                             if (iX1 < this.panelBitmap.Width - 1)
                                 if (iX1 > 0)
-                                    i2 = iX1;
-                                else i2 = 0;
+                                    iLeft = iX1;
+                                else iLeft = 0;
 
-                            if (i2 < i1)
+                            if (iLeft < iRight)
                                 g.FillRectangle(new SolidBrush(Color.FromArgb(75, 0, 255, 0)),
-                                    i2, 0, i1 - i2 + 1, this.panelBitmap.Height);
+                                    iLeft, 0, iRight - iLeft + 1, this.panelBitmap.Height);
                         }
 
                         if ((fSepFocMin > 0) || (fSepFocMax > 0))
@@ -268,22 +268,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                                 iX1 = iXSwap;
                             }
 
-                            int i1 = 0;
-                            int i2 = this.panelBitmap.Width - 1;
+                            int iRight = 0;
+                            int iLeft = this.panelBitmap.Width - 1;
 
                             if (iX2 > 0)
                                 if (iX2 < this.panelBitmap.Width - 1)
-                                    i1 = iX2;
-                                else i1 = this.panelBitmap.Width - 1;
+                                    iRight = iX2;
+                                else iRight = this.panelBitmap.Width - 1;
 
                             if (iX1 < this.panelBitmap.Width - 1)
                                 if (iX1 > 0)
-                                    i2 = iX1;
-                                else i2 = 0;
+                                    iLeft = iX1;
+                                else iLeft = 0;
 
-                            if (i2 < i1)
+                            if (iLeft < iRight)
                                 g.FillRectangle(new SolidBrush(Color.FromArgb(75, 0, 255, 0)),
-                                    i2, 0, i1 - i2 + 1, this.panelBitmap.Height);
+                                    iLeft, 0, iRight - iLeft + 1, this.panelBitmap.Height);
                         }
                     }
 
