@@ -86,8 +86,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		/// <returns></returns>
 		public virtual bool GetTrendCurve(out TrendData trendData)
 		{
-			bool result = trendFile.GetValue(out trendData);
-			return result;
+			return trendFile.GetValue(out trendData);
 		}
 
 		/// <summary>
@@ -190,8 +189,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 		public string GetFilename()
 		{
-            string result = this.trendFile.Filename + this.trendFile.Fileext;
-			return result;
+			return this.trendFile.Filename + this.trendFile.Fileext;
 		}
 
 		public virtual bool IsTemporaryFile()

@@ -383,8 +383,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.FdtInterface
         {
             try
             {
-                IFdtActiveX2 idTX2 = (IFdtActiveX2)context.SpecificFunctionContext.FdtContainer;
-                return idTX2;
+                return (IFdtActiveX2)context.SpecificFunctionContext.FdtContainer;
             }
             catch
             {

@@ -316,8 +316,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 
         protected InstanceVariables GetOnlineDeviceData()
         {
-            InstanceVariables d = host.GetOnlineDeviceData();
-            return d;
+            return host.GetOnlineDeviceData();
         }
 
         protected void onAsyncActionFinished(object sender, bool success)

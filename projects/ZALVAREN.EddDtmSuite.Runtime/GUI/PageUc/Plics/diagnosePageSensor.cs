@@ -1287,8 +1287,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
             // Builds a fixed-decimal pattern from the parameter's FormatInfo. If the property is
             // absent, 3 is used, giving "0.000", so 1.5 prints as "1.500". A FormatInfo of 2 gives
             // "0.00".
-            string formatInfo = "0." + new string('0', formatInf);
-            return formatInfo;
+            return "0." + new string('0', formatInf);
         }
         #endregion
 
