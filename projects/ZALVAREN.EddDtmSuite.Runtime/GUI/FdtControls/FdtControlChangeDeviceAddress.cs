@@ -1223,7 +1223,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                 job.JobType = CommJob.JobTypes.changeDeviceAddress;
                 job.OwnerId = this.userControlInvokeId;
                 job.SendFdtOnProgress = false;
-                job.SpecificData = ((XmlNode)doc).OuterXml;
+                job.SpecificData = doc.OuterXml;
 
                 if (sendMessageToBoString("NewCommJob", job.Serialize()) == "1")
                 {

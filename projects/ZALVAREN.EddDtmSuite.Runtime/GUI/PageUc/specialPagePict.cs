@@ -207,7 +207,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
             }
             // Without a generator, the old image stays, or is cleared when OptimizedRelease is on.
             if (pictGen != null)
-                pictureHeader.Image = pictGen.GetPicture(selectedItem) as Image;
+                pictureHeader.Image = pictGen.GetPicture(selectedItem);
             // Forces an immediate repaint, because the image was swapped after disposing the old
             // one.
             if (context.SpecificFunctionContext.StartOptions.OptimizedRelease)

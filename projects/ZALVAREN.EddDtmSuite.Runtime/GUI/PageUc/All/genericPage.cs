@@ -1292,7 +1292,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.All
                 if (functP3Dielec.StartDielectricAssiDn(devData))
                 {                    
                     DialogResult resAssiDn;
-                    if ((functP3Dielec as P3Functions).IsInterfaceApp (new DtmMethodArgument(devData, context, dictionary )))
+                    if (functP3Dielec.IsInterfaceApp (new DtmMethodArgument(devData, context, dictionary )))
                         resAssiDn = context.SpecificFunctionContext.FdtQuestionBox(dictionary.Text ("devB_sId_120510_085429"), MessageBoxButtons.OK ); 
                     else
                         resAssiDn = context.SpecificFunctionContext.FdtQuestionBox(dictionary.Text ("DevB_sId_150123_131000"), MessageBoxButtons.OK ); 

@@ -28,7 +28,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
             Bitmap rc = new Bitmap(bmpWidth, bmpHeight);
 
-            Graphics gr = Graphics.FromImage((Image)rc);
+            Graphics gr = Graphics.FromImage(rc);
             gr.TextRenderingHint = textRenderingHint;
             gr.Clear(Color.White);
 

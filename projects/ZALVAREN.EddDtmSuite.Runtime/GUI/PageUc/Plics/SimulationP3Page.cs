@@ -494,7 +494,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
                 DtmMethodArgument dtmArg = new DtmMethodArgument(devData, context, dictionary, 0, null);
                 P3Functions p3Fct = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(this.context.FunctionNameSpace);
-                UnitList vvo3BaseUnitList = ((DtmMethodsBase)p3Fct).GetUnitList(dtmArg);
+                UnitList vvo3BaseUnitList = p3Fct.GetUnitList(dtmArg);
                 ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariable param = devData.GetVariable(assic);
 
                 simuUnit = vvo3BaseUnitList.Unit(param.ValueInt);
