@@ -271,13 +271,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 
 		private void panelBitmap_MouseUp(object sender, MouseEventArgs e)
 		{
-			// Despite its name, heightRec holds the left edge of the rectangle; widthRec and
-			// heightRec2 hold its size.
-			int heightRec = pStart.X < e.X? pStart.X : e.X;
+			int leftRec = pStart.X < e.X? pStart.X : e.X;
 			int topRec = pStart.Y < e.Y? pStart.Y : e.Y;
 			
 			int widthRec = Math.Abs(pStart.X - e.X);
-			int heightRec2 = Math.Abs(pStart.Y - e.Y);
+			int heightRec = Math.Abs(pStart.Y - e.Y);
 			holdButton = 0;
 			if (bMouseMoved)
 			{
@@ -286,12 +284,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 					// Maps the dragged rectangle from pixels to axis values. With X shown from 0
 					// to 30 on a 300-pixel-wide panel, a drag from x=100 that is 50 pixels wide
 					// gives a new X range of 10 to 15.
-					float newStartX=(fEndXShow-fStartXShow)/panelBitmap.ClientSize.Width*heightRec+fStartXShow;
-					float newEndX=(fEndXShow-fStartXShow)/panelBitmap.ClientSize.Width*(heightRec+widthRec)+fStartXShow;
+					float newStartX=(fEndXShow-fStartXShow)/panelBitmap.ClientSize.Width*leftRec+fStartXShow;
+					float newEndX=(fEndXShow-fStartXShow)/panelBitmap.ClientSize.Width*(leftRec+widthRec)+fStartXShow;
 					// Pixel Y grows downwards while the value axis grows upwards, so the bottom
-					// edge of the rectangle (topRec + heightRec2) becomes the new start and the
+					// edge of the rectangle (topRec + heightRec) becomes the new start and the
 					// top edge becomes the new end.
-					float newStartY=(fStartYShow-fEndYShow)/panelBitmap.ClientSize.Height*(topRec+heightRec2)+fEndYShow;
+					float newStartY=(fStartYShow-fEndYShow)/panelBitmap.ClientSize.Height*(topRec+heightRec)+fEndYShow;
 					float newEndY=(fStartYShow-fEndYShow)/panelBitmap.ClientSize.Height*(topRec)+fEndYShow;
 					fStartXShow=newStartX;
 					fEndXShow=newEndX;
