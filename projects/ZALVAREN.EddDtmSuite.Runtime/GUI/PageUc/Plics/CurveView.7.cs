@@ -612,9 +612,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                             // P2 values are converted from unit 48 into the shown unit and printed
                             // with two decimals; P3 below converts from unit 45 with three
                             // decimals.
-                            sEchos[iRow, 0] = DtmLibrary.UnitConversionTable.ConvertUnit(ede.OrtKorr, 48, iUnitId).ToString("0.00");
+                            sEchos[iRow, 0] = DtmLibrary.UnitConversionTable.ConvertUnit(ede.OrtKorr, (int)UnitValues.enDevDescr_cm, iUnitId).ToString("0.00");
                             sEchos[iRow, 1] = ede.AmpNorm.ToString("0");
-                            sEchos[iRow, 2] = DtmLibrary.UnitConversionTable.ConvertUnit(ede.Laenge, 48, iUnitId).ToString("0.00");
+                            sEchos[iRow, 2] = DtmLibrary.UnitConversionTable.ConvertUnit(ede.Laenge, (int)UnitValues.enDevDescr_cm, iUnitId).ToString("0.00");
                             // Nutz is stored in tenths; dividing by 10 gives one decimal, e.g. 275
                             // prints as 27.5.
                             sEchos[iRow, 3] = (((float)ede.Nutz) / 10).ToString("0.0");
@@ -630,8 +630,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         foreach (StoerEchoDataElement sede in edtStoer.EchoDatenSE)
                         {
                             sDamping[iRow, 0] = sede.IdNr.ToString();
-                            sDamping[iRow, 1] = DtmLibrary.UnitConversionTable.ConvertUnit(sede.Anfang, 48, iUnitId).ToString("0.00");
-                            sDamping[iRow, 2] = DtmLibrary.UnitConversionTable.ConvertUnit(sede.Ende, 48, iUnitId).ToString("0.00");
+                            sDamping[iRow, 1] = DtmLibrary.UnitConversionTable.ConvertUnit(sede.Anfang, (int)UnitValues.enDevDescr_cm, iUnitId).ToString("0.00");
+                            sDamping[iRow, 2] = DtmLibrary.UnitConversionTable.ConvertUnit(sede.Ende, (int)UnitValues.enDevDescr_cm, iUnitId).ToString("0.00");
                             sDamping[iRow, 3] = sede.Amp.ToString();
                             iRow++;
                         }
@@ -646,9 +646,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         int iRow = 0;
                         foreach (EchoDataElementP3 e3 in edtP3.EchoDatenP3)
                         {
-                            sEchos[iRow, 0] = DtmLibrary.UnitConversionTable.ConvertUnit(e3.Ort, 45, iUnitId).ToString("0.000");
+                            sEchos[iRow, 0] = DtmLibrary.UnitConversionTable.ConvertUnit(e3.Ort, (int)UnitValues.enDevDescr_m, iUnitId).ToString("0.000");
                             sEchos[iRow, 1] = e3.Amplitude.ToString("0.0");
-                            sEchos[iRow, 2] = DtmLibrary.UnitConversionTable.ConvertUnit(e3.Laenge, 45, iUnitId).ToString("0.000");
+                            sEchos[iRow, 2] = DtmLibrary.UnitConversionTable.ConvertUnit(e3.Laenge, (int)UnitValues.enDevDescr_m, iUnitId).ToString("0.000");
                             sEchos[iRow, 3] = e3.Stoerechow.ToString("0.0");
                             sEchos[iRow, 4] = e3.Messsicherheit.ToString("0.0");
                             sEchos[iRow, 5] = e3.Mobilitaet.ToString("0.0");
@@ -663,8 +663,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                         foreach (FalseSignalDataElementP3 fs3 in edtFalseSigP3.FalseSignalDataP3)
                         {
                             sDamping[iRow, 0] = fs3.IdNr.ToString();
-                            sDamping[iRow, 1] = DtmLibrary.UnitConversionTable.ConvertUnit(fs3.Begin, 45, iUnitId).ToString("0.000");
-                            sDamping[iRow, 2] = DtmLibrary.UnitConversionTable.ConvertUnit(fs3.End, 45, iUnitId).ToString("0.000");
+                            sDamping[iRow, 1] = DtmLibrary.UnitConversionTable.ConvertUnit(fs3.Begin, (int)UnitValues.enDevDescr_m, iUnitId).ToString("0.000");
+                            sDamping[iRow, 2] = DtmLibrary.UnitConversionTable.ConvertUnit(fs3.End, (int)UnitValues.enDevDescr_m, iUnitId).ToString("0.000");
                             sDamping[iRow, 3] = fs3.Amplitude.ToString();
                             iRow++;
                         }

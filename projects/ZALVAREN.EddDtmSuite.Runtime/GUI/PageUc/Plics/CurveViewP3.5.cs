@@ -275,8 +275,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 							if (iUnitId == 47) format = "0.00";
 
 							tn += ede.IdNr.ToString() + "\r\n";
-							tn += UnitConversionTable.ConvertUnit(ede.Ort, 45, iUnitId).ToString(format) + " " + strClear + "\r\n";
-							tn += UnitConversionTable.ConvertUnit(ede.Laenge, 45, iUnitId).ToString(format)
+							tn += UnitConversionTable.ConvertUnit(ede.Ort, (int)UnitValues.enDevDescr_m, iUnitId).ToString(format) + " " + strClear + "\r\n";
+							tn += UnitConversionTable.ConvertUnit(ede.Laenge, (int)UnitValues.enDevDescr_m, iUnitId).ToString(format)
 							+ " " + strClear + "\r\n";
 							if (ecv.SensorInfo.IsFlex())
 							{

@@ -458,9 +458,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 					{
 						// Positions and lengths are stored in unit 45 (metres) and converted into
 						// the unit currently displayed.
-						sEchos[j, 0] = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit((double)dtP3.Ort, 45, iUnitId).ToString(sFormatOfUnit);
+						sEchos[j, 0] = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit((double)dtP3.Ort, (int)UnitValues.enDevDescr_m, iUnitId).ToString(sFormatOfUnit);
 						sEchos[j, 1] = dtP3.Amplitude.ToString("0.0");
-						sEchos[j, 2] = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit((double)dtP3.Laenge, 45, iUnitId).ToString(sFormatOfUnit);
+						sEchos[j, 2] = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit((double)dtP3.Laenge, (int)UnitValues.enDevDescr_m, iUnitId).ToString(sFormatOfUnit);
 						sEchos[j, 3] = dtP3.Stoerechow.ToString("0.0");
 						sEchos[j, 4] = dtP3.Messsicherheit.ToString("0.0");
 						sEchos[j, 5] = dtP3.Mobilitaet.ToString("0.0");
@@ -477,8 +477,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 					foreach (FalseSignalDataElementP3 fsP3 in edtFalseSigP3.FalseSignalDataP3)
 					{
 						sFalseSignal[j, 0] = fsP3.IdNr.ToString();
-						sFalseSignal[j, 1] = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit((double)fsP3.Begin, 45, iUnitId).ToString(sFormatOfUnit);
-						sFalseSignal[j, 2] = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit((double)fsP3.End, 45, iUnitId).ToString(sFormatOfUnit);
+						sFalseSignal[j, 1] = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit((double)fsP3.Begin, (int)UnitValues.enDevDescr_m, iUnitId).ToString(sFormatOfUnit);
+						sFalseSignal[j, 2] = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit((double)fsP3.End, (int)UnitValues.enDevDescr_m, iUnitId).ToString(sFormatOfUnit);
 						sFalseSignal[j, 3] = fsP3.Amplitude.ToString();
 						j++;
 					}

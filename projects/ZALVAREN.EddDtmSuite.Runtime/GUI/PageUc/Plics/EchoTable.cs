@@ -145,9 +145,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     System.Windows.Forms.ListViewItem lvi = new System.Windows.Forms.ListViewItem(ede.IdNr.ToString());
                     // Distance and width are converted from unit 48 into the chosen unit; Nutz is
                     // divided by 10 and shown with one decimal, so a raw 875 reads as 87.5.
-                    lvi.SubItems.Add(DtmLibrary.UnitConversionTable.ConvertUnit((double)ede.OrtKorr, 48, iUnitId).ToString("0.00"));
+                    lvi.SubItems.Add(DtmLibrary.UnitConversionTable.ConvertUnit((double)ede.OrtKorr, (int)UnitValues.enDevDescr_cm, iUnitId).ToString("0.00"));
                     lvi.SubItems.Add(ede.AmpNorm.ToString("0"));
-                    lvi.SubItems.Add(DtmLibrary.UnitConversionTable.ConvertUnit((double)ede.Laenge, 48, iUnitId).ToString("0.00"));
+                    lvi.SubItems.Add(DtmLibrary.UnitConversionTable.ConvertUnit((double)ede.Laenge, (int)UnitValues.enDevDescr_cm, iUnitId).ToString("0.00"));
                     lvi.SubItems.Add((ede.Nutz / 10f).ToString("0.0"));
                     lvi.SubItems.Add(ede.RelAmplitude.ToString("0"));
                     lvi.SubItems.Add(ede.Schwellwert.ToString("0"));
@@ -198,9 +198,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
                     System.Windows.Forms.ListViewItem lvi = new System.Windows.Forms.ListViewItem(ede.IdNr.ToString());
                     // P3 distances are converted from unit 45 into the chosen unit. Unit 49 is
                     // shown with no decimals, unit 47 with two and every other unit with three.
-                    lvi.SubItems.Add(DtmLibrary.UnitConversionTable.ConvertUnit(ede.Ort, 45, iUnitId).ToString(formatStr));
+                    lvi.SubItems.Add(DtmLibrary.UnitConversionTable.ConvertUnit(ede.Ort, (int)UnitValues.enDevDescr_m, iUnitId).ToString(formatStr));
                     lvi.SubItems.Add(ede.Amplitude.ToString("0.0"));
-                    lvi.SubItems.Add(DtmLibrary.UnitConversionTable.ConvertUnit(ede.Laenge, 45, iUnitId).ToString(formatStr));
+                    lvi.SubItems.Add(DtmLibrary.UnitConversionTable.ConvertUnit(ede.Laenge, (int)UnitValues.enDevDescr_m, iUnitId).ToString(formatStr));
                     // A FlexP3 row has no Stoerechow cell and an FMCW row has no Mobilitaet cell,
                     // so the later values move left by one column each. The headings set by
                     // SetHeadline do not move with them.

@@ -295,9 +295,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 						// P3 stores distances in unit 45 and the other platform in unit 48; the
 						// grid shows them in convUnit.
 						newrow["Start"] = UnitConversionTable.ConvertUnit(falseSigP3.FalseSignalDataP3[i].Begin,
-							45, convUnit).ToString("0.00");
+							(int)UnitValues.enDevDescr_m, convUnit).ToString("0.00");
 						newrow["End"] = UnitConversionTable.ConvertUnit(falseSigP3.FalseSignalDataP3[i].End,
-							45, convUnit).ToString("0.00");
+							(int)UnitValues.enDevDescr_m, convUnit).ToString("0.00");
 						newrow["Amp"] = falseSigP3.FalseSignalDataP3[i].Amplitude.ToString();
 						newrow["ID"] = falseSigP3.FalseSignalDataP3[i].IdNr.ToString();
 
@@ -316,9 +316,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 					{
 						newrow = dt.NewRow();
 						newrow["Start"] = UnitConversionTable.ConvertUnit(se.EchoDatenSE[i].Anfang,
-							48, convUnit).ToString("0.00");
+							(int)UnitValues.enDevDescr_cm, convUnit).ToString("0.00");
 						newrow["End"] = UnitConversionTable.ConvertUnit(se.EchoDatenSE[i].Ende,
-							48, convUnit).ToString("0.00");
+							(int)UnitValues.enDevDescr_cm, convUnit).ToString("0.00");
 						newrow["Amp"] = se.EchoDatenSE[i].Amp.ToString();
 						newrow["ID"] = se.EchoDatenSE[i].IdNr.ToString();
 
@@ -480,8 +480,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 								// longer than iCount and its tail stays null.
 								if (dr["Start"] != System.DBNull.Value && dr["End"] != System.DBNull.Value && dr["Amp"] != System.DBNull.Value)
 								{
-									ese.Begin = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit((double)dr["Start"], convUnit, 45);
-									ese.End = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit((double)dr["End"], convUnit, 45);
+									ese.Begin = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit((double)dr["Start"], convUnit, (int)UnitValues.enDevDescr_m);
+									ese.End = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit((double)dr["End"], convUnit, (int)UnitValues.enDevDescr_m);
 									ese.Amplitude = (double)dr["Amp"];
 									if (dr["ID"] != System.DBNull.Value)
 									{
@@ -557,8 +557,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 								{
 									// Adding 0.5 before the int cast rounds positive values to the
 									// nearest unit.
-									ese.Anfang = (int)(ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit((double)dr["Start"], convUnit, 48) + 0.5);
-									ese.Ende = (int)(ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit((double)dr["End"], convUnit, 48) + 0.5);
+									ese.Anfang = (int)(ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit((double)dr["Start"], convUnit, (int)UnitValues.enDevDescr_cm) + 0.5);
+									ese.Ende = (int)(ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.UnitConversionTable.ConvertUnit((double)dr["End"], convUnit, (int)UnitValues.enDevDescr_cm) + 0.5);
 									ese.Amp = (int)(double)dr["Amp"];
 									if (dr["ID"] != System.DBNull.Value)
 									{
