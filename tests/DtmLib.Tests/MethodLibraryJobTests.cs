@@ -108,7 +108,7 @@ namespace DtmLib.Tests
         [Fact]
         public void OldDataSetIsConvertedCheckedAndImported()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "IssueJobTests_import");
+            string dir = Path.Combine(Path.GetTempPath(), "MethodLibraryJobTests_import");
             Directory.CreateDirectory(Path.Combine(dir, "xml"));
             File.WriteAllText(Path.Combine(dir, "xml", "Conversion_plics.xml"), "<VVOMSTE><DeviceData>" +
                 "<parameter name=\"device_type_id\" newName=\"SubDeviceType\"/><parameter name=\"tag\" newName=\"DeviceTag\"/>" +
