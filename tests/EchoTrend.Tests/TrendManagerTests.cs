@@ -55,7 +55,6 @@ namespace EchoTrend.Tests
             return item.ContentType != null && item.ContentType.ToLower() == "status";
         }
 
-        /// <summary>The reply of the P3 dynamic values job: the k-th trend value is offset + k, each with a valid status.</summary>
         // A DTM trend manager that records and passes each trend it shows to shown.
         private DtmTrendManager recording(DtmContext context, InstanceVariables data, Action<TrendData> shown)
         {
@@ -67,6 +66,7 @@ namespace EchoTrend.Tests
             return manager;
         }
 
+        /// <summary>The reply of the P3 dynamic values job: the k-th trend value is offset + k, each with a valid status.</summary>
         private static string dynamicValues(MvItemInfoList list, double offset)
         {
             XmlDocument doc = new XmlDocument();
@@ -85,7 +85,7 @@ namespace EchoTrend.Tests
             return new CommServiceResult { JobType = CommJob.JobTypes.dynamicValues.ToString(), Success = 1, SpecificData = values }.Serialize();
         }
 
-        // Job 5: while recording, each dynamic values reply adds a row to the DTM trend file; the
+        // While recording, each dynamic values reply adds a row to the DTM trend file; the
         // trend page shows it, saving is not offered without a licence, and the file reads back.
         [Fact]
         public void DtmTrendIsRecordedShownAndReopened()
@@ -140,7 +140,7 @@ namespace EchoTrend.Tests
             Assert.Null(shown);
         }
 
-        // Job 6: the device trend upload leaves the device's trend memory in a file named by the
+        // The device trend upload leaves the device's trend memory in a file named by the
         // job's result; the device trend manager reads it and the trend page shows it.
         [Fact]
         public void DeviceTrendMemoryIsReadAndShown()
