@@ -182,7 +182,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			{
 				// If the schema check fails, the method returns before SetChannelParameter, so
 				// success keeps whatever value the caller passed in.
-				bCheck = XmlSchemaCheck.CheckXmlHARTChannelParameterSchema(xmlDocument);
+				bCheck = XmlSchemaCheck.CheckXmlChannelParameterSchema(xmlDocument, "Modbus");
 				if (bCheck == false)
 					return;
 

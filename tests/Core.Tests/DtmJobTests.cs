@@ -117,5 +117,24 @@ namespace Core.Tests
             foreach (IFdtChannel channel in channels)
                 Assert.Contains("fdt:id=\"PV\"", channel.GetChannelParameters("", ""));
         }
+
+        [Fact]
+        public void ModbusChannelParametersAreApplied()
+        {
+            ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables data = new ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables();
+            data.Variables.Add(new ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariableArray("ChannelTag", ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataTypes.Ascii, 1));
+            data.Variables.Add(new ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariableArray("ProtectedByChannelAssignement", ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables.InstanceDataTypes.Ascii, 1));
+            DtmContext context = new DtmContext { DtmState = ZALVAREN.EddDtmSuite.Runtime.FdtInterface.FdtTypes.FdtStates.configured };
+            ChannelHandlerModbus handler = new ChannelHandlerModbus(null, context, data, null);
+            handler.OnStartEdit += (object sender, ref bool ok, ref string message) => ok = true;
+            bool success = false;
+
+            handler.OnSetChannelParameter(new FdtChannel("PV", "dtm1", 0, null), "",
+                "<FDT xmlns=\"x-schema:FDTModbusChannelParameterSchema.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\">"
+                + "<FDTChannelType/><FDTChannel fdt:tag=\"LT-7\" fdt:id=\"PV\" protectedByChannelAssignment=\"0\"/></FDT>", ref success);
+
+            Assert.True(success);
+            Assert.Equal("LT-7", ((ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariableArray)data.GetVariable("ChannelTag")).Variables[0].ValueStr);
+        }
     }
 }
