@@ -1252,12 +1252,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 XmlDocument xmlDoc = new XmlDocument();
                 xmlDoc.LoadXml(newSimulationXml);
+                // One packet carries the values of all enabled entries, each under its own key.
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+                int key = 0;
                 foreach (XmlElement simuVal in xmlDoc.SelectNodes(@"Simulation/*"))
                 {
                     if (simuVal.GetAttribute("enabled") == "1")
                     {
-                        // A new packet is created for each enabled entry and assigned to comm.
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+                        key++;
                         // The value is parsed and formatted with the current culture, so the user
                         // interface must supply it in the same number format.
                         double val = Double.Parse(simuVal.GetAttribute("value"));
@@ -1273,37 +1275,37 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                             // The index list combines the value selector with the
                                             // device unit read from the device data, followed by
                                             // the same trailing indices that the flag writes use.
-                                            comm.AddParameter(1, 27, true, CommJob.IndexBytes("0," + devData.Variables["DeviceUnit"].ValueStr + ",1,2"));
-                                            comm.SetData(1, val.ToString());
+                                            comm.AddParameter(key, 27, true, CommJob.IndexBytes("0," + devData.Variables["DeviceUnit"].ValueStr + ",1,2"));
+                                            comm.SetData(key, val.ToString());
                                             break;
                                         case "SensorValue":
                                         case "Capacitance":
-                                            comm.AddParameter(1, 27, true, CommJob.IndexBytes(devData.Variables["ApplUnitSel"].ValueStr + "," + devData.Variables["DeviceUnit"].ValueStr + ",1,2"));
-                                            comm.SetData(1, val.ToString());
+                                            comm.AddParameter(key, 27, true, CommJob.IndexBytes(devData.Variables["ApplUnitSel"].ValueStr + "," + devData.Variables["DeviceUnit"].ValueStr + ",1,2"));
+                                            comm.SetData(key, val.ToString());
                                             break;
                                         case "Percent":
-                                            comm.AddParameter(1, 27, true, CommJob.IndexBytes("1,57,1,2"));
-                                            comm.SetData(1, val.ToString());
+                                            comm.AddParameter(key, 27, true, CommJob.IndexBytes("1,57,1,2"));
+                                            comm.SetData(key, val.ToString());
                                             break;
                                         case "LinPercent":
-                                            comm.AddParameter(1, 27, true, CommJob.IndexBytes("2,106,1,2"));
-                                            comm.SetData(1, val.ToString());
+                                            comm.AddParameter(key, 27, true, CommJob.IndexBytes("2,106,1,2"));
+                                            comm.SetData(key, val.ToString());
                                             break;
                                         case "Current":
-                                            comm.AddParameter(1, 27, true, CommJob.IndexBytes("0,39,2,3"));
-                                            comm.SetData(1, val.ToString());
+                                            comm.AddParameter(key, 27, true, CommJob.IndexBytes("0,39,2,3"));
+                                            comm.SetData(key, val.ToString());
                                             break;
                                         case "Level":
-                                            comm.AddParameter(1, 27, true, CommJob.IndexBytes("4," + devData.Variables["DeviceUnit"].ValueStr + ",1,2"));
-                                            comm.SetData(1, val.ToString());
+                                            comm.AddParameter(key, 27, true, CommJob.IndexBytes("4," + devData.Variables["DeviceUnit"].ValueStr + ",1,2"));
+                                            comm.SetData(key, val.ToString());
                                             break;
                                         case "LevelInterface":
-                                            comm.AddParameter(1, 27, true, CommJob.IndexBytes("0," + devData.Variables["DeviceUnit"].ValueStr + ",3,2"));
-                                            comm.SetData(1, val.ToString());
+                                            comm.AddParameter(key, 27, true, CommJob.IndexBytes("0," + devData.Variables["DeviceUnit"].ValueStr + ",3,2"));
+                                            comm.SetData(key, val.ToString());
                                             break;
                                         case "Flow":
-                                            comm.AddParameter(1, 27, true, CommJob.IndexBytes("2,106,1,2"));
-                                            comm.SetData(1, val.ToString());
+                                            comm.AddParameter(key, 27, true, CommJob.IndexBytes("2,106,1,2"));
+                                            comm.SetData(key, val.ToString());
                                             break;
                                         }
                                     }
@@ -1318,14 +1320,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                             case ZalvarenSubDeviceId.MeasuringTypes.son:
                                             case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                                 if (PlicsMethods.LevelValueVisible(devData))
-                                                    comm.AddParameter(1, 27, true, CommJob.IndexBytes("4," + devData.Variables["PaSecondaryValue1Unit"].ValueStr + ",1,2"));
+                                                    comm.AddParameter(key, 27, true, CommJob.IndexBytes("4," + devData.Variables["PaSecondaryValue1Unit"].ValueStr + ",1,2"));
                                                 else
-                                                comm.AddParameter(1, 27, true, CommJob.IndexBytes("0," + devData.Variables["PaSecondaryValue1Unit"].ValueStr + ",1,2"));
-                                                comm.SetData(1, val.ToString());
+                                                comm.AddParameter(key, 27, true, CommJob.IndexBytes("0," + devData.Variables["PaSecondaryValue1Unit"].ValueStr + ",1,2"));
+                                                comm.SetData(key, val.ToString());
                                                 break;
                                             default:
-                                                comm.AddParameter(1, 27, true, CommJob.IndexBytes("1,57,1,2"));
-                                                comm.SetData(1, val.ToString());
+                                                comm.AddParameter(key, 27, true, CommJob.IndexBytes("1,57,1,2"));
+                                                comm.SetData(key, val.ToString());
                                                 break;
                                             }
                                         break;
@@ -1335,8 +1337,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                             case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
                                             case ZalvarenSubDeviceId.MeasuringTypes.son:
                                             case ZalvarenSubDeviceId.MeasuringTypes.barDif:
-                                                comm.AddParameter(1, 27, true, CommJob.IndexBytes("1,57,1,2"));
-                                                comm.SetData(1, val.ToString());
+                                                comm.AddParameter(key, 27, true, CommJob.IndexBytes("1,57,1,2"));
+                                                comm.SetData(key, val.ToString());
                                                 break;
                                             case ZalvarenSubDeviceId.MeasuringTypes.cap:
                                                 // With a second secondary value unit of 153, the
@@ -1344,42 +1346,42 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                                 // Otherwise it uses selector 4 and the stored unit.
                                                 if (devData.GetVariable("PaSecondaryValue2Unit").ValueInt == 153)
                                                 {
-                                                comm.AddParameter(1, 27, true, CommJob.IndexBytes("0,153,1,2"));
-                                                comm.SetData(1, val.ToString());
+                                                comm.AddParameter(key, 27, true, CommJob.IndexBytes("0,153,1,2"));
+                                                comm.SetData(key, val.ToString());
                                                 }
                                                 else
                                             {
-                                                comm.AddParameter(1, 27, true, CommJob.IndexBytes("4," + devData.Variables["PaSecondaryValue2Unit"].ValueStr + ",1,2"));
-                                                comm.SetData(1, val.ToString());
+                                                comm.AddParameter(key, 27, true, CommJob.IndexBytes("4," + devData.Variables["PaSecondaryValue2Unit"].ValueStr + ",1,2"));
+                                                comm.SetData(key, val.ToString());
                                                 }
                                                 break;
                                             default:
-                                                comm.AddParameter(1, 27, true, CommJob.IndexBytes("0," + devData.Variables["PaSecondaryValue2Unit"].ValueStr + ",1,2"));
-                                                comm.SetData(1, val.ToString());
+                                                comm.AddParameter(key, 27, true, CommJob.IndexBytes("0," + devData.Variables["PaSecondaryValue2Unit"].ValueStr + ",1,2"));
+                                                comm.SetData(key, val.ToString());
                                                 break;
                                             }
                                         break;
                                     case "PaFbChannelVal":
-                                        comm.AddParameter(1, 113, true, CommJob.IndexBytes("1"));
-                                        comm.SetStructData(1, 0, paSimuStatus);
-                                        comm.SetStructData(1, 1, val.ToString());
+                                        comm.AddParameter(key, 113, true, CommJob.IndexBytes("1"));
+                                        comm.SetStructData(key, 0, paSimuStatus);
+                                        comm.SetStructData(key, 1, val.ToString());
                                         // Writing a structure value always sets its simulation
                                         // flag field to "1".
-                                        comm.SetStructData(1, 2, "1");
+                                        comm.SetStructData(key, 2, "1");
                                         break;
                                     case "PaOut2":
-                                        comm.AddParameter(1, 113, true, CommJob.IndexBytes("2"));
-                                        comm.SetStructData(1, 0, paSimuStatus);
-                                        comm.SetStructData(1, 1, val.ToString());
-                                        comm.SetStructData(1, 2, "1");
+                                        comm.AddParameter(key, 113, true, CommJob.IndexBytes("2"));
+                                        comm.SetStructData(key, 0, paSimuStatus);
+                                        comm.SetStructData(key, 1, val.ToString());
+                                        comm.SetStructData(key, 2, "1");
                                         break;
                                     case "LevelInterface":
-                                        comm.AddParameter(1, 27, true, CommJob.IndexBytes("0," + devData.Variables["DeviceUnit"].ValueStr + ",3,2"));
-                                        comm.SetData(1, val.ToString());
+                                        comm.AddParameter(key, 27, true, CommJob.IndexBytes("0," + devData.Variables["DeviceUnit"].ValueStr + ",3,2"));
+                                        comm.SetData(key, val.ToString());
                                         break;
                                     case "Flow":
-                                        comm.AddParameter(1, 27, true, CommJob.IndexBytes("2,106,1,2"));
-                                        comm.SetData(1, val.ToString());
+                                        comm.AddParameter(key, 27, true, CommJob.IndexBytes("2,106,1,2"));
+                                        comm.SetData(key, val.ToString());
                                         break;
                                     }
                                 break;
@@ -1393,14 +1395,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                         case ZalvarenSubDeviceId.MeasuringTypes.son:
                                         case ZalvarenSubDeviceId.MeasuringTypes.barDif:
                                           if (PlicsMethods.LevelValueVisible(devData))
-                                            comm.AddParameter(1, 27, true, CommJob.IndexBytes("4," + devData.Variables["FfSecondaryValue1Unit"].ValueStr + ",1,2"));
+                                            comm.AddParameter(key, 27, true, CommJob.IndexBytes("4," + devData.Variables["FfSecondaryValue1Unit"].ValueStr + ",1,2"));
                                           else
-                                          comm.AddParameter(1, 27, true, CommJob.IndexBytes("0," + devData.Variables["FfSecondaryValue1Unit"].ValueStr + ",1,2"));
-                                          comm.SetData(1, val.ToString());
+                                          comm.AddParameter(key, 27, true, CommJob.IndexBytes("0," + devData.Variables["FfSecondaryValue1Unit"].ValueStr + ",1,2"));
+                                          comm.SetData(key, val.ToString());
                                           break;
                                         default:
-                                            comm.AddParameter(1, 27, true, CommJob.IndexBytes("1,57,1,2"));
-                                            comm.SetData(1, val.ToString());
+                                            comm.AddParameter(key, 27, true, CommJob.IndexBytes("1,57,1,2"));
+                                            comm.SetData(key, val.ToString());
                                             break;
                                         }
                                       break;
@@ -1410,38 +1412,38 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                       case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
                                       case ZalvarenSubDeviceId.MeasuringTypes.son:
                                       case ZalvarenSubDeviceId.MeasuringTypes.barDif:
-                                          comm.AddParameter(1, 27, true, CommJob.IndexBytes("1,57,1,2"));
-                                          comm.SetData(1, val.ToString());
+                                          comm.AddParameter(key, 27, true, CommJob.IndexBytes("1,57,1,2"));
+                                          comm.SetData(key, val.ToString());
                                           break;
                                         case ZalvarenSubDeviceId.MeasuringTypes.cap:
                                           if (devData.GetVariable("FfSecondaryValue2Unit").ValueInt == 153)
                                             {
-                                          comm.AddParameter(1, 27, true, CommJob.IndexBytes("0,153,1,2"));
-                                          comm.SetData(1, val.ToString());
+                                          comm.AddParameter(key, 27, true, CommJob.IndexBytes("0,153,1,2"));
+                                          comm.SetData(key, val.ToString());
                                             }
                                           else
                                           {
-                                          comm.AddParameter(1, 27, true, CommJob.IndexBytes("4," + devData.Variables["FfSecondaryValue2Unit"].ValueStr + ",1,2"));
-                                          comm.SetData(1, val.ToString());
+                                          comm.AddParameter(key, 27, true, CommJob.IndexBytes("4," + devData.Variables["FfSecondaryValue2Unit"].ValueStr + ",1,2"));
+                                          comm.SetData(key, val.ToString());
                                           }
                                           break;
                                       default:
-                                          comm.AddParameter(1, 27, true, CommJob.IndexBytes("0," + devData.Variables["FfSecondaryValue2Unit"].ValueStr + ",1,2"));
-                                          comm.SetData(1, val.ToString());
+                                          comm.AddParameter(key, 27, true, CommJob.IndexBytes("0," + devData.Variables["FfSecondaryValue2Unit"].ValueStr + ",1,2"));
+                                          comm.SetData(key, val.ToString());
                                           break;
                                       }
                                     break;
                                   case "FfPrimVal":
-                                    comm.AddParameter(1, 27, true, CommJob.IndexBytes("2,57,1,2"));
-                                    comm.SetData(1, val.ToString());
+                                    comm.AddParameter(key, 27, true, CommJob.IndexBytes("2,57,1,2"));
+                                    comm.SetData(key, val.ToString());
                                     break;
                                   case "LevelInterface":
-                                    comm.AddParameter(1, 27, true, CommJob.IndexBytes("0," + devData.Variables["DeviceUnit"].ValueStr + ",3,2"));
-                                    comm.SetData(1, val.ToString());
+                                    comm.AddParameter(key, 27, true, CommJob.IndexBytes("0," + devData.Variables["DeviceUnit"].ValueStr + ",3,2"));
+                                    comm.SetData(key, val.ToString());
                                     break;
                                   case "Flow":
-                                    comm.AddParameter(1, 27, true, CommJob.IndexBytes("2,106,1,2"));
-                                    comm.SetData(1, val.ToString());
+                                    comm.AddParameter(key, 27, true, CommJob.IndexBytes("2,106,1,2"));
+                                    comm.SetData(key, val.ToString());
                                     break;
                                   }
                                 break;
