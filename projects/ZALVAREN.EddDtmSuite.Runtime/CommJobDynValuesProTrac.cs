@@ -1310,13 +1310,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
                 int i = 0;
 
+                // One packet carries the values of all enabled entries; i counts their keys.
+                comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+
                 foreach (XmlElement simu in CF_POC_SET_request.SelectNodes("Simulation/*"))
                 {
                     if (simu.GetAttribute("enabled") == "1")
                     {
-                        // Each enabled entry starts a new packet, but i keeps counting across
-                        // entries, so a packet can begin at an index above 0.
-                        comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
                         string enabled = simu.GetAttribute("enabled");
                         string newVal = simu.GetAttribute("value");
                         {

@@ -263,5 +263,31 @@ namespace Comm.Tests
             Assert.Equal("40", device.GetVvo(true, 27, "1,57,1,2"));
         }
 
+        [Fact]
+        public void ProTracSimulationWritesTheValueOfEachEnabledEntry()
+        {
+            device.SetVvo(true, 27, "0,240,1,2", "FLOAT", "0");
+            device.SetVvo(true, 27, "0,39,2,1", "FLOAT", "0");
+            Parameters parList = new Parameters();
+            foreach (string name in new[] { "CountRate", "ProcessValue", "AnalogIn", "DigitalIn", "DigitalInBool", "RelayOut", "Current" })
+            {
+                Parameter par = new Parameter { Name = name, DtmDataType = InstanceVariables.InstanceDataTypes.Real };
+                par.PropertyList.Add(new ElementPropertyConst { Name = "Dynamic", ConstValue = "true", ReturnType = ZALVAREN.EddDtmSuite.Editor.KnownProperty.AttributeReturnTypes.tBool });
+                parList.Items.Add(par);
+            }
+            InstanceVariables devData = new InstanceVariables(true);
+            foreach (string[] v in new[] { new[] { "PowerSupply", "3" }, new[] { "SubDeviceType", "70061" }, new[] { "DeviceUnit", "45" } })
+                devData.Variables.Add(new InstanceVariable(v[0], InstanceVariables.InstanceDataTypes.Int) { ValueStr = v[1] });
+            CommJobDynValuesProTrac job = new CommJobDynValuesProTrac(JobRequestData.CreateJobRequestDataDynValues(), Connect(), devData, parList, new Transactions(),
+                new DtmContext { DeviceTypeId = "70061", FunctionNameSpace = "protrac" }, new TextProvider(""));
+            job.JobMode = CommJob.JobModes.cyclic;
+            job.SetJobParameter("<Simulation><Simu name=\"CountRate\" enabled=\"1\" value=\"100\"/><Simu name=\"AnalogIn\" enabled=\"1\" value=\"12\"/></Simulation>");
+            Run(job);           // the first cycle reads the simulation flags
+            job.Suspend(0);
+            Run(job);           // the next one writes the simulation
+
+            Assert.Equal("100", device.GetVvo(true, 27, "0,240,1,2"));
+            Assert.Equal("12", device.GetVvo(true, 27, "0,39,2,1"));
+        }
     }
 }
