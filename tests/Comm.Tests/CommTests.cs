@@ -263,5 +263,24 @@ namespace Comm.Tests
             Assert.Equal(CommJob.JobStates.done, job.CommFunctionState);
             Assert.False(job.Success);
         }
+
+        [Fact]
+        public void SimulationWritesTheValueOfEachEnabledElement()
+        {
+            foreach (string index in new[] { "0,1,2", "1,1,2", "2,1,2", "0,2,3" })
+                device.SetVvo(true, 75, index, "UBYTE", "0");
+            device.SetVvo(true, 27, "0,45,1,2", "FLOAT", "0");
+            device.SetVvo(true, 27, "1,57,1,2", "FLOAT", "0");
+            NetCommWrapper server = Connect("5");
+            SpecialCommFunctionSimulation job = new SpecialCommFunctionSimulation(server, new DtmContext { DeviceTypeId = "10061" },
+                SpecialCommFunctions.CommFunctionOperations.download, new InstanceVariables(true), null, null);
+            job.SetJobParameter("<Simulation><Simu id=\"0\" enabled=\"1\" value=\"2\"/><Simu id=\"1\" enabled=\"1\" value=\"40\"/></Simulation>");
+            for (int i = 0; i < 20 && job.CommFunctionState != CommJob.JobStates.done; i++)
+                job.DoJob();
+
+            Assert.Equal(CommJob.JobStates.done, job.CommFunctionState);
+            Assert.Equal("2", device.GetVvo(true, 27, "0,45,1,2"));
+            Assert.Equal("40", device.GetVvo(true, 27, "1,57,1,2"));
+        }
     }
 }

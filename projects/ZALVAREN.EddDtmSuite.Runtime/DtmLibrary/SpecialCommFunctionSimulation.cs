@@ -146,12 +146,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					xmlDoc = new XmlDocument();
 					xmlDoc.LoadXml (newSimulationXml);
 
-					// A new packet is made for each enabled element, and only the last one is
-					// polled, so earlier packets are never waited for.
+					// One packet carries the values of all enabled elements, each under its own key.
+					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+					i = 0;
 					foreach (XmlElement elem in xmlDoc.SelectNodes ("Simulation/*"))
 						if (elem.GetAttribute ("enabled") == "1")
 						{
-							comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
+							i++;
 							// value is parsed with the current culture, so the decimal separator
 							// must match it.
 							double d = double.Parse(elem.GetAttribute("value"));
@@ -163,20 +164,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 									switch (elem.GetAttribute ("id"))
 									{
 										case "0":   // Temp V1
-											comm.AddParameter(1, 27, true, CommJob.IndexBytes("0,45,1,2"));
-											comm.SetData(1, d.ToString());
+											comm.AddParameter(i, 27, true, CommJob.IndexBytes("0,45,1,2"));
+											comm.SetData(i, d.ToString());
 											break;
 									    case "1":   // Level V1
-											comm.AddParameter(1, 27, true, CommJob.IndexBytes("1,57,1,2")); 
-											comm.SetData(1, d.ToString());
+											comm.AddParameter(i, 27, true, CommJob.IndexBytes("1,57,1,2")); 
+											comm.SetData(i, d.ToString());
 											break;
 									    case "2":   // Flow V1
-											comm.AddParameter(1, 27, true, CommJob.IndexBytes("2,106,1,2")); 
-											comm.SetData(1, d.ToString());
+											comm.AddParameter(i, 27, true, CommJob.IndexBytes("2,106,1,2")); 
+											comm.SetData(i, d.ToString());
 											break;
 										case "3":   // Level V3
-											comm.AddParameter(1, 27, true, CommJob.IndexBytes("0,39,2,3")); 
-											comm.SetData(1, d.ToString());
+											comm.AddParameter(i, 27, true, CommJob.IndexBytes("0,39,2,3")); 
+											comm.SetData(i, d.ToString());
 											break;
 									}
 									break;
@@ -189,8 +190,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 							}
 						}
 					
-					// If no element is enabled, comm is still the packet from the init step, which
-					// has already completed, and polling it again ends the job.
+					// If no element is enabled, the packet stays empty and polling it ends the job.
 					state = States.changeSimuWait;
 					break;
 
