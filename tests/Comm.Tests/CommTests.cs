@@ -279,6 +279,7 @@ namespace Comm.Tests
                 job.DoJob();
 
             Assert.Equal(CommJob.JobStates.done, job.CommFunctionState);
+            Assert.True(job.Success);
             Assert.Equal("2", device.GetVvo(true, 27, "0,45,1,2"));
             Assert.Equal("40", device.GetVvo(true, 27, "1,57,1,2"));
         }

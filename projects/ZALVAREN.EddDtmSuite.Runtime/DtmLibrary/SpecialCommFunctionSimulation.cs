@@ -200,15 +200,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					{
 						commStatus = comm.GetCommStatus();
 						if (commStatus == 0)
+						{
 							state = States.done;
+							success = true;
+						}
 						else
 							setError();
 					}		
 					break;
 
 				case States.done:
-                    // This job reports completion here, one call after reaching done; the success
-                    // flag is not set on this path.
+                    // This job reports completion here, one call after reaching done.
                     commFunctionState = CommJob.JobStates.done;
 					break;
 			}
