@@ -194,12 +194,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         if (comm.PollAsync())
                         {
                             commStatus = comm.GetCommStatus();
-                            // A failed status does not end the job here; the state stays and the
-                            // next doJob polls again.
                             if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
                             {
                                 state = States.waitingStandardizationAction;
                             }
+                            else
+                                state = States.doneError;
                         }
 
                     } break;

@@ -289,5 +289,21 @@ namespace Comm.Tests
             Assert.Equal("100", device.GetVvo(true, 27, "0,240,1,2"));
             Assert.Equal("12", device.GetVvo(true, 27, "0,39,2,1"));
         }
+
+        [Fact]
+        public void StandardizationEndsWithAnErrorWhenTheModeWriteFails()
+        {
+            device.SetVvo(true, 177, "210,0,0", "FLOAT", "0");   // no standardization mode (180 61,32): its write fails
+            InstanceVariables devData = new InstanceVariables(true);
+            devData.Variables.Add(new InstanceVariable("DataCollectTime", InstanceVariables.InstanceDataTypes.Int));
+            devData.Variables.Add(new InstanceVariable("ApplicationTypeSel", InstanceVariables.InstanceDataTypes.Int));
+            devData.Variables.Add(new InstanceVariable("LevelAdjustUnit", InstanceVariables.InstanceDataTypes.Int));
+            CommJobStandardization job = new CommJobStandardization(Request(CommJob.JobTypes.standardization, "<TotalZero Value=\"2.5\" PulseRate=\"1234\"/>"),
+                Connect(), devData, new TextProvider(""), "", new DtmContext { FunctionNameSpace = "protrac" });
+            Run(job);
+
+            Assert.False(job.Success);
+            Assert.Equal(2.5f, Float(device.GetVvo(true, 177, "210,0,0")));
+        }
     }
 }
