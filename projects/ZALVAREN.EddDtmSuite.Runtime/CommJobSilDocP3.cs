@@ -244,19 +244,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                 verificationName = new ArrayList();
                                 verificationValue = new ArrayList();
                                 verificationParamId = new ArrayList();
-                                // With no entries, the SIL pass goes straight to a second request
-                                // for the non-SIL parameters; the non-SIL pass still runs
-                                // writeLoadText so the attributes and closing steps are written.
+                                // With no entries, either pass goes straight to writeLoadText, so
+                                // the document and its empty section are still written.
                                 if (verificationTextCount == 0)
-                                {
-                                    if (uploadParamType == "SIL")
-                                    {
-                                        uploadParamType = "NONSIL";
-                                        state = States.request;
-                                    }
-                                    else
-                                        state = States.writeLoadText;
-                            }
+                                    state = States.writeLoadText;
 
                             }
                             else

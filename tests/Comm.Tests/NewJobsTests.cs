@@ -305,5 +305,28 @@ namespace Comm.Tests
             Assert.False(job.Success);
             Assert.Equal(2.5f, Float(device.GetVvo(true, 177, "210,0,0")));
         }
+        [Fact]
+        public void SilDocumentP3IsBuiltWhenTheDeviceListsNoSilParameters()
+        {
+            device.SetG3(1078, "VU8;VU8", "0;0");
+            device.SetG3(1079, "VU8", "1");   // request ready
+            device.SetG3(1077, "VU16", "0");  // no entries, SIL and non-SIL
+            InstanceVariables devData = new InstanceVariables(true);
+            foreach (string name in new[] { "DeviceName", "DeviceTag", "Serialnumber", "SafeParameterization" })
+                devData.Variables.Add(new InstanceVariable(name, InstanceVariables.InstanceDataTypes.Ascii));
+            devData.GetVariable("DeviceTag").ValueStr = "LT-300";
+            TextProvider english = new TextProvider("language");
+            Assert.True(english.LoadTextStorage(1033));
+            CommJobSilDocP3 job = new CommJobSilDocP3(Request(CommJob.JobTypes.silDocument, ""), Connect(),
+                new DtmContext { FunctionNameSpace = "P3", DeviceTypeId = "10162", DtmVendor = new VendorInfo() }, devData, new Parameters(), new Transactions(), english);
+            CommServiceResult res = Run(job);
+
+            Assert.True(job.Success);
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml((string)res.SpecificData);
+            Assert.Equal("LT-300", doc.DocumentElement.GetAttribute("Tag"));
+            Assert.Equal("0", doc.DocumentElement.GetAttribute("TextCountSafeParams"));
+            Assert.NotNull(doc.SelectSingleNode("Verification/NonSilParams"));
+        }
     }
 }
