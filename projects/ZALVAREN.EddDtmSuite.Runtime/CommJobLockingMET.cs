@@ -140,11 +140,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							break;
 					}
 					// Leaving verification mode skips the PIN write. Simulation is switched off
-					// only when the device is in Verification and is a SIL device, before the
-					// unlock PIN is written.
+					// only when the device is in Verification, before the unlock PIN is written.
 					if (action == Actions.ExitVerifyMode)
 						state = States.verifyFail;
-					else if (context.OnlineInfo.LockState == DtmContext.DeviceLockStates.UnderVerification && context.OnlineInfo.SilDevice == 1)
+					else if (context.OnlineInfo.LockState == DtmContext.DeviceLockStates.UnderVerification)
 						state = States.setSimulation;
 					else
 						state = States.checkPin;

@@ -328,5 +328,25 @@ namespace Comm.Tests
             Assert.Equal("0", doc.DocumentElement.GetAttribute("TextCountSafeParams"));
             Assert.NotNull(doc.SelectSingleNode("Verification/NonSilParams"));
         }
+        [Fact]
+        public void UnlockingMetUnderVerificationSwitchesSimulationOffAlsoOnANonSilDevice()
+        {
+            device.SetVvo(true, 75, "0,1,2", "UBYTE", "1");        // measured value 1 simulated
+            device.SetVvo(true, 4308, "0", "ULONG", "0");
+            device.SetVvo(true, 4307, "0", "UBYTE", "1");          // measuring after the PIN
+            InstanceVariables devData = new InstanceVariables(true);
+            foreach (string name in new[] { "MaxEbCount", "MaxMstCount", "MaxAbCount", "MaxPbCount", "MaxTbCount", "ApprovalSil" })
+                devData.Variables.Add(new InstanceVariable(name, InstanceVariables.InstanceDataTypes.Int));
+            devData.GetVariable("MaxMstCount").ValueInt = 1;
+            DtmContext context = new DtmContext { FunctionNameSpace = "MetScanPr", DeviceTypeId = "160662" };
+            context.OnlineInfo.LockState = DtmContext.DeviceLockStates.UnderVerification;
+            context.OnlineInfo.SilDevice = 0;
+            CommJobLockingMET job = new CommJobLockingMET(Request(CommJob.JobTypes.lockingMET, "<Locking action=\"4\" pin=\"1234\"/>"),
+                Connect(), context, devData, new Parameters(), new Transactions(), new TextProvider(""));
+            Run(job);
+
+            Assert.Equal("0", device.GetVvo(true, 75, "0,1,2"));
+            Assert.Equal("1234", device.GetVvo(true, 4308, "0"));
+        }
     }
 }
