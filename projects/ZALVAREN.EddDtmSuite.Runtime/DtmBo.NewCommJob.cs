@@ -26,7 +26,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		/// <summary>
 		/// Turns one job request into one or more CommJob entries in the queue and starts the timer
 		/// that processes them. Returns false when the queue is missing, a release of communication
-		/// is waiting for jobs to finish, or (for most job types) communication is not possible.
+		/// is waiting for jobs to finish, (for most job types) communication is not possible, or a
+		/// page upload is asked of a family that has none.
 		/// Returns true for job types that have no case here, without queuing anything.
 		/// </summary>
 		private bool newCommJob(JobRequestData jobData) 
@@ -166,10 +167,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								// A GUI upload starts from the online data instead of the device
 								// data.
 								deviceCatalogData = InstanceVariables.DeSerialize(onlineData.Serialize());
-								// Only the P3 family and Dis are handled for a GUI upload. For any
-								// other namespace job keeps the identification job, or stays null
-								// when none was created, and the lines after the switch then act
-								// on that object.
+								// Only the P3 family and Dis are handled for a GUI upload. Any other
+								// namespace refuses it: the identification job queued above is taken
+								// out again and false is returned.
 								switch(context.FunctionNameSpace)
 								{
 									case "P3":
@@ -197,6 +197,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 											null);
 										break;
 									}
+									default:
+										if (job != null)
+											jobs.Items.Remove(job);
+										return false;
 								}
 							}
 							else

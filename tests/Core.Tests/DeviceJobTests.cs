@@ -265,5 +265,16 @@ namespace Core.Tests
             Assert.False(frame.Upload(dtm, 60000));
             Assert.Contains(frame.Events, e => e.StartsWith("OnUploadFinished frame1 False"));
         }
+
+        // The page upload is the P3 families' and Dis's; any other family refuses it.
+        [Fact]
+        public void PageUploadIsRefusedByAFamilyWithoutIt()
+        {
+            IDtm dtm = Online();
+            JobRequestData job = new JobRequestData { JobType = CommJob.JobTypes.uploadGuiNonSync, SpecificData = "DeviceTag" };
+
+            Assert.Equal("0", ((IDtmCore)dtm).SendPrivateMessage("NewCommJob", job.Serialize()));
+            Assert.True(frame.Upload(dtm));
+        }
     }
 }
