@@ -169,8 +169,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     // check DeviceUnit
                     case States.referencedParameters:
                         // The unit check costs one extra request, so it runs only while DeviceUnit
-                        // is fully known locally. Otherwise DeviceUnit is read anyway and there is
-                        // nothing to compare against.
+                        // is not fully known: never read, or marked by SetStateForUnknownParameter
+                        // because its change counter group changed, still holding the old unit.
                         if (devData.GetVariable("DeviceUnit").Status != InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                         {
                             comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
