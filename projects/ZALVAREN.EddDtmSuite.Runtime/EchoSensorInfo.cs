@@ -415,7 +415,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     br.BaseStream.Seek(pos, SeekOrigin.Begin);
                     this.spg_offset = "1.02";
                 }
-                else
                 {
 
                     pos = br.BaseStream.Position;

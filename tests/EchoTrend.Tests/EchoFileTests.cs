@@ -99,6 +99,30 @@ namespace EchoTrend.Tests
         }
 
         [Fact]
+        public void SensorInfoOfVersion4WithoutOffsetIsReadToItsEnd()
+        {
+            string dir = newFolder();
+            try
+            {
+                string path = Path.Combine(dir, "sensor");
+                using (BinaryWriter w = new BinaryWriter(File.Create(path)))
+                    foreach (string s in new[] { "tag", "123", "name", "10061", "1", "0", "10", "-20", "1", "2", "1.2.3", "4.5.6" })
+                        w.Write(s);
+                EchoSensorInfo info = new EchoSensorInfo();
+                info.Version = 4;
+                using (FileStream stm = File.OpenRead(path))
+                {
+                    Assert.True(info.DeSerialize(stm));
+                    Assert.Equal(stm.Length, stm.Position);
+                }
+                Assert.Equal("10", info.Max_abgleich);
+                Assert.Equal("1.2.3", info.DtmVersion);
+                Assert.Equal("4.5.6", info.DeviceVersion);
+            }
+            finally { Directory.Delete(dir, true); }
+        }
+
+        [Fact]
         public void ShotAddedAfterCloseIsAppendedToTheEchoFile()
         {
             string dir = newFolder();
