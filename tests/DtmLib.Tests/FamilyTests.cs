@@ -178,5 +178,18 @@ namespace DtmLib.Tests
             a.Variables.GetVariable("On").ValueInt = 1;
             Assert.Equal("> " + 2.5.ToString("F2") + " m", f.TriggerCondition_Value_Unit(a, "On", "Cond", "Value", "m", 2));
         }
+
+        [Fact]
+        public void RadioDisplayValueChoiceGivesItsValueType()
+        {
+            PlicsRadioRTFunctions f = new PlicsRadioRTFunctions();
+            InstanceVariables vars = data("DisplayValue2Sel", "0");
+            DtmMethodArgument a = new DtmMethodArgument(vars, new DtmContext(), new TextProvider(""), 2, new Parameters());
+            SelectionList list = f.DisplayValueXList(a, 2);
+            vars.GetVariable("DisplayValue2Sel").ValueStr = list.Items[0].Name;     // physical
+            Assert.Equal(10, f.GetSelectedDisplayValueForMst(a));
+            vars.GetVariable("DisplayValue2Sel").ValueStr = list.Items[2].Name;     // linearised percent
+            Assert.Equal(2, f.GetSelectedDisplayValueForMst(a));
+        }
     }
 }

@@ -294,7 +294,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				case 1:
 				case 5:
 				case 9:
-					vs = 10;
+					vs = 2;
 					break;
 				case 2:
 				case 6:
@@ -304,7 +304,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				case 3:
 				case 7:
 				case 11:
-					vs = 2;
+					vs = 10;
 					break;
 				case 4:
 				case 8:
