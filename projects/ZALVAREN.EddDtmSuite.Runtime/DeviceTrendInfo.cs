@@ -266,9 +266,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 											displayName = "2003";
 											break;
 										default:
-											// Needs SubDeviceType to have at least three
+											// Needs SubDeviceType to have at least two
 											// characters; a shorter one makes Substring throw.
-											if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex && SubDeviceType.Substring(SubDeviceType.Length-3) == "67")
+											if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex && SubDeviceType.Substring(SubDeviceType.Length-2) == "67")
 												displayName = "130";
 											else
 												displayName = "8";
@@ -300,7 +300,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if((trendMesswertNr == 3) && (trendMesswertSelect == 2))
 						displayName = "129";
 					if((trendMesswertNr == 1) && (trendMesswertSelect == 2))
-						if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex && SubDeviceType.Substring(SubDeviceType.Length-3) == "67")
+						if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex && SubDeviceType.Substring(SubDeviceType.Length-2) == "67")
 							displayName = "131";
 						else
 							displayName = "2003";
@@ -345,7 +345,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 										displayName = "2003";
 									break;
 								default:
-									if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex && SubDeviceType.Substring(SubDeviceType.Length-3) == "67")
+									if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex && SubDeviceType.Substring(SubDeviceType.Length-2) == "67")
 										displayName = "130";
 									else
 										displayName = "46";
@@ -396,7 +396,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if((trendMesswertNr == 3) && (trendMesswertSelect == 2))
 						displayName = "129";
 					if((trendMesswertNr == 1) && (trendMesswertSelect == 2))
-						if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex && SubDeviceType.Substring(SubDeviceType.Length-3) == "67")
+						if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex && SubDeviceType.Substring(SubDeviceType.Length-2) == "67")
 							displayName = "131";
 						else
 							displayName = "2003";
@@ -428,7 +428,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									displayName = "47";
 									break;
 								default:
-									if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex && SubDeviceType.Substring(SubDeviceType.Length-3) == "67")
+									if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex && SubDeviceType.Substring(SubDeviceType.Length-2) == "67")
 										displayName = "130";
 									else
 										displayName = "46";
@@ -467,7 +467,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					if((trendMesswertNr == 3) && (trendMesswertSelect == 2))
 						displayName = "129";
 					if((trendMesswertNr == 1) && (trendMesswertSelect == 2))
-						if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex && SubDeviceType.Substring(SubDeviceType.Length-3) == "67")
+						if(subDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex && SubDeviceType.Substring(SubDeviceType.Length-2) == "67")
 							displayName = "131";
 						else
 							displayName = "2003";

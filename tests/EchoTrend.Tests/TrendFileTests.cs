@@ -160,6 +160,15 @@ namespace EchoTrend.Tests
         }
 
         [Fact]
+        public void Flex67DeviceTrendValueHasItsOwnCaption()
+        {
+            DeviceTrendInfo info = new DeviceTrendInfo { TrendMesswertAuswahl = 0, TrendMesswertNr = 1, TrendMesswertSelect = 1 };
+            Assert.Equal("130", info.GetCurveName("31067"));
+            Assert.Equal("130", info.GetCurveName("32067"));
+            Assert.Equal("8", info.GetCurveName("31063"));
+        }
+
+        [Fact]
         public void P3DeviceTrendWrittenIsReadBack()
         {
             string dir = newFolder();
