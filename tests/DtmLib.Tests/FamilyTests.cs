@@ -191,5 +191,15 @@ namespace DtmLib.Tests
             vars.GetVariable("DisplayValue2Sel").ValueStr = list.Items[2].Name;     // linearised percent
             Assert.Equal(2, f.GetSelectedDisplayValueForMst(a));
         }
+
+        [Fact]
+        public void RadioPhysicalDisplayValueOfInput3WithSelection13IsPhysical()
+        {
+            PlicsRadioRTFunctions f = new PlicsRadioRTFunctions();
+            InstanceVariables vars = data("DisplayValue3Sel", "0", "Input3Selection", "13");
+            DtmMethodArgument a = new DtmMethodArgument(vars, new DtmContext(), new TextProvider(""), 3, new Parameters());
+            vars.GetVariable("DisplayValue3Sel").ValueStr = f.DisplayValueXList(a, 3).Items[0].Name;     // physical
+            Assert.Equal(10, f.GetSelectedDisplayValueForMst(a));
+        }
     }
 }

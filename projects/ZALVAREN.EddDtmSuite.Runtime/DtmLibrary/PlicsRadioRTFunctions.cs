@@ -285,9 +285,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			InstanceVariable v = arg.Variables.GetVariable(String.Format("DisplayValue{0}Sel", arg.BlockNo));
 			if (v != null)
 				dvt = v.ValueInt;
-			// Each group of three codes maps to one value type: 10 = physical, 1 = percent, 2 =
+			// Each group of codes maps to one value type: 10 = physical, 1 = percent, 2 =
 			// linearised percent, 3 = scaled. These are the same numbers as MeasValueTypeText and
-			// DisplayValueSelection. A missing variable, or a code outside 1..12, keeps the
+			// DisplayValueSelection. A missing variable, or a code outside 1..13, keeps the
 			// default of 2.
 			switch (dvt)
 			{
@@ -304,6 +304,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				case 3:
 				case 7:
 				case 11:
+				case 13:
 					vs = 10;
 					break;
 				case 4:
@@ -711,8 +712,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			int startIdx = (inputNo - 1) * 4;
 			int firstIdx = ((inputNo - 1) * 4) + 3;
 			// When input 3 is switched to selection 13, the physical entry uses code 13 in place
-			// of 11. GetSelectedDisplayValueForMst has no case for 13, so that choice falls back
-			// to the default of 2.
+			// of 11.
 			if (inputNo == 3 && arg.Variables.GetVariable("Input3Selection").ValueInt == 13)
 				firstIdx = 13;
 			sList.Items.Add(new SelctionListItem(firstIdx, arg.Dictionary.Text("3804")));
