@@ -112,18 +112,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							this.state = States.initStep2Req;
 							break;
 						case "setStep1":
+							this.comm.Release();
 							comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 							comm.AddParameter(1, 96, true, CommJob.IndexBytes("136, 1, 0, 2, 3"));
 							comm.SetData(1, this.currentEnteredByUser);
 							this.state = States.setStep1Resp;
 							break;
 						case "setStep2":
+							this.comm.Release();
 							comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 							comm.AddParameter(1, 96, true, CommJob.IndexBytes("136, 2, 0, 2, 3"));
 							comm.SetData(1, this.currentEnteredByUser);
 							this.state = States.setStep2Resp;
 							break;
 						case "cancel":
+							this.comm.Release();
 							comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 							comm.AddParameter(1, 95, true, CommJob.IndexBytes("136, 0, 2, 3"));
 							comm.SetData(1, 0);
@@ -143,6 +146,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 				
 				case States.initStep1Req:				
+					if(this.comm != null) this.comm.Release();
 					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
 					comm.AddParameter(1, 95, true, CommJob.IndexBytes("136,0,2,3"));	//186
@@ -156,6 +160,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 					
 				case States.initStep2Req:
+					this.comm.Release();
 					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
 					comm.AddParameter(1, 95, true, CommJob.IndexBytes("136,0,2,3"));	//186
@@ -171,6 +176,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 					
 				case States.initStep3Req:
+					this.comm.Release();
 					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 
 					comm.AddParameter(1, 95, true, CommJob.IndexBytes("136, 2, 2, 3"));	//186
@@ -190,6 +196,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					break;
 
 				case States.initStep4Req:
+					this.comm.Release();
 					comm = commServer.NewCommPacket(NetCommWrapper.Command.download);
 					comm.AddParameter(1, 81, true, CommJob.IndexBytes("128"));	//154
 					comm.SetData(1, 0);
@@ -270,6 +277,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 
 				case States.currentReq:
+					this.comm.Release();
 					comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					comm.AddParameter(1, 27, true, CommJob.IndexBytes("0, 39, 2, 3"));	//155
 					this.state = States.currentResp;
