@@ -127,6 +127,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 // processed before it, or 0 if there was none.
                 int unitCode = 0;
                 bool usedChan;
+                if (comm != null)
+                    comm.Release();
                 comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                 int[] refIndex;
                 foreach (XmlElement elChan in dynVarList.SelectNodes("DynValues/*"))
