@@ -99,6 +99,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                         break;
                     case States.loadNext:
+                        comm.Release();
                         comm = commServer.NewCommPacket(NetCommWrapper.Command.upload);
                         // Every block is read with the same request; the device moves on to the
                         // next part of the file itself.
