@@ -110,6 +110,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						this.commStatus = this.comm.GetCommStatus();	
 						if(this.commStatus == 0)
 						{
+							this.comm.Release();
 							this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
 							// InpUnit is appended as the third index byte, so it must be a decimal
 							// byte value.
@@ -127,6 +128,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 						this.commStatus = this.comm.GetCommStatus();	
 						if(this.commStatus == 0)
 						{
+							this.comm.Release();
 							this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
 							// Writing 1 here comes only after the reference counts and the level
 							// were accepted by the device.
@@ -150,6 +152,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					}		
 					break;
 				case States.initTimeToCollect:
+					this.comm.Release();
 					this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					if (subAdr != "") this.comm.SetSubAddr(subAdr);
 					this.comm.AddParameter(1, 179, true, CommJob.IndexBytes("20,0"));
@@ -182,6 +185,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				// A fresh read is built on every pass. The loop repeats until the status is 2, the
 				// deadline passes, or a cancel arrives.
 				case States.initTimeLoop:
+					this.comm.Release();
 					this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.upload);
 					if (subAdr != "") this.comm.SetSubAddr(subAdr);
 					this.comm.AddParameter(1, 180, true, CommJob.IndexBytes("7,32"));
@@ -241,6 +245,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					}
 					break;
 				case States.CancelAction:
+					if(this.comm != null) this.comm.Release();
 					this.comm = this.commServer.NewCommPacket(NetCommWrapper.Command.download);
 					this.comm.AddParameter(1, 180, true, CommJob.IndexBytes("4,32"));
 					this.comm.SetData(1, "1");
