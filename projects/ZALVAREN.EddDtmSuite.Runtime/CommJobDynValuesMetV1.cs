@@ -234,6 +234,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 }
                 else
                 {
+                    StateInitialized = false;
                     SetErrorStat();
                     return false;
                 }

@@ -222,6 +222,32 @@ namespace Comm.Tests
             Assert.Equal("CalibrationGetCountsDynamic", doc.DocumentElement.GetAttribute("PageName"));
         }
         [Fact]
+        public void DynamicValuesMetSendANewRequestAfterACycleThatFailed()
+        {
+            InstanceVariables devData = new InstanceVariables(true);
+            foreach (string name in new[] { "MaxEbCount", "MaxMstCount", "MaxAbCount", "MaxPbCount", "MaxTbCount" })
+                devData.Variables.Add(new InstanceVariable(name, InstanceVariables.InstanceDataTypes.Int) { ValueInt = 0 });
+            device.SetVvo(true, 72, "1,0,0,0,0", "FLOAT", "0");
+            CommJobDynValuesMetV1 job = new CommJobDynValuesMetV1(Request(CommJob.JobTypes.dynamicValues, ""), Connect(), devData,
+                new Parameters(), new Transactions(), new DtmContext { FunctionNameSpace = "met" }, new TextProvider(""));
+            job.JobMode = CommJob.JobModes.cyclic;
+            Run(job);
+            Assert.True(job.Success);
+
+            // the device is gone for one cycle
+            bus.Devices.Clear();
+            bus.Abort("");
+            Assert.True(job.Suspend(0));
+            Run(job);
+            Assert.False(job.Success);
+
+            bus.Devices.Add(device);
+            Assert.True(job.Suspend(0));
+            CommServiceResult res = Run(job);
+            Assert.True(job.Success);
+            Assert.Equal("0", ((CsrDynValues)res.SpecificData).Status);
+        }
+        [Fact]
         public void EventTestMetWaitsUntilTheDeviceClearsTheActionItem()
         {
             device.SetVvo(true, (int)ParListAddresses.ActionItem, "12,3,1", "UBYTE", "0");
