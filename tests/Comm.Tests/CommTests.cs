@@ -283,5 +283,35 @@ namespace Comm.Tests
             Assert.Equal("2", device.GetVvo(true, 27, "0,45,1,2"));
             Assert.Equal("40", device.GetVvo(true, 27, "1,57,1,2"));
         }
+
+        [Fact]
+        public void ChangeCounterJobFailsWhenTheBlockCountersCannotBeRead()
+        {
+            // the device holds the MB change counter (parameter 9) but not the MB blocks' counters (parameter 8)
+            device.SetVvo(true, 9, "0", "UWORD", "4");
+            NetCommWrapper server = Connect("5");
+            Parameters parList = new Parameters();
+            Parameter counter = new Parameter { Name = "ChangeCounterMb" };
+            counter.PropertyList.Add(new ElementPropertyConst { Name = "TransactionName", ConstValue = "ChangeCounterMbRead" });
+            parList.Items.Add(counter);
+            Transactions transactions = new Transactions();
+            transactions.Items.Add(new VvoTransaction { Name = "ChangeCounterMbRead", Number = 9, Escape = 1, IndexList = new VvoIndex[] { new VvoIndexConst { IndexValue = 0 } } });
+            InstanceVariables devData = new InstanceVariables(true);
+            devData.Variables.Add(new InstanceVariable("ChangeCounterMb", InstanceVariables.InstanceDataTypes.Int) { ValueStr = "4" });
+            devData.Variables.Add(new InstanceVariable("MaxMbCount", InstanceVariables.InstanceDataTypes.Int) { ValueStr = "1" });
+            Block mb = new Block(1);
+            mb.Variables.Add(new InstanceVariable("MbType", InstanceVariables.InstanceDataTypes.Int));
+            devData.Groups.GetItemByType("MB").Blocks.Add(mb);
+            DtmContext c = new DtmContext { FunctionNameSpace = "met", DeviceTypeId = "160624" };
+            c.OnlineInfo.FirmwareVersion = 1030000;      // "C": the MB block counters are read
+
+            SpecialCommFunctionChangeCounterMet job = new SpecialCommFunctionChangeCounterMet(server, c, SpecialCommFunctions.CommFunctionOperations.upload, devData, parList, transactions);
+            for (int i = 0; i < 20 && job.CommFunctionState != CommJob.JobStates.done; i++)
+                job.DoJob();
+
+            Assert.Equal(CommJob.JobStates.done, job.CommFunctionState);
+            Assert.False(job.Success);
+            Assert.Equal(4, ((ChangeCounter)job.ChangeCounterList[0]).CounterDevice);
+        }
     }
 }

@@ -175,9 +175,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (this.comm.PollAsync())
                     {
                         this.commStatus = comm.GetCommStatus();                        
-                        // The total starts at zero and is still written to the ChangeCounterMb
-                        // entries when the communication status is non-zero, so a failed read
-                        // reports 0 instead of raising an error.
                         UInt32 mbChangeCounterTotal = 0;
                         if (this.commStatus == 0) //Communication OK?
                         {
@@ -190,6 +187,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 if (this.devData.GetVariable("MbType", "MB", i) != null)
                                     mbChangeCounterTotal = mbChangeCounterTotal + (UInt32)this.comm.GetDataInt(i);
                             }
+                        }
+                        else
+                        {
+                            this.setError();
+                            break;
                         }
 
                         for (int i = 0; i < this.changeCounters.Count; i++)
@@ -235,8 +237,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     if (this.comm.PollAsync())
                     {
                         this.commStatus = comm.GetCommStatus();
-                        // As with MB, a failed read leaves the total at 0 and still overwrites the
-                        // ChangeCounterCb entries.
                         UInt32 cbChangeCounterTotal = 0;
                         if (this.commStatus == 0) //Communication OK?
                         {
@@ -245,6 +245,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 if (this.devData.GetVariable("CbType", "CB", i) != null)
                                     cbChangeCounterTotal = cbChangeCounterTotal + (UInt32)this.comm.GetDataInt(i);
                             }
+                        }
+                        else
+                        {
+                            this.setError();
+                            break;
                         }
 
                         for (int i = 0; i < this.changeCounters.Count; i++)
