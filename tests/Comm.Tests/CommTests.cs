@@ -313,5 +313,22 @@ namespace Comm.Tests
             Assert.False(job.Success);
             Assert.Equal(4, ((ChangeCounter)job.ChangeCounterList[0]).CounterDevice);
         }
+
+        [Fact]
+        public void UnfreezeCurvesWriteTheDeviceRefusesIsNotReportedAsDone()
+        {
+            // the device lacks the curve parameters 0x33-0x35, so the writes are refused
+            NetCommWrapper server = Connect("5");
+            InstanceVariables devData = new InstanceVariables(true);
+            devData.Variables.Add(new InstanceVariable("EchoCurveRangeLimitStart", InstanceVariables.InstanceDataTypes.Real) { ValueStr = "0" });
+            devData.Variables.Add(new InstanceVariable("EchoCurveRangeLimitEnd", InstanceVariables.InstanceDataTypes.Real) { ValueStr = "10" });
+
+            SpecialCommFunctionUnfreezeCurves job = new SpecialCommFunctionUnfreezeCurves(server, new DtmContext(), SpecialCommFunctions.CommFunctionOperations.download, devData, new Parameters(), new Transactions());
+            for (int i = 0; i < 20 && job.CommFunctionState != CommJob.JobStates.done; i++)
+                job.DoJob();
+
+            Assert.Equal(CommJob.JobStates.done, job.CommFunctionState);
+            Assert.False(job.Success);
+        }
     }
 }

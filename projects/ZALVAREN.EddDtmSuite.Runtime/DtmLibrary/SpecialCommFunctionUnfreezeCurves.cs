@@ -119,12 +119,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         // Progress is refreshed on every poll, even before the packet has
                         // finished.
                         progress = comm.GetProgress();
-                        // success is set only when PollAsync reports completion. This state has no
-                        // timeout and no failure branch.
+                        // success is set only when PollAsync reports completion with comm status 0.
+                        // This state has no timeout.
                         if (comm.PollAsync() == true)
                         {
-                            state = States.done;
-                            this.success = true;
+                            commStatus = comm.GetCommStatus();
+                            if (commStatus == 0)
+                            {
+                                state = States.done;
+                                this.success = true;
+                            }
+                            else
+                                setError();
                         }
                         break;
                     #endregion
