@@ -229,14 +229,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Controls.BarGraphH
 			int[] value = getTicks();
 
 			float x = 0;
+			double span = (this.diffView) ? this.maxValShowed : (this.maxValShowed-this.minValShowed);
 			for (int i=0;i<value.Length;i++)
 			{
-				// Ticks are in user units but are placed with the percent mapping; positions only
-				// match the clamp range when the shown range is 0..100.
+				// Ticks are in user units and are placed like the bar (calcBar): as percent of the
+				// shown range (of MaxVal in difference view).
+				double percent = 0;
+				if (span != 0)
+					percent = (this.diffView) ? value[i]*100.0/span : (value[i]-this.minValShowed)*100/span;
 				if (this.diffView)
-					x =   this.xPos0 + (float)value[i]*(float)dx100/100;
+					x =   this.xPos0 + (float)percent*(float)dx100/100;
 				else
-					x =  this.marginLeft + (float)(10+value[i])*(float)dx100/100;
+					x =  this.marginLeft + (float)(10+percent)*(float)dx100/100;
 				
 				if (i%2==0)
 				{

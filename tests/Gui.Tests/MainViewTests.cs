@@ -317,5 +317,20 @@ namespace Gui.Tests
         {
             Assert.Equal("MainView", open(functionId).GetType().Name);
         }
+
+        // The user-value bar graph places its scale like its bar: with the range 0..50 the tick of 50 is at the
+        // bar's full length (xPos0 + dx100 = 33 + 256 at the width 324).
+        [Fact]
+        public void UserValueBarGraphScaleFollowsItsRange()
+        {
+            using (var graph = new ZALVAREN.EddDtmSuite.Runtime.Controls.BarGraphH.BargraphUserValueH { Width = 324, Height = 36 })
+            using (var image = new System.Drawing.Bitmap(324, 36))
+            {
+                graph.MinVal = 0;
+                graph.MaxVal = 50;
+                graph.DrawToBitmap(image, new System.Drawing.Rectangle(0, 0, 324, 36));
+                Assert.Contains(new[] { 288, 289, 290, 291 }, x => image.GetPixel(x, 10).R == 192);
+            }
+        }
     }
 }
