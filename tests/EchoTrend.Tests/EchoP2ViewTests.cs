@@ -185,5 +185,30 @@ namespace EchoTrend.Tests
             Assert.Equal(InstanceVariables.InstanceDataStatusTypes.invalidModified, devData.Variables["FalseSignal"].Status);
             Assert.Equal(200, EchodatenType.DeSerialize(devData.Variables["FalseSignal"].ValueStr).EchoDatenSE[0].Anfang);
         }
+
+        [Fact]
+        public void P3FalseSignalKeepsTheIdOfARowBelowAnEarlierOne()
+        {
+            context.Plattform = "P3";
+            FalseSignalsDataP3 falseSignal = new FalseSignalsDataP3();
+            falseSignal.Status = FalseSignalsDataP3.CurveStates.valid;
+            falseSignal.FalseSignalsCount = 2;
+            falseSignal.FalseSignalDataP3 = new FalseSignalDataElementP3[]
+            {
+                new FalseSignalDataElementP3 { IdNr = 5, Begin = 1.0, End = 1.5, Amplitude = 30 },
+                new FalseSignalDataElementP3 { IdNr = 3, Begin = 4.0, End = 4.8, Amplitude = 12 }
+            };
+            devData.Variables.Add(new InstanceVariable("FalseSignal", InstanceVariables.InstanceDataTypes.Ascii) { ValueStr = falseSignal.Serialize() });
+            stoersignalEditPage page = new stoersignalEditPage();
+            Assert.True(Init(page));
+            DataTable table = (DataTable)((DataGrid)typeof(stoersignalEditPage).GetField("dataGrid1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page)).DataSource;
+
+            table.Rows[1]["Amp"] = 20.0;
+
+            FalseSignalsDataP3 written = FalseSignalsDataP3.DeSerialize(devData.Variables["FalseSignal"].ValueStr);
+            Assert.Equal(20, written.FalseSignalDataP3[1].Amplitude);
+            Assert.Equal(5, written.FalseSignalDataP3[0].IdNr);
+            Assert.Equal(3, written.FalseSignalDataP3[1].IdNr);
+        }
     }
 }

@@ -485,11 +485,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc.Plics
 									ese.Amplitude = (double)dr["Amp"];
 									if (dr["ID"] != System.DBNull.Value)
 									{
-										// On P3 a row ID not above the highest ID seen so far is
-										// left unset on the element.
 										int iID = (int)((double)dr["ID"]);
-										if (iID > k)
-											ese.IdNr = iID;
+										ese.IdNr = iID;
 										if (iID > k)
 											k = iID;
 									}
