@@ -160,5 +160,32 @@ namespace Gui.Tests
                 key.DeleteValue("PagesTests.Dtm");
             }
         }
+
+        // the page's host with the device's online data
+        class OnlineDataHost : TestHost, IHostInterface
+        {
+            public InstanceVariables Data;
+            public new InstanceVariables GetOnlineDeviceData() { return Data; }
+        }
+
+        // Real-time clock of a MET device: while a device trend runs (TrendAction of TB 0) the time is not written.
+        [Fact]
+        public void RealtimeClockRefusesTheDownloadWhileADeviceTrendRuns()
+        {
+            context.FunctionNameSpace = "met";
+            context.SpecificFunctionContext.FdtContainer = frame;
+            frame.DialogAnswer = "<FDT xmlns=\"x-schema:FDTUserMessageSchema.xml\"><FDTUserMessage resultMessage=\"buttonOk\"/></FDT>";
+            Variable("MaxTbCount", "1");
+            OnlineDataHost online = new OnlineDataHost { Data = devData };
+            IPageInterface page = MainView.GetPageControl("RealtimeClock");
+            Assert.True(page.InitPage(context, new Parameters(), new Page { Name = "RealtimeClock" }, online, devData, new ViewSettings(), 0, dictionary));
+
+            page.ServiceCallback("ServiceCallback", DynamicValues("<SB_001><SystemTimeDifference valueStr=\"0\" timeUploadCount=\"1\" timeFormat=\"0\"/></SB_001>"
+                + "<TB_000><DynVar name=\"TrendAction\" valueStr=\"1\"/></TB_000>"));
+            page.GetType().GetMethod("buttonDownload_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[] { null, System.EventArgs.Empty });
+
+            Assert.Contains(frame.Events, e => e.StartsWith("UserDialog"));
+            Assert.Empty(online.Actions);
+        }
     }
 }

@@ -282,6 +282,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.PageUc
 			// "1" and has no effect.
 			if (messageData.JobType != Runtime.CommJob.JobTypes.dynamicValues.ToString()) return "1";
 
+			// A running device trend or web connection of a MET device blocks the time download.
+			if (DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) is MetScanPrMethods)
+				changeAllowed = !checkForTrend((messageData.SpecificData as CsrDynValues).GetDynValues()) && !checkForWebVV();
+
 			// Device values are taken only before the first load or while a write is pending.
 			// While running or editing they are ignored, so a refresh cannot overwrite what the
 			// user is typing.
