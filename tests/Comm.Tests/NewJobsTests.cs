@@ -222,6 +222,32 @@ namespace Comm.Tests
             Assert.Equal("CalibrationGetCountsDynamic", doc.DocumentElement.GetAttribute("PageName"));
         }
         [Fact]
+        public void DynamicValuesMetSendANewRequestAfterACycleThatFailed()
+        {
+            InstanceVariables devData = new InstanceVariables(true);
+            foreach (string name in new[] { "MaxEbCount", "MaxMstCount", "MaxAbCount", "MaxPbCount", "MaxTbCount" })
+                devData.Variables.Add(new InstanceVariable(name, InstanceVariables.InstanceDataTypes.Int) { ValueInt = 0 });
+            device.SetVvo(true, 72, "1,0,0,0,0", "FLOAT", "0");
+            CommJobDynValuesMetV1 job = new CommJobDynValuesMetV1(Request(CommJob.JobTypes.dynamicValues, ""), Connect(), devData,
+                new Parameters(), new Transactions(), new DtmContext { FunctionNameSpace = "met" }, new TextProvider(""));
+            job.JobMode = CommJob.JobModes.cyclic;
+            Run(job);
+            Assert.True(job.Success);
+
+            // the device is gone for one cycle
+            bus.Devices.Clear();
+            bus.Abort("");
+            Assert.True(job.Suspend(0));
+            Run(job);
+            Assert.False(job.Success);
+
+            bus.Devices.Add(device);
+            Assert.True(job.Suspend(0));
+            CommServiceResult res = Run(job);
+            Assert.True(job.Success);
+            Assert.Equal("0", ((CsrDynValues)res.SpecificData).Status);
+        }
+        [Fact]
         public void EventTestMetWaitsUntilTheDeviceClearsTheActionItem()
         {
             device.SetVvo(true, (int)ParListAddresses.ActionItem, "12,3,1", "UBYTE", "0");
@@ -236,6 +262,117 @@ namespace Comm.Tests
             device.SetVvo(true, (int)ParListAddresses.ActionItem, "12,3,1", "UBYTE", "0");
             Run(job);
             Assert.True(job.Success);
+        }
+
+        [Fact]
+        public void PlicsSimulationWritesTheValueOfEachEnabledEntry()
+        {
+            foreach (string index in new[] { "0,1,2", "1,1,2", "2,1,2", "0,2,3" })
+                device.SetVvo(true, 75, index, "UBYTE", "0");
+            device.SetVvo(true, 27, "0,45,1,2", "FLOAT", "0");
+            device.SetVvo(true, 27, "1,57,1,2", "FLOAT", "0");
+            string xml = System.IO.Path.Combine(new VendorSpecifics.Installation("").InstallPath, "xml");
+            Parameters parList = (Parameters)ZALVAREN.EddDtmSuite.GenericSerialization.ReadObjectFromXml(System.IO.Path.Combine(xml, "Parameter_10061.xml"), typeof(Parameters));
+            Transactions transactions = (Transactions)ZALVAREN.EddDtmSuite.GenericSerialization.ReadObjectFromXml(System.IO.Path.Combine(xml, "Transaction_10061.xml"), typeof(Transactions));
+            InstanceVariables devData = new InstanceVariables(true);
+            foreach (string[] v in new[] { new[] { "PowerSupply", "3" }, new[] { "SubDeviceType", "10061" }, new[] { "DeviceUnit", "45" }, new[] { "HartAddress", "0" } })
+                devData.Variables.Add(new InstanceVariable(v[0], InstanceVariables.InstanceDataTypes.Int) { ValueStr = v[1] });
+            CommJobDynValuesPlics job = new CommJobDynValuesPlics(JobRequestData.CreateJobRequestDataDynValues(), Connect(), devData, parList, transactions,
+                new DtmContext { DeviceTypeId = "10061", FunctionNameSpace = "plics" }, new TextProvider(""));
+            job.JobMode = CommJob.JobModes.cyclic;
+            job.SetJobParameter("<Simulation><Simu id=\"0\" name=\"Distance\" enabled=\"1\" value=\"2\"/><Simu id=\"1\" name=\"Percent\" enabled=\"1\" value=\"40\"/></Simulation>");
+            Run(job);           // the first cycle reads the simulation flags
+            job.Suspend(0);
+            Run(job);           // the next one writes the simulation
+
+            Assert.Equal("2", device.GetVvo(true, 27, "0,45,1,2"));
+            Assert.Equal("40", device.GetVvo(true, 27, "1,57,1,2"));
+        }
+
+        [Fact]
+        public void ProTracSimulationWritesTheValueOfEachEnabledEntry()
+        {
+            device.SetVvo(true, 27, "0,240,1,2", "FLOAT", "0");
+            device.SetVvo(true, 27, "0,39,2,1", "FLOAT", "0");
+            Parameters parList = new Parameters();
+            foreach (string name in new[] { "CountRate", "ProcessValue", "AnalogIn", "DigitalIn", "DigitalInBool", "RelayOut", "Current" })
+            {
+                Parameter par = new Parameter { Name = name, DtmDataType = InstanceVariables.InstanceDataTypes.Real };
+                par.PropertyList.Add(new ElementPropertyConst { Name = "Dynamic", ConstValue = "true", ReturnType = ZALVAREN.EddDtmSuite.Editor.KnownProperty.AttributeReturnTypes.tBool });
+                parList.Items.Add(par);
+            }
+            InstanceVariables devData = new InstanceVariables(true);
+            foreach (string[] v in new[] { new[] { "PowerSupply", "3" }, new[] { "SubDeviceType", "70061" }, new[] { "DeviceUnit", "45" } })
+                devData.Variables.Add(new InstanceVariable(v[0], InstanceVariables.InstanceDataTypes.Int) { ValueStr = v[1] });
+            CommJobDynValuesProTrac job = new CommJobDynValuesProTrac(JobRequestData.CreateJobRequestDataDynValues(), Connect(), devData, parList, new Transactions(),
+                new DtmContext { DeviceTypeId = "70061", FunctionNameSpace = "protrac" }, new TextProvider(""));
+            job.JobMode = CommJob.JobModes.cyclic;
+            job.SetJobParameter("<Simulation><Simu name=\"CountRate\" enabled=\"1\" value=\"100\"/><Simu name=\"AnalogIn\" enabled=\"1\" value=\"12\"/></Simulation>");
+            Run(job);           // the first cycle reads the simulation flags
+            job.Suspend(0);
+            Run(job);           // the next one writes the simulation
+
+            Assert.Equal("100", device.GetVvo(true, 27, "0,240,1,2"));
+            Assert.Equal("12", device.GetVvo(true, 27, "0,39,2,1"));
+        }
+
+        [Fact]
+        public void StandardizationEndsWithAnErrorWhenTheModeWriteFails()
+        {
+            device.SetVvo(true, 177, "210,0,0", "FLOAT", "0");   // no standardization mode (180 61,32): its write fails
+            InstanceVariables devData = new InstanceVariables(true);
+            devData.Variables.Add(new InstanceVariable("DataCollectTime", InstanceVariables.InstanceDataTypes.Int));
+            devData.Variables.Add(new InstanceVariable("ApplicationTypeSel", InstanceVariables.InstanceDataTypes.Int));
+            devData.Variables.Add(new InstanceVariable("LevelAdjustUnit", InstanceVariables.InstanceDataTypes.Int));
+            CommJobStandardization job = new CommJobStandardization(Request(CommJob.JobTypes.standardization, "<TotalZero Value=\"2.5\" PulseRate=\"1234\"/>"),
+                Connect(), devData, new TextProvider(""), "", new DtmContext { FunctionNameSpace = "protrac" });
+            Run(job);
+
+            Assert.False(job.Success);
+            Assert.Equal(2.5f, Float(device.GetVvo(true, 177, "210,0,0")));
+        }
+        [Fact]
+        public void SilDocumentP3IsBuiltWhenTheDeviceListsNoSilParameters()
+        {
+            device.SetG3(1078, "VU8;VU8", "0;0");
+            device.SetG3(1079, "VU8", "1");   // request ready
+            device.SetG3(1077, "VU16", "0");  // no entries, SIL and non-SIL
+            InstanceVariables devData = new InstanceVariables(true);
+            foreach (string name in new[] { "DeviceName", "DeviceTag", "Serialnumber", "SafeParameterization" })
+                devData.Variables.Add(new InstanceVariable(name, InstanceVariables.InstanceDataTypes.Ascii));
+            devData.GetVariable("DeviceTag").ValueStr = "LT-300";
+            TextProvider english = new TextProvider("language");
+            Assert.True(english.LoadTextStorage(1033));
+            CommJobSilDocP3 job = new CommJobSilDocP3(Request(CommJob.JobTypes.silDocument, ""), Connect(),
+                new DtmContext { FunctionNameSpace = "P3", DeviceTypeId = "10162", DtmVendor = new VendorInfo() }, devData, new Parameters(), new Transactions(), english);
+            CommServiceResult res = Run(job);
+
+            Assert.True(job.Success);
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml((string)res.SpecificData);
+            Assert.Equal("LT-300", doc.DocumentElement.GetAttribute("Tag"));
+            Assert.Equal("0", doc.DocumentElement.GetAttribute("TextCountSafeParams"));
+            Assert.NotNull(doc.SelectSingleNode("Verification/NonSilParams"));
+        }
+        [Fact]
+        public void UnlockingMetUnderVerificationSwitchesSimulationOffAlsoOnANonSilDevice()
+        {
+            device.SetVvo(true, 75, "0,1,2", "UBYTE", "1");        // measured value 1 simulated
+            device.SetVvo(true, 4308, "0", "ULONG", "0");
+            device.SetVvo(true, 4307, "0", "UBYTE", "1");          // measuring after the PIN
+            InstanceVariables devData = new InstanceVariables(true);
+            foreach (string name in new[] { "MaxEbCount", "MaxMstCount", "MaxAbCount", "MaxPbCount", "MaxTbCount", "ApprovalSil" })
+                devData.Variables.Add(new InstanceVariable(name, InstanceVariables.InstanceDataTypes.Int));
+            devData.GetVariable("MaxMstCount").ValueInt = 1;
+            DtmContext context = new DtmContext { FunctionNameSpace = "MetScanPr", DeviceTypeId = "160662" };
+            context.OnlineInfo.LockState = DtmContext.DeviceLockStates.UnderVerification;
+            context.OnlineInfo.SilDevice = 0;
+            CommJobLockingMET job = new CommJobLockingMET(Request(CommJob.JobTypes.lockingMET, "<Locking action=\"4\" pin=\"1234\"/>"),
+                Connect(), context, devData, new Parameters(), new Transactions(), new TextProvider(""));
+            Run(job);
+
+            Assert.Equal("0", device.GetVvo(true, 75, "0,1,2"));
+            Assert.Equal("1234", device.GetVvo(true, 4308, "0"));
         }
     }
 }
