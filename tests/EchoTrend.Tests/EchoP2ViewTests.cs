@@ -150,7 +150,12 @@ namespace EchoTrend.Tests
                 new StoerEchoDataElement { IdNr = 1, Anfang = 100, Ende = 150, Amp = 30 },
                 new StoerEchoDataElement { IdNr = 2, Anfang = 400, Ende = 480, Amp = 12 }
             };
-            devData.Variables.Add(new InstanceVariable("FalseSignal", InstanceVariables.InstanceDataTypes.Ascii) { ValueStr = falseSignal.Serialize() });
+            return FalseSignalTable(falseSignal.Serialize());
+        }
+
+        private DataTable FalseSignalTable(string falseSignal)
+        {
+            devData.Variables.Add(new InstanceVariable("FalseSignal", InstanceVariables.InstanceDataTypes.Ascii) { ValueStr = falseSignal });
             stoersignalEditPage page = new stoersignalEditPage();
             Assert.True(Init(page));
 
@@ -198,10 +203,7 @@ namespace EchoTrend.Tests
                 new FalseSignalDataElementP3 { IdNr = 5, Begin = 1.0, End = 1.5, Amplitude = 30 },
                 new FalseSignalDataElementP3 { IdNr = 3, Begin = 4.0, End = 4.8, Amplitude = 12 }
             };
-            devData.Variables.Add(new InstanceVariable("FalseSignal", InstanceVariables.InstanceDataTypes.Ascii) { ValueStr = falseSignal.Serialize() });
-            stoersignalEditPage page = new stoersignalEditPage();
-            Assert.True(Init(page));
-            DataTable table = (DataTable)((DataGrid)typeof(stoersignalEditPage).GetField("dataGrid1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page)).DataSource;
+            DataTable table = FalseSignalTable(falseSignal.Serialize());
 
             table.Rows[1]["Amp"] = 20.0;
 

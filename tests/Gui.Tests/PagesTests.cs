@@ -161,13 +161,6 @@ namespace Gui.Tests
             }
         }
 
-        // the page's host with the device's online data
-        class OnlineDataHost : TestHost, IHostInterface
-        {
-            public InstanceVariables Data;
-            public new InstanceVariables GetOnlineDeviceData() { return Data; }
-        }
-
         // Real-time clock of a MET device: while a device trend runs (TrendAction of TB 0) the time is not written.
         [Fact]
         public void RealtimeClockRefusesTheDownloadWhileADeviceTrendRuns()
@@ -176,7 +169,7 @@ namespace Gui.Tests
             context.SpecificFunctionContext.FdtContainer = frame;
             frame.DialogAnswer = "<FDT xmlns=\"x-schema:FDTUserMessageSchema.xml\"><FDTUserMessage resultMessage=\"buttonOk\"/></FDT>";
             Variable("MaxTbCount", "1");
-            OnlineDataHost online = new OnlineDataHost { Data = devData };
+            TestHost online = new TestHost { Data = devData };
             IPageInterface page = MainView.GetPageControl("RealtimeClock");
             Assert.True(page.InitPage(context, new Parameters(), new Page { Name = "RealtimeClock" }, online, devData, new ViewSettings(), 0, dictionary));
 
