@@ -77,7 +77,7 @@ namespace ZALVAREN.Comtest
 											TransactionContent TrContentTmp;
 											string sType = ChildNode.Attributes.GetNamedItem("DataType").Value;
 							
-											TrContentTmp = new TransactionContent();
+											TrContentTmp = sType == "VCHAR" ? new TransactionContentString(1) : new TransactionContent();
 											TrContentTmp.DataType = StringToTypeEnum(sType);
 							
 											TrContentTmp.ParameterName =
@@ -180,7 +180,7 @@ namespace ZALVAREN.Comtest
 													TransactionContent TrContentTmp;
 													string sType = ChildNode.Attributes.GetNamedItem("DataType").Value;
 							
-													TrContentTmp = new TransactionContent();
+													TrContentTmp = sType == "VCHAR" ? new TransactionContentString(1) : new TransactionContent();
 													TrContentTmp.DataType = StringToTypeEnum(sType);
 							
 													TrContentTmp.ParameterName =

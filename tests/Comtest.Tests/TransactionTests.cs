@@ -86,6 +86,19 @@ namespace Comtest.Tests
 		}
 
 		[Fact]
+		public void PlainVcharElementReadsOneCharacter()
+		{
+			XmlDocument doc = new XmlDocument();
+			doc.LoadXml("<VVO3Definition><VVO3structures><VVO3structure Name='Unit' Index='1300'><Elements Version='1'>"
+				+ "<Element Name='Letter' DataType='VCHAR'/><Element Name='Count' DataType='VU8'/></Elements></VVO3structure></VVO3structures></VVO3Definition>");
+			Vvo3Transaction tr = Build(doc, "Unit", "1");
+			int idx = 0;
+			Assert.Equal("m", tr.Content[0].ReadResponseData(new byte[] { (byte)'m', 7 }, ref idx));
+			Assert.Equal((byte)7, tr.Content[1].ReadResponseData(new byte[] { (byte)'m', 7 }, ref idx));
+			Assert.Equal(2, tr.DataLength);
+		}
+
+		[Fact]
 		public void ShortResponseLeavesFieldUnread()
 		{
 			Vvo3Transaction tr = Build(LoadDefinition(), "SensorInfo", "1");
