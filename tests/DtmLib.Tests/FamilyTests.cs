@@ -114,6 +114,17 @@ namespace DtmLib.Tests
         }
 
         [Fact]
+        public void FlexEchoMemoryActionFourShowsItsOwnLabel()
+        {
+            TextProvider texts = new TextProvider("");
+            texts.LoadTextStorage(new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes("<TextCollection/>")));  // labels show their text ids
+            DtmMethodArgument a = new DtmMethodArgument(data(), new DtmContext(), texts, 0, new Parameters());
+            P3PulsFlexFunctions f = new P3PulsFlexFunctions();
+            Assert.Equal(f.FalseSignalCmdList(a).Items["4"].Label, f.ProfileMaualActionListFlex(a).Items["4"].Label);
+            Assert.NotEqual(f.ProfileMaualActionListFlex(a).Items["1"].Label, f.ProfileMaualActionListFlex(a).Items["4"].Label);
+        }
+
+        [Fact]
         public void FlowCharacteristicTableRoundTrips()
         {
             LtPts[] venturi = DtmMethodsBase.SpecialLinTable(5);

@@ -504,7 +504,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             sl.Items.Add(new SelctionListItem("1", arg.Dictionary.Text("userC_sId_229")));
             sl.Items.Add(new SelctionListItem("2", arg.Dictionary.Text("userC_sId_286")));
             sl.Items.Add(new SelctionListItem("3", arg.Dictionary.Text("userB_sId_375")));            
-            sl.Items.Add(new SelctionListItem("4", arg.Dictionary.Text("userC_sId_229")));  
+            sl.Items.Add(new SelctionListItem("4", arg.Dictionary.Text("userC_sId_234")));  
             
             return sl;
         }
