@@ -125,6 +125,14 @@ namespace DtmLib.Tests
         }
 
         [Fact]
+        public void EnumIndexFollowsItsTypeAndOffset()
+        {
+            InstanceVariable v = new InstanceVariable("Gain", InstanceVariables.InstanceDataTypes.Ascii, 3, "FB");
+            Assert.Equal(5, new VvoIndexEnum { Offset = 2 }.GetData(v));
+            Assert.Equal(4, new VvoIndexEnum { IndexType = VvoIndexEnum.IndexEnumType.itemNoPlus1 }.GetData(v));
+        }
+
+        [Fact]
         public void FlowCharacteristicTableRoundTrips()
         {
             LtPts[] venturi = DtmMethodsBase.SpecialLinTable(5);

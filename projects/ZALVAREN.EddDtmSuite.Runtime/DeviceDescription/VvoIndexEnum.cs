@@ -57,8 +57,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 
 		public int GetData(InstanceVariable var)
 		{
-			// Returns BlockNo of var whatever IndexType and Offset are set to; a null var throws.
-			return var.BlockNo;
+			// The block number is also the item number (DtmMethodsBase.ItemNoFromBlockNo);
+			// itemNoPlus1 adds one, and Offset is added for every IndexType. A null var throws.
+			return var.BlockNo + (indexType == IndexEnumType.itemNoPlus1 ? 1 : 0) + offset;
 		}
 	}
 }
