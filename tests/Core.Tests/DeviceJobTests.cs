@@ -276,5 +276,16 @@ namespace Core.Tests
             Assert.Equal("0", ((IDtmCore)dtm).SendPrivateMessage("NewCommJob", job.Serialize()));
             Assert.True(frame.Upload(dtm));
         }
+
+        // Only the plics and P3 families have an echo curve job; the gateway's family refuses it.
+        [Fact]
+        public void FalseSignalRequestIsRefusedByAFamilyWithoutEchoCurves()
+        {
+            IDtm dtm = frame.StartNew(ProgId, "gw1", "98", "170610", "170610", "planningEngineer", 1033);
+            Assert.True(frame.Connect(dtm, DeviceBus.Load(Path.Combine("TestData", "gateway170610.xml"))));
+            JobRequestData job = new JobRequestData { JobType = CommJob.JobTypes.falseSignal };
+
+            Assert.Equal("0", ((IDtmCore)dtm).SendPrivateMessage("NewCommJob", job.Serialize()));
+        }
     }
 }
