@@ -27,7 +27,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		/// Turns one job request into one or more CommJob entries in the queue and starts the timer
 		/// that processes them. Returns false when the queue is missing, a release of communication
 		/// is waiting for jobs to finish, (for most job types) communication is not possible, or a
-		/// page upload or a false signal request is asked of a family that has none.
+		/// page upload, a false signal request or echo curves are asked of a family that has none.
 		/// Returns true for job types that have no case here, without queuing anything.
 		/// </summary>
 		private bool newCommJob(JobRequestData jobData) 
@@ -792,8 +792,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 								case "P3FMCW":
 									job = new CommJobEchoP3(jobData, commServer, onlineData, context, parList, transactionsList, dictionary);
 									break;
+								// As for a false signal request: no echo curve job, the request is refused.
 								case "MetScanPr":
-									break;
+								default:
+									return false;
 							}
 							job.Priority = 1;
 							job.JobMode = CommJob.JobModes.oneShot;

@@ -287,5 +287,15 @@ namespace Core.Tests
 
             Assert.Equal("0", ((IDtmCore)dtm).SendPrivateMessage("NewCommJob", job.Serialize()));
         }
+
+        [Fact]
+        public void EchoCurveRequestIsRefusedByAFamilyWithoutEchoCurves()
+        {
+            IDtm dtm = frame.StartNew(ProgId, "gw1", "98", "170610", "170610", "planningEngineer", 1033);
+            Assert.True(frame.Connect(dtm, DeviceBus.Load(Path.Combine("TestData", "gateway170610.xml"))));
+            JobRequestData job = new JobRequestData { JobType = CommJob.JobTypes.deviceCurves, SpecificData = new RequestEchoCurves().SerializeXml() };
+
+            Assert.Equal("0", ((IDtmCore)dtm).SendPrivateMessage("NewCommJob", job.Serialize()));
+        }
     }
 }
