@@ -370,13 +370,12 @@ namespace ZALVAREN.Comtest
 				public Transaction.VVODataTypes DataType 
 				{
 						get	{ return vvoDataType; } 
-						// sizeOfType is recomputed only here. Changing Length on a string field
-						// afterwards does not update it.
+						// sizeOfType is recomputed here and when Length of a string field changes.
 						set	{ vvoDataType = value;
 								sizeOfType = SizeOfType();
 						}
 				}
-				private int SizeOfType()
+				protected int SizeOfType()
 				{	
 			 		int returnvalue = 0;
 			
@@ -668,7 +667,7 @@ namespace ZALVAREN.Comtest
 				public int Length 
 				{
 						get	{ return length; } 
-						set	{ length= value;}
+						set	{ length= value; sizeOfType = SizeOfType();}
 				}
 		}
 

@@ -99,6 +99,17 @@ namespace Comtest.Tests
 		}
 
 		[Fact]
+		public void StringFieldReadBackFromXmlReadsItsWidth()
+		{
+			var serializer = new System.Xml.Serialization.XmlSerializer(typeof(TransactionContentString));
+			var saved = new StringWriter();
+			serializer.Serialize(saved, Build(LoadDefinition(), "SensorInfo", "1").Content[0]);
+			var field = (TransactionContent)serializer.Deserialize(new StringReader(saved.ToString()));
+			int idx = 0;
+			Assert.Equal("TANK1", field.ReadResponseData(new byte[] { (byte)'T', (byte)'A', (byte)'N', (byte)'K', (byte)'1', 0, 0, 0 }, ref idx));
+		}
+
+		[Fact]
 		public void ShortResponseLeavesFieldUnread()
 		{
 			Vvo3Transaction tr = Build(LoadDefinition(), "SensorInfo", "1");
