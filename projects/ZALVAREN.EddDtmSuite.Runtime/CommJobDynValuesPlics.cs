@@ -1138,15 +1138,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
                             case ZalvarenSubDeviceId.MeasuringTypes.son:
                             case ZalvarenSubDeviceId.MeasuringTypes.barDif:
-                                // Example: with the temperature value visible, entry 4 uses slot
-                                // 3. Otherwise wert stays 2, and entry 4 uses slot 2 like the
-                                // channel value.
+                                // Entry 4 is only written when the temperature value is visible,
+                                // as the flag read only reads it then. It uses slot 3.
                                 if (PlicsMethods.TempValueVisible(devData))
+                                {
                                     wert++;
-                                comm.AddParameter(4, 113, true, CommJob.IndexBytes("2"));
-                                comm.SetStructData(4, 0, paSimuStatus);
-                                comm.SetStructData(4, 1, simuValueStr[wert]);
-                                comm.SetStructData(4, 2, simuFlag[wert]);
+                                    comm.AddParameter(4, 113, true, CommJob.IndexBytes("2"));
+                                    comm.SetStructData(4, 0, paSimuStatus);
+                                    comm.SetStructData(4, 1, simuValueStr[wert]);
+                                    comm.SetStructData(4, 2, simuFlag[wert]);
+                                }
                                 break;
                             case ZalvarenSubDeviceId.MeasuringTypes.barRel:
                             wert++;

@@ -290,6 +290,35 @@ namespace Comm.Tests
         }
 
         [Fact]
+        public void PlicsSimulationOfAPaSensorWithoutTemperatureLeavesTheSecondOutputAlone()
+        {
+            foreach (string index in new[] { "0,1,2", "1,1,2", "2,1,2", "0,2,3" })
+                device.SetVvo(true, 75, index, "UBYTE", "0");
+            device.SetVvo(true, 113, "1", "UBYTE;FLOAT;UBYTE", "0;0;0");
+            device.SetVvo(true, 113, "2", "UBYTE;FLOAT;UBYTE", "0;0;0");
+            Parameters parList = new Parameters();
+            foreach (string name in new[] { "SensorValue", "Percent", "LinPercent", "Current", "PaFbChannelVal", "PaOut2" })
+            {
+                Parameter par = new Parameter { Name = name, DtmDataType = InstanceVariables.InstanceDataTypes.Real };
+                par.PropertyList.Add(new ElementPropertyConst { Name = "Dynamic", ConstValue = "true", ReturnType = ZALVAREN.EddDtmSuite.Editor.KnownProperty.AttributeReturnTypes.tBool });
+                parList.Items.Add(par);
+            }
+            InstanceVariables devData = new InstanceVariables(true);
+            foreach (string[] v in new[] { new[] { "PowerSupply", "7" }, new[] { "SubDeviceType", "22061" }, new[] { "DeviceUnit", "45" }, new[] { "HartAddress", "0" } })
+                devData.Variables.Add(new InstanceVariable(v[0], InstanceVariables.InstanceDataTypes.Int) { ValueStr = v[1] });
+            CommJobDynValuesPlics job = new CommJobDynValuesPlics(JobRequestData.CreateJobRequestDataDynValues(), Connect(), devData, parList, new Transactions(),
+                new DtmContext { DeviceTypeId = "22061", FunctionNameSpace = "plics" }, new TextProvider(""));
+            job.JobMode = CommJob.JobModes.cyclic;
+            job.SetJobParameter("<Simulation><Simu id=\"2\" name=\"PaFbChannelVal\" enabled=\"1\" value=\"5\"/></Simulation>");
+            Run(job);           // the first cycle reads the simulation flags
+            job.Suspend(0);
+            Run(job);           // the next one writes the simulation
+
+            Assert.Equal("72;5;1", device.GetVvo(true, 113, "1"));
+            Assert.Equal("0;0;0", device.GetVvo(true, 113, "2"));
+        }
+
+        [Fact]
         public void ProTracSimulationWritesTheValueOfEachEnabledEntry()
         {
             device.SetVvo(true, 27, "0,240,1,2", "FLOAT", "0");
