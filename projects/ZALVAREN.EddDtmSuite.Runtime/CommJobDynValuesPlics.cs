@@ -1228,10 +1228,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 if (comm.PollAsync())
                 {
                     commStatus = comm.GetCommStatus();
-                    // An error status ends the cycle through SetErrorStat. The method still
-                    // returns true, so the caller records the request as written.
+                    // An error status ends the cycle through SetErrorStat and returns false, so
+                    // the caller neither records the request as written nor leaves the done
+                    // state. The next cycle builds the write again.
                     if (commStatus > 1)
+                    {
+                        StateInitialized = false;
                         SetErrorStat();
+                        return false;
+                    }
                     return true;
                 }
                 else
