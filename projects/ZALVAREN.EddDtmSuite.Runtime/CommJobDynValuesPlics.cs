@@ -680,7 +680,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <summary>
         /// Reads the simulation on/off flags from the device into dynVarSimuList. The first call
         /// builds the read packet and returns false. Later calls poll it and return true once it
-        /// has completed, with or without error.
+        /// has completed without error.
         /// </summary>
         private bool ChangeSimuMwFlag()
         {
@@ -771,9 +771,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (comm.PollAsync())
             {
                 commStatus = comm.GetCommStatus();
-                // Both a successful and a failed read return true. SetErrorStat has already moved
-                // the state machine to done, so the caller's state change is overwritten by the
-                // next doJob call.
+                // Only a successful read returns true. A failed one ends the cycle through
+                // SetErrorStat and returns false, so the caller keeps the done state and restart
+                // begins the next cycle.
                 if (commStatus <= 1)
                 {
                     XmlElement xmlElement = null;
@@ -955,7 +955,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                 }
                 else
+                {
+                    StateInitialized = false;
                     SetErrorStat();
+                    return false;
+                }
 
                 return true;
             }

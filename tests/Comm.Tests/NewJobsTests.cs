@@ -327,6 +327,21 @@ namespace Comm.Tests
         }
 
         [Fact]
+        public void PlicsCycleAfterAFailedFlagReadStartsAgainWithThePendingSimulation()
+        {
+            CommJobDynValuesPlics job = PlicsJob("<Simulation><Simu id=\"0\" name=\"Distance\" enabled=\"1\" value=\"2\"/></Simulation>");
+            bus.Devices.Clear();
+            bus.Abort("");
+            Run(job);           // the first cycle's flag read fails
+            Assert.False(job.Success);
+
+            bus.Devices.Add(device);
+            job.Suspend(0);
+            Run(job);
+            Assert.Equal("1", device.GetVvo(true, 75, "0,1,2"));
+        }
+
+        [Fact]
         public void PlicsSimulationOfAPaSensorWithoutTemperatureLeavesTheSecondOutputAlone()
         {
             foreach (string index in new[] { "0,1,2", "1,1,2", "2,1,2", "0,2,3" })
