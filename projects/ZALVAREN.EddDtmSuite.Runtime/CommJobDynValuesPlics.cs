@@ -1469,7 +1469,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                     commStatus = comm.GetCommStatus();
                     if (commStatus > 1)
+                    {
+                        StateInitialized = false;
                         SetErrorStat();
+                        return false;
+                    }
                     return true;
                 }
                 else

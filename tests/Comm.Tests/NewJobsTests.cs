@@ -342,6 +342,26 @@ namespace Comm.Tests
         }
 
         [Fact]
+        public void PlicsCycleAfterAFailedValueWriteStartsAgainWithTheNewSimulation()
+        {
+            CommJobDynValuesPlics job = PlicsJob("<Simulation><Simu id=\"0\" name=\"Distance\" enabled=\"1\" value=\"2\"/></Simulation>");
+            Run(job);           // the first cycle reads the simulation flags
+            job.Suspend(0);
+            for (int i = 0; i < 200 && device.GetVvo(true, 75, "0,1,2") == "0"; i++)
+                job.DoJob();    // up to the flag write
+            bus.Devices.Clear();
+            bus.Abort("");
+            Run(job);           // the value write fails
+            Assert.False(job.Success);
+
+            bus.Devices.Add(device);
+            job.SetJobParameter("<Simulation><Simu id=\"1\" name=\"Percent\" enabled=\"1\" value=\"40\"/></Simulation>");
+            job.Suspend(0);
+            Run(job);
+            Assert.Equal("1", device.GetVvo(true, 75, "1,1,2"));
+        }
+
+        [Fact]
         public void PlicsSimulationOfAPaSensorWithoutTemperatureLeavesTheSecondOutputAlone()
         {
             foreach (string index in new[] { "0,1,2", "1,1,2", "2,1,2", "0,2,3" })
