@@ -179,7 +179,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             break;
 
           case States.commStatisics:
-            if (CommStatistics())
+            if (CommStatistics() && state != States.done)
             {
               state = States.done;
               Success = true;
@@ -485,8 +485,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         retVal = ebStat.CommStatistics(dynVarList);
         if (retVal)
         {
-          // A comm failure while gathering statistics ends the job as failed. doJob then still
-          // sets Success to true, since it sees a true return.
+          // A comm failure while gathering statistics ends the job as failed. doJob sees the
+          // done state and leaves Success false.
           if (ebStat.CommStatus > 0)
             SetErrorStat();
           ebStat = null;

@@ -391,6 +391,29 @@ namespace Comm.Tests
         }
 
         [Fact]
+        public void DynamicValuesPradEndWithAnErrorWhenTheStatisticsReadFails()
+        {
+            device.SetVvo(true, 8, "7,1,0", "UBYTE", "0");
+            device.SetVvo(true, 72, "1,0", "UBYTE", "0");
+            device.SetVvo(true, 151, "11,0", "UBYTE", "80");
+            device.SetVvo(true, 183, "0,1,15", "BYTEARRAY[5]", "0000000000");
+            device.SetVvo(true, 79, "0,15,0,0,0,1,2", "UBYTE", "0");     // no statistics of input 1 (48 8,0,1,1)
+            InstanceVariables devData = new InstanceVariables(true);
+            foreach (string[] v in new[] { new[] { "SubDeviceType", "170610" }, new[] { "FirmwareVersion", "1000000" }, new[] { "MaxMstCount", "1" } })
+                devData.Variables.Add(new InstanceVariable(v[0], InstanceVariables.InstanceDataTypes.Int) { ValueStr = v[1] });
+            Block eb = new Block(1);
+            eb.Variables.Add(new InstanceVariable("EbType", InstanceVariables.InstanceDataTypes.Int));
+            devData.Groups.GetItemByType("EB").Blocks.Add(eb);
+            CommJobDynValuesPradJob job = new CommJobDynValuesPradJob(Request(CommJob.JobTypes.dynamicValues, ""), Connect(), devData, new Parameters(), new Transactions(),
+                new DtmContext { DeviceTypeId = "170610", FunctionNameSpace = "PlicsRadioRTFunctions" }, new TextProvider(""));
+            job.SetJobParameter("<AdditionalDiagnosisInfo enabled=\"1\"/>");
+            CommServiceResult res = Run(job);
+
+            Assert.Equal("0", ((CsrDynValues)res.SpecificData).Status);     // the values themselves were read
+            Assert.False(job.Success);
+        }
+
+        [Fact]
         public void ProTracSimulationWritesTheValueOfEachEnabledEntry()
         {
             device.SetVvo(true, 27, "0,240,1,2", "FLOAT", "0");
