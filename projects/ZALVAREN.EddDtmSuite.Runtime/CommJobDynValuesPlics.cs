@@ -680,7 +680,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <summary>
         /// Reads the simulation on/off flags from the device into dynVarSimuList. The first call
         /// builds the read packet and returns false. Later calls poll it and return true once it
-        /// has completed, with or without error.
+        /// has completed without error.
         /// </summary>
         private bool ChangeSimuMwFlag()
         {
@@ -771,9 +771,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             if (comm.PollAsync())
             {
                 commStatus = comm.GetCommStatus();
-                // Both a successful and a failed read return true. SetErrorStat has already moved
-                // the state machine to done, so the caller's state change is overwritten by the
-                // next doJob call.
+                // Only a successful read returns true. A failed one ends the cycle through
+                // SetErrorStat and returns false, so the caller keeps the done state and restart
+                // begins the next cycle.
                 if (commStatus <= 1)
                 {
                     XmlElement xmlElement = null;
@@ -955,7 +955,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         }
                 }
                 else
+                {
+                    StateInitialized = false;
                     SetErrorStat();
+                    return false;
+                }
 
                 return true;
             }
@@ -1138,15 +1142,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             case ZalvarenSubDeviceId.MeasuringTypes.barAbs:
                             case ZalvarenSubDeviceId.MeasuringTypes.son:
                             case ZalvarenSubDeviceId.MeasuringTypes.barDif:
-                                // Example: with the temperature value visible, entry 4 uses slot
-                                // 3. Otherwise wert stays 2, and entry 4 uses slot 2 like the
-                                // channel value.
+                                // Entry 4 is only written when the temperature value is visible,
+                                // as the flag read only reads it then. It uses slot 3.
                                 if (PlicsMethods.TempValueVisible(devData))
+                                {
                                     wert++;
-                                comm.AddParameter(4, 113, true, CommJob.IndexBytes("2"));
-                                comm.SetStructData(4, 0, paSimuStatus);
-                                comm.SetStructData(4, 1, simuValueStr[wert]);
-                                comm.SetStructData(4, 2, simuFlag[wert]);
+                                    comm.AddParameter(4, 113, true, CommJob.IndexBytes("2"));
+                                    comm.SetStructData(4, 0, paSimuStatus);
+                                    comm.SetStructData(4, 1, simuValueStr[wert]);
+                                    comm.SetStructData(4, 2, simuFlag[wert]);
+                                }
                                 break;
                             case ZalvarenSubDeviceId.MeasuringTypes.barRel:
                             wert++;
@@ -1227,10 +1232,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 if (comm.PollAsync())
                 {
                     commStatus = comm.GetCommStatus();
-                    // An error status ends the cycle through SetErrorStat. The method still
-                    // returns true, so the caller records the request as written.
+                    // An error status ends the cycle through SetErrorStat and returns false, so
+                    // the caller neither records the request as written nor leaves the done
+                    // state. The next cycle builds the write again.
                     if (commStatus > 1)
+                    {
+                        StateInitialized = false;
                         SetErrorStat();
+                        return false;
+                    }
                     return true;
                 }
                 else
@@ -1459,7 +1469,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 {
                     commStatus = comm.GetCommStatus();
                     if (commStatus > 1)
+                    {
+                        StateInitialized = false;
                         SetErrorStat();
+                        return false;
+                    }
                     return true;
                 }
                 else

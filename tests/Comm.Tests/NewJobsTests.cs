@@ -289,6 +289,130 @@ namespace Comm.Tests
             Assert.Equal("40", device.GetVvo(true, 27, "1,57,1,2"));
         }
 
+        /// <summary>A cyclic P2 dynamic values job of a pulse radar (HART) as in the test above, with the simulation request given.</summary>
+        private CommJobDynValuesPlics PlicsJob(string simulation)
+        {
+            foreach (string index in new[] { "0,1,2", "1,1,2", "2,1,2", "0,2,3" })
+                device.SetVvo(true, 75, index, "UBYTE", "0");
+            device.SetVvo(true, 27, "0,45,1,2", "FLOAT", "0");
+            string xml = System.IO.Path.Combine(new VendorSpecifics.Installation("").InstallPath, "xml");
+            Parameters parList = (Parameters)ZALVAREN.EddDtmSuite.GenericSerialization.ReadObjectFromXml(System.IO.Path.Combine(xml, "Parameter_10061.xml"), typeof(Parameters));
+            Transactions transactions = (Transactions)ZALVAREN.EddDtmSuite.GenericSerialization.ReadObjectFromXml(System.IO.Path.Combine(xml, "Transaction_10061.xml"), typeof(Transactions));
+            InstanceVariables devData = new InstanceVariables(true);
+            foreach (string[] v in new[] { new[] { "PowerSupply", "3" }, new[] { "SubDeviceType", "10061" }, new[] { "DeviceUnit", "45" }, new[] { "HartAddress", "0" } })
+                devData.Variables.Add(new InstanceVariable(v[0], InstanceVariables.InstanceDataTypes.Int) { ValueStr = v[1] });
+            CommJobDynValuesPlics job = new CommJobDynValuesPlics(JobRequestData.CreateJobRequestDataDynValues(), Connect(), devData, parList, transactions,
+                new DtmContext { DeviceTypeId = "10061", FunctionNameSpace = "plics" }, new TextProvider(""));
+            job.JobMode = CommJob.JobModes.cyclic;
+            job.SetJobParameter(simulation);
+            return job;
+        }
+
+        [Fact]
+        public void PlicsSimulationWriteThatFailedIsSentAgainOnTheNextCycle()
+        {
+            CommJobDynValuesPlics job = PlicsJob("<Simulation><Simu id=\"0\" name=\"Distance\" enabled=\"1\" value=\"2\"/></Simulation>");
+            Run(job);           // the first cycle reads the simulation flags
+            bus.Devices.Clear();
+            bus.Abort("");
+            job.Suspend(0);
+            Run(job);           // the flag write fails
+            Assert.False(job.Success);
+
+            bus.Devices.Add(device);
+            job.Suspend(0);
+            Run(job);
+            Assert.True(job.Success);
+            Assert.Equal("1", device.GetVvo(true, 75, "0,1,2"));
+        }
+
+        [Fact]
+        public void PlicsCycleAfterAFailedFlagReadStartsAgainWithThePendingSimulation()
+        {
+            CommJobDynValuesPlics job = PlicsJob("<Simulation><Simu id=\"0\" name=\"Distance\" enabled=\"1\" value=\"2\"/></Simulation>");
+            bus.Devices.Clear();
+            bus.Abort("");
+            Run(job);           // the first cycle's flag read fails
+            Assert.False(job.Success);
+
+            bus.Devices.Add(device);
+            job.Suspend(0);
+            Run(job);
+            Assert.Equal("1", device.GetVvo(true, 75, "0,1,2"));
+        }
+
+        [Fact]
+        public void PlicsCycleAfterAFailedValueWriteStartsAgainWithTheNewSimulation()
+        {
+            CommJobDynValuesPlics job = PlicsJob("<Simulation><Simu id=\"0\" name=\"Distance\" enabled=\"1\" value=\"2\"/></Simulation>");
+            Run(job);           // the first cycle reads the simulation flags
+            job.Suspend(0);
+            for (int i = 0; i < 200 && device.GetVvo(true, 75, "0,1,2") == "0"; i++)
+                job.DoJob();    // up to the flag write
+            bus.Devices.Clear();
+            bus.Abort("");
+            Run(job);           // the value write fails
+            Assert.False(job.Success);
+
+            bus.Devices.Add(device);
+            job.SetJobParameter("<Simulation><Simu id=\"1\" name=\"Percent\" enabled=\"1\" value=\"40\"/></Simulation>");
+            job.Suspend(0);
+            Run(job);
+            Assert.Equal("1", device.GetVvo(true, 75, "1,1,2"));
+        }
+
+        [Fact]
+        public void PlicsSimulationOfAPaSensorWithoutTemperatureLeavesTheSecondOutputAlone()
+        {
+            foreach (string index in new[] { "0,1,2", "1,1,2", "2,1,2", "0,2,3" })
+                device.SetVvo(true, 75, index, "UBYTE", "0");
+            device.SetVvo(true, 113, "1", "UBYTE;FLOAT;UBYTE", "0;0;0");
+            device.SetVvo(true, 113, "2", "UBYTE;FLOAT;UBYTE", "0;0;0");
+            Parameters parList = new Parameters();
+            foreach (string name in new[] { "SensorValue", "Percent", "LinPercent", "Current", "PaFbChannelVal", "PaOut2" })
+            {
+                Parameter par = new Parameter { Name = name, DtmDataType = InstanceVariables.InstanceDataTypes.Real };
+                par.PropertyList.Add(new ElementPropertyConst { Name = "Dynamic", ConstValue = "true", ReturnType = ZALVAREN.EddDtmSuite.Editor.KnownProperty.AttributeReturnTypes.tBool });
+                parList.Items.Add(par);
+            }
+            InstanceVariables devData = new InstanceVariables(true);
+            foreach (string[] v in new[] { new[] { "PowerSupply", "7" }, new[] { "SubDeviceType", "22061" }, new[] { "DeviceUnit", "45" }, new[] { "HartAddress", "0" } })
+                devData.Variables.Add(new InstanceVariable(v[0], InstanceVariables.InstanceDataTypes.Int) { ValueStr = v[1] });
+            CommJobDynValuesPlics job = new CommJobDynValuesPlics(JobRequestData.CreateJobRequestDataDynValues(), Connect(), devData, parList, new Transactions(),
+                new DtmContext { DeviceTypeId = "22061", FunctionNameSpace = "plics" }, new TextProvider(""));
+            job.JobMode = CommJob.JobModes.cyclic;
+            job.SetJobParameter("<Simulation><Simu id=\"2\" name=\"PaFbChannelVal\" enabled=\"1\" value=\"5\"/></Simulation>");
+            Run(job);           // the first cycle reads the simulation flags
+            job.Suspend(0);
+            Run(job);           // the next one writes the simulation
+
+            Assert.Equal("72;5;1", device.GetVvo(true, 113, "1"));
+            Assert.Equal("0;0;0", device.GetVvo(true, 113, "2"));
+        }
+
+        [Fact]
+        public void DynamicValuesPradEndWithAnErrorWhenTheStatisticsReadFails()
+        {
+            device.SetVvo(true, 8, "7,1,0", "UBYTE", "0");
+            device.SetVvo(true, 72, "1,0", "UBYTE", "0");
+            device.SetVvo(true, 151, "11,0", "UBYTE", "80");
+            device.SetVvo(true, 183, "0,1,15", "BYTEARRAY[5]", "0000000000");
+            device.SetVvo(true, 79, "0,15,0,0,0,1,2", "UBYTE", "0");     // no statistics of input 1 (48 8,0,1,1)
+            InstanceVariables devData = new InstanceVariables(true);
+            foreach (string[] v in new[] { new[] { "SubDeviceType", "170610" }, new[] { "FirmwareVersion", "1000000" }, new[] { "MaxMstCount", "1" } })
+                devData.Variables.Add(new InstanceVariable(v[0], InstanceVariables.InstanceDataTypes.Int) { ValueStr = v[1] });
+            Block eb = new Block(1);
+            eb.Variables.Add(new InstanceVariable("EbType", InstanceVariables.InstanceDataTypes.Int));
+            devData.Groups.GetItemByType("EB").Blocks.Add(eb);
+            CommJobDynValuesPradJob job = new CommJobDynValuesPradJob(Request(CommJob.JobTypes.dynamicValues, ""), Connect(), devData, new Parameters(), new Transactions(),
+                new DtmContext { DeviceTypeId = "170610", FunctionNameSpace = "PlicsRadioRTFunctions" }, new TextProvider(""));
+            job.SetJobParameter("<AdditionalDiagnosisInfo enabled=\"1\"/>");
+            CommServiceResult res = Run(job);
+
+            Assert.Equal("0", ((CsrDynValues)res.SpecificData).Status);     // the values themselves were read
+            Assert.False(job.Success);
+        }
+
         [Fact]
         public void ProTracSimulationWritesTheValueOfEachEnabledEntry()
         {
