@@ -480,15 +480,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 				this.dMax_Abgleich = c_abgleichInfo.MaxAbgleich;
 			}
 
-			// The view range is rebuilt from the new measuring range. Unlike SetSensorInfo, FMCW
-			// radar here always gets -0.8 to 1.6 regardless of platform.
+			// The view range is rebuilt from the new measuring range, with the same y range as
+			// SetSensorInfo gives.
 			if (SensorInfo != null)
 			{
 				this.maxDb = SensorInfo.MaxDb;
                 this.spgOffset = DtmMethodsBase.DoubleParse(SensorInfo.Spg_offset);
 				ZalvarenSubDeviceId tmpSel = new ZalvarenSubDeviceId(SensorInfo.DeviceTypeNo);
                 if (tmpSel.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
-                    actualRange = new ViewRange(rangeStart, rangeEnd, -0.8, 1.6);
+                    actualRange = (sPlattform != "P3") ? new ViewRange(rangeStart, rangeEnd, -0.8, 1.6) : new ViewRange(rangeStart, rangeEnd, SensorInfo.MinVolt, SensorInfo.MaxVolt);
 				else
                     actualRange = new ViewRange(rangeStart, rangeEnd, 0, maxDb);
 			}
