@@ -208,6 +208,25 @@ namespace Gui.Tests
             }
         }
 
+        // A short password typed under Activated does not stop turning the protection off.
+        [Fact]
+        public void VvoPasswordTurnsOffAfterAShortPasswordWasTyped()
+        {
+            Frame frame = new Frame();
+            VvoPassword control = new VvoPassword();
+            Assert.True(control.Init("id1", call(18), frame));
+            CommServiceResult result = new CommServiceResult { JobType = "vvoPassword", Finished = "1", Success = 1, SpecificData = new CsrVvoPassword { PwVvo = 1, PwVv = 1 } };
+            frame.Gui.CallbackMessageString("ServiceCallback", result.Serialize());
+            using (Form form = show(control))
+            {
+                Inner<TextBox>(Find<Control>(control, "sgPwDtm")).Text = "abc";
+                Find<RadioButton>(control, "rbDeactivated").Checked = true;
+                Find<Button>(control, "cmdApply").PerformClick();
+                Assert.Empty(frame.Dialogs);
+                Assert.Equal("<req mode=\"download\" newVvoPw=\"\" newVvPw=\"\" savePw=\"0\" />", frame.Job.SpecificData);
+            }
+        }
+
         // The communication test lists the parameters of the shipped xml\vvoparameterp2v2.xml and asks for
         // the selected one with as many indices as it has; empty index boxes are sent as 0.
         [Fact]

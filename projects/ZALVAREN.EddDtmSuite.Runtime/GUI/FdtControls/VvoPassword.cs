@@ -441,8 +441,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 
 		/// <summary>
 		/// Only rules out passwords shorter than 6 characters after trimming, e.g. "  abc12  "
-		/// trims to 5 and is marked Invalid. When protection is off, nothing is checked and the
-		/// field states are left as they are.
+		/// trims to 5 and is marked Invalid. When protection is off, nothing is checked and both
+		/// fields are Normal.
 		/// </summary>
 		private void checkValues()
 		{
@@ -464,6 +464,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
 						this.sgPwVv.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
 				}
 			}
+			else
+				this.sgPwDtm.State = this.sgPwVv.State = ZALVAREN.EddDtmSuite.sgControls.State.Normal;
 		}
 
 		private void SaveChangedPw()
