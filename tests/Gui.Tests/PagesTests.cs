@@ -161,6 +161,17 @@ namespace Gui.Tests
             }
         }
 
+        // The current output picture of a guided-wave sensor is drawn without instance data, as the
+        // generator allows: the grid without scale texts.
+        [Fact]
+        public void CurrentOutputPictureOfAGuidedWaveSensorWithoutDataIsDrawn()
+        {
+            context.DeviceTypeId = "31081";
+            ZALVAREN.EddDtmSuite.Runtime.GUI.Util.PictureGenerator generator = ZALVAREN.EddDtmSuite.Runtime.GUI.Util.PictureGenerator.GetPictureGenerator("StromAusgang");
+            generator.Initialize(context.DtmPath, new ViewSettings(), null, 0, dictionary, context);
+            Assert.NotNull(generator.GetPicture());
+        }
+
         // Real-time clock of a MET device: while a device trend runs (TrendAction of TB 0) the time is not written.
         [Fact]
         public void RealtimeClockRefusesTheDownloadWhileADeviceTrendRuns()

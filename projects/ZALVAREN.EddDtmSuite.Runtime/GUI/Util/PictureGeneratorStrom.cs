@@ -187,9 +187,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
       // single dot at the origin rather than throwing.
       picture.DrawLines(forCurve, p);
 
-      // Scale texts and the unit are only drawn for MET_TDR devices. instData is used here without
-      // the null check made above.
-      if (subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex)
+      // Scale texts and the unit are only drawn for MET_TDR devices, and only with instance data,
+      // as checked above.
+      if (subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex && instData != null)
       {
         Font newFont = new Font("Microsoft Sans Serif", 7, FontStyle.Regular, GraphicsUnit.Point, 0);
         StringFormat alignment = new StringFormat();
