@@ -244,6 +244,30 @@ namespace Comm.Tests
         }
 
         [Fact]
+        public void FileLoaderTextWriteTheDeviceRefusesIsNotReportedAsDone()
+        {
+            // the device's PIN protection refuses the text write of file 1
+            device.Password = 1234;
+            device.SetVvo(true, 166, "1,255,1", "UBYTE;UBYTE;UBYTE;UBYTE", "7;0;0;0");
+            device.SetVvo(true, 167, "7,32,1,0,0", "ASCII[32]", "");
+            device.SetVvo(true, 167, "7,33,1,0,0", "ASCII[32]", "");
+            NetCommWrapper server = Connect("5");
+            Parameters parList = new Parameters();
+            Parameter text = new Parameter { Name = "TagText" };
+            text.PropertyList.Add(new ElementPropertyConst { Name = "FileNo", ConstValue = "1", ReturnType = ZALVAREN.EddDtmSuite.Editor.KnownProperty.AttributeReturnTypes.tInt });
+            parList.Items.Add(text);
+            InstanceVariables devData = new InstanceVariables(true);
+            devData.Variables.Add(new InstanceVariable("TagText", InstanceVariables.InstanceDataTypes.Ascii) { ValueStr = "Tank 1" });
+
+            SpecialCommFunctionFileLoader job = new SpecialCommFunctionFileLoader(server, new DtmContext(), SpecialCommFunctions.CommFunctionOperations.download, devData, parList, new Transactions(), 1);
+            for (int i = 0; i < 20 && job.CommFunctionState != CommJob.JobStates.done; i++)
+                job.DoJob();
+
+            Assert.Equal(CommJob.JobStates.done, job.CommFunctionState);
+            Assert.False(job.Success);
+        }
+
+        [Fact]
         public void ProTracListWriteTheDeviceRefusesIsNotReportedAsDone()
         {
             // the device lacks parameter 0xBB, so the temperature list is not stored

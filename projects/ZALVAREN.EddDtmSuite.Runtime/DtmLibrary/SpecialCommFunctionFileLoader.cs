@@ -219,6 +219,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                         this.state = States.initDataDn;
                                         break;
                                     }
+                                    else if ((this.comm.GetParameterStatus(i) != 0) || (this.comm.GetParameterStatus(i + this.paramArray.Count) != 0))
+                                    {
+                                        this.setError();
+                                        return;
+                                    }
                             }
                             if (this.state != States.initDataDn)
                                 this.state = States.initFreeHandle; //free the handle
