@@ -403,12 +403,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     break;
                 case States.PropVelocityCorrectionWait:
                     // The child job runs one step per pass of this job. This job finishes once the
-                    // child reports done, and the child's success value is not checked.
+                    // child reports done, with the child's success, status and error message.
                     unfreezeCurves.DoJob();
                     if (unfreezeCurves.CommFunctionState == JobStates.done)
                     {
                         state = States.done;
-                        success = true;
+                        success = unfreezeCurves.Success;
+                        commStatus = unfreezeCurves.CommStatus;
+                        errorMessage = unfreezeCurves.ErrorMessage;
                         commFunctionState = JobStates.done;
                     }
                     break;
