@@ -119,10 +119,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                             comm.SetData(1, stSimu[0]);
                             comm.SetData(2, stSimu[1]);
                             comm.SetData(3, stSimu[2]);
-                            // On this bus the fourth packet slot carries stSimu[3], the flag for
-                            // id 3.
+                            // On this bus the fourth packet slot carries stSimu[4], the flag for
+                            // id 4, as the switch at index 0,3,2 does on the other buses.
                             if (mpType == ZalvarenSubDeviceId.MeasuringTypes.flex && id.DeviceTypeNo == "67")
-                                comm.SetData(4, stSimu[3]);
+                                comm.SetData(4, stSimu[4]);
                             state = States.initSimuWait;
                             break;
                     }
