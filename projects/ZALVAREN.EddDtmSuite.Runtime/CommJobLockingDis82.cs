@@ -173,7 +173,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             {
                                 // The device answers with the command mask index; the expected
                                 // value is 0 when locking an unlocked device and 1 when unlocking
-                                // a locked one.
+                                // a locked one. Any other lock state ends the job with an error.
                                 switch (context.OnlineInfo.LockState)
                                 {
                                     case DtmContext.DeviceLockStates.Unlocked:
@@ -204,6 +204,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                                             lastError = dictionary.Text("dev_sId_270");
                                             state = States.doneError;
                                         }
+                                        break;
+
+                                    default:
+                                        lastError = dictionary.Text("dev_sId_270");
+                                        state = States.doneError;
                                         break;
                                 }
                             }

@@ -374,5 +374,19 @@ namespace Comm.Tests
             Assert.Equal("0", device.GetVvo(true, 75, "0,1,2"));
             Assert.Equal("1234", device.GetVvo(true, 4308, "0"));
         }
+        [Fact]
+        public void LockingDis82EndsWithAnErrorWhenTheDeviceIsNeitherLockedNorUnlocked()
+        {
+            device.SetVvo(true, 137, "0,0", "UBYTE", "0");
+            InstanceVariables devData = new InstanceVariables(true);
+            devData.Variables.Add(new InstanceVariable("Pin", InstanceVariables.InstanceDataTypes.Int));
+            DtmContext context = new DtmContext { FunctionNameSpace = "Dis", DeviceTypeId = "160820" };
+            context.OnlineInfo.LockState = DtmContext.DeviceLockStates.Undefined;
+            CommJobLockingDis82 job = new CommJobLockingDis82(Request(CommJob.JobTypes.lockingDis82, "<Locking action=\"3\" pin=\"1234\"/>"),
+                Connect(), context, devData, new Parameters(), new Transactions(), new TextProvider(""));
+            Run(job);
+
+            Assert.False(job.Success);
+        }
     }
 }
