@@ -476,7 +476,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         {
             // The stored record is returned in both cases, so after an error the caller may get an
             // earlier or empty value together with the error info.
-            if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
+            if (Success)
             {
                 res.SpecificData = devData.GetVariable("SafeParameterization").ValueStr;
                 res.Success = (int)CommServiceResult.Results.Success;

@@ -355,6 +355,23 @@ namespace Comm.Tests
             Assert.NotNull(doc.SelectSingleNode("Verification/NonSilParams"));
         }
         [Fact]
+        public void SilDocumentP3ReportsAnErrorWhenTheDeviceHasNoListAvailable()
+        {
+            device.SetG3(1078, "VU8;VU8", "0;0");
+            device.SetG3(1079, "VU8", "2");   // request state NotAvailable
+            InstanceVariables devData = new InstanceVariables(true);
+            devData.Variables.Add(new InstanceVariable("SafeParameterization", InstanceVariables.InstanceDataTypes.Ascii));
+            TextProvider english = new TextProvider("language");
+            Assert.True(english.LoadTextStorage(1033));
+            CommJobSilDocP3 job = new CommJobSilDocP3(Request(CommJob.JobTypes.silDocument, ""), Connect(),
+                new DtmContext { FunctionNameSpace = "P3", DeviceTypeId = "10162" }, devData, new Parameters(), new Transactions(), english);
+            CommServiceResult res = Run(job);
+
+            Assert.False(job.Success);
+            Assert.Equal((int)CommServiceResult.Results.Error, res.Success);
+            Assert.NotNull(res.ErrInfo);
+        }
+        [Fact]
         public void UnlockingMetUnderVerificationSwitchesSimulationOffAlsoOnANonSilDevice()
         {
             device.SetVvo(true, 75, "0,1,2", "UBYTE", "1");        // measured value 1 simulated
