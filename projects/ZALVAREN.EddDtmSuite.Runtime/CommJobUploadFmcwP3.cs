@@ -475,9 +475,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <param name="res"></param>
         public override void GetSpecificData(ref CommServiceResult res)
         {
-                // Success is judged by the last packet status alone, so a job whose final step
-                // used no packet reports that earlier status.
-                if (commStatus == (int)NetCommWrapper.VVOCommState.OK)
+                // The job's outcome decides, not the last packet status: a failed or canceled
+                // job reports its error, a finished one its data.
+                if (Success)
                 {
                 CsrUpDownload csrData = new CsrUpDownload();
                 csrData.DeviceName = deviceName;

@@ -372,6 +372,18 @@ namespace Comm.Tests
             Assert.NotNull(res.ErrInfo);
         }
         [Fact]
+        public void UploadFmcwP3ReportsTheErrorOfACanceledUpload()
+        {
+            CommJobUploadFmcwP3 job = new CommJobUploadFmcwP3(Request(CommJob.JobTypes.uploadGui, ""), Connect(), new InstanceVariables(true),
+                new Parameters(), new Transactions(), new DtmContext { FunctionNameSpace = "P3FMCW", DeviceTypeId = "10169" }, new TextProvider(""));
+            job.PrepareToRelease();
+            CommServiceResult res = Run(job);
+
+            Assert.False(job.Success);
+            Assert.Null(res.SpecificData);
+            Assert.Equal("Canceled", res.ErrInfo.Message);
+        }
+        [Fact]
         public void UnlockingMetUnderVerificationSwitchesSimulationOffAlsoOnANonSilDevice()
         {
             device.SetVvo(true, 75, "0,1,2", "UBYTE", "1");        // measured value 1 simulated
