@@ -247,8 +247,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             commStatus = comm.GetCommStatus();
                             // RetCodeProperty is accepted along with OK, so a partial property
-                            // error still stores the values that were read. GetSpecificData treats
-                            // codes up to RetCodeProperty the same way.
+                            // error still stores the values that were read, and the job can still
+                            // end with success.
                             if (commStatus == (int)NetCommWrapper.VVOCommState.OK || commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode)
                             {
                                 for (int i = 0; i < items.Count; i++)
@@ -483,9 +483,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public override void GetSpecificData(ref CommServiceResult res)
         {
-            // Return codes up to RetCodeProperty count as success and return the serialized
-            // instance data. Higher codes return the code and the last error instead.
-            if (commStatus <= (int)NetCommWrapper.VVOCommState.VVOErrorCode)
+            // A finished job returns the serialized instance data; a failed or canceled one
+            // returns the code and the last error instead.
+            if (Success)
             {
                 CsrPageUpload param = new CsrPageUpload();
                 param.ParameterXml = devData.Serialize();

@@ -384,6 +384,18 @@ namespace Comm.Tests
             Assert.Equal("Canceled", res.ErrInfo.Message);
         }
         [Fact]
+        public void PageUploadP3ReportsTheErrorOfACanceledUpload()
+        {
+            CommJobUploadP3swl job = new CommJobUploadP3swl(Request(CommJob.JobTypes.uploadGuiNonSync, "DeviceTag"), Connect(), new InstanceVariables(true),
+                new Parameters(), new Transactions(), new DtmContext { FunctionNameSpace = "P3", DeviceTypeId = "10162" }, new TextProvider(""));
+            job.PrepareToRelease();
+            CommServiceResult res = Run(job);
+
+            Assert.False(job.Success);
+            Assert.Null(res.SpecificData);
+            Assert.Equal("Canceled", res.ErrInfo.Message);
+        }
+        [Fact]
         public void UnlockingMetUnderVerificationSwitchesSimulationOffAlsoOnANonSilDevice()
         {
             device.SetVvo(true, 75, "0,1,2", "UBYTE", "1");        // measured value 1 simulated
