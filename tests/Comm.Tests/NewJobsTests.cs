@@ -479,6 +479,47 @@ namespace Comm.Tests
             Assert.NotNull(doc.SelectSingleNode("Verification/NonSilParams"));
         }
         [Fact]
+        public void SilDocumentP3ReportsAnErrorWhenTheDeviceHasNoListAvailable()
+        {
+            device.SetG3(1078, "VU8;VU8", "0;0");
+            device.SetG3(1079, "VU8", "2");   // request state NotAvailable
+            InstanceVariables devData = new InstanceVariables(true);
+            devData.Variables.Add(new InstanceVariable("SafeParameterization", InstanceVariables.InstanceDataTypes.Ascii));
+            TextProvider english = new TextProvider("language");
+            Assert.True(english.LoadTextStorage(1033));
+            CommJobSilDocP3 job = new CommJobSilDocP3(Request(CommJob.JobTypes.silDocument, ""), Connect(),
+                new DtmContext { FunctionNameSpace = "P3", DeviceTypeId = "10162" }, devData, new Parameters(), new Transactions(), english);
+            CommServiceResult res = Run(job);
+
+            Assert.False(job.Success);
+            Assert.Equal((int)CommServiceResult.Results.Error, res.Success);
+            Assert.NotNull(res.ErrInfo);
+        }
+        [Fact]
+        public void UploadFmcwP3ReportsTheErrorOfACanceledUpload()
+        {
+            CommJobUploadFmcwP3 job = new CommJobUploadFmcwP3(Request(CommJob.JobTypes.uploadGui, ""), Connect(), new InstanceVariables(true),
+                new Parameters(), new Transactions(), new DtmContext { FunctionNameSpace = "P3FMCW", DeviceTypeId = "10169" }, new TextProvider(""));
+            job.PrepareToRelease();
+            CommServiceResult res = Run(job);
+
+            Assert.False(job.Success);
+            Assert.Null(res.SpecificData);
+            Assert.Equal("Canceled", res.ErrInfo.Message);
+        }
+        [Fact]
+        public void PageUploadP3ReportsTheErrorOfACanceledUpload()
+        {
+            CommJobUploadP3swl job = new CommJobUploadP3swl(Request(CommJob.JobTypes.uploadGuiNonSync, "DeviceTag"), Connect(), new InstanceVariables(true),
+                new Parameters(), new Transactions(), new DtmContext { FunctionNameSpace = "P3", DeviceTypeId = "10162" }, new TextProvider(""));
+            job.PrepareToRelease();
+            CommServiceResult res = Run(job);
+
+            Assert.False(job.Success);
+            Assert.Null(res.SpecificData);
+            Assert.Equal("Canceled", res.ErrInfo.Message);
+        }
+        [Fact]
         public void UnlockingMetUnderVerificationSwitchesSimulationOffAlsoOnANonSilDevice()
         {
             device.SetVvo(true, 75, "0,1,2", "UBYTE", "1");        // measured value 1 simulated
@@ -497,6 +538,20 @@ namespace Comm.Tests
 
             Assert.Equal("0", device.GetVvo(true, 75, "0,1,2"));
             Assert.Equal("1234", device.GetVvo(true, 4308, "0"));
+        }
+        [Fact]
+        public void LockingDis82EndsWithAnErrorWhenTheDeviceIsNeitherLockedNorUnlocked()
+        {
+            device.SetVvo(true, 137, "0,0", "UBYTE", "0");
+            InstanceVariables devData = new InstanceVariables(true);
+            devData.Variables.Add(new InstanceVariable("Pin", InstanceVariables.InstanceDataTypes.Int));
+            DtmContext context = new DtmContext { FunctionNameSpace = "Dis", DeviceTypeId = "160820" };
+            context.OnlineInfo.LockState = DtmContext.DeviceLockStates.Undefined;
+            CommJobLockingDis82 job = new CommJobLockingDis82(Request(CommJob.JobTypes.lockingDis82, "<Locking action=\"3\" pin=\"1234\"/>"),
+                Connect(), context, devData, new Parameters(), new Transactions(), new TextProvider(""));
+            Run(job);
+
+            Assert.False(job.Success);
         }
     }
 }
