@@ -128,6 +128,22 @@ namespace Gui.Tests
             }
         }
 
+        // A page upload that failed (a read error or a cancel) hands out no data: the view merges none and stays open.
+        [Fact]
+        public void FailedPageUploadLeavesTheViewAsItWas()
+        {
+            Control view = online("10162", "p3_10162.xml");
+            using (Form form = UserInterfaceHost.Window(view.Parent, "test"))
+            {
+                form.Show();
+                Assert.True(Frame.WaitFor(() => Find<Button>(view, "cmdApply").Enabled, 30000), string.Join("\n", frame.Events));
+                var result = new ZALVAREN.EddDtmSuite.Runtime.CommServiceResult { JobType = ZALVAREN.EddDtmSuite.Runtime.CommJob.JobTypes.uploadGuiNonSync.ToString(),
+                    Finished = "1", Success = 0, ErrInfo = new ZALVAREN.EddDtmSuite.Runtime.CsrErrorInfo("0", "Canceled") };
+                ((ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls.FdtControlBase)view).CallbackMessageString("ServiceCallback", result.Serialize());
+                Assert.True(Find<Button>(view, "cmdApply").Enabled);
+            }
+        }
+
         // Printing needs the DTM licence: unlicensed, the print buttons (image 4) stay hidden.
         [Fact]
         public void PrintIsHiddenWhileUnlicensed()

@@ -777,7 +777,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI.FdtControls
                                 if (asyncResult.SpecificData is CsrDynValues && functions.CheckAutomaticUploadRequired(context, devData, (asyncResult.SpecificData as CsrDynValues).GetDynValues()))
                                     startUpload("");
 
-                                if (asyncResult.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString() && fdtAppId == fdtApplicationId_EXPERT)
+                                if (asyncResult.JobType == CommJob.JobTypes.uploadGuiNonSync.ToString() && fdtAppId == fdtApplicationId_EXPERT
+                                    && asyncResult.Success == (byte)CommServiceResult.Results.Success)
                                 {
                                     CsrPageUpload pageUpload = asyncResult.SpecificData as CsrPageUpload;
                                     // The page parameters are merged into the offline data. An
