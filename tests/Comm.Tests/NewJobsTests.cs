@@ -267,20 +267,8 @@ namespace Comm.Tests
         [Fact]
         public void PlicsSimulationWritesTheValueOfEachEnabledEntry()
         {
-            foreach (string index in new[] { "0,1,2", "1,1,2", "2,1,2", "0,2,3" })
-                device.SetVvo(true, 75, index, "UBYTE", "0");
-            device.SetVvo(true, 27, "0,45,1,2", "FLOAT", "0");
+            CommJobDynValuesPlics job = PlicsJob("<Simulation><Simu id=\"0\" name=\"Distance\" enabled=\"1\" value=\"2\"/><Simu id=\"1\" name=\"Percent\" enabled=\"1\" value=\"40\"/></Simulation>");
             device.SetVvo(true, 27, "1,57,1,2", "FLOAT", "0");
-            string xml = System.IO.Path.Combine(new VendorSpecifics.Installation("").InstallPath, "xml");
-            Parameters parList = (Parameters)ZALVAREN.EddDtmSuite.GenericSerialization.ReadObjectFromXml(System.IO.Path.Combine(xml, "Parameter_10061.xml"), typeof(Parameters));
-            Transactions transactions = (Transactions)ZALVAREN.EddDtmSuite.GenericSerialization.ReadObjectFromXml(System.IO.Path.Combine(xml, "Transaction_10061.xml"), typeof(Transactions));
-            InstanceVariables devData = new InstanceVariables(true);
-            foreach (string[] v in new[] { new[] { "PowerSupply", "3" }, new[] { "SubDeviceType", "10061" }, new[] { "DeviceUnit", "45" }, new[] { "HartAddress", "0" } })
-                devData.Variables.Add(new InstanceVariable(v[0], InstanceVariables.InstanceDataTypes.Int) { ValueStr = v[1] });
-            CommJobDynValuesPlics job = new CommJobDynValuesPlics(JobRequestData.CreateJobRequestDataDynValues(), Connect(), devData, parList, transactions,
-                new DtmContext { DeviceTypeId = "10061", FunctionNameSpace = "plics" }, new TextProvider(""));
-            job.JobMode = CommJob.JobModes.cyclic;
-            job.SetJobParameter("<Simulation><Simu id=\"0\" name=\"Distance\" enabled=\"1\" value=\"2\"/><Simu id=\"1\" name=\"Percent\" enabled=\"1\" value=\"40\"/></Simulation>");
             Run(job);           // the first cycle reads the simulation flags
             job.Suspend(0);
             Run(job);           // the next one writes the simulation
@@ -289,7 +277,7 @@ namespace Comm.Tests
             Assert.Equal("40", device.GetVvo(true, 27, "1,57,1,2"));
         }
 
-        /// <summary>A cyclic P2 dynamic values job of a pulse radar (HART) as in the test above, with the simulation request given.</summary>
+        /// <summary>A cyclic P2 dynamic values job of a pulse radar (HART), with the simulation request given.</summary>
         private CommJobDynValuesPlics PlicsJob(string simulation)
         {
             foreach (string index in new[] { "0,1,2", "1,1,2", "2,1,2", "0,2,3" })
