@@ -277,25 +277,18 @@ namespace Core.Tests
             Assert.True(frame.Upload(dtm));
         }
 
-        // Only the plics and P3 families have an echo curve job; the gateway's family refuses it.
+        // Only the plics and P3 families have an echo curve job; the gateway's family refuses the false signal
+        // and the echo curve request.
         [Fact]
-        public void FalseSignalRequestIsRefusedByAFamilyWithoutEchoCurves()
+        public void EchoCurveRequestsAreRefusedByAFamilyWithoutEchoCurves()
         {
             IDtm dtm = frame.StartNew(ProgId, "gw1", "98", "170610", "170610", "planningEngineer", 1033);
             Assert.True(frame.Connect(dtm, DeviceBus.Load(Path.Combine("TestData", "gateway170610.xml"))));
-            JobRequestData job = new JobRequestData { JobType = CommJob.JobTypes.falseSignal };
+            JobRequestData falseSignal = new JobRequestData { JobType = CommJob.JobTypes.falseSignal };
+            JobRequestData curves = new JobRequestData { JobType = CommJob.JobTypes.deviceCurves, SpecificData = new RequestEchoCurves().SerializeXml() };
 
-            Assert.Equal("0", ((IDtmCore)dtm).SendPrivateMessage("NewCommJob", job.Serialize()));
-        }
-
-        [Fact]
-        public void EchoCurveRequestIsRefusedByAFamilyWithoutEchoCurves()
-        {
-            IDtm dtm = frame.StartNew(ProgId, "gw1", "98", "170610", "170610", "planningEngineer", 1033);
-            Assert.True(frame.Connect(dtm, DeviceBus.Load(Path.Combine("TestData", "gateway170610.xml"))));
-            JobRequestData job = new JobRequestData { JobType = CommJob.JobTypes.deviceCurves, SpecificData = new RequestEchoCurves().SerializeXml() };
-
-            Assert.Equal("0", ((IDtmCore)dtm).SendPrivateMessage("NewCommJob", job.Serialize()));
+            Assert.Equal("0", ((IDtmCore)dtm).SendPrivateMessage("NewCommJob", falseSignal.Serialize()));
+            Assert.Equal("0", ((IDtmCore)dtm).SendPrivateMessage("NewCommJob", curves.Serialize()));
         }
     }
 }
