@@ -715,10 +715,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 pg.AddPage("OutputPaFb2", pages);
                 paraList.Add(pg);
 
-                // The third function block group also adds the FB2 page, and the page list merges
-                // both.
                 pg = new ImportParameterGroup("pieter_sId_313", arg, true, importData);
-                pg.AddPage("FB2", pages);
+                pg.AddPage("FB3", pages);
                 pg.AddPage("ScalingPaFb3", pages);
                 pg.AddPage("DampingPaFb3", pages);
                 pg.AddPage("AlarmPaFb3", pages);
@@ -940,7 +938,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 paraList.Add(pg);
 
                 pg = new ImportParameterGroup("pieter_sId_313", arg, !importFromP2, importData);
-                pg.AddPage("FB2", pages);
+                pg.AddPage("FB3", pages);
                 pg.AddPage("ScalingPaFb3", pages);
                 pg.AddPage("DampingPaFb3", pages);
                 pg.AddPage("AlarmPaFb3", pages);
@@ -1119,7 +1117,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.GUI
                 paraList.Add(pg);
 
                 pg = new ImportParameterGroup("pieter_sId_313", arg, true, importData);
-                pg.AddPage("FB2", pages);
+                pg.AddPage("FB3", pages);
                 pg.AddPage("ScalingPaFb3", pages);
                 pg.AddPage("DampingPaFb3", pages);
                 pg.AddPage("AlarmPaFb3", pages);
