@@ -320,10 +320,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             commStatus = commHart.GetCommStatus();
                             if (commStatus == 0 || commStatus == 1)
                             {
-                                // A HartDeviceState variable is added on each successful command
-                                // 0. GetVariable then returns the variable whose value and status
-                                // are set.
-                                dynVars.Variables.Add(new InstanceVariable("HartDeviceState", InstanceVariables.InstanceDataTypes.Int));
+                                // The HartDeviceState variable is added on the first successful
+                                // command 0 only. Later cycles set the value and status of the
+                                // same variable.
+                                if (dynVars.GetVariable("HartDeviceState") == null)
+                                    dynVars.Variables.Add(new InstanceVariable("HartDeviceState", InstanceVariables.InstanceDataTypes.Int));
                                 dynVarElement = dynVars.GetVariable("HartDeviceState");
                                 dynVarElement.ValueStr = commHart.GetDeviceStatus().ToString();
                                 dynVarElement.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;

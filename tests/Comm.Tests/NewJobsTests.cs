@@ -350,6 +350,29 @@ namespace Comm.Tests
         }
 
         [Fact]
+        public void PlicsCyclesOnAHartBusKeepOneHartDeviceState()
+        {
+            bus.Protocol = "HART";
+            device.HartDeviceStatus = 16;
+            CommJobDynValuesPlics job = PlicsJob("<Simulation/>");
+            Run(job);
+            for (int i = 0; i < 2; i++)
+            {
+                job.Suspend(0);
+                Run(job);
+            }
+
+            Assert.True(job.Success);
+            InstanceVariables dynVars = (InstanceVariables)typeof(CommJobDynValuesPlics).GetField("dynVars", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(job);
+            int count = 0;
+            foreach (InstanceVariable v in dynVars.Variables)
+                if (v.ID == "HartDeviceState")
+                    count++;
+            Assert.Equal(1, count);
+            Assert.Equal("16", dynVars.GetVariable("HartDeviceState").ValueStr);
+        }
+
+        [Fact]
         public void PlicsSimulationOfAPaSensorWithoutTemperatureLeavesTheSecondOutputAlone()
         {
             foreach (string index in new[] { "0,1,2", "1,1,2", "2,1,2", "0,2,3" })
