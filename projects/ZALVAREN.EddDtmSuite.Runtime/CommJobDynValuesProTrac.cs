@@ -325,8 +325,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                         {
                             this.commHart = this.commServer.NewHartCommunication(0);
                             this.state = States.waitingHartCmd0;
-                            // Each cycle adds another HartDeviceState variable to dynVars before
-                            // looking it up by name. The value is written to the variable that
+                            // The first cycle adds the HartDeviceState variable to dynVars, later
+                            // cycles find it by name. The value is written to the variable that
                             // GetVariable returns.
                             this.state = States.waitingHartCmd0;
                         }
@@ -342,7 +342,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                             this.commStatus = this.commHart.GetCommStatus();
                             if ((this.commStatus == (int)NetCommWrapper.VVOCommState.OK) || (this.commStatus == (int)NetCommWrapper.VVOCommState.VVOErrorCode))
                             {
-                                this.dynVars.Variables.Add(new InstanceVariable("HartDeviceState", InstanceVariables.InstanceDataTypes.Ascii));
+                                if (this.dynVars.GetVariable("HartDeviceState") == null)
+                                    this.dynVars.Variables.Add(new InstanceVariable("HartDeviceState", InstanceVariables.InstanceDataTypes.Ascii));
                                 InstanceVariable v = this.dynVars.GetVariable("HartDeviceState");
                                 v.ValueStr = this.commHart.GetDeviceStatus().ToString();
                                 v.Status = InstanceVariables.InstanceDataStatusTypes.allDataLoaded;

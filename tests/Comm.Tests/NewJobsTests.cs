@@ -452,6 +452,44 @@ namespace Comm.Tests
         }
 
         [Fact]
+        public void ProTracCyclesOnAHartBusKeepOneHartDeviceState()
+        {
+            bus.Protocol = "HART";
+            device.HartDeviceStatus = 16;
+            foreach (string index in new[] { "0,0", "0,1", "0,2", "0,3", "0,4", "0,5" })
+                device.SetVvo(true, 68, index, "UWORD", "1");     // the device clock
+            device.SetVvo(true, 34, "3", "UBYTE", "0");
+            Parameters parList = new Parameters();
+            foreach (string name in new[] { "CountRate", "ProcessValue", "AnalogIn", "DigitalIn", "DigitalInBool", "RelayOut", "Current" })
+            {
+                Parameter par = new Parameter { Name = name, DtmDataType = InstanceVariables.InstanceDataTypes.Real };
+                par.PropertyList.Add(new ElementPropertyConst { Name = "Dynamic", ConstValue = "true", ReturnType = ZALVAREN.EddDtmSuite.Editor.KnownProperty.AttributeReturnTypes.tBool });
+                parList.Items.Add(par);
+            }
+            InstanceVariables devData = new InstanceVariables(true);
+            foreach (string[] v in new[] { new[] { "PowerSupply", "3" }, new[] { "SubDeviceType", "70061" }, new[] { "DeviceUnit", "45" }, new[] { "TimeFormat", "0" } })
+                devData.Variables.Add(new InstanceVariable(v[0], InstanceVariables.InstanceDataTypes.Int) { ValueStr = v[1] });
+            CommJobDynValuesProTrac job = new CommJobDynValuesProTrac(JobRequestData.CreateJobRequestDataDynValues(), Connect(), devData, parList, new Transactions(),
+                new DtmContext { DeviceTypeId = "70061", FunctionNameSpace = "protrac" }, new TextProvider(""));
+            job.JobMode = CommJob.JobModes.cyclic;
+            Run(job);
+            for (int i = 0; i < 2; i++)
+            {
+                job.Suspend(0);
+                Run(job);
+            }
+
+            Assert.True(job.Success);
+            InstanceVariables dynVars = (InstanceVariables)typeof(CommJobDynValuesProTrac).GetField("dynVars", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(job);
+            int count = 0;
+            foreach (InstanceVariable v in dynVars.Variables)
+                if (v.ID == "HartDeviceState")
+                    count++;
+            Assert.Equal(1, count);
+            Assert.Equal("16", dynVars.GetVariable("HartDeviceState").ValueStr);
+        }
+
+        [Fact]
         public void StandardizationEndsWithAnErrorWhenTheModeWriteFails()
         {
             device.SetVvo(true, 177, "210,0,0", "FLOAT", "0");   // no standardization mode (180 61,32): its write fails
