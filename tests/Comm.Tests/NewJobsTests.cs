@@ -350,6 +350,29 @@ namespace Comm.Tests
         }
 
         [Fact]
+        public void PlicsCyclesOnAHartBusKeepOneHartDeviceState()
+        {
+            bus.Protocol = "HART";
+            device.HartDeviceStatus = 16;
+            CommJobDynValuesPlics job = PlicsJob("<Simulation/>");
+            Run(job);
+            for (int i = 0; i < 2; i++)
+            {
+                job.Suspend(0);
+                Run(job);
+            }
+
+            Assert.True(job.Success);
+            InstanceVariables dynVars = (InstanceVariables)typeof(CommJobDynValuesPlics).GetField("dynVars", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(job);
+            int count = 0;
+            foreach (InstanceVariable v in dynVars.Variables)
+                if (v.ID == "HartDeviceState")
+                    count++;
+            Assert.Equal(1, count);
+            Assert.Equal("16", dynVars.GetVariable("HartDeviceState").ValueStr);
+        }
+
+        [Fact]
         public void PlicsSimulationOfAPaSensorWithoutTemperatureLeavesTheSecondOutputAlone()
         {
             foreach (string index in new[] { "0,1,2", "1,1,2", "2,1,2", "0,2,3" })
@@ -426,6 +449,44 @@ namespace Comm.Tests
 
             Assert.Equal("100", device.GetVvo(true, 27, "0,240,1,2"));
             Assert.Equal("12", device.GetVvo(true, 27, "0,39,2,1"));
+        }
+
+        [Fact]
+        public void ProTracCyclesOnAHartBusKeepOneHartDeviceState()
+        {
+            bus.Protocol = "HART";
+            device.HartDeviceStatus = 16;
+            foreach (string index in new[] { "0,0", "0,1", "0,2", "0,3", "0,4", "0,5" })
+                device.SetVvo(true, 68, index, "UWORD", "1");     // the device clock
+            device.SetVvo(true, 34, "3", "UBYTE", "0");
+            Parameters parList = new Parameters();
+            foreach (string name in new[] { "CountRate", "ProcessValue", "AnalogIn", "DigitalIn", "DigitalInBool", "RelayOut", "Current" })
+            {
+                Parameter par = new Parameter { Name = name, DtmDataType = InstanceVariables.InstanceDataTypes.Real };
+                par.PropertyList.Add(new ElementPropertyConst { Name = "Dynamic", ConstValue = "true", ReturnType = ZALVAREN.EddDtmSuite.Editor.KnownProperty.AttributeReturnTypes.tBool });
+                parList.Items.Add(par);
+            }
+            InstanceVariables devData = new InstanceVariables(true);
+            foreach (string[] v in new[] { new[] { "PowerSupply", "3" }, new[] { "SubDeviceType", "70061" }, new[] { "DeviceUnit", "45" }, new[] { "TimeFormat", "0" } })
+                devData.Variables.Add(new InstanceVariable(v[0], InstanceVariables.InstanceDataTypes.Int) { ValueStr = v[1] });
+            CommJobDynValuesProTrac job = new CommJobDynValuesProTrac(JobRequestData.CreateJobRequestDataDynValues(), Connect(), devData, parList, new Transactions(),
+                new DtmContext { DeviceTypeId = "70061", FunctionNameSpace = "protrac" }, new TextProvider(""));
+            job.JobMode = CommJob.JobModes.cyclic;
+            Run(job);
+            for (int i = 0; i < 2; i++)
+            {
+                job.Suspend(0);
+                Run(job);
+            }
+
+            Assert.True(job.Success);
+            InstanceVariables dynVars = (InstanceVariables)typeof(CommJobDynValuesProTrac).GetField("dynVars", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(job);
+            int count = 0;
+            foreach (InstanceVariable v in dynVars.Variables)
+                if (v.ID == "HartDeviceState")
+                    count++;
+            Assert.Equal(1, count);
+            Assert.Equal("16", dynVars.GetVariable("HartDeviceState").ValueStr);
         }
 
         [Fact]
