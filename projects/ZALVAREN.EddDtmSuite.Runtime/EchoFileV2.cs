@@ -717,18 +717,31 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
                 // When a temp copy is active, the same header is also written to the named file:
                 // the stream and temp names are cleared so the recursive call opens the named
-                // file, then all three are restored.
+                // file, then all three are restored, and so are the count, position table and
+                // current data that its Open replaced with the named file's. A failed write of
+                // the named file fails the call.
                 var tmpDataStream = this.dataStream;
                 var tmpFilePathTemp = this.filepathTemp;
                 var tmpfileNameTemp = this.filenameTemp;
+                var tmpLastIndex = this.lastIndex;
+                var tmpNextPosition = this.nextPosition;
+                var tmpPositionTable = (ArrayList)this.positionTable.Clone();
+                var tmpCurrentData = this.currentData;
+                var tmpCurrentIndex = this.currentIndex;
                 this.dataStream = null;
                 this.filepathTemp = "";
                 this.filenameTemp = "";      
             
-                this.WriteFileHeader ();
+                bool bResult = this.WriteFileHeader ();
                 this.filepathTemp = tmpFilePathTemp;
                 this.filenameTemp = tmpfileNameTemp;
                 this.dataStream = tmpDataStream;
+                this.lastIndex = tmpLastIndex;
+                this.nextPosition = tmpNextPosition;
+                this.positionTable = tmpPositionTable;
+                this.currentData = tmpCurrentData;
+                this.currentIndex = tmpCurrentIndex;
+                if (!bResult) return false;
                 
             }
             return true;

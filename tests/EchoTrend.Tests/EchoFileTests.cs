@@ -152,6 +152,42 @@ namespace EchoTrend.Tests
         }
 
         [Fact]
+        public void HeaderWrittenWithTempCopyKeepsTheTempCurvesAndReportsAFailedWrite()
+        {
+            string dir = newFolder();
+            try
+            {
+                // the named file holds one curve, its temp copy two
+                foreach (string name in new[] { "echo", "temp" })
+                {
+                    EchoFileV2 f = echoFile(dir);
+                    f.Filename = name;
+                    f.Version = EchoFileBase.CurrentFileVersionP2;
+                    Assert.True(f.Create());
+                    for (int i = 0; i < (name == "echo" ? 1 : 2); i++)
+                        Assert.True(f.AddShot(new EchoShot { DateValue = 45000 + i }));
+                    f.Close();
+                }
+                EchoFileV2 file = echoFile(dir);
+                file.FilepathTemp = dir;
+                file.FilenameTemp = "temp";
+                Assert.True(file.Open());
+                Assert.True(file.WriteFileHeader());
+                Assert.Equal(2, file.Length);
+                Assert.True(file.AddShot(new EchoShot { DateValue = 45002 }));
+                file.Close();
+                Assert.True(file.Open());
+                Assert.Equal(3, file.Length);
+                Assert.Equal(45001, file.GetEchoShotFromIndex(1).DateValue);
+                file.Close();
+
+                file.Filename = "missing";
+                Assert.False(file.WriteFileHeader());
+            }
+            finally { Directory.Delete(dir, true); }
+        }
+
+        [Fact]
         public void EchoFileOfNewerVersionIsRefused()
         {
             string dir = newFolder();
