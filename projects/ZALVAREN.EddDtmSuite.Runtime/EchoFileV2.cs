@@ -280,7 +280,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             nextPosition = position;
 
             // Load first data set
-            if (currentIndex < 0 || currentIndex >= (int)lastIndex)
+            if (currentIndex < 0 || currentIndex > (int)lastIndex)
                 if (lastIndex >= 0)
                 {
                     currentData = loadDataFromIndex(0);

@@ -152,6 +152,27 @@ namespace EchoTrend.Tests
         }
 
         [Fact]
+        public void EchoFileSavedAtItsLastCurveKeepsThatCurve()
+        {
+            string dir = newFolder();
+            try
+            {
+                EchoFileV2 file = echoFile(dir);
+                file.Version = EchoFileBase.CurrentFileVersionP2;
+                Assert.True(file.Create());
+                for (int i = 0; i < 2; i++)
+                    Assert.True(file.AddShot(new EchoShot { DateValue = 45000 + i }));
+                file.Close();
+                Assert.True(file.Open());
+                file.CurrentIndex = 1;
+                Assert.True(file.SaveAs(Path.Combine(dir, "copy" + EchoFileBase.EchoCurveP2Ext)));
+                Assert.Equal(1, file.CurrentIndex);
+                Assert.Equal(45001, file.CurrentData.DateValue);
+            }
+            finally { Directory.Delete(dir, true); }
+        }
+
+        [Fact]
         public void HeaderWrittenWithTempCopyKeepsTheTempCurvesAndReportsAFailedWrite()
         {
             string dir = newFolder();
