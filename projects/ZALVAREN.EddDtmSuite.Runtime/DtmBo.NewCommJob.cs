@@ -665,7 +665,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							// A transaction check runs a normal upload on a copy of the device
-							// data, retyped below as CHECK_TRANSACTION. Dis has no case here.
+							// data, retyped below as CHECK_TRANSACTION.
 							InstanceVariables deviceCatalogData = InstanceVariables.DeSerialize(devData.Serialize());
 
 							switch(context.FunctionNameSpace)
@@ -690,6 +690,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									break;
 								case "Modbus":
 									job = new CommJobUploadModbus(jobData, commServer, deviceCatalogData, parList, transactionsList, context, dictionary, null);
+									break;
+								case "Dis":
+									job = new CommJobUploadJobDis82(jobData, commServer, deviceCatalogData, parList, transactionsList, context, dictionary, null);
 									break;
 							}
 

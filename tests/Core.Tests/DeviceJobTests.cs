@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using DeviceStandIn;
 using FrameStandIn;
 using Jigfdt.Fdt100;
@@ -63,6 +64,15 @@ namespace Core.Tests
         private static DtmContext Context(IDtm dtm)
         {
             return DtmContext.DeSerialize(((IDtmCore)dtm).SendPrivateMessage("GetContext", ""));
+        }
+
+        // A field of the DTM's business object: its own context (GetContext gives a copy), to put a family
+        // without test data behind the DTM, or its job queue.
+        private static T BoField<T>(IDtm dtm, string name)
+        {
+            BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+            object bo = dtm.GetType().GetField("bo", flags).GetValue(dtm);
+            return (T)bo.GetType().GetField(name, flags).GetValue(bo);
         }
 
         [Fact]
@@ -289,6 +299,22 @@ namespace Core.Tests
 
             Assert.Equal("0", ((IDtmCore)dtm).SendPrivateMessage("NewCommJob", falseSignal.Serialize()));
             Assert.Equal("0", ((IDtmCore)dtm).SendPrivateMessage("NewCommJob", curves.Serialize()));
+        }
+
+        // A transaction check identifies the device once and then runs the family's upload, for Dis as for the others.
+        [Fact]
+        public void TransactionCheckOfADisDeviceQueuesTheIdentificationAndTheDisUpload()
+        {
+            IDtm dtm = OnlineP3();
+            BoField<DtmContext>(dtm, "context").FunctionNameSpace = "Dis";
+            JobRequestData check = new JobRequestData { JobType = CommJob.JobTypes.checkTransaction };
+
+            Assert.Equal("1", ((IDtmCore)dtm).SendPrivateMessage("NewCommJob", check.Serialize()));
+            CommJobCollection queue = BoField<JobManager>(dtm, "jobs").Items;
+            Assert.Equal(2, queue.Count);
+            Assert.IsType<CommJobDeviceIdent>(queue[0]);
+            Assert.IsType<CommJobUploadJobDis82>(queue[1]);
+            queue.Clear();   // the Dis upload is not run against the P3 device
         }
     }
 }
