@@ -27,7 +27,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		/// Turns one job request into one or more CommJob entries in the queue and starts the timer
 		/// that processes them. Returns false when the queue is missing, a release of communication
 		/// is waiting for jobs to finish, (for most job types) communication is not possible, or a
-		/// page upload, a false signal request or echo curves are asked of a family that has none.
+		/// page upload, a false signal request, echo curves or an offset correction are asked of a
+		/// family that has none.
 		/// Returns true for job types that have no case here, without queuing anything.
 		/// </summary>
 		private bool newCommJob(JobRequestData jobData) 
@@ -1158,15 +1159,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							switch (context.FunctionNameSpace)
 							{
 								case "plics": {
-								// Only plics and P3 have an offset job; P3Bar and P3FMCW fall out
-								// of the switch with job unchanged.
+								// Only plics and the P3 radars (P3, P3FMCW) have an offset job; P3Bar
+								// (its offset is the OFFSET type below) and the others refuse it.
 								job = new CommJobOffsetP2(jobData, commServer, devData, context, parList, dictionary);
 								break;}
 								case "P3": 
+								case "P3FMCW":
 								{
 									job = new CommJobOffsetP3(jobData, commServer, devData, context, dictionary);
 									break;
 								}
+								default:
+									return false;
 							}
 							job.Priority = 0;
 							job.JobMode = CommJob.JobModes.oneShot;

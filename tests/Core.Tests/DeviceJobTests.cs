@@ -316,5 +316,27 @@ namespace Core.Tests
             Assert.IsType<CommJobUploadJobDis82>(queue[1]);
             queue.Clear();   // the Dis upload is not run against the P3 device
         }
+
+        // The offset correction of the P3 FMCW radar runs the P3 offset job (entered 5 - measured 4.8 + old offset 0.1
+        // + user offset 0.05); P3Bar, whose offset has its own request, refuses it.
+        [Fact]
+        public void OffsetCorrectionRunsForAP3FmcwDeviceAndIsRefusedByAP3BarDevice()
+        {
+            DeviceBus fmcwBus = DeviceBus.Load(Path.Combine("TestData", "fmcw10169.xml"));
+            IDtm dtm = frame.StartNew(ProgId, "dtm1", "98", "10169", "10169", "planningEngineer", 1033);
+            Assert.True(frame.Connect(dtm, fmcwBus));
+            fmcwBus.Devices[0].SetG3(130, "VFLT32;VU16;VU8", "4.8;45;0");
+            fmcwBus.Devices[0].SetG3(156, "VFLT32", "0.1");
+            fmcwBus.Devices[0].SetG3(157, "VFLT32", "-1");
+            fmcwBus.Devices[0].SetG3(137, "VFLT32", "0.05");
+            const string offset = "<OffsetCorrection mode=\"start\" newOffset=\"5\"/>";
+
+            Assert.Contains("Success=\"1\"", Result(StartJob(dtm, CommJob.JobTypes.offsetCorrection, offset)));
+            Assert.Equal(0.35, double.Parse(fmcwBus.Devices[0].GetG3(156), System.Globalization.CultureInfo.InvariantCulture), 4);
+
+            BoField<DtmContext>(dtm, "context").FunctionNameSpace = "P3Bar";
+            JobRequestData request = new JobRequestData { JobType = CommJob.JobTypes.offsetCorrection, SpecificData = offset };
+            Assert.Equal("0", ((IDtmCore)dtm).SendPrivateMessage("NewCommJob", request.Serialize()));
+        }
     }
 }
