@@ -27,8 +27,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		/// Turns one job request into one or more CommJob entries in the queue and starts the timer
 		/// that processes them. Returns false when the queue is missing, a release of communication
 		/// is waiting for jobs to finish, (for most job types) communication is not possible, or a
-		/// page upload, a false signal request, echo curves or an offset correction are asked of a
-		/// family that has none.
+		/// page upload, a false signal request, echo curves, an offset correction or a device trend
+		/// are asked of a family that has none.
 		/// Returns true for job types that have no case here, without queuing anything.
 		/// </summary>
 		private bool newCommJob(JobRequestData jobData) 
@@ -835,6 +835,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									// while the other families get a copy of the device data.
 									job = new CommJobDeviceTrendMET6xx(jobData, commServer, InstanceVariables.DeSerialize(onlineData.Serialize()), context, parList, transactionsList, dictionary);
 									break;
+								// Dis and the families without a case have no device trend job: the
+								// request is refused, nothing is queued.
+								default:
+									return false;
 							}
 							job.JobType = jobData.JobType;
 							job.Priority = 1;

@@ -338,5 +338,16 @@ namespace Core.Tests
             JobRequestData request = new JobRequestData { JobType = CommJob.JobTypes.offsetCorrection, SpecificData = offset };
             Assert.Equal("0", ((IDtmCore)dtm).SendPrivateMessage("NewCommJob", request.Serialize()));
         }
+
+        // Dis has no device trend job: its trend request is refused.
+        [Fact]
+        public void DeviceTrendRequestIsRefusedByADisDevice()
+        {
+            IDtm dtm = OnlineP3();
+            BoField<DtmContext>(dtm, "context").FunctionNameSpace = "Dis";
+            JobRequestData trend = new JobRequestData { JobType = CommJob.JobTypes.deviceTrend };
+
+            Assert.Equal("0", ((IDtmCore)dtm).SendPrivateMessage("NewCommJob", trend.Serialize()));
+        }
     }
 }
