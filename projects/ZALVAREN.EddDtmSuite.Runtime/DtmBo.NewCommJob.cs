@@ -27,7 +27,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		/// Turns one job request into one or more CommJob entries in the queue and starts the timer
 		/// that processes them. Returns false when the queue is missing, a release of communication
 		/// is waiting for jobs to finish, (for most job types) communication is not possible, or a
-		/// page upload, a false signal request or echo curves are asked of a family that has none.
+		/// page upload, a false signal request, echo curves, an offset correction or a device trend
+		/// are asked of a family that has none.
 		/// Returns true for job types that have no case here, without queuing anything.
 		/// </summary>
 		private bool newCommJob(JobRequestData jobData) 
@@ -665,7 +666,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							job.JobMode = CommJob.JobModes.oneShot;
 							jobs.Add(job);
 							// A transaction check runs a normal upload on a copy of the device
-							// data, retyped below as CHECK_TRANSACTION. Dis has no case here.
+							// data, retyped below as CHECK_TRANSACTION.
 							InstanceVariables deviceCatalogData = InstanceVariables.DeSerialize(devData.Serialize());
 
 							switch(context.FunctionNameSpace)
@@ -690,6 +691,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									break;
 								case "Modbus":
 									job = new CommJobUploadModbus(jobData, commServer, deviceCatalogData, parList, transactionsList, context, dictionary, null);
+									break;
+								case "Dis":
+									job = new CommJobUploadJobDis82(jobData, commServer, deviceCatalogData, parList, transactionsList, context, dictionary, null);
 									break;
 							}
 
@@ -831,6 +835,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 									// while the other families get a copy of the device data.
 									job = new CommJobDeviceTrendMET6xx(jobData, commServer, InstanceVariables.DeSerialize(onlineData.Serialize()), context, parList, transactionsList, dictionary);
 									break;
+								// Dis and the families without a case have no device trend job: the
+								// request is refused, nothing is queued.
+								default:
+									return false;
 							}
 							job.JobType = jobData.JobType;
 							job.Priority = 1;
@@ -1155,15 +1163,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 							switch (context.FunctionNameSpace)
 							{
 								case "plics": {
-								// Only plics and P3 have an offset job; P3Bar and P3FMCW fall out
-								// of the switch with job unchanged.
+								// Only plics and the P3 radars (P3, P3FMCW) have an offset job; P3Bar
+								// (its offset is the OFFSET type below) and the others refuse it.
 								job = new CommJobOffsetP2(jobData, commServer, devData, context, parList, dictionary);
 								break;}
 								case "P3": 
+								case "P3FMCW":
 								{
 									job = new CommJobOffsetP3(jobData, commServer, devData, context, dictionary);
 									break;
 								}
+								default:
+									return false;
 							}
 							job.Priority = 0;
 							job.JobMode = CommJob.JobModes.oneShot;

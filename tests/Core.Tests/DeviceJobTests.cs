@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using DeviceStandIn;
 using FrameStandIn;
 using Jigfdt.Fdt100;
@@ -63,6 +64,15 @@ namespace Core.Tests
         private static DtmContext Context(IDtm dtm)
         {
             return DtmContext.DeSerialize(((IDtmCore)dtm).SendPrivateMessage("GetContext", ""));
+        }
+
+        // A field of the DTM's business object: its own context (GetContext gives a copy), to put a family
+        // without test data behind the DTM, or its job queue.
+        private static T BoField<T>(IDtm dtm, string name)
+        {
+            BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+            object bo = dtm.GetType().GetField("bo", flags).GetValue(dtm);
+            return (T)bo.GetType().GetField(name, flags).GetValue(bo);
         }
 
         [Fact]
@@ -289,6 +299,55 @@ namespace Core.Tests
 
             Assert.Equal("0", ((IDtmCore)dtm).SendPrivateMessage("NewCommJob", falseSignal.Serialize()));
             Assert.Equal("0", ((IDtmCore)dtm).SendPrivateMessage("NewCommJob", curves.Serialize()));
+        }
+
+        // A transaction check identifies the device once and then runs the family's upload, for Dis as for the others.
+        [Fact]
+        public void TransactionCheckOfADisDeviceQueuesTheIdentificationAndTheDisUpload()
+        {
+            IDtm dtm = OnlineP3();
+            BoField<DtmContext>(dtm, "context").FunctionNameSpace = "Dis";
+            JobRequestData check = new JobRequestData { JobType = CommJob.JobTypes.checkTransaction };
+
+            Assert.Equal("1", ((IDtmCore)dtm).SendPrivateMessage("NewCommJob", check.Serialize()));
+            CommJobCollection queue = BoField<JobManager>(dtm, "jobs").Items;
+            Assert.Equal(2, queue.Count);
+            Assert.IsType<CommJobDeviceIdent>(queue[0]);
+            Assert.IsType<CommJobUploadJobDis82>(queue[1]);
+            queue.Clear();   // the Dis upload is not run against the P3 device
+        }
+
+        // The offset correction of the P3 FMCW radar runs the P3 offset job (entered 5 - measured 4.8 + old offset 0.1
+        // + user offset 0.05); P3Bar, whose offset has its own request, refuses it.
+        [Fact]
+        public void OffsetCorrectionRunsForAP3FmcwDeviceAndIsRefusedByAP3BarDevice()
+        {
+            DeviceBus fmcwBus = DeviceBus.Load(Path.Combine("TestData", "fmcw10169.xml"));
+            IDtm dtm = frame.StartNew(ProgId, "dtm1", "98", "10169", "10169", "planningEngineer", 1033);
+            Assert.True(frame.Connect(dtm, fmcwBus));
+            fmcwBus.Devices[0].SetG3(130, "VFLT32;VU16;VU8", "4.8;45;0");
+            fmcwBus.Devices[0].SetG3(156, "VFLT32", "0.1");
+            fmcwBus.Devices[0].SetG3(157, "VFLT32", "-1");
+            fmcwBus.Devices[0].SetG3(137, "VFLT32", "0.05");
+            const string offset = "<OffsetCorrection mode=\"start\" newOffset=\"5\"/>";
+
+            Assert.Contains("Success=\"1\"", Result(StartJob(dtm, CommJob.JobTypes.offsetCorrection, offset)));
+            Assert.Equal(0.35, double.Parse(fmcwBus.Devices[0].GetG3(156), System.Globalization.CultureInfo.InvariantCulture), 4);
+
+            BoField<DtmContext>(dtm, "context").FunctionNameSpace = "P3Bar";
+            JobRequestData request = new JobRequestData { JobType = CommJob.JobTypes.offsetCorrection, SpecificData = offset };
+            Assert.Equal("0", ((IDtmCore)dtm).SendPrivateMessage("NewCommJob", request.Serialize()));
+        }
+
+        // Dis has no device trend job: its trend request is refused.
+        [Fact]
+        public void DeviceTrendRequestIsRefusedByADisDevice()
+        {
+            IDtm dtm = OnlineP3();
+            BoField<DtmContext>(dtm, "context").FunctionNameSpace = "Dis";
+            JobRequestData trend = new JobRequestData { JobType = CommJob.JobTypes.deviceTrend };
+
+            Assert.Equal("0", ((IDtmCore)dtm).SendPrivateMessage("NewCommJob", trend.Serialize()));
         }
     }
 }
