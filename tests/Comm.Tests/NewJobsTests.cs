@@ -349,12 +349,9 @@ namespace Comm.Tests
             Assert.Equal("1", device.GetVvo(true, 75, "1,1,2"));
         }
 
-        [Fact]
-        public void PlicsCyclesOnAHartBusKeepOneHartDeviceState()
+        // Runs three cycles of a dynamic values job and checks its one HartDeviceState variable.
+        private static void AssertThreeCyclesKeepOneHartDeviceState(CommJob job, string deviceStatus)
         {
-            bus.Protocol = "HART";
-            device.HartDeviceStatus = 16;
-            CommJobDynValuesPlics job = PlicsJob("<Simulation/>");
             Run(job);
             for (int i = 0; i < 2; i++)
             {
@@ -363,13 +360,22 @@ namespace Comm.Tests
             }
 
             Assert.True(job.Success);
-            InstanceVariables dynVars = (InstanceVariables)typeof(CommJobDynValuesPlics).GetField("dynVars", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(job);
+            InstanceVariables dynVars = (InstanceVariables)job.GetType().GetField("dynVars", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(job);
             int count = 0;
             foreach (InstanceVariable v in dynVars.Variables)
                 if (v.ID == "HartDeviceState")
                     count++;
             Assert.Equal(1, count);
-            Assert.Equal("16", dynVars.GetVariable("HartDeviceState").ValueStr);
+            Assert.Equal(deviceStatus, dynVars.GetVariable("HartDeviceState").ValueStr);
+        }
+
+        [Fact]
+        public void PlicsCyclesOnAHartBusKeepOneHartDeviceState()
+        {
+            bus.Protocol = "HART";
+            device.HartDeviceStatus = 16;
+            CommJobDynValuesPlics job = PlicsJob("<Simulation/>");
+            AssertThreeCyclesKeepOneHartDeviceState(job, "16");
         }
 
         [Fact]
@@ -472,21 +478,7 @@ namespace Comm.Tests
             CommJobDynValuesProTrac job = new CommJobDynValuesProTrac(JobRequestData.CreateJobRequestDataDynValues(), Connect(), devData, parList, new Transactions(),
                 new DtmContext { DeviceTypeId = "70061", FunctionNameSpace = "protrac" }, new TextProvider(""));
             job.JobMode = CommJob.JobModes.cyclic;
-            Run(job);
-            for (int i = 0; i < 2; i++)
-            {
-                job.Suspend(0);
-                Run(job);
-            }
-
-            Assert.True(job.Success);
-            InstanceVariables dynVars = (InstanceVariables)typeof(CommJobDynValuesProTrac).GetField("dynVars", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(job);
-            int count = 0;
-            foreach (InstanceVariable v in dynVars.Variables)
-                if (v.ID == "HartDeviceState")
-                    count++;
-            Assert.Equal(1, count);
-            Assert.Equal("16", dynVars.GetVariable("HartDeviceState").ValueStr);
+            AssertThreeCyclesKeepOneHartDeviceState(job, "16");
         }
 
         [Fact]
